@@ -1,0 +1,113 @@
+using System;
+using System.Threading;
+using TorbeRo.Client.Command;
+using TorbeRo.Client.Command.CommandTypes;
+using TorbeRo.Drive.Remote;
+
+public class OperationInfoTracker
+{
+    private QueueItem queueItem;
+
+    OperationInfo operationInfo = new OperationInfo();
+
+    private EventHandler completed;
+
+    Timer operationCompleteTimer;
+
+    public void AddCompleted(EventHandler c)
+    {
+        EventHandler local;
+        EventHandler prev;
+        do
+        {
+            local = completed;
+            prev = System.Threading.Interlocked.CompareExchange<EventHandler>(ref completed, (EventHandler) System.Delegate.Combine(local, c), local);
+        }
+        while (prev != local);
+    }
+
+    public void RemoveCompleted(EventHandler c)
+    {
+        EventHandler local;
+        EventHandler prev;
+        do
+        {
+            local = completed;
+            prev = System.Threading.Interlocked.CompareExchange<EventHandler>(ref completed, (EventHandler) System.Delegate.Remove(local, c), local);
+        }
+        while (prev != local);
+    }
+
+    public QueueItem GetQueueItem()
+    {
+        return queueItem;
+    }
+
+    public void SetQueueItem(QueueItem value)
+    {
+        queueItem = value;
+
+        if (queueItem.C() is BB)
+        {
+            operationInfo.CommandType = OperationType.S3Download;    
+        }
+        else if (queueItem.C() is Ba)
+        {
+            operationInfo.CommandType = OperationType.S3Upload;
+        }
+        else if (queueItem.C() is az)
+        {
+            operationInfo.CommandType = OperationType.GlacierDownload;
+        }
+        else if (queueItem.C() is Bd)
+        {
+            operationInfo.CommandType = OperationType.GlacierUpload;
+        }
+        else if (queueItem.C() is BA)
+        {
+            operationInfo.CommandType = OperationType.AZDownload;   
+        }
+        else if (queueItem.C() is Bc)
+        {
+            operationInfo.CommandType = OperationType.AZUpload;
+        }
+        else
+        {
+            operationInfo.CommandType = OperationType.Unknown;
+        }
+
+        UpdateInfo();
+    }
+
+    public OperationInfo GetInfo()
+    {
+        return operationInfo;
+    }
+
+    public void UpdateInfo()
+    {
+        var command = queueItem.C() as au;
+
+        operationInfo.Source = command == null ? string.Empty : command.A() + Messages.d() + command.a();
+        operationInfo.Destination = queueItem.C().k();
+        operationInfo.Error = queueItem.C().f() == null ? string.Empty : queueItem.C().f().Message;
+        operationInfo.Size = queueItem.C().C();
+        operationInfo.Percent = queueItem.c();
+    }
+
+    public void StartTimeout()
+    {
+        if (operationCompleteTimer != null) return;
+
+        operationCompleteTimer = new System.Threading.Timer(OnOperationCompleteTimer,
+            null, 30000, System.Threading.Timeout.Infinite);
+    }
+
+    private void OnOperationCompleteTimer(object state)
+    {
+        operationCompleteTimer.Dispose();
+        if (completed == null) return;
+        completed(this, System.EventArgs.Empty);
+        return;
+    }
+}

@@ -1,0 +1,172 @@
+using System.Collections.Generic;
+
+internal class OperationTracker
+{
+    readonly object _syncObject = new object();
+    readonly OperationCollection _operationList = new OperationCollection();
+    List<TorbeRo.Drive.Remote.OperationType> m_commandList = new List<TorbeRo.Drive.Remote.OperationType>(new[]
+        {
+            TorbeRo.Drive.Remote.OperationType.GlacierUpload,
+            TorbeRo.Drive.Remote.OperationType.AZDownload,
+            TorbeRo.Drive.Remote.OperationType.AZUpload,
+            TorbeRo.Drive.Remote.OperationType.GlacierDownload
+        });
+
+    class OperationCollection : System.Collections.ObjectModel.KeyedCollection<QueueItem, OperationInfoTracker>
+    {
+        protected override QueueItem GetKeyForItem(OperationInfoTracker item)
+        {
+            return item.GetQueueItem();
+        }
+    }
+
+    private static OperationTracker instance;
+    public static OperationTracker Instance
+    {
+        get { return instance ?? (instance = new OperationTracker()); }
+    }
+
+    public List<TorbeRo.Drive.Remote.OperationInfo> GetOperations()
+    {
+        var list = new List<TorbeRo.Drive.Remote.OperationInfo>();
+        lock (_syncObject)
+        {
+            foreach (var operation in _operationList)
+            {
+                list.Add(operation.GetInfo());
+            }
+        }
+        return list;
+    }
+
+    public void Subscribe()
+    {
+        go.A().A(new gT(OnQueueCreated));
+    }
+
+    OperationInfoTracker AddOperation(QueueItem queueItem)
+    {
+        if (queueItem == null)
+        {
+            Log.LogWarn((object)Messages.A());
+            return null;
+        }
+
+        var operation = new OperationInfoTracker();
+        operation.SetQueueItem(queueItem);
+
+        if (m_commandList.Contains(operation.GetInfo().CommandType))
+        {
+            lock (_syncObject)
+            {
+                _operationList.Add(operation);
+            }
+        }
+
+        Log.LogDebug((object)(Messages.a() + _operationList.Count));
+
+        return operation;
+    }
+
+    void RemoveOperations(List<QueueItem> items)
+    {
+        lock (_syncObject)
+        {
+            foreach (var item in items)
+            {
+                _operationList.Remove(item);
+            }
+        }
+
+        Log.LogDebug((object)(Messages.B() + _operationList.Count));
+    }
+
+    void OnQueueCreated(object sender, gt e)
+    {
+        e.a().A(new System.EventHandler<gP>(OnQueueCleared));
+        e.a().A(new System.EventHandler(OnQueueReset));
+        e.a().A(new gr(OnQueueItemStatusChanged));
+        e.a().B(new gr(OnQueueItemProgress));
+
+        foreach (var command in e.a().c())
+        {
+            AddOperation(command);
+        }
+    }
+
+    void OnQueueCleared(object sender, gP e)
+    {
+        var queue = sender as gi;
+        if (queue == null) return;
+        RemoveOperations(queue.c());
+    }
+
+    void OnQueueReset(object sender, System.EventArgs e)
+    {
+        var queue = sender as gi;
+        if (queue == null) return;
+        RemoveOperations(queue.c());
+    }
+
+    void OnQueueItemStatusChanged(object sender, gR e)
+    {
+        try
+        {
+            if (e == null) return;
+            if (e.A() == null) return;
+            OperationInfoTracker operation = null;
+            lock (_syncObject)
+            {
+                if (_operationList.Contains(e.A()))
+                    operation = _operationList[e.A()];
+            }
+            if (operation == null)
+                operation = AddOperation(e.A());
+            else
+                operation.UpdateInfo();
+
+            if (e.A().B() == TorbeRo.Client.Command.CommandQueue.QueueItemStatus.FAILED
+                || e.A().B() == TorbeRo.Client.Command.CommandQueue.QueueItemStatus.FINISHED)
+            {
+                operation.AddCompleted(OnOperationCompleted);
+                operation.StartTimeout();
+                Log.LogDebug(Messages.b(), e.A().B(), e.A().c());
+            }
+        }
+        catch(System.Exception ex)
+        {
+            Log.LogError((object)Messages.C(), ex);
+        }
+    }
+
+    void OnOperationCompleted(object operation, System.EventArgs e)
+    {
+        lock (_syncObject)
+        {
+            ((System.Collections.ObjectModel.Collection<OperationInfoTracker>)_operationList).Remove((OperationInfoTracker)operation);
+        }
+        Log.LogDebug((object)(Messages.c() + _operationList.Count));
+    }
+
+    void OnQueueItemProgress(object sender, gR e)
+    {
+        try
+        {
+            if (e == null) return;
+            OperationInfoTracker operation = null;
+            lock (_syncObject)
+            {
+                if (_operationList.Contains(e.A()))
+                    operation = _operationList[e.A()];
+            }
+            if (operation == null)
+                AddOperation(e.A());
+            else
+                operation.UpdateInfo();
+        }
+        catch(System.Exception ex)
+        {
+            Log.LogError((object)Messages.D(), ex);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Adds nothing to CommandBase, so it behaves exactly as the base command does.
+/// </summary>
+public class DefaultCommand : CommandBase
+{
+    public DefaultCommand()
+    {
+    }
+}

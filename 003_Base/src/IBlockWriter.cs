@@ -1,0 +1,7 @@
+public interface IBlockWriter
+{
+    /// <summary>
+    /// Arguments follow the Stream.Write order: buffer, start offset, byte count.
+    /// </summary>
+    void WriteBlock(byte[] bytes, int offset, int count);
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Explicit values fix each member's number, 0 through 2.
+/// </summary>
+public enum ValidationAction
+{
+    First = 0,
+    Second = 1,
+    Third = 2
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// EntryHandle identifies the entry apart from its name.
+/// </summary>
+public interface IFileEntry
+{
+    EntryHandle GetHandle();
+
+    string GetName();
+}

@@ -1,0 +1,20 @@
+using System.Reflection;
+
+namespace TorbeRo.CbfsInterface.Cbfs {
+    /// <summary>
+    /// Values 1 to 7 follow the Win32 SERVICE_* state codes; NotInstalled and Unknown lie outside
+    /// that range and are set apart.
+    /// </summary>
+    [Obfuscation]
+    public enum DriverStatus {
+        NotInstalled = 0,
+        Stopped = 1,
+        StopPending = 2,
+        StartPending = 3,
+        Running = 4,
+        ContinuePending = 5,
+        PausePending = 6,
+        Paused = 7,
+        Unknown = 999
+    }
+}

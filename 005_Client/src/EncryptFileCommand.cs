@@ -1,0 +1,157 @@
+using System.IO;
+
+using TorbeRo.Base.Encryption;
+using TorbeRo.Client.Chunks;
+
+/// <summary>
+/// Decrypt and decompress a file
+/// </summary>
+internal class EncryptFileCommand : CommandBase
+{
+	/// <summary>
+	/// Gets a value indicating if encryption is with usage of chunk encryption.
+	/// </summary>
+	/// <returns></returns>
+	public new bool GetEncryptionSettings()
+	{
+		// True when chunk encryption info has been set.
+		return (IsPending() != null);
+	}
+
+	/// <summary>
+	/// Gets a value indicating whether [comp using GZip].
+	/// </summary>
+	/// <returns>
+	///   <c>true</c> if [comp using GZip]; otherwise, <c>false</c>.
+	/// </returns>
+	public new bool GetUseCompression()
+	{
+		return useGZip;
+	}
+
+	/// <summary>
+	/// Sets a value indicating whether [comp using GZip].
+	/// </summary>
+	/// <param name="value">if set to <c>true</c> [value].</param>
+	public new void SetUseCompression(bool value)
+	{
+		useGZip = value;
+	}
+
+	/// <summary>
+	/// Gets chunk encryption info.
+	/// </summary>
+	/// <returns></returns>
+	public new ChunkEncryptionInfo IsPending()
+	{
+		return encryptionInfo;
+	}
+
+	/// <summary>
+	/// Sets chunk encryption info.
+	/// </summary>
+	/// <param name="chunkEncryptionInfo">The chunk encryption info.</param>
+	public void SetEncryptionInfo(ChunkEncryptionInfo chunkEncryptionInfo)
+	{
+		encryptionInfo = chunkEncryptionInfo;
+	}
+
+	/// <summary>
+	/// Gets for chunk encryption key.
+	/// </summary>
+	/// <returns></returns>
+	public string GetPassword()
+	{
+		return password;
+	}
+
+	/// <summary>
+	/// Sets for chunk encryption key.
+	/// </summary>
+	public void SetPassword(string value)
+	{
+		password = value;
+	}
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="EncryptFileCommand"/> class.
+	/// </summary>
+	public EncryptFileCommand()
+		: base(null)
+	{
+	}
+
+	/// <summary>
+	/// Performs a specific action.
+	/// </summary>
+	protected override void Execute()
+	{
+		string dataPath = Source.GetLocalPath();
+		// The encoded file is moved aside to a suffixed name, and the decoded output is written
+		// back at the original path. The moved file is deleted in the finally block whether or not
+		// decoding succeeds.
+		string target = dataPath + cz.da.an();
+
+		FileInfo fileInfo = new FileInfo(dataPath);
+		// This throws if the suffixed name already exists.
+		fileInfo.MoveTo(target);
+		try
+		{
+			using (LongPathFileStream sourceFileStream = new LongPathFileStream(target, FileMode.Open, FileAccess.Read, FileShare.Read))
+			using (LongPathFileStream dataFileStream = new LongPathFileStream(dataPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read))
+			{
+				Stream destStream = null;
+				try
+				{
+					EncryptionAlgorithm algorithm = default(EncryptionAlgorithm);
+					byte[] key = null;
+					byte[] iv = null;
+					// The key is derived only when chunk encryption info is present. The key size
+					// comes from that info.
+					if (GetEncryptionSettings())
+					{
+						algorithm = IsPending().Algo;
+						key = KeyDerivation.GetKey(GetPassword(), IsPending().KeySize);
+						iv = IsPending().IV;
+					}
+
+					if (GetEncryptionSettings() && GetUseCompression())
+					{
+						// Decryption wraps the file and decompression wraps the decrypted stream.
+						// This is the reverse of compress-then-encrypt.
+						destStream = new ChunkCipherStream(sourceFileStream, algorithm, key, iv);
+						destStream = new GZipDecodeStream(destStream);
+					}
+					else if (GetEncryptionSettings())
+					{
+						destStream = new ChunkCipherStream(sourceFileStream, algorithm, key, iv);
+					}
+					else if (GetUseCompression())
+					{
+						destStream = new GZipDecodeStream(sourceFileStream);
+					}
+
+					Utils.CopyStream(destStream, dataFileStream, this);
+				}
+				finally
+				{
+					if (destStream != null)
+					{
+						destStream.Dispose();
+					}
+				}
+			}
+		}
+		finally
+		{
+			FileInfo renamedTargetFileInfo = new FileInfo(target);
+			renamedTargetFileInfo.Delete();
+		}
+	}
+
+	private bool useGZip;
+
+	private ChunkEncryptionInfo encryptionInfo;
+
+	private string password;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Empty root type with a public parameterless constructor.
+/// </summary>
+public class ObjectBase {
+    public ObjectBase() {
+    }
+}

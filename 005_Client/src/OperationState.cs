@@ -1,0 +1,7 @@
+/// <summary>
+/// Base type for the owner state of operation parameters.
+/// </summary>
+public abstract class OperationState {
+    protected OperationState() {
+    }
+}

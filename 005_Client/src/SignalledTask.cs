@@ -1,0 +1,54 @@
+using System.Threading;
+
+/// <summary>
+/// Task that resets its target and signals an event when executed.
+/// </summary>
+public class SignalledTask : CommandBase
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="SignalledTask"/> class.
+    /// </summary>
+    /// <param name="source">The source item.</param>
+    /// <param name="destination">The destination item.</param>
+    public SignalledTask(FileSystemItem source, DestinationItem destination) : base(source, destination)
+    {
+    }
+
+    public SignalledTask(object target, ManualResetEvent signal) : base(target)
+    {
+        SetSignalEvent(signal);
+    }
+
+    protected override void Execute()
+    {
+        if (Target is ResettableTarget)
+        {
+            ResettableTarget resettable = (ResettableTarget)Target;
+            resettable.Reset();
+        }
+
+        // Signals whether or not the target was reset, so waiting code is released in both cases.
+        SignalCompletion();
+    }
+
+    public ManualResetEvent GetEncryptionSettings()
+    {
+        return SignalEvent;
+    }
+
+    public void SetSignalEvent(ManualResetEvent signal)
+    {
+        SignalEvent = signal;
+    }
+
+    private void SignalCompletion()
+    {
+        // Without an attached event, completion is not signalled.
+        if (GetEncryptionSettings() != null)
+        {
+            // A manual-reset event stays set, releasing every current and later waiter until
+            // something resets it.
+            GetEncryptionSettings().Set();
+        }
+    }
+}

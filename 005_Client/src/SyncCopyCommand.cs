@@ -1,0 +1,37 @@
+using TorbeRo.Client.Command;
+
+/// <summary>
+/// Copies one item during a sync and signals the shared counter once it is done.
+/// </summary>
+public class SyncCopyCommand : CommandBase {
+    public SyncCopyCommand(CloudNode client, StorageFolder parent, OperationParams args)
+        : base(client, parent) {
+        this.SetStatus(args ?? parent.GetItemState().GetOperationParams());
+    }
+
+    protected override void Execute() {
+        try {
+            this.location.OpenWithOptions(this.target, this);
+        }
+        finally {
+            // Decrements in finally so that a waiter on the counter is released even when the copy
+            // fails.
+            if (((CopySettings)this.Status()).GetCounter() != null) {
+                ((CopySettings)this.Status()).GetCounter().Decrement();
+            }
+        }
+    }
+
+
+    public override bool IsReadOnly() {
+        return true;
+    }
+
+    public override CommandType CommandKind() {
+        return TorbeRo.Client.Command.CommandType.SyncCopy;
+    }
+
+    public override bool IsEnabled() {
+        return false;
+    }
+}

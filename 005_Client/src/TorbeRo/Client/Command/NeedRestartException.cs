@@ -1,0 +1,7 @@
+namespace TorbeRo.Client.Command {
+    [System.Reflection.Obfuscation]
+    public class NeedRestartException : System.Exception {
+        public NeedRestartException() {
+        }
+    }
+}

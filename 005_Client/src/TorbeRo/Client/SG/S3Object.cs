@@ -1,0 +1,65 @@
+using System.Diagnostics;
+using System.Xml.Serialization;
+using System.ComponentModel;
+using System;
+
+namespace TorbeRo.Client.SG {
+    /// <summary>
+    /// S3 Object
+    /// </summary>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.3038")]
+	[System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://torbero.com/service")]
+	public class S3Object
+    {
+		
+		private string keyField;
+		
+		private int permissionField;
+		
+		private string bucketNameField;
+		
+		/// <remarks/>
+		public string Key
+        {
+			get
+            {
+				return this.keyField;
+			}
+			set
+            {
+				this.keyField = value;
+			}
+		}
+		
+		/// <remarks/>
+		public int Permission
+        {
+			get
+            {
+				return this.permissionField;
+			}
+			set
+            {
+				this.permissionField = value;
+			}
+		}
+		
+		/// <remarks/>
+		public string BucketName
+        {
+			get
+            {
+				return this.bucketNameField;
+			}
+			set
+            {
+				this.bucketNameField = value;
+			}
+		}
+	}
+	
+	
+}

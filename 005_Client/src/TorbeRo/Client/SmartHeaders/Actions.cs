@@ -1,0 +1,4 @@
+namespace TorbeRo.Client.SmartHeaders{
+	[System.Reflection.Obfuscation]
+	public enum Actions {Add, Remove}
+}

@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+
+using TorbeRo.Base;
+
+/// <summary>
+/// Disposable: the owner must call Dispose once the transfer is finished.
+/// </summary>
+public interface IStreamTransfer : IDisposable {
+	bool TryStart(AbortFlag flag);
+	/// <summary>
+	/// Remove with the same delegate instance that was added, or the listener stays attached.
+	/// </summary>
+	void AddTransferProgressListener(EventHandler<ChunkEventArgs> handler);
+	void RemoveTransferProgressListener(EventHandler<ChunkEventArgs> handler);
+	ChunkBase Stream();
+}
+
+/// <summary>
+/// Unspecified is 0, the default when no mode is given.
+/// </summary>
+public enum TransferMode {
+	Unspecified = 0,
+	Primary = 1,
+	Secondary = 2
+}
+
+public interface IProgressSink {
+	void Report(PortionEventArgs portion);
+}
+
+public interface IStreamFactory {
+	/// <summary>
+	/// Returns nothing. The written stream reaches the caller through the provider.
+	/// </summary>
+	void OpenWrite(IUploadContent content, HeaderValues headers, StreamProvider<Stream> provider, bool overwrite, long length, CancelToken sync);
+	Stream OpenRead(IUploadContent content, string key, ChunkRange range, CancelToken sync, TransferMode mode);
+	Stream OpenStream(TransferItem item, string key, TransferMode mode);
+}
+
+public interface IRangeStreamSource {
+	/// <summary>
+	/// Opens only the part of the source that starts at offset and spans length bytes.
+	/// </summary>
+	Stream OpenRange(long offset, long length, CancelToken sync);
+}
+
+public interface IDownloader {
+	void Download(CancelToken sync, IProgressSink sink);
+}
+
+public interface IUploader {
+	void Upload(Stream stream, long length, ResumableRangeTracker tracker, CommandObserver observer);
+	IHeaderCollection UploadOptions { get; }
+}
+
+public interface IStorageClient {
+	Stream OpenReadStream(string container, string key, ChunkEntry entry, CancelToken sync);
+	Stream OpenReadRange(string container, string key, ChunkEntry entry, CancelToken sync, long offset, long length);
+	Stream OpenWriteStream(string container, string key, CancelToken sync);
+	bool Exists(string container, string key);
+	Stream OpenWriteWithHeaders(string container, string key, ChunkRange range, CancelToken sync);
+}

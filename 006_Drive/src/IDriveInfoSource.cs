@@ -1,0 +1,7 @@
+internal interface IDriveInfoSource : IDriveItem
+{
+    /// <summary>
+    /// Returns an asynchronous operation rather than the details themselves.
+    /// </summary>
+    AsyncOperationBase GetDriveDetails();
+}

@@ -1,0 +1,11 @@
+using System;
+
+internal interface IDriveNotifier : IDriveItem
+{
+    /// <summary>
+    /// Hides the char Letter of IDriveItem with a string of the same name.
+    /// </summary>
+    new string Letter { get; }
+
+    new event EventHandler<DriveEventArgs> Refreshed;
+}

@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using App.Text;
+
+/// <summary>
+/// Resolves a path to a ListedItem, or to null when nothing is there. Refreshed is raised only when
+/// an item is found.
+/// </summary>
+internal class ResolvePathCommand : ClientOperation, IStatusEvents, IDriveItem
+{
+    public event EventHandler<ItemInfoEventArgs> Refreshed;
+
+    public ResolvePathCommand(char c, PathContext context)
+        : base(c, context)
+    {
+        G();
+    }
+
+    private PathContext Context
+    {
+        get { return (PathContext)H(); }
+    }
+
+    protected override void Execute()
+    {
+        string path = g();
+        ListedItem item = null;
+        // A trailing delimiter means the path is treated as a folder. Otherwise it is tried as a
+        // file first.
+        bool isFolder = path.EndsWith(Context.GetConnection().a().DefaultPathDelimiter.ToString());
+
+        if (isFolder)
+        {
+            IFolder folder = Context.GetConnection().a(path);
+            try
+            {
+                item = ListedItem.Create(folder, Context.GetPathResolver());
+            }
+            catch (DirectoryNotFoundException)
+            {
+                item = null;
+            }
+        }
+        else
+        {
+            try
+            {
+                IDataHandle file = Context.GetConnection().A(path);
+                item = ListedItem.Create(file, Context.GetPathResolver());
+            }
+            catch (Exception ex)
+            {
+                // Only a file-not-found error, or an ArgumentException carrying that exact
+                // message, falls through to the folder lookup. Anything else propagates.
+                if (!(ex is FileNotFoundException) &&
+                    !(ex is ArgumentException && ex.Message == StringTable.GetString167()))
+                {
+                    throw;
+                }
+
+                try
+                {
+                    IFolder folder = Context.GetConnection().a(path);
+                    item = ListedItem.Create(folder, Context.GetPathResolver());
+                }
+                catch (DirectoryNotFoundException)
+                {
+                    item = null;
+                }
+            }
+        }
+
+        // The result is stored even when null, so callers can tell a missing path from one not yet
+        // resolved.
+        B(item);
+
+        if (item != null)
+        {
+            RaiseEvent(item);
+        }
+    }
+
+    private void RaiseEvent(ListedItem item)
+    {
+        if (Refreshed != null)
+            Refreshed(this, new ItemInfoEventArgs(item));
+    }
+
+    protected override string GetTitle()
+    {
+        return StringTable.GetString168();
+    }
+
+    public override TorbeRo.Client.Command.CommandType GetCommandType()
+    {
+        return TorbeRo.Client.Command.CommandType.COMMAND_RegisteredReadyMountedFlag;
+    }
+}

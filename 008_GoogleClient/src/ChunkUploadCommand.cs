@@ -1,0 +1,13 @@
+public class ChunkUploadCommand : CommandBase
+{
+    public ChunkUploadCommand(EntryState source, StorageEntry destination, UploadPartTask details)
+        : base(source, destination, details) { }
+
+    /// <summary>
+    /// Cast throws InvalidCastException if Details is not an UploadPartTask.
+    /// </summary>
+    public UploadPartTask GetChunkParams()
+    {
+        return (UploadPartTask)Details;
+    }
+}

@@ -1,0 +1,25 @@
+public class ConditionalCommand : ItemCommand
+{
+    public ConditionalCommand(EntryState source, StorageEntry destination, CommandContext context)
+        : base(source, destination, context) { }
+
+    /// <summary>
+    /// Skips any source entry that still has children; otherwise it runs with the same task logging
+    /// as a copy.
+    /// </summary>
+    protected override void Execute()
+    {
+        if (SourceBucket is StorageEntry && ((StorageEntry)SourceBucket).Children.Length > 0)
+        {
+            SkipItem();
+            return;
+        }
+        FileTask cmd = CopyMoveHelper.CreateTask(this);
+        CopyMoveHelper.PreserveHeaders(this);
+        base.Execute();
+        if (cmd != null)
+        {
+            cmd.UpdateCompletedItemsLog();
+        }
+    }
+}

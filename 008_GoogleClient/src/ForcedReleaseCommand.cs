@@ -1,0 +1,19 @@
+public class ForcedReleaseCommand : CopyCommand
+{
+    public ForcedReleaseCommand(EntryState source, StorageEntry destination, CommandContext context)
+        : base(source, destination, context) { }
+
+    /// <summary>
+    /// The same as the other copy commands, except that CreateTask gets true.
+    /// </summary>
+    protected override void Execute()
+    {
+        FileTask cmd = CopyMoveHelper.CreateTask(this, true);
+        CopyMoveHelper.PreserveHeaders(this);
+        base.Execute();
+        if (cmd != null)
+        {
+            cmd.UpdateCompletedItemsLog();
+        }
+    }
+}

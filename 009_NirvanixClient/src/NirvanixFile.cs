@@ -1,0 +1,506 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using TorbeRo.Base;
+using TorbeRo.Base.Data;
+using TorbeRo.Base.Exceptions;
+using TorbeRo.Base.HttpUtil;
+using TorbeRo.Client.Chunks;
+using TorbeRo.Client.Command;
+using TorbeRo.Client.IO;
+using TorbeRo.Client.Options;
+using TorbeRo.NirvanixClient.Properties;
+using TorbeRo.ShortUrl.Api;
+
+/// <summary>
+/// A stored file addressed by bucket and full key; its name is the last segment of the key.
+/// </summary>
+public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
+{
+    private string strBucket;
+    private string pathValue;
+    private ACLPrincipal owner;
+    private CloudFolder bucketOriginal;
+    private Dictionary<string, string> fileHttpHeaders;
+    private bool isInitiallyOperating;
+    private long length;
+    private bool isFolder;
+    private bool isHeadersInitialized;
+
+    private BucketAcl tree
+    {
+        get { return (BucketAcl)aMk; }
+    }
+
+    /// <summary>
+    /// Reading LoadHeaders fills fileHttpHeaders as a side effect; the returned flag is not used.
+    /// </summary>
+    private void init()
+    {
+        bool loaded = LoadHeaders;
+    }
+
+    private string destinationBucket
+    {
+        get { return strBucket; }
+    }
+
+    internal NirvanixFile()
+    {
+    }
+
+    protected StorageClient CreateService()
+    {
+        return ClientFactory.CreateClient(I());
+    }
+
+    internal NirvanixFile(Settings settings, CommandRequest parent, string bucket, string pathValue, long size, DateTime lastModified)
+        : this(settings, parent, bucket, pathValue, size, lastModified, null)
+    {
+    }
+
+    internal NirvanixFile(Settings settings, CommandRequest parent, string bucket, string pathValue, long size, DateTime lastModified, ACLPrincipal acl)
+        : base(settings, parent, size, lastModified)
+    {
+        // Splitting on '/' means a key ending in '/' yields an empty name.
+        string[] keyParts = pathValue.Split('/');
+        A(TorbeRo.Client.IO.ObjectType.File);
+        aMj = keyParts[(keyParts.Length - 1)];
+        strBucket = bucket;
+        this.pathValue = pathValue;
+        owner = acl;
+    }
+
+    public bool IsShared
+    {
+        get { return isInitiallyOperating; }
+        set { isInitiallyOperating = value; }
+    }
+
+    public long Length
+    {
+        get { return length; }
+        set { length = value; }
+    }
+
+    public bool IsPendingSave
+    {
+        get { return isFolder; }
+        set { isFolder = value; }
+    }
+
+    public bool UseFullPath
+    {
+        get { return isHeadersInitialized; }
+        set { isHeadersInitialized = value; }
+    }
+
+    /// <summary>
+    /// UseFullPath switches Path between the full key and the inherited path.
+    /// </summary>
+    public override string Path
+    {
+        get
+        {
+            if (UseFullPath)
+            {
+                return pathValue;
+            }
+
+            return e();
+        }
+    }
+
+    public override string DisplayName
+    {
+        get { return string.Format(ResourceText.ResourceStrings.Do(), destinationBucket, pathValue); }
+    }
+
+    public override void ClearHeaders()
+    {
+        fileHttpHeaders = null;
+    }
+
+    public override void DeleteFolder(ProgressSink callback)
+    {
+        StorageClient client = CreateService();
+        client.a(strBucket, pathValue);
+    }
+
+    /// <summary>
+    /// Each read calls the service and replaces the cached headers, even when the call throws, so
+    /// after a failure the cache is empty rather than null.
+    /// </summary>
+    public override bool LoadHeaders
+    {
+        get
+        {
+            RequestOptions response = null;
+            bool result = false;
+            try
+            {
+                StorageClient client = CreateService();
+                result = client.A(strBucket, pathValue, out response);
+            }
+            catch (Exception)
+            {
+            }
+
+            if (response == null)
+            {
+                fileHttpHeaders = new Dictionary<string, string>();
+                return result;
+            }
+
+            fileHttpHeaders = new Dictionary<string, string>(response);
+            return result;
+        }
+    }
+
+    public override Stream OpenRead(CancelToken callback)
+    {
+        StorageClient client = CreateService();
+        Stream stream = client.A(strBucket, pathValue, false, HG.A().a().AdvancedOptions.DecryptionPassword, callback);
+
+        // The stream is wrapped with ComputeSize, which for chunked files is the manifest size
+        // rather than the stored length.
+        return new fS(stream, ComputeSize);
+    }
+
+    private void CopyHeaders(RequestOptions destHeaders, HeaderCollection sourceHeaders)
+    {
+        // Headers marked System are left out of the request.
+        foreach (KeyValuePair<string, HttpFileHeader> header in sourceHeaders)
+        {
+            if (!header.Value.System)
+            {
+                destHeaders.Add(header.Value.Name, header.Value.Value);
+            }
+        }
+    }
+
+    public override void Upload(Stream source, long length, DateTime lastModified, ProgressSink callback)
+    {
+        StorageClient client = CreateService();
+        // Progress is reported against source.Length, so the source must be a seekable stream with
+        // a known length.
+        Action<long> progressNow = progress => {
+            if (callback != null)
+            {
+                ((CancelToken)callback).A(new Fr(progress, source.Length));
+            }
+        };
+        RequestOptions initialHeaders = null;
+        // When the checksum option is on, the checksum of the whole stream is sent as a header;
+        // wrapped fS streams are skipped.
+        if (HG.A().a().GeneralOptions.C() && !(source is fS))
+        {
+            initialHeaders = new RequestOptions(false);
+            initialHeaders.Add(Do.UM, Convert.ToBase64String(XmlReaderHelper.a(source)));
+            // A header already supplied by the command takes priority over the one made from the
+            // path.
+            if (callback == null || ((CommandBase)callback).H() == null)
+            {
+                initialHeaders.Add(Do.UN, EB.A(pathValue));
+            }
+            else if (!((CommandBase)callback).H().ContainsKey(Do.UN))
+            {
+                initialHeaders.Add(Do.UN, EB.A(pathValue));
+            }
+
+            // Computing the checksum read the stream to the end, so it is rewound before the
+            // upload reads it again.
+            source.Position = 0L;
+        }
+
+        // Command headers are added after the checksum headers, so both go with the upload.
+        if (callback != null && ((CommandBase)callback).H() != null)
+        {
+            if (initialHeaders == null)
+            {
+                initialHeaders = new RequestOptions(false);
+            }
+
+            CopyHeaders(initialHeaders, ((CommandBase)callback).H());
+        }
+
+        client.A(destinationBucket, pathValue, initialHeaders, progressNow, source, length, (CancelToken)callback);
+    }
+
+    public override CommandSession CopyTo(CommandRequest destination, string newDestinationFolder, ProgressSink callback)
+    {
+        if (destination is CloudFolder)
+        {
+            string targetName = newDestinationFolder ?? Path;
+            ItemReference target = destination.GetFileReference(targetName);
+            // A server-side copy is used only when both ends share the same credential; otherwise
+            // the base copy streams the data.
+            if (((NirvanixSettings)I()).CompareNirvanixCredential((NirvanixSettings)((CommandSession)destination).I()))
+            {
+                CommandBase command = (CommandBase)callback;
+                // If the target already exists the user is asked once, and Skip or Cancel stops
+                // the copy with a null result.
+                if (command.q() != null && target.LoadHeaders)
+                {
+                    if (!callback.a())
+                    {
+                        CommandSession.A((GU)callback, command.q());
+                    }
+
+                    if (UserResponse.Skip == command.q().A() || UserResponse.Cancel == command.q().A())
+                    {
+                        return null;
+                    }
+                }
+
+                RequestOptions destHeaders = null;
+                if (command.H() != null)
+                {
+                    destHeaders = new RequestOptions(false);
+                    CopyHeaders(destHeaders, command.H());
+                }
+
+                StorageClient client = CreateService();
+                client.A(strBucket, pathValue, ((CloudFolder)destination).GetBucketName(), target.DisplayName, null, destHeaders);
+                // Only commands of type ga get a progress update, with the full size at once.
+                ga progressCommand = callback as ga;
+                if (progressCommand != null)
+                {
+                    progressCommand.B(a());
+                }
+            }
+            else
+            {
+                return base.CopyTo(destination, newDestinationFolder, callback);
+            }
+
+            return target;
+        }
+
+        return base.CopyTo(destination, newDestinationFolder, callback);
+    }
+
+    public override void Rename(string newName, ProgressSink callback)
+    {
+        CommandRequest parent = (CommandRequest)K();
+        if (parent == null)
+        {
+            parent = new CloudFolder(I(), destinationBucket, PathHelper.A(DisplayName));
+        }
+
+        // The move runs first; the local key and name change only if it did not throw.
+        MoveInto(parent, newName, callback);
+        pathValue = PathHelper.A(pathValue) + ResourceText.ResourceStrings.A() + newName;
+        aMj = newName;
+    }
+
+    protected override void Initialize()
+    {
+        GetChildren();
+        // The ACL is built against the bucket and key after the owning folder has been resolved.
+        aMk = new BucketAcl(I(), strBucket, pathValue, false);
+    }
+
+    public override Dictionary<string, string> Metadata
+    {
+        get
+        {
+            // Metadata is fetched once and cached in aMM; a null from base.c() returns null but
+            // leaves the fetched values cached.
+            if (aMM == null)
+            {
+                StorageClient client = CreateService();
+                aMM = new Dictionary<string, string>(client.b(strBucket, pathValue));
+                if (base.c() == null)
+                {
+                    return null;
+                }
+
+                // A file with no known owner gets empty owner name and id entries.
+                aMM.Add(ResourceText.ResourceStrings.Dr(), owner == null ? string.Empty : owner.Name);
+                aMM.Add(ResourceText.ResourceStrings.DS(), owner == null ? string.Empty : owner.ID);
+                aMM.Add(ResourceText.ResourceStrings.DR(), strBucket);
+                aMM.Add(ResourceText.ResourceStrings.DZ(), Resources.strEmpty);
+            }
+
+            return aMM;
+        }
+    }
+
+    public override bool CanEnumerate()
+    {
+        return false;
+    }
+
+    public override string ToString()
+    {
+        return DisplayName;
+    }
+
+    public string GetUrl(UrlType urlType, string bucketBaseUrl, DateTime? expiresTime)
+    {
+        return GetUrl(urlType, bucketBaseUrl, expiresTime, false, false);
+    }
+
+    public string GetUrl(UrlType urlType, string bucketBaseUrl, DateTime? expiresTime, bool isGenerateDownloadLink, bool isGenerateShortUrl)
+    {
+        // With neither flag set, buckets get an unexpiring link and other items honour
+        // expiresTime.
+        if (!isGenerateDownloadLink && !isGenerateShortUrl)
+        {
+            if (ObjectType.Bucket == base.E())
+            {
+                return GetBasicUrl(urlType, bucketBaseUrl);
+            }
+
+            return ClientFactory.BuildUrl(I(), destinationBucket, pathValue, bucketBaseUrl, urlType, expiresTime);
+        }
+
+        // When both flags are set, the download link wins and no short link is made.
+        if (isGenerateDownloadLink)
+        {
+            return string.Concat(GetBasicUrl(urlType, bucketBaseUrl), ResourceText.ResourceStrings.DT());
+        }
+
+        if (isGenerateShortUrl)
+        {
+            ShortUrlHelper shortUrlHelper = new TorbeRo.ShortUrl.Api.ShortUrlHelper((WebProxy)WebRequest.DefaultWebProxy);
+            // The full link is built first, then shortened with the public shortening service.
+            string fullPath = GetUrl(urlType, bucketBaseUrl, expiresTime);
+            fullPath = shortUrlHelper.GetShortUrl(fullPath, ShortUrlHelper.ShortenUrlSite.ThreeWordz);
+            // The shortener may give back a plain-scheme link; for secure links text is inserted
+            // after the first four characters to restore the secure form.
+            if (UrlType.Secure == urlType && fullPath.StartsWith(ResourceText.ResourceStrings.Dt()))
+            {
+                return fullPath.Insert(4, ResourceText.ResourceStrings.DU());
+            }
+
+            return fullPath;
+        }
+
+        return string.Empty;
+    }
+
+    public string GetBasicUrl(UrlType urlType, string bucketBaseUrl)
+    {
+        return ClientFactory.BuildUrl(I(), destinationBucket, pathValue, bucketBaseUrl, urlType, null);
+    }
+
+    /// <summary>
+    /// Walks up the parents to the nearest container or shared bucket, falling back to a cached
+    /// share root made from the bucket name.
+    /// </summary>
+    public CloudFolder GetChildren()
+    {
+        CommandSession folder = this;
+        for (; null != folder; folder = folder.K())
+        {
+            if (ObjectType.Container == folder.E() || ObjectType.SharedBucket == folder.E())
+            {
+                break;
+            }
+        }
+
+        if (null == folder)
+        {
+            if (null == bucketOriginal)
+            {
+                bucketOriginal = new ShareRootFolder(I(), strBucket);
+            }
+
+            folder = bucketOriginal;
+        }
+
+        // A folder whose path is in the shared-with-me list is marked as a shared bucket on each
+        // call.
+        if (((NirvanixSettings)I()).SharedToMe.Contains(folder.Path))
+        {
+            folder.a(TorbeRo.Client.IO.ObjectType.SharedBucket);
+        }
+
+        return folder as CloudFolder;
+    }
+
+    private static HeaderCollection ToHeaderCollection(Dictionary<string, string> dictionary)
+    {
+        HeaderCollection result = new HeaderCollection();
+        foreach (KeyValuePair<string, string> item in dictionary)
+        {
+            EE httpHeaders = HG.A().a().HttpHeaders;
+            // Whether each header counts as system is decided by the global header list.
+            HttpFileHeader header = new HttpFileHeader(item.Key, item.Value, httpHeaders.a(item.Key));
+
+            result.Add(header.Name, header);
+        }
+
+        return result;
+    }
+
+    public HeaderCollection Headers
+    {
+        get
+        {
+            // Headers are loaded lazily and a new collection is built on every read.
+            if (fileHttpHeaders == null)
+            {
+                init();
+            }
+
+            return ToHeaderCollection(fileHttpHeaders);
+        }
+    }
+
+    public void SaveHeaders(HeaderCollection headers, ProgressSink callback)
+    {
+        StorageClient client = CreateService();
+        RequestOptions destHeaders = new RequestOptions(false);
+        foreach (KeyValuePair<string, HttpFileHeader> header in headers)
+        {
+            if (!header.Value.System)
+            {
+                destHeaders.Add(header.Key, header.Value.Value);
+            }
+        }
+
+        client.A(strBucket, pathValue, destHeaders);
+    }
+
+    public override string Label
+    {
+        get { return DisplayName; }
+    }
+
+    public void HandleDateModifyHeader(ref RequestOptions newFileHeaders, DateTime modifyDateTime)
+    {
+    }
+
+    public string CustomModifyDateHeaderName
+    {
+        get { return null; }
+    }
+
+    public override long ComputeSize
+    {
+        get
+        {
+            // A chunked file reports the size in its chunk manifest; otherwise the stored size is
+            // used.
+            StorageClient ncrClient = ClientFactory.CreateClient(I());
+            ChunkSettings chSettings = new ChunkSettings(HG.A().a().AdvancedOptions.UseChunks, HG.A().a().AdvancedOptions.ChunkSizeKB, HG.A().a().AdvancedOptions.ChunkTransparency);
+            GM mgr = new GM(ncrClient, chSettings);
+            if (!mgr.a(destinationBucket, pathValue))
+            {
+                return a();
+            }
+
+            ChunkManifest manifest = mgr.GetChunkMap(destinationBucket, GM.e(pathValue), null);
+            return manifest.Size;
+        }
+    }
+
+    public override IPathProvider CreateChildList()
+    {
+        return new NirvanixFolderProvider(I());
+    }
+}

@@ -1,0 +1,33 @@
+using TorbeRo.Client.Command;
+using TorbeRo.Client.Options;
+
+/// <summary>
+/// Command that drops the current path from the settings' list of folders shared with the user; it
+/// changes only local settings state.
+/// </summary>
+public class UnshareCommand: CommandBase
+{
+    public UnshareCommand(CommandSession session, CommandRequest request)
+        : base(session, request)
+    {
+    }
+    public UnshareCommand(object pState)
+      : base(pState)
+    {
+    }
+    #region Overrides of CommandBase
+    protected override void Execute()
+    {
+        // Runs only when the options are NirvanixSettings; any other options type leaves this
+        // command doing nothing.
+        if (m_ClientOptions.Options as NirvanixSettings != null)
+            (m_ClientOptions.Options as NirvanixSettings).SharedToMe.Remove(m_ClientOptions.Path );
+    }
+    #endregion
+    #region Overrides of CommandBase
+    public override CommandType Kind
+    {
+        get { return CommandType.Unshare; }
+    }
+    #endregion
+}

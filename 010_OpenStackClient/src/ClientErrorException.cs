@@ -1,0 +1,9 @@
+/// <summary>
+/// Raised for client errors, with a message only.
+/// </summary>
+public class ClientErrorException : ClientErrorBase
+{
+    public ClientErrorException(string message) : base(message)
+    {
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using App.Strings;
+
+public class AclPolicyCommand : AclCommandBase
+{
+	public AclPolicyCommand(StorageItem item, IParentItem parent, CommandParams parameters)
+		: base(item, parent, parameters)
+	{
+	}
+
+	protected override void Execute()
+	{
+		// A key with a version suffix sets that version on the object before copying.
+		VersionedKey versionedKey = new VersionedKey(GetTargetItem().GetKey());
+		if (versionedKey.HasVersion())
+		{
+			((ArchiveObject)GetTargetItem()).SetVersion(versionedKey.GetVersion());
+		}
+		DataSettings aclTask = null;
+		if (GetParentItem() is CloudFolder)
+		{
+			StorageItem target = GetParentItem();
+			if (GetTargetItem() is ArchiveObject)
+			{
+				// A renamed target uses the new name; otherwise the source's short name is kept.
+				string name = ((TransferResult)GetParams()).GetTargetName() ?? GetTargetItem().GetShortName();
+				S3FileItem file = new S3FileItem(((CloudFolder)GetParentItem()).GetSession(), null, ((CloudFolder)target).GetBucketName(), string.Format(StringTable.GetString431(), target.GetKey(), name), 0L, DateTime.MinValue);
+				target = file;
+			}
+			// The ACL is applied only where the target settings support ACLs.
+			if (target.GetSettings().IsAclSupported)
+			{
+				aclTask = new PermissionTask(target, null);
+				aclTask.SetArgument(GetArgument());
+			}
+		}
+		base.Execute();
+		if (aclTask != null)
+		{
+			aclTask.Run();
+		}
+	}
+}

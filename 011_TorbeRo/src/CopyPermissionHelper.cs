@@ -1,0 +1,313 @@
+using System;
+using App.Strings;
+using TorbeRo.Base.HttpUtil;
+using TorbeRo.Base.Options;
+using TorbeRo.Client.Command.Parameters;
+using TorbeRo.Client.Security;
+
+internal static class CopyPermissionHelper
+{
+	public static DataSettings BuildPermissionTask(CommandBase source)
+	{
+		return BuildPermissionTask(source, false);
+	}
+
+	/// <summary>
+	/// Set permissions according to Copy/Move options
+	/// </summary>
+	/// <param name="source">Source command</param>
+	/// <param name="calcForJob">For Backup calculation cost</param>
+	/// <returns>Set permissions command</returns>
+	public static DataSettings BuildPermissionTask(CommandBase source, bool calcForJob)
+	{
+		DataSettings command = null;
+		//Get Copy/Move options with destination format options.
+		var format = (source.GetFormat() as TransferResult) ?? PermissionCopyWorker.GetInstance().CreateDefaultResult();
+
+		if (source.GetDestination() is CloudFolder && ((StorageItem)source.GetDestination()).GetSettings().IsAclSupported)
+		{
+			bool setGlobalAcl, setObjectAclFromGlobalAcl;
+			var setObjectAcl = AppConfig.GetInstance().GetOptions().CopyMoveOptions.GetPermissionsInheritance();
+			bool setInheritanceLogically;
+
+			// Job cost calculation always copies the source ACL and ignores the destination ACL
+			// and inheritance.
+			if (calcForJob)
+			{
+				setGlobalAcl = true;
+				setObjectAclFromGlobalAcl = false;
+				setInheritanceLogically = false; // PermissionsInheritance.None
+			}
+			else
+			{
+				setGlobalAcl = AppConfig.GetInstance().GetOptions().CopyMoveOptions.CopySourceAcl();
+				setObjectAclFromGlobalAcl = AppConfig.GetInstance().GetOptions().CopyMoveOptions.KeepDestinationAcl();
+				setInheritanceLogically = setObjectAcl != PermissionsInheritance.None;
+
+			}
+
+			// Only reached in job mode: Roots inheritance is still honoured there when the
+			// destination bucket is a root.
+			if (!setInheritanceLogically && setObjectAcl == PermissionsInheritance.Roots)
+			{
+				var bucket = ((IStorageItem)source.GetDestination()).GetPermission() as BucketItem;
+				setInheritanceLogically = bucket != null && bucket.IsRoot();
+			}
+
+
+			StorageItem destination = source.GetDestination();
+
+			string destKey;
+			if (source.GetSource() is ArchiveObject)
+			{
+				//Calculate destination object key from destination bucket and file name;
+				destKey = string.IsNullOrEmpty(format.GetFileName()) ? source.GetSource().GetName() : format.GetFileName();
+				destination = source.GetDestination().GetChild(destKey);
+			}
+
+			if (setObjectAclFromGlobalAcl)
+			{
+				//Keep the ACL of an existing destination object
+				format.SetExistState(destination.CheckExists() ? ExistState.File : ExistState.NotExists);
+
+				if (format.GetExistState() == ExistState.File)
+				{
+					var destFileRoles = destination.GetAcl() as ObjectAcl;
+					if (destFileRoles != null)
+					{
+						try
+						{
+							var destFileAborle = destFileRoles.GetPrincipalPermission(null);
+							if (destFileAborle != AclPermission.None)
+							{
+								// A canned permission replaces a separate ACL request by setting a
+								// header on the source command.
+								SetHttpHeader(source, S3Constants.SignatureHeaders.SigningHeader03, CannedAclMapper.GetCannedAclText(destFileAborle), false);
+								//Cancel command execution
+								return null;
+							}
+						}
+						catch (Exception ex)
+						{
+							LogFacade.Warn2(string.Format(StringTable.CannotGetAcl(), destination), ex);
+						}
+					}
+
+					// Reached when the canned lookup threw or gave None; the full ACL is cloned
+					// and set instead.
+					command = new PermissionTask(destination, null);
+					command.SetData(FakeCloudClientACL.Clone((CloudClientACL)destFileRoles));
+
+					//No more ACL operations should be made
+					setInheritanceLogically = false;
+				}
+			}
+			else if (setGlobalAcl && source.GetSource() is S3FileItem)
+			{
+				//Copy the ACL of the source object
+				var destFileRoles = source.GetSource().GetAcl() as ObjectAcl;
+				if (destFileRoles != null)
+				{
+					try
+					{
+						var destFileAborle = destFileRoles.GetPrincipalPermission(null);
+						if (destFileAborle != AclPermission.None)
+						{
+							SetHttpHeader(source, S3Constants.SignatureHeaders.SigningHeader03, CannedAclMapper.GetCannedAclText(destFileAborle), false);
+							//Cancel command execution
+							return null;
+						}
+					}
+					catch (Exception ex)
+					{
+						LogFacade.Warn2(string.Format(StringTable.CannotGetAcl(), destination), ex);
+					}
+				}
+
+				command = new PermissionTask(destination, null);
+				command.SetData(FakeCloudClientACL.Clone(source.GetSource().GetAcl()));
+
+				//No more ACL operations should be made
+				setInheritanceLogically = false;
+			}
+
+			if (setInheritanceLogically)
+			{
+				//Get source aborle or parent aborle
+				IParentItem sourceAborleHolder = format.GetSourceFolder();
+				if (source.GetSource() is ArchiveObject && ((StorageItem)source.GetDestination()).CheckExists())
+				{
+					sourceAborleHolder = source.GetDestination();
+				}
+
+				if (sourceAborleHolder == null)
+				{
+					LogFacade.Warn3(StringTable.CannotFindEntityForAcl());
+				}
+				else if (sourceAborleHolder is IStorageItem)
+				{
+					var folderAborles = sourceAborleHolder.GetFolderAcl() as ObjectAcl;
+
+					if (folderAborles != null)
+					{
+						try
+						{
+							var destFolderAborle = folderAborles.GetPrincipalPermission(null);
+							if (destFolderAborle != AclPermission.None)
+							{
+								SetHttpHeader(source, S3Constants.SignatureHeaders.SigningHeader03, CannedAclMapper.GetCannedAclText(destFolderAborle), false);
+								//Cancel command execution
+								return null;
+							}
+						}
+						catch (Exception ex)
+						{
+							LogFacade.Warn2(string.Format(StringTable.CannotGetAcl(), sourceAborleHolder), ex);
+						}
+					}
+
+					var acl = FakeCloudClientACL.Clone(sourceAborleHolder.GetFolderAcl());
+					// A default ACL is not copied, so no command is produced.
+					if (!acl.IsDefault)
+					{
+						command = new PermissionTask(destination, null);
+						command.SetData(acl);
+					}
+				}
+			}
+		}
+		return command;
+	}
+
+	/// <summary>
+	/// Adds the header or overwrites one with the same name, creating the collection when it is
+	/// missing.
+	/// </summary>
+	public static void SetHttpHeader(DataSettings item, string name, string value, bool isCustom)
+	{
+		if (item.GetHeaders() == null)
+		{
+			item.SetHeaders(new HeaderCollection());
+			item.GetHeaders().Add(name, new HttpFileHeader(name, value, isCustom));
+		}
+		else if (item.GetHeaders().ContainsKey(name))
+		{
+			item.GetHeaders()[name] = new HttpFileHeader(name, value, isCustom);
+		}
+		else
+		{
+			item.GetHeaders().Add(name, new HttpFileHeader(name, value, isCustom));
+		}
+	}
+
+	/// <summary>
+	/// Put copy options in upload/download/upload version commands
+	/// </summary>
+	/// <param name="command">Command for get command options</param>
+	public static void ApplyKeepHeaders(CommandBase command)
+	{
+		KeepHeadersType keepHeadersType;
+		// Missing headers or the Keep type resolve from options: KeepIfNotExist when headers are
+		// kept, otherwise New.
+		if (command.GetHeaders() == null || command.GetHeaders().GetKeepType() == KeepHeadersType.Keep)
+		{
+			keepHeadersType = AppConfig.GetInstance().GetOptions().CopyMoveOptions.KeepHttpHeaders() ? KeepHeadersType.KeepIfNotExist : KeepHeadersType.New;
+		}
+		else
+		{
+			keepHeadersType = command.GetHeaders().GetKeepType();
+		}
+
+		//Get headers from existing object.
+		if (keepHeadersType != KeepHeadersType.New)
+		{
+			if (command.GetDestination() is CloudFolder && command.GetSource() is ArchiveObject)
+			{
+				var format = (command.GetFormat() as TransferResult) ?? ((StorageItem)command.GetDestination()).GetWorker().CreateDefaultResult();
+
+				var destFileName = string.IsNullOrEmpty(format.GetFileName()) ? command.GetSource().GetName() : format.GetFileName();
+
+				var destFile = (S3FileItem)command.GetDestination().GetChild(destFileName);
+
+				// The existence check is made only once and cached in the format object.
+				if (format.GetExistState() == ExistState.Unknown)
+				{
+					format.SetExistState(((StorageItem)destFile).CheckExists() ? ExistState.File : ExistState.NotExists);
+				}
+
+				if (format.GetExistState() == ExistState.File)
+				{
+					command.SetTransferLink(new TransferLink(destFile));
+
+					if (keepHeadersType == KeepHeadersType.KeepAndUpdate || keepHeadersType == KeepHeadersType.KeepIfNotExist)
+					{
+						if (command.GetHeaders() == null)
+						{
+							command.SetHeaders(new HeaderCollection(destFile.Headers, keepHeadersType));
+						}
+						else
+						{
+							foreach (var srcHeader in destFile.Headers.Values)
+							{
+								if (command.GetHeaders().ContainsKey(srcHeader.Name))
+								{
+									// KeepAndUpdate lets existing destination headers overwrite
+									// the command's values; KeepIfNotExist only adds missing ones.
+									if (keepHeadersType == KeepHeadersType.KeepAndUpdate)
+									{
+										command.GetHeaders()[srcHeader.Name] = srcHeader;
+									}
+								}
+								else
+								{
+									command.GetHeaders().Add(srcHeader.Name, srcHeader);
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+	}
+
+	public static ObjectInfoBase GetTransferInfo(DataSettings item)
+	{
+		//Get format options from main command(not possible to use properties, child only for one target)
+		var cmdBottom = item as CommandBase;
+		if (cmdBottom == null)
+		{
+			return null;
+		}
+
+		//Object properties or command format
+		var format = cmdBottom.GetFormat() ?? (cmdBottom.GetProperties() as CommandParams);
+		if (format == null)
+		{
+			return null;
+		}
+
+		var formatNewObject = format.GetObjectInfo() as ObjectInfoBase;
+		return formatNewObject;
+	}
+
+	public static SseCustomerKey GetSourceAcl(DataSettings item)
+	{
+		ObjectInfoBase formatNewObject = GetTransferInfo(item);
+		if (formatNewObject != null)
+		{
+			return formatNewObject.source;
+		}
+		return null;
+	}
+
+
+	public static SseCustomerKey GetTargetAcl(DataSettings item)
+	{
+		ObjectInfoBase formatNewObject = GetTransferInfo(item);
+		if (formatNewObject != null)
+		{
+			return formatNewObject.destination;
+		}
+		return null;
+	}
+}

@@ -1,0 +1,15 @@
+public class ItemCommand : UploadCommand
+{
+	public ItemCommand(StorageItem item, IParentItem parent, ChunkUploadPart part)
+		: base(item, parent, part)
+	{
+	}
+
+	/// <summary>
+	/// The part was passed as the argument to the base constructor.
+	/// </summary>
+	public ChunkUploadPart GetItem()
+	{
+		return (ChunkUploadPart)GetArgument();
+	}
+}

@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using App.Strings;
+using TorbeRo.Base.HttpUtil;
+using TorbeRo.S3Client.S3;
+
+/// <summary>
+/// Represents a request to the S3 server
+/// </summary>
+internal class S3Request : IParameterized
+{
+    private string path;
+
+    private string key;
+
+    private Binding endpoint;
+
+    private List<string> pathSegments;
+
+    private string bucketName;
+
+    private AuthorizationParts credentials;
+
+    public S3Request(string bucketName, Binding endpoint, CancelToken cancelToken, string key)
+        : this(bucketName, endpoint, cancelToken)
+    {
+        // A null or empty key leaves the address as the bucket name (path style) or unset.
+        if (!string.IsNullOrEmpty(key))
+        {
+            // Adds a separator only after an existing bucket prefix, so a virtual-hosted request
+            // does not start with a slash.
+            if (!string.IsNullOrEmpty(Address))
+            {
+                Address = Address + '/';
+            }
+            // The key is percent-encoded without the slash flag, which is assumed to leave slashes
+            // in the key unencoded.
+            Address = Address + SigV4Signer.UriEncode(key, false);
+        }
+    }
+
+    private S3Request(string bucketName, Binding endpoint, CancelToken cancelToken)
+    {
+        Method = HttpMethod.ServiceNamespace;
+        BucketName = bucketName;
+        Endpoint = endpoint;
+        RequestStyle = RequestStyle.VirtualHost;
+        // Path style is forced when there is no endpoint, the name is not DNS-valid, or it has the
+        // excluded ending; the bucket then becomes the address prefix.
+        if (endpoint == null
+            || !S3ClientBase.IsValidBucketName(bucketName, BucketNaming.ValidDNS)
+            || bucketName.EndsWith(StringTable.GetString38()))
+        {
+            RequestStyle = RequestStyle.Path;
+            Address = bucketName;
+        }
+        UseChunkedEncoding = false;
+        CancelToken = cancelToken;
+        Headers = new RequestHeaders(false);
+        // Requests start with the empty-payload hash; a request with a body must replace it before
+        // signing.
+        Headers[StringTable.GetPayloadHashHeader()] = SigV4Signer.EmptyPayloadHash;
+    }
+
+    public string Path
+    {
+        get { return path; }
+        set { path = value; }
+    }
+
+    public string Key
+    {
+        get { return key; }
+        set { key = value; }
+    }
+
+    /// <summary>
+    /// Gets the host name the request is sent to.
+    /// </summary>
+    public sealed override string Hostname
+    {
+        get
+        {
+            // An explicit host override wins over every addressing rule.
+            if (hostOverride != null)
+            {
+                return hostOverride;
+            }
+            // With an endpoint set, the bucket is prefixed even in path style.
+            if (Endpoint != null)
+            {
+                return BucketName + '.' + Key;
+            }
+            if (string.IsNullOrEmpty(BucketName) || RequestStyle == RequestStyle.Path)
+            {
+                return Key;
+            }
+            return BucketName + '.' + Key;
+        }
+    }
+
+    public Binding Endpoint
+    {
+        get { return endpoint; }
+        private set { endpoint = value; }
+    }
+
+    public string ResourcePath
+    {
+        get
+        {
+            // A path-style or bucketless request keeps its configured path; otherwise the endpoint
+            // tag is used.
+            if (string.IsNullOrEmpty(BucketName) || RequestStyle == RequestStyle.Path)
+            {
+                return Path;
+            }
+            return Endpoint.Tag;
+        }
+    }
+
+    public List<string> PathSegments
+    {
+        get { return pathSegments; }
+        set { pathSegments = value; }
+    }
+
+    public string BucketName
+    {
+        get { return bucketName; }
+        private set { bucketName = value; }
+    }
+
+    public AuthorizationParts Credentials
+    {
+        get { return credentials; }
+        set { credentials = value; }
+    }
+}
+
+internal class ChinaS3Request : S3Request
+{
+    public ChinaS3Request(string bucketName, Binding endpoint, CancelToken cancelToken, string key)
+        : base(bucketName, endpoint, cancelToken, key)
+    {
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Carries the job id into a queued inventory command.
+/// </summary>
+public class JobRequest : CommandParams
+{
+    private string jobId;
+    public string JobId
+    {
+        get { return jobId; }
+        set { jobId = value; }
+    }
+}

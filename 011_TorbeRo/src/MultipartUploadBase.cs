@@ -1,0 +1,235 @@
+using System;
+using System.Collections.Generic;
+using App.Strings;
+using TorbeRo.Base.Exceptions;
+using TorbeRo.Client.Chunks;
+using TorbeRo.S3Client.Data;
+
+/// <summary>
+/// Starts a multipart upload or resumes one, sends each chunk as a part, then completes the upload
+/// with the parts in part-number order.
+/// </summary>
+public abstract class MultipartUploadBase : IChunkUpload
+{
+    protected StorageClient UploadClient;
+    protected RequestHeaders UploadOptions;
+    protected SseCustomerKey StorageLocation;
+    protected DataSettings CommandSource;
+    protected Dictionary<uint, UploadPartDetailed> UploadedParts;
+
+    protected abstract bool ShouldReusePart(ChunkDescriptor chunk, UploadPartDetailed existingPart);
+    protected abstract string CopyPart(ChunkDescriptor chunk, CancellationState cancellation);
+    protected abstract void ProcessSingleObject(ChunkDescriptor chunk, CancellationState cancellation);
+
+    public string UploadId { get; protected set; }
+
+    public string Bucket { get; private set; }
+
+    public string Key { get; private set; }
+
+    public bool IsComplete { protected get; set; }
+
+    public long ContentLength { get; private set; }
+
+    public event EventHandler<ProgressEventArgs3> ProgressChanged;
+
+    /// <summary>
+    /// Keyed by part number so that Values come out in ascending order for completion. Add throws
+    /// if the same chunk number is added twice.
+    /// </summary>
+    protected SortedList<long, UploadPart> pendingParts = new SortedList<long, UploadPart>();
+    /// <summary>
+    /// UploadChunk and FinalizeUpload both lock on this object around pendingParts.
+    /// </summary>
+    protected object syncLock = new object();
+
+    protected MultipartUploadBase(string bucket, string key, SseCustomerKey storageLocation, long contentLength, StorageClient uploadClient, RequestHeaders uploadOptions, string uploadId, DataSettings commandSource)
+    {
+        Bucket = bucket;
+        Key = key;
+        StorageLocation = storageLocation;
+        ContentLength = contentLength;
+        UploadClient = uploadClient;
+        UploadOptions = uploadOptions;
+        CommandSource = commandSource;
+        UploadId = uploadId;
+    }
+
+    protected ChunkStream GetRequiredSource(UploadRequest request)
+    {
+        if (request == null)
+        {
+            throw new ArgumentNullException(StringTable.GetString190());
+        }
+        var stream = request.Stream;
+        if (stream == null)
+        {
+            throw new ArgumentNullException(StringTable.GetString191());
+        }
+        return stream;
+    }
+
+    protected virtual void OnInitialized(UploadRequest request)
+    {
+    }
+
+    /// <summary>
+    /// With no UploadId a new upload is started. With one, the parts already on the server are
+    /// listed so that matching chunks can be reused.
+    /// </summary>
+    public void Init(UploadRequest request)
+    {
+        PrepareRequest(request, ref UploadOptions);
+        var cancellation = request.Cancellation;
+        EventRaiser tracker = null;
+        if (cancellation != null)
+        {
+            tracker = new EventRaiser();
+            cancellation.Finishing += (s, e) => tracker.Finish();
+        }
+        if (string.IsNullOrEmpty(UploadId))
+        {
+            var uploadData = UploadClient.InitiateMultipartUpload(Bucket, Key, StorageLocation, UploadOptions, tracker);
+            UploadId = uploadData.UploadId;
+            OnInitialized(request);
+            RaiseProgressChanged(new ProgressEventArgs3(UploadId));
+            return;
+        }
+        LogFacade.InfoFormat5(StringTable.GetString192(), UploadId);
+        List<UploadPartDetailed> resumedParts;
+        try
+        {
+            resumedParts = UploadClient.ListAllParts(Bucket, Key, UploadId, tracker);
+        }
+        catch (Status404Exception)
+        {
+            LogFacade.WarnFormat5(StringTable.GetString193(), UploadId);
+            UploadId = null;
+            Init(request);
+            return;
+        }
+        // Dictionary.Add throws if the listing returns the same part number twice.
+        UploadedParts = new Dictionary<uint, UploadPartDetailed>();
+        foreach (var resumedPart in resumedParts)
+        {
+            UploadedParts.Add(resumedPart.PartNumber, resumedPart);
+        }
+    }
+
+    public void UploadChunk(UploadRequest request, ChunkDescriptor chunk, CancellationState cancellation)
+    {
+        UploadPart uploadPart = null;
+
+        bool alreadyUploaded = false;
+        // UploadedParts is null for a new upload, so every chunk gets copied.
+        if (UploadedParts != null && UploadedParts.ContainsKey(chunk.Number))
+        {
+            var existingPart = UploadedParts[chunk.Number];
+
+            if (this.ShouldReusePart(chunk, existingPart))
+            {
+                alreadyUploaded = true;
+                uploadPart = existingPart.ToUploadPart();
+                LogFacade.InfoFormat2(StringTable.GetString194(), new object[] { chunk.Number, Bucket, Key, UploadId });
+            }
+            else
+            {
+                LogFacade.InfoFormat2(StringTable.GetString195(), new object[] { chunk.Number, Bucket, Key, UploadId });
+            }
+        }
+
+        if (!alreadyUploaded)
+        {
+            string tag = CopyPart(chunk, cancellation);
+            uploadPart = new UploadPart(chunk.Number, tag);
+            LogFacade.InfoFormat2(StringTable.GetString196(), new object[] { chunk.Number, Bucket, Key, UploadId });
+        }
+
+        // UploadChunk can be called for different chunks at the same time, so adding to the list
+        // must happen under the lock.
+        lock (syncLock)
+            pendingParts.Add(chunk.Number, uploadPart);
+
+        // Progress is counted for reused parts too, so the total reaches the full length when
+        // resuming.
+        if (cancellation != null)
+        {
+            cancellation.AddProgress(chunk.Length);
+        }
+    }
+
+    public void FinalizeUpload(UploadRequest request)
+    {
+        if (request == null)
+        {
+            throw new ArgumentNullException(StringTable.GetString190());
+        }
+        var cancellation = request.Cancellation;
+        EventRaiser progressTracker = null;
+        if (cancellation != null)
+        {
+            progressTracker = new EventRaiser();
+            request.Cancellation.Finishing += (s, e) => progressTracker.Finish();
+        }
+        EventRaiser completionTracker = null;
+        if (cancellation != null)
+        {
+            completionTracker = new EventRaiser();
+            cancellation.Finishing += (s, e) => completionTracker.Finish();
+        }
+        // Completion runs under the lock, so no part can be added while the part list is being
+        // built and sent.
+        lock (syncLock)
+        {
+            UploadClient.CompleteMultipartUpload(Bucket, Key, UploadId,
+                                                 new List<UploadPart>(pendingParts.Values), completionTracker);
+            // When IsComplete is set, the completed object is copied onto itself with its metadata
+            // replaced.
+            if (IsComplete)
+            {
+                UploadClient.CopyObjectReplacingMetadata(Bucket, Key, null, StorageLocation, Bucket, Key, StorageLocation, UploadOptions);
+            }
+        }
+    }
+
+    public void UploadSingleObject(UploadRequest request, ChunkDescriptor chunk, CancellationState cancellation)
+    {
+        PrepareRequest(request, ref UploadOptions);
+        ProcessSingleObject(chunk, cancellation);
+    }
+
+    public UploadCommand GenerateUploadChunkCommand(UploadRequest request, ChunkDescriptor chunk)
+    {
+        if (CommandSource == null)
+        {
+            throw new ArgumentException(StringTable.GetString197());
+        }
+        var result = new UploadPartDetailed(chunk.Number, StringTable.GetString198());
+        var part = new ChunkUploadPart(chunk, this, request, Bucket, Key, UploadId, null, result);
+        var command = new ItemCommand(CommandSource.GetAccount(), CommandSource.GetSettings(), part);
+        return command;
+    }
+
+    public string GetObjectName()
+    {
+        // The object name is the bucket, a separator from the string table, then the key.
+        return Bucket + StringTable.GetString4() + Key;
+    }
+
+    public void RaiseProgressChanged(ProgressEventArgs3 args)
+    {
+        if (ProgressChanged != null)
+        {
+            ProgressChanged(this, args);
+        }
+    }
+
+    protected virtual void PrepareRequest(UploadRequest request, ref RequestHeaders headers)
+    {
+    }
+
+    protected RequestHeaders GetDefaultConfig()
+    {
+        return null;
+    }
+}

@@ -1,0 +1,18 @@
+public class PrefetchCommand : CopyCommandBase
+{
+	public PrefetchCommand(StorageItem item, IParentItem parent, CommandParams parameters)
+		: base(item, parent, parameters)
+	{
+	}
+
+	protected override void Execute()
+	{
+		// Unlike the other copy commands, keep-headers is not applied here.
+		DataSettings permissionTask = CopyPermissionHelper.BuildPermissionTask(this);
+		base.Execute();
+		if (permissionTask != null)
+		{
+			permissionTask.Run();
+		}
+	}
+}

@@ -1,0 +1,92 @@
+using System;
+using App.Strings;
+using TorbeRo.Base.HttpUtil;
+using TorbeRo.Client.Chunks;
+
+public class ObjectReader : StorageClient
+{
+    public ObjectReader(S3ClientBase client, S3Storage storage, RequestStyle requestStyle, ChunkSettings chunkSettings, bool useCompat) : base (client, storage, requestStyle, chunkSettings, useCompat)
+    {}
+
+    /// <summary>
+    /// An empty key means a bucket check, answered by searching the account's bucket list by exact
+    /// name; the returned headers are then empty.
+    /// </summary>
+    public override bool TryGetObjectMetadataCore(string bucketName, string objectKey, string rootPath, out RequestHeaders headers, SseCustomerKey encryptionKey = null)
+    {
+        LogFacade.InfoFormat4(StringTable.GetString754(), bucketName, objectKey);
+
+        if (string.IsNullOrEmpty(objectKey))
+        {
+            headers = new RequestHeaders(false);
+            AccountDetails buckets = GetAccountDetails();
+            foreach (BucketInfo bucket in buckets)
+            {
+                if (bucket.GetName() == bucketName)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        ServiceResponse response = ((S3Requester)Client).SendRequest(RequestStyle.Path, bucketName, objectKey, rootPath);
+        LogFacade.InfoFormat3(StringTable.GetString755(), bucketName, objectKey, response.GetStatus().ToFriendlyString());
+
+        // Only 200 counts as found; its headers are handed back as they are.
+        if (response.GetStatus().Equals(HttpResponse.Ok))
+        {
+            headers = response.GetHeaders();
+            return true;
+        }
+
+        // Forbidden and not found both mean no object here, so the caller gets false and empty
+        // headers rather than an exception.
+        if (response.GetStatus().Equals(HttpResponse.Forbidden) ||
+            response.GetStatus() == HttpResponse.NotFound)
+        {
+            headers = new RequestHeaders(false);
+            return false;
+        }
+
+        //something went wrong
+        Exception exception = BuildException(response);
+        LogFacade.Error2(string.Format(StringTable.GetString756(), bucketName, objectKey), exception);
+        throw exception;
+    }
+
+    /// <summary>
+    /// Conflict and Forbidden are treated as success by the base class.
+    /// </summary>
+    protected override bool IsSuccessStatus(HttpResponse code)
+    {
+        return code == HttpResponse.Conflict || code == HttpResponse.Forbidden;
+    }
+
+    /// <summary>
+    /// Unlike TryGetObjectMetadataCore, an empty key returns empty headers without any request, and
+    /// every non-200 status throws.
+    /// </summary>
+    public override RequestHeaders GetObjectMetadataCore(string bucketName, string objectKey, string rootPath, SseCustomerKey encryptionKey = null)
+    {
+        LogFacade.InfoFormat4(StringTable.GetString757(), bucketName, objectKey);
+        if (string.IsNullOrEmpty(objectKey))
+        {
+            return new RequestHeaders(false);
+        }
+
+        ServiceResponse response = ((S3Requester)Client).SendRequest(RequestStyle.Path, bucketName, objectKey, rootPath);
+        LogFacade.InfoFormat3(StringTable.GetString758(), bucketName, objectKey, response.GetStatus().ToFriendlyString());
+
+        if (response.GetStatus().Equals(HttpResponse.Ok))
+        {
+            // Copies the reply headers into a new RequestHeaders instead of returning them as is.
+            return new RequestHeaders(response.GetHeaders(), false);
+        }
+
+        //something went wrong
+        Exception exception = BuildException(response);
+        LogFacade.Error2(string.Format(StringTable.GetString759(), bucketName, objectKey), exception);
+        throw exception;
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using TorbeRo.Base.Data;
+
+/// <summary>
+/// Every entry built here reports itself as a normal version, never as a delete marker.
+/// </summary>
+internal class ObjectVersionEntry : ISortableItem
+{
+    public ObjectVersionEntry(string key, DateTime lastModified, string eTag, long size, string storageClass, ACLPrincipal owner) : base(key, lastModified, eTag, size, storageClass, owner)
+    {
+    }
+
+    public override bool IsDeleteMarker()
+    {
+        return false;
+    }
+}

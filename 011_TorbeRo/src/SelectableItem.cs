@@ -1,0 +1,27 @@
+using TorbeRo.Base;
+
+/// <summary>
+/// Always uses path-style addressing and allows retries.
+/// </summary>
+public class SelectableItem : S3ClientBase
+{
+    public SelectableItem(S3Storage storage, bool secure, Fn<RequestContext2> callback = null)
+        : base(storage, secure, callback)
+    {
+    }
+
+    protected override bool UsesVirtualHostedStyle
+    {
+        get { return false; }
+    }
+
+    public override bool SupportsRetry
+    {
+        get { return true; }
+    }
+
+    public override bool SupportsPathStyle
+    {
+        get { return true; }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Diagnostics;
+using System.Web.Services;
+using System.ComponentModel;
+using System.Web.Services.Protocols;
+using System.Xml.Serialization;
+
+namespace TorbeRo.S3Client.WebService.Iam {
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.3038")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class UpdateUserCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        private object[] results;
+        
+        internal UpdateUserCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public UpdateUserResponse Result {
+            get {
+                this.RaiseExceptionIfNecessary();
+                return ((UpdateUserResponse)(this.results[0]));
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace TorbeRo.S3Client.WebService.MBS
+{
+	/// <remarks/>
+	[System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.3038")]
+	public delegate void GetSignedUrl2CompletedEventHandler(object sender, GetSignedUrl2CompletedEventArgs e);
+}

@@ -1,0 +1,19 @@
+public class WrapperCommand : CopyCommandBase
+{
+	public WrapperCommand(StorageItem item, IParentItem parent, CommandParams parameters)
+		: base(item, parent, parameters)
+	{
+	}
+
+	protected override void Execute()
+	{
+		// The source ACL is read before the copy, and the permission task runs after it.
+		DataSettings permissionTask = CopyPermissionHelper.BuildPermissionTask(this);
+		CopyPermissionHelper.ApplyKeepHeaders(this);
+		base.Execute();
+		if (permissionTask != null)
+		{
+			permissionTask.Run();
+		}
+	}
+}
