@@ -117,9 +117,9 @@ public abstract class CallbackFileSystemHost : IFileNotificationSink, IDisposabl
 	protected abstract void PrepareVolume();
 	protected abstract object CreateFileHandle(string fileName, uint desiredAccess, uint fileAttributes, uint shareMode);
 	protected abstract void ReadFileInfo(CbFsFileInfo fileInfo, object context);
-	protected abstract EntryHandle FindFileEntry(CbFsFileInfo directoryInfo, ref object context, string searchMask, bool restartEnumeration, out string foundName);
+	protected abstract ItemMetadata FindFileEntry(CbFsFileInfo directoryInfo, ref object context, string searchMask, bool restartEnumeration, out string foundName);
 	protected abstract void AssignFileContext(CbFsFileInfo fileInfo, object context);
-	protected abstract IFileEntry FindEntryByPath(string fileName);
+	protected abstract IEntry FindEntryByPath(string fileName);
 	protected abstract string GetFileNameById(long fileId);
 	protected abstract void GetFileSecurityData(CbFsFileInfo fileInfo, object context, uint securityInformation, IntPtr securityDescriptor,
 												uint length, ref uint lengthNeeded);
@@ -953,7 +953,7 @@ public abstract class CallbackFileSystemHost : IFileNotificationSink, IDisposabl
 
 			object context = handle == null ? null : handle.GetContent();
 			object contextBackup = context;
-			EntryHandle fileInfoResult = FindFileEntry(fileInfo, ref context, searchMask, restartEnumeration, out foundName);
+			ItemMetadata fileInfoResult = FindFileEntry(fileInfo, ref context, searchMask, restartEnumeration, out foundName);
 
 			//if not found operation is completed
 			fileFound = fileInfoResult != null;
@@ -1145,8 +1145,8 @@ public abstract class CallbackFileSystemHost : IFileNotificationSink, IDisposabl
 
 			// A null entry, or an entry with no handle, is reported as nonexistent, and the ref
 			// outputs are left unchanged.
-			IFileEntry entry = FindEntryByPath(fileName);
-			EntryHandle fileInfoResult = entry == null ? null : entry.GetHandle();
+			IEntry entry = FindEntryByPath(fileName);
+			ItemMetadata fileInfoResult = entry == null ? null : entry.GetInfo();
 			fileExists = fileInfoResult != null;
 
 			if (fileInfoResult != null)
@@ -1158,7 +1158,7 @@ public abstract class CallbackFileSystemHost : IFileNotificationSink, IDisposabl
 				allocationSize = fileInfoResult.AllocationSize;
 				attributes = (uint)fileInfoResult.Attributes;
 				// The stored name is returned, which may differ from the requested name in case.
-				realFileName = entry.GetName();
+				realFileName = entry.GetDisplayName();
 
 				//CBFS can use it for caching
 				fileId.QuadPart = 0;
@@ -2139,9 +2139,17 @@ public abstract class CallbackFileSystemHost : IFileNotificationSink, IDisposabl
 	}
 
 	/// <summary>
+	/// Forwards the FILE_NOTIFY_CHANGE_* bits that select which change notices reach the driver.
+	/// </summary>
+	public void SetNotifyFilters(int filters)
+	{
+		FileSystem.SetNotifyFilters(filters);
+	}
+
+	/// <summary>
 	/// Forwards a change notification to the driver and returns its result.
 	/// </summary>
-	public bool NotifyDirectoryChange2(string fileName, CbFsNotifyFileAction action, bool isDirectory)
+	public bool NotifyDirectoryChange(string fileName, CbFsNotifyFileAction action, bool isDirectory)
 	{
 		return FileSystem.NotifyDirectoryChange(fileName, action, isDirectory);
 	}

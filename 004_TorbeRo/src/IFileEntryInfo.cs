@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Adds metadata to an entry; attributes holds the uint FileAttributes bits.
 /// </summary>
-public interface IFileEntryInfo : IFileEntry
+public interface IFileEntryInfo : IEntry
 {
     [System.Runtime.CompilerServices.SpecialName]
     System.DateTime GetCreationTime();

@@ -18,10 +18,10 @@ public interface IFileSystemProvider
     /// mask filters the entries by name; the enumerator yields the matching entries of
     /// directoryName.
     /// </summary>
-    IEnumerator<IFileEntry> EnumerateEntries(string directoryName, string mask);
+    IEnumerator<IEntry> EnumerateEntries(string directoryName, string mask);
 
     // returns file or directory item
-    IFileEntry GetEntry(string path);
+    IEntry GetEntry(string path);
 
     // checks if a file or directory exists  
     bool Exists(string path);

@@ -15,6 +15,10 @@ namespace TorbeRo.CbfsInterface.Cbfs {
         ContinuePending = 5,
         PausePending = 6,
         Paused = 7,
-        Unknown = 999
+        Unknown = 999,
+        // Names the service and the options program read: an installed, running driver, and none.
+        Active = Running,
+        CurrentVersionInstalled = Running,
+        DriverNotInstalled = NotInstalled
     }
 }
