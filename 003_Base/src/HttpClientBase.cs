@@ -116,7 +116,7 @@ public abstract class HttpClientBase
         catch (WebException ex)
         {
             RequestStatistics.Instance.RecordFailure(request.Verb);
-            if (request.CancelToken != null && request.CancelToken.aP())
+            if (request.CancelToken != null && request.CancelToken.IsRunning)
             {
                 Logger2.B(Strings.Messages.lh());
                 // A WebException after cancellation becomes an OperationCanceledException so
@@ -177,7 +177,7 @@ public abstract class HttpClientBase
             }
             catch (Exception ex)
             {
-                if (request.CancelToken != null && request.CancelToken.aP())
+                if (request.CancelToken != null && request.CancelToken.IsRunning)
                 {
                     // Cancellation is checked before the policy, so a cancelled request never
                     // sleeps for backoff.

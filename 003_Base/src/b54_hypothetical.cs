@@ -111,27 +111,27 @@ public class RequestClient : HttpClientBase
         return Execute(request, null, null);
     }
 
-    public ApiResponse Get(string url, CancellationSignal cancellation)
+    public ApiResponse Get(string url, CancelToken cancellation)
     {
         return Send(GetRequest.Create(url, cancellation));
     }
 
-    public ApiResponse Get(string url, CaseInsensitiveDictionary query, CancellationSignal cancellation)
+    public ApiResponse Get(string url, CaseInsensitiveDictionary query, CancelToken cancellation)
     {
         return Send(GetRequest.Create(url, query, cancellation));
     }
 
-    public ApiResponse Get(string url, string accept, CaseInsensitiveDictionary query, CancellationSignal cancellation)
+    public ApiResponse Get(string url, string accept, CaseInsensitiveDictionary query, CancelToken cancellation)
     {
         return Send(GetRequest.Create(url, accept, query, cancellation));
     }
 
-    public ApiResponse Get(string url, string accept, CancellationSignal cancellation)
+    public ApiResponse Get(string url, string accept, CancelToken cancellation)
     {
         return Send(GetRequest.Create(url, accept, cancellation));
     }
 
-    public ApiResponse Get(string url, string accept, DateTime modifiedSince, CancellationSignal cancellation)
+    public ApiResponse Get(string url, string accept, DateTime modifiedSince, CancelToken cancellation)
     {
         return Send(GetRequest.Create(url, accept, modifiedSince, cancellation));
     }
@@ -141,17 +141,17 @@ public class RequestClient : HttpClientBase
         return Execute(request, null, null);
     }
 
-    public ApiResponse PostText(string url, string contentType, string content, CancellationSignal cancellation)
+    public ApiResponse PostText(string url, string contentType, string content, CancelToken cancellation)
     {
         return Post(PostRequest.Create(url, contentType, content, cancellation));
     }
 
-    public ApiResponse PostStream(string url, string contentType, Stream content, CancellationSignal cancellation)
+    public ApiResponse PostStream(string url, string contentType, Stream content, CancelToken cancellation)
     {
         return Post(PostRequest.Create(url, contentType, content, cancellation));
     }
 
-    public ApiResponse PostForm(string url, string contentType, CaseInsensitiveDictionary form, CancellationSignal cancellation)
+    public ApiResponse PostForm(string url, string contentType, CaseInsensitiveDictionary form, CancelToken cancellation)
     {
         return Post(PostRequest.Create(url, contentType, form, cancellation));
     }
@@ -161,17 +161,17 @@ public class RequestClient : HttpClientBase
         return Execute(request, null, null);
     }
 
-    public ApiResponse PutText(string url, string contentType, string content, CancellationSignal cancellation)
+    public ApiResponse PutText(string url, string contentType, string content, CancelToken cancellation)
     {
         return Put(PutRequest.Create(url, contentType, content, cancellation));
     }
 
-    public ApiResponse PutStream(string url, string contentType, Stream content, CancellationSignal cancellation)
+    public ApiResponse PutStream(string url, string contentType, Stream content, CancelToken cancellation)
     {
         return Put(PutRequest.Create(url, contentType, content, cancellation));
     }
 
-    public ApiResponse PutForm(string url, string contentType, CaseInsensitiveDictionary form, CancellationSignal cancellation)
+    public ApiResponse PutForm(string url, string contentType, CaseInsensitiveDictionary form, CancelToken cancellation)
     {
         return Put(PutRequest.Create(url, contentType, form, cancellation));
     }
@@ -707,7 +707,7 @@ public class RequestClient : HttpClientBase
         return result;
     }
 
-    private ApiResponse ReadResponse(HttpWebRequest webRequest, HttpWebResponse response, WebException error, bool bufferResponse, Action<long> progress, CancellationSignal cancellation)
+    private ApiResponse ReadResponse(HttpWebRequest webRequest, HttpWebResponse response, WebException error, bool bufferResponse, Action<long> progress, CancelToken cancellation)
     {
         // With no HTTP response there is nothing to wrap; rethrowing hands the transport failure
         // back to the retry loop.
@@ -890,7 +890,7 @@ public class ClientRequest
     private Action<long> downloadProgress;
     private bool bufferResponse;
     private Stream body;
-    private CancellationSignal cancellation;
+    private CancelToken cancellation;
     private RequestOptions retryPolicy;
     private static int maxRetryCount;
     private static int retryBackoffMs;
@@ -925,11 +925,11 @@ public class ClientRequest
         MaxParallelRequests = 2;
     }
 
-    protected ClientRequest(string method, string url, CaseInsensitiveDictionary headers, Stream body, CancellationSignal cancellation) : this(method, url, headers, body, cancellation, null)
+    protected ClientRequest(string method, string url, CaseInsensitiveDictionary headers, Stream body, CancelToken cancellation) : this(method, url, headers, body, cancellation, null)
     {
     }
 
-    protected ClientRequest(string method, string url, CaseInsensitiveDictionary headers, Stream body, CancellationSignal cancellation, RequestOptions retryPolicy)
+    protected ClientRequest(string method, string url, CaseInsensitiveDictionary headers, Stream body, CancelToken cancellation, RequestOptions retryPolicy)
     {
         this.method = method;
         this.url = url;
@@ -966,7 +966,7 @@ public class ClientRequest
         }
     }
 
-    public CancellationSignal Cancellation
+    public CancelToken Cancellation
     {
         get { return cancellation; }
     }
@@ -1014,7 +1014,7 @@ public class ClientRequest
         get { return retryPolicy; }
     }
 
-    public static ClientRequest Create(string method, string url, CaseInsensitiveDictionary headers, Stream body, CancellationSignal cancellation, RequestOptions retryPolicy)
+    public static ClientRequest Create(string method, string url, CaseInsensitiveDictionary headers, Stream body, CancelToken cancellation, RequestOptions retryPolicy)
     {
         return new ClientRequest(method, url, headers, body, cancellation, retryPolicy);
     }
@@ -1028,35 +1028,35 @@ public class ClientRequest
 
 public class GetRequest : ClientRequest
 {
-    private GetRequest(string url, CaseInsensitiveDictionary headers, CancellationSignal cancellation) : base(FormatValidator.AllowedVerb1, url, headers, null, cancellation)
+    private GetRequest(string url, CaseInsensitiveDictionary headers, CancelToken cancellation) : base(FormatValidator.AllowedVerb1, url, headers, null, cancellation)
     {
     }
 
-    public static GetRequest Create(string url, CancellationSignal cancellation)
+    public static GetRequest Create(string url, CancelToken cancellation)
     {
         return new GetRequest(url, null, cancellation);
     }
 
-    public static GetRequest Create(string url, CaseInsensitiveDictionary query, CancellationSignal cancellation)
+    public static GetRequest Create(string url, CaseInsensitiveDictionary query, CancelToken cancellation)
     {
         return new GetRequest(CollectionHelper.AppendQuery(url, query), null, cancellation);
     }
 
-    public static GetRequest Create(string url, string accept, CancellationSignal cancellation)
+    public static GetRequest Create(string url, string accept, CancelToken cancellation)
     {
         var headers = new CaseInsensitiveDictionary(false);
         headers[HeaderNames.HeaderKey01] = accept;
         return new GetRequest(url, headers, cancellation);
     }
 
-    public static GetRequest Create(string url, string accept, CaseInsensitiveDictionary query, CancellationSignal cancellation)
+    public static GetRequest Create(string url, string accept, CaseInsensitiveDictionary query, CancelToken cancellation)
     {
         var headers = new CaseInsensitiveDictionary(false);
         headers[HeaderNames.HeaderKey01] = accept;
         return new GetRequest(CollectionHelper.AppendQuery(url, query), headers, cancellation);
     }
 
-    public static GetRequest Create(string url, string accept, DateTime modifiedSince, CancellationSignal cancellation)
+    public static GetRequest Create(string url, string accept, DateTime modifiedSince, CancelToken cancellation)
     {
         var headers = new CaseInsensitiveDictionary(false);
         // This overload ignores accept; only the date header is set.
@@ -1101,31 +1101,31 @@ public class DeleteRequest : ClientRequest
 
 public class PostRequest : ClientRequest
 {
-    private PostRequest(string url, CaseInsensitiveDictionary headers, Stream body, CancellationSignal cancellation) : base(FormatValidator.AllowedVerb5, url, headers, body, cancellation)
+    private PostRequest(string url, CaseInsensitiveDictionary headers, Stream body, CancelToken cancellation) : base(FormatValidator.AllowedVerb5, url, headers, body, cancellation)
     {
     }
 
-    public static PostRequest Create(string url, CaseInsensitiveDictionary query, CaseInsensitiveDictionary headers, Stream body, CancellationSignal cancellation)
+    public static PostRequest Create(string url, CaseInsensitiveDictionary query, CaseInsensitiveDictionary headers, Stream body, CancelToken cancellation)
     {
         return new PostRequest(CollectionHelper.AppendQuery(url, query), headers, body, cancellation);
     }
 
-    public static PostRequest Create(string url, string contentType, CaseInsensitiveDictionary form, CancellationSignal cancellation)
+    public static PostRequest Create(string url, string contentType, CaseInsensitiveDictionary form, CancelToken cancellation)
     {
         return Create(url, contentType, CollectionHelper.ToFormData(form), cancellation);
     }
 
-    public static PostRequest Create(string url, Stream body, CancellationSignal cancellation)
+    public static PostRequest Create(string url, Stream body, CancelToken cancellation)
     {
         return new PostRequest(url, null, body, cancellation);
     }
 
-    public static PostRequest Create(string url, CaseInsensitiveDictionary headers, Stream body, CancellationSignal cancellation)
+    public static PostRequest Create(string url, CaseInsensitiveDictionary headers, Stream body, CancelToken cancellation)
     {
         return new PostRequest(url, headers, body, cancellation);
     }
 
-    public static PostRequest Create(string url, string contentType, string content, CancellationSignal cancellation)
+    public static PostRequest Create(string url, string contentType, string content, CancelToken cancellation)
     {
         // Text bodies are UTF-8 encoded into a seekable MemoryStream, so they can always be
         // retried.
@@ -1133,7 +1133,7 @@ public class PostRequest : ClientRequest
         return Create(url, contentType, body, cancellation);
     }
 
-    public static PostRequest Create(string url, string contentType, Stream body, CancellationSignal cancellation)
+    public static PostRequest Create(string url, string contentType, Stream body, CancelToken cancellation)
     {
         var headers = new CaseInsensitiveDictionary(false);
         headers[HeaderNames.HeaderKey18] = contentType;
@@ -1143,22 +1143,22 @@ public class PostRequest : ClientRequest
 
 public class PutRequest : ClientRequest
 {
-    private PutRequest(string url, CaseInsensitiveDictionary headers, Stream body, CancellationSignal cancellation) : base(FormatValidator.AllowedVerb3, url, headers, body, cancellation)
+    private PutRequest(string url, CaseInsensitiveDictionary headers, Stream body, CancelToken cancellation) : base(FormatValidator.AllowedVerb3, url, headers, body, cancellation)
     {
     }
 
-    public static PutRequest Create(string url, string contentType, CaseInsensitiveDictionary form, CancellationSignal cancellation)
+    public static PutRequest Create(string url, string contentType, CaseInsensitiveDictionary form, CancelToken cancellation)
     {
         return Create(url, contentType, CollectionHelper.ToFormData(form), cancellation);
     }
 
-    public static PutRequest Create(string url, string contentType, string content, CancellationSignal cancellation)
+    public static PutRequest Create(string url, string contentType, string content, CancelToken cancellation)
     {
         Stream body = new MemoryStream(Encoding.UTF8.GetBytes(content));
         return Create(url, contentType, body, cancellation);
     }
 
-    public static PutRequest Create(string url, string contentType, Stream body, CancellationSignal cancellation)
+    public static PutRequest Create(string url, string contentType, Stream body, CancelToken cancellation)
     {
         var headers = new CaseInsensitiveDictionary(false);
         headers[HeaderNames.HeaderKey18] = contentType;
