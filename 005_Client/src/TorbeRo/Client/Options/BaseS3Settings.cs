@@ -4,7 +4,7 @@ namespace TorbeRo.Client.Options {
     /// <summary>
     /// base S3 settings
     /// </summary>
-    public class BaseS3Settings : Settings {
+    public abstract class BaseS3Settings : Settings {
         /// <summary>
         /// use SSL for S3 requests ot not    
         /// </summary>
