@@ -114,10 +114,6 @@ public interface IConfigHolder {
 	void SetConfig(ExtraInfo config);
 }
 
-internal interface IDataProvider {
-	SftpFileSystem Data { get; }
-}
-
 public interface INamed {
 	string Name { get; }
 }

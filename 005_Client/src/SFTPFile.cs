@@ -380,3 +380,7 @@ public class SftpFile : IOFile, IDataProvider
         }
     }
 }
+
+internal interface IDataProvider {
+	SftpFileSystem Data { get; }
+}

@@ -417,35 +417,3 @@ public static class Localization
     {
     }
 }
-
-/// <summary>
-/// Hidden strings some files read from the table under its obfuscated name; each returns its own
-/// name.
-/// </summary>
-internal static class cz
-{
-    internal static class da
-    {
-        internal static string Q() { return "cz.da.Q"; }
-        internal static string R() { return "cz.da.R"; }
-        internal static string aO() { return "cz.da.aO"; }
-        internal static string aP() { return "cz.da.aP"; }
-        internal static string aQ() { return "cz.da.aQ"; }
-        internal static string aR() { return "cz.da.aR"; }
-        internal static string aS() { return "cz.da.aS"; }
-        internal static string aT() { return "cz.da.aT"; }
-        internal static string aU() { return "cz.da.aU"; }
-        internal static string aV() { return "cz.da.aV"; }
-        internal static string aW() { return "cz.da.aW"; }
-        internal static string an() { return "cz.da.an"; }
-        internal static string ao() { return "cz.da.ao"; }
-        internal static string ap() { return "cz.da.ap"; }
-        internal static string aq() { return "cz.da.aq"; }
-        internal static string ar() { return "cz.da.ar"; }
-        internal static string at() { return "cz.da.at"; }
-        internal static string au() { return "cz.da.au"; }
-        internal static string av() { return "cz.da.av"; }
-        internal static string p() { return "cz.da.p"; }
-        internal static string q() { return "cz.da.q"; }
-    }
-}

@@ -44,7 +44,7 @@ namespace TorbeRo.Client.SG
 
             private void InnerChannel_Faulted(object sender, EventArgs e)
             {
-                mw.B("CorporateSTSService communication channel faulted. Will be recreated.");
+                Logger.B("CorporateSTSService communication channel faulted. Will be recreated.");
                 Reset();
             }
 
@@ -74,7 +74,7 @@ namespace TorbeRo.Client.SG
                 }
                 catch (CommunicationException ex)
                 {
-                    mw.B("CorporateSTSService сommunication faulted. Channel will be recreated.", ex);
+                    Logger.B("CorporateSTSService сommunication faulted. Channel will be recreated.", ex);
                     m_serviceClientHolder.Reset();
                     // First CommunicationException resets the holder so the retry builds a fresh
                     // channel; a second one is reported as the gateway being unavailable.
@@ -85,6 +85,11 @@ namespace TorbeRo.Client.SG
             // Reached only to satisfy the compiler: the second failed attempt always throws, so
             // the loop never falls through.
             return null;
+        }
+
+        public void GetTempCredentials(out string tempAccessKey, out string tempSecretKey, out string token, out DateTime expireDate)
+        {
+            GetTempCredentials(null, null, null, out tempAccessKey, out tempSecretKey, out token, out expireDate, null);
         }
 
         public void GetTempCredentials(string accountID, string email, string password, out string tempAccessKey, out string tempSecretKey, out string token, out DateTime expireDate, ICancelable cancelable)
@@ -104,7 +109,7 @@ namespace TorbeRo.Client.SG
                 }
                 catch (CommunicationException ex)
                 {
-                    mw.B("CorporateSTSService сommunication faulted. Channel will be recreated.", ex);
+                    Logger.B("CorporateSTSService сommunication faulted. Channel will be recreated.", ex);
                     m_serviceClientHolder.Reset();
                     if (i != 0)
                         throw new ADGatewayServerUnavailableException(ex);

@@ -50,7 +50,7 @@ namespace TorbeRo.Client.SG.MBS {
             throw new NotSupportedException();
         }
 
-        public override S3Object[] GetUserBuckets() {
+        public S3Object[] GetUserBuckets() {
             // This call takes login and password before AccountID, unlike the other gateway calls.
             return m_sg.GetUserBuckets(SGSettings.Login, SGSettings.Password, SGSettings.AccountID);
         }
