@@ -69,7 +69,7 @@ public class BufferedComStream : Stream
         }
 
         // The stream takes ownership of the device and releases its COM reference on Dispose.
-        BufferReader device = set.OpenDevice(name);
+        BufferReader device = set.GetDatabaseNamed(name);
         // -1 is passed as the wait for GetError, not the default constant.
         return new BufferedComStream(device, name, -1);
     }
@@ -334,12 +334,13 @@ public class BufferedComStream : Stream
             }
             catch (ErrorCodeException x)
             {
-                // An abort in progress ends the stream quietly, and later reads return 0 instead
-                // of throwing. Any other device error propagates to the caller.
-                if (x.Kind == ErrorCode.VD_E_ABORTINPROGRESS)
+                // An abort in progress, and the server closing the device set once it has written
+                // everything, end the stream quietly, and later reads return 0 instead of throwing.
+                // Any other device error propagates to the caller.
+                if (x.Kind == ErrorCode.VD_E_ABORTINPROGRESS || x.Kind == ErrorCode.VD_E_CLOSE)
                 {
                     fetchNewBufIfNeeded = false;
-                    _eof = true; // Canceled.
+                    _eof = true; // Canceled or done.
                 }
                 else
                 {
@@ -364,8 +365,8 @@ public class BufferedComStream : Stream
                 bytesAvailable -= toCopy;
             }
         }
-        // 0 comes back after an abort, and also when a fetched buffer with status VD_ERROR_NONE
-        // has size zero.
+        // 0 comes back after an abort or the set's close, and also when a fetched buffer with status
+        // VD_ERROR_NONE has size zero.
         return totalConsumed;
     }
 
@@ -428,7 +429,9 @@ public class BufferedComStream : Stream
             {
                 if (_device != null)
                 {
-                    Marshal.ReleaseComObject(_device);
+                    // A stand-in that is no COM object holds no COM reference to release.
+                    if (Marshal.IsComObject(_device))
+                        Marshal.ReleaseComObject(_device);
                     _device = null;
                 }
                 _disposed = true;

@@ -114,7 +114,7 @@ public class Database : MarshalByRefObject
                 if (int.TryParse(percentText, out percent))
                 {
                     item.SetValue(percent);
-                    listener.A(new ProgressEventArgs(collector.Progress().ComputeRoundedTotal(), 100L));
+                    listener.A(new ProgressEventArgs(collector.Progress().ComputeRoundedTotal, 100L));
                 }
             }
         }
@@ -411,7 +411,7 @@ public class Database : MarshalByRefObject
                         handlers.collector.ThrowIfFailed();
                         frames.logProgress.ResetValue();
 
-                        handlers.listener.A(new ProgressEventArgs(handlers.collector.Progress().ComputeRoundedTotal(), 100L));
+                        handlers.listener.A(new ProgressEventArgs(handlers.collector.Progress().ComputeRoundedTotal, 100L));
                     }
                 }
             }

@@ -12,7 +12,7 @@ public static class SqlDmoGuids
 	public const string SqlServerInterfaceIdAlias = "40700425-0080-11d2-851f-00c04fc21759";
 	public static readonly Guid SqlServerClassGuid = new Guid(Messages.GetText69());
 	/// <summary>
-	/// Holds the same Guid value as SqlServerClassGuid. CreateInstance uses this name.
+	/// Holds the same Guid value as SqlServerClassGuid.
 	/// </summary>
 	public static readonly Guid SqlServerClassGuidAlias = SqlServerClassGuid;
 	public static readonly Guid InterfaceGuid = new Guid(Messages.GetText70());

@@ -12,11 +12,42 @@ public class SqlDmoWrapper : IDisposable, ISqlDmoServer, BufferSource
     private static extern object CoCreateInstance([In, MarshalAs(UnmanagedType.LPStruct)] Guid rclsid, 
         [In, MarshalAs(UnmanagedType.Interface)] object pUnkOuter, int dwClsContext, [In, MarshalAs(UnmanagedType.LPStruct)] Guid riid);
     /// <summary>
-    /// Creates the COM object in-process (context 1) and requests InterfaceGuid. The cast throws
-    /// InvalidCastException if the object does not support ISqlDmoServer.
+    /// Creates the COM object in-process (context 1) and requests the interface. The cast throws
+    /// InvalidCastException if the object does not support ISqlDmoServer. The ids are the plain
+    /// SqlServerClassId and SqlServerInterfaceId: the Guids built from hidden strings do not parse
+    /// while those strings are placeholders. Where there is no COM (Mono has no ole32.dll), the class
+    /// whose Guid is the class id, in the assemblies loaded, is created instead, and the cast asks it
+    /// for the interface.
     /// </summary>
-    private static ISqlDmoServer CreateInstance() => 
-        ((ISqlDmoServer) CoCreateInstance(SqlDmoGuids.SqlServerClassGuidAlias, null, CLSCTX_INPROC_SERVER, SqlDmoGuids.InterfaceGuid));
+    private static ISqlDmoServer CreateInstance()
+    {
+        var classId = new Guid(SqlDmoGuids.SqlServerClassId);
+        try
+        {
+            return ((ISqlDmoServer) CoCreateInstance(classId, null, CLSCTX_INPROC_SERVER, new Guid(SqlDmoGuids.SqlServerInterfaceId)));
+        }
+        catch (DllNotFoundException)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.IsDynamic ? Type.EmptyTypes : assembly.GetExportedTypes();
+                }
+                catch (Exception)
+                {
+                    continue; // an assembly whose types don't load holds no class for the id
+                }
+                foreach (var type in types)
+                {
+                    if (type.IsClass && type.IsDefined(typeof(GuidAttribute), false) && type.GUID == classId)
+                        return (ISqlDmoServer) Activator.CreateInstance(type);
+                }
+            }
+            throw;
+        }
+    }
 
     private const int CLSCTX_INPROC_SERVER = 1;
 
@@ -41,7 +72,9 @@ public class SqlDmoWrapper : IDisposable, ISqlDmoServer, BufferSource
             {
                 if (m_OrignalVDISet != null)
                 {
-                    Marshal.ReleaseComObject(m_OrignalVDISet);
+                    // A stand-in that is no COM object holds no COM reference to release.
+                    if (Marshal.IsComObject(m_OrignalVDISet))
+                        Marshal.ReleaseComObject(m_OrignalVDISet);
                     m_OrignalVDISet = null;
                 }
 

@@ -13,7 +13,7 @@ namespace TorbeRo.Backup.MSSQL.Exceptions
   public class InvalidDatabaseStateException: Exception
   {
     public InvalidDatabaseStateException( DatabaseInfo state ) :
-      base( string.Format( Resources.InvalidDatabaseState, state.Name ) ) 
+      base( string.Format( Resources.InvalidDatabaseState, state.Name() ) ) 
     {
       State = state;
     }

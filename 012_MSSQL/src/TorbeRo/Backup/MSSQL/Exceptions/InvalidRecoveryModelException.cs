@@ -13,7 +13,7 @@ namespace TorbeRo.Backup.MSSQL.Exceptions
   public class InvalidRecoveryModelException: Exception
   {
     public InvalidRecoveryModelException( RecoveryModelInfo model ) :
-      base(string.Format(Resources.InvalidRecoveryModel, model.Description))
+      base(string.Format(Resources.InvalidRecoveryModel, model.Description()))
     {
       Model = model;
     }
