@@ -1036,7 +1036,7 @@ public class AppLogger: log4net.Core.LogImpl {
     /// The shown Trace and Debug overrides first check the static Level, so messages filtered by
     /// Level are skipped before they reach the memory buffers.
     /// </summary>
-    public override void Trace(object message) {
+    public virtual void Trace(object message) {
         if (IsTraceEnabled) {
             base.Trace(message);
         }

@@ -628,12 +628,12 @@ public class ThreadLock : LockBase
 {
     private object _Locker = new object();
     
-    public void Lock()
+    public void Begin()
     {
         System.Threading.Monitor.Enter(_Locker);
     }
 
-    public void Unlock()
+    public void Finish()
     {
         System.Threading.Monitor.Exit(_Locker);
     }
@@ -652,12 +652,12 @@ public class DatabaseFileLock : LockBase
         _FilePath = filePath;
     }
 
-    public void Lock()
+    public void Begin()
     {
         NamedMutex.WaitForMutex(_FilePath);
     }
 
-    public void Unlock()
+    public void Finish()
     {
         NamedMutex.Release(_FilePath);
     }

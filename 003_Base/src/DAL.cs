@@ -3,7 +3,15 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
-using System.Data.SQLite;
+// System.Data.SQLite's native interop ships no Linux build for Arm, so the SQLite provider is
+// Mono's own Mono.Data.Sqlite (the same API under Sqlite* names) over the system's libsqlite3.
+using SQLiteCommand = Mono.Data.Sqlite.SqliteCommand;
+using SQLiteConnection = Mono.Data.Sqlite.SqliteConnection;
+using SQLiteDataReader = Mono.Data.Sqlite.SqliteDataReader;
+using SQLiteException = Mono.Data.Sqlite.SqliteException;
+using SQLiteParameter = Mono.Data.Sqlite.SqliteParameter;
+using SQLiteParameterCollection = Mono.Data.Sqlite.SqliteParameterCollection;
+using SQLiteTransaction = Mono.Data.Sqlite.SqliteTransaction;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -682,7 +690,7 @@ public class SqliteDatabase
     public void Backup()
     {
         LockBase flock = CreateLock();
-        flock.Lock();
+        flock.Begin();
         try
         {
             if (File.Exists(DatabasePath))
@@ -692,7 +700,7 @@ public class SqliteDatabase
         }
         finally
         {
-            flock.Unlock();
+            flock.Finish();
         }
     }
 

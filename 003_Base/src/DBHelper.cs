@@ -1,4 +1,11 @@
-using System.Data.SQLite;
+// Mono.Data.Sqlite stands for System.Data.SQLite (see DAL.cs).
+using SQLiteCommand = Mono.Data.Sqlite.SqliteCommand;
+using SQLiteConnection = Mono.Data.Sqlite.SqliteConnection;
+using SQLiteConnectionStringBuilder = Mono.Data.Sqlite.SqliteConnectionStringBuilder;
+using SQLiteDateFormats = Mono.Data.Sqlite.SQLiteDateFormats;
+using SQLiteFactory = Mono.Data.Sqlite.SqliteFactory;
+using SQLiteTransaction = Mono.Data.Sqlite.SqliteTransaction;
+using SynchronizationModes = Mono.Data.Sqlite.SynchronizationModes;
 using System;
 using System.Collections.Generic;
 using TorbeRo.Base.Properties;
@@ -17,7 +24,6 @@ public class SqliteDatabase2 : IDisposable
             connectionStringBuilder.SyncMode = SynchronizationModes.Normal; // https://www.sqlite.org/pragma.html#pragma_synchronous
             connectionStringBuilder.UseUTF16Encoding = false;
             connectionStringBuilder.CacheSize = 2000;
-            connectionStringBuilder.ForeignKeys = true;
             s_connectionStrings.Add(pathToDatabase, connectionStringBuilder.ToString());
         }
         return s_connectionStrings[pathToDatabase];
@@ -43,19 +49,24 @@ public class SqliteDatabase2 : IDisposable
 
         m_pathToDatabase = pathToDatabase;
         m_logger = logger;
-        m_logger.StartLogSession();
+        m_logger.Begin();
         m_connection = CreateConnection(pathToDatabase);
     }
 
     public void Dispose()
     {
         m_connection?.Dispose();
-        m_logger.CloseLogSession();
+        m_logger.Finish();
     }
 
     public void Open2()
     {
         m_connection.Open();
+        // Mono.Data.Sqlite's connection string has no foreign-keys option; the pragma turns them on.
+        using (SQLiteCommand pragma = new SQLiteCommand("PRAGMA foreign_keys = ON", m_connection))
+        {
+            pragma.ExecuteNonQuery();
+        }
     }
 
     public DatabaseTransaction BeginTransaction()

@@ -8,6 +8,7 @@ public class ExponentialBackoff : RequestOptions {
 	private readonly double multiplier;
 	private bool isFirstAttempt;
 	private int maxAttempts;
+	private int attempt = 1;
 	public ExponentialBackoff(int maxAttempts, TimeSpan delay)
 		: this(maxAttempts, delay, 2d) {
 	}
@@ -21,6 +22,22 @@ public class ExponentialBackoff : RequestOptions {
 
 	public ExponentialBackoff(int maxAttempts, int delayMilliseconds)
 		: this(maxAttempts, TimeSpan.FromMilliseconds(delayMilliseconds)) {
+	}
+
+	bool RequestOptions.CanRetry {
+		get { return CanRetry(); }
+	}
+
+	TimeSpan RequestOptions.Delay {
+		get { return Delay(); }
+	}
+
+	int RequestOptions.MaxAttempts {
+		get { return MaxAttempts(); }
+	}
+
+	public int CurrentAttempt() {
+		return attempt;
 	}
 
 	public bool CanRetry() {
@@ -49,6 +66,7 @@ public class ExponentialBackoff : RequestOptions {
 		SetMaxAttempts(checked(MaxAttempts() - 1));
 		delay = TimeSpan.FromMilliseconds(delay.TotalMilliseconds * multiplier);
 		isFirstAttempt = false;
+		attempt++;
 	}
 
 	public override string ToString() {

@@ -7,7 +7,7 @@ using System.Net.Sockets;
 /// </summary>
 internal class IOSocketFilter : RetryFilter
 {
-    public bool IsTransient(Exception exception)
+    public bool ShouldRetry(Exception exception)
     {
         IOException ioe = exception as IOException;
         if (ioe == null)

@@ -9,6 +9,11 @@ public interface RequestOptions
     int MaxAttempts { get; }
 
     /// <summary>
+    /// The number of the attempt now running: 1 until the first Reset.
+    /// </summary>
+    int CurrentAttempt();
+
+    /// <summary>
     /// Reset takes no arguments, so it restores state the implementer holds.
     /// </summary>
     void Reset();

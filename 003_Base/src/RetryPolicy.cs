@@ -24,7 +24,7 @@ public class RetryPolicy
         {
             while (enumerator.MoveNext())
             {
-                if (enumerator.Current.IsTransient(exception))
+                if (enumerator.Current.ShouldRetry(exception))
                 {
                     // Delay doubles each attempt: with base 400 the waits are 400, 800 and 1600
                     // ms.

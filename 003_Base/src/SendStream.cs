@@ -217,7 +217,7 @@ public abstract class OperationBase : CancellationState
 	{
 	}
 
-	public event EventHandler<ProgressInfo> ProgressChanged;
+	public event EventHandler<ProgressEventArgs> ProgressChanged;
 
 	public event EventHandler StatusChanged;
 
@@ -234,7 +234,7 @@ public abstract class OperationBase : CancellationState
 	/// <summary>
 	/// Progress is dropped after Stop.
 	/// </summary>
-	public virtual void OnProgress(ProgressInfo x)
+	public virtual void OnProgress(ProgressEventArgs x)
 	{
 		if (this.stopRequested)
 		{

@@ -7,7 +7,7 @@ using TorbeRo.Base.HttpUtil.Light;
 /// </summary>
 internal class ServerErrorFilter : RetryFilter
 {
-    public bool IsTransient(Exception exception)
+    public bool ShouldRetry(Exception exception)
     {
         LightWebException wex = exception as LightWebException;
         if (wex == null)

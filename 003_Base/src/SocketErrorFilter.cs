@@ -6,7 +6,7 @@ using System.Net.Sockets;
 /// </summary>
 internal class SocketErrorFilter : RetryFilter
 {
-    public bool IsTransient(Exception exception)
+    public bool ShouldRetry(Exception exception)
     {
         SocketException ne = exception as SocketException;
         if (ne != null)

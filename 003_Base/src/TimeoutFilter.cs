@@ -8,7 +8,7 @@ using TorbeRo.Base.HttpUtil.Light;
 /// </summary>
 internal class TimeoutFilter : RetryFilter
 {
-    public bool IsTransient(Exception exception)
+    public bool ShouldRetry(Exception exception)
     {
         LightWebException wex = exception as LightWebException;
         if (wex == null)

@@ -9,7 +9,7 @@ using TorbeRo.Base.HttpUtil.Light;
 /// </summary>
 internal class WebErrorFilter : RetryFilter
 {
-    public bool IsTransient(Exception exception)
+    public bool ShouldRetry(Exception exception)
     {
         WebException wex = exception as WebException;
         if (wex == null)

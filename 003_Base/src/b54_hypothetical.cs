@@ -9,7 +9,7 @@ using System.Xml;
 using TorbeRo.Base;
 using TorbeRo.Base.HttpUtil;
 
-public class RequestClient : HttpClientBase
+public class RequestClient
 {
     public static readonly string ProductToken;
     private static readonly string DefaultUserAgent;
@@ -290,7 +290,7 @@ public class RequestClient : HttpClientBase
 
                 lastException = ex;
 
-                if (current.Options.CanRetry() && IsTransient(ex))
+                if (current.Options.CanRetry && IsTransient(ex))
                 {
                     // CurrentAttempt minus one is the number of attempts already made, shown in
                     // the retry warning.
@@ -324,15 +324,15 @@ public class RequestClient : HttpClientBase
 
             // Counts the failed attempt before asking CanRetry, so the limit includes the first
             // send.
-            options.RegisterAttempt();
+            options.Reset();
 
-            if (options.CanRetry())
+            if (options.CanRetry)
             {
                 // A body that cannot seek has already been consumed by the first send and cannot
                 // be replayed, so such a request ends with ConnectionLost instead of retrying.
                 if (canRepeat)
                 {
-                    var delay = options.GetRetryDelay();
+                    var delay = options.Delay;
                     // The delay is cast to whole milliseconds; a delay longer than int.MaxValue
                     // milliseconds would overflow the cast.
                     int remaining = (int)delay.TotalMilliseconds;
@@ -958,7 +958,7 @@ public class ClientRequest
 
         if (retryPolicy == null)
         {
-            this.retryPolicy = new DefaultRetryOptions(MaxRetryCount, RetryBackoffMs);
+            this.retryPolicy = new ExponentialBackoff(MaxRetryCount, RetryBackoffMs);
         }
         else
         {
@@ -1277,9 +1277,9 @@ public class ApiResponse
         return XmlReader.Create(GetTextReader(), settings);
     }
 
-    public JsonResponseReader GetJsonReader()
+    public TorbeRo.Base.Json.JsonReader GetJsonReader()
     {
-        return new JsonResponseReader(GetTextReader());
+        return new TorbeRo.Base.Json.JsonReader(GetTextReader());
     }
 
     public XmlDocument GetXmlDocument()

@@ -1208,7 +1208,7 @@ namespace TorbeRo.Base {
             }
         }
 
-        public override void Trace(object message) {
+        public virtual void Trace(object message) {
             if (IsTraceEnabled) {
                 base.Trace(message);
             }
