@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
+using Settings = TorbeRo.Client.Options.Settings;
 using TorbeRo.Client.Properties;
 
 /// <summary>
@@ -11,7 +12,7 @@ using TorbeRo.Client.Properties;
 /// </summary>
 public abstract class CachedFolder : StorageFolder, IConfigHolder
 {
-    private ExtraInfo config;
+    private TorbeRo.Client.Security.FakeCloudClientACL config;
     protected int fileCount;
     protected int folderCount;
     private String name;
@@ -203,27 +204,27 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
 
     protected override void LoadAcl()
     {
-        config = new ExtraInfo();
+        config = new TorbeRo.Client.Security.FakeCloudClientACL();
     }
 
 
-    public override String Name()
-    {
+    public override String Name
+    { get {
         return name;
-    }
+    } }
 
 
-    public override String Key()
-    {
+    public override String Key
+    { get {
         return remotePath;
-    }
+    } }
 
 
     public override void DeleteWith(String e, ResumableRangeTracker f)
     {
         FtpFileClient g = ((FtpStorageProvider)GetChildren()).GetSettings();
         String h = PathHelper2.CombinePaths(Parent().FullPath(), e);
-        g.RenameFile(remotePath, h, (AbortFlag)f);
+        g.RenameFile(remotePath, h, (CancelToken)f);
         remotePath = h;
         path = e;
         name = e;
@@ -237,13 +238,13 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
     }
 
 
-    public ExtraInfo Config()
-    {
+    public TorbeRo.Client.Security.FakeCloudClientACL Config
+    { get {
         return config;
-    }
+    } }
 
 
-    public void SetConfig(ExtraInfo e)
+    public void SetConfig(TorbeRo.Client.Security.FakeCloudClientACL e)
     {
         config = e;
     }
@@ -294,7 +295,7 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
 
             FtpFileClient h = ((FtpStorageProvider)GetChildren()).GetSettings();
             System.Collections.Generic.List<FtpListEntry> i;
-            i = new List<FtpListEntry>(h.ListEntries(remotePath, (AbortFlag)null));
+            i = new List<FtpListEntry>(h.ListEntries(remotePath, (CancelToken)null));
 
 
             foreach (FtpListEntry j in i)
@@ -334,10 +335,10 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
     }
 
 
-    public override String FullPath()
-    {
+    public override String FullPath
+    { get {
         return remotePath;
-    }
+    } }
 
 
     public override StorageProviderBase GetChildren()
@@ -433,10 +434,10 @@ public class RootFolder : CachedFolder
     }
 
 
-    public override bool IsDirectory()
-    {
+    public override bool IsDirectory
+    { get {
         return true;
-    }
+    } }
 
 
     public override string[] SplitPath()
@@ -463,13 +464,13 @@ public class SubFolder : CachedFolder
     /// A folder counts as a directory when its Path appears among the parent's cached subfolders.
     /// This may trigger the parent's listing.
     /// </summary>
-    public override bool IsDirectory()
-    {
+    public override bool IsDirectory
+    { get {
         foreach (StorageFolder f in ((StorageFolder)Parent()).GetSubFolders())
         {
             if (f.Path() == Path())
                 return true;
         }
         return false;
-    }
+    } }
 }

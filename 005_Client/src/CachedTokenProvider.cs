@@ -11,9 +11,9 @@ public abstract class CachedTokenProvider : IItemResolver
     {
     }
 
-    protected abstract AuthToken FetchToken(AbortFlag flag);
+    protected abstract AuthToken FetchToken(CancelToken flag);
 
-    protected virtual AuthToken RequestToken(AbortFlag flag)
+    protected virtual AuthToken RequestToken(CancelToken flag)
     {
         return FetchToken(flag);
     }
@@ -28,7 +28,7 @@ public abstract class CachedTokenProvider : IItemResolver
     /// ValidityMinutes is replaced by a fresh one. The lock is re-entrant, so calling
     /// ResolveOrDefault inside it is allowed.
     /// </summary>
-    public AuthToken Resolve(AbortFlag flag)
+    public AuthToken Resolve(CancelToken flag)
     {
         lock (SyncRoot)
         {
@@ -43,7 +43,7 @@ public abstract class CachedTokenProvider : IItemResolver
     /// <summary>
     /// Always discards the cached token and requests a new one, whatever its expiry.
     /// </summary>
-    public AuthToken ResolveOrDefault(AbortFlag flag)
+    public AuthToken ResolveOrDefault(CancelToken flag)
     {
         lock (SyncRoot)
         {

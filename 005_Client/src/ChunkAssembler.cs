@@ -20,14 +20,14 @@ public class ChunkAssembler
     private SortedList<int, UploadStatus> chunks;
     private StorageFolder _destinationSG;
     private IOFile _context;
-    private AbortFlag _anyStream;
+    private CancelToken _anyStream;
     private string _backupsetPassword;
 
     #endregion
 
     #region Constructor
 
-    public ChunkAssembler(IOFile context, LocalFolder destinationSG, string backupsetPassword, AbortFlag anyStream)
+    public ChunkAssembler(IOFile context, LocalFolder destinationSG, string backupsetPassword, CancelToken anyStream)
     {
         // A SortedList keyed by chunk number, so a duplicate number makes Add throw rather than
         // overwrite.

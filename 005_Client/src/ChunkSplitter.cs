@@ -51,7 +51,7 @@ public class ChunkSplitter : IStreamTransfer, IDisposable
 
     #region Public - IBytesTransferDelegate Members
 
-    public bool TryStart(AbortFlag abortFlag)
+    public bool TryStart(CancelToken abortFlag)
     {
         long xBytesToRead = this.bytesToRead;
         

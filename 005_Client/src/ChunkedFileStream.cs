@@ -12,7 +12,7 @@ using Resources2;
 public class ChunkedFileStream : Stream
 {
     private int currentChunk;
-    private AbortFlag dataTransfer;
+    private CancelToken dataTransfer;
     private string blobName;
     private string fileName;
     private ChunkManifest chunkManifest;
@@ -51,7 +51,7 @@ public class ChunkedFileStream : Stream
         get { return length; }
     }
 
-    public ChunkedFileStream(IStorageClient objBlob, string bName, string fName, ChunkManifest map, AbortFlag dm,
+    public ChunkedFileStream(IStorageClient objBlob, string bName, string fName, ChunkManifest map, CancelToken dm,
         long offs, long len) : this(objBlob, bName, fName, map, dm)
     {
         string method = StringTable.GetString5();
@@ -165,7 +165,7 @@ public class ChunkedFileStream : Stream
     /// Base constructor: the total length is the sum of the chunk sizes in the manifest, and by
     /// default the whole file is streamed.
     /// </summary>
-    public ChunkedFileStream(IStorageClient objBlob, string bName, string fName, ChunkManifest map, AbortFlag dm)
+    public ChunkedFileStream(IStorageClient objBlob, string bName, string fName, ChunkManifest map, CancelToken dm)
     {
         this.objBlob = objBlob;
 

@@ -64,9 +64,7 @@ public class CopyCommand : CommandBase, IQueueItemSerializer {
     }
   }
 
-  public override bool IsReadOnly {
-    get { return true; }
-  }
+  public override bool IsReadOnly() { return true; }
 
   public override long Position {
     get {
@@ -81,20 +79,16 @@ public class CopyCommand : CommandBase, IQueueItemSerializer {
     return (CopySettings)Status;
   }
 
-  public override CommandType CommandKind {
-    get { return CommandType.Copy; }
-  }
+  public override CommandType CommandKind() { return CommandType.Copy; }
 
   /// <summary>
   /// A scheduled source that is enabled makes the command inactive, so the queue does not count it
   /// as active.
   /// </summary>
-  public override bool IsEnabled {
-    get {
+  public override bool IsEnabled() {
       IScheduleEntry entry = Settings as IScheduleEntry;
       return entry == null || !entry.IsEnabled;
     }
-  }
 
   public void SetKnownSize(long size) {
     _knownSize = size;

@@ -27,8 +27,6 @@ public class CreateFolderCommand : CommandBase {
   {
       return base.Description().TrimEnd(Settings.Settings.PathDelimiters) + Settings.Settings.DefaultPathDelimiter + Run();
   }
-  public override CommandType CommandKind
-  {
-      get { return CommandType.CreateFolder; }
-  }
+  public override CommandType CommandKind()
+  { return CommandType.CreateFolder; }
 }

@@ -10,6 +10,7 @@ using TorbeRo.Client.Command;
 using TorbeRo.Client.Command.Strategy;
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
+using Settings = TorbeRo.Client.Options.Settings;
 using TorbeRo.Client.Properties;
 using Resources2;
 
@@ -50,7 +51,7 @@ public abstract class CommandBase : ResumableRangeTracker, ICloudObject {
   private object payload;
   private long cachedTotalBytes = -1;
 
-  public abstract CommandType CommandKind { get; }
+  public abstract CommandType CommandKind();
 
   protected abstract void Execute();
 
@@ -175,7 +176,7 @@ public abstract class CommandBase : ResumableRangeTracker, ICloudObject {
   /// </summary>
   public override void ApplyPosition(long position)
   {
-    long total = Math.Max(position, TotalBytes);
+    long total = Math.Max(position, TotalBytes());
     ProgressEventArgs args = new ProgressEventArgs(position, total);
 
     ApplyRange(args);
@@ -294,7 +295,7 @@ public abstract class CommandBase : ResumableRangeTracker, ICloudObject {
 
   public override string ToString()
   {
-    return String.Format(Resources.strCommand, CommandKind, location, target);
+    return String.Format(Resources.strCommand, CommandKind(), location, target);
   }
 
   public Exception LastError
@@ -332,20 +333,20 @@ public abstract class CommandBase : ResumableRangeTracker, ICloudObject {
 
     AclContext acl = value as AclContext;
     if (acl != null && acl.GetContext() != null) {
-      SetHeaders(new HeaderSet(acl.GetContext(), KeepHeadersType.Keep));
+      SetHeaders(new HeaderSet(acl.GetContext(), KeepHeadersType.KeepAllAddOnlyNew));
     }
   }
 
-  public virtual bool IsReadOnly {
-    get { return false; }
+  public virtual bool IsReadOnly() {
+    return false;
   }
 
   /// <summary>
   /// Computed once and cached; missing files give 0, and any other error is logged only on its
   /// first occurrence and also gives 0.
   /// </summary>
-  public virtual long TotalBytes {
-    get {
+  public virtual long TotalBytes() {
+    {
       long size = 0;
 
       // -1 marks "not computed"; SetSettings resets it when the source changes.
@@ -358,7 +359,7 @@ public abstract class CommandBase : ResumableRangeTracker, ICloudObject {
 
         if(file != null) {
           // Only transfer-type commands take their size from the source file; all others report 0.
-          switch(CommandKind) {
+          switch(CommandKind()) {
             case CommandType.Copy:
             case CommandType.Load:
             case CommandType.Upload:
@@ -447,14 +448,14 @@ public abstract class CommandBase : ResumableRangeTracker, ICloudObject {
   /// Defaults to 1024 when the source is not a file or the command is not a transfer kind; unlike
   /// TotalBytes, it does not catch errors.
   /// </summary>
-  public virtual long Offset {
-    get {
+  public virtual long Offset() {
+    {
       long size = 1024;
 
       IOFile file = Settings as IOFile;
 
       if(file != null) {
-        switch(CommandKind) {
+        switch(CommandKind()) {
           case CommandType.Copy:
           case CommandType.Load:
           case CommandType.Upload:
@@ -501,9 +502,9 @@ public abstract class CommandBase : ResumableRangeTracker, ICloudObject {
     payload = value;
   }
 
-  public virtual bool IsEnabled
+  public virtual bool IsEnabled()
   {
-      get { return true;}
+      return true;
   }
 
   void ICloudObject.AddProgressListener(EventHandler<ProgressEventArgs> handler) {

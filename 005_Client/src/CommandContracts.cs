@@ -15,7 +15,7 @@ public interface ICloudObject {
 	void RemoveCompletedListener(EventHandler handler);
 	void AddFailedListener(EventHandler handler);
 	void RemoveFailedListener(EventHandler handler);
-	CommandType CommandKind { get; }
+	CommandType CommandKind();
 	IQueueCommand Queue { get; }
 	/// <summary>
 	/// Properties are read-only, and each has a matching Set method for changes.
@@ -47,9 +47,9 @@ public interface ICloudObject {
 	string ToString();
 	void Attach(object item);
 	bool IsRunning { get; }
-	long Offset { get; }
-	bool IsReadOnly { get; }
-	long TotalBytes { get; }
+	long Offset();
+	bool IsReadOnly();
+	long TotalBytes();
 	long ProcessedBytes { get; }
 	long Position { get; }
 	void SetPosition(long position);
@@ -59,7 +59,7 @@ public interface ICloudObject {
 	bool IsLocked { get; }
 	int Priority { get; }
 	object Payload { get; }
-	bool IsEnabled { get; }
+	bool IsEnabled();
 }
 
 public interface IQueueItemSerializer {
@@ -102,7 +102,7 @@ public interface IAccessRule {
 }
 
 public interface IScheduleEntry {
-	bool Matches(AbortFlag flag);
+	bool Matches(CancelToken flag);
 	int Priority { get; }
 	DateTime NextRun { get; }
 	bool IsEnabled { get; }
@@ -110,8 +110,8 @@ public interface IScheduleEntry {
 }
 
 public interface IConfigHolder {
-	ExtraInfo Config { get; }
-	void SetConfig(ExtraInfo config);
+	TorbeRo.Client.Security.FakeCloudClientACL Config { get; }
+	void SetConfig(TorbeRo.Client.Security.FakeCloudClientACL config);
 }
 
 public interface INamed {
@@ -136,7 +136,7 @@ public interface IQueueCommand {
 	void SetCondition(CommandQueueManager condition);
 	bool IsEnabled { get; }
 	void SetEnabled(bool enabled);
-	AbortFlag Timestamp { get; }
+	CancelToken Timestamp { get; }
 	string Path { get; }
 	void SetPath(string path);
 	UploadRuleCollection Filter { get; }
@@ -158,8 +158,8 @@ public interface IItemResolver {
 	/// ResolveOrDefault exists beside Resolve, so callers can choose between the two when no token
 	/// is found.
 	/// </summary>
-	AuthToken Resolve(AbortFlag flag);
-	AuthToken ResolveOrDefault(AbortFlag flag);
+	AuthToken Resolve(CancelToken flag);
+	AuthToken ResolveOrDefault(CancelToken flag);
 }
 
 internal interface IRetryable {

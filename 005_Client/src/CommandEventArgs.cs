@@ -12,7 +12,7 @@ public class CommandEventArgs : EventArgs, IQueueCommand
     /// <summary>
     /// Abort flag for this command, shared with whatever set it through SetSession.
     /// </summary>
-    private AbortFlag abortFlag;
+    private CancelToken abortFlag;
 
 	private string name;
 
@@ -71,9 +71,9 @@ public class CommandEventArgs : EventArgs, IQueueCommand
     /// Returns the abort flag set by SetSession, despite the name; it stays null until SetSession
     /// is called.
     /// </summary>
-    public AbortFlag Timestamp() { return abortFlag; }
+    public CancelToken Timestamp() { return abortFlag; }
 
-    public void SetSession(AbortFlag a) { abortFlag = a; }
+    public void SetSession(CancelToken a) { abortFlag = a; }
 
     /// <summary>
     /// Returns the stored list itself, so changes made through it reach this command.

@@ -17,6 +17,7 @@ using TorbeRo.Client.Compare;
 using TorbeRo.Client.IO;
 
 using TorbeRo.Client.Options;
+using Settings = TorbeRo.Client.Options.Settings;
 using TorbeRo.Client.Security;
 using TorbeRo.Client.Properties;
 using System.Linq;
@@ -1540,7 +1541,7 @@ public abstract class CommandExecutor {
             {
                 if (!rule.Filter.SkipByFileName(command.Settings().Name()))
                 {
-                    if (command.Headers() == null || command.Headers().GetKeepHeaders() == KeepHeadersType.NoAction)
+                    if (command.Headers() == null || command.Headers().GetKeepHeaders() == KeepHeadersType.UseGlobalDefaults)
                     {
                         if (command.Headers() == null)
                             command.SetHeaders(new HeaderSet());

@@ -44,13 +44,10 @@ public class DiffUploadCommand : CommandBase {
 
     #endregion
 
-    public override bool IsReadOnly
+    public override bool IsReadOnly()
     {
-        get
-        {
             return true;
         }
-    }
 
     public override long Position
     {
@@ -134,19 +131,13 @@ public class DiffUploadCommand : CommandBase {
         throw new NotImplementedException("Chunk upload is not implemented");
     }
 
-    public override CommandType CommandKind
+    public override CommandType CommandKind()
     {
-        get
-        {
             return CommandType.DiffUpload;
         }
-    }
 
-    public override long TotalBytes
+    public override long TotalBytes()
     {
-        get
-        {
             return ((IOFile)Settings).GetBaseSize();
         }
-    }
 }

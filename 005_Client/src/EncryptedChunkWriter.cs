@@ -185,7 +185,7 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
 
     #region IBytesTransferDelegate Members
    
-    public bool TryStart(AbortFlag abortFlag)
+    public bool TryStart(CancelToken abortFlag)
     {
        
         uint updNumber = _chunkNumber;
@@ -442,13 +442,13 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
     /// <summary>
     /// Copies up to bytesToRead with no extra stream limit.
     /// </summary>
-    public static long CopyStream(Stream inputStream, Stream outputStream, long bytesToRead, AbortFlag token)
+    public static long CopyStream(Stream inputStream, Stream outputStream, long bytesToRead, CancelToken token)
     {
         return CopyStreamRange(inputStream, outputStream, bytesToRead, 0, token);
     }
 
     public static long CopyStreamRange(Stream inputStream, Stream outputStream, 
-        long bytesToRead, long bytesInStream, AbortFlag token)
+        long bytesToRead, long bytesInStream, CancelToken token)
     {
         long readBytes = 0;
         long bytesRemained;
@@ -569,7 +569,7 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
     /// Moves everything written to the temp stream since the last call into chunk buffers, filling
     /// each up to _maxChunkSize. The temp stream is then emptied.
     /// </summary>
-    public void BufferData(AbortFlag abortFlag)
+    public void BufferData(CancelToken abortFlag)
     {
         
         long relativeLength = _chunkStream.Position - _chunkStreamIntialPosition;

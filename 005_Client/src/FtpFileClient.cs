@@ -36,11 +36,11 @@ internal class FtpFileClient : HttpClientBase
         }
     }
 
-    public IEnumerable<FtpListEntry> ListEntries(string remotePath,  AbortFlag optionParameter)
+    public IEnumerable<FtpListEntry> ListEntries(string remotePath,  CancelToken optionParameter)
     {
         Logger.Info(StringTable.GetString299() + remotePath);
 
-        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = remotePath, AbortFlag = optionParameter, Method = StringTable.GetString300() };
+        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = remotePath, CancelToken = optionParameter, Method = StringTable.GetString300() };
 
         var itemList = new List<FtpListEntry>();
         using (var response = this.Send(request))
@@ -147,12 +147,12 @@ internal class FtpFileClient : HttpClientBase
     /// </summary>
     /// <param name="path"></param>
     /// <param name="optionParameter"></param>
-    public void CreateDirectory(string path, AbortFlag optionParameter)
+    public void CreateDirectory(string path, CancelToken optionParameter)
     {
 
         Logger.Info(StringTable.GetString282() + path);
 
-        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = path, AbortFlag = optionParameter, Method = StringTable.GetString283() };
+        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = path, CancelToken = optionParameter, Method = StringTable.GetString283() };
 
         using (this.Send(request))
         {
@@ -164,11 +164,11 @@ internal class FtpFileClient : HttpClientBase
     /// </summary>
     /// <param name="name"></param>
     /// <param name="optionParameter"></param>
-    public void DeleteDirectory(string name, AbortFlag optionParameter)
+    public void DeleteDirectory(string name, CancelToken optionParameter)
     {
         Logger.Info(StringTable.GetString284() + name);
 
-        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = name, AbortFlag = optionParameter, Method = StringTable.GetString285() };
+        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = name, CancelToken = optionParameter, Method = StringTable.GetString285() };
 
         using (this.Send(request))
         {
@@ -179,12 +179,12 @@ internal class FtpFileClient : HttpClientBase
     /// </summary>
     /// <param name="name"></param>
     /// <param name="optionParameter"></param>
-    public void DeleteFile(string name, AbortFlag optionParameter)
+    public void DeleteFile(string name, CancelToken optionParameter)
     {
 
         Logger.Info(StringTable.GetString286() + name);
 
-        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = name, AbortFlag = optionParameter, Method = StringTable.GetString287() };
+        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = name, CancelToken = optionParameter, Method = StringTable.GetString287() };
 
         using (this.Send(request))
         {
@@ -194,12 +194,12 @@ internal class FtpFileClient : HttpClientBase
     /// <summary>
     /// Remote item rename
     /// </summary>
-    public void RenameFile(string path, string name, AbortFlag optionParameter)
+    public void RenameFile(string path, string name, CancelToken optionParameter)
     {
         Logger.Info(StringTable.GetString288(), path, name);
 
 
-        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = path, AbortFlag = optionParameter, Method = StringTable.GetString289() };
+        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = path, CancelToken = optionParameter, Method = StringTable.GetString289() };
         request.SetTag(name);
 
         using (this.Send(request))
@@ -214,11 +214,11 @@ internal class FtpFileClient : HttpClientBase
     /// <param name="localFileStream"></param>
     /// <param name="bytesCount"></param>
     /// <param name="optionParameter"></param>
-    public void UploadFile(String ftpPath, Stream localFileStream, long bytesCount, AbortFlag optionParameter)
+    public void UploadFile(String ftpPath, Stream localFileStream, long bytesCount, CancelToken optionParameter)
     {
         Logger.Info(FtpClientResources.strUploadFile, ftpPath, bytesCount);
 
-        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = ftpPath, AbortFlag = optionParameter, Method = StringTable.GetString290(), Content = localFileStream };
+        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = ftpPath, CancelToken = optionParameter, Method = StringTable.GetString290(), Content = localFileStream };
 
         using (this.Send(request))
         {
@@ -231,11 +231,11 @@ internal class FtpFileClient : HttpClientBase
     /// <param name="ftpPath"></param>
     /// <param name="position"></param>
     /// <param name="optionParameter"></param>
-    public Stream DownloadFile(string ftpPath, long position, AbortFlag optionParameter)
+    public Stream DownloadFile(string ftpPath, long position, CancelToken optionParameter)
     {
         Logger.Info(FtpClientResources.strDownloadFile, ftpPath);
 
-        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = ftpPath, AbortFlag = optionParameter, Method = StringTable.GetString291() };
+        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = ftpPath, CancelToken = optionParameter, Method = StringTable.GetString291() };
 
         ResponseHandle lightResponse = this.Send(request);
         try
@@ -273,11 +273,11 @@ internal class FtpFileClient : HttpClientBase
     /// </summary>
     /// <param name="path">The path.</param>
     /// <param name="optionParameter"></param>
-    public string GetCurrentDirectory(string path, AbortFlag optionParameter)
+    public string GetCurrentDirectory(string path, CancelToken optionParameter)
     {
         Logger.Info(FtpClientResources.strGetCurrentDirectory, path);
 
-        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = path, AbortFlag = optionParameter, Method = StringTable.GetString292() };
+        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = path, CancelToken = optionParameter, Method = StringTable.GetString292() };
 
         var result = string.Empty;
         ResponseHandle lightResponse = this.Send(request);
@@ -307,11 +307,11 @@ internal class FtpFileClient : HttpClientBase
     /// </summary>
     /// <param name="path">The path.</param>
     /// <param name="optionParameter"></param>
-    public bool FileExists(string path, AbortFlag optionParameter)
+    public bool FileExists(string path, CancelToken optionParameter)
     {
         Logger.Info(FtpClientResources.strCheckFileExists, path);
 
-        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = path, AbortFlag = optionParameter, Method = StringTable.GetString294(), };
+        var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = path, CancelToken = optionParameter, Method = StringTable.GetString294(), };
 
         try
         {
@@ -373,7 +373,7 @@ internal class FtpFileClient : HttpClientBase
             ftpRequest.RenameTo = (string)request.GetTag();
         }
 
-        var ftpData = this.GetCredentials(optionParameter.AbortFlag);
+        var ftpData = this.GetCredentials(optionParameter.CancelToken);
 
         //Set autentication data
         if (!string.IsNullOrEmpty(ftpData.Token))
@@ -427,7 +427,7 @@ internal class FtpFileClient : HttpClientBase
     /// <summary>
     /// Gets the FTP connection data
     /// </summary>
-    private SessionCredentials GetCredentials(AbortFlag optionParameter)
+    private SessionCredentials GetCredentials(CancelToken optionParameter)
     {
 
         var ftpSettings = (FtpSettings) ((StorageProviderBase) this.provider).GetSettings();

@@ -49,8 +49,6 @@ public class GenerateAclCommand : CommandBase
         }
     }
 
-    public override CommandType CommandKind
-    {
-        get { return CommandType.GenerateACL; }
-    }
+    public override CommandType CommandKind()
+    { return CommandType.GenerateACL; }
 }

@@ -11,7 +11,7 @@ public class HttpHeadersRules : UploadRule
     /// <summary>
     /// By default, headers replace the existing ones unless a keep mode is given.
     /// </summary>
-    KeepHeadersType m_keep = KeepHeadersType.Replace;
+    KeepHeadersType m_keep = KeepHeadersType.ResetAllApplyNew;
 
     public HttpHeadersRules()
     {

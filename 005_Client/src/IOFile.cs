@@ -14,6 +14,7 @@ using TorbeRo.Client.Command.CommandQueue.SaveObjects;
 using TorbeRo.Client.Command.Parameters;
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
+using Settings = TorbeRo.Client.Options.Settings;
 using TorbeRo.Client.Properties;
 using TorbeRo.Client.SmartHeaders;
 using Resources2;
@@ -474,7 +475,7 @@ public abstract class IOFile : CloudNode
 	/// <summary>
 	/// Copies provided custom headers to the destination
 	/// </summary>
-	protected void AddHeaders(HeaderValues headers, CommandObserver dest)
+	protected void AddHeaders(CaseInsensitiveDictionary headers, CommandObserver dest)
 	{
 		IHeaderCollection extension = dest.GetTarget().UploadOptions();
 		RuleSetBase res;
@@ -501,7 +502,7 @@ public abstract class IOFile : CloudNode
 	/// <summary>
 	/// Make needed updates to headers, provided on copy and reuse them the the destination
 	/// </summary>
-	protected void PreserveHeaders(HeaderValues headers, CommandObserver dest)
+	protected void PreserveHeaders(CaseInsensitiveDictionary headers, CommandObserver dest)
 	{
 		IHeaderCollection extension = dest.GetTarget().UploadOptions();
 		RuleSetBase res;
@@ -822,7 +823,7 @@ public abstract class IOFile : CloudNode
 	}
 
 	[Obsolete]
-	protected void ApplyHeaders(ref HeaderValues additionalMeta, bool trackChanges, String[] parameterArray)
+	protected void ApplyHeaders(ref CaseInsensitiveDictionary additionalMeta, bool trackChanges, String[] parameterArray)
 	{
 		bool containsKey;
 		String stringData;
@@ -842,7 +843,7 @@ public abstract class IOFile : CloudNode
 
 					if (stringData != null)
 					{
-						additionalMeta = additionalMeta ?? new HeaderValues(false);
+						additionalMeta = additionalMeta ?? new CaseInsensitiveDictionary(false);
 						additionalMeta[item] = stringData;
 					}
 					else
@@ -865,7 +866,7 @@ public abstract class IOFile : CloudNode
 	}
 
 	[Obsolete]
-	protected virtual void ApplyEncryptionHeaders(ref HeaderValues additionalMeta, bool trackChanges)
+	protected virtual void ApplyEncryptionHeaders(ref CaseInsensitiveDictionary additionalMeta, bool trackChanges)
 	{
 		CheckChunksInfo();
 		if (trackChanges == true)
@@ -876,7 +877,7 @@ public abstract class IOFile : CloudNode
 					this.Headers[HeaderKeys.FormatHeader].Value == StringTable.GetString3() &&
 					this.Headers.ContainsKey(GetHeaderMap().ContentType()))
 				{
-					additionalMeta = additionalMeta ?? new HeaderValues(false);
+					additionalMeta = additionalMeta ?? new CaseInsensitiveDictionary(false);
 					additionalMeta[HeaderKeys.FormatHeader] = this.Headers[HeaderKeys.FormatHeader].Value;
 					additionalMeta[GetHeaderMap().ContentType()] =
 						this.Headers[GetHeaderMap().ContentType()].Value;
@@ -996,7 +997,7 @@ public abstract class IOFile : CloudNode
 						destHeaders.Add(sizeHeader, Sources.FinalPreparation);
 					}
 
-					HeaderValues finalHeaders = destHeaders.CompleteHeaderProvider();
+					CaseInsensitiveDictionary finalHeaders = destHeaders.CompleteHeaderProvider();
 					// The provider resets Position to 0 on every call, so a retried write sends
 					// the buffer again from its start.
 					to.OpenWrite(content, finalHeaders,
@@ -1050,7 +1051,7 @@ public abstract class IOFile : CloudNode
 
 					destHeaders.Add(dataHeaderHeader, Sources.FinalPreparation);
 
-					HeaderValues finalHeaders = destHeaders.CompleteHeaderProvider();
+					CaseInsensitiveDictionary finalHeaders = destHeaders.CompleteHeaderProvider();
 					to.OpenWrite(content, finalHeaders,
 						new StreamProvider<Stream>(delegate() { temp.Position = 0; return temp; }),
 						false, temp.Length, cb);
@@ -1066,7 +1067,7 @@ public abstract class IOFile : CloudNode
 		}
 		else
 		{
-			HeaderValues finalHeaders = destHeaders.CompleteHeaderProvider();
+			CaseInsensitiveDictionary finalHeaders = destHeaders.CompleteHeaderProvider();
 			// The unencrypted path streams the source directly. Because the provider returns the
 			// same stream each time without rewinding it, a retry continues from wherever that
 			// stream was left.

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
+using Settings = TorbeRo.Client.Options.Settings;
 using TorbeRo.Client.Properties;
 using Microsoft.VisualBasic.FileIO;
 using Resources2;

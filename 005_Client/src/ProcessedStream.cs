@@ -33,7 +33,7 @@ public class ProcessedStream : MetadataStream
         private set;
     }
 
-    public ProcessedStream(Stream stream, HeaderValues metadata, IHeaderCollection attributeHeader, TransferMode mode,
+    public ProcessedStream(Stream stream, CaseInsensitiveDictionary metadata, IHeaderCollection attributeHeader, TransferMode mode,
         string password = null)
         : base(stream, metadata)
     {

@@ -36,12 +36,10 @@ public class RenameCommand: CommandBase
     }
 
     #region Properties
-    public override CommandType CommandKind => CommandType.Rename;
+    public override CommandType CommandKind() { return CommandType.Rename; }
 
-    public override bool IsReadOnly
+    public override bool IsReadOnly()
     {
-        get
-        {
             // Local files and folders are the only locations reported as writable.
             if (location is LocalFile || location is LocalFolder)
             {
@@ -49,6 +47,5 @@ public class RenameCommand: CommandBase
             }
             return true;
         }
-    }
     #endregion
 }

@@ -18,7 +18,7 @@ public class SftpDownloadStream : CloudStreamBase
 
     private long length;
 
-    public SftpDownloadStream(SftpFileSystem cloudInstance, string savePath, long length, AbortFlag cancelable)
+    public SftpDownloadStream(SftpFileSystem cloudInstance, string savePath, long length, CancelToken cancelable)
         : base((Stream)null, cancelable)
     {
         this.cloudInstance = cloudInstance;

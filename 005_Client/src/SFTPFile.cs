@@ -243,7 +243,7 @@ public class SftpFile : IOFile, IDataProvider
                 queStream = new MemoryBuffer();
 
                 indexedFile = new ContainerStream(new BufferedStream(queStream, 65536), encryptionSettings, useCompression, sourceLength, null, null);
-                toClose = new ChainedStream(stream, indexedFile, queStream, (AbortFlag)cancelable); // uses the stream parameter of the enclosing method
+                toClose = new ChainedStream(stream, indexedFile, queStream, (CancelToken)cancelable); // uses the stream parameter of the enclosing method
 
                 stream = toClose;
             }

@@ -39,9 +39,9 @@ public class SaveHeadersCommand : CommandBase
         HeaderSet clientHeaders;
         switch (((SourceHolder)Tag()).GetOwner().GetKeepHeaders())
         {
-            case KeepHeadersType.KeepNone:
+            case KeepHeadersType.ResetAllApplyNew:
                 break;
-            case KeepHeadersType.KeepExisting:
+            case KeepHeadersType.KeepAllAddOnlyNew:
                 // Client headers are merged only when Settings() reports a directory, otherwise
                 // the attached headers stay as they are.
                 if (!Settings().IsDirectory())
@@ -66,7 +66,7 @@ public class SaveHeadersCommand : CommandBase
                     }
                 }
                 break;
-            case KeepHeadersType.ReplaceExisting:
+            case KeepHeadersType.KeepAllOverwrite:
                 if (!Settings().IsDirectory())
                 {
                     break;

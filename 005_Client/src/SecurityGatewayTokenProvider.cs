@@ -22,7 +22,7 @@ internal class SecurityGatewayTokenProvider : CachedTokenProvider
     /// A SOAP fault is logged and wrapped in SecurityGatewayException. Other errors are logged and
     /// rethrown unchanged.
     /// </summary>
-    protected override AuthToken FetchToken(AbortFlag flag)
+    protected override AuthToken FetchToken(CancelToken flag)
     {
         FTPMBSAuthData authData;
         try

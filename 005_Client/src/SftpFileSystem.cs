@@ -76,7 +76,7 @@ public class SftpFileSystem : StorageProviderBase
 
     // Definition of framework-wide private functions
 
-    private SftpCredentials GetAuthInfo(AbortFlag abortFlag)
+    private SftpCredentials GetAuthInfo(CancelToken abortFlag)
     {
         if (base.GetSettings().SGSettings != null)
         {
@@ -96,7 +96,7 @@ public class SftpFileSystem : StorageProviderBase
         return m_sg.IsTemporaryCredentialsExpired;
     }
 
-    internal SftpClientSession CreateSession(AbortFlag abortFlag)
+    internal SftpClientSession CreateSession(CancelToken abortFlag)
     {
         SftpCredentials authInfo = GetAuthInfo(abortFlag);
 

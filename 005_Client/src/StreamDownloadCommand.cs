@@ -24,7 +24,7 @@ public class StreamDownloadCommand : CommandBase {
             // The opened remote stream is disposed when the copy ends, but the destination stream
             // is not disposed here.
             using (Stream stream = Run().OpenStream(this)) {
-                Base64Helper.A(stream, sourceStream, (AbortFlag) this, false);
+                Base64Helper.A(stream, sourceStream, (CancelToken) this, false);
             }
         }
 

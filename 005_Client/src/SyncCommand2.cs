@@ -128,12 +128,12 @@ public class SyncCommand2 : IQueueCommand
     {
     }
 
-    public AbortFlag Timestamp()
+    public CancelToken Timestamp()
     {
         return this.result;
     }
 
-    public void Result(AbortFlag b)
+    public void Result(CancelToken b)
     {
         this.result = b;
     }
@@ -200,7 +200,7 @@ public class SyncCommand2 : IQueueCommand
 
     private CommandQueueManager condition;
 
-    private AbortFlag result;
+    private CancelToken result;
 
     private FileItemHandler progress;
 

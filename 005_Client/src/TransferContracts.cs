@@ -7,7 +7,7 @@ using TorbeRo.Base;
 /// Disposable: the owner must call Dispose once the transfer is finished.
 /// </summary>
 public interface IStreamTransfer : IDisposable {
-	bool TryStart(AbortFlag flag);
+	bool TryStart(CancelToken flag);
 	/// <summary>
 	/// Remove with the same delegate instance that was added, or the listener stays attached.
 	/// </summary>
@@ -33,7 +33,7 @@ public interface IStreamFactory {
 	/// <summary>
 	/// Returns nothing. The written stream reaches the caller through the provider.
 	/// </summary>
-	void OpenWrite(IUploadContent content, HeaderValues headers, StreamProvider<Stream> provider, bool overwrite, long length, CancelToken sync);
+	void OpenWrite(IUploadContent content, CaseInsensitiveDictionary headers, StreamProvider<Stream> provider, bool overwrite, long length, CancelToken sync);
 	Stream OpenRead(IUploadContent content, string key, ChunkRange range, CancelToken sync, TransferMode mode);
 	Stream OpenStream(TransferItem item, string key, TransferMode mode);
 }

@@ -20,7 +20,7 @@ namespace TorbeRo.Client.IO {
 		/// headers is passed by ref, so the implementation may replace the instance the caller
 		/// holds.
 		/// </summary>
-		void HandleDateModifyHeader(ref HeaderValues headers, DateTime dateModify);
+		void HandleDateModifyHeader(ref CaseInsensitiveDictionary headers, DateTime dateModify);
 		string CustomModifyDateHeaderName { get; }
 	}
 }

@@ -136,7 +136,7 @@ namespace TorbeRo.Client.Options
 
 		public override CloudType CloudType
         {
-			get { return CloudType.AzureBlob; }
+			get { return CloudType.Azure; }
 		}
 
 		[XmlElement("ExternalBuckets")]

@@ -155,7 +155,7 @@ namespace TorbeRo.Client.Options
 
 		public override CloudType CloudType
 		{
-			get { return CloudType.FTP; }
+			get { return CloudType.Ftp; }
 		}
 
 		private bool m_KeepAlive;

@@ -144,7 +144,7 @@ namespace TorbeRo.Client.Options
         {
             get
             {
-                return CloudType.GoogleStorage;
+                return CloudType.Google;
             }
         }
 

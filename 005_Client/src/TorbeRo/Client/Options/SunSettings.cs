@@ -141,7 +141,7 @@ namespace TorbeRo.Client.Options
 
 	    public override CloudType CloudType
 		{
-			get { return CloudType.S3ECloud; }
+			get { return CloudType.Sun; }
 		}
 
 		/// <summary>

@@ -27,7 +27,7 @@ namespace TorbeRo.Client.Options
         {
             get
             {
-                return CloudType.Eucalyptus;
+                return CloudType.Walrus;
             }
         }
 

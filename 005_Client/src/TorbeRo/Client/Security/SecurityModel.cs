@@ -327,7 +327,7 @@ namespace TorbeRo.Client.Security
                     // Principal types not named below are skipped and do not affect the result.
                     switch (ace.Principal.PrincipalType)
                     {
-                        case PrincipalType.Every:
+                        case PrincipalType.AllUsers:
                             if (!CheckPermissions(ace, true))
                             {
                                 return false;
@@ -336,14 +336,14 @@ namespace TorbeRo.Client.Security
 
                         case PrincipalType.AuthenticatedUsers:
                         case PrincipalType.Owner:
-                        case PrincipalType.User:
+                        case PrincipalType.Special:
                             if (!CheckPermissions(ace, false))
                             {
                                 return false;
                             }
                             break;
 
-                        case PrincipalType.Other:
+                        case PrincipalType.Unknown:
                             return false;
                     }
                 }

@@ -4,7 +4,7 @@ using System.Reflection;
 namespace TorbeRo.Client.Command.CommandQueue {
   [Obfuscation]
   public abstract class QueueSerializationItemBase {
-    public abstract IQueueItemSerializer CreateQueueSerializable(AbortFlag cancelable);
+    public abstract IQueueItemSerializer CreateQueueSerializable(CancelToken cancelable);
 
     protected InstanceList CloudInstances {
       get;
@@ -38,7 +38,7 @@ namespace TorbeRo.Client.Command.CommandQueue {
     /// Sets the instances first, since CreateQueueSerializable reads them; a null result skips
     /// filling.
     /// </summary>
-    public IQueueItemSerializer ToQueueSerializable(InstanceList ci, AbortFlag cancelable) {
+    public IQueueItemSerializer ToQueueSerializable(InstanceList ci, CancelToken cancelable) {
       CloudInstances = ci;
       IQueueItemSerializer serializable = CreateQueueSerializable(cancelable);
       if (serializable != null) {

@@ -27,9 +27,7 @@ namespace TorbeRo.Client.Command.Execute
             return String.Empty;
         }
 
-        public override CommandType CommandKind
-        {
-            get { return CommandType.Execute; }
-        }
+        public override CommandType CommandKind()
+        { return CommandType.Execute; }
     }
 }

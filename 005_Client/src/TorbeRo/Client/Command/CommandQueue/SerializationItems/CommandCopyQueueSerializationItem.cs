@@ -32,7 +32,7 @@ namespace TorbeRo.Client.Command.CommandQueue.SerializationItems {
     /// Returns null and logs the reason when either path is gone or restoring throws, so the saved
     /// command is dropped instead of stopping the restore.
     /// </summary>
-    public override IQueueItemSerializer CreateQueueSerializable(AbortFlag cancelable) {
+    public override IQueueItemSerializer CreateQueueSerializable(CancelToken cancelable) {
       try {
         CloudNode source = Source.CreateIOBaseObject(CloudInstances);
         StorageFolder target = (StorageFolder)Target.CreateIOBaseObject(CloudInstances);

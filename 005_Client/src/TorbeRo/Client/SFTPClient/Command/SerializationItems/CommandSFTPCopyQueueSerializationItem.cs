@@ -17,7 +17,7 @@ namespace TorbeRo.Client.SFTPClient.Command.SerializationItems
             : base(ci)
         { }
 
-        public override IQueueItemSerializer CreateQueueSerializable(AbortFlag cancelable)
+        public override IQueueItemSerializer CreateQueueSerializable(CancelToken cancelable)
         {
             try
             {
