@@ -346,8 +346,8 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
         return connection;
     }
 
-    public override bool HasChildren()
-    {
+    public override bool HasChildren
+    { get {
         lock (syncRoot)
         {
             if (!hasChildren.HasValue)
@@ -360,7 +360,7 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
             }
             return hasChildren.Value;
         }
-    }
+    } }
 
     public override CommandExecutor GetItemState()
     {

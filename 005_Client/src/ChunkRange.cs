@@ -3,7 +3,7 @@ using System.Globalization;
 
 /// <summary>
 /// A range of bytes in a file: start, inclusive end and length. Ranges are made with A(start,
-/// length) (or Create) and sorted by start with the comparison a.
+/// length) (or Create) and sorted by start with the comparison a(x, y).
 /// </summary>
 public class ChunkRange
 {
@@ -36,7 +36,10 @@ public class ChunkRange
     /// <summary>
     /// Orders ranges by their start.
     /// </summary>
-    public static readonly Comparison<ChunkRange> a = (x, y) => x.A().CompareTo(y.A());
+    public static int a(ChunkRange x, ChunkRange y)
+    {
+        return x.A().CompareTo(y.A());
+    }
 
     /// <summary>
     /// Reads "bytes=first-last", "bytes first-last/total" or "first-last".

@@ -261,6 +261,7 @@ public abstract class CloudNode
     public virtual Settings Settings
     {
         get { return _settings; }
+        set { _settings = value; }
     }
 
     public virtual void SetSettings(Settings settings)

@@ -519,6 +519,21 @@ public abstract class CommandBase : ResumableRangeTracker, ICloudObject {
   /// These explicit interface members route to the base tracker, not to the public methods with the
   /// same names.
   /// </summary>
+  void ICloudObject.AddCompletedListener(EventHandler handler) {
+    CancelReady += handler;
+  }
+
+  void ICloudObject.RemoveCompletedListener(EventHandler handler) {
+    CancelReady -= handler;
+  }
+
+  /// <summary>
+  /// Cancels the command (the token's Cancel; the public Cancel of this class runs it).
+  /// </summary>
+  void ICloudObject.Pause() {
+    base.Cancel();
+  }
+
   void ICloudObject.Run() {
     base.Reset();
   }

@@ -69,13 +69,13 @@ public interface IQueueItemSerializer {
 }
 
 public interface IWorkItem {
-	bool IsActive { get; }
+	bool IsActive();
 	void Execute();
-	ActionHandler Completed { get; }
+	ActionHandler Completed();
 	void SetCompleted(ActionHandler handler);
 	void AddStateChangedListener(EventHandler handler);
 	void RemoveStateChangedListener(EventHandler handler);
-	bool Paused { get; }
+	bool Paused();
 	void SetPaused(bool paused);
 }
 
@@ -83,7 +83,7 @@ public interface IWorkItem {
 /// Adds a timestamp and change notification to a plain work item.
 /// </summary>
 public interface ITimedWorkItem : IWorkItem {
-	DateTime Timestamp { get; }
+	DateTime Timestamp();
 	void AddTimestampListener(EventHandler<CountChangedEventArgs> handler);
 	void RemoveTimestampListener(EventHandler<CountChangedEventArgs> handler);
 }
@@ -92,7 +92,7 @@ public interface ITimedWorkItem : IWorkItem {
 /// Internal: visible only inside this assembly.
 /// </summary>
 internal interface IHeaderProvider {
-	PendingCounter Header { get; }
+	PendingCounter Header();
 	void SetHeader(PendingCounter header);
 }
 
@@ -122,30 +122,30 @@ public interface INamed {
 /// Like ICloudObject, each readable property is paired with a Set method.
 /// </summary>
 public interface IQueueCommand {
-	IList Items { get; }
+	IList Items();
 	void SetItems(IList items);
-	CommandType CommandKind { get; }
+	CommandType CommandKind();
 	void SetCommandKind(CommandType kind);
-	StorageFolder Policy { get; }
+	StorageFolder Policy();
 	void SetPolicy(StorageFolder policy);
-	StorageFolder Target { get; }
+	StorageFolder Target();
 	void SetTarget(StorageFolder target);
-	object Tag { get; }
+	object Tag();
 	void SetTag(object tag);
-	CommandQueueManager Condition { get; }
+	CommandQueueManager Condition();
 	void SetCondition(CommandQueueManager condition);
-	bool IsEnabled { get; }
+	bool IsEnabled();
 	void SetEnabled(bool enabled);
-	CancelToken Timestamp { get; }
-	string Path { get; }
+	CancelToken Timestamp();
+	string Path();
 	void SetPath(string path);
-	UploadRuleCollection Filter { get; }
+	UploadRuleCollection Filter();
 	void SetFilter(UploadRuleCollection filter);
-	ICommandVisitor Mode { get; }
+	ICommandVisitor Mode();
 	void SetMode(ICommandVisitor mode);
-	IAccessRule[] Rules { get; }
+	IAccessRule[] Rules();
 	void SetRules(IAccessRule[] rules);
-	string Name { get; }
+	string Name();
 	void SetName(string name);
 }
 

@@ -6,7 +6,7 @@ using TorbeRo.Client.Command;
 /// Pairs a source and target file state with the action chosen for them and the path key that
 /// identifies the pair.
 /// </summary>
-public class ComparisonSession : ComparisonBase
+public class ComparisonSession : ObjectBase
 {
 	private FileState sourceData;
 	private FileState targetData;

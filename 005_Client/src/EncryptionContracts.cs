@@ -48,11 +48,11 @@ public interface IVersionInfo {
 }
 
 public interface IHeaderCollection {
-	string ContentType { get; }
-	string ContentEncoding { get; }
-	string CacheControl { get; }
-	string ETag { get; }
-	string LastModified { get; }
+	string ContentType();
+	string ContentEncoding();
+	string CacheControl();
+	string ETag();
+	string LastModified();
 	bool Contains(string name);
 }
 

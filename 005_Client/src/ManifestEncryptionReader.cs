@@ -18,10 +18,10 @@ public class ManifestEncryptionReader : IContextProvider
         ChunkManifest manifest;
         // The ETag header is preferred. Without it, the LastModified header must exist, or the
         // indexer throws KeyNotFoundException.
-        if (headers.ContainsKey(_file.GetHeaderMap().ETag))
-            manifest = ChunkManifest.CreateFromHeaders(headers[_file.GetHeaderMap().ETag].Value);
+        if (headers.ContainsKey(_file.GetHeaderMap().ETag()))
+            manifest = ChunkManifest.CreateFromHeaders(headers[_file.GetHeaderMap().ETag()].Value);
         else
-            manifest = ChunkManifest.CreateFromHeaders(headers[_file.GetHeaderMap().LastModified].Value);
+            manifest = ChunkManifest.CreateFromHeaders(headers[_file.GetHeaderMap().LastModified()].Value);
         return new EncryptionParameters(manifest.EncryptionInfo.Algo, manifest.EncryptionInfo.IV, manifest.EncryptionInfo.KeySize);
     }
 

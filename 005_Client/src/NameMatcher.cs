@@ -1,14 +1,14 @@
 public abstract class NameMatcher : IHeaderCollection
 {
-    public abstract string ContentType { get; }
+    public abstract string ContentType();
 
-    public abstract string ContentEncoding { get; }
+    public abstract string ContentEncoding();
 
-    public abstract string CacheControl { get; }
+    public abstract string CacheControl();
 
-    public abstract string ETag { get; }
+    public abstract string ETag();
 
-    public abstract string LastModified { get; }
+    public abstract string LastModified();
 
     /// <summary>
     /// A null name always gives false. Otherwise the name is compared with the five header names.
@@ -16,7 +16,7 @@ public abstract class NameMatcher : IHeaderCollection
     public bool Contains(string name)
     {
         if (name != null)
-            return Base64Helper.IsOneOf(name, new object[] { ETag, CacheControl, LastModified, ContentType, ContentEncoding });
+            return Base64Helper.IsOneOf(name, new object[] { ETag(), CacheControl(), LastModified(), ContentType(), ContentEncoding() });
         return false;
     }
 

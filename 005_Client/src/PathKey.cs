@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Path key compared by ordinal value; also equals a plain string of the same text.
 /// </summary>
-public class PathKey : ComparisonBase
+public class PathKey : ObjectBase
 {
     public PathKey(string b)
     {

@@ -544,10 +544,28 @@ public abstract class StorageFolder : CloudNode
         return false;
     }
 
-    public virtual bool HasChildren()
+    /// <summary>
+    /// Folders matching the pattern, listed one by one; a provider may list lazily.
+    /// </summary>
+    public virtual IEnumerable<StorageFolder> EnumerateFolders(String pattern, SearchOption option)
     {
-        throw new NotSupportedException();
+        return SearchFolders(pattern, option);
     }
+
+    public virtual IEnumerable<IOFile> EnumerateFiles(String pattern, SearchOption option)
+    {
+        return SearchFiles(pattern, option);
+    }
+
+    public virtual IEnumerable<CloudNode> EnumerateItems(String pattern, CancelToken token)
+    {
+        return GetItemsMatching(pattern, token);
+    }
+
+    public virtual bool HasChildren
+    { get {
+        throw new NotSupportedException();
+    } }
 
 
     public override IOBaseSaveObject CreateSaveObject()

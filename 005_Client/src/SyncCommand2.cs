@@ -9,13 +9,13 @@ using System;
 /// </summary>
 public class SyncCommand2 : IQueueCommand
 {
-    public SyncCommand2(CommandType b, IEnumerable<ComparisonBase> c)
+    public SyncCommand2(CommandType b, IEnumerable<ObjectBase> c)
     {
         SetCommandKind(b);
         items = new List<ComparisonSession>();
         if (c != null)
         {
-            foreach (ComparisonBase comparison in c)
+            foreach (ObjectBase comparison in c)
             {
                 ComparisonSession session = comparison as ComparisonSession;
                 if (session != null)

@@ -35,7 +35,7 @@ public interface IStreamFactory {
 	/// </summary>
 	void OpenWrite(IUploadContent content, CaseInsensitiveDictionary headers, StreamProvider<Stream> provider, bool overwrite, long length, CancelToken sync);
 	Stream OpenRead(IUploadContent content, string key, ChunkRange range, CancelToken sync, TransferMode mode);
-	Stream OpenStream(TransferItem item, string key, TransferMode mode);
+	Stream OpenStream(ChunkEntry item, string key, TransferMode mode);
 }
 
 public interface IRangeStreamSource {
@@ -51,7 +51,7 @@ public interface IDownloader {
 
 public interface IUploader {
 	void Upload(Stream stream, long length, ResumableRangeTracker tracker, CommandObserver observer);
-	IHeaderCollection UploadOptions { get; }
+	IHeaderCollection UploadOptions();
 }
 
 public interface IStorageClient {
@@ -61,3 +61,14 @@ public interface IStorageClient {
 	bool Exists(string container, string key);
 	Stream OpenWriteWithHeaders(string container, string key, ChunkRange range, CancelToken sync);
 }
+
+/// <summary>
+/// A file that can be written through an IStreamFactory (IOFile.UploadStream hands itself over).
+/// </summary>
+public interface IUploadContent {
+}
+
+/// <summary>
+/// Hands out the stream to upload when the writer is ready for it.
+/// </summary>
+public delegate T StreamProvider<T>();
