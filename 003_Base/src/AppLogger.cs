@@ -400,8 +400,8 @@ public class AppLogger: log4net.Core.LogImpl {
         report.Append(memoryInfo);
         // Zero means there is no limit and is shown as text. Other values are divided by 1024
         // before being passed to FormatDataSize, which takes KB.
-        report.AppendLine(Strings.Messages.BD() + TorbeRo.Base.Properties.DiagnosticInfoResources.memoryManagerMaxMemory + Strings.Messages.BD() + (CacheManager.Instance().MemoryLimit() == 0 ? Strings.Messages.aX() : FormatDataSize(CacheManager.Instance().MemoryLimit() / 1024)));
-        report.AppendLine(Strings.Messages.BD() + TorbeRo.Base.Properties.DiagnosticInfoResources.memoryManagerMaxDisk + Strings.Messages.BD() + (CacheManager.Instance().DiskLimit() == 0 ? Strings.Messages.aX() : FormatDataSize(CacheManager.Instance().DiskLimit() / 1024)));
+        report.AppendLine(Strings.Messages.BD() + TorbeRo.Base.Properties.DiagnosticInfoResources.memoryManagerMaxMemory + Strings.Messages.BD() + (CacheManager.Instance.MemoryLimit == 0 ? Strings.Messages.aX() : FormatDataSize(CacheManager.Instance.MemoryLimit / 1024)));
+        report.AppendLine(Strings.Messages.BD() + TorbeRo.Base.Properties.DiagnosticInfoResources.memoryManagerMaxDisk + Strings.Messages.BD() + (CacheManager.Instance.DiskLimit == 0 ? Strings.Messages.aX() : FormatDataSize(CacheManager.Instance.DiskLimit / 1024)));
 
         report.AppendLine();
         report.AppendLine(TorbeRo.Base.Properties.DiagnosticInfoResources.runtimeInfo);
@@ -538,7 +538,7 @@ public class AppLogger: log4net.Core.LogImpl {
         report.AppendLine();
         try {
             if (runRelatedInfo) {
-                var servers = RequestStatistics.Instance().Snapshot();
+                var servers = RequestStatistics.Instance.Snapshot();
                 report.AppendLine(Strings.Messages.tY());
                 if (servers.Count == 0) {
                     report.AppendLine(Strings.Messages.ty());
@@ -548,7 +548,7 @@ public class AppLogger: log4net.Core.LogImpl {
                     }
                 }
 
-                TimeSpan backupUptime = RequestStatistics.Instance().Elapsed();
+                TimeSpan backupUptime = RequestStatistics.Instance.Elapsed();
                 // Whole hours are used so that runs longer than a day show, for example, 27:05:09
                 // instead of wrapping to 3 hours.
                 report.AppendFormat(Strings.Messages.tz(),
@@ -1038,7 +1038,7 @@ public class AppLogger: log4net.Core.LogImpl {
     /// </summary>
     public virtual void Trace(object message) {
         if (IsTraceEnabled) {
-            base.Trace(message);
+            Logger.Log(typeof(AppLogger), log4net.Core.Level.Trace, message, null);
         }
     }
 

@@ -4,5 +4,9 @@
 public enum CertificateError
 {
     Disabled = 0,
-    Enabled = 1
+    Enabled = 1,
+
+    // The names the certificate check uses: an untrusted chain, a host name that does not match.
+    Unknown = Disabled,
+    CertificateHostMissmatch = Enabled
 }

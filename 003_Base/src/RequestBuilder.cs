@@ -96,7 +96,7 @@ internal class RequestBuilder
         // This timeout scales with body size, allowing about one chunkSize per second. For
         // example, 5,000,000 bytes / 10240 gives 488,281 ms. Bodies under about 1,024,000 bytes
         // fall below 100000 and keep the 100 s floor.
-        if (CollectionHelper.A(_request.Method, FormatValidator.AllowedVerb3, FormatValidator.AllowedVerb5) == true && contentLength > 0)
+        if (CollectionHelper.Contains(_request.Method, FormatValidator.AllowedVerb3, FormatValidator.AllowedVerb5) && contentLength > 0)
         {
             // 10 KB chunk size
             long chunkSize = 10240; 

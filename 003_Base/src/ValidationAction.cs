@@ -5,5 +5,10 @@ public enum ValidationAction
 {
     First = 0,
     Second = 1,
-    Third = 2
+    Third = 2,
+
+    // The names the certificate check uses: refused, accepted and stored, accepted for this session.
+    Denied = First,
+    Accepted = Second,
+    SetForTheSession = Third
 }

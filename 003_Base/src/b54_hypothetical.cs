@@ -563,7 +563,7 @@ public class RequestClient
 
         // Only under this flag is the target flushed after copying, and it is skipped when the
         // copy stopped because of cancellation.
-        if (FeatureFlags.IsFlagTwoSet)
+        if (FeatureFlags.IsFlagTwoSet())
         {
             CollectionHelper.CopyStream(request.Body, target, (CancellationState)request.Cancellation);
 

@@ -14,6 +14,24 @@ namespace TorbeRo.Base.Exceptions
         public ClientLibException(string message, Exception innerException) : base(message, innerException)
         {
         }
+
+        /// <summary>
+        /// An exception whose message is the format filled with the arguments.
+        /// </summary>
+        public static ClientLibException Create(string format, params object[] args)
+        {
+            return new ClientLibException(args == null || args.Length == 0 ? format : string.Format(format, args));
+        }
+
+        public static ClientLibException A(string format, params object[] args)
+        {
+            return Create(format, args);
+        }
+
+        public static ClientLibException A(Exception innerException, string format, params object[] args)
+        {
+            return new ClientLibException(args == null || args.Length == 0 ? format : string.Format(format, args), innerException);
+        }
     }
 
     /// <summary>

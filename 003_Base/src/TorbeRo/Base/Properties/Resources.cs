@@ -502,6 +502,41 @@ namespace TorbeRo.Base.Properties {
                 return ResourceManager.GetString("strYouSuccessfullyActivatedProduct", resourceCulture);
             }
         }
+        internal static string strArrayIndexIsOutOfBounds {
+            get {
+                return ResourceManager.GetString("strArrayIndexIsOutOfBounds", resourceCulture);
+            }
+        }
+        internal static string strIterationCountIsMandatory {
+            get {
+                return ResourceManager.GetString("strIterationCountIsMandatory", resourceCulture);
+            }
+        }
+        internal static string strNotEnoughBytesInStreamForIV {
+            get {
+                return ResourceManager.GetString("strNotEnoughBytesInStreamForIV", resourceCulture);
+            }
+        }
+        internal static string strPathIsNotSpecified {
+            get {
+                return ResourceManager.GetString("strPathIsNotSpecified", resourceCulture);
+            }
+        }
+        internal static string strSaltIsNotSpecified {
+            get {
+                return ResourceManager.GetString("strSaltIsNotSpecified", resourceCulture);
+            }
+        }
+        internal static string strUnableToDeriveKeyWithSizeInBits {
+            get {
+                return ResourceManager.GetString("strUnableToDeriveKeyWithSizeInBits", resourceCulture);
+            }
+        }
+        internal static string strValueMustBePositive {
+            get {
+                return ResourceManager.GetString("strValueMustBePositive", resourceCulture);
+            }
+        }
         /// <summary>
         /// From here on the properties are public. Inside an internal class they are still
         /// reachable only from this assembly and any assembly granted access to its internals.

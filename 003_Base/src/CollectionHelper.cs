@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using System.Text;
+using System.Web;
+using System.Xml;
+
+/// <summary>
+/// The base library's small helpers for collections, streams, HTTP values and reflection. Several
+/// members keep the one letter names their callers use.
+/// </summary>
+public static class CollectionHelper
+{
+    private const int CopyBufferSize = 65536;
+
+    private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    /// <summary>
+    /// True when value equals one of the candidates.
+    /// </summary>
+    public static bool IsOneOf(object value, object[] candidates)
+    {
+        foreach (object candidate in candidates)
+        {
+            if (object.Equals(value, candidate))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public static bool A(object value, object[] candidates)
+    {
+        return IsOneOf(value, candidates);
+    }
+
+    public static bool Contains(string value, params string[] candidates)
+    {
+        return Array.IndexOf(candidates, value) >= 0;
+    }
+
+    public static string Join<T>(string separator, IEnumerable<T> items)
+    {
+        StringBuilder text = new StringBuilder();
+        foreach (T item in items)
+        {
+            if (text.Length > 0)
+            {
+                text.Append(separator);
+            }
+            text.Append(item);
+        }
+        return text.ToString();
+    }
+
+    public static IEnumerable<TOutput> ConvertAll<TInput, TOutput>(IEnumerable<TInput> items, Converter<TInput, TOutput> converter)
+    {
+        List<TOutput> result = new List<TOutput>();
+        foreach (TInput item in items)
+        {
+            result.Add(converter(item));
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// The items in their first order, each once.
+    /// </summary>
+    public static IEnumerable<T> Distinct<T>(IEnumerable<T> items)
+    {
+        List<T> result = new List<T>();
+        HashSet<T> seen = new HashSet<T>();
+        foreach (T item in items)
+        {
+            if (seen.Add(item))
+            {
+                result.Add(item);
+            }
+        }
+        return result;
+    }
+
+    public static T ChangeType<T>(object value)
+    {
+        Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+        if (type.IsEnum)
+        {
+            return (T)Enum.ToObject(type, value);
+        }
+        return (T)Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Copies source to target until the end of source; a stopped state ends the copy with
+    /// OperationCanceledException. With compress the bytes are written gzip-compressed.
+    /// </summary>
+    public static void A(Stream source, Stream target, CancellationState state, bool compress)
+    {
+        if (!compress)
+        {
+            CopyStream(source, target, state);
+            return;
+        }
+        using (GZipStream zip = new GZipStream(target, System.IO.Compression.CompressionMode.Compress, true))
+        {
+            CopyStream(source, zip, state);
+        }
+    }
+
+    public static void CopyStream(Stream source, Stream target, CancellationState state)
+    {
+        byte[] buffer = new byte[CopyBufferSize];
+        int count;
+        while ((count = source.Read(buffer, 0, buffer.Length)) > 0)
+        {
+            if (state != null && state.IsRunning)
+            {
+                throw new OperationCanceledException();
+            }
+            target.Write(buffer, 0, count);
+        }
+    }
+
+    /// <summary>
+    /// Reads until count bytes are in buffer or source ends; returns how many were read.
+    /// </summary>
+    public static int ReadStream(Stream source, byte[] buffer, int offset, int count)
+    {
+        int total = 0;
+        while (total < count)
+        {
+            int read = source.Read(buffer, offset + total, count - total);
+            if (read == 0)
+            {
+                break;
+            }
+            total += read;
+        }
+        return total;
+    }
+
+    public static Stream ToStream(string text)
+    {
+        return new MemoryStream(Encoding.UTF8.GetBytes(text ?? string.Empty), false);
+    }
+
+    /// <summary>
+    /// Hexadecimal text of the bytes, lower case unless upperCase.
+    /// </summary>
+    public static string A(byte[] bytes, bool upperCase)
+    {
+        if (bytes == null)
+        {
+            return string.Empty;
+        }
+        StringBuilder text = new StringBuilder(bytes.Length * 2);
+        foreach (byte b in bytes)
+        {
+            text.Append(b.ToString(upperCase ? "X2" : "x2", CultureInfo.InvariantCulture));
+        }
+        return text.ToString();
+    }
+
+    public static string b(byte[] bytes)
+    {
+        return A(bytes, false);
+    }
+
+    /// <summary>
+    /// The bytes of hexadecimal text, two digits a byte.
+    /// </summary>
+    public static byte[] F(string hex)
+    {
+        byte[] bytes = new byte[hex.Length / 2];
+        for (int i = 0; i < bytes.Length; i++)
+        {
+            bytes[i] = byte.Parse(hex.Substring(2 * i, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+        }
+        return bytes;
+    }
+
+    /// <summary>
+    /// A header value that holds a line break would end the header early.
+    /// </summary>
+    public static bool c(string headerValue)
+    {
+        return headerValue != null && headerValue.IndexOfAny(new[] { '\r', '\n' }) >= 0;
+    }
+
+    /// <summary>
+    /// The HTTP date of a header (RFC 1123), as local time.
+    /// </summary>
+    public static DateTime B(string httpDate)
+    {
+        return DateTime.Parse(httpDate, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal).ToLocalTime();
+    }
+
+    public static string B(DateTime time)
+    {
+        return ToHttpDate(time);
+    }
+
+    public static string ToHttpDate(DateTime time)
+    {
+        return time.ToUniversalTime().ToString("r", CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// A byte count in the largest unit that keeps it at least 1 (bytes, KB, MB, GB, TB).
+    /// </summary>
+    public static string B(long bytes)
+    {
+        string[] units = {
+            TorbeRo.Base.Properties.Resources.strBytes, TorbeRo.Base.Properties.Resources.strKB,
+            TorbeRo.Base.Properties.Resources.strMB, TorbeRo.Base.Properties.Resources.strGB,
+            TorbeRo.Base.Properties.Resources.strTB };
+        double value = bytes;
+        int unit = 0;
+        while (value >= 1024 && unit < units.Length - 1)
+        {
+            value /= 1024;
+            unit++;
+        }
+        return value.ToString(unit == 0 ? "0" : "0.##", CultureInfo.CurrentCulture) + " " + units[unit];
+    }
+
+    public static string FormatUri(Uri uri)
+    {
+        return uri == null ? string.Empty : uri.PathAndQuery;
+    }
+
+    public static string ToFormData(CaseInsensitiveDictionary form)
+    {
+        StringBuilder text = new StringBuilder();
+        foreach (KeyValuePair<string, string> pair in form)
+        {
+            if (text.Length > 0)
+            {
+                text.Append('&');
+            }
+            text.Append(HttpUtility.UrlEncode(pair.Key)).Append('=').Append(HttpUtility.UrlEncode(pair.Value));
+        }
+        return text.ToString();
+    }
+
+    /// <summary>
+    /// Adds the query's pairs to the url, after '?' or, when the url has a query, after '&amp;'.
+    /// </summary>
+    public static string AppendQuery(string url, CaseInsensitiveDictionary query)
+    {
+        if (query == null || query.Count == 0)
+        {
+            return url;
+        }
+        return url + (url.IndexOf('?') < 0 ? "?" : "&") + ToFormData(query);
+    }
+
+    /// <summary>
+    /// The text of the element the reader stands on; the reader ends after it.
+    /// </summary>
+    public static string GetValue(XmlReader reader)
+    {
+        return reader.ReadElementContentAsString();
+    }
+
+    public static string ReadValue(XmlReader reader)
+    {
+        return GetValue(reader);
+    }
+
+    /// <summary>
+    /// Reads a field, public or not, of the object, looking in its base types too.
+    /// </summary>
+    public static object a(object target, string fieldName)
+    {
+        FieldInfo field = FindField(target.GetType(), fieldName);
+        return field == null ? null : field.GetValue(target);
+    }
+
+    public static void A(object target, string fieldName, object value)
+    {
+        FieldInfo field = FindField(target.GetType(), fieldName);
+        if (field != null)
+        {
+            field.SetValue(target, value);
+        }
+    }
+
+    private static FieldInfo FindField(Type type, string fieldName)
+    {
+        for (; type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(fieldName, AnyInstance);
+            if (field != null)
+            {
+                return field;
+            }
+        }
+        return null;
+    }
+}
