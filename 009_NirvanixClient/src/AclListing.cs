@@ -7,11 +7,11 @@ using TorbeRo.NirvanixClient.Properties;
     /// <summary>
     /// A listing response for folder entries, with a fixed owner taken from resources.
     /// </summary>
-    internal class AclListing : ListingResponse
+    internal class AclListing : BucketListing
     {
         #region c'tor
 
-        private AclListing(ACLPrincipal owner, IEnumerable<FolderEntry> buckets)
+        private AclListing(ACLPrincipal owner, IEnumerable<BucketInfo> buckets)
             : base(owner,buckets)
         {           
         }
@@ -22,10 +22,10 @@ using TorbeRo.NirvanixClient.Properties;
         /// Reads folder entries until the closing get listing result element; pageSize is accepted
         /// but not used in the shown code.
         /// </summary>
-        public static ListingResponse ParseAclListing(XmlReader listAllMyBucketsResult, int pageSize)
+        public static BucketListing ParseAclListing(XmlReader listAllMyBucketsResult, int pageSize)
         {
             ACLPrincipal owner = new ACLPrincipal(Resources.ID_Owner, Resources.DisplayName_Owner, false);
-            List<FolderEntry> buckets = new List<FolderEntry>();
+            List<BucketInfo> buckets = new List<BucketInfo>();
             string strError = string.Empty;
 
 

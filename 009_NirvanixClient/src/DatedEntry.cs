@@ -1,9 +1,9 @@
 using System;
 
   /// <summary>
-  /// A FolderEntry built from a name and a last modified time.
+  /// A BucketInfo built from a name and a last modified time.
   /// </summary>
-  public class DatedEntry:FolderEntry
+  public class DatedEntry:BucketInfo
   {
     public DatedEntry(string name, DateTime lastModified)
       : base(name,lastModified)

@@ -280,11 +280,11 @@ public static class AclConstants
     /// </summary>
     public static class WellKnownPrincipals
     {
-        public static readonly ACLPrincipal AllUsers = new ACLPrincipal(ResourceStrings.dM(), Resources.strAllUsers, true, Resources.strAllUsersDescription, PrincipalType.ByName);
+        public static readonly ACLPrincipal AllUsers = new ACLPrincipal(ResourceStrings.dM(), Resources.strAllUsers, true, Resources.strAllUsersDescription, PrincipalType.AllUsers);
 
-        public static readonly ACLPrincipal AuthenticatedUsers = new ACLPrincipal(ResourceStrings.dm(), Resources.strAuthenticatedUsers, true, Resources.strAuthenticatedUsersDescription, PrincipalType.ByUrl);
+        public static readonly ACLPrincipal AuthenticatedUsers = new ACLPrincipal(ResourceStrings.dm(), Resources.strAuthenticatedUsers, true, Resources.strAuthenticatedUsersDescription, PrincipalType.AuthenticatedUsers);
 
-        public static readonly ACLPrincipal LogDelivery = new ACLPrincipal(ResourceStrings.dN(), Resources.strLogDelivery, true, Resources.strLogDeliveryDescription, PrincipalType.ByEmail);
+        public static readonly ACLPrincipal LogDelivery = new ACLPrincipal(ResourceStrings.dN(), Resources.strLogDelivery, true, Resources.strLogDeliveryDescription, PrincipalType.LogDelivery);
 
         public static readonly ACLPrincipal Nobody = new ACLPrincipal(ResourceStrings.dn(), ResourceStrings.dO(), false);
 

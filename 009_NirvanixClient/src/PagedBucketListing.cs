@@ -6,10 +6,10 @@ using TorbeRo.NirvanixClient.Properties;
 using TorbeRo.Base.Data;
 
     /// <summary>
-    /// A BucketListing filled from a paged listing reply, with truncation worked out from the
+    /// A ListBucketResult filled from a paged listing reply, with truncation worked out from the
     /// record counts.
     /// </summary>
-    internal class PagedBucketListing : BucketListing
+    internal class PagedBucketListing : ListBucketResult
     {
        
         #region c'tor

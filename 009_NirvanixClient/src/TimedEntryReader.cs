@@ -10,7 +10,7 @@ using TorbeRo.NirvanixClient.Properties;
         /// Reads one folder entry up to its closing folder list entry element and leaves the reader
         /// there.
         /// </summary>
-        public static FolderEntry ReadTimedEntry(XmlReader bucketEntry)
+        public static BucketInfo ReadTimedEntry(XmlReader bucketEntry)
         {
             string name = string.Empty;
             // Without a last modified element the entry carries the local time of parsing, and
@@ -32,7 +32,7 @@ using TorbeRo.NirvanixClient.Properties;
                 {
                     if (bucketEntry.Name == Resources.xnFolderListEntry)
                     {
-                        return new FolderEntry(name, creationDate);
+                        return new BucketInfo(name, creationDate);
                     }
                 }
             }

@@ -8,7 +8,7 @@ using TorbeRo.NirvanixClient.Properties;
     /// <summary>
     /// One page of a bucket listing, with objects and common prefixes kept as read-only lists.
     /// </summary>
-    internal class BucketListing
+    internal class ListBucketResult
     {
         #region Private members
         private readonly string m_bucketName;
@@ -73,7 +73,7 @@ using TorbeRo.NirvanixClient.Properties;
         /// Copies both sequences into read-only lists once, so later changes to the source
         /// collections do not show here.
         /// </summary>
-        public BucketListing(string name, string prefix, string delimiter, int maxKeys, bool isTruncated, 
+        public ListBucketResult(string name, string prefix, string delimiter, int maxKeys, bool isTruncated, 
             string marker, IEnumerable<ObjectEntry> objectEntries, IEnumerable<string> folders)
         {
             m_bucketName = name;
@@ -93,7 +93,7 @@ using TorbeRo.NirvanixClient.Properties;
         /// Reads until the closing list bucket result element; any other element, nested ones
         /// included, is skipped unless its name matches a field.
         /// </summary>
-        public static BucketListing ParseListing(XmlReader listBucketResult)
+        public static ListBucketResult ParseListing(XmlReader listBucketResult)
         {
             string name = null;
             string prefix = null;
@@ -155,7 +155,7 @@ using TorbeRo.NirvanixClient.Properties;
                 {
                     if (listBucketResult.Name == Resources.xnListBucketResult)
                     {
-                        return new BucketListing(name, prefix, delimiter, maxKeys, isTruncated, marker, objectEntries, folders);
+                        return new ListBucketResult(name, prefix, delimiter, maxKeys, isTruncated, marker, objectEntries, folders);
                     }
                 }
             }
