@@ -367,7 +367,7 @@ public class ChunkedFileNode : StorageFile
                             // length.
                             var nChunkAppend = 0 - n;
                             Logger.DebugFormat(StringTable.DecodedText60(), sChunkFolder, sContainer, nChunkAppend);
-                            StringHelpers.A(uploadChunkFileMs, uploadChunkFileMs.Position - nChunkAppend, 0,
+                            CollectionHelper.A(uploadChunkFileMs, uploadChunkFileMs.Position - nChunkAppend, 0,
                                 nChunkAppend);
 
                             var reachedChunkSettingsSize = false;

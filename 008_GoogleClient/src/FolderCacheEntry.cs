@@ -77,7 +77,7 @@ internal class FolderCacheEntry : mg
         return RequestFactory.CreateRequest(this.BMG);
     }
 
-    public override mg[] GetChildrenSnapshot(mJ procParams, RequestOptions threadKiller)
+    public override mg[] GetChildrenSnapshot(mJ procParams, CancelToken threadKiller)
     {
         Load(threadKiller);
         mg[] array = new mg[this.GetChildren().Count];
@@ -99,7 +99,7 @@ internal class FolderCacheEntry : mg
         }
     }
 
-    protected void Load(RequestOptions threadKiller)
+    protected void Load(CancelToken threadKiller)
     {
         Logger.Debug(Strings.StringTable.DecodedText4());
         Logger.DebugFormat(Strings.StringTable.DecodedText5(), rootName, BMg);
@@ -119,7 +119,7 @@ internal class FolderCacheEntry : mg
                     try
                     {
                         bucketList = connection.G();
-                        foreach (BucketInfoBase bucket in (ReadOnlyList<BucketInfoBase>)bucketList.a())
+                        foreach (BucketInfo bucket in (ReadOnlyList<BucketInfo>)bucketList.a())
                         {
                             this.GetOrCreateChild(bucket.A(), null, bucket.A(), mh.Bucket);
                         }
@@ -230,8 +230,8 @@ internal class FolderCacheEntry : mg
         {
             // Pending items are merged under the shared lock, and the list is cleared so no item
             // is added twice.
-            List<ObjectInfo> list = base.g();
-            foreach (ObjectInfo pending in list)
+            List<ObjectEntry> list = base.g();
+            foreach (ObjectEntry pending in list)
             {
                 this.AddEntry(pending);
             }
@@ -250,7 +250,7 @@ internal class FolderCacheEntry : mg
         }
     }
 
-    protected bool BuildChildren(ReadOnlyList<string> prefixes, List<ObjectInfo> items, List<ObjectInfo> skipped, TransferOptions options, bool isComplete)
+    protected bool BuildChildren(ReadOnlyList<string> prefixes, List<ObjectEntry> items, List<ObjectEntry> skipped, TransferOptions options, bool isComplete)
     {
         string text;
         lock (this)
@@ -258,7 +258,7 @@ internal class FolderCacheEntry : mg
             text = string.Empty;
             try
             {
-                foreach (ObjectInfo item in items)
+                foreach (ObjectEntry item in items)
                 {
                     // Only items under this prefix count, and the folder's own marker object is
                     // excluded from the size and count totals.
@@ -301,7 +301,7 @@ internal class FolderCacheEntry : mg
     /// Files directly under the prefix go to the empty-named child; "a/" makes folder a; "a/b.txt"
     /// goes into child a with prefix plus "a/".
     /// </summary>
-    protected void AddEntry(ObjectInfo item)
+    protected void AddEntry(ObjectEntry item)
     {
         string text = this.BMg ?? string.Empty;
         int num = text.Length;

@@ -41,7 +41,7 @@ public class GoogleConnection : StorageConnection
 
 	private EncryptionSettings m_encryption;
 
-	public EventHandler<TransferProgressArgs> TransferProgress;
+	public EventHandler<ProgressEventArgs> TransferProgress;
 
 	private bool m_retryEnabled;
 
@@ -204,11 +204,11 @@ public class GoogleConnection : StorageConnection
 			throw new System.Exception(StringTable.DecodedText153() + settings.GetType());
 		}
 
-		ChunkSettings chunkSettings = new ChunkSettings(AppContext.A().a().AdvancedOptions.UseChunks,
-			AppContext.A().a().AdvancedOptions.ChunkSizeKB,
-			AppContext.A().a().AdvancedOptions.ChunkTransparency);
+		ChunkSettings chunkSettings = new ChunkSettings(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks,
+			ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSizeKB,
+			ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
 
-		EncryptionSettings encryption = storageQuerySettings == null ? AppContext.A().a().AdvancedOptions.EncryptionSettings :
+		EncryptionSettings encryption = storageQuerySettings == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings :
 			((UploadOptions)storageQuerySettings).a();
 
 		if (encryption == null)
@@ -220,35 +220,35 @@ public class GoogleConnection : StorageConnection
 		// options.
 		if (encryption.Password == null)
 		{
-			encryption.Password = AppContext.A().a().AdvancedOptions.DecryptionPassword;
+			encryption.Password = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword;
 		}
 
-		bool useCompression = storageQuerySettings == null ? AppContext.A().a().AdvancedOptions.UseCompression :
+		bool useCompression = storageQuerySettings == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseCompression :
 				 ((UploadOptions)storageQuerySettings).B();
-		return new GoogleConnection(google, requestStyle, chunkSettings, encryption, useCompression, AppContext.A().a().GeneralOptions.C());
+		return new GoogleConnection(google, requestStyle, chunkSettings, encryption, useCompression, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5);
 	}
 
-	public ChunkResponse QueryUploadStatus(string bucketName, string objectKey, string uploadId, RequestOptions cancelable)
+	public ApiResponse QueryUploadStatus(string bucketName, string objectKey, string uploadId, CancelToken cancelable)
 	{
 		string methodParameters = string.Format(StringTable.DecodedText154(), bucketName, objectKey, uploadId);
 		InfoRequest(StringTable.DecodedText155(), methodParameters);
 
-		HeaderMap headers = new HeaderMap(false);
-		headers[HttpHeaders.asw] = StringTable.DecodedText156();
-		headers[HttpHeaders.asy] = StringTable.DecodedText157();
+		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+		headers[HeaderNames.HeaderKey13] = StringTable.DecodedText156();
+		headers[HeaderNames.HeaderKey17] = StringTable.DecodedText157();
 
-		ChunkResponse response = SendWithRedirect(bucketName, null,
+		ApiResponse response = SendWithRedirect(bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendWithCopySource(requestStyle, bucketName, objectKey, uploadId, headers, cancelable);
 			},
 			null);
 
-		Logger.InfoFormat(StringTable.DecodedText158(), response.a());
+		Logger.InfoFormat(StringTable.DecodedText158(), response.Status);
 
 		// Only these four statuses count as an answer and are returned for the caller to inspect.
 		// Any other status is thrown.
-		if (StringHelpers.A(response.a(), new object[] { StatusCodes.auY, StatusCodes.aVG, StatusCodes.aVi, StatusCodes.aVl }))
+		if (CollectionHelper.A(response.Status, new object[] { HttpStatusInfo.Ok, HttpStatusInfo.PermanentRedirect, HttpStatusInfo.NotFound, HttpStatusInfo.Gone }))
 		{
 			return response;
 		}
@@ -282,7 +282,7 @@ public class GoogleConnection : StorageConnection
 	{
 		Logger.InfoFormat(StringTable.DecodedText159(), bucketName);
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -290,9 +290,9 @@ public class GoogleConnection : StorageConnection
 			},
 			null);
 
-		Logger.InfoFormat(StringTable.DecodedText160(), bucketName, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText160(), bucketName, response.Status.StatusCode);
 
-		return response.a() == StatusCodes.aVi;
+		return response.Status == HttpStatusInfo.NotFound;
 	}
 
 	/// <summary>
@@ -303,7 +303,7 @@ public class GoogleConnection : StorageConnection
 	{
 		Logger.InfoFormat(StringTable.DecodedText161(), bucketName);
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -311,17 +311,17 @@ public class GoogleConnection : StorageConnection
 			},
 			null);
 
-		Logger.InfoFormat(StringTable.DecodedText162(), bucketName, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText162(), bucketName, response.Status.StatusCode);
 
-		if (response.a().Equals(StatusCodes.auY))
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
 			return true;
 		}
-		if (response.a().Equals(StatusCodes.aVI))
+		if (response.Status.Equals(HttpStatusInfo.Forbidden))
 		{
-			Logger.Debug(StringTable.DecodedText163() + StatusCodes.aVI.a());
+			Logger.Debug(StringTable.DecodedText163() + HttpStatusInfo.Forbidden.Description);
 
-			throw new Status403Exception(StatusCodes.aVI.a());
+			throw new Status403Exception(HttpStatusInfo.Forbidden.Description);
 		}
 
 		Exception ex = CreateException(response);
@@ -343,11 +343,11 @@ public class GoogleConnection : StorageConnection
 	{
 		Logger.Info(StringTable.DecodedText165());
 
-		ChunkResponse response = m_google.GetBucketRoot();
+		ApiResponse response = m_google.GetBucketRoot();
 
-		Logger.InfoFormat(StringTable.DecodedText166(), response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText166(), response.Status.StatusCode);
 
-		string text = response.A()[HttpHeaders.asz];
+		string text = response.Headers[HeaderNames.HeaderKey19];
 
 		return DateTime.Parse(text).ToUniversalTime();
 	}
@@ -406,18 +406,18 @@ public class GoogleConnection : StorageConnection
 	/// Sends the bucket-list request. The parsed list also carries the owner, which is added to the
 	/// known principals.
 	/// </summary>
-	public AccessControlPolicy ReadAcl()
+	public BucketListing ReadAcl()
 	{
 		Logger.InfoFormat(StringTable.DecodedText167(), new object[0]);
 
-		ChunkResponse response = m_google.ListBuckets();
+		ApiResponse response = m_google.ListBuckets();
 
-		Logger.InfoFormat(StringTable.DecodedText168(), response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText168(), response.Status.StatusCode);
 
-		AccessControlPolicy ret;
-		if (response.a().Equals(StatusCodes.auY))
+		BucketListing ret;
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
-			ret = AccessControlPolicy.A(response.d());
+			ret = BucketListing.A(response.GetXmlReader());
 			AddKnownPrincipal(ret.A());
 
 			return ret;
@@ -452,11 +452,11 @@ public class GoogleConnection : StorageConnection
 			throw exc;
 		}
 
-		ChunkResponse response = m_google.CreateBucket(bucketName, bucketLocation);
+		ApiResponse response = m_google.CreateBucket(bucketName, bucketLocation);
 
-		Logger.InfoFormat(StringTable.DecodedText172(), bucketName, bucketLocation, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText172(), bucketName, bucketLocation, response.Status.StatusCode);
 
-		if (response.a().Equals(StatusCodes.auY))
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
 			return;
 		}
@@ -472,7 +472,7 @@ public class GoogleConnection : StorageConnection
 	{
 		Logger.InfoFormat(StringTable.DecodedText174(), bucketName);
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -480,9 +480,9 @@ public class GoogleConnection : StorageConnection
 			},
 			null);
 
-		Logger.InfoFormat(StringTable.DecodedText175(), bucketName, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText175(), bucketName, response.Status.StatusCode);
 
-		if (response.a().Equals(StatusCodes.aVA))
+		if (response.Status.Equals(HttpStatusInfo.NoContent))
 		{
 			return;
 		}
@@ -494,44 +494,44 @@ public class GoogleConnection : StorageConnection
 		throw ex;
 	}
 
-	public ReadOnlyList<ObjectInfo, string> ListObjects(string bucketName, RequestOptions cancelable)
+	public ReadOnlyList<ObjectEntry, string> ListObjects(string bucketName, CancelToken cancelable)
 	{
 		return ListObjects(bucketName, string.Empty, null, cancelable);
 	}
 
-	public ReadOnlyList<ObjectInfo, string> ListObjects(string bucketName, ItemFilterHandler processor, RequestOptions cancelable)
+	public ReadOnlyList<ObjectEntry, string> ListObjects(string bucketName, ItemFilterHandler processor, CancelToken cancelable)
 	{
 		return ListObjects(bucketName, null, processor, cancelable);
 	}
 
-	public ReadOnlyList<ObjectInfo, string> ListObjects(string bucketName, string prefix, ItemFilterHandler processor, RequestOptions cancelable)
+	public ReadOnlyList<ObjectEntry, string> ListObjects(string bucketName, string prefix, ItemFilterHandler processor, CancelToken cancelable)
 	{
 		return ListObjects(bucketName, prefix, null, processor, cancelable).A();
 	}
 
-	public ObjectListResult ListObjects(
+	public ObjectListing ListObjects(
 		string bucketName,
 		string prefix,
 		string delimiter,
 		ItemFilterHandler processor,
-		RequestOptions cancelable
+		CancelToken cancelable
 	)
 	{
 		return ListObjects(bucketName, prefix, delimiter, processor, new TransferOptions(StringTable.DecodedText177(), SearchType.Exclude), cancelable);
 	}
 
-	public ObjectListResult ListObjects(
+	public ObjectListing ListObjects(
 		string bucketName,
 		string prefix,
 		string delimiter,
 		ItemFilterHandler processor,
 		TransferOptions sortComparer,
-		RequestOptions cancelable
+		CancelToken cancelable
 	)
 	{
-		ObjectListResult ret = CollectObjectPages(bucketName, prefix, delimiter, processor, sortComparer, cancelable);
+		ObjectListing ret = CollectObjectPages(bucketName, prefix, delimiter, processor, sortComparer, cancelable);
 
-		foreach (ObjectInfo objectMetaData in (ReadOnlyList<ObjectInfo>)ret.A())
+		foreach (ObjectEntry objectMetaData in (ReadOnlyList<ObjectEntry>)ret.A())
 		{
 			//update custom principal list
 			AddKnownPrincipal(objectMetaData.c());
@@ -545,16 +545,16 @@ public class GoogleConnection : StorageConnection
 	/// truncated, the processor asks to stop, or no next marker can be found. Objects from all
 	/// pages are kept, and each common prefix is kept once across pages.
 	/// </summary>
-	internal ObjectListResult CollectObjectPages(
+	internal ObjectListing CollectObjectPages(
 		string bucketName,
 		string prefix,
 		string delimiter,
 		ItemFilterHandler processor,
 		TransferOptions sortComparer,
-		RequestOptions cancelable
+		CancelToken cancelable
 	)
 	{
-		var result = new List<ObjectInfo>();
+		var result = new List<ObjectEntry>();
 
 		List<string> allDelimiters = new List<string>();
 
@@ -576,7 +576,7 @@ public class GoogleConnection : StorageConnection
 						prefix,
 						nextMarker,
 						0,
-						false, delimiter, new List<ObjectInfo>(), new List<string>()
+						false, delimiter, new List<ObjectEntry>(), new List<string>()
 				);
 			}
 
@@ -616,7 +616,7 @@ public class GoogleConnection : StorageConnection
 			// Provide progress for this listing..
 			if (processor != null && processor(
 					res.CommonPrefixes,
-					new List<ObjectInfo>(res.Objects),
+					new List<ObjectEntry>(res.Objects),
 					result,
 					sortComparer,
 					!res.IsTruncated
@@ -636,19 +636,19 @@ public class GoogleConnection : StorageConnection
 			result.Count
 		);
 
-		return new ObjectListResult(result, allDelimiters);
+		return new ObjectListing(result, allDelimiters);
 	}
 
-	internal ObjectVersionListResult ListObjectVersions(
+	internal ObjectVersionListing ListObjectVersions(
 		string bucketName,
 		string prefix,
 		string delimiter,
 		ItemFilterHandler processor,
 		TransferOptions sortComparer,
-		RequestOptions cancelable
+		CancelToken cancelable
 	)
 	{
-		return new ObjectVersionListResult(new List<ObjectVersion>(), new List<string>());
+		return new ObjectVersionListing(new List<ObjectVersion>(), new List<string>());
 	}
 
 	/// <summary>
@@ -685,7 +685,7 @@ public class GoogleConnection : StorageConnection
 	{
 		Logger.InfoFormat(StringTable.DecodedText180(), bucketName, objectKey);
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName, objectKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -693,9 +693,9 @@ public class GoogleConnection : StorageConnection
 			},
 			null);
 
-		Logger.InfoFormat(StringTable.DecodedText181(), bucketName, objectKey, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText181(), bucketName, objectKey, response.Status.StatusCode);
 
-		if (response.a().Equals(StatusCodes.aVA))
+		if (response.Status.Equals(HttpStatusInfo.NoContent))
 		{
 			return;
 		}
@@ -719,7 +719,7 @@ public class GoogleConnection : StorageConnection
 	/// A null bucket returns false with metaData left null. The other false returns give an empty
 	/// map.
 	/// </summary>
-	public bool TryGetObjectHeaders(string bucketName, string objectKey, string version, out HeaderMap metaData)
+	public bool TryGetObjectHeaders(string bucketName, string objectKey, string version, out CaseInsensitiveDictionary metaData)
 	{
 		if (bucketName == null)
 		{
@@ -737,7 +737,7 @@ public class GoogleConnection : StorageConnection
 		return TryGetSingleObjectHeaders(bucketName, mapKey, version, out metaData);
 	}
 
-	public bool TryGetSingleObjectHeaders(string bucketName, string objectKey, string version, out HeaderMap metaData)
+	public bool TryGetSingleObjectHeaders(string bucketName, string objectKey, string version, out CaseInsensitiveDictionary metaData)
 	{
 		Logger.InfoFormat(StringTable.DecodedText183(), bucketName, objectKey);
 
@@ -745,9 +745,9 @@ public class GoogleConnection : StorageConnection
 		// ReadAcl, and metaData stays empty.
 		if (string.IsNullOrEmpty(objectKey))
 		{
-			metaData = new HeaderMap(false);
-			AccessControlPolicy buckets = ReadAcl();
-			foreach (BucketInfoBase bucket in buckets)
+			metaData = new CaseInsensitiveDictionary(false);
+			BucketListing buckets = ReadAcl();
+			foreach (BucketInfo bucket in buckets)
 			{
 				if (bucket.A() == bucketName)
 				{
@@ -757,24 +757,24 @@ public class GoogleConnection : StorageConnection
 			return false;
 		}
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName, objectKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendWithVersionQuery(requestStyle, bucketName, objectKey, version);
 			},
 			null);
-		Logger.InfoFormat(StringTable.DecodedText184(), bucketName, objectKey, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText184(), bucketName, objectKey, response.Status.StatusCode);
 
-		if (response.a().Equals(StatusCodes.auY))
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
-			metaData = response.A();
+			metaData = response.Headers;
 			return true;
 		}
 		// aVi means the object is absent and gives false. Any other non-success status throws.
-		if (response.a().Equals(StatusCodes.aVi))
+		if (response.Status.Equals(HttpStatusInfo.NotFound))
 		{
-			metaData = new HeaderMap(false);
+			metaData = new CaseInsensitiveDictionary(false);
 			return false;
 		}
 
@@ -783,7 +783,7 @@ public class GoogleConnection : StorageConnection
 		throw ex;
 	}
 
-	public HeaderMap GetObjectHeaders(string bucketName, string objectKey, string version)
+	public CaseInsensitiveDictionary GetObjectHeaders(string bucketName, string objectKey, string version)
 	{
 		if (!m_chunksManager.a(bucketName, objectKey))
 		{
@@ -792,18 +792,18 @@ public class GoogleConnection : StorageConnection
 
 		string mapKey = m_chunksManager.a(objectKey);
 		ChunkManifest map = m_chunksManager.GetChunkMap(bucketName, mapKey, null);
-		HeaderMap headers = GetSingleObjectHeaders(bucketName, mapKey, version);
+		CaseInsensitiveDictionary headers = GetSingleObjectHeaders(bucketName, mapKey, version);
 		// The map object's own headers describe the map, so the length header is replaced by the
 		// total size recorded in the map.
-		headers[HttpHeaders.asw] = map.Size.ToString();
+		headers[HeaderNames.HeaderKey13] = map.Size.ToString();
 		return headers;
 	}
 
-	public HeaderMap GetSingleObjectHeaders(string bucketName, string objectKey, string version)
+	public CaseInsensitiveDictionary GetSingleObjectHeaders(string bucketName, string objectKey, string version)
 	{
 		Logger.InfoFormat(StringTable.DecodedText186(), bucketName, objectKey);
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName, objectKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -811,11 +811,11 @@ public class GoogleConnection : StorageConnection
 			},
 			null);
 
-		Logger.InfoFormat(StringTable.DecodedText187(), bucketName, objectKey, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText187(), bucketName, objectKey, response.Status.StatusCode);
 
-		if (response.a().Equals(StatusCodes.auY))
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
-			return new HeaderMap(response.A(), false);
+			return new CaseInsensitiveDictionary(response.Headers, false);
 		}
 
 		Exception ex = CreateException(response);
@@ -824,7 +824,7 @@ public class GoogleConnection : StorageConnection
 	}
 
 	// Will return Disposable stream, caller will have to dispose of stream.
-	public Stream OpenObjectStream(string bucketName, string objectKey, string version, bool decompress, string password, RequestOptions cancelable)
+	public Stream OpenObjectStream(string bucketName, string objectKey, string version, bool decompress, string password, CancelToken cancelable)
 	{
 		return OpenDecryptedStream(bucketName, objectKey, version, null, decompress, password, cancelable);
 	}
@@ -838,7 +838,7 @@ public class GoogleConnection : StorageConnection
 		IMetadataSource metadataSource,
 		bool decompress,
 		string password,
-		RequestOptions cancelable
+		CancelToken cancelable
 	)
 	{
 		// A cancelled request returns null instead of a stream, so callers must check before use.
@@ -902,37 +902,37 @@ public class GoogleConnection : StorageConnection
 		IMetadataSource metadataSource,
 		string password,
 		bool retrieveMetaData,
-		RequestOptions cancelable
+		CancelToken cancelable
 	)
 	{
 		Logger.InfoFormat(StringTable.DecodedText189(), bucketName, objectKey, retrieveMetaData);
 
-		ChunkResponse response = SendWithRedirect(bucketName, objectKey,
+		ApiResponse response = SendWithRedirect(bucketName, objectKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendObjectWithMetadata(requestStyle, bucketName, objectKey, version, metadataSource, retrieveMetaData, cancelable);
 			},
 			cancelable);
 
-		Logger.InfoFormat(StringTable.DecodedText190(), bucketName, objectKey, retrieveMetaData, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText190(), bucketName, objectKey, retrieveMetaData, response.Status.StatusCode);
 
-		if (metadataSource != null && response.a() == StatusCodes.auY)
+		if (metadataSource != null && response.Status == HttpStatusInfo.Ok)
 		{
 			throw new ClientLibException(StringTable.DecodedText191());
 		}
 
 		Stream result;
-		if (response.a().Equals(StatusCodes.auY) || metadataSource != null && response.a() == StatusCodes.aVB)
+		if (response.Status.Equals(HttpStatusInfo.Ok) || metadataSource != null && response.Status == HttpStatusInfo.PartialContent)
 		{
-			HeaderMap responseHeaders = response.A();
-			Stream stream = response.b();
+			CaseInsensitiveDictionary responseHeaders = response.Headers;
+			Stream stream = response.GetStream();
 
 			try
 			{
 				CompressionMode mode;
 				// With a metadata source, or with DoNotDecompressDecrypt set, the body is passed
 				// through without decompression.
-				if (metadataSource != null || AppContext.A().a().AdvancedOptions.DoNotDecompressDecrypt)
+				if (metadataSource != null || ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
 				{
 					mode = CompressionMode.None;
 				}
@@ -962,20 +962,20 @@ public class GoogleConnection : StorageConnection
 		return result;
 	}
 
-	public void UploadString(string bucketName, string objectKey, string data, RequestOptions cancelable)
+	public void UploadString(string bucketName, string objectKey, string data, CancelToken cancelable)
 	{
 		// Encoding.UTF8.GetBytes adds no byte order mark.
-		this.UploadBytes(bucketName, objectKey, new HeaderMap(false), Encoding.UTF8.GetBytes(data), cancelable);
+		this.UploadBytes(bucketName, objectKey, new CaseInsensitiveDictionary(false), Encoding.UTF8.GetBytes(data), cancelable);
 	}
 
-	public void UploadBytes(string bucketName, string objectKey, HeaderMap metaData, byte[] data, RequestOptions cancelable)
+	public void UploadBytes(string bucketName, string objectKey, CaseInsensitiveDictionary metaData, byte[] data, CancelToken cancelable)
 	{
 		PutObject(bucketName, objectKey, metaData,
 				  () => new MemoryStream(data),
 				  true, data.Length, cancelable);
 	}
 
-	public void UploadFile(string bucketName, string objectKey, HeaderMap metaData, string filePath, RequestOptions cancelable)
+	public void UploadFile(string bucketName, string objectKey, CaseInsensitiveDictionary metaData, string filePath, CancelToken cancelable)
 	{
 		Logger.InfoFormat(StringTable.DecodedText193(), bucketName, objectKey, filePath);
 
@@ -988,13 +988,13 @@ public class GoogleConnection : StorageConnection
 		Logger.InfoFormat(StringTable.DecodedText194(), bucketName, objectKey, filePath);
 	}
 
-	public void UploadStream(string bucketName, string objectKey, HeaderMap metaData, Stream istream, long obL, RequestOptions cancelable)
+	public void UploadStream(string bucketName, string objectKey, CaseInsensitiveDictionary metaData, Stream istream, long obL, CancelToken cancelable)
 	{
 		// retrieveMetaData is false here and true in the other upload methods.
 		PutObject(bucketName, objectKey, metaData, () => istream, false, obL, cancelable);
 	}
 
-	public void UploadStream(string bucketName, string objectKey, HeaderMap metaData, Fn<Stream> datadelegate, long obL, RequestOptions cancelable)
+	public void UploadStream(string bucketName, string objectKey, CaseInsensitiveDictionary metaData, Fn<Stream> datadelegate, long obL, CancelToken cancelable)
 	{
 		PutObject(bucketName, objectKey, metaData, datadelegate, true, obL, cancelable);
 	}
@@ -1006,11 +1006,11 @@ public class GoogleConnection : StorageConnection
 	/// </summary>
 	private void PutObject(string bucketName,
 						   string objectKey,
-						   HeaderMap metaData,
+						   CaseInsensitiveDictionary metaData,
 						   Fn<Stream> datadelegate,
 						   bool retrieveMetaData,
 						   long obL,
-						   RequestOptions cancelable)
+						   CancelToken cancelable)
 	{
 		if (cancelable != null && cancelable.Cancelled)
 		{
@@ -1033,8 +1033,8 @@ public class GoogleConnection : StorageConnection
 			// suffix.
 			if (m_UsePrefix)
 			{
-				metaData = metaData ?? new HeaderMap(false);
-				metaData[HttpHeaders.asv] = StringTable.DecodedText15();
+				metaData = metaData ?? new CaseInsensitiveDictionary(false);
+				metaData[HeaderNames.HeaderKey11] = StringTable.DecodedText15();
 				// The uncompressed length is kept in a metadata header, because the body sent has
 				// the compressed length.
 				metaData[GoogleConstants.MetaHeaders.MetaPrefixedNameA] = obL.ToString();
@@ -1045,7 +1045,7 @@ public class GoogleConnection : StorageConnection
 				MemoryStream memoryStream = null;
 
 				CancelSync progressSync = new CancelSync();
-				((RequestOptions)progressSync).B(new EventHandler<TransferEventArgs>((o, e) =>
+				((CancelToken)progressSync).B(new EventHandler<ProgressEventArgs>((o, e) =>
 				{
 					if (cancelable != null)
 					{
@@ -1064,7 +1064,7 @@ public class GoogleConnection : StorageConnection
 					// token handed to the compression copy.
 					cancelable.WasCancelled += new EventHandler((o, e) =>
 					{
-						((RequestOptions)progressSync).Cancel();
+						((CancelToken)progressSync).Cancel();
 					});
 				}
 
@@ -1081,7 +1081,7 @@ public class GoogleConnection : StorageConnection
 							using (Stream tempFileStream = TempFileHelper.a(tempFile))
 							{
 								compressor = new CompressionStream(tempFileStream);
-								StringHelpers.A(datadelegate(), compressor, (ICancelable)progressSync, false);
+								CollectionHelper.A(datadelegate(), compressor, (ICancelable)progressSync, false);
 								compressor.A();
 							}
 						}
@@ -1122,7 +1122,7 @@ public class GoogleConnection : StorageConnection
 					{
 						memoryStream = new MemoryStream();
 						compressor = new CompressionStream(memoryStream);
-						StringHelpers.A(datadelegate(), compressor, (ICancelable)progressSync, false);
+						CollectionHelper.A(datadelegate(), compressor, (ICancelable)progressSync, false);
 						compressor.A();
 						// Rewind after compressing, otherwise the upload would start reading at
 						// the end of the buffer. The length is taken after compressor.A(), so
@@ -1247,7 +1247,7 @@ public class GoogleConnection : StorageConnection
 						}
 
 						CancelSync chunkSync = new CancelSync();
-						((RequestOptions)chunkSync).B(new EventHandler<TransferEventArgs>((o, e) =>
+						((CancelToken)chunkSync).B(new EventHandler<ProgressEventArgs>((o, e) =>
 						{
 							if (cancelable != null)
 							{
@@ -1263,7 +1263,7 @@ public class GoogleConnection : StorageConnection
 								{
 									position = obL - remaining;
 								}
-								TransferEventArgs args = TransferEventArgs.A(position, obL);
+								ProgressEventArgs args = new ProgressEventArgs(position, obL);
 								cancelable.Eu(args);
 							}
 						}));
@@ -1272,7 +1272,7 @@ public class GoogleConnection : StorageConnection
 						{
 							cancelable.WasCancelled += new EventHandler((o, e) =>
 							{
-								((RequestOptions)chunkSync).Cancel();
+								((CancelToken)chunkSync).Cancel();
 							});
 						}
 
@@ -1283,7 +1283,7 @@ public class GoogleConnection : StorageConnection
 							// lowers remaining by what was read. The pass that brings remaining to
 							// zero or below is the last one; zero-length input finishes on the
 							// first pass.
-							long bytesRead = ChunkWriter.A(datadelegate(), source, m_chunkSettings.Size, remaining, (RequestOptions)chunkSync);
+							long bytesRead = ChunkWriter.A(datadelegate(), source, m_chunkSettings.Size, remaining, (CancelToken)chunkSync);
 
 							remaining = remaining - bytesRead;
 
@@ -1355,8 +1355,8 @@ public class GoogleConnection : StorageConnection
 									if (singleObject)
 									{
 										chunkname = objectKey;
-										metaData = metaData ?? new HeaderMap(false);
-										metaData[HttpHeaders.asv] = StringTable.DecodedText15();
+										metaData = metaData ?? new CaseInsensitiveDictionary(false);
+										metaData[HeaderNames.HeaderKey11] = StringTable.DecodedText15();
 										metaData[GoogleConstants.MetaHeaders.MetaPrefixedNameA] = obL.ToString();
 									}
 									else
@@ -1367,7 +1367,7 @@ public class GoogleConnection : StorageConnection
 										// is incomplete.
 										if (chunkCounter == 1u)
 										{
-											UploadSingleObject(bucketName, markerKey, null, null, true, 0L, (RequestOptions)chunkSync);
+											UploadSingleObject(bucketName, markerKey, null, null, true, 0L, (CancelToken)chunkSync);
 											chunkKeys.Add(markerKey);
 										}
 
@@ -1390,7 +1390,7 @@ public class GoogleConnection : StorageConnection
 										() => currentChunk,
 										retrieveMetaData,
 										reslen,
-										(RequestOptions)chunkSync);
+										(CancelToken)chunkSync);
 
 									resTotal = resTotal + reslen;
 
@@ -1423,7 +1423,7 @@ public class GoogleConnection : StorageConnection
 												() => mapStream,
 												retrieveMetaData,
 												mapStream.Length,
-												(RequestOptions)chunkSync);
+												(CancelToken)chunkSync);
 
 											if (!chunkKeys.Contains(chunkMapKey))
 											{
@@ -1526,17 +1526,17 @@ public class GoogleConnection : StorageConnection
 	/// </summary>
 	internal void UploadSingleObject(string bucketName,
 							string objectKey,
-							HeaderMap metaData,
+							CaseInsensitiveDictionary metaData,
 							Fn<Stream> streamdelegate,
 							bool retrieveMetaData,
 							long expectedLength,
-							RequestOptions cancelable)
+							CancelToken cancelable)
 	{
 		Logger.InfoFormat(StringTable.DecodedText195(), bucketName, objectKey);
 
-		metaData = metaData ?? new HeaderMap(false);
+		metaData = metaData ?? new CaseInsensitiveDictionary(false);
 
-		metaData = new HeaderMap(metaData, false);
+		metaData = new CaseInsensitiveDictionary(metaData, false);
 
 		// With retry enabled an MD5 header is sent. It is the fixed digest when there is no
 		// stream, the stream's digest when the stream can seek, and absent when it cannot.
@@ -1546,8 +1546,8 @@ public class GoogleConnection : StorageConnection
 			{
 				// MD5 checksum of empty stream
 				byte[] MD5ValOriginal = new byte[] { 212, 29, 140, 217, 143, 0, 178, 4, 233, 128, 9, 152, 236, 248, 66, 126 };
-				metaData[HttpHeaders.asY] = Convert.ToBase64String(MD5ValOriginal);
-				Logger.Debug(string.Format(Resources.strCalculedMD5, StringHelpers.A(MD5ValOriginal, false)));
+				metaData[HeaderNames.HeaderKey16] = Convert.ToBase64String(MD5ValOriginal);
+				Logger.Debug(string.Format(Resources.strCalculedMD5, CollectionHelper.A(MD5ValOriginal, false)));
 			}
 			else
 			{
@@ -1559,9 +1559,9 @@ public class GoogleConnection : StorageConnection
 				}
 				else
 				{
-					byte[] MD5ValOriginal = StringHelpers.a(streamdata);
-					metaData[HttpHeaders.asY] = Convert.ToBase64String(MD5ValOriginal);
-					Logger.Debug(string.Format(Resources.strCalculedMD5, StringHelpers.A(MD5ValOriginal, false)));
+					byte[] MD5ValOriginal = CollectionHelper.a(streamdata);
+					metaData[HeaderNames.HeaderKey16] = Convert.ToBase64String(MD5ValOriginal);
+					Logger.Debug(string.Format(Resources.strCalculedMD5, CollectionHelper.A(MD5ValOriginal, false)));
 					// Rewinds to 0, not to the earlier position, so a stream handed in part-way is
 					// sent from its start. ComputeMD5 restores the previous position instead.
 					streamdata.Position = 0L;
@@ -1570,7 +1570,7 @@ public class GoogleConnection : StorageConnection
 		}
 
 		// The key is also sent URL-encoded in its own header.
-		metaData.A(HttpHeaders.asZ, UrlEncoder.A(objectKey));
+		metaData.A(HeaderNames.HeaderKey18, UrlEncoder.A(objectKey));
 
 		Exception exc = null;
 
@@ -1578,17 +1578,17 @@ public class GoogleConnection : StorageConnection
 
 		RequestStyle rs = RequestStyle.REST;
 
-		ChunkResponse response = null;
+		ApiResponse response = null;
 
-		metaData[HttpHeaders.asw] = expectedLength.ToString();
+		metaData[HeaderNames.HeaderKey13] = expectedLength.ToString();
 
 		response = amz.A(rs, bucketName, objectKey, metaData, streamdelegate, retrieveMetaData, cancelable);
 
-		if (response.a().Equals(StatusCodes.auY))
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
 			Logger.InfoFormat(
 				StringTable.DecodedText196(),
-				bucketName, objectKey, response.a().A()
+				bucketName, objectKey, response.Status.StatusCode
 			);
 			return;
 		}
@@ -1608,16 +1608,16 @@ public class GoogleConnection : StorageConnection
 
 	public void PutSingleObject(string bucketName,
 							string objectKey,
-							HeaderMap metaData,
+							CaseInsensitiveDictionary metaData,
 							Fn<Stream> streamdelegate,
 							bool retrieveMetaData,
 							long expectedLength,
-							RequestOptions cancelable)
+							CancelToken cancelable)
 	{
 		UploadSingleObject(bucketName, objectKey, metaData, streamdelegate, retrieveMetaData, expectedLength, cancelable);
 	}
 
-	public CopyResult CopyObject(string bucketName, string objectKey, HeaderMap metaData)
+	public CopyResult CopyObject(string bucketName, string objectKey, CaseInsensitiveDictionary metaData)
 	{
 		Logger.InfoFormat(StringTable.DecodedText198(), bucketName, objectKey);
 
@@ -1656,13 +1656,13 @@ public class GoogleConnection : StorageConnection
 		return CopyObject(sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, metaValue, null);
 	}
 
-	public CopyResult CopyObject(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, string metaValue, HeaderMap metaData)
+	public CopyResult CopyObject(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, string metaValue, CaseInsensitiveDictionary metaData)
 	{
-		HeaderMap headers = null;
+		CaseInsensitiveDictionary headers = null;
 
 		if (metaValue != null)
 		{
-			headers = new HeaderMap(false);
+			headers = new CaseInsensitiveDictionary(false);
 			headers[GoogleConstants.MetaHeaders.MetaValueHeader] = metaValue;
 		}
 
@@ -1670,7 +1670,7 @@ public class GoogleConnection : StorageConnection
 		{
 			if (headers == null)
 			{
-				headers = new HeaderMap(false);
+				headers = new CaseInsensitiveDictionary(false);
 			}
 
 			// Entries from metaData are written after metaValue and win on the same header name.
@@ -1690,17 +1690,17 @@ public class GoogleConnection : StorageConnection
 		return CopyObjectInternal(sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, directive, headers, null);
 	}
 
-	public CopyResult CopyObject(string sourceBucket, string sourceKey, string destinationBucket, string destinationKey, HeaderMap metaData)
+	public CopyResult CopyObject(string sourceBucket, string sourceKey, string destinationBucket, string destinationKey, CaseInsensitiveDictionary metaData)
 	{
 		return CopyObject(sourceBucket, sourceKey, null, destinationBucket, destinationKey, metaData);
 	}
 
-	public CopyResult CopyObject(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, HeaderMap metaData)
+	public CopyResult CopyObject(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, CaseInsensitiveDictionary metaData)
 	{
 		return CopyObjectInternal(sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, MetadataDirective.Replace, metaData, null);
 	}
 
-	private CopyResult CopyObjectInternal(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, MetadataDirective directive, HeaderMap metaData, RequestOptions cancelable)
+	private CopyResult CopyObjectInternal(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, MetadataDirective directive, CaseInsensitiveDictionary metaData, CancelToken cancelable)
 	{
 		if (!m_chunksManager.a(sourceBucket, sourceKey))
 		{
@@ -1747,7 +1747,7 @@ public class GoogleConnection : StorageConnection
 		return result;
 	}
 
-	private CopyResult CopySingleObject(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, MetadataDirective directive, HeaderMap metaData, RequestOptions cancelable)
+	private CopyResult CopySingleObject(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, MetadataDirective directive, CaseInsensitiveDictionary metaData, CancelToken cancelable)
 	{
 		Logger.InfoFormat(StringTable.DecodedText201(), sourceBucket, sourceKey, destinationBucket, destinationKey);
 
@@ -1758,27 +1758,27 @@ public class GoogleConnection : StorageConnection
 			string.Compare(sourceKey, destinationKey, StringComparison.InvariantCulture) == 0 &&
 			metaData == null)
 		{
-			ChunkResponse sourceResponse = SendWithRedirect(sourceBucket, sourceKey,
+			ApiResponse sourceResponse = SendWithRedirect(sourceBucket, sourceKey,
 				delegate(StorageClient g, RequestStyle requestStyle)
 				{
 					return g.SendWithVersionQuery(requestStyle, sourceBucket, sourceKey, sourceVersion);
 				},
 				cancelable);
 
-			if (sourceResponse == null || sourceResponse.a() != StatusCodes.auY)
+			if (sourceResponse == null || sourceResponse.Status != HttpStatusInfo.Ok)
 			{
 				Logger.InfoFormat(StringTable.DecodedText202(), sourceBucket, sourceKey, sourceVersion);
 				throw CreateException(sourceResponse);
 			}
 
-			metaData = sourceResponse.A();
-			metaData.Remove(HttpHeaders.asV);
-			metaData.Remove(HttpHeaders.aTo);
-			metaData.Remove(HttpHeaders.asw);
-			metaData.Remove(HttpHeaders.aTA);
-			metaData.Remove(HttpHeaders.asz);
-			metaData.Remove(HttpHeaders.aTF);
-			metaData.Remove(HttpHeaders.aTm);
+			metaData = sourceResponse.Headers;
+			metaData.Remove(HeaderNames.HeaderKey10);
+			metaData.Remove(HeaderNames.HeaderKey49);
+			metaData.Remove(HeaderNames.HeaderKey13);
+			metaData.Remove(HeaderNames.HeaderKey20);
+			metaData.Remove(HeaderNames.HeaderKey19);
+			metaData.Remove(HeaderNames.HeaderKey30);
+			metaData.Remove(HeaderNames.HeaderKey45);
 			metaData.Remove(GoogleConstants.MetaHeaders.MetaExpiryHeader);
 			metaData.Remove(GoogleConstants.MetaHeaders.MetaModifiedHeader);
 			metaData.Remove(GoogleConstants.MetaHeaders.MetaSizeHeader);
@@ -1786,28 +1786,28 @@ public class GoogleConnection : StorageConnection
 			metaData.Remove(GoogleConstants.MetaHeaders.MetaTypeHeader);
 		}
 
-		ChunkResponse response = SendWithRedirect(destinationBucket, destinationKey,
+		ApiResponse response = SendWithRedirect(destinationBucket, destinationKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.A(requestStyle, sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, directive, metaData, cancelable);
 			},
 			cancelable);
 
-		Logger.InfoFormat(StringTable.DecodedText203(), sourceBucket, sourceKey, destinationBucket, destinationKey, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText203(), sourceBucket, sourceKey, destinationBucket, destinationKey, response.Status.StatusCode);
 
-		if (response.a().Equals(StatusCodes.auY))
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
 			// Last-modified and ETag come from a second request on the source, not from the copy
 			// reply.
-			ChunkResponse headResponse = SendWithRedirect(sourceBucket, sourceKey,
+			ApiResponse headResponse = SendWithRedirect(sourceBucket, sourceKey,
 				delegate(StorageClient g, RequestStyle requestStyle)
 				{
 					return g.SendWithVersionQuery(requestStyle, sourceBucket, sourceKey, sourceVersion);
 				},
 				cancelable);
 
-			string lastModified = headResponse.A()[HttpHeaders.aTF];
-			string etag = headResponse.A()[HttpHeaders.aTA];
+			string lastModified = headResponse.Headers[HeaderNames.HeaderKey30];
+			string etag = headResponse.Headers[HeaderNames.HeaderKey20];
 			return new CopyResult(lastModified, etag);
 		}
 
@@ -1819,12 +1819,12 @@ public class GoogleConnection : StorageConnection
 	/// <summary>
 	/// Sends the request and repeats it against the bucket host or the redirect host when needed
 	/// </summary>
-	internal ChunkResponse SendWithRedirect(string bucketName,
+	internal ApiResponse SendWithRedirect(string bucketName,
 						   string objectKey,
-						   Fn<StorageClient, RequestStyle, ChunkResponse> operation,
-						   RequestOptions cancelable)
+						   Fn<StorageClient, RequestStyle, ApiResponse> operation,
+						   CancelToken cancelable)
 	{
-		ChunkResponse response = null;
+		ApiResponse response = null;
 
 		// Builds a client for the given host that keeps the scheme and clock skew of m_google and
 		// always sends path style. The operation delegate can therefore run up to three times
@@ -1832,7 +1832,7 @@ public class GoogleConnection : StorageConnection
 		// repeat. PutAcl rewinds its body stream inside the delegate for that reason.
 		System.Action<string> cmd = delegate(string host)
 		{
-			var g = new StorageClient(m_google, new Uri(((RequestBase)m_google).a().Scheme + StringTable.DecodedText297() + host + StringTable.DecodedText1()));
+			var g = new StorageClient(m_google, new Uri(((RequestClient)m_google).a().Scheme + StringTable.DecodedText297() + host + StringTable.DecodedText1()));
 			g.A(m_google.ClockSkew());
 			response = operation(g, RequestStyle.PathStyle);
 		};
@@ -1840,12 +1840,12 @@ public class GoogleConnection : StorageConnection
 		string bucketHost = bucketName + StringTable.DecodedText110() + GoogleConstants.BucketAclKey;
 
 		// The direct request on m_google is made only in four cases: REST style, a bucket name
-		// that is not DNS-valid, a bucket host that fails the StringHelpers.G check, or this one
+		// that is not DNS-valid, a bucket host that fails the CollectionHelper.G check, or this one
 		// object key. In every other case response stays null here and the first request goes
 		// straight to the bucket host.
 		if (m_requestStyle == RequestStyle.REST ||
 			!IsBucketNameValid(bucketName, BucketNaming.ValidDNS) ||
-			!StringHelpers.G(bucketHost) ||
+			!CollectionHelper.G(bucketHost) ||
 			objectKey == StringTable.DecodedText205())
 		{
 			response = operation(m_google, RequestStyle.REST);
@@ -1853,7 +1853,7 @@ public class GoogleConnection : StorageConnection
 
 		// A null response means no direct attempt was made. aVc from the direct attempt also sends
 		// the request again, to the bucket host.
-		if (response == null || response.a().Equals(StatusCodes.aVc))
+		if (response == null || response.Status.Equals(HttpStatusInfo.MovedPermanently))
 		{
 			Logger.InfoFormat(StringTable.DecodedText206(), bucketHost);
 
@@ -1865,10 +1865,10 @@ public class GoogleConnection : StorageConnection
 			// Only one redirect is followed. The host from the location header is tried once, and
 			// whatever it returns is handed back, even another redirect status. If the header is
 			// missing, the Uri constructor throws.
-			if (response.a().Equals(StatusCodes.aVf) ||
-				response.a().Equals(StatusCodes.aVD))
+			if (response.Status.Equals(HttpStatusInfo.TemporaryRedirect) ||
+				response.Status.Equals(HttpStatusInfo.Found))
 			{
-				string redirectHost = new Uri(response.A()[HttpHeaders.aTf]).Host;
+				string redirectHost = new Uri(response.Headers[HeaderNames.HeaderKey31]).Host;
 				Logger.InfoFormat(StringTable.DecodedText207(), redirectHost);
 				cmd(redirectHost);
 			}
@@ -1882,69 +1882,69 @@ public class GoogleConnection : StorageConnection
 	/// ClientLibException. Fixed statuses map to typed exceptions first. Otherwise the body is read
 	/// as XML, and its elements become fields for the message.
 	/// </summary>
-	public Exception CreateException(ChunkResponse response)
+	public Exception CreateException(ApiResponse response)
 	{
 		if (response == null)
 		{
 			return new ClientLibException(StringTable.DecodedText208());
 		}
 
-		StatusCodes status = response.a();
+		HttpStatusInfo status = response.Status;
 		Logger.ErrorFormat(StringTable.DecodedText209(), status);
-		Logger.Error(response.D());
+		Logger.Error(response.GetText());
 
-		switch (status.A())
+		switch (status.StatusCode)
 		{
 			case 400:
-				return new BadRequestException(StatusCodes.aVg.a(), response.B());
+				return new BadRequestException(HttpStatusInfo.BadRequest.Description, response.Error);
 			case 404:
-				return new Status404Exception(StatusCodes.aVi.a(), response.B());
+				return new Status404Exception(HttpStatusInfo.NotFound.Description, response.Error);
 			case 407:
-				return new Status407Exception(StatusCodes.aVK.a(), response.B());
+				return new Status407Exception(HttpStatusInfo.ProxyAuthenticationRequired.Description, response.Error);
 			case 410:
-				return new Status410Exception(StatusCodes.aVl.a(), response.B());
+				return new Status410Exception(HttpStatusInfo.Gone.Description, response.Error);
 			case 502:
-				return new Status502Exception(StatusCodes.aVq.a(), response.B());
+				return new Status502Exception(HttpStatusInfo.BadGateway.Description, response.Error);
 			case 503:
-				return new Status503Exception(StatusCodes.aVR.a(), response.B());
+				return new Status503Exception(HttpStatusInfo.ServiceUnavailable.Description, response.Error);
 		}
 
-		if (response.a() == StatusCodes.aVT)
+		if (response.Status == HttpStatusInfo.Cancelled)
 		{
-			return new OperationCanceledException(response.a().ToString(), response.B());
+			return new OperationCanceledException(response.Status.ToString(), response.Error);
 		}
 
-		if (response.a() == StatusCodes.aVs || response.a() == StatusCodes.aVU || response.a() == StatusCodes.aVt)
+		if (response.Status == HttpStatusInfo.Unreachable || response.Status == HttpStatusInfo.Aborted || response.Status == HttpStatusInfo.ConnectionLost)
 		{
-			if (string.IsNullOrEmpty(response.D()))
+			if (string.IsNullOrEmpty(response.GetText()))
 			{
-				return new ClientLibException(response.a().ToString(), response.B());
+				return new ClientLibException(response.Status.ToString(), response.Error);
 			}
 
-			return new ClientLibException(response.D(), response.B());
+			return new ClientLibException(response.GetText(), response.Error);
 		}
 
-		if (string.IsNullOrEmpty(response.D()))
+		if (string.IsNullOrEmpty(response.GetText()))
 		{
-			return new ClientLibException(response.a().ToString(), response.B());
+			return new ClientLibException(response.Status.ToString(), response.Error);
 		}
 
 		string message = string.Empty;
-		HeaderMap errorFields = new HeaderMap(true);
+		CaseInsensitiveDictionary errorFields = new CaseInsensitiveDictionary(true);
 		errorFields.Add(StringTable.DecodedText210(), status.ToString());
 
 		try
 		{
 			try
 			{
-				XmlReader reader = response.d();
+				XmlReader reader = response.GetXmlReader();
 				while (reader.Read())
 				{
 					// Every element except the one excluded name is stored by name. A repeated
 					// name keeps its last value.
 					if (reader.NodeType == XmlNodeType.Element && reader.Name != StringTable.DecodedText211())
 					{
-						errorFields[reader.Name] = StringHelpers.A(reader);
+						errorFields[reader.Name] = CollectionHelper.A(reader);
 					}
 				}
 			}
@@ -1958,7 +1958,7 @@ public class GoogleConnection : StorageConnection
 				return new ContainerDoesNotExistException(Resources.strSpecifiedContainerDoNotExist, string.Empty);
 			}
 
-			message = errorFields.ContainsKey(StringTable.DecodedText215()) ? errorFields[StringTable.DecodedText215()] : response.D();
+			message = errorFields.ContainsKey(StringTable.DecodedText215()) ? errorFields[StringTable.DecodedText215()] : response.GetText();
 
 			if (string.IsNullOrEmpty(message) && errorFields.ContainsKey(StringTable.DecodedText213()) && errorFields[StringTable.DecodedText213()] == StringTable.DecodedText216())
 			{
@@ -1971,7 +1971,7 @@ public class GoogleConnection : StorageConnection
 		}
 
 		// 403 is checked after parsing, so the Status403Exception carries the parsed message.
-		if (403 == status.A())
+		if (403 == status.StatusCode)
 		{
 			return new Status403Exception(message);
 		}
@@ -1999,14 +1999,14 @@ public class GoogleConnection : StorageConnection
 		}
 	}
 
-	internal InternalListBucketResult ListBucketPage(string bucketName, string prefix, string marker, int maxKeys, string delimiter, RequestOptions cancelable)
+	internal InternalListBucketResult ListBucketPage(string bucketName, string prefix, string marker, int maxKeys, string delimiter, CancelToken cancelable)
 	{
 		return ListBucketPageInternal(bucketName, prefix, marker, maxKeys, delimiter, cancelable);
 	}
 
-	private InternalListBucketResult ListBucketPageInternal(string bucketName, string prefix, string marker, int maxKeys, string delimiter, RequestOptions cancelable)
+	private InternalListBucketResult ListBucketPageInternal(string bucketName, string prefix, string marker, int maxKeys, string delimiter, CancelToken cancelable)
 	{
-		HeaderMap parameters = new HeaderMap(true);
+		CaseInsensitiveDictionary parameters = new CaseInsensitiveDictionary(true);
 
 		// Null arguments and a zero maxKeys leave their parameters out, but an empty prefix is
 		// still sent. This is why the ListObjects overloads differ: one passes string.Empty,
@@ -2033,18 +2033,18 @@ public class GoogleConnection : StorageConnection
 
 		Logger.InfoFormat(StringTable.DecodedText224(), bucketName, prefix, marker, maxKeys, delimiter);
 
-		ChunkResponse response = SendWithRedirect(bucketName, null,
+		ApiResponse response = SendWithRedirect(bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendWithHeaders(requestStyle, bucketName, parameters, cancelable);
 			},
 			null);
 
-		Logger.InfoFormat(StringTable.DecodedText225(), bucketName, prefix, marker, maxKeys, delimiter, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText225(), bucketName, prefix, marker, maxKeys, delimiter, response.Status.StatusCode);
 
-		if (response.a().Equals(StatusCodes.auY))
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
-			string strXml = response.D();
+			string strXml = response.GetText();
 
 			// The raw body is rewritten through EscapeMatch before it is parsed.
 			strXml = Regex.Replace(strXml, StringTable.DecodedText226(), EscapeMatch, RegexOptions.Singleline);
@@ -2058,7 +2058,7 @@ public class GoogleConnection : StorageConnection
 
 			try
 			{
-				using (XmlReader reader = XmlReader.Create(StringHelpers.C(strXml), readerSettings))
+				using (XmlReader reader = XmlReader.Create(CollectionHelper.C(strXml), readerSettings))
 				{
 					return InternalListBucketResult.Parse(reader);
 				}
@@ -2075,7 +2075,7 @@ public class GoogleConnection : StorageConnection
 		// CollectObjectPages.
 		if (cancelable != null && cancelable.Cancelled)
 		{
-			return new InternalListBucketResult(bucketName, prefix, marker, maxKeys, false, delimiter, new List<ObjectInfo>(), new List<string>());
+			return new InternalListBucketResult(bucketName, prefix, marker, maxKeys, false, delimiter, new List<ObjectEntry>(), new List<string>());
 		}
 
 		Exception exc = CreateException(response);
@@ -2087,20 +2087,20 @@ public class GoogleConnection : StorageConnection
 	{
 		Logger.InfoFormat(StringTable.DecodedText229(), bucketName);
 
-		ChunkResponse response = SendWithRedirect(bucketName, null,
+		ApiResponse response = SendWithRedirect(bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendHead(bucketName);
 			},
 			null);
 
-		Logger.InfoFormat(StringTable.DecodedText230(), bucketName, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText230(), bucketName, response.Status.StatusCode);
 
 		bool enabled = false;
 
-		if (response.a().Equals(StatusCodes.auY))
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
-			using (XmlReader reader = response.d())
+			using (XmlReader reader = response.GetXmlReader())
 			{
 				BucketVersioningInfo info = BucketVersioningInfo.FromXmlReader(reader);
 				// Only Enabled counts; a suspended or missing status gives false.
@@ -2123,16 +2123,16 @@ public class GoogleConnection : StorageConnection
 		// Turning versioning off sends Suspended.
 		BucketVersioningInfo status = isEnabled ? BucketVersioningInfo.Enabled : BucketVersioningInfo.Suspended;
 
-		ChunkResponse response = SendWithRedirect(bucketName, null,
+		ApiResponse response = SendWithRedirect(bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.PutBucketVersioning(bucketName, status);
 			},
 			null);
 
-		Logger.InfoFormat(StringTable.DecodedText232(), bucketName, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText232(), bucketName, response.Status.StatusCode);
 
-		if (!response.a().Equals(StatusCodes.auY))
+		if (!response.Status.Equals(HttpStatusInfo.Ok))
 		{
 			Exception ex = CreateException(response);
 			throw ex;
@@ -2172,19 +2172,19 @@ public class GoogleConnection : StorageConnection
 
 		Logger.InfoFormat(StringTable.DecodedText233(), bucketName, objectKey);
 
-		ChunkResponse response = SendWithRedirect(bucketName, objectKey,
+		ApiResponse response = SendWithRedirect(bucketName, objectKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendPostWithBody(requestStyle, bucketName, objectKey);
 			},
 			null);
 
-		Logger.InfoFormat(StringTable.DecodedText234(), bucketName, objectKey, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText234(), bucketName, objectKey, response.Status.StatusCode);
 
 		AclStore acl;
-		if (response.a().Equals(StatusCodes.auY))
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
-			using (XmlReader reader = response.d())
+			using (XmlReader reader = response.GetXmlReader())
 			{
 				acl = convert(reader);
 			}
@@ -2384,7 +2384,7 @@ public class GoogleConnection : StorageConnection
 			}
 
 			writer.WriteEndElement(); // end of AccessControlList element
-			writer.WriteEndElement(); // end of AccessControlPolicy element
+			writer.WriteEndElement(); // end of BucketListing element
 			writer.WriteEndDocument();
 
 			writer.Flush();
@@ -2393,7 +2393,7 @@ public class GoogleConnection : StorageConnection
 
 			stream.Position = 0L;
 
-			ChunkResponse response = SendWithRedirect(bucketName, objectKey,
+			ApiResponse response = SendWithRedirect(bucketName, objectKey,
 				delegate(StorageClient g, RequestStyle requestStyle)
 				{
 					// Set inside the delegate because SendWithRedirect may call it more than once,
@@ -2410,9 +2410,9 @@ public class GoogleConnection : StorageConnection
 				},
 				null);
 
-			Logger.InfoFormat(StringTable.DecodedText256(), bucketName, objectKey, response.a().A());
+			Logger.InfoFormat(StringTable.DecodedText256(), bucketName, objectKey, response.Status.StatusCode);
 
-			if (response.a().Equals(StatusCodes.auY))
+			if (response.Status.Equals(HttpStatusInfo.Ok))
 			{
 				return;
 			}
@@ -2443,7 +2443,7 @@ public class GoogleConnection : StorageConnection
 
 	public static string TranslatePermission(string permission)
 	{
-		HeaderMap grants = new HeaderMap(true);
+		CaseInsensitiveDictionary grants = new CaseInsensitiveDictionary(true);
 
 		grants.Add(GoogleConstants.ResumableHeaders.ResumableUploadId, StringTable.DecodedText258());
 		grants.Add(GoogleConstants.ResumableHeaders.ResumableUploadUrl, StringTable.DecodedText259());
@@ -2527,7 +2527,7 @@ public class GoogleConnection : StorageConnection
 
 			if (reader.Name == StringTable.DecodedText254())
 			{
-				string permission = StringHelpers.A(reader);
+				string permission = CollectionHelper.A(reader);
 				acl.A(grantee, permission);
 			}
 
@@ -2544,14 +2544,14 @@ public class GoogleConnection : StorageConnection
 
 		// Sent path style on m_google directly, without the redirect handling. Any non-success
 		// status is reported as a location parse failure, not through CreateException.
-		ChunkResponse response = m_google.SendGet(RequestStyle.PathStyle, bucketName);
+		ApiResponse response = m_google.SendGet(RequestStyle.PathStyle, bucketName);
 
-		Logger.InfoFormat(StringTable.DecodedText264(), bucketName, response.a().A());
+		Logger.InfoFormat(StringTable.DecodedText264(), bucketName, response.Status.StatusCode);
 
 		Datacenter location;
-		if (response.a().Equals(StatusCodes.auY))
+		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
-			using (XmlReader reader = response.d())
+			using (XmlReader reader = response.GetXmlReader())
 			{
 				string constraint = ReadLocationConstraint(reader);
 				location = DatacenterMapper.ParseDatacenter(constraint);
@@ -2574,7 +2574,7 @@ public class GoogleConnection : StorageConnection
 			if (reader.NodeType == XmlNodeType.Element &&
 				reader.Name == StringTable.DecodedText266())
 			{
-				return StringHelpers.A(reader);
+				return CollectionHelper.A(reader);
 			}
 		}
 
@@ -2583,9 +2583,9 @@ public class GoogleConnection : StorageConnection
 		throw ex;
 	}
 
-	public InitiateMultipartUploadResult InitiateMultipartUpload(string bucketName, string key, HeaderMap headerCollection, RequestOptions cancelable)
+	public InitiateMultipartUploadResult InitiateMultipartUpload(string bucketName, string key, CaseInsensitiveDictionary headerCollection, CancelToken cancelable)
 	{
-		headerCollection = headerCollection ?? new HeaderMap(false);
+		headerCollection = headerCollection ?? new CaseInsensitiveDictionary(false);
 		headerCollection[StringTable.DecodedText268()] = StringTable.DecodedText269();
 
 		string methodName = StringTable.DecodedText270(),
@@ -2593,7 +2593,7 @@ public class GoogleConnection : StorageConnection
 
 		InfoRequest(methodName, methodparameters);
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName,
 			key,
 			delegate(StorageClient g, RequestStyle requestStyle)
@@ -2605,7 +2605,7 @@ public class GoogleConnection : StorageConnection
 		InfoResponse(methodName);
 
 		// Success here is auy, a different status from the auY checked elsewhere.
-		if (response.a() != StatusCodes.auy)
+		if (response.Status != HttpStatusInfo.Created)
 		{
 			Exception ex = CreateException(response);
 
@@ -2624,7 +2624,7 @@ public class GoogleConnection : StorageConnection
 			// The upload id is the text after the last '=' in the query of the location header.
 			// Example: "?x=1&id=abc" splits into "?x", "1&id" and "abc", which yields "abc". A
 			// missing header throws, and the error is logged with the body and rethrown.
-			var responseUri = new Uri(response.A()[StringTable.DecodedText105()]);
+			var responseUri = new Uri(response.Headers[StringTable.DecodedText105()]);
 			var queryParts = responseUri.Query.Split(new char[] { '=' });
 			iRes.UploadId = queryParts[queryParts.Length - 1];
 
@@ -2635,13 +2635,13 @@ public class GoogleConnection : StorageConnection
 		catch (Exception e)
 		{
 			Logger.Error(StringTable.DecodedText272(), e);
-			Logger.Error(response.D());
+			Logger.Error(response.GetText());
 
 			throw;
 		}
 	}
 
-	public HeaderMap UploadPart(string bucketName,
+	public CaseInsensitiveDictionary UploadPart(string bucketName,
 								string key,
 								string uploadId,
 								long firstByte,
@@ -2649,8 +2649,8 @@ public class GoogleConnection : StorageConnection
 								long dataLength,
 								bool retrieveMetaData,
 								Fn<Stream> streamdelegate,
-								HeaderMap headerCollection,
-								RequestOptions cancelable)
+								CaseInsensitiveDictionary headerCollection,
+								CancelToken cancelable)
 	{
 		string methodName = StringTable.DecodedText273();
 		string methodpatameters = string.Format(StringTable.DecodedText274(),
@@ -2667,7 +2667,7 @@ public class GoogleConnection : StorageConnection
 		StorageClient connection = m_google;
 		RequestStyle style = RequestStyle.REST;
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName,
 			key,
 			delegate(StorageClient g, RequestStyle requestStyle)
@@ -2687,9 +2687,9 @@ public class GoogleConnection : StorageConnection
 		}
 
 		// aVi from the check is also accepted, and the part is still sent.
-		if (response.a() == StatusCodes.auY || response.a() == StatusCodes.aVi)
+		if (response.Status == HttpStatusInfo.Ok || response.Status == HttpStatusInfo.NotFound)
 		{
-			headerCollection = headerCollection ?? new HeaderMap(false);
+			headerCollection = headerCollection ?? new CaseInsensitiveDictionary(false);
 
 			if (IsRetryEnabled())
 			{
@@ -2697,19 +2697,19 @@ public class GoogleConnection : StorageConnection
 
 				if (encodedMD5Value != null)
 				{
-					headerCollection[HttpHeaders.asY] = encodedMD5Value;
+					headerCollection[HeaderNames.HeaderKey16] = encodedMD5Value;
 				}
 			}
 
-			headerCollection[HttpHeaders.asw] = dataLength.ToString();
+			headerCollection[HeaderNames.HeaderKey13] = dataLength.ToString();
 			headerCollection.Remove(StringTable.DecodedText275());
 
 			response = connection.A(style, bucketName, key, uploadId, firstByte, partNumber, dataLength, retrieveMetaData, headerCollection, streamdelegate, cancelable);
 
-			if (response.a().Equals(StatusCodes.auY) || response.a().Equals(StatusCodes.aVG))
+			if (response.Status.Equals(HttpStatusInfo.Ok) || response.Status.Equals(HttpStatusInfo.PermanentRedirect))
 			{
 				InfoResponse(methodName);
-				return response.A();
+				return response.Headers;
 			}
 		}
 
@@ -2720,7 +2720,7 @@ public class GoogleConnection : StorageConnection
 		throw ex;
 	}
 
-	public ListPartsResult ListParts(string bucketName, string key, string uploadId, long maxParts, string extraQuery, RequestOptions cancelable)
+	public ListPartsResult ListParts(string bucketName, string key, string uploadId, long maxParts, string extraQuery, CancelToken cancelable)
 	{
 		string methodName = StringTable.DecodedText276(),
 			methodParameters = string.Format(StringTable.DecodedText277(),
@@ -2728,7 +2728,7 @@ public class GoogleConnection : StorageConnection
 
 		InfoRequest(methodName, methodParameters);
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName,
 			null,
 			delegate(StorageClient g, RequestStyle requestStyle)
@@ -2739,7 +2739,7 @@ public class GoogleConnection : StorageConnection
 
 		InfoResponse(methodName);
 
-		if (response.a() != StatusCodes.auY)
+		if (response.Status != HttpStatusInfo.Ok)
 		{
 			Exception ex = CreateException(response);
 			ErrorResponse(methodName, methodParameters, response, ex);
@@ -2762,7 +2762,7 @@ public class GoogleConnection : StorageConnection
 			XmlReaderSettings readerSettings = new XmlReaderSettings();
 			readerSettings.XmlResolver = null;
 			ChunkManifestNative manifest;
-			using (XmlReader reader = XmlReader.Create(response.b(), readerSettings))
+			using (XmlReader reader = XmlReader.Create(response.GetStream(), readerSettings))
 			{
 				manifest = (ChunkManifestNative)serializer.Deserialize(reader);
 			}
@@ -2775,19 +2775,19 @@ public class GoogleConnection : StorageConnection
 		catch (Exception e)
 		{
 			Logger.Error(StringTable.DecodedText278(), e);
-			Logger.Error(response.D());
+			Logger.Error(response.GetText());
 			throw;
 		}
 	}
 
-	public void AbortMultipartUpload(string bucketName, string key, string uploadId, RequestOptions cancelable)
+	public void AbortMultipartUpload(string bucketName, string key, string uploadId, CancelToken cancelable)
 	{
 		string methodName = StringTable.DecodedText279(),
 			methodParameters = string.Format(StringTable.DecodedText154(), bucketName, key, uploadId);
 
 		InfoRequest(methodName, methodParameters);
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName,
 			null,
 			delegate(StorageClient g, RequestStyle requestStyle)
@@ -2798,10 +2798,10 @@ public class GoogleConnection : StorageConnection
 
 		InfoResponse(methodName);
 
-		if (response.a() != StatusCodes.aVA)
+		if (response.Status != HttpStatusInfo.NoContent)
 		{
 			// aVi only logs a warning; no exception is thrown.
-			if (response.a() == StatusCodes.aVi)
+			if (response.Status == HttpStatusInfo.NotFound)
 			{
 				Logger.WarnFormat(StringTable.DecodedText280(), methodName, uploadId);
 				return;
@@ -2813,7 +2813,7 @@ public class GoogleConnection : StorageConnection
 		}
 	}
 
-	public CompleteMultipartUploadResult CompleteMultipartUpload(string bucketName, string key, string uploadId, List<UploadPartDetailed> partList, RequestOptions cancelable)
+	public CompleteMultipartUploadResult CompleteMultipartUpload(string bucketName, string key, string uploadId, List<UploadPartDetailed> partList, CancelToken cancelable)
 	{
 		string methodName = StringTable.DecodedText281(),
 			methodParameters = string.Format(StringTable.DecodedText282(),
@@ -2821,7 +2821,7 @@ public class GoogleConnection : StorageConnection
 
 		InfoRequest(methodName, methodParameters);
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName,
 			key,
 			delegate(StorageClient g, RequestStyle requestStyle)
@@ -2830,9 +2830,9 @@ public class GoogleConnection : StorageConnection
 			},
 			cancelable);
 
-		if (response.a() == StatusCodes.auY || response.a() == StatusCodes.aVi)
+		if (response.Status == HttpStatusInfo.Ok || response.Status == HttpStatusInfo.NotFound)
 		{
-			if (response.a().Equals(StatusCodes.auY))
+			if (response.Status.Equals(HttpStatusInfo.Ok))
 			{
 				Logger.InfoFormat(StringTable.DecodedText283(), methodName);
 
@@ -2843,7 +2843,7 @@ public class GoogleConnection : StorageConnection
 					eRes.Bucket = bucketName;
 					eRes.Key = key;
 					eRes.Location = uploadId;
-					eRes.ETag = response.A()[HttpHeaders.aTA];
+					eRes.ETag = response.Headers[HeaderNames.HeaderKey20];
 
 					Logger.InfoFormat(StringTable.DecodedText284(), methodName);
 
@@ -2868,7 +2868,7 @@ public class GoogleConnection : StorageConnection
 	public ListMultipartUploadsResult ListMultipartUploads(RequestStyle requestStyle,
 														   string bucketName,
 														   long maxUploads, string keyMarker, string uploadIDMarker,
-														   RequestOptions cancelable)
+														   CancelToken cancelable)
 	{
 		string methodName = StringTable.DecodedText285(),
 			methodParameters = string.Format(StringTable.DecodedText286(),
@@ -2876,7 +2876,7 @@ public class GoogleConnection : StorageConnection
 
 		InfoRequest(methodName, methodParameters);
 
-		ChunkResponse response = SendWithRedirect(
+		ApiResponse response = SendWithRedirect(
 			bucketName,
 			null,
 			delegate(StorageClient g, RequestStyle iRequestStyle)
@@ -2889,7 +2889,7 @@ public class GoogleConnection : StorageConnection
 
 		InfoResponse(methodName);
 
-		if (response.a() != StatusCodes.auY)
+		if (response.Status != HttpStatusInfo.Ok)
 		{
 			Exception ex = CreateException(response);
 			ErrorResponse(methodName, methodParameters, response, ex);
@@ -2903,7 +2903,7 @@ public class GoogleConnection : StorageConnection
 		catch (Exception ex)
 		{
 			Logger.Error(StringTable.DecodedText287(), ex);
-			Logger.Error(response.D());
+			Logger.Error(response.GetText());
 			throw;
 		}
 	}
@@ -2922,9 +2922,9 @@ public class GoogleConnection : StorageConnection
 		Logger.DebugFormat(StringTable.DecodedText289(), methodName);
 	}
 
-	private static void ErrorResponse(string methodName, string args, ChunkResponse response, Exception exception)
+	private static void ErrorResponse(string methodName, string args, ApiResponse response, Exception exception)
 	{
-		Logger.Error(string.Format(StringTable.DecodedText290(), methodName, response.a(), args), exception);
+		Logger.Error(string.Format(StringTable.DecodedText290(), methodName, response.Status, args), exception);
 	}
 
 	/// <summary>
@@ -2952,8 +2952,8 @@ public class GoogleConnection : StorageConnection
 			else
 			{
 				long stream_position = streamdata.Position;
-				MD5ValOriginal = StringHelpers.a(streamdata);
-				Logger.Debug(string.Format(Resources.strCalculedMD5, StringHelpers.A(MD5ValOriginal, false)));
+				MD5ValOriginal = CollectionHelper.a(streamdata);
+				Logger.Debug(string.Format(Resources.strCalculedMD5, CollectionHelper.A(MD5ValOriginal, false)));
 				streamdata.Position = stream_position;
 			}
 		}
@@ -2970,12 +2970,12 @@ public class GoogleConnection : StorageConnection
 	/// Get an object from the server. It is up to the caller to dispose of the
 	/// Stream.
 	/// </summary>
-	public Stream DownloadObject(string bucketName, string objectKey, IStreamSource source, RequestOptions cancelable)
+	public Stream DownloadObject(string bucketName, string objectKey, IStreamSource source, CancelToken cancelable)
 	{
 		return OpenObjectRequestStream(bucketName, source.A(), null, null, null, false, cancelable);
 	}
 
-	public Stream DownloadRange(string bucketName, string objectKey, IStreamSource source, RequestOptions cancelable, long offset, long expectedLength)
+	public Stream DownloadRange(string bucketName, string objectKey, IStreamSource source, CancelToken cancelable, long offset, long expectedLength)
 	{
 		// Only -1 for both arguments is accepted, and the whole object is then returned. Any other
 		// value throws.
@@ -2987,19 +2987,19 @@ public class GoogleConnection : StorageConnection
 		return DownloadObject(bucketName, objectKey, source, cancelable);
 	}
 
-	public Stream OpenObjectStreamSimple(string bucketName, string objectKey, RequestOptions cancelable)
+	public Stream OpenObjectStreamSimple(string bucketName, string objectKey, CancelToken cancelable)
 	{
 		return OpenObjectRequestStream(bucketName, objectKey, null, null, null, false, cancelable);
 	}
 
 	public bool TryReadObjectHeaders(string bucketName, string objectKey)
 	{
-		HeaderMap metaData = null;
+		CaseInsensitiveDictionary metaData = null;
 
 		return TryGetSingleObjectHeaders(bucketName, objectKey, null, out metaData);
 	}
 
-	public Stream DownloadObjectFromSource(string bucketName, string objectKey, IMetadataSource source, RequestOptions cancelable)
+	public Stream DownloadObjectFromSource(string bucketName, string objectKey, IMetadataSource source, CancelToken cancelable)
 	{
 		if (source == null)
 		{
@@ -3012,8 +3012,8 @@ public class GoogleConnection : StorageConnection
 	private static string EscapeMatch(Match match)
 	{
 		string value = match.Groups[1].Value
-			.Replace(StringTable.DecodedText293(), StringHelpers.A('\r'))
-			.Replace(StringTable.DecodedText294(), StringHelpers.A('\n'));
+			.Replace(StringTable.DecodedText293(), CollectionHelper.A('\r'))
+			.Replace(StringTable.DecodedText294(), CollectionHelper.A('\n'));
 		// Takes group 1 of the match, turns two tokens into CR and LF characters, and wraps the
 		// result in two fixed strings.
 		return StringTable.DecodedText295() + value + StringTable.DecodedText296();

@@ -124,7 +124,7 @@ public class GoogleStorageProvider : StorageProvider
             }
 
             // Requests a single object, which is enough to tell whether the prefix exists.
-            InternalListBucketResult objectsList = client.A(gPath.B(), container, null, 1, null, (RequestOptions) null);
+            InternalListBucketResult objectsList = client.A(gPath.B(), container, null, 1, null, (CancelToken) null);
             var isPseudoFolder = false;
 
             if (objectsList.Objects.Count == 0)

@@ -197,7 +197,7 @@ public class ResumableUploadSession : ChunkedFileNode
         LoadChunkManifest();
         if (!String.IsNullOrEmpty(FirstChunk))
         {
-            CreateConnection().AbortMultipartUpload(((EntryState)Parent).Container, Target, FirstChunk, (RequestOptions)token);
+            CreateConnection().AbortMultipartUpload(((EntryState)Parent).Container, Target, FirstChunk, (CancelToken)token);
         }
         if (_upload != null)
         {
@@ -240,7 +240,7 @@ public class ResumableUploadSession : ChunkedFileNode
         if ((brokenState & BrokenState.PartMissing) == BrokenState.PartMissing)
         {
             var manifest = LoadChunkManifest();
-            using (var stream = source.CreateOpenStream((RequestOptions)token))
+            using (var stream = source.CreateOpenStream((CancelToken)token))
             {
                 //setting up parameters for upload part (encryption, compression, chunk size)
                 EnsureInitialized();
@@ -267,7 +267,7 @@ public class ResumableUploadSession : ChunkedFileNode
                 }
 
                 // Writes the remaining data into the existing manifest, starting from offset 0.
-                Write(stream, stream.Length, (RequestOptions)token, encryptionConfig, useCompression, 0, (ChunkManifestNative)manifest, null);
+                Write(stream, stream.Length, (CancelToken)token, encryptionConfig, useCompression, 0, (ChunkManifestNative)manifest, null);
             }
         }
         else

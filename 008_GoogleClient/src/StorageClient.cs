@@ -16,7 +16,7 @@ using TorbeRo.GoogleClient.Google;
 using TorbeRo.GoogleClient.Properties;
 using Strings;
 
-public class StorageClient : RequestBase
+public class StorageClient : RequestClient
 {
 	private static string _Version = StringTable.DecodedText310();
 	private static object _LockToken = new object();
@@ -26,11 +26,11 @@ public class StorageClient : RequestBase
 	private AuthType m_AuthType;
 
 	private static readonly Regex m_RegIPAddress = new Regex(StringTable.DecodedText311());
-	private static readonly Regex m_RegSubresource = new Regex(StringTable.DecodedText312() + StringHelpers.Join<string>(StringTable.DecodedText313(), HeaderNames.All) + StringTable.DecodedText314());
+	private static readonly Regex m_RegSubresource = new Regex(StringTable.DecodedText312() + CollectionHelper.Join<string>(StringTable.DecodedText313(), HeaderNames.All) + StringTable.DecodedText314());
 
 	private string m_AccessKeyId;
 	private readonly string m_SecretAccessKey;
-	private readonly Fn<IRequestSettings> _SettingsFn;
+	private readonly Fn<RequestOptions> _SettingsFn;
 	private readonly bool m_bIsSecured;
 	private string m_sAuthority;
 	private readonly bool m_bSendVersionHeader;
@@ -56,13 +56,13 @@ public class StorageClient : RequestBase
 		AppConfig.A().A(StringTable.DecodedText315() + GoogleConstants.ObjectAclKey);
 	}
 
-	internal static Fn<IRequestSettings> GetDefaultClockFactory
+	internal static Fn<RequestOptions> GetDefaultClockFactory
 	{
 		get
 		{
 			// A new settings object is built on each call from the current general options, so
 			// changes to those options apply to later requests.
-			return () => new RequestSettings(AppContext.A().a().GeneralOptions.B(), AppContext.A().a().GeneralOptions.b());
+			return () => new DefaultRetryOptions(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
 		}
 	}
 
@@ -103,7 +103,7 @@ public class StorageClient : RequestBase
 	{
 	}
 
-	public StorageClient(string productToken, string accessKeyID, string secretAccessKey, AuthType authType, string serviceUrl, bool isHttps, Fn<IRequestSettings> settingsFn) : this(productToken, accessKeyID, secretAccessKey, authType, GetUri(isHttps, serviceUrl), settingsFn)
+	public StorageClient(string productToken, string accessKeyID, string secretAccessKey, AuthType authType, string serviceUrl, bool isHttps, Fn<RequestOptions> settingsFn) : this(productToken, accessKeyID, secretAccessKey, authType, GetUri(isHttps, serviceUrl), settingsFn)
 	{
 	}
 
@@ -131,7 +131,7 @@ public class StorageClient : RequestBase
 	/// Both credentials are required even for OAuth, because they are used to obtain the token. The
 	/// scheme check sets UseHttps.
 	/// </summary>
-	private StorageClient(string productToken, string accessKeyID, string secretAccessKey, AuthType authType, Uri serviceUrl, Fn<IRequestSettings> settingsFn) : this(productToken, serviceUrl)
+	private StorageClient(string productToken, string accessKeyID, string secretAccessKey, AuthType authType, Uri serviceUrl, Fn<RequestOptions> settingsFn) : this(productToken, serviceUrl)
 	{
 		if (string.IsNullOrEmpty(accessKeyID))
 			throw new ArgumentException(Resources.strAccessKeyIDCannotBeBlank);
@@ -168,7 +168,7 @@ public class StorageClient : RequestBase
 	/// fetches the token while holding the lock, so other threads wait for that fetch to finish.
 	/// ClearToken removes the entry so the next request fetches a new one.
 	/// </summary>
-	private AuthToken GetToken(RequestOptions options)
+	private AuthToken GetToken(CancelToken options)
 	{
 		AuthToken rval;
 		lock (_LockToken)
@@ -201,7 +201,7 @@ public class StorageClient : RequestBase
 	/// The options argument is not used; the token request depends only on the key pair and the
 	/// auth type.
 	/// </summary>
-	private AuthToken ObtainToken(RequestOptions options)
+	private AuthToken ObtainToken(CancelToken options)
 	{
 		OAuthClient login = new OAuthClient(m_AccessKeyId, m_SecretAccessKey);
 		TokenResponse ws = login.A(StringTable.DecodedText318());
@@ -209,15 +209,15 @@ public class StorageClient : RequestBase
 		return authToken;
 	}
 
-	public ChunkResponse SendGet(RequestStyle type, string bucket)
+	public ApiResponse SendGet(RequestStyle type, string bucket)
 	{
-		HeaderMap headers = new HeaderMap(false);
-		return CreateRequest(type, GoogleRequestStrings.asm, bucket, null, HeaderNames.BucketSubresource, headers, null, true, null);
+		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, HeaderNames.BucketSubresource, headers, null, true, null);
 	}
 
-	public ChunkResponse SendGetWithKey(RequestStyle type, string bucket, string objectKey)
+	public ApiResponse SendGetWithKey(RequestStyle type, string bucket, string objectKey)
 	{
-		return CreateRequest(type, GoogleRequestStrings.asm, bucket, objectKey, HeaderNames.KeySubresource, null);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, objectKey, HeaderNames.KeySubresource, null);
 	}
 
 	public string FormatSignedUrl(RequestStyle type, string method, string bucketName, string fileName, DateTime expires)
@@ -225,91 +225,91 @@ public class StorageClient : RequestBase
 		return string.Format(StringTable.DecodedText319(), GoogleConstants.BucketAclKey, bucketName, fileName);
 	}
 
-	public ChunkResponse SendHead(string bucket)
+	public ApiResponse SendHead(string bucket)
 	{
-		ChunkResponse rval = CreateRequest(RequestStyle.VirtualHosted, GoogleRequestStrings.asm, bucket, null, HeaderNames.StateSubresource, null, null, false, null);
+		ApiResponse rval = CreateRequest(RequestStyle.VirtualHosted, FormatValidator.AllowedVerb1, bucket, null, HeaderNames.StateSubresource, null, null, false, null);
 		return rval;
 	}
 
-	public ChunkResponse PutBucketVersioning(string bucket, BucketVersioningInfo versioningInfo)
+	public ApiResponse PutBucketVersioning(string bucket, BucketVersioningInfo versioningInfo)
 	{
-		ChunkResponse rval = null;
+		ApiResponse rval = null;
 		using (System.IO.Stream xmlstm = versioningInfo.ToXmlStream())
 		{
-			rval = CreateRequest(RequestStyle.VirtualHosted, GoogleRequestStrings.asn, bucket, null, HeaderNames.StateSubresource, null, xmlstm, false, null);
+			rval = CreateRequest(RequestStyle.VirtualHosted, FormatValidator.AllowedVerb3, bucket, null, HeaderNames.StateSubresource, null, xmlstm, false, null);
 		}
 		return rval;
 	}
 
-	public ChunkResponse SendPost(RequestStyle type, string bucket)
+	public ApiResponse SendPost(RequestStyle type, string bucket)
 	{
 		return SendPostWithBody(type, bucket, null);
 	}
 
-	public ChunkResponse SendPostWithBody(RequestStyle type, string bucket, string objectKey)
+	public ApiResponse SendPostWithBody(RequestStyle type, string bucket, string objectKey)
 	{
-		return CreateRequest(type, GoogleRequestStrings.asm, bucket, objectKey, HeaderNames.BodySubresource, null);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, objectKey, HeaderNames.BodySubresource, null);
 	}
 
-	public ChunkResponse SendPut(RequestStyle type, string bucket, Stream dataStream)
+	public ApiResponse SendPut(RequestStyle type, string bucket, Stream dataStream)
 	{
 		return SendPutWithStream(type, bucket, null, dataStream);
 	}
 
-	public ChunkResponse SendPutWithStream(RequestStyle type, string bucket, string objectKey, Stream dataStream)
+	public ApiResponse SendPutWithStream(RequestStyle type, string bucket, string objectKey, Stream dataStream)
 	{
-		return CreateRequest(type, GoogleRequestStrings.asn, bucket, objectKey, HeaderNames.BodySubresource, dataStream, null);
+		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, objectKey, HeaderNames.BodySubresource, dataStream, null);
 	}
 
-	public ChunkResponse ListBuckets()
+	public ApiResponse ListBuckets()
 	{
-		return CreateRequest(RequestStyle.PathBased, GoogleRequestStrings.asm, null, null, null, null);
+		return CreateRequest(RequestStyle.PathBased, FormatValidator.AllowedVerb1, null, null, null, null);
 	}
 
-	public ChunkResponse GetBucketRoot()
+	public ApiResponse GetBucketRoot()
 	{
-		return CreateRequest(RequestStyle.PathBased, GoogleRequestStrings.asN, null, null, null, null);
+		return CreateRequest(RequestStyle.PathBased, FormatValidator.AllowedVerb2, null, null, null, null);
 	}
 
-	public ChunkResponse SendDelete(RequestStyle type, string bucket)
+	public ApiResponse SendDelete(RequestStyle type, string bucket)
 	{
 		return SendWithVersionQuery(type, bucket, null, null);
 	}
 
-	public ChunkResponse SendWithOptions(RequestStyle type, string bucket, RequestOptions options)
+	public ApiResponse SendWithOptions(RequestStyle type, string bucket, CancelToken options)
 	{
-		return CreateRequest(type, GoogleRequestStrings.asm, bucket, null, null, options);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, null, options);
 	}
 
-	public ChunkResponse SendWithHeaders(RequestStyle type, string bucket, HeaderMap queryParams, RequestOptions options)
+	public ApiResponse SendWithHeaders(RequestStyle type, string bucket, CaseInsensitiveDictionary queryParams, CancelToken options)
 	{
-		return CreateRequest(type, GoogleRequestStrings.asm, bucket, null, StringHelpers.A(queryParams), options);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, CollectionHelper.A(queryParams), options);
 	}
 
-	public ChunkResponse SendWithHeadersAlt(RequestStyle type, string bucket, HeaderMap queryParams, RequestOptions options)
+	public ApiResponse SendWithHeadersAlt(RequestStyle type, string bucket, CaseInsensitiveDictionary queryParams, CancelToken options)
 	{
-		return CreateRequest(type, GoogleRequestStrings.asm, bucket, null, StringHelpers.A(queryParams), options);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, CollectionHelper.A(queryParams), options);
 	}
 
-	public ChunkResponse SendWithCopySource(RequestStyle type, string bucket, string objectKey, string uploadId, HeaderMap headers, RequestOptions options)
+	public ApiResponse SendWithCopySource(RequestStyle type, string bucket, string objectKey, string uploadId, CaseInsensitiveDictionary headers, CancelToken options)
 	{
 		string subResource = string.Format(StringTable.DecodedText320(), uploadId);
-		return CreateRequest(type, GoogleRequestStrings.asn, bucket, objectKey, subResource, headers, null, false, options);
+		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, objectKey, subResource, headers, null, false, options);
 	}
 
-	public ChunkResponse SendWithVersioning(RequestStyle type, string bucket, bool enabled)
+	public ApiResponse SendWithVersioning(RequestStyle type, string bucket, bool enabled)
 	{
 		string state = !enabled ? StringTable.DecodedText322() : StringTable.DecodedText321();
 		string body = string.Format(StringTable.DecodedText323(), state);
-		return CreateRequest(type, GoogleRequestStrings.asn, bucket, null, StringTable.DecodedText324(), StringHelpers.C(body), null);
+		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, null, StringTable.DecodedText324(), CollectionHelper.C(body), null);
 	}
 
-	public ChunkResponse GetBucketLocation(string bucket)
+	public ApiResponse GetBucketLocation(string bucket)
 	{
 		return CreateBucket(bucket, Datacenter.US);
 	}
 
-	public ChunkResponse CreateBucket(string bucket, Datacenter location)
+	public ApiResponse CreateBucket(string bucket, Datacenter location)
 	{
 		string actualNameLocation = null;
 		switch (location)
@@ -324,100 +324,100 @@ public class StorageClient : RequestBase
 				break;
 		}
 		if (actualNameLocation == null)
-			return CreateRequest(RequestStyle.PathBased, GoogleRequestStrings.asn, bucket, null, null, null);
-		return CreateRequest(RequestStyle.VirtualHosted, GoogleRequestStrings.asn, bucket, null, null, StringHelpers.C(actualNameLocation), null);
+			return CreateRequest(RequestStyle.PathBased, FormatValidator.AllowedVerb3, bucket, null, null, null);
+		return CreateRequest(RequestStyle.VirtualHosted, FormatValidator.AllowedVerb3, bucket, null, null, CollectionHelper.C(actualNameLocation), null);
 	}
 
-	public ChunkResponse SendWithSubresource(RequestStyle type, string bucket)
+	public ApiResponse SendWithSubresource(RequestStyle type, string bucket)
 	{
-		return CreateRequest(type, GoogleRequestStrings.asO, bucket, null, null, null);
+		return CreateRequest(type, FormatValidator.AllowedVerb4, bucket, null, null, null);
 	}
 
-	public ChunkResponse SendWithQuery(RequestStyle type, string bucket, string objectKey)
+	public ApiResponse SendWithQuery(RequestStyle type, string bucket, string objectKey)
 	{
 		return SendWithVersionQuery(type, bucket, objectKey, null);
 	}
 
-	public ChunkResponse SendWithVersionQuery(RequestStyle type, string bucket, string objectKey, string versionId)
+	public ApiResponse SendWithVersionQuery(RequestStyle type, string bucket, string objectKey, string versionId)
 	{
 		string sQuery = null;
-		HeaderMap queryParams;
+		CaseInsensitiveDictionary queryParams;
 		if (!string.IsNullOrEmpty(versionId))
 		{
-			queryParams = new HeaderMap(true);
+			queryParams = new CaseInsensitiveDictionary(true);
 			queryParams[HeaderNames.VersionIdParam] = versionId;
-			sQuery = StringHelpers.A(queryParams);
+			sQuery = CollectionHelper.A(queryParams);
 		}
-		HeaderMap headers = new HeaderMap(false);
-		headers[HttpHeaders.asr] = StringTable.DecodedText15();
-		return CreateRequest(type, GoogleRequestStrings.asN, bucket, objectKey, sQuery, headers, null, true, null);
+		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+		headers[HeaderNames.HeaderKey03] = StringTable.DecodedText15();
+		return CreateRequest(type, FormatValidator.AllowedVerb2, bucket, objectKey, sQuery, headers, null, true, null);
 	}
 
-	public ChunkResponse SendListObjects(RequestStyle type, string bucket, string objectKey, string versionId)
+	public ApiResponse SendListObjects(RequestStyle type, string bucket, string objectKey, string versionId)
 	{
 		string sQuery = null;
 		if (!string.IsNullOrEmpty(versionId))
 		{
-			HeaderMap queryParams = new HeaderMap(true);
+			CaseInsensitiveDictionary queryParams = new CaseInsensitiveDictionary(true);
 			queryParams[HeaderNames.VersionIdParam] = versionId;
-			sQuery = StringHelpers.A(queryParams);
+			sQuery = CollectionHelper.A(queryParams);
 		}
-		return CreateRequest(type, GoogleRequestStrings.asO, bucket, objectKey, sQuery, null);
+		return CreateRequest(type, FormatValidator.AllowedVerb4, bucket, objectKey, sQuery, null);
 	}
 
-	public ChunkResponse SendObject(RequestStyle type, string bucket, string objectKey, string versionId, RequestOptions options)
+	public ApiResponse SendObject(RequestStyle type, string bucket, string objectKey, string versionId, CancelToken options)
 	{
 		return SendObjectWithMetadata(type, bucket, objectKey, versionId, null, true, options);
 	}
 
-	public ChunkResponse SendObjectWithMetadata(RequestStyle type, string bucket, string objectKey, string versionId, IMetadataSource metadata, bool hinted, RequestOptions options)
+	public ApiResponse SendObjectWithMetadata(RequestStyle type, string bucket, string objectKey, string versionId, IMetadataSource metadata, bool hinted, CancelToken options)
 	{
 		string sQuery = null;
-		HeaderMap queryParams;
+		CaseInsensitiveDictionary queryParams;
 		if (!string.IsNullOrEmpty(versionId))
 		{
-			queryParams = new HeaderMap(true);
+			queryParams = new CaseInsensitiveDictionary(true);
 			queryParams[HeaderNames.VersionIdParam] = versionId;
-			sQuery = StringHelpers.A(queryParams);
+			sQuery = CollectionHelper.A(queryParams);
 		}
-		HeaderMap headers = new HeaderMap(false);
-		headers[HttpHeaders.asr] = StringTable.DecodedText15();
+		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+		headers[HeaderNames.HeaderKey03] = StringTable.DecodedText15();
 		if (metadata != null)
 		{
 			// Metadata replaces the whole header map, so the header set just above is dropped.
-			headers = new HeaderMap(false);
-			headers[HttpHeaders.aTI] = metadata.ToString();
+			headers = new CaseInsensitiveDictionary(false);
+			headers[HeaderNames.HeaderKey36] = metadata.ToString();
 		}
-		return CreateRequest(type, GoogleRequestStrings.asm, bucket, objectKey, sQuery, headers, null, hinted, options);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, objectKey, sQuery, headers, null, hinted, options);
 	}
 
-	public ChunkResponse SendStream(RequestStyle type, string bucket, string objectKey, Stream dataStream, RequestOptions options)
+	public ApiResponse SendStream(RequestStyle type, string bucket, string objectKey, Stream dataStream, CancelToken options)
 	{
-		return CreateRequest(type, GoogleRequestStrings.asn, bucket, objectKey, null, dataStream, options);
+		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, objectKey, null, dataStream, options);
 	}
 
-	public ChunkResponse SendStreamWithHeaders(RequestStyle type, string bucket, string objectKey, HeaderMap headers, Stream dataStream, RequestOptions options)
+	public ApiResponse SendStreamWithHeaders(RequestStyle type, string bucket, string objectKey, CaseInsensitiveDictionary headers, Stream dataStream, CancelToken options)
 	{
 		return SendStreamFactory(type, bucket, objectKey, headers, () => dataStream, false, options);
 	}
 
-	public ChunkResponse SendStreamFactory(RequestStyle type, string bucket, string objectKey, HeaderMap headers, Fn<Stream> dataStreamFn, bool hinted, RequestOptions options)
+	public ApiResponse SendStreamFactory(RequestStyle type, string bucket, string objectKey, CaseInsensitiveDictionary headers, Fn<Stream> dataStreamFn, bool hinted, CancelToken options)
 	{
-		return CreateRequest(type, GoogleRequestStrings.asn, bucket, objectKey, null, headers, dataStreamFn == null ? null : dataStreamFn(), hinted, options);
+		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, objectKey, null, headers, dataStreamFn == null ? null : dataStreamFn(), hinted, options);
 	}
 
-	public ChunkResponse CopyObject(RequestStyle type, string sourceBucket, string sourceKey, string requestedVersionID, string targetBucket, string newKey, MetadataDirective metaDirective, HeaderMap requestHeaders, RequestOptions options)
+	public ApiResponse CopyObject(RequestStyle type, string sourceBucket, string sourceKey, string requestedVersionID, string targetBucket, string newKey, MetadataDirective metaDirective, CaseInsensitiveDictionary requestHeaders, CancelToken options)
 	{
 		// The caller's headers are copied before the copy-source and directive headers are added.
 		// A version id is appended to the source value after a separator.
-		HeaderMap customHeaders = new HeaderMap(requestHeaders ?? new HeaderMap(false), false);
-		customHeaders[GoogleConstants.MetaHeaders.MetaOwnerHeader] = StringTable.DecodedText1() + StringHelpers.K(sourceBucket) + StringTable.DecodedText1() + StringHelpers.K(sourceKey);
+		CaseInsensitiveDictionary customHeaders = new CaseInsensitiveDictionary(requestHeaders ?? new CaseInsensitiveDictionary(false), false);
+		customHeaders[GoogleConstants.MetaHeaders.MetaOwnerHeader] = StringTable.DecodedText1() + CollectionHelper.K(sourceBucket) + StringTable.DecodedText1() + CollectionHelper.K(sourceKey);
 		customHeaders[GoogleConstants.MetaHeaders.MetaCreatedHeader] = metaDirective.ToString().ToUpper();
 		if (!string.IsNullOrEmpty(requestedVersionID))
 		{
 			customHeaders[GoogleConstants.MetaHeaders.MetaOwnerHeader] = customHeaders[GoogleConstants.MetaHeaders.MetaOwnerHeader] + StringTable.DecodedText326() + requestedVersionID;
 		}
-		return CreateRequest(type, GoogleRequestStrings.asn, targetBucket, newKey, null, customHeaders, null, true, options);
+		return CreateRequest(type, FormatValidator.AllowedVerb3, targetBucket, newKey, null, customHeaders, null, true, options);
 	}
 
 	/// <summary>
@@ -436,7 +436,7 @@ public class StorageClient : RequestBase
 			return false;
 		foreach(char c in bucket)
 		{
-			if (!StringHelpers.A(c, new object[] { '_', '.', '-' }))
+			if (!CollectionHelper.A(c, new object[] { '_', '.', '-' }))
 			{
 				if ('0' > c || c > '9')
 				{
@@ -530,33 +530,33 @@ public class StorageClient : RequestBase
 
 			// Because && binds tighter than ||, this reads as (ic >= 32 && ic != 247) or ic is 9,
 			// 10 or 13.
-			if (ic >= 32 && ic != 247 || StringHelpers.A(ic, new object[] { 9, 10, 13 }))
+			if (ic >= 32 && ic != 247 || CollectionHelper.A(ic, new object[] { 9, 10, 13 }))
 			{
 				sb.Append(c);
 				continue;
 			}
 
-			sb.Append(StringHelpers.A(c));
+			sb.Append(CollectionHelper.A(c));
 		}
 		return sb.ToString();
 	}
 
-	public ChunkResponse GetBucket(string bucket)
+	public ApiResponse GetBucket(string bucket)
 	{
 		return SendDelete(RequestStyle.PathBased, bucket);
 	}
 
-	public ChunkResponse GetBucketAlt(string bucket)
+	public ApiResponse GetBucketAlt(string bucket)
 	{
 		return SendDelete(RequestStyle.PathBased, bucket);
 	}
 
-	public void PostObject(string bucket, string objectKey, string fileName, string acl, DateTime expires, Stream dataStream, Action<ChunkResponse> respHandler, RequestOptions options)
+	public void PostObject(string bucket, string objectKey, string fileName, string acl, DateTime expires, Stream dataStream, Action<ApiResponse> respHandler, CancelToken options)
 	{
 		XmlRequestWriter policyWriter = new XmlRequestWriter();
 		using (policyWriter.a())
 		{
-			policyWriter.A(StringTable.DecodedText335(), StringHelpers.b(expires));
+			policyWriter.A(StringTable.DecodedText335(), CollectionHelper.b(expires));
 			policyWriter.A(StringTable.DecodedText336());
 			using (policyWriter.B())
 			{
@@ -582,12 +582,12 @@ public class StorageClient : RequestBase
 				}
 			}
 		}
-		base.A(new Uri(string.Format(StringTable.DecodedText342(), bucket, GoogleConstants.BucketAclKey)));
+		base.BaseUri = new Uri(string.Format(StringTable.DecodedText342(), bucket, GoogleConstants.BucketAclKey));
 		// The policy is encoded, then signed with an HMAC of the secret key; the form fields must
 		// match the policy conditions written above.
-		string policy = StringHelpers.c(Encoding.UTF8.GetBytes(policyWriter.ToString()));
-		string signature = StringHelpers.c(StringHelpers.a(Encoding.UTF8, m_SecretAccessKey, policy));
-		HeaderMap headers = new HeaderMap(false);
+		string policy = CollectionHelper.c(Encoding.UTF8.GetBytes(policyWriter.ToString()));
+		string signature = CollectionHelper.c(CollectionHelper.a(Encoding.UTF8, m_SecretAccessKey, policy));
+		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
 		MemoryStream body = new MemoryStream();
 		using (MultipartBodyWriter form = new MultipartBodyWriter(new BinaryWriter(body), headers))
 		{
@@ -602,36 +602,36 @@ public class StorageClient : RequestBase
 		}
 		// The body stream is rewound before sending, because the writer leaves it at the end.
 		body.Position = 0L;
-		base.A(HttpRequestFactory.A(StringTable.DecodedText77(), headers, body, options), respHandler);
+		base.Execute(PostRequest.Create(StringTable.DecodedText77(), headers, body, options), respHandler);
 	}
 
-	public void CreateSignedUrl(string bucket, string objectKey, Action<ChunkResponse> respHandler, RequestOptions options)
+	public void CreateSignedUrl(string bucket, string objectKey, Action<ApiResponse> respHandler, CancelToken options)
 	{
 		// The link is valid for 30 minutes from the local time, with no skew adjustment.
 		TimeSpan life = TimeSpan.FromMinutes(30);
-		base.A(new Uri(string.Format(StringTable.DecodedText342(), bucket, GoogleConstants.BucketAclKey)));
-		string url = FormatSignedUrl(RequestStyle.VirtualHosted, GoogleRequestStrings.asm, bucket, objectKey, DateTime.Now.Add(life));
+		base.BaseUri = new Uri(string.Format(StringTable.DecodedText342(), bucket, GoogleConstants.BucketAclKey));
+		string url = FormatSignedUrl(RequestStyle.VirtualHosted, FormatValidator.AllowedVerb1, bucket, objectKey, DateTime.Now.Add(life));
 		// Strips the base URI prefix, so the formatted URL must begin with the current base.
-		string signedLocation = url.Substring(base.a().ToString().Length);
-		base.A(SessionRequestFactory.A(signedLocation, options), respHandler);
+		string signedLocation = url.Substring(base.BaseUri.ToString().Length);
+		base.Execute(GetRequest.Create(signedLocation, options), respHandler);
 	}
 
-	private ChunkResponse CreateRequest(RequestStyle requestType, string method, string bucket, string objectKey, string subResource, RequestOptions options)
+	private ApiResponse CreateRequest(RequestStyle requestType, string method, string bucket, string objectKey, string subResource, CancelToken options)
 	{
 		return CreateRequest(requestType, method, bucket, objectKey, subResource, null, options);
 	}
 
-	private ChunkResponse CreateRequest(RequestStyle requestType, string method, string bucket, string objectKey, string subResource, Stream dataStream, RequestOptions options)
+	private ApiResponse CreateRequest(RequestStyle requestType, string method, string bucket, string objectKey, string subResource, Stream dataStream, CancelToken options)
 	{
 		return CreateRequest(requestType, method, bucket, objectKey, subResource, null, dataStream, true, options);
 	}
 
-	private ChunkResponse CreateRequest(RequestStyle requestType, string method, string bucket, string objectKey, string subResource, HeaderMap requestHeaders, Stream dataStream, bool hinted, RequestOptions options)
+	private ApiResponse CreateRequest(RequestStyle requestType, string method, string bucket, string objectKey, string subResource, CaseInsensitiveDictionary requestHeaders, Stream dataStream, bool hinted, CancelToken options)
 	{
 		return CreateRequest(requestType, method, bucket, objectKey, subResource, requestHeaders, () => dataStream, false, hinted, options);
 	}
 
-	private ChunkResponse CreateRequest(RequestStyle requestType, string method, string bucket, string objectKey, string subResource, HeaderMap requestHeaders, Fn<Stream> dataStreamFn, bool retryWithBody, bool hinted, RequestOptions options)
+	private ApiResponse CreateRequest(RequestStyle requestType, string method, string bucket, string objectKey, string subResource, CaseInsensitiveDictionary requestHeaders, Fn<Stream> dataStreamFn, bool retryWithBody, bool hinted, CancelToken options)
 	{
 		return CreateRequest(_SettingsFn(), requestType, method, bucket, objectKey, subResource, requestHeaders, dataStreamFn, retryWithBody, hinted, options);
 	}
@@ -642,7 +642,7 @@ public class StorageClient : RequestBase
 	/// virtual-hosted on "bucket + separator + default host"; any other bucket goes path-based.
 	/// Against any other authority every request is virtual-hosted on that authority.
 	/// </summary>
-	public ChunkResponse CreateRequest(IRequestSettings settings, RequestStyle requestType, string method, string bucket, string objectKey, string subResource, HeaderMap requestHeaders, Fn<Stream> dataStreamFn, bool retryWithBody, bool hinted, RequestOptions options)
+	public ApiResponse CreateRequest(RequestOptions settings, RequestStyle requestType, string method, string bucket, string objectKey, string subResource, CaseInsensitiveDictionary requestHeaders, Fn<Stream> dataStreamFn, bool retryWithBody, bool hinted, CancelToken options)
 	{
 		string newHost = GoogleConstants.BucketAclKey;
 		// When bucket is null on the default endpoint, requestType and newHost stay as passed, so
@@ -672,7 +672,7 @@ public class StorageClient : RequestBase
 		// style is settled.
 		string sResource = BuildResourcePath(bucket, objectKey, subResource, requestType);
 
-		requestHeaders = requestHeaders ?? new HeaderMap(false);
+		requestHeaders = requestHeaders ?? new CaseInsensitiveDictionary(false);
 
 		// The version header is written on every call, overwriting any caller value under that
 		// name.
@@ -681,12 +681,12 @@ public class StorageClient : RequestBase
 		// only when that header is present.
 		if (requestType == RequestStyle.VirtualHosted)
 		{
-			requestHeaders[HttpHeaders.aTC] = newHost;
+			requestHeaders[HeaderNames.HeaderKey24] = newHost;
 		}
 
-		if (FeatureFlags.a() && !requestHeaders.ContainsKey(HttpHeaders.asZ))
+		if (FeatureFlags.IsFlagTwoSet() && !requestHeaders.ContainsKey(HeaderNames.HeaderKey18))
 		{
-			requestHeaders[HttpHeaders.asZ] = ContentTypes.aqy;
+			requestHeaders[HeaderNames.HeaderKey18] = ContentTypes.aqy;
 		}
 		if (m_bSendVersionHeader)
 		{
@@ -701,10 +701,10 @@ public class StorageClient : RequestBase
 		// 0.
 		if (method != StringTable.DecodedText347() || subResource != StringTable.DecodedText338())
 		{
-			if (!requestHeaders.ContainsKey(HttpHeaders.asw))
+			if (!requestHeaders.ContainsKey(HeaderNames.HeaderKey13))
 			{
 				long contentLength = dataStream == null ? 0 : dataStream.Length;
-				requestHeaders[HttpHeaders.asw] = contentLength.ToString();
+				requestHeaders[HeaderNames.HeaderKey13] = contentLength.ToString();
 			}
 		}
 		// The two header checks below are order-sensitive: when the prefixed header E is present,
@@ -714,17 +714,17 @@ public class StorageClient : RequestBase
 		int nHeadersWithContentType = 0;
 		if (requestHeaders.ContainsKey(GoogleConstants.MetaHeaders.MetaPrefixedNameE))
 		{
-			if (requestHeaders.ContainsKey(HttpHeaders.asv) && requestHeaders[HttpHeaders.asv] == StringTable.DecodedText15())
+			if (requestHeaders.ContainsKey(HeaderNames.HeaderKey11) && requestHeaders[HeaderNames.HeaderKey11] == StringTable.DecodedText15())
 			{
 				throw new ClientLibException(
-					String.Format(StringTable.DecodedText348(), GoogleConstants.MetaHeaders.MetaPrefixedNameE, HttpHeaders.asv)
+					String.Format(StringTable.DecodedText348(), GoogleConstants.MetaHeaders.MetaPrefixedNameE, HeaderNames.HeaderKey11)
 					);
 			}
 		}
 		else
 		{
 			nHeadersWithContentType = 0;
-			if (requestHeaders.ContainsKey(HttpHeaders.asv) && requestHeaders[HttpHeaders.asv] == StringTable.DecodedText15())
+			if (requestHeaders.ContainsKey(HeaderNames.HeaderKey11) && requestHeaders[HeaderNames.HeaderKey11] == StringTable.DecodedText15())
 			{
 				++nHeadersWithContentType;
 			}
@@ -735,35 +735,35 @@ public class StorageClient : RequestBase
 			if (nHeadersWithContentType == 1)
 			{
 				throw new ClientLibException(
-					String.Format(StringTable.DecodedText349(), HttpHeaders.asv, GoogleConstants.MetaHeaders.MetaPrefixedNameA)
+					String.Format(StringTable.DecodedText349(), HeaderNames.HeaderKey11, GoogleConstants.MetaHeaders.MetaPrefixedNameA)
 					);
 			}
 		}
 
 		// The settings passed to this call are used for the retry check, but the request itself
 		// takes a fresh instance from the factory.
-		IRequest wsReq = IRequest.A(method, sResource, requestHeaders, dataStream, options, _SettingsFn());
+		ClientRequest wsReq = ClientRequest.Create(method, sResource, requestHeaders, dataStream, options, _SettingsFn());
 		// The signing info is attached to the request here and read back in ApplyAuthorization to
 		// rebuild the resource path.
-		wsReq.A(new SignedRequest(requestType, base.a().AbsolutePath.TrimStart('/'), newHost, bucket, objectKey, subResource));
-		wsReq.A(hinted);
+		wsReq.Tag = new SignedRequest(requestType, base.BaseUri.AbsolutePath.TrimStart('/'), newHost, bucket, objectKey, subResource);
+		wsReq.BufferResponse = hinted;
 
 		Uri uri = null;
-		if (requestHeaders.ContainsKey(HttpHeaders.aTC))
+		if (requestHeaders.ContainsKey(HeaderNames.HeaderKey24))
 		{
-			uri = new Uri((m_bIsSecured ? StringTable.DecodedText351() : StringTable.DecodedText28()) + requestHeaders[HttpHeaders.aTC] + base.a().PathAndQuery);
+			uri = new Uri((m_bIsSecured ? StringTable.DecodedText351() : StringTable.DecodedText28()) + requestHeaders[HeaderNames.HeaderKey24] + base.BaseUri.PathAndQuery);
 		}
 
-		ChunkResponse response = base.A(wsReq, uri, (Action<ChunkResponse>)null);
+		ApiResponse response = base.Execute(wsReq, uri, (Action<ApiResponse>)null);
 		// On the clock-error status, when the settings allow it, the server time is read from the
 		// response body, the skew is stored in _TimeShift, and the request is sent again. A retry
 		// happens only if there is no body stream or retryWithBody is set, because a stream that
 		// has already been sent may not be readable again.
-		if (response != null && response.a().Equals(StatusCodes.aVI) && settings.Ep())
+		if (response != null && response.Status.Equals(HttpStatusInfo.Forbidden) && settings.Ep())
 		{
 			if (dataStream == null || retryWithBody)
 			{
-				string body = response.D();
+				string body = response.GetText();
 				Match timeMatch = Regex.Match(body, StringTable.DecodedText352(), RegexOptions.Singleline);
 				if (timeMatch.Success)
 				{
@@ -807,17 +807,17 @@ public class StorageClient : RequestBase
 				sbResource.Append('/');
 			foreach (char c in objectKey)
 			{
-				if (c <= 0x80 && (char.IsLetterOrDigit(c)||(!FeatureFlags.A() && c=='.')))
+				if (c <= 0x80 && (char.IsLetterOrDigit(c)||(!FeatureFlags.IsFlagOneSet() && c=='.')))
 				{
 					sbResource.Append(c);
 					continue;
 				}
-				if (bSecure && StringHelpers.A(c, new object[] { '-', '_' }))
+				if (bSecure && CollectionHelper.A(c, new object[] { '-', '_' }))
 				{
 					sbResource.Append(c);
 					continue;
 				}
-				if (bSecure && StringHelpers.A(c, new object[] { '/' }))
+				if (bSecure && CollectionHelper.A(c, new object[] { '/' }))
 				{
 					sbResource.Append(c);
 					continue;
@@ -827,7 +827,7 @@ public class StorageClient : RequestBase
 				byte[] parts = Encoding.UTF8.GetBytes(new char[] { c });
 				foreach (byte b in parts)
 				{
-					sbResource.Append(StringTable.DecodedText353() + StringHelpers.B(new byte[] { b }));
+					sbResource.Append(StringTable.DecodedText353() + CollectionHelper.B(new byte[] { b }));
 				}
 			}
 		}
@@ -843,21 +843,21 @@ public class StorageClient : RequestBase
 	/// order (prefixed headers as "lowercase-name" + separator + trimmed value, others value only),
 	/// then the path without its query, then a recognized subresource.
 	/// </summary>
-	private static string CanonicalString(RequestStyle requestStyle, string method, string relPath, HeaderMap headers, string date)
+	private static string CanonicalString(RequestStyle requestStyle, string method, string relPath, CaseInsensitiveDictionary headers, string date)
 	{
 		StringBuilder buffer = new StringBuilder();
 		buffer.Append(method);
 		buffer.Append(StringTable.DecodedText294());
 
-		HeaderMap temp = new HeaderMap(false);
+		CaseInsensitiveDictionary temp = new CaseInsensitiveDictionary(false);
 		if (headers != null)
 		{
 			foreach (string key in headers.Keys)
 			{
-				if (key.Equals(HttpHeaders.asZ, StringComparison.OrdinalIgnoreCase) ||
-					key.Equals(HttpHeaders.asY, StringComparison.OrdinalIgnoreCase) ||
-					key.Equals(HttpHeaders.asz, StringComparison.OrdinalIgnoreCase) ||
-					StringMatcher.A(key, GoogleConstants.MetaHeaders.MetaPrefixHeader, StringComparison.OrdinalIgnoreCase))
+				if (key.Equals(HeaderNames.HeaderKey18, StringComparison.OrdinalIgnoreCase) ||
+					key.Equals(HeaderNames.HeaderKey16, StringComparison.OrdinalIgnoreCase) ||
+					key.Equals(HeaderNames.HeaderKey19, StringComparison.OrdinalIgnoreCase) ||
+					StringHelpers.A(key, GoogleConstants.MetaHeaders.MetaPrefixHeader, StringComparison.OrdinalIgnoreCase))
 				{
 					// Keys with this prefix are lowercased so the ordinal sort and the output
 					// match no matter what case the caller used.
@@ -877,16 +877,16 @@ public class StorageClient : RequestBase
 		// then replaces it.
 		if (temp.ContainsKey(GoogleConstants.MetaHeaders.MetaNameHeader))
 		{
-			temp[HttpHeaders.asz.ToLower()] = string.Empty;
+			temp[HeaderNames.HeaderKey19.ToLower()] = string.Empty;
 		}
 		if (date != null)
 		{
-			temp[HttpHeaders.asz.ToLower()] = date;
+			temp[HeaderNames.HeaderKey19.ToLower()] = date;
 		}
 
 		// The two standard slots are always written, empty if absent, so their positions in the
 		// signed string stay fixed.
-		foreach (string s in new string[] { HttpHeaders.asZ, HttpHeaders.asY })
+		foreach (string s in new string[] { HeaderNames.HeaderKey18, HeaderNames.HeaderKey16 })
 		{
 			if (!temp.ContainsKey(s))
 			{
@@ -897,9 +897,9 @@ public class StorageClient : RequestBase
 		Comparison<string> comparer = new Comparison<string>(
 			(l, r) => string.Compare(l, r, StringComparison.Ordinal)
 		);
-		foreach (string key in StringHelpers.Sort<string>(temp.Keys, comparer))
+		foreach (string key in CollectionHelper.Sort<string>(temp.Keys, comparer))
 		{
-			if (StringMatcher.A(key, GoogleConstants.MetaHeaders.MetaPrefixHeader, StringComparison.OrdinalIgnoreCase))
+			if (StringHelpers.A(key, GoogleConstants.MetaHeaders.MetaPrefixHeader, StringComparison.OrdinalIgnoreCase))
 			{
 				buffer.Append(key.ToLower());
 				buffer.Append(StringTable.DecodedText350());
@@ -958,12 +958,12 @@ public class StorageClient : RequestBase
 
 	protected virtual string GetSignatureHeaderName()
 	{
-		return HttpHeaders.asz;
+		return HeaderNames.HeaderKey19;
 	}
 
 	protected virtual string FormatDate(DateTime currentTime)
 	{
-		return StringHelpers.A(currentTime.Add(_TimeShift));
+		return CollectionHelper.A(currentTime.Add(_TimeShift));
 	}
 
 	/// <summary>
@@ -973,7 +973,7 @@ public class StorageClient : RequestBase
 	/// </summary>
 	protected virtual void SetRequestHeader(HttpWebRequest httpRequest, string date)
 	{
-		if (String.Compare(GetSignatureHeaderName(), HttpHeaders.asz, true) == 0)
+		if (String.Compare(GetSignatureHeaderName(), HeaderNames.HeaderKey19, true) == 0)
 		{
 			Type headersType = httpRequest.Headers.GetType();
 			MethodInfo forceHeaderIntoCollection = headersType.GetMethod(StringTable.DecodedText355(), BindingFlags.Instance | BindingFlags.NonPublic);
@@ -1001,13 +1001,13 @@ public class StorageClient : RequestBase
 	/// SignedRequest fields are read by position: Method holds the bucket, ContentType the key,
 	/// Date the subresource, because of the order the constructor in CreateRequest receives them.
 	/// </summary>
-	public override void ApplyAuthorization(HttpWebRequest httpRequest, IRequest request)
+	public override void ConfigureRequest(HttpWebRequest httpRequest, ClientRequest request)
 	{
 		string bucket = null;
 		string objectKey = null;
 		string resource = null;
 
-		SignedRequest httpInfo = (SignedRequest)request.G();
+		SignedRequest httpInfo = (SignedRequest)request.Tag;
 
 		RequestStyle requestType = httpInfo.Style;
 		bucket = httpInfo.Method;
@@ -1017,7 +1017,7 @@ public class StorageClient : RequestBase
 		// Signing always uses the path-based form, whatever style was used to send.
 		string sResource = BuildResourcePath(bucket, objectKey, resource, RequestStyle.PathBased);
 
-		HeaderMap headers = new HeaderMap(false);
+		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
 
 		string headerName = GetSignatureHeaderName();
 		// The date carries the stored clock skew, so a corrected skew shows up on the next
@@ -1035,7 +1035,7 @@ public class StorageClient : RequestBase
 
 		if (httpRequest.ContentType != null)
 		{
-			headers[HttpHeaders.asZ] = httpRequest.ContentType;
+			headers[HeaderNames.HeaderKey18] = httpRequest.ContentType;
 		}
 
 		string authHeader = string.Empty;
@@ -1072,59 +1072,59 @@ public class StorageClient : RequestBase
 			}
 			else
 			{
-				secret = StringHelpers.c(StringHelpers.a(Encoding.UTF8, m_SecretAccessKey, canonicalString));
+				secret = CollectionHelper.c(CollectionHelper.a(Encoding.UTF8, m_SecretAccessKey, canonicalString));
 			}
 			authHeader = string.Format(StringTable.DecodedText361(), m_AccessKeyId, secret);
 		}
 		else if (m_AuthType == AuthType.OAuth20)
 		{
-			authHeader = GetToken(request.b()).ToHttpHeader();
-			if (string.IsNullOrEmpty(request.c()))
+			authHeader = GetToken(request.Cancellation).ToHttpHeader();
+			if (string.IsNullOrEmpty(request.Url))
 			{
 				httpRequest.Headers[StringTable.DecodedText362()] = AccessToken;
 			}
 		}
 
-		httpRequest.Headers[HttpHeaders.asU] = authHeader;
+		httpRequest.Headers[HeaderNames.HeaderKey08] = authHeader;
 		httpRequest.Accept = StringTable.DecodedText363();
 	}
 
-	public ChunkResponse SendObjectWithHeaders(RequestStyle type, string bucket, string objectKey, HeaderMap headers, RequestOptions options)
+	public ApiResponse SendObjectWithHeaders(RequestStyle type, string bucket, string objectKey, CaseInsensitiveDictionary headers, CancelToken options)
 	{
-		return CreateRequest(type, GoogleRequestStrings.aso, bucket, objectKey, null, headers, null, false, options);
+		return CreateRequest(type, FormatValidator.AllowedVerb5, bucket, objectKey, null, headers, null, false, options);
 	}
 
-	public ChunkResponse SendUploadStatus(RequestStyle type, string bucket, string objectKey, long offset, string uploadId, HeaderMap headers, RequestOptions options)
+	public ApiResponse SendUploadStatus(RequestStyle type, string bucket, string objectKey, long offset, string uploadId, CaseInsensitiveDictionary headers, CancelToken options)
 	{
 		if (headers == null)
 		{
-			headers = new HeaderMap(false);
+			headers = new CaseInsensitiveDictionary(false);
 		}
 		// The offset is passed to a format string and sent in the range header to ask how much of
 		// the upload has been received.
-		headers[HttpHeaders.asy] = string.Format(StringTable.DecodedText364(), offset);
+		headers[HeaderNames.HeaderKey17] = string.Format(StringTable.DecodedText364(), offset);
 		string subResource = string.Format(StringTable.DecodedText320(), uploadId);
-		return CreateRequest(type, GoogleRequestStrings.asn, bucket, objectKey, subResource, headers, null, false, options);
+		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, objectKey, subResource, headers, null, false, options);
 	}
 
-	public ChunkResponse SendChunk(RequestStyle type, string bucket, string objectKey, string uploadId, long totalLength, long offset, long length, bool isLast, HeaderMap headers, Fn<Stream> dataStreamFn, RequestOptions options)
+	public ApiResponse SendChunk(RequestStyle type, string bucket, string objectKey, string uploadId, long totalLength, long offset, long length, bool isLast, CaseInsensitiveDictionary headers, Fn<Stream> dataStreamFn, CancelToken options)
 	{
 		// The range runs from offset to offset + length - 1 inclusive; for example, offset 0 and
 		// length 256 give 0 to 255. The total is sent only on the last chunk, and a placeholder
 		// otherwise. headers must not be null.
-		headers[HttpHeaders.asy] = string.Format(StringTable.DecodedText365(), offset, offset + length - 1L, isLast ? totalLength.ToString() : StringTable.DecodedText177());
+		headers[HeaderNames.HeaderKey17] = string.Format(StringTable.DecodedText365(), offset, offset + length - 1L, isLast ? totalLength.ToString() : StringTable.DecodedText177());
 		string subResource = string.Format(StringTable.DecodedText320(), uploadId);
-		return CreateRequest(type, GoogleRequestStrings.asn, bucket, objectKey, subResource, headers, dataStreamFn, false, false, options);
+		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, objectKey, subResource, headers, dataStreamFn, false, false, options);
 	}
 
-	public ChunkResponse SendChunkRequest(RequestStyle type, string bucket, string objectKey, string uploadId, long offset, string contentType, RequestOptions options)
+	public ApiResponse SendChunkRequest(RequestStyle type, string bucket, string objectKey, string uploadId, long offset, string contentType, CancelToken options)
 	{
-		return CreateRequest(type, GoogleRequestStrings.asm, bucket, ChunkHelperNative.MapNameFromKeyName(objectKey), null, null, options);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, ChunkHelperNative.MapNameFromKeyName(objectKey), null, null, options);
 	}
 
-	public ChunkResponse SendWithFallback(RequestStyle type, string bucket, string objectKey, string versionId, RequestOptions options)
+	public ApiResponse SendWithFallback(RequestStyle type, string bucket, string objectKey, string versionId, CancelToken options)
 	{
-		ChunkResponse response = null;
+		ApiResponse response = null;
 		try
 		{
 			response = SendListObjects(type, bucket, objectKey, null);
@@ -1133,7 +1133,7 @@ public class StorageClient : RequestBase
 		{
 			// response is still null whenever the first call throws, so this never rethrows; the
 			// mapped-name request always runs next.
-			if (response != null && !response.a().Equals(StatusCodes.aVi))
+			if (response != null && !response.Status.Equals(HttpStatusInfo.NotFound))
 			{
 				throw;
 			}
@@ -1142,9 +1142,9 @@ public class StorageClient : RequestBase
 		return response;
 	}
 
-	public ChunkResponse SendCompleteUpload(RequestStyle type, string bucket, string objectKey, string uploadId, List<UploadPart> parts, RequestOptions options)
+	public ApiResponse SendCompleteUpload(RequestStyle type, string bucket, string objectKey, string uploadId, List<UploadPart> parts, CancelToken options)
 	{
-		ChunkResponse response = SendListObjects(type, bucket, ChunkHelperNative.MapNameFromKeyName(objectKey), null);
+		ApiResponse response = SendListObjects(type, bucket, ChunkHelperNative.MapNameFromKeyName(objectKey), null);
 		return response;
 	}
 

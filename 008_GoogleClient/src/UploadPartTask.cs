@@ -12,10 +12,10 @@ public class UploadPartTask : lm
     private string uploadId;
     private string localPath;
     private GoogleConnection ownerInfo;
-    private HeaderMap chunkInfo;
+    private CaseInsensitiveDictionary chunkInfo;
     private UploadPartDetailed partDetails;
 
-    public UploadPartTask(Chunk chunk, TorbeRo.Client.Chunks.IChunkUpload chunkUpload, Uploader uploader, string uploadId, string localPath, string objectKey, HeaderMap chunkInfo, UploadPartDetailed partDetails) : base(chunk, chunkUpload, uploader)
+    public UploadPartTask(Chunk chunk, TorbeRo.Client.Chunks.IChunkUpload chunkUpload, Uploader uploader, string uploadId, string localPath, string objectKey, CaseInsensitiveDictionary chunkInfo, UploadPartDetailed partDetails) : base(chunk, chunkUpload, uploader)
     {
         this.SetUploadId(uploadId);
         this.SetLocalPath(localPath);
@@ -64,12 +64,12 @@ public class UploadPartTask : lm
         this.ownerInfo = value;
     }
 
-    public HeaderMap GetChunkInfo()
+    public CaseInsensitiveDictionary GetChunkInfo()
     {
         return this.chunkInfo;
     }
 
-    public void SetChunkInfo(HeaderMap value)
+    public void SetChunkInfo(CaseInsensitiveDictionary value)
     {
         this.chunkInfo = value;
     }

@@ -84,7 +84,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// Throws NonChunkedException before any request when mapName lacks the suffix;
         /// GetChunkMapWithNovalidate skips that check.
         /// </summary>
-        public override ChunkManifest GetChunkMap (string bucket, string mapName, RequestOptions streamSync)
+        public override ChunkManifest GetChunkMap (string bucket, string mapName, CancelToken streamSync)
         {
             ChunkManifestNative map = null;
             CheckMapName (mapName);
@@ -98,7 +98,7 @@ namespace TorbeRo.GoogleClient.Chunks
             return map;
         }
 
-        public ChunkManifest GetChunkMapWithNovalidate (string bucket, string mapName, RequestOptions streamSync)
+        public ChunkManifest GetChunkMapWithNovalidate (string bucket, string mapName, CancelToken streamSync)
         {
             ChunkManifestNative map = null;
         
@@ -115,7 +115,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// parts already stored for the newest. existingUploadId stays null and the list stays
         /// empty when no upload exists.
         /// </summary>
-        private static List<UploadPartDetailed> GetPreviousUploadParts (GoogleConnection connection, string bucket, string key, out string existingUploadId, RequestOptions streamSync)
+        private static List<UploadPartDetailed> GetPreviousUploadParts (GoogleConnection connection, string bucket, string key, out string existingUploadId, CancelToken streamSync)
         {
             existingUploadId = null;
             List<UploadPartDetailed> uploadedParts = new List<UploadPartDetailed> ();
@@ -184,7 +184,7 @@ namespace TorbeRo.GoogleClient.Chunks
         }
 
  
-        private static void RollbackExpiredUploads (GoogleConnection connection, string m_bucket, List<Upload> expiredUploads, RequestOptions streamSync)
+        private static void RollbackExpiredUploads (GoogleConnection connection, string m_bucket, List<Upload> expiredUploads, CancelToken streamSync)
         {
             foreach (Upload expiredUpload in expiredUploads) {
                 connection.AbortMultipartUpload (m_bucket, expiredUpload.Key, expiredUpload.UploadId, streamSync);
@@ -202,7 +202,7 @@ namespace TorbeRo.GoogleClient.Chunks
                 return false;
             }
 
-            byte[] md5 = StringHelpers.GetMD5BytesUnseekable (inputChunkStream);
+            byte[] md5 = CollectionHelper.GetMD5BytesUnseekable (inputChunkStream);
 
             StringBuilder sb = new StringBuilder ();
             sb.Append ("\"");

@@ -39,7 +39,7 @@ namespace TorbeRo.GoogleClient.Chunks
 
         private GoogleConnection m_Connection;
         private ChunkManifestNative m_mapX;
-        private HeaderMap m_Headers;
+        private CaseInsensitiveDictionary m_Headers;
         private FileTask m_OuterCommand;
 
         public string UploadId
@@ -67,7 +67,7 @@ namespace TorbeRo.GoogleClient.Chunks
 
         public GoogleMultipartUpload(
             string bucket, string key, long fileLength, 
-            GoogleConnection connection, HeaderMap headers, ChunkManifestNative mapx, FileTask cmd)
+            GoogleConnection connection, CaseInsensitiveDictionary headers, ChunkManifestNative mapx, FileTask cmd)
         {
             BucketName = bucket;
             KeyName = key;
@@ -89,7 +89,7 @@ namespace TorbeRo.GoogleClient.Chunks
             var compress = cho.IsCompress;
             var encryptSettings = cho.CHUNK_ENCRYPTION_SETTINGS;
 
-            m_Headers = m_Headers ?? new HeaderMap(false);
+            m_Headers = m_Headers ?? new CaseInsensitiveDictionary(false);
             // Encryption takes precedence: with both encryption and compression set, only the
             // encryption header is written, and it records the compression flag.
             if (EncryptionSettings.IsEncryptionUsed(encryptSettings))
@@ -104,7 +104,7 @@ namespace TorbeRo.GoogleClient.Chunks
             }
             else if (compress)
             {
-                m_Headers[HttpHeaders.ContentEncoding] = "gzip";
+                m_Headers[HeaderNames.HeaderKey11] = "gzip";
                 m_Headers[GoogleConstants.MetaHeaders.MetaPrefixedNameA] = FileLength.ToString();
             }
 
@@ -204,7 +204,7 @@ namespace TorbeRo.GoogleClient.Chunks
             using (Stream mapStream = m_mapX.GetMapStream())
             {
                 m_Connection.PutObject(BucketName,
-                    GetMapName(), new HeaderMap(false), () => mapStream, true, mapStream.Length, null);
+                    GetMapName(), new CaseInsensitiveDictionary(false), () => mapStream, true, mapStream.Length, null);
             }
         }
 
@@ -212,7 +212,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// New parts are recorded in the manifest as partly uploaded before any data is sent. A
         /// known part must match by size and MD5, or NeedRestartException is thrown.
         /// </summary>
-        public void UploadChunk(Uploader sender, Chunk chunk, RequestOptions sync)
+        public void UploadChunk(Uploader sender, Chunk chunk, CancelToken sync)
         {
             StreamChunk schunk = VerifyChunkType(chunk);
             UploadPartDetailed part = m_mapX.GetPart ((int)schunk.ChunkNumber);
@@ -265,10 +265,10 @@ namespace TorbeRo.GoogleClient.Chunks
                 // For a part left unfinished, the service reports the committed range, and the
                 // upload continues from the byte after its end.
                 if (!isNewPart) {
-                    ChunkResponse hor = m_Connection.ListParts (BucketName, KeyName, UploadId, sync);
+                    ApiResponse hor = m_Connection.ListParts (BucketName, KeyName, UploadId, sync);
 
-                    if (hor.Status.Equals (StatusCodes.NoContent)) {
-                        string range = hor.Headers [HttpHeaders.Range];
+                    if (hor.Status.Equals (HttpStatusInfo.NoContent)) {
+                        string range = hor.Headers [HeaderNames.HeaderKey36];
                         int pos = range.IndexOf ("-") + 1;
                         long totalCommitedLength = Int64.Parse (range.Substring (pos));
                         // Example: chunk at position 1000 with 500 bytes and range ending at 1199
@@ -278,8 +278,8 @@ namespace TorbeRo.GoogleClient.Chunks
                         dataLength = dataLength - moveTo;
                         schunk.GetStream().Position = moveTo;
 
-                    } else if (hor.Status.Equals (StatusCodes.NotFound) ||
-                               hor.Status.Equals (StatusCodes.BadRequest)) {
+                    } else if (hor.Status.Equals (HttpStatusInfo.NotFound) ||
+                               hor.Status.Equals (HttpStatusInfo.BadRequest)) {
                                    //it means there is no upload with our Id, i.e. we should start form scratch
 
                                    Logger.InfoFormat ("Multipart upload: failed to get current position. uploadId {0} is no longer valid. Requesting restart upload: {1}",
@@ -287,7 +287,7 @@ namespace TorbeRo.GoogleClient.Chunks
                                        GetObjectName ());
 
                                    throw new NeedRestartException ();
-                    } else if (hor.Status.Equals (StatusCodes.OK)) {
+                    } else if (hor.Status.Equals (HttpStatusInfo.Ok)) {
                         Logger.InfoFormat ("Multipart upload: queried for current upload position but the file seems to be already uploaded. Requesting restart upload: {1}",
                                            UploadId,
                                            GetObjectName ());
@@ -404,13 +404,13 @@ namespace TorbeRo.GoogleClient.Chunks
         /// Stores the whole chunk as a single object with the same compression or encryption
         /// headers, without any manifest.
         /// </summary>
-        public void UploadSingleObject(Uploader sender, Chunk chunk, RequestOptions syncx)
+        public void UploadSingleObject(Uploader sender, Chunk chunk, CancelToken syncx)
         {
             StreamChunk schunk = VerifyChunkType(chunk);
             ChunkerOptions settings = VerifyChunkerOptions(sender);
 
             try {
-                m_Headers = m_Headers ?? new HeaderMap (false);
+                m_Headers = m_Headers ?? new CaseInsensitiveDictionary (false);
                 if (EncryptionSettings.IsEncryptionUsed (settings.CHUNK_ENCRYPTION_SETTINGS)) {
                     m_Headers [GoogleConstants.MetaHeaders.MetaPrefixedNameE] =
                         ChunkManifest.CreateHeaderString (
@@ -420,7 +420,7 @@ namespace TorbeRo.GoogleClient.Chunks
                         FileLength,
                         0);
                 } else if (settings.IsCompress) {
-                    m_Headers [HttpHeaders.ContentEncoding] = "gzip";
+                    m_Headers [HeaderNames.HeaderKey11] = "gzip";
                     m_Headers [GoogleConstants.MetaHeaders.MetaPrefixedNameA] = FileLength.ToString ();
                 }
 
@@ -517,7 +517,7 @@ namespace TorbeRo.GoogleClient.Chunks
         {
             long savedPosition = stream.Position;
 
-            byte[] md5 = StringHelpers.GetMD5BytesUnseekable(stream);
+            byte[] md5 = CollectionHelper.GetMD5BytesUnseekable(stream);
 
             StringBuilder sb = new StringBuilder();            
             foreach (byte t in md5)

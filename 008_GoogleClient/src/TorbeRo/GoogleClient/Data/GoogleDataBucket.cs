@@ -3,7 +3,7 @@ using System.Xml;
 
 namespace TorbeRo.GoogleClient.Data
 {
-	public class GoogleDataBucket : BucketInfoBase
+	public class GoogleDataBucket : BucketInfo
     {
         public GoogleDataBucket(String name, DateTime creationDate)
             : base(name, creationDate)
@@ -15,7 +15,7 @@ namespace TorbeRo.GoogleClient.Data
         /// </summary>
         public static GoogleDataBucket Parse(XmlReader reader)
         {
-            BucketInfoBase dataBucket = BucketInfoBase.A(reader);
+            BucketInfo dataBucket = BucketInfo.A(reader);
             return new GoogleDataBucket(dataBucket.A(), dataBucket.a());
         }
 
@@ -30,7 +30,7 @@ namespace TorbeRo.GoogleClient.Data
             {
                 if (reader.NodeType == XmlNodeType.Element && reader.Name == "Payer")
                 {
-                    isRequesterPay = StringHelpers.A(reader).Equals("Requester", StringComparison.InvariantCulture);
+                    isRequesterPay = CollectionHelper.A(reader).Equals("Requester", StringComparison.InvariantCulture);
                     break;
                 }
             }

@@ -58,27 +58,27 @@ namespace TorbeRo.GoogleClient.Data
 					}
 					else if (reader.Name == "LastModified")
 					{
-						lastModified = StringHelpers.A(reader);
+						lastModified = CollectionHelper.A(reader);
 					}
 					else if (reader.Name == "ETag")
 					{
-						etag = StringHelpers.A(reader);
+						etag = CollectionHelper.A(reader);
 					}
 					else if (reader.Name == "Code")
 					{
-						errorCode = StringHelpers.A(reader);
+						errorCode = CollectionHelper.A(reader);
 					}
 					else if (reader.Name == "Message")
 					{
-						errorMessage = StringHelpers.A(reader);
+						errorMessage = CollectionHelper.A(reader);
 					}
 					else if (reader.Name == "RequestId")
 					{
-						requestID = StringHelpers.A(reader);
+						requestID = CollectionHelper.A(reader);
 					}
 					else if (reader.Name == "HostId")
 					{
-						hostID = StringHelpers.A(reader);
+						hostID = CollectionHelper.A(reader);
 					}
 				}
 
@@ -86,7 +86,7 @@ namespace TorbeRo.GoogleClient.Data
 				// still unset stay null.
 				if (reader.NodeType == XmlNodeType.EndElement)
 				{	
-					if (StringHelpers.A(reader.Name, new object[] { "CopyObjectResult", "Error" }))
+					if (CollectionHelper.A(reader.Name, new object[] { "CopyObjectResult", "Error" }))
 					{
 						return new InternalCopyObjectResult(isError, lastModified, etag, errorCode, errorMessage, requestID, hostID);
 					}

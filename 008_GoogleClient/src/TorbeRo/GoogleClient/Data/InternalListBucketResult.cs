@@ -23,11 +23,11 @@ namespace TorbeRo.GoogleClient.Data
         private readonly bool _isTruncated;
         private readonly string _delimiter;
 
-        private readonly ReadOnlyList<ObjectInfo> _objects;
+        private readonly ReadOnlyList<ObjectEntry> _objects;
         private readonly ReadOnlyList<string> _commonPrefixes;
 
         public InternalListBucketResult(string name, string prefix, string marker, int maxKeys, bool isTruncated,
-                                        string delimiter, IEnumerable<ObjectInfo> objects, IEnumerable<string> commonPrefixes)
+                                        string delimiter, IEnumerable<ObjectEntry> objects, IEnumerable<string> commonPrefixes)
         {
             _name = name;
             _prefix = prefix;
@@ -35,7 +35,7 @@ namespace TorbeRo.GoogleClient.Data
             _maxKeys = maxKeys;
             _isTruncated = isTruncated;
             _delimiter = delimiter;
-            _objects = new ReadOnlyList<ObjectInfo>(objects);
+            _objects = new ReadOnlyList<ObjectEntry>(objects);
             _commonPrefixes = new ReadOnlyList<string>(commonPrefixes);
         }
 
@@ -47,7 +47,7 @@ namespace TorbeRo.GoogleClient.Data
         public bool IsTruncated { get { return _isTruncated; } }
         public string Delimiter { get { return _delimiter; } }
 
-        public ReadOnlyList<ObjectInfo> Objects { get { return _objects; } }
+        public ReadOnlyList<ObjectEntry> Objects { get { return _objects; } }
         public ReadOnlyList<string> CommonPrefixes { get { return _commonPrefixes; } }
 
 
@@ -61,20 +61,20 @@ namespace TorbeRo.GoogleClient.Data
             bool isTruncated = false;
             string delimiter = null;
 
-            List<ObjectInfo> objects = new List<ObjectInfo>();
+            List<ObjectEntry> objects = new List<ObjectEntry>();
             List<string> commonPrefixList = new List<string>();
 
             while (reader.Read())
             {
                 if (reader.NodeType == XmlNodeType.Element)
                 {
-                    if (reader.Name == "Name") { name = StringHelpers.A(reader); }
-                    else if (reader.Name == "Prefix") { prefix = StringHelpers.A(reader); }
-                    else if (reader.Name == "NextMarker") { marker = StringHelpers.A(reader); }
-                    else if (reader.Name == "MaxKeys") { maxKeys = int.Parse(StringHelpers.A(reader)); }
-                    else if (reader.Name == "IsTruncated") { isTruncated = bool.Parse(StringHelpers.A(reader)); }
-                    else if (reader.Name == "Delimiter") { delimiter = StringHelpers.A(reader); }
-                    else if (reader.Name == "Contents") { objects.Add(ObjectInfo.A(reader)); }
+                    if (reader.Name == "Name") { name = CollectionHelper.A(reader); }
+                    else if (reader.Name == "Prefix") { prefix = CollectionHelper.A(reader); }
+                    else if (reader.Name == "NextMarker") { marker = CollectionHelper.A(reader); }
+                    else if (reader.Name == "MaxKeys") { maxKeys = int.Parse(CollectionHelper.A(reader)); }
+                    else if (reader.Name == "IsTruncated") { isTruncated = bool.Parse(CollectionHelper.A(reader)); }
+                    else if (reader.Name == "Delimiter") { delimiter = CollectionHelper.A(reader); }
+                    else if (reader.Name == "Contents") { objects.Add(ObjectEntry.A(reader)); }
                     else if (reader.Name == "CommonPrefixes") { commonPrefixList.AddRange(ParseCommonPrefixes(reader)); }
                 }
 
@@ -96,7 +96,7 @@ namespace TorbeRo.GoogleClient.Data
         {
             while (reader.Read())
             {
-                if (reader.NodeType == XmlNodeType.Element && reader.Name == "Prefix") { yield return StringHelpers.A(reader); }
+                if (reader.NodeType == XmlNodeType.Element && reader.Name == "Prefix") { yield return CollectionHelper.A(reader); }
                 if (reader.NodeType == XmlNodeType.EndElement && reader.Name == "CommonPrefixes") { break; }
             }
         }
