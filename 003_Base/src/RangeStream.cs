@@ -214,7 +214,7 @@ public abstract class RangeStream : Stream
 		{
 			return 0L;
 		}
-		return read.A();
+		return read.Length();
 	}
 
 	private DoubleBufferedStream currentStream;
