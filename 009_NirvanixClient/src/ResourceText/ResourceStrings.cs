@@ -2,7 +2,7 @@
 // each accessor returns its own name as a placeholder.
 namespace ResourceText
 {
-    internal static class ResourceStrings
+    public static class ResourceStrings
     {
         public static string A() { return "ResourceStrings.A"; }
         public static string cM() { return "ResourceStrings.cM"; }

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using TorbeRo.Base;
+using TorbeRo.Base.Collections;
+using TorbeRo.Base.Data;
+using TorbeRo.Base.Exceptions;
+using TorbeRo.Base.HttpUtil;
+using TorbeRo.NirvanixClient.Nirvanix;
+using Xunit;
+
+namespace TorbeRo.Tests.NirvanixClient
+{
+    /// <summary>
+    /// Starts stubs/NirvanixServer on a free port of 127.0.0.1 for the tests of the class, and
+    /// stops it after them.
+    /// </summary>
+    public sealed class NirvanixServerFixture : IDisposable
+    {
+        private readonly Process m_server;
+
+        public NirvanixServerFixture()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs", "NirvanixServer")))
+                dir = Path.GetDirectoryName(dir);
+            ProcessStartInfo start = new ProcessStartInfo("python3", "\"" + Path.Combine(dir, "stubs", "NirvanixServer", "nirvanix_server.py") + "\" --port 0 --app-key key --user ann --password secret")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            m_server = Process.Start(start);
+            string line = m_server.StandardOutput.ReadLine();
+            Url = "http://127.0.0.1:" + line.Substring("PORT ".Length).Trim();
+        }
+
+        public string Url { get; private set; }
+
+        public StorageClient Connect(string password)
+        {
+            jm connection = new jm("key", "ann", password, false, false, null);
+            connection.ServiceUrl = Url;
+            return new StorageClient(connection, RequestStyle.Path, null, null, false);
+        }
+
+        public void Dispose()
+        {
+            m_server.Kill();
+            m_server.Dispose();
+        }
+    }
+
+    public class NirvanixClientTests : IClassFixture<NirvanixServerFixture>
+    {
+        private static readonly string Folder = ResourceText.ResourceStrings.A();
+        private readonly NirvanixServerFixture m_server;
+        private readonly StorageClient m_client;
+
+        public NirvanixClientTests(NirvanixServerFixture server)
+        {
+            m_server = server;
+            m_client = server.Connect("secret");
+        }
+
+        private static string Read(Stream stream)
+        {
+            using (StreamReader reader = new StreamReader(stream))
+                return reader.ReadToEnd();
+        }
+
+        private void Upload(string bucket, string key, string text, IDictionary<string, string> metadata)
+        {
+            byte[] data = Encoding.UTF8.GetBytes(text);
+            m_client.A(bucket, key, metadata, null, new MemoryStream(data), data.Length, null);
+        }
+
+        [Fact]
+        public void BucketsAreCreatedListedAndDeleted()
+        {
+            m_client.A("eu-box", Datacenter.EU);
+            Assert.Contains("eu-box", m_client.g().Buckets.Select(b => b.GetBucketName()));
+            Assert.Equal("EU", m_client.G("eu-box"));
+
+            m_client.C("eu-box");
+            Assert.DoesNotContain("eu-box", m_client.g().Buckets.Select(b => b.GetBucketName()));
+        }
+
+        [Fact]
+        public void WrittenFileIsListedReadAndDeleted()
+        {
+            m_client.A("files", Datacenter.US);
+            byte[] data = Encoding.UTF8.GetBytes("hello nirvanix");
+            List<long> progress = new List<long>();
+            m_client.A("files", "a.txt", new Dictionary<string, string> { { "color", "red" } }, progress.Add, new MemoryStream(data), data.Length, null);
+            Assert.Equal(data.Length, progress.Last());
+
+            List<ObjectEntry> listed = new List<ObjectEntry>();
+            bool wasLast = false;
+            m_client.A("files", string.Empty, Folder, delegate(ReadOnlyList<string> folders, List<ObjectEntry> files, bool last)
+            {
+                listed.AddRange(files);
+                wasLast = last;
+                return false;
+            }, null);
+            Assert.True(wasLast);
+            ObjectEntry entry = Assert.Single(listed);
+            Assert.Equal("files/a.txt", entry.GetKey());
+            Assert.Equal(data.Length, entry.GetSize());
+
+            Assert.Equal("hello nirvanix", Read(m_client.A("files", "a.txt", false, null, null)));
+            CaseInsensitiveDictionary headers;
+            Assert.True(m_client.A("files", "a.txt", out headers));
+            Assert.Equal("red", headers["color"]);
+
+            m_client.a("files", "a.txt");
+            Assert.False(m_client.A("files", "a.txt", out headers));
+            Assert.Null(headers);
+        }
+
+        [Fact]
+        public void CopyKeepsMetadataUnlessHeadersAreGiven()
+        {
+            m_client.A("copies", Datacenter.US);
+            Upload("copies", "src.txt", "data", new Dictionary<string, string> { { "color", "blue" } });
+
+            m_client.A("copies", "src.txt", "copies", "kept.txt", null, null);
+            CaseInsensitiveDictionary replaced = new CaseInsensitiveDictionary(false);
+            replaced["shape"] = "round";
+            m_client.A("copies", "src.txt", "copies", "new.txt", null, replaced);
+
+            Assert.Equal("blue", m_client.b("copies", "kept.txt")["color"]);
+            CaseInsensitiveDictionary metadata = m_client.b("copies", "new.txt");
+            Assert.Equal("round", metadata["shape"]);
+            Assert.False(metadata.ContainsKey("color"));
+            Assert.Equal("data", Read(m_client.A("copies", "new.txt", false, null, null)));
+            Assert.Throws<ClientLibException>(() => m_client.A("copies", "none.txt", "copies", "x.txt", null, null));
+        }
+
+        [Fact]
+        public void FolderKeyMakesAFolderThatIsListedDeepAndDeletedWithItsFiles()
+        {
+            m_client.A("tree", Datacenter.US);
+            m_client.A("tree", "docs" + Folder, new CaseInsensitiveDictionary(false), null, new byte[0], null);
+            Upload("tree", "docs/inner/b.txt", "b", null);
+            Upload("tree", "top.txt", "t", null);
+
+            string[] keys = m_client.A("tree", string.Empty, null, null).Select(e => e.GetKey()).OrderBy(k => k, StringComparer.Ordinal).ToArray();
+            string[] expected = { "tree/docs" + Folder, "tree/docs/inner" + Folder, "tree/docs/inner/b.txt", "tree/top.txt" };
+            Assert.Equal(expected.OrderBy(k => k, StringComparer.Ordinal), keys);
+
+            m_client.a("tree", "docs" + Folder);
+            Assert.Equal(new[] { "tree/top.txt" }, m_client.A("tree", string.Empty, null, null).Select(e => e.GetKey()).ToArray());
+        }
+
+        [Fact]
+        public void WrongPasswordAndMissingItemsAreRefused()
+        {
+            Assert.Throws<AccessDeniedException>(() => m_server.Connect("wrong").g());
+            Assert.Throws<Status404Exception>(() => m_client.b("nowhere", "x.txt"));
+        }
+    }
+}
