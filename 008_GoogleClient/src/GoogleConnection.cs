@@ -1944,7 +1944,7 @@ public class GoogleConnection : StorageConnection
 					// name keeps its last value.
 					if (reader.NodeType == XmlNodeType.Element && reader.Name != StringTable.DecodedText211())
 					{
-						errorFields[reader.Name] = CollectionHelper.A(reader);
+						errorFields[reader.Name] = CollectionHelper.GetValue(reader);
 					}
 				}
 			}
@@ -2058,7 +2058,7 @@ public class GoogleConnection : StorageConnection
 
 			try
 			{
-				using (XmlReader reader = XmlReader.Create(CollectionHelper.C(strXml), readerSettings))
+				using (XmlReader reader = XmlReader.Create(CollectionHelper.ToStream(strXml), readerSettings))
 				{
 					return InternalListBucketResult.Parse(reader);
 				}
@@ -2527,7 +2527,7 @@ public class GoogleConnection : StorageConnection
 
 			if (reader.Name == StringTable.DecodedText254())
 			{
-				string permission = CollectionHelper.A(reader);
+				string permission = CollectionHelper.GetValue(reader);
 				acl.A(grantee, permission);
 			}
 
@@ -2574,7 +2574,7 @@ public class GoogleConnection : StorageConnection
 			if (reader.NodeType == XmlNodeType.Element &&
 				reader.Name == StringTable.DecodedText266())
 			{
-				return CollectionHelper.A(reader);
+				return CollectionHelper.GetValue(reader);
 			}
 		}
 

@@ -301,7 +301,7 @@ public class StorageClient : RequestClient
 	{
 		string state = !enabled ? StringTable.DecodedText322() : StringTable.DecodedText321();
 		string body = string.Format(StringTable.DecodedText323(), state);
-		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, null, StringTable.DecodedText324(), CollectionHelper.C(body), null);
+		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, null, StringTable.DecodedText324(), CollectionHelper.ToStream(body), null);
 	}
 
 	public ApiResponse GetBucketLocation(string bucket)
@@ -325,7 +325,7 @@ public class StorageClient : RequestClient
 		}
 		if (actualNameLocation == null)
 			return CreateRequest(RequestStyle.PathBased, FormatValidator.AllowedVerb3, bucket, null, null, null);
-		return CreateRequest(RequestStyle.VirtualHosted, FormatValidator.AllowedVerb3, bucket, null, null, CollectionHelper.C(actualNameLocation), null);
+		return CreateRequest(RequestStyle.VirtualHosted, FormatValidator.AllowedVerb3, bucket, null, null, CollectionHelper.ToStream(actualNameLocation), null);
 	}
 
 	public ApiResponse SendWithSubresource(RequestStyle type, string bucket)

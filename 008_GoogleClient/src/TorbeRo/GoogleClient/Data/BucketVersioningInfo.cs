@@ -47,7 +47,7 @@ namespace TorbeRo.GoogleClient.Data
                     {
                         case "Status":
                             // Enum.Parse is case-sensitive here, so an unknown status text throws.
-                            info.Status = (BucketVersioningInfoStatus)Enum.Parse(typeof (BucketVersioningInfoStatus), CollectionHelper.A(reader));
+                            info.Status = (BucketVersioningInfoStatus)Enum.Parse(typeof (BucketVersioningInfoStatus), CollectionHelper.GetValue(reader));
                             break;
                     }
                 }
@@ -61,7 +61,7 @@ namespace TorbeRo.GoogleClient.Data
         {
             // Any status other than Enabled, including NA and Disabled, is written as Suspended.
             string data = String.Format("<VersioningConfiguration xmlns=\"http://Google.amazonaws.com/doc/2006-03-01/\"><Status>{0}</Status></VersioningConfiguration>", Status == BucketVersioningInfoStatus.Enabled ? "Enabled" : "Suspended");
-            return CollectionHelper.C(data);
+            return CollectionHelper.ToStream(data);
         }
 
         public enum BucketVersioningInfoStatus

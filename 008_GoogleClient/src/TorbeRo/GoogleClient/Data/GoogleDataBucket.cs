@@ -15,8 +15,8 @@ namespace TorbeRo.GoogleClient.Data
         /// </summary>
         public static GoogleDataBucket Parse(XmlReader reader)
         {
-            BucketInfo dataBucket = BucketInfo.A(reader);
-            return new GoogleDataBucket(dataBucket.A(), dataBucket.a());
+            BucketInfo dataBucket = BucketInfo.Parse(reader);
+            return new GoogleDataBucket(dataBucket.GetBucketName(), dataBucket.GetCreatedUtc());
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace TorbeRo.GoogleClient.Data
             {
                 if (reader.NodeType == XmlNodeType.Element && reader.Name == "Payer")
                 {
-                    isRequesterPay = CollectionHelper.A(reader).Equals("Requester", StringComparison.InvariantCulture);
+                    isRequesterPay = CollectionHelper.GetValue(reader).Equals("Requester", StringComparison.InvariantCulture);
                     break;
                 }
             }

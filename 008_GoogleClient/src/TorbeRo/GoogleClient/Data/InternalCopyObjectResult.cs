@@ -58,27 +58,27 @@ namespace TorbeRo.GoogleClient.Data
 					}
 					else if (reader.Name == "LastModified")
 					{
-						lastModified = CollectionHelper.A(reader);
+						lastModified = CollectionHelper.GetValue(reader);
 					}
 					else if (reader.Name == "ETag")
 					{
-						etag = CollectionHelper.A(reader);
+						etag = CollectionHelper.GetValue(reader);
 					}
 					else if (reader.Name == "Code")
 					{
-						errorCode = CollectionHelper.A(reader);
+						errorCode = CollectionHelper.GetValue(reader);
 					}
 					else if (reader.Name == "Message")
 					{
-						errorMessage = CollectionHelper.A(reader);
+						errorMessage = CollectionHelper.GetValue(reader);
 					}
 					else if (reader.Name == "RequestId")
 					{
-						requestID = CollectionHelper.A(reader);
+						requestID = CollectionHelper.GetValue(reader);
 					}
 					else if (reader.Name == "HostId")
 					{
-						hostID = CollectionHelper.A(reader);
+						hostID = CollectionHelper.GetValue(reader);
 					}
 				}
 

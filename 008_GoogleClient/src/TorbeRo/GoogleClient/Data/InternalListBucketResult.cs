@@ -68,13 +68,13 @@ namespace TorbeRo.GoogleClient.Data
             {
                 if (reader.NodeType == XmlNodeType.Element)
                 {
-                    if (reader.Name == "Name") { name = CollectionHelper.A(reader); }
-                    else if (reader.Name == "Prefix") { prefix = CollectionHelper.A(reader); }
-                    else if (reader.Name == "NextMarker") { marker = CollectionHelper.A(reader); }
-                    else if (reader.Name == "MaxKeys") { maxKeys = int.Parse(CollectionHelper.A(reader)); }
-                    else if (reader.Name == "IsTruncated") { isTruncated = bool.Parse(CollectionHelper.A(reader)); }
-                    else if (reader.Name == "Delimiter") { delimiter = CollectionHelper.A(reader); }
-                    else if (reader.Name == "Contents") { objects.Add(ObjectEntry.A(reader)); }
+                    if (reader.Name == "Name") { name = CollectionHelper.GetValue(reader); }
+                    else if (reader.Name == "Prefix") { prefix = CollectionHelper.GetValue(reader); }
+                    else if (reader.Name == "NextMarker") { marker = CollectionHelper.GetValue(reader); }
+                    else if (reader.Name == "MaxKeys") { maxKeys = int.Parse(CollectionHelper.GetValue(reader)); }
+                    else if (reader.Name == "IsTruncated") { isTruncated = bool.Parse(CollectionHelper.GetValue(reader)); }
+                    else if (reader.Name == "Delimiter") { delimiter = CollectionHelper.GetValue(reader); }
+                    else if (reader.Name == "Contents") { objects.Add(ObjectEntry.Parse(reader)); }
                     else if (reader.Name == "CommonPrefixes") { commonPrefixList.AddRange(ParseCommonPrefixes(reader)); }
                 }
 
@@ -96,7 +96,7 @@ namespace TorbeRo.GoogleClient.Data
         {
             while (reader.Read())
             {
-                if (reader.NodeType == XmlNodeType.Element && reader.Name == "Prefix") { yield return CollectionHelper.A(reader); }
+                if (reader.NodeType == XmlNodeType.Element && reader.Name == "Prefix") { yield return CollectionHelper.GetValue(reader); }
                 if (reader.NodeType == XmlNodeType.EndElement && reader.Name == "CommonPrefixes") { break; }
             }
         }

@@ -482,6 +482,12 @@ namespace TorbeRo.GoogleClient.Properties {
             }
         }
         
+        internal static string strSG403Exception {
+            get {
+                return ResourceManager.GetString("strSG403Exception", resourceCulture);
+            }
+        }
+        
         internal static string strGoogleStatUserMail {
             get {
                 return ResourceManager.GetString("strGoogleStatUserMail", resourceCulture);
