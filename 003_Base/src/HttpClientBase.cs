@@ -96,7 +96,7 @@ public abstract class HttpClientBase
                 using (Stream stream2 = webRequest.GetRequestStream())
                 {
                     System.IO.Stream stream4 = new WrappedStream(stream2, null, this.CreateConfiguration());
-                    stream4 = new CompressionStream(stream4, CompressionMode.Zn);
+                    stream4 = new CompressionStream(stream4, CompressionMode.Off);
                     CollectionHelper.A(stream, stream4, request.CancelToken, request.IsCompressed);
                     // Flushes before the using block disposes the stream, so the body is complete
                     // before GetResponse.
@@ -108,7 +108,7 @@ public abstract class HttpClientBase
             if (responseStream != null)
             {
                 responseStream = new WrappedStream(responseStream, this.CreateFallbackConfiguration(), null);
-                responseStream = new CompressionStream(responseStream, CompressionMode.ZN);
+                responseStream = new CompressionStream(responseStream, CompressionMode.Off);
             }
             RequestStatistics.Instance.RecordSuccess(request.Verb);
             result = new HttpResponseWrapper(response, responseStream, webRequest);
@@ -132,7 +132,7 @@ public abstract class HttpClientBase
                     System.IO.Stream errorStream = errorResponse.GetResponseStream();
                     if (errorStream != null)
                     {
-                        errorStream = new CompressionStream(errorStream, CompressionMode.ZN);
+                        errorStream = new CompressionStream(errorStream, CompressionMode.Off);
                         using (TextReader reader = new StreamReader(errorStream))
                         {
                             responseText = reader.ReadToEnd();
@@ -146,7 +146,7 @@ public abstract class HttpClientBase
                     errorResponse.Close();
                 }
             }
-            if (Logger2.B())
+            if (Logger2.Current.IsInfoEnabled)
             {
                 Logger2.A(responseText ?? string.Empty, ex);
             }

@@ -521,11 +521,11 @@ public class RequestClient
 
             try
             {
-                // Order matters: the compression layer sits outside the transport wrapper, so
-                // bytes are compressed before they reach the wrapper and the network stream.
+                // Order matters: the compression layer sits outside the transport wrapper. It is
+                // off: the request's Content-Length counts the body as it is.
                 stream = webRequest.GetRequestStream();
                 stream = new WrappedStream(stream, null, CreateTransport());
-                stream = new CompressionStream(stream, CompressionMode.Compress);
+                stream = new CompressionStream(stream, CompressionMode.Off);
                 this.WriteBody(request, stream);
             }
             catch (Exception)
@@ -732,7 +732,7 @@ public class RequestClient
 
         // Under this flag, 204 No Content skips reading the response stream and returns an empty
         // body.
-        if (FeatureFlags.IsFlagOneSet && status.Equals(HttpStatusInfo.NoContent))
+        if (FeatureFlags.IsFlagOneSet() && status.Equals(HttpStatusInfo.NoContent))
         {
             return new ApiResponse(status, headers, CollectionHelper.ToStream(string.Empty), error);
         }
@@ -749,10 +749,10 @@ public class RequestClient
 
         if (stream != null)
         {
-            // Mirror of the upload chain: the decompressor sits outside the transport wrapper, so
-            // data is decompressed after it leaves the wrapper.
+            // Mirror of the upload chain: the compression layer sits outside the transport
+            // wrapper, and is off as it is for uploads.
             stream = new WrappedStream(stream, CreateLegacyTransport(), null);
-            stream = new CompressionStream(stream, CompressionMode.Decompress);
+            stream = new CompressionStream(stream, CompressionMode.Off);
         }
 
         // Trace logging forces buffering even when the caller asked for a stream, because the body

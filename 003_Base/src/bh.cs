@@ -1,0 +1,14 @@
+using System;
+
+/// <summary>
+/// A service address that cannot be parsed; Uri is the text that was given.
+/// </summary>
+public class bh : FormatException
+{
+    public bh(string message, string uri) : base(message)
+    {
+        Uri = uri;
+    }
+
+    public string Uri { get; private set; }
+}
