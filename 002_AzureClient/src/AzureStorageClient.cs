@@ -13,6 +13,17 @@ using TorbeRo.AzureClient.Properties;
 using TorbeRo.Base;
 using TorbeRo.Base.HttpUtil;
 using TorbeRo.Client.SG;
+using CancellationToken = CancelToken;
+using ETagValue = ChunkRange;
+using HeaderCollection = CaseInsensitiveDictionary;
+using HttpTransport = ExponentialBackoff;
+using IHttpTransport = RequestOptions;
+using RestClientBase = RequestClient;
+using StorageEndpoint = TorbeRo.Client.SG.GatewayClient;
+using StorageRequest = ClientRequest;
+using StorageResponse = ApiResponse;
+using StorageStatus = HttpStatusInfo;
+using XmlValueReader = CollectionHelper;
 
 /// <summary>
 /// Represents connection to Azure Blob Service
@@ -91,7 +102,7 @@ public class AzureStorageClient : RestClientBase
         {
             return delegate
             {
-                return new HttpTransport(AppContext.A().a().GeneralOptions.B(), AppContext.A().a().GeneralOptions.b());
+                return new HttpTransport(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
             };
         }
     }
@@ -221,8 +232,8 @@ public class AzureStorageClient : RestClientBase
     /// </summary>
     public string BuildQueryUrl(string shareName, string blobName)
     {
-        string signature = GetUri(shareName, blobName, null, RequestStyle.PathStyle);
-        string baseUri = base.B().ToString();
+        string signature = GetUri(shareName, blobName, null, RequestStyle.Path);
+        string baseUri = BaseUri.ToString();
         bool appendBucket = string.IsNullOrEmpty(blobName) || blobName.EndsWith(Localization.ServiceNames.g());
         if (appendBucket)
             signature = shareName;
@@ -248,10 +259,10 @@ public class AzureStorageClient : RestClientBase
     public string BuildSharedAccessUrl(RequestStyle requestStyle, string method, string shareName, string blobName,
                                        DateTime startTime, DateTime expiryTime)
     {
-        HttpVerbs.A(method);
+        FormatValidator.ValidateMethod(method);
 
         string signature = GetUri(shareName, blobName, null, requestStyle);
-        string baseUri = base.B().ToString();
+        string baseUri = BaseUri.ToString();
 
         bool appendBucket = string.IsNullOrEmpty(blobName) || blobName.EndsWith(Localization.ServiceNames.g());
         if (appendBucket)
@@ -274,7 +285,7 @@ public class AzureStorageClient : RestClientBase
         string permission = appendBucket ? Localization.ServiceNames.dk() : Localization.ServiceNames.dK();
         // The resource is built in signing form, without the container for a container link, which
         // can differ from the path placed in the URL.
-        string uri = GetUri(shareName, appendBucket ? null : blobName, null, RequestStyle.PathStyle, false, true);
+        string uri = GetUri(shareName, appendBucket ? null : blobName, null, RequestStyle.Path, false, true);
 
         string data = permission + Localization.ServiceNames.dL()
                       + start + Localization.ServiceNames.dL()
@@ -342,7 +353,7 @@ public class AzureStorageClient : RestClientBase
     /// </summary>
     public StorageResponse ListBlobs(RequestStyle requestStyle, string shareName, CancellationToken progressBar)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYi, shareName, null, Localization.ServiceNames.dr(), progressBar);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb1, shareName, null, Localization.ServiceNames.dr(), progressBar);
     }
 
     public StorageResponse GetBlob(RequestStyle requestStyle, string shareName)
@@ -357,7 +368,7 @@ public class AzureStorageClient : RestClientBase
 
     public StorageResponse PutBlob(RequestStyle requestStyle, string shareName, HeaderCollection headers, Stream body, CancellationToken progressBar)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYj, shareName, null, Localization.ServiceNames.dr(), headers, body, true, progressBar);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb3, shareName, null, Localization.ServiceNames.dr(), headers, body, true, progressBar);
     }
 
     public StorageResponse PutBlobStream(RequestStyle requestStyle, string shareName, Stream body)
@@ -375,39 +386,39 @@ public class AzureStorageClient : RestClientBase
     /// </summary>
     public StorageResponse ListContainers()
     {
-        return SendRequest(RequestStyle.VirtualHostingStyle, HttpVerbs.aYi, null, null, Localization.ServiceNames.dT(), null);
+        return SendRequest(RequestStyle.VHost, FormatValidator.AllowedVerb1, null, null, Localization.ServiceNames.dT(), null);
     }
 
     public StorageResponse GetService()
     {
-        return SendRequest(RequestStyle.PathStyle, HttpVerbs.aYJ, null, null, null, null);
+        return SendRequest(RequestStyle.Path, FormatValidator.AllowedVerb4, null, null, null, null);
     }
 
     public StorageResponse GetProperties(RequestStyle requestStyle, string shareName)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYJ, shareName, null, Localization.ServiceNames.dt(), null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb4, shareName, null, Localization.ServiceNames.dt(), null);
     }
 
     public StorageResponse DeleteBlob(RequestStyle requestStyle, string shareName)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYJ, shareName, null, Localization.ServiceNames.dU(), null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb4, shareName, null, Localization.ServiceNames.dU(), null);
     }
 
     public StorageResponse GetAccountInfo()
     {
-        return SendRequest(RequestStyle.PathStyle, HttpVerbs.aYi, null, null, Localization.ServiceNames.du(), null);
+        return SendRequest(RequestStyle.Path, FormatValidator.AllowedVerb1, null, null, Localization.ServiceNames.du(), null);
     }
 
     public StorageResponse UploadStream(Stream body, CancellationToken progressBar)
     {
         HeaderCollection headers = new HeaderCollection(false);
-        headers[HeaderNames.aYs] = body.Length.ToString();
-        return SendRequest(RequestStyle.PathStyle, HttpVerbs.aYj, null, null, Localization.ServiceNames.du(), headers, body, false, progressBar);
+        headers[HeaderNames.HeaderKey13] = body.Length.ToString();
+        return SendRequest(RequestStyle.Path, FormatValidator.AllowedVerb3, null, null, Localization.ServiceNames.du(), headers, body, false, progressBar);
     }
 
     public StorageResponse HeadBlob(RequestStyle requestStyle, string shareName, HeaderCollection headers)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYJ, shareName, null, Localization.ServiceNames.dU(), headers, (Stream)null, true, null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb4, shareName, null, Localization.ServiceNames.dU(), headers, (Stream)null, true, null);
     }
 
     public StorageResponse CreateContainer(RequestStyle requestStyle, string shareName, HeaderCollection queryParameters)
@@ -416,38 +427,38 @@ public class AzureStorageClient : RestClientBase
         queryParameters[Localization.ServiceNames.dh()] = Localization.ServiceNames.dI();
         queryParameters[Localization.ServiceNames.dH()] = Localization.ServiceNames.CG();
         queryParameters[Localization.ServiceNames.dV()] = Localization.ServiceNames.dv();
-        return SendRequest(requestStyle, HttpVerbs.aYi, shareName, null, XmlValueReader.A(queryParameters), null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb1, shareName, null, XmlValueReader.A(queryParameters), null);
     }
 
     public StorageResponse CreateNamedContainer(string shareName, HeaderCollection headers, CancellationToken progressBar)
     {
-        return SendRequest(RequestStyle.PathStyle, HttpVerbs.aYj, shareName, null, Localization.ServiceNames.dt(), headers, (Stream)null, true, progressBar);
+        return SendRequest(RequestStyle.Path, FormatValidator.AllowedVerb3, shareName, null, Localization.ServiceNames.dt(), headers, (Stream)null, true, progressBar);
     }
 
     public StorageResponse GetContainerAcl(RequestStyle requestStyle, string shareName)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYK, shareName, null, Localization.ServiceNames.dt(), null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb2, shareName, null, Localization.ServiceNames.dt(), null);
     }
 
     public StorageResponse GetBlobContent(RequestStyle requestStyle, string shareName, string blobName)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYJ, shareName, blobName, null, null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb4, shareName, blobName, null, null);
     }
 
     public StorageResponse PutContent(RequestStyle requestStyle, string shareName, string blobName, HeaderCollection headers)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYj, shareName, blobName, Localization.ServiceNames.dW(), headers, (Stream)null, true, null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb3, shareName, blobName, Localization.ServiceNames.dW(), headers, (Stream)null, true, null);
     }
 
     public StorageResponse DeleteBlobPath(RequestStyle requestStyle, string shareName, string blobName)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYJ, shareName, blobName, Localization.ServiceNames.dw(), null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb4, shareName, blobName, Localization.ServiceNames.dw(), null);
     }
 
     public StorageResponse PutBlobWithHeaders(RequestStyle requestStyle, string shareName, string blobName, HeaderCollection headers)
     {
         headers = headers ?? new HeaderCollection(false);
-        return SendRequest(requestStyle, HttpVerbs.aYj, shareName, blobName, Localization.ServiceNames.dw(), headers, (Stream)null, false, null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb3, shareName, blobName, Localization.ServiceNames.dw(), headers, (Stream)null, false, null);
     }
 
     public StorageResponse GetList(RequestStyle requestStyle, string shareName, string blobName)
@@ -455,12 +466,12 @@ public class AzureStorageClient : RestClientBase
         string queryString = null;
         if (string.IsNullOrEmpty(blobName))
             queryString = Localization.ServiceNames.dt();
-        return SendRequest(requestStyle, HttpVerbs.aYJ, shareName, blobName, queryString, null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb4, shareName, blobName, queryString, null);
     }
 
     public StorageResponse HeadBlobPath(RequestStyle requestStyle, string shareName, string blobName)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYK, shareName, blobName, null, null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb2, shareName, blobName, null, null);
     }
 
     /// <summary>
@@ -469,9 +480,9 @@ public class AzureStorageClient : RestClientBase
     /// </summary>
     static void CheckCopyState(StorageResponse ec)
     {
-        if (ec.A().ContainsKey(StorageConstants.ResponseHeaderNames.ContentMd5Header))
+        if (ec.Headers.ContainsKey(StorageConstants.ResponseHeaderNames.ContentMd5Header))
         {
-            string status = ec.A()[StorageConstants.ResponseHeaderNames.ContentMd5Header];
+            string status = ec.Headers[StorageConstants.ResponseHeaderNames.ContentMd5Header];
             //success or pending, everything else is failure
             if (status == Localization.ServiceNames.BW())
                 return;
@@ -496,12 +507,12 @@ public class AzureStorageClient : RestClientBase
         if (dest != null)
         {
             headers = new HeaderCollection(false);
-            headers[HeaderNames.ayE] = dest.ToString();
+            headers[HeaderNames.HeaderKey36] = dest.ToHeaderValue();
         }
 
         // A matching ETag in the condition header lets the service skip sending content that has
         // not changed.
-        StorageResponse ec = SendRequest(requestStyle, HttpVerbs.aYi, shareName, blobName, null, headers, (Stream)null, secureSend, progressBar);
+        StorageResponse ec = SendRequest(requestStyle, FormatValidator.AllowedVerb1, shareName, blobName, null, headers, (Stream)null, secureSend, progressBar);
         CheckCopyState(ec);
         return ec;
     }
@@ -523,7 +534,7 @@ public class AzureStorageClient : RestClientBase
             default:
                 throw new NotSupportedException(string.Format(Localization.ServiceNames.dY(), blobType));
         }
-        return SendRequest(requestStyle, HttpVerbs.aYj, shareName, blobName, null, headers, body, secureSend, true, progressBar);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb3, shareName, blobName, null, headers, body, secureSend, true, progressBar);
     }
 
     /// <summary>
@@ -535,14 +546,14 @@ public class AzureStorageClient : RestClientBase
         headers[StorageConstants.ResponseHeaderNames.LastModifiedHeader] = Localization.ServiceNames.dx();
         // A page blob is created empty, with its full size given in a header, so no body is sent.
         headers[StorageConstants.ResponseHeaderNames.LeaseDurationHeader] = Convert.ToString(length);
-        return SendRequest(requestStyle, HttpVerbs.aYj, shareName, blobName, null, headers, (Fn<Stream>)null, false, true, progressBar);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb3, shareName, blobName, null, headers, (Fn<Stream>)null, false, true, progressBar);
     }
 
     public StorageResponse SetMetadata(RequestStyle requestStyle, string contentType, string shareName, string blobName, HeaderCollection headers, CancellationToken progressBar)
     {
         HeaderCollection allHeaders = new HeaderCollection(headers ?? new HeaderCollection(false), false);
         allHeaders[StorageConstants.ResponseHeaderNames.ContentTypeValue] = contentType;
-        return SendRequest(requestStyle, HttpVerbs.aYj, shareName, blobName, null, allHeaders, (Stream)null, true, progressBar);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb3, shareName, blobName, null, allHeaders, (Stream)null, true, progressBar);
     }
 
     /// <summary>
@@ -562,16 +573,16 @@ public class AzureStorageClient : RestClientBase
         if (clear)
         {
             body = delegate { return null; };
-            headers[HeaderNames.aYs] = Localization.ServiceNames.dz();
+            headers[HeaderNames.HeaderKey13] = Localization.ServiceNames.dz();
         }
         else
         {
             body = delegate { return content; };
-            headers[HeaderNames.aYs] = Convert.ToString(endRange - startRange + 1);
+            headers[HeaderNames.HeaderKey13] = Convert.ToString(endRange - startRange + 1);
         }
         headers[StorageConstants.ResponseHeaderNames.CopyIdValue] = clear ? Localization.ServiceNames.Ea() : Localization.ServiceNames.EA();
         headers[StorageConstants.ResponseHeaderNames.CopyStatusHeader] = string.Format(Localization.ServiceNames.EB(), startRange, endRange);
-        return SendRequest(requestStyle, HttpVerbs.aYj, shareName, blobName, Localization.ServiceNames.Eb(), headers, body, secureSend, true, progressBar);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb3, shareName, blobName, Localization.ServiceNames.Eb(), headers, body, secureSend, true, progressBar);
     }
 
     /// <summary>
@@ -589,7 +600,7 @@ public class AzureStorageClient : RestClientBase
                 throw new ArgumentOutOfRangeException(Localization.ServiceNames.dZ());
             headers[StorageConstants.ResponseHeaderNames.CopyStatusHeader] = string.Format(Localization.ServiceNames.EB(), startRange, endRange);
         }
-        return SendRequest(requestStyle, HttpVerbs.aYi, shareName, blobName, Localization.ServiceNames.EC(), headers, (Stream)null, true, progressBar);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb1, shareName, blobName, Localization.ServiceNames.EC(), headers, (Stream)null, true, progressBar);
     }
 
     public StorageResponse PutBlock(RequestStyle requestStyle, string shareName, string blobName, AzureBlock blob, HeaderCollection headers,
@@ -605,7 +616,7 @@ public class AzureStorageClient : RestClientBase
         string segment = string.Format(Localization.ServiceNames.Ec(),
             XmlValueReader.I(Convert.ToBase64String(blockId)));
 
-        return SendRequest(requestStyle, HttpVerbs.aYj, shareName, blobName, segment, headers, body, secureSend, true, progressBar);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb3, shareName, blobName, segment, headers, body, secureSend, true, progressBar);
     }
 
     public StorageResponse PutBlockList(RequestStyle requestStyle, string shareName, string blobName, IList<AzureBlock> blockList, HeaderCollection headers, CancellationToken progressBar, bool setMd5)
@@ -648,17 +659,17 @@ public class AzureStorageClient : RestClientBase
                 content.Position = 0;
                 if (setMd5)
                 {
-                    byte[] md5 = XmlValueReader.a(content);
-                    headers[HeaderNames.aYU] = Convert.ToBase64String(md5);
+                    byte[] md5 = XmlValueReader.ComputeMd5(content);
+                    headers[HeaderNames.HeaderKey16] = Convert.ToBase64String(md5);
 
                     Logger.A((object)string.Format(Resources.strCalculedMD5, XmlValueReader.A(md5, false)));
                     content.Position = 0;
                 }
-                headers[HeaderNames.aYs] = content.Length.ToString();
+                headers[HeaderNames.HeaderKey13] = content.Length.ToString();
 
                 // The upload runs inside the using blocks so the buffer stays open until the
                 // response returns, retries included.
-                return SendRequest(requestStyle, HttpVerbs.aYj, shareName, blobName,
+                return SendRequest(requestStyle, FormatValidator.AllowedVerb3, shareName, blobName,
                     Localization.ServiceNames.Ee(), headers, delegate { return content; }, true, true, progressBar);
             }
         }
@@ -670,7 +681,7 @@ public class AzureStorageClient : RestClientBase
     [Obsolete("This method uses default version of GetBlockList. It returns \"Blob not found\" if there're only uncommited blocks of the blob")]
     public StorageResponse GetBlockListLegacy(RequestStyle requestStyle, string shareName, string blobName)
     {
-        return SendRequest(requestStyle, HttpVerbs.aYi, shareName, blobName, Localization.ServiceNames.Ee(), null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb1, shareName, blobName, Localization.ServiceNames.Ee(), null);
     }
 
     /// <summary>
@@ -696,7 +707,7 @@ public class AzureStorageClient : RestClientBase
                 break;
         }
 
-        return SendRequest(requestStyle, HttpVerbs.aYi, shareName, blobName, list, null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb1, shareName, blobName, list, null);
     }
 
     /// <summary>
@@ -737,18 +748,18 @@ public class AzureStorageClient : RestClientBase
     {
         Logger.a(Localization.ServiceNames.Eg(), bucket);
 
-        var ec = GetProperties(RequestStyle.PathStyle, bucket);
-        Logger.a(Localization.ServiceNames.EH(), bucket, ec.a().A());
+        var ec = GetProperties(RequestStyle.Path, bucket);
+        Logger.a(Localization.ServiceNames.EH(), bucket, ec.Status.StatusCode);
 
-        return ec.a().Equals(StorageStatus.BaH);
+        return ec.Status.Equals(StorageStatus.Ok);
     }
 
     public StorageResponse GetContainerInfo(string bucket)
     {
         Logger.a(Localization.ServiceNames.Eh(), bucket);
 
-        var ec = GetProperties(RequestStyle.PathStyle, bucket);
-        Logger.a(Localization.ServiceNames.EI(), bucket, ec.a().A());
+        var ec = GetProperties(RequestStyle.Path, bucket);
+        Logger.a(Localization.ServiceNames.EI(), bucket, ec.Status.StatusCode);
 
         return ec;
     }
@@ -761,12 +772,12 @@ public class AzureStorageClient : RestClientBase
         TimeSpan lifetime = TimeSpan.FromMinutes(30);
         // Resets the base URI to the account's host before signing, so the link and the relative
         // path computed below use the same base.
-        base.A(new Uri(string.Format(Localization.ServiceNames.Ei(), AccountName, StorageConstants.DefaultVersion, shareName)));
+        BaseUri = new Uri(string.Format(Localization.ServiceNames.Ei(), AccountName, StorageConstants.DefaultVersion, shareName));
         // Uses local DateTime.Now for the expiry.
-        string signedUrl = BuildSharedAccessUrl(RequestStyle.VirtualHostingStyle, HttpVerbs.aYi, shareName, blobName, DateTime.MinValue, DateTime.Now.Add(lifetime));
+        string signedUrl = BuildSharedAccessUrl(RequestStyle.VHost, FormatValidator.AllowedVerb1, shareName, blobName, DateTime.MinValue, DateTime.Now.Add(lifetime));
         // Keeps only the part after the base URI; the request layer adds the base back.
-        string relativeUri = signedUrl.Substring(base.B().ToString().Length);
-        base.A(RequestBuilder.A(relativeUri, progressBar), callBack);
+        string relativeUri = signedUrl.Substring(BaseUri.ToString().Length);
+        Execute(GetRequest.Create(relativeUri, progressBar), callBack);
     }
     #endregion
 
@@ -825,10 +836,10 @@ public class AzureStorageClient : RestClientBase
         string uri = GetUri(shareName, blobName, queryString, requestStyle);
         headers = headers ?? new HeaderCollection(false);
 
-        if (!headers.ContainsKey(HeaderNames.aYs))
+        if (!headers.ContainsKey(HeaderNames.HeaderKey13))
         {
-            if (method == HttpVerbs.aYj || method == HttpVerbs.aYk)
-                headers[HeaderNames.aYs] = Localization.ServiceNames.dz();
+            if (method == FormatValidator.AllowedVerb3 || method == FormatValidator.AllowedVerb5)
+                headers[HeaderNames.HeaderKey13] = Localization.ServiceNames.dz();
         }
 
         // This header is set empty here and filled with the signing time in SignRequest, which
@@ -847,26 +858,26 @@ public class AzureStorageClient : RestClientBase
         if (headers.ContainsKey(StorageConstants.ResponseHeaderNames.ContentLanguageHeader)
             && ComparePreviewVersions(headers[StorageConstants.ResponseHeaderNames.ContentLanguageHeader], Localization.ServiceNames.Ej()) >= 0)
         {
-            if (headers.ContainsKey(HeaderNames.aYq))
-                headers[StorageConstants.ResponseHeaderNames.LastModifiedValue] = headers[HeaderNames.aYq];
+            if (headers.ContainsKey(HeaderNames.HeaderKey09))
+                headers[StorageConstants.ResponseHeaderNames.LastModifiedValue] = headers[HeaderNames.HeaderKey09];
 
-            if (headers.ContainsKey(HeaderNames.aYV))
-                headers[StorageConstants.ResponseHeaderNames.EtagHeader] = headers[HeaderNames.aYV];
+            if (headers.ContainsKey(HeaderNames.HeaderKey18))
+                headers[StorageConstants.ResponseHeaderNames.EtagHeader] = headers[HeaderNames.HeaderKey18];
 
-            if (headers.ContainsKey(HeaderNames.aYU))
-                headers[StorageConstants.ResponseHeaderNames.EtagValue] = headers[HeaderNames.aYU];
+            if (headers.ContainsKey(HeaderNames.HeaderKey16))
+                headers[StorageConstants.ResponseHeaderNames.EtagValue] = headers[HeaderNames.HeaderKey16];
 
-            if (headers.ContainsKey(HeaderNames.aYr))
-                headers[StorageConstants.ResponseHeaderNames.RangeHeader] = headers[HeaderNames.aYr];
+            if (headers.ContainsKey(HeaderNames.HeaderKey11))
+                headers[StorageConstants.ResponseHeaderNames.RangeHeader] = headers[HeaderNames.HeaderKey11];
 
-            if (headers.ContainsKey(HeaderNames.aYS))
-                headers[StorageConstants.ResponseHeaderNames.RangeValue] = headers[HeaderNames.aYS];
+            if (headers.ContainsKey(HeaderNames.HeaderKey12))
+                headers[StorageConstants.ResponseHeaderNames.RangeValue] = headers[HeaderNames.HeaderKey12];
 
             // This extra mirror needs both the later version and the presence of the source
             // header.
             if (ComparePreviewVersions(headers[StorageConstants.ResponseHeaderNames.ContentLanguageHeader], Localization.ServiceNames.db()) >= 0
-                && headers.ContainsKey(HeaderNames.aYt))
-                headers[StorageConstants.ResponseHeaderNames.LeaseStatusHeader] = headers[HeaderNames.aYt];
+                && headers.ContainsKey(HeaderNames.HeaderKey15))
+                headers[StorageConstants.ResponseHeaderNames.LeaseStatusHeader] = headers[HeaderNames.HeaderKey15];
         }
 
         // The body factory is invoked once per attempt, so a retry asks the caller for the stream
@@ -875,18 +886,18 @@ public class AzureStorageClient : RestClientBase
 
         // A second transport is taken from the factory for the request itself; the one passed in
         // is used only for retry decisions.
-        StorageRequest request = StorageRequest.A(method, uri, headers, content, progressBar, m_httpStreamFactory());
-        request.A(new RequestTarget(requestStyle, shareName, blobName, queryString));
-        request.A(secureReceive);
+        StorageRequest request = StorageRequest.Create(method, uri, headers, content, progressBar, m_httpStreamFactory());
+        request.Tag = new RequestTarget(requestStyle, shareName, blobName, queryString);
+        request.BufferResponse = secureReceive;
 
-        StorageResponse response = base.A(request, (Uri)null, (Action<StorageResponse>)null);
+        StorageResponse response = Execute(request, (Uri)null, (Action<StorageResponse>)null);
 
         if (response != null)
         {
-            StorageStatus rc = response.a();
+            StorageStatus rc = response.Status;
             // Only the two listed statuses are retried, and only while the transport still allows
             // another attempt.
-            if (XmlValueReader.A(rc, new object[] { StorageStatus.BaO, StorageStatus.Baq }) && transport.Dd())
+            if (XmlValueReader.IsOneOf(rc, new object[] { StorageStatus.InternalServerError, StorageStatus.ServiceUnavailable }) && transport.CanRetry)
             {
                 // A request with a body is resent only when the caller marked it repeatable;
                 // otherwise the stream may already be consumed and a retry could send a partial or
@@ -895,8 +906,8 @@ public class AzureStorageClient : RestClientBase
                 {
                     // Waits for the transport's current delay before advancing its retry state, so
                     // each attempt backs off by the transport's schedule.
-                    System.Threading.Thread.Sleep((int)transport.DE().TotalMilliseconds);
-                    transport.DF();
+                    System.Threading.Thread.Sleep((int)transport.Delay.TotalMilliseconds);
+                    transport.Reset();
 
                     //retry request 
                     return SendRequest(transport, requestStyle, method, shareName, blobName, queryString, headers, body, secureSend, secureReceive, progressBar);
@@ -929,7 +940,7 @@ public class AzureStorageClient : RestClientBase
             signature.Append(m_accountName + Localization.ServiceNames.g());
 
         signature.Append(m_accountName + Localization.ServiceNames.g());
-        if (requestStyle == RequestStyle.PathStyle)
+        if (requestStyle == RequestStyle.Path)
             signature.Append(shareName);
 
         if (!string.IsNullOrEmpty(shareName) && !string.IsNullOrEmpty(blobName))
@@ -1001,18 +1012,18 @@ public class AzureStorageClient : RestClientBase
 
             foreach (string header in headers.Keys)
             {
-                if (header.Equals(HeaderNames.aYV, comparison) ||
-                    header.Equals(HeaderNames.aYU, comparison) ||
-                    header.Equals(HeaderNames.aYv, comparison) ||
-                    StringHelper.A(header, StorageConstants.ResponseHeaderNames.ContentLengthHeader, comparison) ||
-                    useFolderAsShareName && (header.Equals(HeaderNames.aYr, StringComparison.OrdinalIgnoreCase) ||
-                        header.Equals(HeaderNames.aYS, StringComparison.OrdinalIgnoreCase) ||
-                        header.Equals(HeaderNames.aYs, StringComparison.OrdinalIgnoreCase) ||
-                        header.Equals(HeaderNames.aYZ, StringComparison.OrdinalIgnoreCase) ||
-                        header.Equals(HeaderNames.aYy, StringComparison.OrdinalIgnoreCase) ||
-                        header.Equals(HeaderNames.aYz, StringComparison.OrdinalIgnoreCase) ||
-                        header.Equals(HeaderNames.aya, StringComparison.OrdinalIgnoreCase) ||
-                        header.Equals(HeaderNames.ayE, StringComparison.OrdinalIgnoreCase)))
+                if (header.Equals(HeaderNames.HeaderKey18, comparison) ||
+                    header.Equals(HeaderNames.HeaderKey16, comparison) ||
+                    header.Equals(HeaderNames.HeaderKey19, comparison) ||
+                    StringHelpers.StartsWith(header, StorageConstants.ResponseHeaderNames.ContentLengthHeader, comparison) ||
+                    useFolderAsShareName && (header.Equals(HeaderNames.HeaderKey11, StringComparison.OrdinalIgnoreCase) ||
+                        header.Equals(HeaderNames.HeaderKey12, StringComparison.OrdinalIgnoreCase) ||
+                        header.Equals(HeaderNames.HeaderKey13, StringComparison.OrdinalIgnoreCase) ||
+                        header.Equals(HeaderNames.HeaderKey26, StringComparison.OrdinalIgnoreCase) ||
+                        header.Equals(HeaderNames.HeaderKey25, StringComparison.OrdinalIgnoreCase) ||
+                        header.Equals(HeaderNames.HeaderKey27, StringComparison.OrdinalIgnoreCase) ||
+                        header.Equals(HeaderNames.HeaderKey29, StringComparison.OrdinalIgnoreCase) ||
+                        header.Equals(HeaderNames.HeaderKey36, StringComparison.OrdinalIgnoreCase)))
                     specialHeaders[header] = headers[header];
             }
         }
@@ -1020,17 +1031,17 @@ public class AzureStorageClient : RestClientBase
         // When the date header is present, the plain date slot is forced empty so the date is
         // signed only once, through the service-specific header.
         if (specialHeaders.ContainsKey(StorageConstants.ResponseHeaderNames.ContentLengthValue))
-            specialHeaders[HeaderNames.aYv.ToLower()] = string.Empty;
+            specialHeaders[HeaderNames.HeaderKey19.ToLower()] = string.Empty;
 
         // An explicit expiry value takes the date slot; SignRequest always passes null here.
         if (ExpiresHeaderValue != null)
-            specialHeaders[HeaderNames.aYv.ToLower()] = ExpiresHeaderValue;
+            specialHeaders[HeaderNames.HeaderKey19.ToLower()] = ExpiresHeaderValue;
 
         string[] cheaders;
         if (useFolderAsShareName)
-            cheaders = new[] { HeaderNames.aYr, HeaderNames.aYS, HeaderNames.aYs, HeaderNames.aYU, HeaderNames.aYV, HeaderNames.aYZ, HeaderNames.aYy, HeaderNames.aYz, HeaderNames.aya, HeaderNames.ayE };
+            cheaders = new[] { HeaderNames.HeaderKey11, HeaderNames.HeaderKey12, HeaderNames.HeaderKey13, HeaderNames.HeaderKey16, HeaderNames.HeaderKey18, HeaderNames.HeaderKey26, HeaderNames.HeaderKey25, HeaderNames.HeaderKey27, HeaderNames.HeaderKey29, HeaderNames.HeaderKey36 };
         else
-            cheaders = new[] { HeaderNames.aYU, HeaderNames.aYV };
+            cheaders = new[] { HeaderNames.HeaderKey16, HeaderNames.HeaderKey18 };
 
         // Every standard header slot must appear even when absent, as an empty value, so the
         // positions in the string to sign stay fixed.
@@ -1050,14 +1061,14 @@ public class AzureStorageClient : RestClientBase
         // separator and trimmed value, while standard headers contribute only their value.
         foreach (string name in XmlValueReader.Sort<string>(specialHeaders.Keys, compareNameValuesByName))
         {
-            if (StringHelper.A(name, StorageConstants.ResponseHeaderNames.ContentLengthHeader, StringComparison.OrdinalIgnoreCase))
+            if (StringHelpers.StartsWith(name, StorageConstants.ResponseHeaderNames.ContentLengthHeader, StringComparison.OrdinalIgnoreCase))
             {
                 canonical.Append(name.ToLower());
                 canonical.Append(Localization.ServiceNames.EM());
                 canonical.Append(specialHeaders[name].Trim());
                 canonical.Append(Localization.ServiceNames.dL());
             }
-            else if (name == HeaderNames.aYy)
+            else if (name == HeaderNames.HeaderKey25)
             {
                 canonical.Append(Localization.ServiceNames.dL());
                 canonical.Append(specialHeaders[name]);
@@ -1081,13 +1092,13 @@ public class AzureStorageClient : RestClientBase
     private string GetUri(string shareName, string blobName, string queryString, RequestStyle requestStyle)
     {
         StringBuilder canonicalRes = new StringBuilder();
-        if (shareName != null && requestStyle == RequestStyle.PathStyle)
+        if (shareName != null && requestStyle == RequestStyle.Path)
         {
             canonicalRes.Append(Uri.EscapeUriString(shareName));
         }
         if (blobName != null)
         {
-            if (requestStyle == RequestStyle.PathStyle)
+            if (requestStyle == RequestStyle.Path)
                 canonicalRes.Append('/');
 
             string encodedBlob = Uri.EscapeUriString(blobName);
@@ -1112,7 +1123,7 @@ public class AzureStorageClient : RestClientBase
             string url = ServiceUrl.TrimEnd('/') + Localization.ServiceNames.Em();
             try
             {
-                m_endpoint = StorageEndpointFactory.A(url);
+                m_endpoint = new StorageEndpoint { Url = url };
             }
             catch (UriFormatException)
             {
@@ -1128,16 +1139,16 @@ public class AzureStorageClient : RestClientBase
     /// either locally with the shared key or through the security gateway; the result goes into the
     /// authorization header with the account name.
     /// </summary>
-    public override void SignRequest(HttpWebRequest request, StorageRequest storageRequest)
+    public override void ConfigureRequest(HttpWebRequest request, StorageRequest storageRequest)
     {
-        RequestTarget target = (RequestTarget)storageRequest.G();
-        RequestStyle requestStyle = target.Style();
-        string shareName = target.AccountName();
-        string blobName = target.ContainerName();
-        string queryString = target.BlobName();
+        RequestTarget target = (RequestTarget)storageRequest.Tag;
+        RequestStyle requestStyle = target.Style;
+        string shareName = target.AccountName;
+        string blobName = target.ContainerName;
+        string queryString = target.BlobName;
 
         // The client clock is shifted by ClockSkew so the signed date matches the server's time.
-        string date = XmlValueReader.A(DateTime.Now.Add(m_timeDiff));
+        string date = XmlValueReader.ToHttpDate(DateTime.Now.Add(m_timeDiff));
 
         HeaderCollection headers = new HeaderCollection(false);
         foreach (string name in request.Headers.AllKeys)
@@ -1146,7 +1157,7 @@ public class AzureStorageClient : RestClientBase
             // the same timestamp both on the request and in the copy being signed, so the two
             // always agree.
             if (string.Compare(name, StorageConstants.ResponseHeaderNames.ContentLengthValue, StringComparison.InvariantCulture) == 0
-                || string.Compare(name, HeaderNames.aYv, StringComparison.InvariantCultureIgnoreCase) == 0)
+                || string.Compare(name, HeaderNames.HeaderKey19, StringComparison.InvariantCultureIgnoreCase) == 0)
             {
                 headers[name] = date;
                 request.Headers[name] = date;
@@ -1160,10 +1171,10 @@ public class AzureStorageClient : RestClientBase
         // Content type and length are properties, not entries in request.Headers, so they are
         // copied in by hand to be included in the signature.
         if (request.ContentType != null)
-            headers[HeaderNames.aYV] = request.ContentType;
+            headers[HeaderNames.HeaderKey18] = request.ContentType;
 
         if (request.ContentLength != -1)
-            headers[HeaderNames.aYs] = request.ContentLength.ToString();
+            headers[HeaderNames.HeaderKey13] = request.ContentLength.ToString();
 
         string data = GetCanonicalizedString(requestStyle, request.Method, shareName, blobName, queryString, headers, null);
 
@@ -1175,7 +1186,7 @@ public class AzureStorageClient : RestClientBase
                 // The gateway returns the signature and also sets m_accountName, which is used
                 // below in the authorization header; in gateway mode the account name is empty
                 // until the first signed request.
-                hmac = GetEndpoint().A(GatewayAccount, GatewayUserName, GatewayPassword, data, queryString, out m_accountName);
+                hmac = GetEndpoint().GetResourceString(GatewayAccount, GatewayUserName, GatewayPassword, data, queryString, out m_accountName);
                 // This reply from the gateway is treated as an access refusal and raised as
                 // SecurityGateway403Exception.
                 if (string.Compare(hmac, Localization.ServiceNames.En(), false) == 0)
@@ -1211,7 +1222,7 @@ public class AzureStorageClient : RestClientBase
             hmac = ComputeSignature(data);
         }
 
-        request.Headers[HeaderNames.aYQ] = string.Format(Localization.ServiceNames.Ep(), m_accountName, hmac);
+        request.Headers[HeaderNames.HeaderKey08] = string.Format(Localization.ServiceNames.Ep(), m_accountName, hmac);
     }
 
     /// <summary>

@@ -17,6 +17,13 @@ using TorbeRo.Base.HttpUtil;
 using TorbeRo.Client;
 using TorbeRo.Client.Options;
 using ServiceNames = Localization.ServiceNames;
+using CancellationToken = CancelToken;
+using ETagValue = ChunkRange;
+using HeaderCollection = CaseInsensitiveDictionary;
+using IStorageItem = ChunkEntry;
+using StorageResponse = ApiResponse;
+using StorageStatus = HttpStatusInfo;
+using XmlValueReader = CollectionHelper;
 
 public class BlobStorageClient : IBlobStorage {
   private readonly List<ACLPrincipal> accessList;
@@ -91,41 +98,41 @@ public class BlobStorageClient : IBlobStorage {
 
     StorageResponse rr = restClient.GetContainerInfo(key);
 
-    Logger.Info( ServiceNames.CheckContainerDone(), key, rr.Status.Code );
+    Logger.Info( ServiceNames.CheckContainerDone(), key, rr.Status.StatusCode );
 
-    if (rr.Status.Equals(StorageStatus.OK))
+    if (rr.Status.Equals(StorageStatus.Ok))
       return true;
 
     if (rr.Status.Equals(StorageStatus.Forbidden)) {
-      Logger.Debug( ServiceNames.ContainerForbidden() + StorageStatus.Forbidden.Message );
-      throw new Status403Exception(StorageStatus.Forbidden.Message);
+      Logger.Debug( ServiceNames.ContainerForbidden() + StorageStatus.Forbidden.Description );
+      throw new Status403Exception(StorageStatus.Forbidden.Description);
     }
 
     Exception ex = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToCheckContainer(), key), ex );
+    Logger.Error( string.Format(ServiceNames.UnableToCheckContainer(), key), ex );
     throw ex;
   }
   public ServiceProperties GetServiceProperties(Settings op) {
     Logger.Info( ServiceNames.GetServiceProperties() );
     StorageResponse rr = restClient.GetAccountInfo();
-    Logger.Info( ServiceNames.GetServicePropertiesDone(), rr.Status.Code );
+    Logger.Info( ServiceNames.GetServicePropertiesDone(), rr.Status.StatusCode );
 
-    if (rr.Status.Equals(StorageStatus.OK)) {
+    if (rr.Status.Equals(StorageStatus.Ok)) {
       using (XmlReader r = rr.GetXmlReader())
         return new ServiceProperties(r, op);
     }
     Exception ex = ToException(rr);
-    Logger.Err( ServiceNames.UnableToGetServiceProperties(), ex );
+    Logger.Error( ServiceNames.UnableToGetServiceProperties(), ex );
     throw ex;
   }
   public void SetServiceProperties(ServiceProperties properties, CancellationToken token) {
     Logger.Info( ServiceNames.SetServiceProperties() );
     StorageResponse rr = restClient.UploadStream(properties.ToStream(), token);
-    Logger.Info( ServiceNames.SetServicePropertiesDone(), rr.Status.Code );
+    Logger.Info( ServiceNames.SetServicePropertiesDone(), rr.Status.StatusCode );
     if (rr.Status.Equals(StorageStatus.Accepted))
       return;
     Exception ex = ToException(rr);
-    Logger.Err( ServiceNames.UnableToSetServiceProperties(), ex );
+    Logger.Error( ServiceNames.UnableToSetServiceProperties(), ex );
     throw ex;
   }
   /// <summary>
@@ -136,9 +143,9 @@ public class BlobStorageClient : IBlobStorage {
     get {
       Logger.Info( ServiceNames.GetServerTime() );
       StorageResponse rr = restClient.GetService();
-      Logger.Info( ServiceNames.GetServerTimeDone(), rr.Status.Code );
+      Logger.Info( ServiceNames.GetServerTimeDone(), rr.Status.StatusCode );
 
-      string timeString = rr.Headers[HeaderNames.Date];
+      string timeString = rr.Headers[HeaderNames.HeaderKey19];
 
       return DateTime.SpecifyKind( DateTime.Parse( timeString ).ToUniversalTime(), DateTimeKind.Utc);
     }
@@ -182,8 +189,8 @@ public class BlobStorageClient : IBlobStorage {
   public AccessControlList FetchOwnership() {
     Logger.Info( ServiceNames.FetchOwnership() );
     StorageResponse rr = restClient.ListContainers();
-    Logger.Info( ServiceNames.FetchOwnershipDone(), rr.Status.Code );
-    if (rr.Status.Equals(StorageStatus.OK)) {
+    Logger.Info( ServiceNames.FetchOwnershipDone(), rr.Status.StatusCode );
+    if (rr.Status.Equals(StorageStatus.Ok)) {
       using (XmlReader r = rr.GetXmlReader()) {
         AccessControlList so = AccessControlList.Read(r);
         AddToAccessList(so.Principal);
@@ -192,7 +199,7 @@ public class BlobStorageClient : IBlobStorage {
     }
 
     Exception ex = ToException(rr);
-    Logger.Err( ServiceNames.UnableToFetchOwnership(), ex );
+    Logger.Error( ServiceNames.UnableToFetchOwnership(), ex );
     throw ex;
   }
 
@@ -209,7 +216,7 @@ public class BlobStorageClient : IBlobStorage {
     Exception exception = null;
     if (!IsValidContainerName(container)) {
       exception = new ArgumentException(Resources.strContainerNameIsNotValidDNS, ServiceNames.ContainerParameterName());
-      Logger.Err(Resources.strContainerNameIsNotValidDNS, exception);
+      Logger.Error(Resources.strContainerNameIsNotValidDNS, exception);
       throw exception;
     }
 
@@ -225,7 +232,7 @@ public class BlobStorageClient : IBlobStorage {
     }
 
     StorageResponse rr = restClient.CreateNamedContainer(container, hh, null);
-    Logger.Info(ServiceNames.CreateContainerDone(), container, rr.Status.Code);
+    Logger.Info(ServiceNames.CreateContainerDone(), container, rr.Status.StatusCode);
 
     // Only Created counts as success. Any other status throws, including a reply saying the
     // container already exists.
@@ -233,19 +240,19 @@ public class BlobStorageClient : IBlobStorage {
       return;
 
     exception = ToException(rr);
-    Logger.Err(string.Format(ServiceNames.UnableToCreateContainer(), container), exception);
+    Logger.Error(string.Format(ServiceNames.UnableToCreateContainer(), container), exception);
     throw exception;
   }
 
   public void DeleteContainer(string key) {
     Logger.Info( ServiceNames.DeleteContainer(), key );
     StorageResponse rr = restClient.GetContainerAcl(RequestStyle, key);
-    Logger.Info( ServiceNames.DeleteContainerDone(), key, rr.Status.Code );
+    Logger.Info( ServiceNames.DeleteContainerDone(), key, rr.Status.StatusCode );
     if (rr.Status.Equals(StorageStatus.Accepted))
       return;
 
     var exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToDeleteContainer(), key), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToDeleteContainer(), key), exception );
     throw exception;
   }
   /// <summary> Fetch blob list </summary>
@@ -277,13 +284,13 @@ public class BlobStorageClient : IBlobStorage {
 
     StorageResponse rr = restClient.HeadBlobPath(RequestStyle, container, signature);
 
-    Logger.Info( ServiceNames.SetPermissionsDone(), container, signature, rr.Status.Code );
+    Logger.Info( ServiceNames.SetPermissionsDone(), container, signature, rr.Status.StatusCode );
 
-    if (rr.Status == StorageStatus.OK || rr.Status == StorageStatus.Accepted)
+    if (rr.Status == StorageStatus.Ok || rr.Status == StorageStatus.Accepted)
       return;
 
     Exception ex = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToSetPermissions(), container, signature), ex );
+    Logger.Error( string.Format(ServiceNames.UnableToSetPermissions(), container, signature), ex );
     throw ex;
   }
   public bool LockListAvailable(string container, string blob) {
@@ -304,9 +311,9 @@ public class BlobStorageClient : IBlobStorage {
 
     var rr = restClient.GetList(RequestStyle, container, blobKey);
 
-    Logger.Info( ServiceNames.GetMetadataDone(), container, blobKey, rr.Status.Code );
+    Logger.Info( ServiceNames.GetMetadataDone(), container, blobKey, rr.Status.StatusCode );
 
-    if (rr.Status.Equals(StorageStatus.OK)) {
+    if (rr.Status.Equals(StorageStatus.Ok)) {
       metaData = rr.Headers;
       return true;
     } else if (rr.Status.Equals(StorageStatus.NotFound)) {
@@ -315,7 +322,7 @@ public class BlobStorageClient : IBlobStorage {
     }
 
     Exception ex = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToGetMetadata(), container, blobKey), ex );
+    Logger.Error( string.Format(ServiceNames.UnableToGetMetadata(), container, blobKey), ex );
     throw ex;
   }
   public HeaderCollection GetBlobProperties(string container, string blobKey) {
@@ -326,13 +333,13 @@ public class BlobStorageClient : IBlobStorage {
 
     StorageResponse rr = restClient.GetList(RequestStyle, container, blobKey);
 
-    Logger.Info( ServiceNames.GetPropertiesDone(), container, blobKey, rr.Status.Code );
+    Logger.Info( ServiceNames.GetPropertiesDone(), container, blobKey, rr.Status.StatusCode );
 
-    if (rr.Status.Equals(StorageStatus.OK))
+    if (rr.Status.Equals(StorageStatus.Ok))
       return new HeaderCollection(rr.Headers, false);
 
     Exception ex = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToGetProperties(), container, blobKey), ex );
+    Logger.Error( string.Format(ServiceNames.UnableToGetProperties(), container, blobKey), ex );
     throw ex;
   }
   /// <summary>
@@ -352,34 +359,34 @@ public class BlobStorageClient : IBlobStorage {
 
     StorageResponse rr = restClient.GetBlobIfModified(RequestStyle, container, blobKey, es, usecompression, token);
 
-    UploadStream rs = new UploadStream(this, container, blobKey, AppContext.Instance.Settings.GeneralOptions.CompressionLevel, es, usecompression, token);
+    UploadStream rs = new UploadStream(this, container, blobKey, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.CompressionLevel, es, usecompression, token);
     ((IDoWork)rs).DoWork();
     Stream s = rs;
     HeaderCollection ho = rs.Headers;
 
-    Logger.Info( ServiceNames.DownloadDone(), container, blobKey, usecompression, rr.Status.Code );
+    Logger.Info( ServiceNames.DownloadDone(), container, blobKey, usecompression, rr.Status.StatusCode );
 
     // With an ETag, only a conditional partial reply is accepted. A plain OK here counts as an
     // error.
-    if (es != null && rr.Status == StorageStatus.OK)
+    if (es != null && rr.Status == StorageStatus.Ok)
       throw new ClientLibException(ServiceNames.NotEncrypted());
 
-    if (XmlValueReader.IsOneOf(rr.Status, StorageStatus.OK, StorageStatus.PartialContent)) {
+    if (XmlValueReader.IsOneOf(rr.Status, new object[] { StorageStatus.Ok, StorageStatus.PartialContent })) {
       long size;
       // The copy-progress header, when present, takes precedence over Content-Length as the size
       // limit.
       if (rr.Headers.ContainsKey(StorageConstants.ResponseHeaderNames.CopyProgressHeader))
         size = Convert.ToInt64(rr.Headers[StorageConstants.ResponseHeaderNames.CopyProgressHeader]);
       else
-        size = Convert.ToInt64(rr.Headers[HeaderNames.ContentLength]);
+        size = Convert.ToInt64(rr.Headers[HeaderNames.HeaderKey13]);
 
       s = new LengthLimitedStream(s, size);
       try
       {
         DecompressMode cdo = DecompressMode.None;
-        if (es != null || AppContext.Instance.Settings.AdvancedOptions.DoNotDecompressDecrypt)
+        if (es != null || ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
           cdo = DecompressMode.None;
-        else if (!AppContext.Instance.Settings.AdvancedOptions.DoNotDecompressDecrypt)
+        else if (!ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
           cdo = DecompressMode.Decompress;
 
         return new DecryptingStream(s, ho, DefaultNameProvider.Instance, cdo, pwAlg);
@@ -391,7 +398,7 @@ public class BlobStorageClient : IBlobStorage {
     }
 
     Exception ex = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToDownload(), container, blobKey), ex );
+    Logger.Error( string.Format(ServiceNames.UnableToDownload(), container, blobKey), ex );
     throw ex;
   }
   public void UploadFile(string container, string blobKey, string sourcePath) {
@@ -409,12 +416,12 @@ public class BlobStorageClient : IBlobStorage {
     var rr = restClient.PutBlobTyped(RequestStyle, container, blobKey, type, metadata, fns, useSSL, token);
 
     if (rr.Status.Equals(StorageStatus.Created)) {
-      Logger.Info(ServiceNames.UploadDone(), container, blobKey, rr.Status.Code );
+      Logger.Info(ServiceNames.UploadDone(), container, blobKey, rr.Status.StatusCode );
       return;
     }
 
     exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToUpload(), container, blobKey), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToUpload(), container, blobKey), exception );
     throw exception;
   }
 
@@ -422,26 +429,26 @@ public class BlobStorageClient : IBlobStorage {
     var rr = restClient.PutPageBlob(RequestStyle, container, blobKey, ho, fileLength, token);
 
     if (rr.Status.Equals(StorageStatus.Created)) {
-      Logger.Info( ServiceNames.UploadDone(), container, blobKey, rr.Status.Code );
-      return rr.Headers[HeaderNames.ETag];
+      Logger.Info( ServiceNames.UploadDone(), container, blobKey, rr.Status.StatusCode );
+      return rr.Headers[HeaderNames.HeaderKey20];
     }
 
     Exception ex = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToUpload(), container, blobKey), ex );
+    Logger.Error( string.Format(ServiceNames.UnableToUpload(), container, blobKey), ex );
     throw ex;
   }
   public List<PageRange> GetPageRanges(string container, string blobKey, CancellationToken token) {
     StorageResponse rr = restClient.GetBlobRange(RequestStyle, container, blobKey, -1L, -1L, token);
 
-    if (rr.Status.Equals(StorageStatus.OK)) {
-      Logger.Info( ServiceNames.GetPageRangesDone(), container, blobKey, rr.Status.Code );
-      using (Stream s = rr.ContentStream) {
+    if (rr.Status.Equals(StorageStatus.Ok)) {
+      Logger.Info( ServiceNames.GetPageRangesDone(), container, blobKey, rr.Status.StatusCode );
+      using (Stream s = rr.GetStream()) {
         return PageList.Deserialize(s).PageRanges;
       }
     }
 
     Exception ex = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToGetPageRanges(), container, blobKey), ex );
+    Logger.Error( string.Format(ServiceNames.UnableToGetPageRanges(), container, blobKey), ex );
     throw ex;
   }
   /// <summary>
@@ -452,7 +459,7 @@ public class BlobStorageClient : IBlobStorage {
     Logger.Info( ServiceNames.UploadBlock(), container, blobKey, block.Base64stringId );
 
     HeaderCollection ho = new HeaderCollection(false);
-    ho[HeaderNames.ContentLength] = length.ToString();
+    ho[HeaderNames.HeaderKey13] = length.ToString();
 
     if (CheckMD5Sum) {
       // A null factory means an empty body, so the fixed digest of zero bytes is used instead of
@@ -460,8 +467,8 @@ public class BlobStorageClient : IBlobStorage {
       if (fns == null) {
         // MD5 for 0-length 
         byte[] checksum = { 0xd4, 0x1d, 0x8c, 0xd9, 0x8f, 0x00, 0xb2, 0x04, 0xe9, 0x80, 0x09, 0x98, 0xec, 0xf8, 0x42, 0x7e };
-        ho[HeaderNames.ContentMd5] = Convert.ToBase64String( checksum );
-        Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.ToHexString(checksum, false)));
+        ho[HeaderNames.HeaderKey16] = Convert.ToBase64String( checksum );
+        Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.A(checksum, false)));
       } else {
 
         Stream s = fns();
@@ -472,8 +479,8 @@ public class BlobStorageClient : IBlobStorage {
         else {
           long position = s.Position;
           byte[] checksum = XmlValueReader.ComputeMd5(s);
-          ho[HeaderNames.ContentMd5] = Convert.ToBase64String( checksum );
-          Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.ToHexString(checksum, false)));
+          ho[HeaderNames.HeaderKey16] = Convert.ToBase64String( checksum );
+          Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.A(checksum, false)));
           // The position is restored after hashing so the upload sends the same bytes that were
           // hashed.
           s.Position = position;
@@ -482,12 +489,12 @@ public class BlobStorageClient : IBlobStorage {
     }
 
     var rr = restClient.PutBlockById(RequestStyle, container, blobKey, block.Id, ho, fns, useSSL, token);
-    Logger.Info( ServiceNames.UploadBlockDone(), container, blobKey, block.Base64stringId, rr.Status.Code );
+    Logger.Info( ServiceNames.UploadBlockDone(), container, blobKey, block.Base64stringId, rr.Status.StatusCode );
     if (rr.Status == StorageStatus.Created)
       return;
 
     Exception exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToUploadBlock(), container, blobKey), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToUploadBlock(), container, blobKey), exception );
     throw exception;
   }
 
@@ -501,16 +508,16 @@ public class BlobStorageClient : IBlobStorage {
     hh = hh ?? new HeaderCollection(false);
     hh.Remove( StorageConstants.ResponseHeaderNames.LastModifiedHeader );
 
-    hh.Set( StorageConstants.ResponseHeaderNames.EtagHeader, KeyEncoding.Verbatim(blobKey) );
+    hh[StorageConstants.ResponseHeaderNames.EtagHeader] = MimeLookup.FindContentType(blobKey);
     StorageResponse rr = restClient.PutBlockList(RequestStyle, container, blobKey, list, hh, token, CheckMD5Sum);
 
-    Logger.Info( ServiceNames.PutBlockListDone(), container, blobKey, rr.Status.Code );
+    Logger.Info( ServiceNames.PutBlockListDone(), container, blobKey, rr.Status.StatusCode );
 
     if (rr.Status == StorageStatus.Created)
       return;
 
     Exception exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToPutBlockList(), container, blobKey), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToPutBlockList(), container, blobKey), exception );
     throw exception;
   }
 
@@ -521,26 +528,26 @@ public class BlobStorageClient : IBlobStorage {
 
     StorageResponse rr = restClient.PutBlobRange(RequestStyle, container, blobKey, offset, length, useSSL, hh, fInputStream, useAppendBlock, token);
     if (rr.Status == StorageStatus.Created) {
-      return rr.Headers[HeaderNames.ETag];
+      return rr.Headers[HeaderNames.HeaderKey20];
     }
 
     Exception exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToUploadPage(), container, blobKey), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToUploadPage(), container, blobKey), exception );
     throw exception;
   }
   public BlockListInfo GetBlocksList(string container, string blobKey) {
     Logger.Info( ServiceNames.UploadPage(), container, blobKey);
 
     StorageResponse rr = restClient.GetBlockList(RequestStyle, container, blobKey, AzureBlockListType.All);
-    Logger.Info( ServiceNames.GetBlockListDone(), container, blobKey, rr.Status.Code );
-    if (rr.Status == StorageStatus.OK) {
+    Logger.Info( ServiceNames.GetBlockListDone(), container, blobKey, rr.Status.StatusCode );
+    if (rr.Status == StorageStatus.Ok) {
       using (XmlReader reader = rr.GetXmlReader()) {
           return BlockListInfo.FromXml(reader);
       }
     }
 
     Exception exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToGetBlockList(), container, blobKey), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToGetBlockList(), container, blobKey), exception );
     throw exception;
   }
 
@@ -554,7 +561,7 @@ public class BlobStorageClient : IBlobStorage {
     ho = ho ?? new HeaderCollection(false);
     // The headers are copied so that setting the file name never changes the caller's collection.
     ho = new HeaderCollection( ho, false );
-    ho.Set( HeaderNames.FileName, KeyEncoding.Verbatim(blobKey) );
+    ho[HeaderNames.HeaderKey18] = MimeLookup.FindContentType(blobKey);
 
     // Exactly MaxFileSize bytes still goes up as a single put. Only a strictly larger length is
     // split into blocks.
@@ -574,7 +581,7 @@ public class BlobStorageClient : IBlobStorage {
           // The stream factory is called for every block. The blocks only follow each other in the
           // source if the factory keeps handing back the same stream, which stays positioned after
           // the bytes already copied.
-          StreamHelpers.CopyWithLimit( fns(), result, currentBlockSize );
+          StreamChunker.CopyBytes( fns(), result, currentBlockSize );
           result.Position = 0;
           // The upload is called with the block already at position 0. The MD5 step inside reads
           // the block and then restores this position.
@@ -597,8 +604,8 @@ public class BlobStorageClient : IBlobStorage {
         if (fns == null) {
           // MD5 for 0-length 
           checksum = new byte[] { 0xd4, 0x1d, 0x8c, 0xd9, 0x8f, 0x00, 0xb2, 0x04, 0xe9, 0x80, 0x09, 0x98, 0xec, 0xf8, 0x42, 0x7e };
-          ho[HeaderNames.ContentMd5] = Convert.ToBase64String( checksum );
-          Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.ToHexString(checksum, false)));
+          ho[HeaderNames.HeaderKey16] = Convert.ToBase64String( checksum );
+          Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.A(checksum, false)));
         } else {
           Stream s = fns();
           if (!s.CanSeek)
@@ -606,8 +613,8 @@ public class BlobStorageClient : IBlobStorage {
           else {
             long position = s.Position;
             checksum = XmlValueReader.ComputeMd5(s);
-            ho[HeaderNames.ContentMd5] = Convert.ToBase64String( checksum );
-            Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.ToHexString(checksum, false)));
+            ho[HeaderNames.HeaderKey16] = Convert.ToBase64String( checksum );
+            Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.A(checksum, false)));
             s.Position = position;
           }
         }
@@ -626,18 +633,18 @@ public class BlobStorageClient : IBlobStorage {
       if (rr == null)
         return;
 
-      if (rr.Status == StorageStatus.OK  || rr.Status == StorageStatus.NotFound ) {
-        ho[HeaderNames.ContentLength] = length.ToString();
+      if (rr.Status == StorageStatus.Ok  || rr.Status == StorageStatus.NotFound ) {
+        ho[HeaderNames.HeaderKey13] = length.ToString();
         rr = _restClient.PutBlobTyped(_requestStyle, container, blobKey, BlobType.BlockBlob, ho, fns, useSSL, token);
 
         if (rr.Status.Equals(StorageStatus.Created)) {
-          Logger.Info(ServiceNames.UploadBlocksDone(), container, blobKey, rr.Status.Code);
+          Logger.Info(ServiceNames.UploadBlocksDone(), container, blobKey, rr.Status.StatusCode);
           return;
         }
       } 
 
       exception = ToException(rr);
-      Logger.Err( string.Format(ServiceNames.UnableToUploadBlocks(), container, blobKey), exception );
+      Logger.Error( string.Format(ServiceNames.UnableToUploadBlocks(), container, blobKey), exception );
       throw exception;
     }
   }
@@ -677,7 +684,7 @@ public class BlobStorageClient : IBlobStorage {
     
     StorageResponse rr = restClient.SetMetadata(RequestStyle, container, blobKey, sourceName, md, token);
 
-    Logger.Info( ServiceNames.CopyBlobDone(), container, blobKey, sourceName, rr.Status.Code );
+    Logger.Info( ServiceNames.CopyBlobDone(), container, blobKey, sourceName, rr.Status.StatusCode );
 
     // A copy may finish at once (Created) or be accepted to run on the server (Accepted). Both
     // count as success.
@@ -686,7 +693,7 @@ public class BlobStorageClient : IBlobStorage {
       return;
 
     Exception exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToCopyBlob(), container, blobKey, sourceName), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToCopyBlob(), container, blobKey, sourceName), exception );
     throw exception;
   }
 
@@ -695,7 +702,7 @@ public class BlobStorageClient : IBlobStorage {
 
     StorageResponse rr = restClient.PutContent(requestStyle, container, blobKey, meta);
 
-    if (rr.Status.Equals(StorageStatus.OK))
+    if (rr.Status.Equals(StorageStatus.Ok))
       return;
 
     Exception exception = ToException(rr);
@@ -706,7 +713,7 @@ public class BlobStorageClient : IBlobStorage {
 
     StorageResponse rr = restClient.PutBlobWithHeaders(requestStyle, container, blobKey, headers);
 
-    if (rr.Status.Equals(StorageStatus.OK))
+    if (rr.Status.Equals(StorageStatus.Ok))
       return;
 
     Exception exception = ToException(rr);
@@ -722,17 +729,17 @@ public class BlobStorageClient : IBlobStorage {
 
     try {
       StorageResponse rr = restClient.PutBlobWithHeaders(requestStyle, container, blobKey, headers);
-      if (rr.Status.Equals(StorageStatus.OK)) {
+      if (rr.Status.Equals(StorageStatus.Ok)) {
         rr = restClient.PutContent(requestStyle, container, blobKey, headers);
-        if (rr.Status.Equals(StorageStatus.OK))
+        if (rr.Status.Equals(StorageStatus.Ok))
           return;
       }
 
       Exception exception = ToException(rr);
-      Logger.Err( ServiceNames.UnableToSetPropertiesAndMetadata(), exception );
+      Logger.Error( ServiceNames.UnableToSetPropertiesAndMetadata(), exception );
       throw exception;
     } catch (Exception ex) {
-      Logger.Err( string.Format(ServiceNames.UnableToUpdateBlob(), container, blobKey), ex );
+      Logger.Error( string.Format(ServiceNames.UnableToUpdateBlob(), container, blobKey), ex );
       throw;
     }
   }
@@ -747,10 +754,10 @@ public class BlobStorageClient : IBlobStorage {
     if (rr == null)
       return new ClientLibException(ServiceNames.RestClientNotInitialized());
 
-    string code = rr.Body;
+    string code = rr.GetText();
     string msg = string.Empty;
-    if (rr.ServerException != null)
-      msg = rr.ServerException.Message;
+    if (rr.Error != null)
+      msg = rr.Error.Message;
     ErrorResponse errors = null;
 
     if (!string.IsNullOrEmpty(code)) {
@@ -769,45 +776,45 @@ public class BlobStorageClient : IBlobStorage {
       }
     }
     var s = rr.Status;
-    Logger.Err(ServiceNames.RetrievedStatus(), s);
+    Logger.Error(ServiceNames.RetrievedStatus(), s);
     // Every response header is logged at error level to help find the cause of the failure.
     foreach (var pair in rr.Headers) {
-      Logger.Err(ServiceNames.RetrievedHeader(), pair.Key, pair.Value);
+      Logger.Error(ServiceNames.RetrievedHeader(), pair.Key, pair.Value);
     }
 
-    switch (s.Code) {
+    switch (s.StatusCode) {
       case 407:
-        return new Status407Exception(msg, rr.ServerException);
+        return new Status407Exception(msg, rr.Error);
       case 502:
-        return new Status502Exception(msg, rr.ServerException);
+        return new Status502Exception(msg, rr.Error);
       case 403:
-        return new Status403Exception(msg, rr.ServerException);
+        return new Status403Exception(msg, rr.Error);
       case 400:
         if (errors != null) {
           if (errors.Code == ServiceNames.CopyAcrossAccountsNotSupported()) {
-            throw new CopyAcrossAccountsNotSupportedException(errors.Message, rr.ServerException);
+            throw new CopyAcrossAccountsNotSupportedException(errors.Message, rr.Error);
           }
         }
-        return new BadRequestException(msg, rr.ServerException);
+        return new BadRequestException(msg, rr.Error);
       case 404:
-        return new Status404Exception(msg, rr.ServerException);
+        return new Status404Exception(msg, rr.Error);
       default:
         if (rr.Status == StorageStatus.Cancelled)
-          return new OperationCanceledException( rr.Status.ToString(), rr.ServerException );
+          return new OperationCanceledException( rr.Status.ToString(), rr.Error );
 
         // Local read failures carry no service error document, so the raw body, or the status text
         // when the body is empty, becomes the message.
-        if (rr.Status == StorageStatus.CantReadFromResponse 
-           || rr.Status == StorageStatus.CantReadFromRequestStream
-           || rr.Status == StorageStatus.CantReadFromSourceMediaStream) {
+        if (rr.Status == StorageStatus.ConnectionLost 
+           || rr.Status == StorageStatus.Unreachable
+           || rr.Status == StorageStatus.Aborted) {
           if (string.IsNullOrEmpty( code )) 
-            return new ClientLibException( rr.Status.ToString(), rr.ServerException );
+            return new ClientLibException( rr.Status.ToString(), rr.Error );
           else
-            return new ClientLibException( code, rr.ServerException );
+            return new ClientLibException( code, rr.Error );
         }
 
         if (string.IsNullOrEmpty(code))
-          return new ClientLibException( rr.Status.ToString(), rr.ServerException );
+          return new ClientLibException( rr.Status.ToString(), rr.Error );
 
         // Any other status with a body uses the parsed message. The inner server exception is not
         // attached in this case.
@@ -914,8 +921,8 @@ public class BlobStorageClient : IBlobStorage {
 
     StorageResponse rr = restClient.CreateContainer(RequestStyle, container, ho);
 
-    if (rr.Status.Equals(StorageStatus.OK)) {
-      string body = rr.Body;
+    if (rr.Status.Equals(StorageStatus.Ok)) {
+      string body = rr.GetText();
       try {
         using (XmlReader reader = XmlReader.Create(XmlValueReader.ToReader(body))) {
           ListContainersResult result = ListContainersResult.Parse(reader);
@@ -925,13 +932,13 @@ public class BlobStorageClient : IBlobStorage {
       } catch (OutOfMemoryException) {
         throw;
       } catch (Exception ex) {
-        Logger.Err( ServiceNames.ListBlobsParseFailed(), ex );
+        Logger.Error( ServiceNames.ListBlobsParseFailed(), ex );
         // The raw body is logged so that a reply that cannot be parsed can still be inspected.
-        Logger.Err( body );
+        Logger.Error( body );
         throw;
       }
     }
-    Logger.Info( ServiceNames.ListBlobsFailed(), container, prefix, marker, maxItems, delimiter, rr.Status.Code );
+    Logger.Info( ServiceNames.ListBlobsFailed(), container, prefix, marker, maxItems, delimiter, rr.Status.StatusCode );
 
     // After cancellation a failed reply gives an empty, untruncated result instead of an
     // exception, so callers that page through results just stop.
@@ -939,7 +946,7 @@ public class BlobStorageClient : IBlobStorage {
       return new ListContainersResult(container, prefix, marker, maxItems, false, delimiter, new List<BlobProperties>(), new List<string>());
 
     var exception = ToException(rr);
-    Logger.Err( 
+    Logger.Error( 
       string.Format(ServiceNames.UnableToListBlobs(), container, prefix, marker, maxItems, delimiter), exception );
     throw exception;
   }    
@@ -965,16 +972,16 @@ public class BlobStorageClient : IBlobStorage {
 
     StorageResponse rr = restClient.GetBlobByName(RequestStyle, container, leaseId);
 
-    Logger.Info( ServiceNames.GetAccessListDone(), container, leaseId, rr.Status.Code );
+    Logger.Info( ServiceNames.GetAccessListDone(), container, leaseId, rr.Status.StatusCode );
 
-    if (rr.Status.Equals(StorageStatus.OK)) {
+    if (rr.Status.Equals(StorageStatus.Ok)) {
       using (XmlReader reader = rr.GetXmlReader()) {
         return translator(reader);
       }
     }
 
     Exception exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToGetAccessList(), container, leaseId), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToGetAccessList(), container, leaseId), exception );
     throw exception;
   }
   public void SetContainerAccess(string container, ContainerAccessOptions options, CancellationToken token) {
@@ -998,18 +1005,18 @@ public class BlobStorageClient : IBlobStorage {
       rr = restClient.PutBlob(RequestStyle, container, hh, null, token);
     } else {
       using (MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(options.PolicyId))) {
-        hh[HeaderNames.ContentLength] = ms.Length.ToString();
+        hh[HeaderNames.HeaderKey13] = ms.Length.ToString();
         rr = restClient.PutBlob(RequestStyle, container, hh, ms, token);
       }
     }
 
-    Logger.Info( ServiceNames.SetContainerAccessDone(), container, rr.Status.Code );
+    Logger.Info( ServiceNames.SetContainerAccessDone(), container, rr.Status.StatusCode );
 
-    if (rr.Status == StorageStatus.OK)
+    if (rr.Status == StorageStatus.Ok)
       return;
 
     Exception exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToSetContainerAccess(), container), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToSetContainerAccess(), container), exception );
     throw exception;
   }
   public ContainerAccessOptions GetContainerAccess(string container, CancellationToken token) {
@@ -1017,9 +1024,9 @@ public class BlobStorageClient : IBlobStorage {
 
     StorageResponse rr = restClient.ListBlobs(RequestStyle, container, token);
 
-    Logger.Info( ServiceNames.GetContainerAccessDone(), container, rr.Status.Code );
+    Logger.Info( ServiceNames.GetContainerAccessDone(), container, rr.Status.StatusCode );
 
-    if (rr.Status == StorageStatus.OK) {
+    if (rr.Status == StorageStatus.Ok) {
       ContainerPublicAccessType accessType = ContainerPublicAccessType.None;
       if (rr.Headers.ContainsKey(StorageConstants.ResponseHeaderNames.ExpiresHeader)) {
         try {
@@ -1027,19 +1034,19 @@ public class BlobStorageClient : IBlobStorage {
           // None.
           accessType = ContainerAccessConverter.ParseAccessLevel(rr.Headers[StorageConstants.ResponseHeaderNames.ExpiresHeader]);
         } catch {
-          Logger.Err( ServiceNames.UnknownAccessLevel(), container );
+          Logger.Error( ServiceNames.UnknownAccessLevel(), container );
           throw;
         }
       }
       // An empty body means no policy and is reported as null.
-      string policyId = rr.Body;
+      string policyId = rr.GetText();
       if (string.IsNullOrEmpty(policyId))
         policyId = null;
       return new ContainerAccessOptions(accessType, policyId);
     }
 
     Exception exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToGetContainerAccess(), container), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToGetContainerAccess(), container), exception );
     throw exception;
   }
   public void UpdateOwnership(string container, AclDocument cd) {
@@ -1099,13 +1106,13 @@ public class BlobStorageClient : IBlobStorage {
         rr = restClient.PutBlobAt(RequestStyle, container, leaseId, stream);
       }
 
-      Logger.Info( ServiceNames.UpdateOwnershipDone(), container, leaseId, rr.Status.Code );
+      Logger.Info( ServiceNames.UpdateOwnershipDone(), container, leaseId, rr.Status.StatusCode );
 
-      if (rr.Status.Equals(StorageStatus.OK))
+      if (rr.Status.Equals(StorageStatus.Ok))
         return;
 
       Exception exception = ToException(rr);
-      Logger.Err( string.Format(ServiceNames.UnableToUpdateOwnership(), container, leaseId), exception );
+      Logger.Error( string.Format(ServiceNames.UnableToUpdateOwnership(), container, leaseId), exception );
       throw exception;
     }
   }
@@ -1146,7 +1153,7 @@ public class BlobStorageClient : IBlobStorage {
         if (r.Name == ServiceNames.PrincipalElement())
           key = ACLPrincipal.Parse(r, ServiceNames.PrincipalElement());
         if (r.Name == ServiceNames.NodeElement()) {
-          treatedValue = XmlValueReader.ReadElementTrim(r);
+          treatedValue = XmlValueReader.ReadValue(r).Trim();
           result.Add(key, treatedValue);
         }
       }
@@ -1155,13 +1162,13 @@ public class BlobStorageClient : IBlobStorage {
       }
     }
 
-    System.Exception exc = ClientLibException.Rise(Resources.strFailedParseACL);
-    Logger.Err( ServiceNames.ParseOwnershipFailed(), exc );
+    System.Exception exc = ClientLibException.Create(Resources.strFailedParseACL);
+    Logger.Error( ServiceNames.ParseOwnershipFailed(), exc );
     throw exc;
   }
   public Stream OpenRead(String container, String blobKey, IStorageItem item, CancellationToken token) {
-    // The item's key is used, and the blobKey argument is ignored.
-    return GetBlock(container, item.Key, null, null, false, token);
+    // The item's name is used, and the blobKey argument is ignored.
+    return GetBlock(container, item.Name, null, null, false, token);
   }
   /// <summary>
   /// Only whole-blob reads are supported. Any range bound other than -1 throws.
@@ -1186,16 +1193,16 @@ public class BlobStorageClient : IBlobStorage {
   public Stream OpenRawRead(String container, String blobKey, ETagValue es, CancellationToken token) {     
     StorageResponse rr = restClient.GetBlobIfModified(this.RequestStyle, container, blobKey, es, false, token);      
 
-    if (es != null && rr.Status == StorageStatus.OK)
+    if (es != null && rr.Status == StorageStatus.Ok)
       throw new ClientLibException(string.Format(ServiceNames.ContainerShouldBeEncrypted(), restClient.BaseUri.Host, es));
     
-    if (es == null && rr.Status == StorageStatus.OK || 
+    if (es == null && rr.Status == StorageStatus.Ok || 
        es != null && rr.Status == StorageStatus.PartialContent) {
-      return new DecryptingStream(rr.ContentStream, rr.Headers, DefaultNameProvider.Instance, DecompressMode.None, null);
+      return new DecryptingStream(rr.GetStream(), rr.Headers, DefaultNameProvider.Instance, DecompressMode.None, null);
     } 
 
     Exception exception = ToException(rr);
-    Logger.Err( string.Format(ServiceNames.UnableToReadBlob(), container, blobKey), exception );
+    Logger.Error( string.Format(ServiceNames.UnableToReadBlob(), container, blobKey), exception );
     throw exception;
   }
   #region Converters

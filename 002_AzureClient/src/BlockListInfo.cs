@@ -5,6 +5,7 @@ using TorbeRo.AzureClient.Azure;
 using TorbeRo.AzureClient.Properties;
 using TorbeRo.Base.Collections;
 using TorbeRo.Base.Exceptions;
+using XmlValueReader = CollectionHelper;
 
 public class BlockListInfo
 {
@@ -134,12 +135,12 @@ public class BlockListInfo
             {
                 if (reader.Name == Localization.ServiceNames.n())
                 {
-                    blockId = XmlValueReader.A(reader);
+                    blockId = XmlValueReader.ReadValue(reader);
                 }
                 else if (reader.Name == Localization.ServiceNames.U())
                 {
                     // A missing or unparsable size leaves the block size at 0.
-                    long.TryParse(XmlValueReader.A(reader), out blockSize);
+                    long.TryParse(XmlValueReader.ReadValue(reader), out blockSize);
                 }
             }
             if (reader.NodeType == XmlNodeType.EndElement && reader.Name == Localization.ServiceNames.s())

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
+namespace TorbeRo.AzureClient.Azure {
 /// <summary>
 /// Collection of chunks status
 /// </summary>
@@ -347,4 +348,5 @@ public class ChunkEntry
     {
         return String.Format(Localization.ServiceNames.ChunkEntryFormat, Index, State);
     }
+}
 }

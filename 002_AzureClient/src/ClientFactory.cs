@@ -6,6 +6,9 @@ using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
 
 using Settings = TorbeRo.Client.Options.Settings;
+using HttpTransport = ExponentialBackoff;
+using IHttpTransport = RequestOptions;
+using IOperationContext = ResumableRangeTracker;
 
 public class ClientFactory
 {
@@ -16,13 +19,13 @@ public class ClientFactory
 
     /// <summary>
     /// Only AzureSettings accounts are accepted; any other settings type throws. A non-null sync
-    /// must be a gJ and supplies the encryption and compression choices. With null, the
+    /// must be a CommandBase and supplies the encryption and compression choices. With null, the
     /// application-wide options are used.
     /// </summary>
     public static BlobStorageClient CreateClientWithContext(Settings settings, IOperationContext sync)
     {
-        int maxRetries = AppContext.A().a().GeneralOptions.B();
-        int timeoutMs = AppContext.A().a().GeneralOptions.b();
+        int maxRetries = ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts;
+        int timeoutMs = ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts;
         // Retry count and timeout are read once here. Every transport the delegate creates later
         // reuses these captured values.
         Fn<IHttpTransport> requestMetrics = delegate
@@ -53,7 +56,7 @@ public class ClientFactory
             throw new Exception(Localization.ServiceNames.Br() + settings.GetType());
 
         }
-        EncryptionSettings encryptionSettings = sync == null ? AppContext.A().a().AdvancedOptions.EncryptionSettings : ((gJ)sync).a();
+        EncryptionSettings encryptionSettings = sync == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings : ((CommandBase)sync).Reset();
         // A missing encryption settings object is replaced by a default one. A null password is
         // then filled from the global decryption password, which changes the settings object
         // obtained from the options or the context.
@@ -64,10 +67,10 @@ public class ClientFactory
 
         if (encryptionSettings.Password == null)
         {
-            encryptionSettings.Password = AppContext.A().a().AdvancedOptions.DecryptionPassword;
+            encryptionSettings.Password = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword;
         }
-        bool useCompression = sync == null ? AppContext.A().a().AdvancedOptions.UseCompression : ((gJ)sync).B();
-        return new BlobStorageClient(azure, requestStyle, encryptionSettings, useCompression, AppContext.A().a().GeneralOptions.C());
+        bool useCompression = sync == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseCompression : ((CommandBase)sync).GetUseCompression();
+        return new BlobStorageClient(azure, requestStyle, encryptionSettings, useCompression, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5);
     }
 
     /// <summary>
@@ -81,12 +84,12 @@ public class ClientFactory
         BlobStorageClient azure = ClientFactory.CreateClient(settings);
         if (expireDate == null)
         {
-            tmp = azure.A(container, absolutePath);
+            tmp = azure.CreateSAS(container, absolutePath);
         }
         else
         {
             TimeSpan offset = expireDate.Value.ToUniversalTime() - DateTime.UtcNow;
-            tmp = azure.A(RequestStyle.PathStyle, HttpVerbs.aYi, container, absolutePath, offset);
+            tmp = azure.CreateSAS(RequestStyle.Path, FormatValidator.AllowedVerb1, container, absolutePath, offset);
         }
         return GetUrl(tmp, urlType, cname);
     }
@@ -98,7 +101,7 @@ public class ClientFactory
     private  static string GetUrl(string url, UrlType urlType, string cname)
     {
         var tmpUrl = new Uri(url);
-        string schema = urlType == UrlType.Http ? Uri.UriSchemeHttp : Uri.UriSchemeHttps;
+        string schema = urlType == UrlType.Normal ? Uri.UriSchemeHttp : Uri.UriSchemeHttps;
         if (string.IsNullOrEmpty(cname))
         {
             cname = tmpUrl.Host;

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Xml;
 using TorbeRo.AzureClient.Properties;
 using TorbeRo.Base.Exceptions;
+using HeaderCollection = CaseInsensitiveDictionary;
+using XmlValueReader = CollectionHelper;
 
 public class ContainerInfo
 {
@@ -96,15 +98,15 @@ public class ContainerInfo
             {
                 // The name match is exact, while the ETag match below ignores case.
                 if (reader.Name == Localization.ServiceNames.n())
-                    container.name = XmlValueReader.A(reader);
+                    container.name = XmlValueReader.ReadValue(reader);
                 else if (String.Compare(reader.Name, Localization.ServiceNames.O(), true) == 0)
-                    container.etag = XmlValueReader.A(reader);
+                    container.etag = XmlValueReader.ReadValue(reader);
                 else if (reader.Name == Localization.ServiceNames.o())
                 {
                     DateTime value;
                     // An unparsable date leaves the previous value in place, which is
                     // DateTime.MinValue on a new instance.
-                    if (DateTime.TryParse(XmlValueReader.A(reader), out value))
+                    if (DateTime.TryParse(XmlValueReader.ReadValue(reader), out value))
                         container.dateModified = value;
                 }
                 else if (reader.Name == Localization.ServiceNames.P())
@@ -141,12 +143,12 @@ public class ContainerInfo
                 if (reader.Name == Localization.ServiceNames.q())
                 {
                     DateTime value;
-                    if (DateTime.TryParse(XmlValueReader.A(reader), out value))
+                    if (DateTime.TryParse(XmlValueReader.ReadValue(reader), out value))
                         dateModified = value;
                 }
                 else if (reader.Name == Localization.ServiceNames.R())
                 {
-                    displayName = XmlValueReader.A(reader);
+                    displayName = XmlValueReader.ReadValue(reader);
                 }
             }
             if (reader.NodeType == XmlNodeType.EndElement && reader.Name == Localization.ServiceNames.P())
@@ -173,12 +175,12 @@ public class ContainerInfo
                 {
                     // Tag elements are collected separately and never stored as metadata headers.
                     tags = tags ?? new List<string>();
-                    tags.Add(XmlValueReader.A(reader));
+                    tags.Add(XmlValueReader.ReadValue(reader));
                 }
                 else
                 {
                     // A repeated element name overwrites the earlier value, keeping the last one.
-                    metadataStore[reader.Name] = XmlValueReader.A(reader);
+                    metadataStore[reader.Name] = XmlValueReader.ReadValue(reader);
                 }
             }
 

@@ -12,6 +12,9 @@ using TorbeRo.Base.Collections;
 using TorbeRo.Base.Data;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.Client.Options;
+using CancellationToken = CancelToken;
+using HeaderCollection = CaseInsensitiveDictionary;
+using XmlValueReader = CollectionHelper;
 
 public class BlobProperties : IBlobEntry
 {
@@ -122,34 +125,34 @@ public class BlobProperties : IBlobEntry
             {
                 if (r.Name == Localization.ServiceNames.BlobName)
                 {
-                    temp.Name = XmlValueReader.ReadString(r);
+                    temp.Name = XmlValueReader.ReadValue(r);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobLastModified)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     // Parsed with the invariant culture so the result does not depend on the
                     // machine's regional settings.
                     temp.LastModified = DateTime.Parse(str, CultureInfo.InvariantCulture);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobETag)
                 {
-                    temp.Etag = XmlValueReader.ReadString(r);
+                    temp.Etag = XmlValueReader.ReadValue(r);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobSize)
                 {
-                    temp.Size = Int64.Parse(XmlValueReader.ReadString(r));
+                    temp.Size = Int64.Parse(XmlValueReader.ReadValue(r));
                 }
                 else if (r.Name == Localization.ServiceNames.ContentLanguage)
                 {
-                    temp.ContentLanguage = XmlValueReader.ReadString(r);
+                    temp.ContentLanguage = XmlValueReader.ReadValue(r);
                 }
                 else if (r.Name == Localization.ServiceNames.ContentType)
                 {
-                    temp.ContentType = XmlValueReader.ReadString(r);
+                    temp.ContentType = XmlValueReader.ReadValue(r);
                 }
                 else if (r.Name == Localization.ServiceNames.ContentEncoding)
                 {
-                    temp.ContentEncoding = XmlValueReader.ReadString(r);
+                    temp.ContentEncoding = XmlValueReader.ReadValue(r);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobProperties)
                 {
@@ -189,7 +192,7 @@ public class BlobProperties : IBlobEntry
             {
                 if (r.Name == Localization.ServiceNames.BlobPropertiesLastModified)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     LastModified = DateTime.Parse(str, CultureInfo.InvariantCulture);
                     // Adding a name already present throws ArgumentException, so a repeated
                     // property element inside one Properties block stops the parse; Add is used
@@ -198,54 +201,54 @@ public class BlobProperties : IBlobEntry
                 }
                 else if (r.Name == Localization.ServiceNames.BlobETag)
                 {
-                    Etag = XmlValueReader.ReadString(r);
+                    Etag = XmlValueReader.ReadValue(r);
                     m_Properties.Add(r.Name, Etag);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobPropertiesContentLength)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     Size = long.Parse(str);
                     m_Properties.Add(r.Name, str);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobPropertiesContentLanguage)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     ContentLanguage = str;
                     m_Properties.Add(r.Name, str);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobPropertiesContentType)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     ContentType = str;
                     m_Properties.Add(r.Name, str);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobPropertiesContentEncoding)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     ContentEncoding = str;
                     m_Properties.Add(r.Name, str);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobPropertiesCacheControl)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     CacheControl = str;
                     m_Properties.Add(r.Name, str);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobPropertiesContentMd5)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     ContentMd5 = str;
                     m_Properties.Add(r.Name, str);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobPropertiesContentDisposition)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     ContentDisposition = str;
                     m_Properties.Add(r.Name, str);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobTypeName)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     m_Properties.Add(r.Name, str);
                     try
                     {
@@ -262,7 +265,7 @@ public class BlobProperties : IBlobEntry
                 }
                 else if (r.Name == Localization.ServiceNames.BlobLeaseStatus)
                 {
-                    string str = XmlValueReader.ReadString(r);
+                    string str = XmlValueReader.ReadValue(r);
                     m_Properties.Add(r.Name, str);
                     try
                     {
@@ -300,13 +303,13 @@ public class BlobProperties : IBlobEntry
                     // Tag names are created lazily, so tagNames stays null for a blob whose
                     // metadata holds no tag elements.
                     tagNames = tagNames ?? new System.Collections.Generic.List<string>();
-                    tagNames.Add(XmlValueReader.ReadString(r));
+                    tagNames.Add(XmlValueReader.ReadValue(r));
                 }
                 else
                 {
                     // The indexer assignment means a repeated metadata key keeps the last value
                     // instead of throwing.
-                    metadata[r.Name] = XmlValueReader.ReadString(r);
+                    metadata[r.Name] = XmlValueReader.ReadValue(r);
                 }
             }
             if (r.NodeType == XmlNodeType.EndElement)
@@ -572,17 +575,17 @@ public class LoggingSettings
                 string name = reader.Name;
                 if (name == Localization.ServiceNames.VersionElement)
                 {
-                    this.Version = XmlValueReader.ReadString(reader);
+                    this.Version = XmlValueReader.ReadValue(reader);
                 }
                 else if (name == Localization.ServiceNames.EnabledElement)
                 {
                     // The Enabled element drives the Read flag; Convert.ToBoolean throws
                     // FormatException for text other than true or false.
-                    this.Read = System.Convert.ToBoolean(XmlValueReader.ReadString(reader));
+                    this.Read = System.Convert.ToBoolean(XmlValueReader.ReadValue(reader));
                 }
                 else if (name == Localization.ServiceNames.WriteElement)
                 {
-                    this.Write = System.Convert.ToBoolean(XmlValueReader.ReadString(reader));
+                    this.Write = System.Convert.ToBoolean(XmlValueReader.ReadValue(reader));
                 }
                 else if (name == Localization.ServiceNames.RetentionPolicyElement)
                 {
@@ -649,13 +652,13 @@ public class RetentionPolicy
                 string name = reader.Name;
                 if (name == Localization.ServiceNames.EnabledElement)
                 {
-                    Enabled = System.Convert.ToBoolean(XmlValueReader.ReadString(reader));
+                    Enabled = System.Convert.ToBoolean(XmlValueReader.ReadValue(reader));
                 }
                 else if (name == Localization.ServiceNames.DaysElement)
                 {
                     // Convert.ToInt32 throws on non-numeric text and on values outside the int
                     // range; no bounds are applied to the day count.
-                    Days = System.Convert.ToInt32(XmlValueReader.ReadString(reader));
+                    Days = System.Convert.ToInt32(XmlValueReader.ReadValue(reader));
                 }
             }
         }
@@ -741,7 +744,7 @@ public class ServiceProperties
 
     public Stream ToStream()
     {
-        return XmlValueReader.GetStringAsStream(this.ToString());
+        return XmlValueReader.ToStream(this.ToString());
     }
 
     /// <summary>
@@ -751,6 +754,6 @@ public class ServiceProperties
     public void Apply(CancellationToken token)
     {
         BlobStorageClient p = ClientFactory.CreateClient(settings);
-        p.Set(this, token);
+        p.SetServiceProperties(this, token);
     }
 }

@@ -3,6 +3,7 @@ using System.Xml;
 
 using TorbeRo.Base.Collections;
 using TorbeRo.Base.Exceptions;
+using XmlValueReader = CollectionHelper;
 using TorbeRo.AzureClient.Properties;
 
 /// <summary>
@@ -82,25 +83,25 @@ internal class ListContainersResult
             {
                 if (xmlReader.Name == Localization.ServiceNames.n())
                 {
-                    name = XmlValueReader.A(xmlReader);
+                    name = XmlValueReader.ReadValue(xmlReader);
                 }
                 else if (xmlReader.Name == Localization.ServiceNames.bt())
                 {
-                    url = XmlValueReader.A(xmlReader);
+                    url = XmlValueReader.ReadValue(xmlReader);
                 }
                 else if (xmlReader.Name == Localization.ServiceNames.bU())
                 {
-                    nextMarker = XmlValueReader.A(xmlReader);
+                    nextMarker = XmlValueReader.ReadValue(xmlReader);
                 }
                 else if (xmlReader.Name == Localization.ServiceNames.bu())
                 {
                     // int.Parse throws if the page size text is not a whole number; a missing
                     // element keeps the MinValue marker.
-                    maxResults = int.Parse(XmlValueReader.A(xmlReader));
+                    maxResults = int.Parse(XmlValueReader.ReadValue(xmlReader));
                 }
                 else if (xmlReader.Name == Localization.ServiceNames.bV())
                 {
-                    prefix = XmlValueReader.A(xmlReader);
+                    prefix = XmlValueReader.ReadValue(xmlReader);
                 }
                 else if (xmlReader.Name == Localization.ServiceNames.bv() && !xmlReader.IsEmptyElement)
                 {
@@ -172,7 +173,7 @@ internal class ListContainersResult
         {
             if ((xmlReader.NodeType == XmlNodeType.Element) && (xmlReader.Name == Localization.ServiceNames.n()))
             {
-                value = XmlValueReader.A(xmlReader);
+                value = XmlValueReader.ReadValue(xmlReader);
             }
 
             if ((xmlReader.NodeType == XmlNodeType.EndElement) && (xmlReader.Name == Localization.ServiceNames.bW()))

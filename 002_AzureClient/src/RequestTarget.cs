@@ -9,7 +9,7 @@ public class RequestTarget
     /// <summary>
     /// Values are stored as given with no validation; null or empty names are accepted.
     /// </summary>
-    public RequestTarget(HttpUtil.RequestStyle requestStyle, string accountName, string containerName, string blobName)
+    public RequestTarget(TorbeRo.Base.HttpUtil.RequestStyle requestStyle, string accountName, string containerName, string blobName)
     {
         // Setters are private, so a target cannot change after construction.
         this.Style = requestStyle;
@@ -21,7 +21,7 @@ public class RequestTarget
     /// <summary>
     /// Request style
     /// </summary>
-    public HttpUtil.RequestStyle Style { get; private set; }
+    public TorbeRo.Base.HttpUtil.RequestStyle Style { get; private set; }
     /// <summary>
     /// Account name
     /// </summary>

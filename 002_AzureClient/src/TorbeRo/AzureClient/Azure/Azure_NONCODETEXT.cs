@@ -1,5 +1,5 @@
 internal interface IBlobProperties : hX {
-    ChunkManifest Mode { get; set; }
+    TorbeRo.AzureClient.Azure.ChunkManifest Mode { get; set; }
     System.Nullable<System.DateTime> Timestamp { get; set; }
     bool IsReady();
     TorbeRo.AzureClient.Azure.BlobType Kind { get; set; }

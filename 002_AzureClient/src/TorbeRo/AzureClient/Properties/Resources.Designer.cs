@@ -355,6 +355,12 @@ namespace TorbeRo.AzureClient.Properties {
             }
         }
         
+        internal static string strSG403Exception {
+            get {
+                return ResourceManager.GetString("strSG403Exception", resourceCulture);
+            }
+        }
+        
         /// <summary>
         ///   Ищет локализованную строку, похожую на Storage key cannot be blank.
         /// </summary>
