@@ -3,7 +3,7 @@ using App.Strings;
 
 public class AclPolicyCommand : AclCommandBase
 {
-	public AclPolicyCommand(StorageItem item, IParentItem parent, CommandParams parameters)
+	public AclPolicyCommand(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 	}
@@ -14,16 +14,16 @@ public class AclPolicyCommand : AclCommandBase
 		VersionedKey versionedKey = new VersionedKey(GetTargetItem().GetKey());
 		if (versionedKey.HasVersion())
 		{
-			((ArchiveObject)GetTargetItem()).SetVersion(versionedKey.GetVersion());
+			((IOFile)GetTargetItem()).SetVersion(versionedKey.GetVersion());
 		}
-		DataSettings aclTask = null;
+		ICloudObject aclTask = null;
 		if (GetParentItem() is CloudFolder)
 		{
-			StorageItem target = GetParentItem();
-			if (GetTargetItem() is ArchiveObject)
+			CloudNode target = GetParentItem();
+			if (GetTargetItem() is IOFile)
 			{
 				// A renamed target uses the new name; otherwise the source's short name is kept.
-				string name = ((TransferResult)GetParams()).GetTargetName() ?? GetTargetItem().GetShortName();
+				string name = ((CopySettings)GetParams()).GetTargetName() ?? GetTargetItem().GetShortName();
 				S3FileItem file = new S3FileItem(((CloudFolder)GetParentItem()).GetSession(), null, ((CloudFolder)target).GetBucketName(), string.Format(StringTable.GetString431(), target.GetKey(), name), 0L, DateTime.MinValue);
 				target = file;
 			}

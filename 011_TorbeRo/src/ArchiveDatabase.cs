@@ -67,7 +67,7 @@ public class ArchiveDatabase : DatabaseBase
     }
 
     public ArchiveDatabase()
-        : this(DatabaseLocator.GetPath(AppConfig.GetDataFolder(), StringTable.GetString443()))
+        : this(DatabaseLocator.GetPath(ClientEnvironment.GetConfigPath(), StringTable.GetString443()))
     {
     }
 

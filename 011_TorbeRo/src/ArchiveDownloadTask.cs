@@ -16,7 +16,7 @@ public class ArchiveDownloadTask : DownloadTaskBase
         return (ArchiveRecord)this.ach;
     }
     
-    public ArchiveDownloadTask(ArchiveRecord c, ClientOptions d, CommandParams e) : base(c, d, e)
+    public ArchiveDownloadTask(ArchiveRecord c, ClientOptions d, OperationParams e) : base(c, d, e)
     {
         this.A((CommandListener)new StateHandlerBase2(this));
         
@@ -105,7 +105,7 @@ public class ArchiveDownloadTask : DownloadTaskBase
                 l.Add(new ArchivePart(m + 1, k[m]));
             }
             
-            this.acV = new DownloadSession(base.B(), (ClientOptions)base.aZ(), AppConfig.A().a().AdvancedOptions.DecryptionPassword, this);
+            this.acV = new DownloadSession(base.B(), (ClientOptions)base.aZ(), ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword, this);
             
             bool q = false;
             try

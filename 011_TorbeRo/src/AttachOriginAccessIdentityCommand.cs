@@ -8,8 +8,8 @@ public class AttachOriginAccessIdentityCommand : CommandBase
     /// A null request or an item that is not an IStorageItem fails at construction instead of at
     /// execution.
     /// </summary>
-    public AttachOriginAccessIdentityCommand(StorageItem item, EncryptionRequest request)
-        : base(item, (IParentItem)null)
+    public AttachOriginAccessIdentityCommand(CloudNode item, EncryptionRequest request)
+        : base(item, (StorageFolder)null)
     {
         if (request == null)
             throw new ArgumentNullException(StringTable.GetString424());
@@ -19,7 +19,7 @@ public class AttachOriginAccessIdentityCommand : CommandBase
 
         Params = request;
 
-        ObjectInfoBase info = ((CommandParams)request).GetObject() as ObjectInfoBase;
+        ObjectInfoBase info = ((OperationParams)request).GetObject() as ObjectInfoBase;
         if (info != null && item is S3FileItem)
             ((S3FileItem)item).SetSource(info.source);
     }

@@ -1,6 +1,6 @@
 using TorbeRo.Client.Options;
 
-public class BucketRequest : CommandParams
+public class BucketRequest : OperationParams
 {
 	private S3Settings m_Settings;
 	private string m_Bucket;

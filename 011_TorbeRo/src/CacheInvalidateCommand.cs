@@ -10,7 +10,7 @@ public class CacheInvalidateCommand : CommandBase
 	public CacheInvalidateCommand(object state)
 		: base(state)
 	{
-		CommandParams parameters = state as CommandParams;
+		OperationParams parameters = state as OperationParams;
 		SetParams(parameters);
 	}
 
@@ -37,14 +37,14 @@ public class CacheInvalidateCommand : CommandBase
 				return;
 			}
 			Dictionary<string, List<InvalidationBatch>> batches = new Dictionary<string, List<InvalidationBatch>>();
-			foreach (DataSettings task in syncSettings.ObjectsToInvalidate)
+			foreach (ICloudObject task in syncSettings.ObjectsToInvalidate)
 			{
 				// Failed transfers are left out; their cached copies are not invalidated.
 				if (task.GetError() != null)
 				{
 					continue;
 				}
-				TransferResult result = (TransferResult)task.GetParams();
+				CopySettings result = (CopySettings)task.GetParams();
 				CloudFolder folder = result.GetFolder() as CloudFolder;
 				if (folder == null)
 				{
@@ -55,14 +55,14 @@ public class CacheInvalidateCommand : CommandBase
 				{
 					continue;
 				}
-				ArchiveObject obj = task.GetParentItem().GetChild(task.GetTargetItem().GetName());
+				IOFile obj = task.GetParentItem().GetChild(task.GetTargetItem().GetName());
 				foreach (KeyValuePair<string, RuleResult> distribution in bucket.GetDistributions())
 				{
 					string distributionId = distribution.Value.GetId();
 					if (!batches.ContainsKey(distributionId))
 					{
 						List<InvalidationBatch> newList = new List<InvalidationBatch>();
-						newList.Add(new InvalidationBatch(distributionId, ((StorageItem)bucket).GetSettings()));
+						newList.Add(new InvalidationBatch(distributionId, ((CloudNode)bucket).GetSettings()));
 						batches.Add(distributionId, newList);
 					}
 					List<InvalidationBatch> list = batches[distributionId];
@@ -70,7 +70,7 @@ public class CacheInvalidateCommand : CommandBase
 					// batch limit.
 					if (list[list.Count - 1].IsFull)
 					{
-						list.Add(new InvalidationBatch(distributionId, ((StorageItem)bucket).GetSettings()));
+						list.Add(new InvalidationBatch(distributionId, ((CloudNode)bucket).GetSettings()));
 					}
 					// Each path goes to every distribution of its bucket.
 					list[list.Count - 1].AddPath((S3FileItem)obj);

@@ -128,7 +128,7 @@ internal class ChunkUploader : IChunkUpload
         if (string.IsNullOrEmpty(archive.GetUploadId()))
         {
             plan = (ChunkPlan)request.GetPlan();
-            upload = client.InitiateArchiveRetrieval(archive.GetVault().GetAccount(), ((StorageItem)archive.GetVault()).GetVaultName(), archive.GetDescription(), plan.GetChunkSize(), (CancelToken)command);
+            upload = client.InitiateArchiveRetrieval(archive.GetVault().GetAccount(), ((CloudNode)archive.GetVault()).GetVaultName(), archive.GetDescription(), plan.GetChunkSize(), (CancelToken)command);
             // The new id is stored on the archive and in the tracker. A later Init can then find
             // it and resume this upload.
             archive.SetUploadId(upload.Name);
@@ -173,7 +173,7 @@ internal class ChunkUploader : IChunkUpload
             LogFacade.WarnFormat3(StringTable.GetString1042(), ((ChunkPlan)request.GetPlan()).GetChunkSize(), parts.GetPartSize(), archive.GetUploadId());
             // The stored upload cannot be resumed with this plan. Clearing the upload id makes the
             // recursive Init take the new-upload branch, so the recursion goes one level deep.
-            client.DeleteVaultPolicy(archive.GetVault().GetAccount(), ((StorageItem)archive.GetVault()).GetVaultName(), archive.GetUploadId(), (CancelToken)command);
+            client.DeleteVaultPolicy(archive.GetVault().GetAccount(), ((CloudNode)archive.GetVault()).GetVaultName(), archive.GetUploadId(), (CancelToken)command);
             archive.SetUploadId(null);
             Init(data);
         }
@@ -200,18 +200,18 @@ internal class ChunkUploader : IChunkUpload
             if (ByteFormatter.ToHex(hash) == existingParts[(int)chunk.GetPartNumber()].GetChecksum())
             {
                 exists = true;
-                LogFacade.InfoFormat2(StringTable.GetString1043(), new object[] { chunk.GetPartNumber(), archive.GetUploadId(), archive.GetVault().GetAccount(), ((StorageItem)archive.GetVault()).GetVaultName() });
+                LogFacade.InfoFormat2(StringTable.GetString1043(), new object[] { chunk.GetPartNumber(), archive.GetUploadId(), archive.GetVault().GetAccount(), ((CloudNode)archive.GetVault()).GetVaultName() });
             }
             else
             {
-                LogFacade.InfoFormat2(StringTable.GetString1044(), new object[] { chunk.GetPartNumber(), archive.GetUploadId(), archive.GetVault().GetAccount(), ((StorageItem)archive.GetVault()).GetVaultName() });
+                LogFacade.InfoFormat2(StringTable.GetString1044(), new object[] { chunk.GetPartNumber(), archive.GetUploadId(), archive.GetVault().GetAccount(), ((CloudNode)archive.GetVault()).GetVaultName() });
             }
         }
         if (!exists)
         {
             LogFacade.InfoFormat4(StringTable.GetString1045(), chunk.GetPartNumber(), archive.GetUploadId());
-            client.UploadPart(archive.GetVault().GetAccount(), ((StorageItem)archive.GetVault()).GetVaultName(), archive.GetUploadId(), payload.GetStream(), hash, chunk.GetOffset(), chunk.GetLength(), chunk.IsLast(), chunk.GetOffset() + chunk.GetLength(), (CancelToken)state);
-            LogFacade.InfoFormat2(StringTable.GetString1046(), new object[] { chunk.GetPartNumber(), archive.GetUploadId(), archive.GetVault().GetAccount(), ((StorageItem)archive.GetVault()).GetVaultName(), chunk.GetOffset(), chunk.GetLength() });
+            client.UploadPart(archive.GetVault().GetAccount(), ((CloudNode)archive.GetVault()).GetVaultName(), archive.GetUploadId(), payload.GetStream(), hash, chunk.GetOffset(), chunk.GetLength(), chunk.IsLast(), chunk.GetOffset() + chunk.GetLength(), (CancelToken)state);
+            LogFacade.InfoFormat2(StringTable.GetString1046(), new object[] { chunk.GetPartNumber(), archive.GetUploadId(), archive.GetVault().GetAccount(), ((CloudNode)archive.GetVault()).GetVaultName(), chunk.GetOffset(), chunk.GetLength() });
         }
         // Both the counter and the dictionary change under one lock. Dictionary.Add throws if the
         // same part number is recorded twice.
@@ -247,8 +247,8 @@ internal class ChunkUploader : IChunkUpload
         byte[] treeHash = TreeHash.CombineHashes(hashes.ToArray());
         // The total byte count comes from every chunk recorded by UploadChunk, including skipped
         // ones.
-        StorageKey key = client.UploadMultipartPart(archive.GetVault().GetAccount(), ((StorageItem)archive.GetVault()).GetVaultName(), archive.GetUploadId(), archive.GetDescription(), treeHash, GetBytesUploaded(), command);
-        LogFacade.InfoFormat2(StringTable.GetString1047(), new object[] { archive.GetUploadId(), archive.GetVault().GetAccount(), ((StorageItem)archive.GetVault()).GetVaultName(), key.GetKey(), GetBytesUploaded() });
+        StorageKey key = client.UploadMultipartPart(archive.GetVault().GetAccount(), ((CloudNode)archive.GetVault()).GetVaultName(), archive.GetUploadId(), archive.GetDescription(), treeHash, GetBytesUploaded(), command);
+        LogFacade.InfoFormat2(StringTable.GetString1047(), new object[] { archive.GetUploadId(), archive.GetVault().GetAccount(), ((CloudNode)archive.GetVault()).GetVaultName(), key.GetKey(), GetBytesUploaded() });
         SetResult(new UploadResult(key.GetKey(), key.GetChecksum(), key.GetLocation(), GetBytesUploaded()));
     }
 

@@ -25,14 +25,14 @@ public class ChunkedUploadCommand : UploadCommandBase
 		m_TotalBytes = totalBytes;
 	}
 
-	public ChunkedUploadCommand(StorageItem item, IParentItem parent, EncryptionOptions options)
+	public ChunkedUploadCommand(CloudNode item, StorageFolder parent, EncryptionOptions options)
 		: base(item, parent, options)
 	{
 	}
 
 	protected override void Execute()
 	{
-		bool useParallelUpload = AppConfig.GetInstance().GetSettings().AdvancedOptions.UseParallelUpload;
+		bool useParallelUpload = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseParallelUpload;
 		EncryptionOptions options = GetEncryptionOptions();
 		IChunkUpload uploader = CreateChunkUpload();
 		// The planner is disposed when Execute returns, so it must not be used after the request
@@ -45,18 +45,18 @@ public class ChunkedUploadCommand : UploadCommandBase
 			// user's advanced options.
 			planner.SetMaximumSize(GetParentItem().GetSettings().MaxUploadPartSize);
 			planner.SetMinimumSize(GetParentItem().GetSettings().MinUploadPartSize);
-			planner.SetMinimumPartSize(AppConfig.GetInstance().GetSettings().AdvancedOptions.ChunkSize);
+			planner.SetMinimumPartSize(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSize);
 			planner.SetMaximumPartSize(GetParentItem().GetSettings().DefaultInCloudPartSize);
 			// Parts listed as completed are skipped, so an interrupted upload resumes where it
 			// stopped.
 			planner.SetRestoredIndexes(options.GetCompletedParts());
-			planner.SetTotalLength(((ArchiveObject)GetTargetItem()).GetLength());
+			planner.SetTotalLength(((IOFile)GetTargetItem()).GetLength());
 			// The part count cap means a large object may need parts bigger than the preferred
 			// size.
 			planner.SetPartCount(GetParentItem().GetSettings().MaxUploadPartCount);
 			UploadRequest request = new UploadRequest(planner, useParallelUpload, false, uploader);
-			request.AddProgress(new EventHandler<ProgressEventArgs4>(Request_Progress));
-			request.Start(((ArchiveObject)GetTargetItem()).GetLength(), this);
+			request.AddProgress(new EventHandler<ProgressEventArgs>(Request_Progress));
+			request.Start(((IOFile)GetTargetItem()).GetLength(), this);
 		}
 	}
 
@@ -70,11 +70,11 @@ public class ChunkedUploadCommand : UploadCommandBase
 	protected override IChunkUpload CreateChunkUpload()
 	{
 		CloudFolder folder = (CloudFolder)GetParentItem();
-		string bucketName = ((StorageItem)folder.GetPermission()).GetName();
+		string bucketName = ((CloudNode)folder.GetPermission()).GetName();
 		// The key is read from the child named like the target, so that child must already be in
 		// the parent.
-		string key = ((StorageItem)GetParentItem().GetChild(GetTargetItem().GetShortName())).GetKey();
-		RequestHeaders headers = new RequestHeaders(false);
+		string key = ((CloudNode)GetParentItem().GetChild(GetTargetItem().GetShortName())).GetKey();
+		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
 		if (GetHeaders() != null)
 		{
 			// Each header is copied under its own name; two headers with the same name make Add
@@ -84,13 +84,13 @@ public class ChunkedUploadCommand : UploadCommandBase
 				((Dictionary<string, string>)headers).Add(header.Value.Name, header.Value.Value);
 			}
 		}
-		HeaderHelper.AddHeader(ref headers, ((ArchiveObject)GetTargetItem()).GetHeaderValue(), S3Constants.SignatureHeaders.SigningHeader34);
+		HeaderHelper.AddHeader(ref headers, ((IOFile)GetTargetItem()).GetHeaderValue(), S3Constants.SignatureHeaders.SigningHeader34);
 		StorageClient client = S3ClientFactory.CreateClient((S3Storage)GetParentItem().GetStorage());
-		PartUploader uploader = new PartUploader(bucketName, key, null, CopyPermissionHelper.GetTargetAcl(this), (ArchiveObject)GetTargetItem(), CopyPermissionHelper.GetSourceAcl(this), client, headers, null, this);
+		PartUploader uploader = new PartUploader(bucketName, key, null, CopyPermissionHelper.GetTargetAcl(this), (IOFile)GetTargetItem(), CopyPermissionHelper.GetSourceAcl(this), client, headers, null, this);
 		return uploader;
 	}
 
-	public override DataSettings Prepare()
+	public override ICloudObject Prepare()
 	{
 		// Marks the upload resumable so a retry reuses the parts already sent.
 		GetEncryptionOptions().SetResumable(true);
@@ -104,10 +104,10 @@ public class ChunkedUploadCommand : UploadCommandBase
 
 	public override long GetDataSize()
 	{
-		return ((ArchiveObject)GetTargetItem()).GetLength();
+		return ((IOFile)GetTargetItem()).GetLength();
 	}
 
-	private void Request_Progress(object sender, ProgressEventArgs4 e)
+	private void Request_Progress(object sender, ProgressEventArgs e)
 	{
 		this.ReportProgress(e);
 	}

@@ -20,7 +20,7 @@ using TorbeRo.S3Client.Properties;
 using TorbeRo.S3Client.S3;
 
 /// <summary> S3 folder</summary>
-public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadataStorage
+public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetadataStorage
 {
   protected int FolderCount;
   protected int FileCount;
@@ -44,10 +44,10 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   internal bool FlatListing;
   private string _versionId;
   private int _index;
-  private List<StorageItem> _versions;
+  private List<CloudNode> _versions;
   private bool _keysRelativeToPrefix;
   private event ItemChangedHandler _itemChanged;
-  private Dictionary<string, StorageItem> _entries;
+  private Dictionary<string, CloudNode> _entries;
   private S3Storage _storage;
   private bool _busy;
   private object _propsLockObj = new object();
@@ -56,7 +56,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   protected Dictionary<string, ObjectGroupItem> ChildFolders = new Dictionary<string, ObjectGroupItem>();
   protected List<ObjectGroupItem> RemovedFolders = new List<ObjectGroupItem>();
 
-  private Dictionary<string, StorageItem> Entries
+  private Dictionary<string, CloudNode> Entries
   {
     get
     {
@@ -190,7 +190,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return S3ClientFactory.CreateClient(GetSession(), ObjectType != ObjectType.RootFolder && GetPermission().GetExternal());
   }
 
-  private string FormatLines(Dictionary<string, StorageItem> entries)
+  private string FormatLines(Dictionary<string, CloudNode> entries)
   {
     StringBuilder builder = new StringBuilder();
     if (entries == null)
@@ -214,7 +214,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return builder.ToString();
   }
 
-  protected virtual bool MergeListing(ReadOnlyList<string> prefixes, List<BucketObject> objects, List<BucketObject> markers, RequestOptions options, bool isComplete)
+  protected virtual bool MergeListing(ReadOnlyList<string> prefixes, List<ObjectEntry> objects, List<ObjectEntry> markers, RequestOptions options, bool isComplete)
   {
     LogFacade.DebugFormat4(StringTable.GetString1475(), prefixes.Count, markers.Count);
     LogFacade.DebugFormat4(StringTable.GetString852(), BucketName, Prefix);
@@ -230,7 +230,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
           // marker, not a real folder, and is not added as a folder.
           if (prefix.EndsWith(StringTable.GetString1476()))
           {
-            foreach (BucketObject marker in markers)
+            foreach (ObjectEntry marker in markers)
             {
               if (prefix.Equals(marker.Key + StringTable.GetString4()))
               {
@@ -257,7 +257,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
               // Folders are matched on _rootPath, the last path segment, rather than the
               // dictionary key. An existing virtual entry is promoted to a real folder and takes
               // the listed modification time.
-              foreach (KeyValuePair<string, StorageItem> pair in Entries)
+              foreach (KeyValuePair<string, CloudNode> pair in Entries)
               {
                 CloudFolder existing = pair.Value as CloudFolder;
                 if (existing != null && existing._rootPath == folder._rootPath)
@@ -293,8 +293,8 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       try
       {
         markers.Sort(CompareObjects);
-        bool chunkTransparency = AppConfig.Instance.CurrentSettings.AdvancedOptions.ChunkTransparency;
-        foreach (BucketObject obj in objects)
+        bool chunkTransparency = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency;
+        foreach (ObjectEntry obj in objects)
         {
           listed = true;
           MetadataSet(StringTable.GetString1482(), true);
@@ -302,7 +302,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
           string itemKey = PathUtil.GetName(obj.Key);
           // Versioned objects (ISortableItem) are processed even when their name already exists,
           // because each version is added as a child of one file entry.
-          if (!Entries.ContainsKey(itemKey) || obj is ISortableItem)
+          if (!Entries.ContainsKey(itemKey) || obj is ObjectVersion)
           {
             if (obj.Key != Prefix)
             {
@@ -340,7 +340,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                 folder._modified = obj.LastModified;
                 folder._etag = obj.ETag;
                 bool found = false;
-                foreach (KeyValuePair<string, StorageItem> pair in Entries)
+                foreach (KeyValuePair<string, CloudNode> pair in Entries)
                 {
                   CloudFolder existing = pair.Value as CloudFolder;
                   if (existing != null && existing._rootPath == folder._rootPath)
@@ -360,9 +360,9 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                 FileCount++;
               }
               current = obj.Key;
-              if (obj is ISortableItem && !isFolder)
+              if (obj is ObjectVersion && !isFolder)
               {
-                ISortableItem version = (ISortableItem)obj;
+                ObjectVersion version = (ObjectVersion)obj;
                 if (!chunkTransparency || !ChunkManagerHelper.IsChunk(obj.Key))
                 {
                   S3FileItem versionFile = new S3FileItem(GetSession(), this, BucketName, obj.Key, obj.Size, obj.LastModified, obj.ETag, obj.Key, version.VersionId, 0, version.IsLatest, version.IsDeleteMarker);
@@ -472,7 +472,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       }
     }
     EnsureEntries();
-    StorageItem[] items = new StorageItem[Entries.Count];
+    CloudNode[] items = new CloudNode[Entries.Count];
     Entries.Values.CopyTo(items, 0);
     // If a refresh was requested during the listing, the merged page is not published. Entries is
     // dropped so the next access lists again from scratch, and true is returned so paging carries
@@ -488,7 +488,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return true;
   }
 
-  protected bool MergeListingFlat(ReadOnlyList<string> prefixes, List<BucketObject> objects, List<BucketObject> markers, RequestOptions options, bool isComplete)
+  protected bool MergeListingFlat(ReadOnlyList<string> prefixes, List<ObjectEntry> objects, List<ObjectEntry> markers, RequestOptions options, bool isComplete)
   {
     LogFacade.DebugFormat4(StringTable.GetString1483(), prefixes.Count, markers.Count);
     LogFacade.DebugFormat4(StringTable.GetString852(), BucketName, Prefix);
@@ -501,8 +501,8 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       {
         string prefix = Prefix ?? string.Empty;
         int prefixLength = prefix.Length;
-        bool chunkTransparency = AppConfig.Instance.CurrentSettings.AdvancedOptions.ChunkTransparency;
-        foreach (BucketObject obj in objects)
+        bool chunkTransparency = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency;
+        foreach (ObjectEntry obj in objects)
         {
           // Objects outside this prefix are ignored, and the object whose key equals the prefix
           // only marks this folder as existing.
@@ -590,7 +590,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                       child.MetadataSet(StringTable.GetString1485(), true);
                       break;
                     }
-                    StorageItem next = folder.GetOrAddFolder(obj, folder.GetPathPrefix() + rest.Substring(0, slash + 1));
+                    CloudNode next = folder.GetOrAddFolder(obj, folder.GetPathPrefix() + rest.Substring(0, slash + 1));
                     folder = (CloudFolder)next;
                     folder.MetadataSet(StringTable.GetString1485(), true);
                     rest = rest.Substring(slash + 1);
@@ -656,7 +656,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       }
     }
     EnsureEntries();
-    StorageItem[] items = new StorageItem[Entries.Count];
+    CloudNode[] items = new CloudNode[Entries.Count];
     Entries.Values.CopyTo(items, 0);
     // In the flat mode, count and size are the totals added by this page, adjusted for groups
     // hidden or restored. They are sent with the marker and state so the consumer can resume.
@@ -670,10 +670,10 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   private void EnsureEntries()
   {
     if (Entries == null)
-      Entries = new Dictionary<string, StorageItem>();
+      Entries = new Dictionary<string, CloudNode>();
   }
 
-  private StorageItem GetOrAddFolder(BucketObject obj, string path)
+  private CloudNode GetOrAddFolder(ObjectEntry obj, string path)
   {
     EnsureEntries();
     string key = PathUtil.GetName(path);
@@ -689,7 +689,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return folder;
   }
 
-  private S3FileItem GetOrAddFile(BucketObject obj, string path, bool chunkTransparency)
+  private S3FileItem GetOrAddFile(ObjectEntry obj, string path, bool chunkTransparency)
   {
     EnsureEntries();
     // Plain entries are keyed by name and groups by the formatted group key. A file whose group
@@ -699,7 +699,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     S3FileItem file = null;
     if (Entries.ContainsKey(plainKey))
     {
-      StorageItem existing = Entries[plainKey];
+      CloudNode existing = Entries[plainKey];
       file = existing as S3FileItem;
       // A plain entry that is not a file (for example a folder of the same name) is logged and
       // null is returned; callers skip null.
@@ -752,7 +752,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     ObjectGroupItem group = null;
     if (Entries.ContainsKey(groupKey))
     {
-      StorageItem existing = Entries[groupKey];
+      CloudNode existing = Entries[groupKey];
       group = existing as ObjectGroupItem;
       if (group == null)
         LogFacade.WarnFormat3(StringTable.GetString1488(), ObjectKey, existing.Key, existing.GetType());
@@ -807,7 +807,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   {
     SetSession(storage);
     _transferMode = TransferMode.Upload;
-    Credentials = ((AccountContext)storage).Settings;
+    Credentials = ((StorageProviderBase)storage).Settings;
     BucketName = bucket;
     ObjectType = ObjectType.Folder;
     Prefix = prefix;
@@ -855,7 +855,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   /// <summary>
   /// Creates the folder placeholder object, or the bucket when there is no bucket yet
   /// </summary>
-  public override void CreateDirectory(CancellationToken token)
+  public override void CreateDirectory(CancelToken token)
   {
     // At the account root, with no bucket, creating a directory creates a bucket named after
     // Prefix in the US location.
@@ -865,11 +865,11 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       return;
     }
     StorageClient client = GetS3Client();
-    RequestHeaders headers = new RequestHeaders(false);
+    CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
     CommandBase command = token as CommandBase;
     if (command != null)
     {
-      HeaderCollection fileHeaders = command.GetHeaders();
+      HeaderSet fileHeaders = command.GetHeaders();
       if (fileHeaders != null && fileHeaders.ContainsKey(S3Constants.SignatureHeaders.SigningHeader03))
       {
         headers.Add(fileHeaders[S3Constants.SignatureHeaders.SigningHeader03].Name, fileHeaders[S3Constants.SignatureHeaders.SigningHeader03].Value);
@@ -880,7 +880,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     client.PutObjectFromBytes(BucketName, Prefix.TrimEnd(new char[] { '/' }) + StringTable.GetString4(), null, headers, new byte[0], (CancellationState)token);
   }
 
-  public void CreateDirectory(BucketLocation location, CancellationToken token)
+  public void CreateDirectory(BucketLocation location, CancelToken token)
   {
     if (BucketName == null)
     {
@@ -888,22 +888,22 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       return;
     }
     StorageClient client = GetS3Client();
-    client.PutObjectFromBytes(BucketName, StringTable.GetString4(), null, new RequestHeaders(false), new byte[0], (CancellationState)token);
+    client.PutObjectFromBytes(BucketName, StringTable.GetString4(), null, new CaseInsensitiveDictionary(false), new byte[0], (CancellationState)token);
   }
 
-  public override IParentItem CreateDirectory(string name, CancellationToken token)
+  public override StorageFolder CreateDirectory(string name, CancelToken token)
   {
     return CreateFolderAt(name, BucketLocation.US, token);
   }
 
-  public IParentItem CreateFolderAt(string name, BucketLocation location, CancellationToken token)
+  public StorageFolder CreateFolderAt(string name, BucketLocation location, CancelToken token)
   {
     if (BucketName == null)
       return CreateBucket(name, location, token);
     StorageClient client = GetS3Client();
     string key = GetPathPrefix() + name + StringTable.GetString4();
-    EncryptionSettings encryption = token == null ? AppConfig.Instance.CurrentSettings.AdvancedOptions.EncryptionSettings : ((CommandBase)token).GetEncryptionSettings();
-    RequestHeaders headers = new RequestHeaders(false);
+    EncryptionSettings encryption = token == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings : ((CommandBase)token).GetEncryptionSettings();
+    CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
     // Server-side AES256 encryption is requested only for plain S3 credentials with the option
     // turned on. encryption must not be null here.
     if (Credentials is S3Settings && encryption.UseServerSideEncryption)
@@ -918,7 +918,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   /// <summary>
   /// Creates a bucket with specified name and data center.
   /// </summary>
-  private IParentItem CreateBucket(string bucketName, BucketLocation dataCenter, CancellationToken token)
+  private StorageFolder CreateBucket(string bucketName, BucketLocation dataCenter, CancelToken token)
   {
     StorageClient client = S3ClientFactory.CreateClient(GetSession());
     // Surrounding slashes are stripped from the bucket name; a location with no match stays
@@ -974,7 +974,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     }
   }
 
-  public override IParentItem[] GetFolders(string pattern, SearchOption option)
+  public override StorageFolder[] GetFolders(string pattern, SearchOption option)
   {
     lock (this)
     {
@@ -982,21 +982,21 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       {
         Init(false, false, null, null);
         if (base.NotFound)
-          return new IParentItem[0];
+          return new StorageFolder[0];
       }
       return FindFolders(pattern, option);
     }
   }
 
-  private IParentItem[] FindFolders(string pattern, SearchOption option)
+  private StorageFolder[] FindFolders(string pattern, SearchOption option)
   {
-    List<IParentItem> folders = new List<IParentItem>();
+    List<StorageFolder> folders = new List<StorageFolder>();
     foreach (string key in Entries.Keys)
     {
-      if (Entries[key] is IParentItem)
+      if (Entries[key] is StorageFolder)
       {
         if (string.IsNullOrEmpty(pattern) || PathUtil.MatchesPattern(Entries[key].Name, pattern))
-          folders.Add((IParentItem)Entries[key]);
+          folders.Add((StorageFolder)Entries[key]);
       }
     }
     return folders.ToArray();
@@ -1034,10 +1034,10 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     if (grouped)
     {
       StorageClient client = GetS3Client();
-      ListResult listing = client.CollectObjects(BucketName, key, StringTable.GetString4(), null, null, null);
+      ObjectListing listing = client.CollectObjects(BucketName, key, StringTable.GetString4(), null, null, null);
       S3FileItem file = null;
       ObjectGroupItem group = null;
-      foreach (BucketObject obj in (ReadOnlyList<BucketObject>)listing.GetObjects())
+      foreach (ObjectEntry obj in (ReadOnlyList<ObjectEntry>)listing.GetObjects())
       {
         if (key == obj.Key)
         {
@@ -1072,7 +1072,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     }
     else
     {
-      RequestHeaders headers;
+      CaseInsensitiveDictionary headers;
       // Returns null rather than an empty list when the object is absent.
       bool found = GetS3Client().TryGetObjectMetadata(BucketName, key, _versionId, out headers, null);
       if (!found)
@@ -1090,7 +1090,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return files;
   }
 
-  public override ArchiveObject[] GetFiles(string pattern, SearchOption option)
+  public override IOFile[] GetFiles(string pattern, SearchOption option)
   {
     lock (this)
     {
@@ -1098,21 +1098,21 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       {
         Init(false, false, null, null);
         if (base.NotFound)
-          return new ArchiveObject[0];
+          return new IOFile[0];
       }
       return SearchItems(pattern, option);
     }
   }
 
-  protected virtual ArchiveObject[] SearchItems(string pattern, SearchOption option)
+  protected virtual IOFile[] SearchItems(string pattern, SearchOption option)
   {
     return Entries
-      .Where(pair => pair.Value is ArchiveObject && (string.IsNullOrEmpty(pattern) || PathUtil.MatchesPattern(pair.Value.Name, pattern)))
-      .Select(pair => (ArchiveObject)pair.Value)
+      .Where(pair => pair.Value is IOFile && (string.IsNullOrEmpty(pattern) || PathUtil.MatchesPattern(pair.Value.Name, pattern)))
+      .Select(pair => (IOFile)pair.Value)
       .ToArray();
   }
 
-  public override StorageItem[] GetItems(CancellationState state)
+  public override CloudNode[] GetItems(CancellationState state)
   {
     bool external;
     CloudFolder bucket = GetPermission();
@@ -1123,7 +1123,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return GetItemsCore(null, external, state);
   }
 
-  private StorageItem[] GetItemsCore(string pattern, bool external, CancellationState state)
+  private CloudNode[] GetItemsCore(string pattern, bool external, CancellationState state)
   {
     lock (this)
     {
@@ -1139,18 +1139,18 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     {
       NeedsRefresh = false;
       SetBusy(false);
-      OnItemsChanged(new ItemsChangedArgs(new StorageItem[0], true, false));
-      return new StorageItem[0];
+      OnItemsChanged(new ItemsChangedArgs(new CloudNode[0], true, false));
+      return new CloudNode[0];
     }
-    IParentItem[] folders = base.GetFolders(pattern);
-    ArchiveObject[] files = base.GetFiles(pattern);
-    StorageItem[] items = new StorageItem[folders.Length + files.Length];
+    StorageFolder[] folders = base.GetFolders(pattern);
+    IOFile[] files = base.GetFiles(pattern);
+    CloudNode[] items = new CloudNode[folders.Length + files.Length];
     folders.CopyTo(items, 0);
     files.CopyTo(items, folders.Length);
     return items;
   }
 
-  public override void Delete(CancellationToken token)
+  public override void Delete(CancelToken token)
   {
     StorageClient client = GetS3Client();
     if (string.IsNullOrEmpty(Prefix))
@@ -1248,9 +1248,9 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     }
   }
 
-  public override void Rename(string name, CancellationToken token)
+  public override void Rename(string name, CancelToken token)
   {
-    IParentItem parent = (IParentItem)GetParentFolder();
+    StorageFolder parent = (StorageFolder)GetParentFolder();
     if (parent == null)
     {
       parent = new CloudFolder(GetSession(), GetBucketName(), PathUtil.GetParentPath(ObjectKey.TrimEnd(new char[] { '/' })) + StringTable.GetString4());
@@ -1336,7 +1336,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       if (!MetadataGet(StringTable.GetString1482()))
       {
         StorageClient client = GetS3Client();
-        RequestHeaders headers = null;
+        CaseInsensitiveDictionary headers = null;
         try
         {
           // Any failure of the metadata request is swallowed and leaves the existence flag as it
@@ -1404,7 +1404,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     }
   }
 
-  public virtual StorageItem[] GetChildren(CancellationState state)
+  public virtual CloudNode[] GetChildren(CancellationState state)
   {
     if (_versions != null)
     {
@@ -1449,18 +1449,18 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     }
   }
 
-  private bool OnVersionsListed(ReadOnlyList<string> prefixes, List<BucketObject> objects, List<BucketObject> versions, RequestOptions options, bool isComplete)
+  private bool OnVersionsListed(ReadOnlyList<string> prefixes, List<ObjectEntry> objects, List<ObjectEntry> versions, RequestOptions options, bool isComplete)
   {
     versions.Sort(CompareObjects);
     // Versions are published only when someone is subscribed; otherwise the callback only reports
     // completeness.
     if (IsReadOnly)
     {
-      List<StorageItem> items = new List<StorageItem>();
+      List<CloudNode> items = new List<CloudNode>();
       int index = 1;
-      foreach (ISortableItem version in versions)
+      foreach (ObjectVersion version in versions)
       {
-        BucketObject obj = (BucketObject)version;
+        ObjectEntry obj = (ObjectEntry)version;
         if (obj.Key == Prefix)
         {
           S3FileItem file = new S3FileItem(GetSession(), this, GetBucketName(), obj.Key, obj.Size, obj.LastModified, obj.ETag, Name + StringTable.GetString4(), version.VersionId, index, version.IsLatest, version.IsDeleteMarker);
@@ -1471,7 +1471,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       lock (this)
       {
         if (_versions == null)
-          _versions = new List<StorageItem>();
+          _versions = new List<CloudNode>();
         else
           _versions.Clear();
         _versions.AddRange(items);
@@ -1484,7 +1484,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return isComplete;
   }
 
-  internal void SetChildren(List<StorageItem> children)
+  internal void SetChildren(List<CloudNode> children)
   {
     lock (this)
     {
@@ -1562,7 +1562,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
         {
           StorageClient client = GetS3Client();
           string key = Prefix;
-          RequestHeaders headers;
+          CaseInsensitiveDictionary headers;
           _metadata = new Dictionary<string, string>();
           _metadata.Add(StringTable.GetString788(), BucketName);
           if (client.TryGetObjectMetadataCore(BucketName, key, null, out headers, null))
@@ -1597,7 +1597,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       _folderSummary = new Dictionary<string, string>();
       StorageClient client = GetS3Client();
       string prefix = Prefix;
-      ReadOnlyList<BucketObject, string> s3objects = client.ListObjects(BucketName, prefix, null, state);
+      ReadOnlyList<ObjectEntry, string> s3objects = client.ListObjects(BucketName, prefix, null, state);
 
       // The counters are recomputed from a full listing, and keys ending in the delimiter count as
       // folders. On cancellation, null is returned and nothing is cached.
@@ -1610,7 +1610,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
         _folderSummary = null;
         return _folderSummary;
       }
-      foreach (BucketObject s3Object in (ReadOnlyList<BucketObject>)s3objects)
+      foreach (ObjectEntry s3Object in (ReadOnlyList<ObjectEntry>)s3objects)
       {
         TotalSize += s3Object.Size;
         if (s3Object.Key.EndsWith(StringTable.GetString4()))
@@ -1678,7 +1678,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
 
   public CloudFolder GetPermission()
   {
-    StorageItem item = this;
+    CloudNode item = this;
     // Walks up to the nearest BucketItem. A detached folder gets a cached BucketItem for its
     // bucket name, so this never returns null.
     while (item != null && !(item is BucketItem))
@@ -1737,7 +1737,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     _transferMode = TransferMode.None;
   }
 
-  public override StorageItem[] Reload(string pattern, CancellationState state)
+  public override CloudNode[] Reload(string pattern, CancellationState state)
   {
     lock (this)
     {
@@ -1747,14 +1747,14 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return base.GetCachedItems();
   }
 
-  public List<StorageItem> ListChildren(CancellationState state)
+  public List<CloudNode> ListChildren(CancellationState state)
   {
-    List<StorageItem> items = new List<StorageItem>();
+    List<CloudNode> items = new List<CloudNode>();
     StorageClient client = GetS3Client();
     ObjectVersionListing listing = client.ListAllObjectVersions(BucketName, Prefix, null, null, null, state);
-    foreach (ISortableItem version in (ReadOnlyList<ISortableItem>)listing.GetVersions())
+    foreach (ObjectVersion version in (ReadOnlyList<ObjectVersion>)listing.GetVersions())
     {
-      BucketObject obj = (BucketObject)version;
+      ObjectEntry obj = (ObjectEntry)version;
       bool isFolder = obj.Key.EndsWith(StringTable.GetString4()) || obj.Key.EndsWith(StringTable.GetString1320());
       if (isFolder)
       {
@@ -1771,7 +1771,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return items;
   }
 
-  public override ArchiveObject CreateFile(string name)
+  public override IOFile CreateFile(string name)
   {
     S3FileItem file = new S3FileItem(GetSession(), this, BucketName, string.Format(StringTable.GetString431(), ObjectKey, name), 0L, DateTime.MinValue);
     if (ObjectType.ExternalBucket == file.GetPermission().ObjectType)
@@ -1779,7 +1779,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return file;
   }
 
-  public override IParentItem GetFolder(string[] parts)
+  public override StorageFolder GetFolder(string[] parts)
   {
     if (parts == null)
       throw new ArgumentNullException(StringTable.GetString916());
@@ -1807,7 +1807,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return folder;
   }
 
-  public override IParentItem GetSubFolder(string name, bool quick)
+  public override StorageFolder GetSubFolder(string name, bool quick)
   {
     CloudFolder folder = FindOrCreateFolder(Prefix + name + StringTable.GetString4(), quick);
     folder._parent = this;
@@ -1938,9 +1938,9 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     return folder;
   }
 
-  public override IParentItem GetFolder(string path, bool quick)
+  public override StorageFolder GetFolder(string path, bool quick)
   {
-    IParentItem folder = base.GetFolder(path, quick);
+    StorageFolder folder = base.GetFolder(path, quick);
     if (!quick && folder.GetParentFolder() != null && !folder.CheckExists)
     {
       // A path containing the special token is reported as missing at once. Otherwise the folder
@@ -1969,7 +1969,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     }
   }
 
-  public void SaveHeaders(HeaderCollection headers)
+  public void SaveHeaders(HeaderSet headers)
   {
     SaveHeaders(headers, null);
   }
@@ -2020,13 +2020,13 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
           else
             throw new Exception(StringTable.GetString1500());
         }
-        List<StorageItem> items = new List<StorageItem>(result.Objects.Count);
+        List<CloudNode> items = new List<CloudNode>(result.Objects.Count);
         long pageSize = 0L;
         try
         {
           string prefix = Prefix ?? string.Empty;
           int prefixLength = prefix.Length;
-          foreach (BucketObject obj in result.Objects)
+          foreach (ObjectEntry obj in result.Objects)
           {
             currentKey = obj.Key;
             if (string.IsNullOrEmpty(Prefix) || obj.Key.StartsWith(Prefix))
@@ -2118,7 +2118,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     }
   }
 
-  public override AccountContext GetAccountContext()
+  public override StorageProviderBase GetAccountContext()
   {
     return GetSession();
   }
@@ -2153,12 +2153,12 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     }
   }
 
-  public override OperationWorkerBase GetOperationWorker()
+  public override CommandExecutor GetOperationWorker()
   {
     return PermissionCopyWorker.GetInstance();
   }
 
-  private static int CompareObjects(BucketObject x, BucketObject y)
+  private static int CompareObjects(ObjectEntry x, ObjectEntry y)
   {
     // Equal keys order by modification time, so versions of one key sort oldest first.
     if (x.Key == y.Key)

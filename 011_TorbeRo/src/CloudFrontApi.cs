@@ -26,7 +26,7 @@ public class CloudFrontApi
     /// element, the code falls back to the response's own string form, and the message stays empty
     /// when no message element is found.
     /// </summary>
-    internal static string[] ReadErrorDetails(ServiceResponse response)
+    internal static string[] ReadErrorDetails(ApiResponse response)
     {
         string code = response.ToString();
         string message = string.Empty;
@@ -69,9 +69,9 @@ public class CloudFrontApi
     {
         List<DistributionSummary> result = null;
         GetLogger().Info(StringTable.GetString299());
-        ServiceResponse response = client.ListDistributions();
+        ApiResponse response = client.ListDistributions();
         GetLogger().InfoFormat(StringTable.GetString300(), response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             throw error;
@@ -91,9 +91,9 @@ public class CloudFrontApi
     {
         Dictionary<string, DistributionSummary> result = null;
         GetLogger().Info(StringTable.GetString299());
-        ServiceResponse response = client.ListDistributions();
+        ApiResponse response = client.ListDistributions();
         GetLogger().InfoFormat(StringTable.GetString300(), response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             throw error;
@@ -109,9 +109,9 @@ public class CloudFrontApi
     {
         Distribution distribution = null;
         GetLogger().InfoFormat(StringTable.GetString301(), id);
-        ServiceResponse response = client.GetDistribution(id);
+        ApiResponse response = client.GetDistribution(id);
         GetLogger().InfoFormat(StringTable.GetString302(), id, response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString303(), error);
@@ -131,9 +131,9 @@ public class CloudFrontApi
     {
         DistributionInfo info = null;
         GetLogger().InfoFormat(StringTable.GetString304(), id);
-        ServiceResponse response = client.GetDistributionSummary(id);
+        ApiResponse response = client.GetDistributionSummary(id);
         GetLogger().InfoFormat(StringTable.GetString305(), id, response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString306(), error);
@@ -179,7 +179,7 @@ public class CloudFrontApi
         // A null signer list becomes an empty list, so the client always receives a list. A
         // non-null list is passed as a new copy, so the caller's list is left as it is.
         List<string> signers = (trustedSigners != null) ? new List<string>(trustedSigners) : new List<string>();
-        ServiceResponse response = client.CreateDistribution(origin, cnames, comment, enabled, originAccessIdentity, loggingBucket, loggingPrefix, signers, trustedSelf);
+        ApiResponse response = client.CreateDistribution(origin, cnames, comment, enabled, originAccessIdentity, loggingBucket, loggingPrefix, signers, trustedSelf);
         GetLogger().InfoFormat(StringTable.GetString309(), new object[]
         {
             origin,
@@ -191,7 +191,7 @@ public class CloudFrontApi
             enabled,
             response.GetStatus().GetCode()
         });
-        if (HttpResponse.Created != response.GetStatus())
+        if (HttpStatusInfo.Created != response.GetStatus())
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString310(), error);
@@ -213,9 +213,9 @@ public class CloudFrontApi
     {
         DistributionInfo info = null;
         GetLogger().InfoFormat(StringTable.GetString311(), distribution.GetId(), distribution.ToString());
-        ServiceResponse response = client.UpdateDistribution(distribution);
+        ApiResponse response = client.UpdateDistribution(distribution);
         GetLogger().InfoFormat(StringTable.GetString312(), distribution.GetId(), response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString313(), error);
@@ -234,9 +234,9 @@ public class CloudFrontApi
     /// returns without throwing. A null reply without cancellation goes on to the status read
     /// below.
     /// </summary>
-    public void DeleteDistribution(Distribution distribution, CancellationToken token)
+    public void DeleteDistribution(Distribution distribution, CancelToken token)
     {
-        ServiceResponse response = null;
+        ApiResponse response = null;
         GetLogger().InfoFormat(StringTable.GetString314(), distribution.GetId(), distribution.ToString());
         response = client.DeleteDistribution(distribution, token);
         // The token is cast through object to CancellationState. That cast throws if the token is
@@ -249,7 +249,7 @@ public class CloudFrontApi
         GetLogger().InfoFormat(StringTable.GetString316(), distribution.GetId(), response.GetStatus().GetCode());
         // Only NoContent counts as a successful delete. On failure, only the error code, element
         // 0, becomes the exception message.
-        if (HttpResponse.NoContent != response.GetStatus())
+        if (HttpStatusInfo.NoContent != response.GetStatus())
         {
             Exception error = new DistributionDeleteException(ReadErrorDetails(response)[0]);
             GetLogger().Error(StringTable.GetString317(), error);
@@ -262,9 +262,9 @@ public class CloudFrontApi
     {
         Dictionary<string, ListEntry> result = null;
         GetLogger().Info(StringTable.GetString318());
-        ServiceResponse response = client.ListStreamingDistributions();
+        ApiResponse response = client.ListStreamingDistributions();
         GetLogger().InfoFormat(StringTable.GetString319(), response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             throw error;
@@ -279,9 +279,9 @@ public class CloudFrontApi
     public List<DistributionConfig2> ListDistributionTags()
     {
         GetLogger().Info(StringTable.GetString320());
-        ServiceResponse response = client.ListDistributionTags();
+        ApiResponse response = client.ListDistributionTags();
         GetLogger().InfoFormat(StringTable.GetString321(), response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             throw error;
@@ -295,9 +295,9 @@ public class CloudFrontApi
     {
         RuleResult distribution = null;
         GetLogger().InfoFormat(StringTable.GetString322(), id);
-        ServiceResponse response = client.GetStreamingDistribution(id);
+        ApiResponse response = client.GetStreamingDistribution(id);
         GetLogger().InfoFormat(StringTable.GetString323(), id, response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString324(), error);
@@ -315,9 +315,9 @@ public class CloudFrontApi
     {
         Distribution2 result = null;
         GetLogger().InfoFormat(StringTable.GetString325(), id);
-        ServiceResponse response = client.GetKeyGroup(id);
+        ApiResponse response = client.GetKeyGroup(id);
         GetLogger().InfoFormat(StringTable.GetString326(), id, response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString327(), error);
@@ -333,9 +333,9 @@ public class CloudFrontApi
     {
         CachePolicyResult result = null;
         GetLogger().InfoFormat(StringTable.GetString328(), id);
-        ServiceResponse response = client.GetCachePolicy(id);
+        ApiResponse response = client.GetCachePolicy(id);
         GetLogger().InfoFormat(StringTable.GetString329(), id, response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString330(), error);
@@ -401,7 +401,7 @@ public class CloudFrontApi
             });
         }
         List<string> signers = (trustedSigners != null) ? new List<string>(trustedSigners) : new List<string>();
-        ServiceResponse response = client.CreateStreamingDistribution(origin, cnames, comment, enabled, isS3Origin, defaultRootObject, minTtl, loggingBucket, loggingPrefix, originAccessIdentity, signers, trustedSelf, useCustomPorts, httpPort, httpsPort, protocolPolicy);
+        ApiResponse response = client.CreateStreamingDistribution(origin, cnames, comment, enabled, isS3Origin, defaultRootObject, minTtl, loggingBucket, loggingPrefix, originAccessIdentity, signers, trustedSelf, useCustomPorts, httpPort, httpsPort, protocolPolicy);
         GetLogger().InfoFormat(StringTable.GetString332(), new object[]
         {
             origin,
@@ -415,7 +415,7 @@ public class CloudFrontApi
             defaultRootObject,
             response.GetStatus().GetCode()
         });
-        if (HttpResponse.Created != response.GetStatus())
+        if (HttpStatusInfo.Created != response.GetStatus())
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString333(), error);
@@ -435,8 +435,8 @@ public class CloudFrontApi
     /// </summary>
     public void UpdateCachePolicy(DistributionConfigBase config)
     {
-        ServiceResponse response = client.UpdateCachePolicy(config);
-        if (HttpResponse.Created != response.GetStatus())
+        ApiResponse response = client.UpdateCachePolicy(config);
+        if (HttpStatusInfo.Created != response.GetStatus())
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString334(), error);
@@ -453,9 +453,9 @@ public class CloudFrontApi
     {
         CachePolicyResult result = null;
         GetLogger().InfoFormat(StringTable.GetString336(), distribution.GetId(), distribution.ToString());
-        ServiceResponse response = client.GetStreamingDistributionConfig(distribution);
+        ApiResponse response = client.GetStreamingDistributionConfig(distribution);
         GetLogger().InfoFormat(StringTable.GetString337(), distribution.GetId(), response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString338(), error);
@@ -475,9 +475,9 @@ public class CloudFrontApi
     public void UpdateOriginAccessRequest(DistributionSummary2 summary)
     {
         GetLogger().InfoFormat(StringTable.GetString339(), summary.Id, summary.ToString());
-        ServiceResponse response = client.UpdateOriginAccessRequest(summary);
+        ApiResponse response = client.UpdateOriginAccessRequest(summary);
         GetLogger().InfoFormat(StringTable.GetString340(), summary.Id, response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString338(), error);
@@ -490,9 +490,9 @@ public class CloudFrontApi
     /// Unlike DeleteDistribution, a cancellation here is logged at Info level rather than as a
     /// warning.
     /// </summary>
-    public void DeleteStreamingDistribution(RuleResult distribution, CancellationToken token)
+    public void DeleteStreamingDistribution(RuleResult distribution, CancelToken token)
     {
-        ServiceResponse response = null;
+        ApiResponse response = null;
         GetLogger().InfoFormat(StringTable.GetString341(), distribution.GetId(), distribution.ToString());
         response = client.DeleteStreamingDistribution(distribution, token);
         if (response == null && token != null && ((CancellationState)(object)token).IsCancelled())
@@ -501,7 +501,7 @@ public class CloudFrontApi
             return;
         }
         GetLogger().InfoFormat(StringTable.GetString343(), distribution.GetId(), response.GetStatus().GetCode());
-        if (HttpResponse.NoContent != response.GetStatus())
+        if (HttpStatusInfo.NoContent != response.GetStatus())
         {
             Exception error = new DistributionDeleteException(ReadErrorDetails(response)[0]);
             GetLogger().Error(StringTable.GetString344(), error);
@@ -513,9 +513,9 @@ public class CloudFrontApi
     {
         Dictionary<string, OriginAccessIdentity2> result = null;
         GetLogger().Info(StringTable.GetString345());
-        ServiceResponse response = client.ListOriginAccessIdentities();
+        ApiResponse response = client.ListOriginAccessIdentities();
         GetLogger().InfoFormat(StringTable.GetString346(), response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString347(), error);
@@ -538,9 +538,9 @@ public class CloudFrontApi
         {
             throw new ArgumentNullException(StringTable.GetString151());
         }
-        ServiceResponse response = client.GetOriginAccessIdentity(id);
+        ApiResponse response = client.GetOriginAccessIdentity(id);
         GetLogger().InfoFormat(StringTable.GetString349(), id, response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString350(), error);
@@ -558,9 +558,9 @@ public class CloudFrontApi
     {
         OriginAccessIdentityConfig config = null;
         GetLogger().InfoFormat(StringTable.GetString351(), id);
-        ServiceResponse response = client.GetInvalidation(id);
+        ApiResponse response = client.GetInvalidation(id);
         GetLogger().InfoFormat(StringTable.GetString352(), id, response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString353(), error);
@@ -580,9 +580,9 @@ public class CloudFrontApi
     {
         OriginAccessIdentity identity = null;
         GetLogger().InfoFormat(StringTable.GetString354(), comment);
-        ServiceResponse response = client.GetOriginAccessIdentityConfig(comment);
+        ApiResponse response = client.GetOriginAccessIdentityConfig(comment);
         GetLogger().InfoFormat(StringTable.GetString355(), comment, response.GetStatus().GetCode());
-        if (HttpResponse.Created != response.GetStatus())
+        if (HttpStatusInfo.Created != response.GetStatus())
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString356(), error);
@@ -602,9 +602,9 @@ public class CloudFrontApi
     {
         OriginAccessIdentityConfig config = null;
         GetLogger().InfoFormat(StringTable.GetString357(), identity.Id, identity.ToString());
-        ServiceResponse response = client.CreateOriginAccessIdentity(identity);
+        ApiResponse response = client.CreateOriginAccessIdentity(identity);
         GetLogger().InfoFormat(StringTable.GetString358(), identity.Id, response.GetStatus().GetCode());
-        if (HttpResponse.Ok != response.GetStatus())
+        if (HttpStatusInfo.Ok != response.GetStatus())
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString359(), error);
@@ -619,11 +619,11 @@ public class CloudFrontApi
 
     public void DeleteOriginAccessIdentity(OriginAccessIdentity identity)
     {
-        ServiceResponse response = null;
+        ApiResponse response = null;
         GetLogger().InfoFormat(StringTable.GetString360(), identity.Id, identity.ToString());
         response = client.DeleteOriginAccessIdentity(identity);
         GetLogger().InfoFormat(StringTable.GetString361(), identity.Id, response.GetStatus().GetCode());
-        if (HttpResponse.NoContent != response.GetStatus())
+        if (HttpStatusInfo.NoContent != response.GetStatus())
         {
             Exception error = new DistributionDeleteException(ReadErrorDetails(response)[0]);
             GetLogger().Error(StringTable.GetString362(), error);
@@ -633,7 +633,7 @@ public class CloudFrontApi
 
     public Invalidation CreateInvalidation(string distributionId, InvalidationBatch2 batch)
     {
-        ServiceResponse response = null;
+        ApiResponse response = null;
         // Only the first and last paths are logged. When there is a single path, the last-path
         // slot shows the placeholder. An empty batch shows the placeholder in both slots.
         GetLogger().InfoFormat(StringTable.GetString363(), new object[]
@@ -644,7 +644,7 @@ public class CloudFrontApi
         });
         response = client.CreateInvalidation(distributionId, batch);
         GetLogger().InfoFormat(StringTable.GetString365(), distributionId, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpResponse.Created)
+        if (response.GetStatus() == HttpStatusInfo.Created)
         {
             Invalidation result;
             using (XmlReader reader = response.GetXmlReader())
@@ -663,11 +663,11 @@ public class CloudFrontApi
 
     public Invalidation GetInvalidationForDistribution(string distributionId, string invalidationId)
     {
-        ServiceResponse response = null;
+        ApiResponse response = null;
         GetLogger().InfoFormat(StringTable.GetString367(), distributionId, invalidationId);
         response = client.GetInvalidationForDistribution(distributionId, invalidationId);
         GetLogger().InfoFormat(StringTable.GetString368(), distributionId, invalidationId, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpResponse.Ok)
+        if (response.GetStatus() == HttpStatusInfo.Ok)
         {
             Invalidation result;
             using (XmlReader reader = response.GetXmlReader())
@@ -689,9 +689,9 @@ public class CloudFrontApi
     public InvalidationList CreateKeyGroup(string distributionId, string marker, long maxItems)
     {
         GetLogger().InfoFormat(StringTable.GetString370(), distributionId, marker, maxItems);
-        ServiceResponse response = client.CreateKeyGroup(distributionId, marker, maxItems);
+        ApiResponse response = client.CreateKeyGroup(distributionId, marker, maxItems);
         GetLogger().InfoFormat(StringTable.GetString371(), distributionId, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpResponse.Ok)
+        if (response.GetStatus() == HttpStatusInfo.Ok)
         {
             InvalidationList result;
             using (XmlReader reader = response.GetXmlReader())
@@ -715,7 +715,7 @@ public class CloudFrontApi
     public Stream OpenDownloadStream(string baseUrl, string key, CancellationState progress)
     {
         GetLogger().DebugFormat(StringTable.GetString374(), baseUrl, key);
-        string path = S3ClientBase.BuildCanonicalUri(string.Empty, key, null, TorbeRo.Base.HttpUtil.RequestStyle.AbsolutePath, true, true);
+        string path = S3ClientBase.BuildCanonicalUri(string.Empty, key, null, TorbeRo.Base.HttpUtil.RequestStyle.Path, true, true);
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(baseUrl + StringTable.GetString4() + path));
         HttpWebResponse response = (HttpWebResponse)request.GetResponse();
         // If the Content-Length header is missing, Convert gives 0, so progress is reported
@@ -727,7 +727,7 @@ public class CloudFrontApi
             ResponseStream stream = new ResponseStream(response.GetResponseStream());
             stream.AddProgressHandler(delegate(object sender, ProgressEventArgs args)
             {
-                progress.ReportProgress(new ProgressEventArgs4(args.GetBytesTransferred(), contentLength));
+                progress.ReportProgress(new ProgressEventArgs(args.GetBytesTransferred(), contentLength));
             });
             GetLogger().DebugFormat(StringTable.GetString375(), baseUrl, key);
             return stream;
@@ -751,7 +751,7 @@ public class CloudFrontApi
             ResponseStream stream = new ResponseStream(response.GetResponseStream());
             stream.AddProgressHandler(delegate(object sender, ProgressEventArgs args)
             {
-                progress.ReportProgress(new ProgressEventArgs4(args.GetBytesTransferred(), contentLength));
+                progress.ReportProgress(new ProgressEventArgs(args.GetBytesTransferred(), contentLength));
             });
             GetLogger().DebugFormat(StringTable.GetString378(), url);
             return stream;

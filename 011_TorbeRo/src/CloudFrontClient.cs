@@ -12,7 +12,7 @@ using CBL = TorbeRo;
 /// <summary>
 /// Amazon CloudFront service client.
 /// </summary>
-public class CloudFrontClient : RestClientBase
+public class CloudFrontClient : RequestClient
 {
     public static string BlankValue = StringTable.GetString269();
 
@@ -20,10 +20,10 @@ public class CloudFrontClient : RestClientBase
     /// This is a factory, not a shared instance. Each top-level request gets a fresh retry context,
     /// built from the configured attempt count and the interval between attempts.
     /// </summary>
-    private static CBL.Base.Fn<RequestContext2> DefaultRetryPolicy = ()
+    private static CBL.Base.Fn<RequestOptions> DefaultRetryPolicy = ()
         => new ExponentialRetryPolicy(
-            AppConfig.Instance.PluginsOptions.GeneralOptions.RetryAttempts,
-            AppConfig.Instance.PluginsOptions.GeneralOptions.TimeBetweenRetryAttempts
+            ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts,
+            ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts
             );
 
     private static Uri GetDefaultUri()
@@ -33,7 +33,7 @@ public class CloudFrontClient : RestClientBase
 
     private readonly string keyID;
     private readonly string key;
-    private readonly CBL.Base.Fn<RequestContext2> policy;
+    private readonly CBL.Base.Fn<RequestOptions> policy;
     private readonly string host;
 
     private TimeSpan timeCorrection = TimeSpan.Zero;
@@ -56,7 +56,7 @@ public class CloudFrontClient : RestClientBase
     /// <param name="accessKeyID"> - AWS AccessKeyID.</param>
     /// <param name="secretAccessKey"> - AWS SecretAccessKey.</param>
     /// <param name="policy">Retry policy delegate method.</param>
-    public CloudFrontClient(CBL.Client.Options.Settings settings, string accessKeyID, string secretAccessKey, CBL.Base.Fn<RequestContext2> policy) : this(settings, accessKeyID, secretAccessKey, GetDefaultUri(), policy)
+    public CloudFrontClient(CBL.Client.Options.Settings settings, string accessKeyID, string secretAccessKey, CBL.Base.Fn<RequestOptions> policy) : this(settings, accessKeyID, secretAccessKey, GetDefaultUri(), policy)
     { }
 
     /// <summary>
@@ -79,7 +79,7 @@ public class CloudFrontClient : RestClientBase
     /// <param name="secretAccessKey"> - AWS SecretAccessKey.</param>
     /// <param name="baseUri">Service endpoint.</param>
     /// <param name="policy">Retry policy delegate method.</param>
-    private CloudFrontClient(CBL.Client.Options.Settings settings, string accessKeyID, string secretAccessKey, Uri baseUri, CBL.Base.Fn<RequestContext2> policy)
+    private CloudFrontClient(CBL.Client.Options.Settings settings, string accessKeyID, string secretAccessKey, Uri baseUri, CBL.Base.Fn<RequestOptions> policy)
         : base(baseUri)
     {
         this.settings = settings;
@@ -112,22 +112,22 @@ public class CloudFrontClient : RestClientBase
 
     #region Requests
 
-    private ServiceResponse NewRequest(string method, string path)
+    private ApiResponse NewRequest(string method, string path)
     {
         return this.NewRequest(method, path, (Stream)null, StringTable.GetString269());
     }
 
-    private ServiceResponse NewRequest(string method, string path, string pathPrefix)
+    private ApiResponse NewRequest(string method, string path, string pathPrefix)
     {
         return this.NewRequest(method, path, (Stream)null, pathPrefix);
     }
 
-    private ServiceResponse NewRequest(string method, string path, Stream stream, string pathPrefix)
+    private ApiResponse NewRequest(string method, string path, Stream stream, string pathPrefix)
     {
         return this.NewRequest(method, path, null, stream, null, null, true, pathPrefix);
     }
 
-    private ServiceResponse NewRequest(string method, string path, RequestHeaders headers, Stream stream, Action<long> progressCallback, Action<long> rateLimiterCallback, bool seekable, string pathPrefix)
+    private ApiResponse NewRequest(string method, string path, CaseInsensitiveDictionary headers, Stream stream, Action<long> progressCallback, Action<long> rateLimiterCallback, bool seekable, string pathPrefix)
     {
         // Wraps a fixed stream in a getter and marks it as not recreatable, so requests built this
         // way are never retried once they carry a body.
@@ -137,7 +137,7 @@ public class CloudFrontClient : RestClientBase
                 pathPrefix);
     }
 
-    private ServiceResponse NewRequest(string method, string path, RequestHeaders headers, CBL.Base.Fn<Stream> streamGetter, bool canRecreateStream, Action<long> progressCallback, Action<long> rateLimiterCallback, bool seekable, string pathPrefix)
+    private ApiResponse NewRequest(string method, string path, CaseInsensitiveDictionary headers, CBL.Base.Fn<Stream> streamGetter, bool canRecreateStream, Action<long> progressCallback, Action<long> rateLimiterCallback, bool seekable, string pathPrefix)
     {
         return this.NewRequest(this.policy(),
                 method, path,
@@ -151,10 +151,10 @@ public class CloudFrontClient : RestClientBase
     /// every recursive retry, so all attempts of one call share one counter, and ShouldRetry
     /// eventually stops the recursion.
     /// </summary>
-    private ServiceResponse NewRequest(RequestContext2 policy, string method, string path, RequestHeaders headers, CBL.Base.Fn<Stream> streamGetter, bool canRecreateStream, Action<long> progressCallback, Action<long> rateLimiterCallback, bool seekable, string pathPrefix)
+    private ApiResponse NewRequest(RequestOptions policy, string method, string path, CaseInsensitiveDictionary headers, CBL.Base.Fn<Stream> streamGetter, bool canRecreateStream, Action<long> progressCallback, Action<long> rateLimiterCallback, bool seekable, string pathPrefix)
     {
         CancellationState cancellation = null;
-        headers = headers ?? new RequestHeaders(false);
+        headers = headers ?? new CaseInsensitiveDictionary(false);
         // The date header is local time shifted by timeCorrection. A correction learned from an
         // earlier skew error therefore also applies to every later request on this client.
         headers[S3Constants.SignatureHeaders.SigningHeader02] = ByteFormatter.FormatRfc822(DateTime.Now.Add(this.timeCorrection));
@@ -177,16 +177,16 @@ public class CloudFrontClient : RestClientBase
 
         // The runner gets its own context from the policy factory, separate from the one that
         // counts the retries below.
-        HttpRequestRunner request = HttpRequestRunner.Create(method, pathPrefix + path, headers, stream, cancellation, this.policy());
+        HttpRequestRunner request = ClientRequest.Create(method, pathPrefix + path, headers, stream, cancellation, this.policy());
         request.SetProgressCallback(progressCallback);
         request.SetRateLimiterCallback(rateLimiterCallback);
         request.SetSeekable(seekable);
 
-        ServiceResponse response = base.Execute(request, null, null);
+        ApiResponse response = base.Execute(request, null, null);
         // Forbidden and ServiceUnavailable are both retried after the policy delay. A request with
         // a body is retried only if its stream can be recreated, because the first attempt has
         // already consumed it.
-        if (ByteFormatter.IsOneOf(response.StatusCode, new object[] { HttpResponse.Forbidden, HttpResponse.ServiceUnavailable }) && policy.ShouldRetry())
+        if (ByteFormatter.IsOneOf(response.StatusCode, new object[] { HttpStatusInfo.Forbidden, HttpStatusInfo.ServiceUnavailable }) && policy.ShouldRetry())
         {
             if (stream == null || canRecreateStream)
             {
@@ -201,7 +201,7 @@ public class CloudFrontClient : RestClientBase
 
         // On a clock-skew error there is no sleep. Instead, the server time found in the response
         // body is used to compute a new correction, and the request is sent again at once.
-        if (response.StatusCode.Equals(HttpResponse.RequestTimeTooSkewed) && policy.ShouldRetry())
+        if (response.StatusCode.Equals(HttpStatusInfo.RequestTimeTooSkewed) && policy.ShouldRetry())
         {
             if (stream == null || canRecreateStream)
             {
@@ -270,18 +270,18 @@ public class CloudFrontClient : RestClientBase
     /// <summary>
     /// List distributions.
     /// </summary>
-    public ServiceResponse ListDistributions()
+    public ApiResponse ListDistributions()
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, StringTable.GetString274(), StringTable.GetString269());
+        return this.NewRequest(FormatValidator.AllowedVerb1, StringTable.GetString274(), StringTable.GetString269());
     }
 
     /// <summary>
     /// List distributions using the alternate path prefix.
     /// </summary>
-    public ServiceResponse ListDistributionsAlternate()
+    public ApiResponse ListDistributionsAlternate()
     {
         // Same listing as ListDistributions, but sent under the alternate path prefix.
-        return this.NewRequest(HttpMethod.ServiceNamespace, StringTable.GetString274(), (Stream)null, StringTable.GetString275());
+        return this.NewRequest(FormatValidator.AllowedVerb1, StringTable.GetString274(), (Stream)null, StringTable.GetString275());
     }
 
     /// <summary>
@@ -291,7 +291,7 @@ public class CloudFrontClient : RestClientBase
     /// <param name="cnames">list of strings with aliases</param>
     /// <param name="comment">Comment strings</param>
     /// <param name="enabled">Is distribution enabled</param>
-    public ServiceResponse CreateDistribution(string bucket, IEnumerable<string> cnames, string comment, bool enabled, string loggingBucket, string loggingPrefix, string originAccessIdentity, List<string> trustedSigners, bool trustSelf)
+    public ApiResponse CreateDistribution(string bucket, IEnumerable<string> cnames, string comment, bool enabled, string loggingBucket, string loggingPrefix, string originAccessIdentity, List<string> trustedSigners, bool trustSelf)
     {
         string originName = string.Format(StringTable.GetString276(), bucket);
         S3Origin origin = new S3Origin();
@@ -301,30 +301,30 @@ public class CloudFrontClient : RestClientBase
         info.ApplyPolicy(originAccessIdentity, trustedSigners, trustSelf);
         info.SetActive(enabled);
 
-        ServiceResponse result = null;
+        ApiResponse result = null;
         // The body is built fully in memory first, so its length is known for the Content-Length
         // header. The stream is disposed after the response arrives.
         using (Stream inputStream = info.ToStream())
         {
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
             headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
-            result = this.NewRequest(HttpMethod.Post, StringTable.GetString274(), headers, inputStream, null, null, true, StringTable.GetString269());
+            result = this.NewRequest(FormatValidator.AllowedVerb5, StringTable.GetString274(), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;
     }
 
-    public ServiceResponse GetDistribution(string distributionId)
+    public ApiResponse GetDistribution(string distributionId)
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, string.Format(StringTable.GetString277(), distributionId));
+        return this.NewRequest(FormatValidator.AllowedVerb1, string.Format(StringTable.GetString277(), distributionId));
     }
 
-    public ServiceResponse GetDistributionConfig(string distributionId)
+    public ApiResponse GetDistributionConfig(string distributionId)
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, string.Format(StringTable.GetString278(), distributionId));
+        return this.NewRequest(FormatValidator.AllowedVerb1, string.Format(StringTable.GetString278(), distributionId));
     }
 
-    private static Distribution ParseDistribution(ServiceResponse result)
+    private static Distribution ParseDistribution(ApiResponse result)
     {
         Distribution dist = null;
         using (XmlReader reader = result.GetXmlReader())
@@ -337,9 +337,9 @@ public class CloudFrontClient : RestClientBase
     /// <summary>
     /// Disables the distribution if needed, waits until it is deployed and deletes it.
     /// </summary>
-    public ServiceResponse DeleteDistribution(Distribution dist, CancellationToken context)
+    public ApiResponse DeleteDistribution(Distribution dist, CancelToken context)
     {
-        ServiceResponse response = null;
+        ApiResponse response = null;
         if (context != null && context.IsAbortFlagSet())
             return null;
 
@@ -376,9 +376,9 @@ public class CloudFrontClient : RestClientBase
             // A NoResult answer keeps polling without doubling the delay. Any other status that is
             // not OK ends polling, and the stale InProgress state then leads to the exception
             // below.
-            if (HttpResponse.NoResult != response.StatusCode)
+            if (HttpStatusInfo.NoResult != response.StatusCode)
             {
-                if (HttpResponse.OK != response.StatusCode)
+                if (HttpStatusInfo.OK != response.StatusCode)
                     break;
 
                 fetchedDist = ParseDistribution(response);
@@ -397,33 +397,33 @@ public class CloudFrontClient : RestClientBase
                 return null;
 
             LogFacade.WarnFormat4(StringTable.GetString279(), dist.Id(), dist.ToString());
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers.Add(HeaderKeys.IfMatchHeaderName, dist.Config().GetKey());
 
             // The delete has no body, so seekable false does not matter here; no stream is ever
             // rewound.
-            return this.NewRequest(HttpMethod.Delete, string.Format(StringTable.GetString277(), dist.Id()), headers, null, null, null, false, StringTable.GetString269());
+            return this.NewRequest(FormatValidator.AllowedVerb2, string.Format(StringTable.GetString277(), dist.Id()), headers, null, null, null, false, StringTable.GetString269());
         }
 
         // The message uses the caller's local object, not the last fetched state.
         throw new DistributionDeleteException(string.Format(Resources.strUnableDeleteDistribution, dist.Id(), dist.Status(), dist.Config().IsActive2()));
     }
 
-    public ServiceResponse UpdateDistributionConfig(Distribution dist)
+    public ApiResponse UpdateDistributionConfig(Distribution dist)
     {
         LogFacade.WarnFormat4(StringTable.GetString280(), dist.Id(), dist.ToString());
 
-        ServiceResponse result = null;
+        ApiResponse result = null;
         using (Stream inputStream = dist.Config().ToStream())
         {
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
             headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
             // If-Match carries the config key so that the service rejects the update if the
             // distribution changed since it was read.
             headers.Add(HeaderKeys.IfMatchHeaderName, dist.Config().GetKey());
 
-            result = this.NewRequest(HttpMethod.Put, string.Format(StringTable.GetString278(), dist.Id()), headers, inputStream, null, null, true, StringTable.GetString269());
+            result = this.NewRequest(FormatValidator.AllowedVerb3, string.Format(StringTable.GetString278(), dist.Id()), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;
     }
@@ -432,14 +432,14 @@ public class CloudFrontClient : RestClientBase
 
     #region streaming
 
-    public ServiceResponse ListStreamingDistributions()
+    public ApiResponse ListStreamingDistributions()
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, StringTable.GetString281(), StringTable.GetString269());
+        return this.NewRequest(FormatValidator.AllowedVerb1, StringTable.GetString281(), StringTable.GetString269());
     }
 
-    public ServiceResponse ListStreamingDistributionsAlternate()
+    public ApiResponse ListStreamingDistributionsAlternate()
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, StringTable.GetString281(), (Stream)null, StringTable.GetString275());
+        return this.NewRequest(FormatValidator.AllowedVerb1, StringTable.GetString281(), (Stream)null, StringTable.GetString275());
     }
 
     /// <summary>
@@ -451,7 +451,7 @@ public class CloudFrontClient : RestClientBase
     /// <param name="enabled">Is distribution enabled</param>
     /// <param name="useCustomOrigin">Use a custom origin instead of an S3 bucket</param>
     /// <param name="originProtocolPolicy">Protocol policy for accessing the custom origin</param>
-    public ServiceResponse CreateStreamingDistribution(string bucket, IEnumerable<string> cnames, string comment, bool enabled, bool loggingEnabled, bool useCustomOrigin, long minTtl, int httpPort, int httpsPort, OriginProtocolPolicy originProtocolPolicy)
+    public ApiResponse CreateStreamingDistribution(string bucket, IEnumerable<string> cnames, string comment, bool enabled, bool loggingEnabled, bool useCustomOrigin, long minTtl, int httpPort, int httpsPort, OriginProtocolPolicy originProtocolPolicy)
     {
         return this.CreateStreamingDistribution(bucket, cnames, comment, enabled, loggingEnabled, null, minTtl, null, null, null, null, false, useCustomOrigin, httpPort, httpsPort, originProtocolPolicy);
     }
@@ -465,7 +465,7 @@ public class CloudFrontClient : RestClientBase
     /// <param name="enabled">Is distribution enabled</param>
     /// <param name="useCustomOrigin">Use a custom origin instead of an S3 bucket</param>
     /// <param name="originProtocolPolicy">Protocol policy for accessing the custom origin</param>
-    public ServiceResponse CreateStreamingDistribution(string bucket, IEnumerable<string> cnames, string comment, bool enabled, bool loggingEnabled, string defaultRootObject, long minTtl, string loggingBucket, string loggingPrefix, string originAccessIdentity, List<string> trustedSigners, bool trustSelf, bool useCustomOrigin, int httpPort, int httpsPort, OriginProtocolPolicy originProtocolPolicy)
+    public ApiResponse CreateStreamingDistribution(string bucket, IEnumerable<string> cnames, string comment, bool enabled, bool loggingEnabled, string defaultRootObject, long minTtl, string loggingBucket, string loggingPrefix, string originAccessIdentity, List<string> trustedSigners, bool trustSelf, bool useCustomOrigin, int httpPort, int httpsPort, OriginProtocolPolicy originProtocolPolicy)
     {
         ElementBase origin;
         CustomDistributionOrigin customOrigin;
@@ -496,13 +496,13 @@ public class CloudFrontClient : RestClientBase
         config.SetCredentials(loggingBucket, loggingPrefix);
         config.SetActive(enabled);
 
-        ServiceResponse result = null;
+        ApiResponse result = null;
         using (Stream inputStream = config.ToStream())
         {
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
             headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
-            result = this.NewRequest(HttpMethod.Post, StringTable.GetString281(), headers, inputStream, null, null, true, StringTable.GetString269());
+            result = this.NewRequest(FormatValidator.AllowedVerb5, StringTable.GetString281(), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;
     }
@@ -510,7 +510,7 @@ public class CloudFrontClient : RestClientBase
     /// <summary>
     /// Serializes the given config directly and posts it under the alternate path prefix.
     /// </summary>
-    public ServiceResponse CreateStreamingDistribution(DistributionConfigBase config)
+    public ApiResponse CreateStreamingDistribution(DistributionConfigBase config)
     {
         using (MemoryStream messageStream = new MemoryStream())
         {
@@ -521,33 +521,33 @@ public class CloudFrontClient : RestClientBase
                 // rather than from where the writer left off.
                 messageStream.Position = 0;
 
-                RequestHeaders headers = new RequestHeaders(false);
+                CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
                 headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(messageStream.Length));
                 headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
 
-                ServiceResponse result = this.NewRequest(HttpMethod.Post, StringTable.GetString281(),
+                ApiResponse result = this.NewRequest(FormatValidator.AllowedVerb5, StringTable.GetString281(),
                     headers, () => messageStream, false, null, null, true, StringTable.GetString275());
                 return result;
             }
         }
     }
 
-    public ServiceResponse GetStreamingDistribution(string distributionId)
+    public ApiResponse GetStreamingDistribution(string distributionId)
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, string.Format(StringTable.GetString282(), distributionId));
+        return this.NewRequest(FormatValidator.AllowedVerb1, string.Format(StringTable.GetString282(), distributionId));
     }
 
-    public ServiceResponse GetStreamingDistributionAlternate(string distributionId)
+    public ApiResponse GetStreamingDistributionAlternate(string distributionId)
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, string.Format(StringTable.GetString282(), distributionId), StringTable.GetString275());
+        return this.NewRequest(FormatValidator.AllowedVerb1, string.Format(StringTable.GetString282(), distributionId), StringTable.GetString275());
     }
 
-    public ServiceResponse GetStreamingDistributionConfig(string distributionId)
+    public ApiResponse GetStreamingDistributionConfig(string distributionId)
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, string.Format(StringTable.GetString283(), distributionId));
+        return this.NewRequest(FormatValidator.AllowedVerb1, string.Format(StringTable.GetString283(), distributionId));
     }
 
-    private static RuleResult ParseStreamingDistribution(ServiceResponse result)
+    private static RuleResult ParseStreamingDistribution(ApiResponse result)
     {
         RuleResult dist = null;
         using (XmlReader reader = result.GetXmlReader())
@@ -560,9 +560,9 @@ public class CloudFrontClient : RestClientBase
     /// <summary>
     /// Disables the streaming distribution if needed, waits until it is deployed and deletes it.
     /// </summary>
-    public ServiceResponse DeleteStreamingDistribution(RuleResult dist, CancellationToken context)
+    public ApiResponse DeleteStreamingDistribution(RuleResult dist, CancelToken context)
     {
-        ServiceResponse response = null;
+        ApiResponse response = null;
         if (context != null && context.IsAbortFlagSet())
             return null;
 
@@ -591,9 +591,9 @@ public class CloudFrontClient : RestClientBase
                 return null;
 
             response = this.GetStreamingDistribution(dist.Id());
-            if (HttpResponse.NoResult != response.StatusCode)
+            if (HttpStatusInfo.NoResult != response.StatusCode)
             {
-                if (HttpResponse.OK != response.StatusCode)
+                if (HttpStatusInfo.OK != response.StatusCode)
                     break;
 
                 fetchedDist = ParseStreamingDistribution(response);
@@ -611,28 +611,28 @@ public class CloudFrontClient : RestClientBase
                 return null;
 
             LogFacade.WarnFormat4(StringTable.GetString284(), dist.Id(), dist.ToString());
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers.Add(HeaderKeys.IfMatchHeaderName, dist.Config().GetKey());
 
-            return this.NewRequest(HttpMethod.Delete, string.Format(StringTable.GetString282(), dist.Id()), headers, null, null, null, false, StringTable.GetString269());
+            return this.NewRequest(FormatValidator.AllowedVerb2, string.Format(StringTable.GetString282(), dist.Id()), headers, null, null, null, false, StringTable.GetString269());
         }
 
         throw new DistributionDeleteException(string.Format(Resources.strUnableDeleteDistribution, dist.Id(), dist.Status(), dist.Config().IsActive2()));
     }
 
-    public ServiceResponse UpdateStreamingDistributionConfig(RuleResult dist)
+    public ApiResponse UpdateStreamingDistributionConfig(RuleResult dist)
     {
         LogFacade.WarnFormat4(StringTable.GetString285(), dist.Id(), dist.ToString());
 
-        ServiceResponse result = null;
+        ApiResponse result = null;
         using (Stream inputStream = dist.Config().ToStream())
         {
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
             headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
             headers.Add(HeaderKeys.IfMatchHeaderName, dist.Config().GetKey());
 
-            result = this.NewRequest(HttpMethod.Put, string.Format(StringTable.GetString283(), dist.Id()), headers, inputStream, null, null, true, StringTable.GetString269());
+            result = this.NewRequest(FormatValidator.AllowedVerb3, string.Format(StringTable.GetString283(), dist.Id()), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;
     }
@@ -641,7 +641,7 @@ public class CloudFrontClient : RestClientBase
     /// Sends the summary's config under the alternate prefix, using the config Version as the
     /// If-Match value.
     /// </summary>
-    public ServiceResponse UpdateStreamingDistributionConfig(DistributionSummary2 summary)
+    public ApiResponse UpdateStreamingDistributionConfig(DistributionSummary2 summary)
     {
         LogFacade.WarnFormat4(StringTable.GetString285(), summary.Id, summary.ToString());
 
@@ -652,12 +652,12 @@ public class CloudFrontClient : RestClientBase
                 summary.Config.WriteXml(xmlWriter);
                 messageStream.Position = 0;
 
-                RequestHeaders headers = new RequestHeaders(false);
+                CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
                 headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(messageStream.Length));
                 headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
                 headers.Add(HeaderKeys.IfMatchHeaderName, summary.Config.Version);
 
-                ServiceResponse result = this.NewRequest(HttpMethod.Put, string.Format(StringTable.GetString283(), summary.Id),
+                ApiResponse result = this.NewRequest(FormatValidator.AllowedVerb3, string.Format(StringTable.GetString283(), summary.Id),
                     headers, messageStream, null, null, true, StringTable.GetString275());
                 return result;
             }
@@ -668,50 +668,50 @@ public class CloudFrontClient : RestClientBase
 
     #region origin access identities
 
-    public ServiceResponse ListOriginAccessIdentities()
+    public ApiResponse ListOriginAccessIdentities()
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, StringTable.GetString286(), StringTable.GetString269());
+        return this.NewRequest(FormatValidator.AllowedVerb1, StringTable.GetString286(), StringTable.GetString269());
     }
 
-    public ServiceResponse CreateOriginAccessIdentity(string comment)
+    public ApiResponse CreateOriginAccessIdentity(string comment)
     {
         OriginAccessIdentityConfig config = new OriginAccessIdentityConfig(comment);
-        ServiceResponse result = null;
+        ApiResponse result = null;
         using (Stream inputStream = config.ToStream())
         {
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
             headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
-            result = this.NewRequest(HttpMethod.Post, StringTable.GetString286(), headers, inputStream, null, null, true, StringTable.GetString269());
+            result = this.NewRequest(FormatValidator.AllowedVerb5, StringTable.GetString286(), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;
     }
 
-    public ServiceResponse GetOriginAccessIdentity(string identityId)
+    public ApiResponse GetOriginAccessIdentity(string identityId)
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, string.Format(StringTable.GetString287(), identityId), StringTable.GetString269());
+        return this.NewRequest(FormatValidator.AllowedVerb1, string.Format(StringTable.GetString287(), identityId), StringTable.GetString269());
     }
 
-    public ServiceResponse GetOriginAccessIdentityConfig(string identityId)
+    public ApiResponse GetOriginAccessIdentityConfig(string identityId)
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, string.Format(StringTable.GetString288(), identityId), StringTable.GetString269());
+        return this.NewRequest(FormatValidator.AllowedVerb1, string.Format(StringTable.GetString288(), identityId), StringTable.GetString269());
     }
 
-    public ServiceResponse UpdateOriginAccessIdentity(OriginAccessIdentity identity)
+    public ApiResponse UpdateOriginAccessIdentity(OriginAccessIdentity identity)
     {
-        ServiceResponse result = null;
+        ApiResponse result = null;
         using (Stream inputStream = identity.Config.ToStream())
         {
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
             headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
             headers.Add(HeaderKeys.IfMatchHeaderName, identity.Config.S3CanonicalUserId);
-            result = this.NewRequest(HttpMethod.Put, string.Format(StringTable.GetString288(), identity.Id), headers, inputStream, null, null, true, StringTable.GetString269());
+            result = this.NewRequest(FormatValidator.AllowedVerb3, string.Format(StringTable.GetString288(), identity.Id), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;
     }
 
-    public ServiceResponse DeleteOriginAccessIdentity(OriginAccessIdentity identity)
+    public ApiResponse DeleteOriginAccessIdentity(OriginAccessIdentity identity)
     {
         // Fetches the identity only to obtain its current ETag. The parsed result is discarded, so
         // the caller's object is not refreshed.
@@ -722,31 +722,31 @@ public class CloudFrontClient : RestClientBase
         }
         identity.Config.SetExpectedETag(response.Headers[HeaderKeys.ETagHeaderName]);
 
-        RequestHeaders headers = new RequestHeaders(false);
+        CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
         // The If-Match value is taken from S3CanonicalUserId, not from the ETag that was just
         // stored.
         headers.Add(HeaderKeys.IfMatchHeaderName, identity.Config.S3CanonicalUserId);
-        return this.NewRequest(HttpMethod.Delete, string.Format(StringTable.GetString287(), identity.Id), headers, null, null, null, true, StringTable.GetString269());
+        return this.NewRequest(FormatValidator.AllowedVerb2, string.Format(StringTable.GetString287(), identity.Id), headers, null, null, null, true, StringTable.GetString269());
     }
 
     #endregion origin access identities
 
     #region invalidations
 
-    public ServiceResponse CreateInvalidation(string distributionId, InvalidationBatch2 batch)
+    public ApiResponse CreateInvalidation(string distributionId, InvalidationBatch2 batch)
     {
         // The batch is sent as the UTF-8 bytes of its string form, so its ToString must produce
         // the request XML.
         using (Stream inputStream = new MemoryStream(Encoding.UTF8.GetBytes(batch.ToString())))
         {
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
             headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
-            return this.NewRequest(HttpMethod.Post, string.Format(StringTable.GetString289(), distributionId), headers, inputStream, null, null, true, StringTable.GetString269());
+            return this.NewRequest(FormatValidator.AllowedVerb5, string.Format(StringTable.GetString289(), distributionId), headers, inputStream, null, null, true, StringTable.GetString269());
         }
     }
 
-    public ServiceResponse ListInvalidations(string distributionId, string marker, long maxItems)
+    public ApiResponse ListInvalidations(string distributionId, string marker, long maxItems)
     {
         // The marker and item limit are encoded as query parameters and appended to the formatted
         // path.
@@ -754,12 +754,12 @@ public class CloudFrontClient : RestClientBase
         query.Set(StringTable.GetString290(), marker);
         query.Set(StringTable.GetString291(), maxItems, false);
 
-        return this.NewRequest(HttpMethod.ServiceNamespace, string.Format(StringTable.GetString292(), distributionId, query.GetQuery()), StringTable.GetString269());
+        return this.NewRequest(FormatValidator.AllowedVerb1, string.Format(StringTable.GetString292(), distributionId, query.GetQuery()), StringTable.GetString269());
     }
 
-    public ServiceResponse GetInvalidation(string distributionId, string invalidationId)
+    public ApiResponse GetInvalidation(string distributionId, string invalidationId)
     {
-        return this.NewRequest(HttpMethod.ServiceNamespace, string.Format(StringTable.GetString293(), distributionId, invalidationId), null, null, null, null, true, StringTable.GetString269());
+        return this.NewRequest(FormatValidator.AllowedVerb1, string.Format(StringTable.GetString293(), distributionId, invalidationId), null, null, null, null, true, StringTable.GetString269());
     }
 
     #endregion invalidations

@@ -184,14 +184,14 @@ public class LogImportTask : FileSystemTask
         }
     }
 
-    protected bool ProcessLogEntries(ReadOnlyList<string> prefixes, List<BucketObject> folders, List<BucketObject> objects, RequestOptions options, bool isListingComplete)
+    protected bool ProcessLogEntries(ReadOnlyList<string> prefixes, List<ObjectEntry> folders, List<ObjectEntry> objects, RequestOptions options, bool isListingComplete)
     {
         if (IsCancelled)
         {
             return false;
         }
 
-        foreach (BucketObject bucketObject in objects)
+        foreach (ObjectEntry bucketObject in objects)
         {
             bool isNew = false;
             LogItem item;

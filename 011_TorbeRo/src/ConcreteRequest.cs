@@ -9,7 +9,7 @@ public class ConcreteRequest : S3ClientBase
     public ConcreteRequest(
         S3Storage storage,
         Boolean flag,
-        TorbeRo.Base.Fn<RequestContext2> contextFactory = null
+        TorbeRo.Base.Fn<RequestOptions> contextFactory = null
     ) : base(storage, flag, contextFactory)
     {
     }

@@ -1,6 +1,6 @@
 public class ConditionalCommand : ConditionalCommandBase
 {
-	public ConditionalCommand(StorageItem item, IParentItem parent, CommandParams parameters)
+	public ConditionalCommand(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 		if (parameters != null)

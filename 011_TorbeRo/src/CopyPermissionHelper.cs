@@ -7,7 +7,7 @@ using TorbeRo.Client.Security;
 
 internal static class CopyPermissionHelper
 {
-	public static DataSettings BuildPermissionTask(CommandBase source)
+	public static ICloudObject BuildPermissionTask(CommandBase source)
 	{
 		return BuildPermissionTask(source, false);
 	}
@@ -18,16 +18,16 @@ internal static class CopyPermissionHelper
 	/// <param name="source">Source command</param>
 	/// <param name="calcForJob">For Backup calculation cost</param>
 	/// <returns>Set permissions command</returns>
-	public static DataSettings BuildPermissionTask(CommandBase source, bool calcForJob)
+	public static ICloudObject BuildPermissionTask(CommandBase source, bool calcForJob)
 	{
-		DataSettings command = null;
+		ICloudObject command = null;
 		//Get Copy/Move options with destination format options.
-		var format = (source.GetFormat() as TransferResult) ?? PermissionCopyWorker.GetInstance().CreateDefaultResult();
+		var format = (source.GetFormat() as CopySettings) ?? PermissionCopyWorker.GetInstance().CreateDefaultResult();
 
-		if (source.GetDestination() is CloudFolder && ((StorageItem)source.GetDestination()).GetSettings().IsAclSupported)
+		if (source.GetDestination() is CloudFolder && ((CloudNode)source.GetDestination()).GetSettings().IsAclSupported)
 		{
 			bool setGlobalAcl, setObjectAclFromGlobalAcl;
-			var setObjectAcl = AppConfig.GetInstance().GetOptions().CopyMoveOptions.GetPermissionsInheritance();
+			var setObjectAcl = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.GetPermissionsInheritance();
 			bool setInheritanceLogically;
 
 			// Job cost calculation always copies the source ACL and ignores the destination ACL
@@ -40,8 +40,8 @@ internal static class CopyPermissionHelper
 			}
 			else
 			{
-				setGlobalAcl = AppConfig.GetInstance().GetOptions().CopyMoveOptions.CopySourceAcl();
-				setObjectAclFromGlobalAcl = AppConfig.GetInstance().GetOptions().CopyMoveOptions.KeepDestinationAcl();
+				setGlobalAcl = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.CopySourceAcl();
+				setObjectAclFromGlobalAcl = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepDestinationAcl();
 				setInheritanceLogically = setObjectAcl != PermissionsInheritance.None;
 
 			}
@@ -55,10 +55,10 @@ internal static class CopyPermissionHelper
 			}
 
 
-			StorageItem destination = source.GetDestination();
+			CloudNode destination = source.GetDestination();
 
 			string destKey;
-			if (source.GetSource() is ArchiveObject)
+			if (source.GetSource() is IOFile)
 			{
 				//Calculate destination object key from destination bucket and file name;
 				destKey = string.IsNullOrEmpty(format.GetFileName()) ? source.GetSource().GetName() : format.GetFileName();
@@ -134,8 +134,8 @@ internal static class CopyPermissionHelper
 			if (setInheritanceLogically)
 			{
 				//Get source aborle or parent aborle
-				IParentItem sourceAborleHolder = format.GetSourceFolder();
-				if (source.GetSource() is ArchiveObject && ((StorageItem)source.GetDestination()).CheckExists())
+				StorageFolder sourceAborleHolder = format.GetSourceFolder();
+				if (source.GetSource() is IOFile && ((CloudNode)source.GetDestination()).CheckExists())
 				{
 					sourceAborleHolder = source.GetDestination();
 				}
@@ -183,11 +183,11 @@ internal static class CopyPermissionHelper
 	/// Adds the header or overwrites one with the same name, creating the collection when it is
 	/// missing.
 	/// </summary>
-	public static void SetHttpHeader(DataSettings item, string name, string value, bool isCustom)
+	public static void SetHttpHeader(ICloudObject item, string name, string value, bool isCustom)
 	{
 		if (item.GetHeaders() == null)
 		{
-			item.SetHeaders(new HeaderCollection());
+			item.SetHeaders(new HeaderSet());
 			item.GetHeaders().Add(name, new HttpFileHeader(name, value, isCustom));
 		}
 		else if (item.GetHeaders().ContainsKey(name))
@@ -211,7 +211,7 @@ internal static class CopyPermissionHelper
 		// kept, otherwise New.
 		if (command.GetHeaders() == null || command.GetHeaders().GetKeepType() == KeepHeadersType.Keep)
 		{
-			keepHeadersType = AppConfig.GetInstance().GetOptions().CopyMoveOptions.KeepHttpHeaders() ? KeepHeadersType.KeepIfNotExist : KeepHeadersType.New;
+			keepHeadersType = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepHttpHeaders() ? KeepHeadersType.KeepIfNotExist : KeepHeadersType.New;
 		}
 		else
 		{
@@ -221,9 +221,9 @@ internal static class CopyPermissionHelper
 		//Get headers from existing object.
 		if (keepHeadersType != KeepHeadersType.New)
 		{
-			if (command.GetDestination() is CloudFolder && command.GetSource() is ArchiveObject)
+			if (command.GetDestination() is CloudFolder && command.GetSource() is IOFile)
 			{
-				var format = (command.GetFormat() as TransferResult) ?? ((StorageItem)command.GetDestination()).GetWorker().CreateDefaultResult();
+				var format = (command.GetFormat() as CopySettings) ?? ((CloudNode)command.GetDestination()).GetWorker().CreateDefaultResult();
 
 				var destFileName = string.IsNullOrEmpty(format.GetFileName()) ? command.GetSource().GetName() : format.GetFileName();
 
@@ -232,7 +232,7 @@ internal static class CopyPermissionHelper
 				// The existence check is made only once and cached in the format object.
 				if (format.GetExistState() == ExistState.Unknown)
 				{
-					format.SetExistState(((StorageItem)destFile).CheckExists() ? ExistState.File : ExistState.NotExists);
+					format.SetExistState(((CloudNode)destFile).CheckExists() ? ExistState.File : ExistState.NotExists);
 				}
 
 				if (format.GetExistState() == ExistState.File)
@@ -243,7 +243,7 @@ internal static class CopyPermissionHelper
 					{
 						if (command.GetHeaders() == null)
 						{
-							command.SetHeaders(new HeaderCollection(destFile.Headers, keepHeadersType));
+							command.SetHeaders(new HeaderSet(destFile.Headers, keepHeadersType));
 						}
 						else
 						{
@@ -270,7 +270,7 @@ internal static class CopyPermissionHelper
 		}
 	}
 
-	public static ObjectInfoBase GetTransferInfo(DataSettings item)
+	public static ObjectInfoBase GetTransferInfo(ICloudObject item)
 	{
 		//Get format options from main command(not possible to use properties, child only for one target)
 		var cmdBottom = item as CommandBase;
@@ -280,7 +280,7 @@ internal static class CopyPermissionHelper
 		}
 
 		//Object properties or command format
-		var format = cmdBottom.GetFormat() ?? (cmdBottom.GetProperties() as CommandParams);
+		var format = cmdBottom.GetFormat() ?? (cmdBottom.GetProperties() as OperationParams);
 		if (format == null)
 		{
 			return null;
@@ -290,7 +290,7 @@ internal static class CopyPermissionHelper
 		return formatNewObject;
 	}
 
-	public static SseCustomerKey GetSourceAcl(DataSettings item)
+	public static SseCustomerKey GetSourceAcl(ICloudObject item)
 	{
 		ObjectInfoBase formatNewObject = GetTransferInfo(item);
 		if (formatNewObject != null)
@@ -301,7 +301,7 @@ internal static class CopyPermissionHelper
 	}
 
 
-	public static SseCustomerKey GetTargetAcl(DataSettings item)
+	public static SseCustomerKey GetTargetAcl(ICloudObject item)
 	{
 		ObjectInfoBase formatNewObject = GetTransferInfo(item);
 		if (formatNewObject != null)

@@ -31,7 +31,7 @@ public class CustomOriginConfig : OriginBase
         set
         {
             // None is rejected, so assigning it, including during deserialization, throws.
-            if (value == OriginProtocolPolicy.None)
+            if (value == OriginProtocolPolicy.NA)
             {
                 throw new Exception(StringTable.GetString252());
             }

@@ -5,7 +5,7 @@ public partial class DelayedCommand : CommandBase, IQueueSerializable
 {
     private volatile int runCount;
     private object waitLock = new object();
-    public DelayedCommand(StorageItem item, CommandParams parameters) : base(item, null)
+    public DelayedCommand(CloudNode item, OperationParams parameters) : base(item, null)
     {
         base.A(new CommandEventHandler(this));
         base.BE().BU(true);

@@ -19,7 +19,7 @@ public class DeleteObjectsException : ClientLibException
         private set { errors = value; }
     }
 
-    public DeleteObjectsException(List<DeletedObjectError> errors): base()
+    public DeleteObjectsException(List<DeletedObjectError> errors): base(null)
     {
         Errors = new List<DeletedObjectError>(errors);
     }

@@ -7,7 +7,7 @@ using App.Strings;
 /// </summary>
 public class DescriptorCommand : CommandBase
 {
-	public DescriptorCommand(StorageItem item, WebsiteConfigRequest request)
+	public DescriptorCommand(CloudNode item, WebsiteConfigRequest request)
 		: base(item, null)
 	{
 		// Null request is checked first, then the target type.

@@ -36,7 +36,7 @@ abstract public class DistributionInfo2
         {
             // Undefined is rejected, so a deserialized or assigned status is never Undefined; the
             // field itself still starts at the enum default until a value is set.
-            if (value == DistributionStatus.Undefined)
+            if (value == DistributionStatus.NotExists)
             {
                 throw new Exception(StringTable.GetString207());
             }

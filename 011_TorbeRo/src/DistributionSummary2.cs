@@ -41,7 +41,7 @@ public abstract class DistributionSummary2
         {
             // Same rule as DistributionInfo2.Status: an Undefined status is rejected with an
             // exception.
-            if (value == DistributionStatus.Undefined)
+            if (value == DistributionStatus.NotExists)
             {
                 throw new Exception(StringTable.GetString207());
             }

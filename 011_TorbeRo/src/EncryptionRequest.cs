@@ -1,6 +1,6 @@
 using TorbeRo.S3Client.S3;
 
-public class EncryptionRequest : CommandParams
+public class EncryptionRequest : OperationParams
 {
 	private ServerSideEncryption m_Encryption;
 

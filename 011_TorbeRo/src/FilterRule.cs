@@ -17,40 +17,40 @@ public class FilterRule : ICloneable {
   public MetadataDocument Groups;
   public List<ExtraProperty> ExtraProperties;
 
-  public void Write(JsonWriter writer) {
+  public void Write(JsonBuilder writer) {
 
-    using (writer.WriteObject()) {
+    using (writer.BeginObject()) {
       if (RuleName != null) {
-        writer.WriteStringProperty(StringTable.GetString166(), RuleName);
+        writer.WriteProperty(StringTable.GetString166(), RuleName);
       }
       // Kind is always written. Any value other than Hidden or Visible throws, so no rule with
       // another Kind can be serialized.
       switch (Kind) {
         case OptionVisibility.Hidden:
-          writer.WriteStringProperty(StringTable.GetString167(), StringTable.GetString168());
+          writer.WriteProperty(StringTable.GetString167(), StringTable.GetString168());
           break;
         case OptionVisibility.Visible:
-          writer.WriteStringProperty(StringTable.GetString167(), StringTable.GetString169());
+          writer.WriteProperty(StringTable.GetString167(), StringTable.GetString169());
           break;
         default:
           throw new NotSupportedException(string.Format(StringTable.GetString170(), Kind));
       }
       if (Criteria != null) {
-        writer.WritePropertyName(StringTable.GetString171());
+        writer.WriteName(StringTable.GetString171());
         Criteria.Write(writer);
       }
-      JsonArrayHelper.WriteArray(writer.GetTextWriter(), StringTable.GetString172(), Tags);
-      JsonArrayHelper.WriteArray(writer.GetTextWriter(), StringTable.GetString173(), Categories);
-      JsonArrayHelper.WriteArray(writer.GetTextWriter(), StringTable.GetString19(), Keywords);
+      JsonArrayHelper.WriteArray(writer.Writer, StringTable.GetString172(), Tags);
+      JsonArrayHelper.WriteArray(writer.Writer, StringTable.GetString173(), Categories);
+      JsonArrayHelper.WriteArray(writer.Writer, StringTable.GetString19(), Keywords);
       if (Groups != null) {
-        writer.WritePropertyName(StringTable.GetString20());
+        writer.WriteName(StringTable.GetString20());
         Groups.Write(writer);
       }
 
       if (ExtraProperties != null && ExtraProperties.Count > 0) {
         foreach (var property in ExtraProperties) {
-          writer.WritePropertyName(property.PropertyName);
-          JsonValueHelper.WriteValue(writer.GetTextWriter(), property.PropertyValue);
+          writer.WriteName(property.PropertyName);
+          JsonNode.WriteValue(writer.Writer, property.PropertyValue);
         }
       }
     }
@@ -78,7 +78,7 @@ public class FilterRule : ICloneable {
   }
 
   public override string ToString() {
-    var writer = new JsonWriter();
+    var writer = new JsonBuilder();
     Write(writer);
     return writer.ToString();
   }
@@ -180,7 +180,7 @@ public class FilterRule : ICloneable {
     var item = new ExtraProperty();
     item.PropertyName = propertyName;
     reader.Read();
-    item.PropertyValue = JsonValueHelper.ReadValue(reader);
+    item.PropertyValue = JsonNode.ReadValue(reader);
     ExtraProperties.Add(item);
   }
 

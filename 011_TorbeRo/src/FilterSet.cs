@@ -11,38 +11,38 @@ public class FilterSet : ICloneable {
   public List<string> Excludes;
   public List<ExtraProperty> ExtraProperties;
 
-  public void Write(JsonWriter writer) {
+  public void Write(JsonBuilder writer) {
 
-    using (writer.WriteObject()) {
+    using (writer.BeginObject()) {
 
       if (Includes != null && Includes.Count > 0) {
-        writer.WritePropertyName(StringTable.GetString158());
+        writer.WriteName(StringTable.GetString158());
 
         // A single pattern is written as a bare string, not as a one-item array.
         if (Includes.Count == 1) {
-          writer.GetTextWriter().WriteStringValue(Includes[0]);
+          writer.Writer.WriteString(Includes[0]);
         } else {
 
-          using (writer.WriteArray()) {
+          using (writer.BeginArray()) {
 
             foreach (var include in Includes) {
-              writer.GetTextWriter().WriteStringValue(include);
+              writer.Writer.WriteString(include);
             }
           }
         }
       }
 
       if (Excludes != null && Excludes.Count > 0) {
-        writer.WritePropertyName(StringTable.GetString159());
+        writer.WriteName(StringTable.GetString159());
 
         if (Excludes.Count == 1) {
-          writer.GetTextWriter().WriteStringValue(Excludes[0]);
+          writer.Writer.WriteString(Excludes[0]);
         } else {
 
-          using (writer.WriteArray()) {
+          using (writer.BeginArray()) {
 
             foreach (var exclude in Excludes) {
-              writer.GetTextWriter().WriteStringValue(exclude);
+              writer.Writer.WriteString(exclude);
             }
           }
         }
@@ -50,15 +50,15 @@ public class FilterSet : ICloneable {
 
       if (ExtraProperties != null && ExtraProperties.Count > 0) {
         foreach (var property in ExtraProperties) {
-          writer.WritePropertyName(property.PropertyName);
-          JsonValueHelper.WriteValue(writer.GetTextWriter(), property.PropertyValue);
+          writer.WriteName(property.PropertyName);
+          JsonNode.WriteValue(writer.Writer, property.PropertyValue);
         }
       }
     }
   }
 
   public override string ToString() {
-    var writer = new JsonWriter();
+    var writer = new JsonBuilder();
     Write(writer);
     return writer.ToString();
   }
@@ -118,7 +118,7 @@ public class FilterSet : ICloneable {
         var item = new ExtraProperty();
         item.PropertyName = propertyName;
         reader.Read();
-        item.PropertyValue = JsonValueHelper.ReadValue(reader);
+        item.PropertyValue = JsonNode.ReadValue(reader);
         ExtraProperties.Add(item);
       }
     } catch (JsonReaderException e) {

@@ -7,7 +7,7 @@ using App.Strings;
 /// </summary>
 public class ForwardCommand : CommandBase
 {
-	public ForwardCommand(StorageItem item)
+	public ForwardCommand(CloudNode item)
 		: base(item, null)
 	{
 		if (!(item is BucketItem))

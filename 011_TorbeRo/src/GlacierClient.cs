@@ -24,7 +24,7 @@ public partial class GlacierClient : RequestClientBase
     /// This is one throttler for every instance in the process, built from the settings read at
     /// type initialisation. Changing those settings later does not resize it.
     /// </summary>
-    private static RequestThrottler requestThrottler = new RequestThrottler(AppConfig.A().a().AdvancedOptions.RequestThrottlerNumRequests, AppConfig.A().a().AdvancedOptions.RequestThrottlerTimeFrameWidth);
+    private static RequestThrottler requestThrottler = new RequestThrottler(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.RequestThrottlerNumRequests, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.RequestThrottlerTimeFrameWidth);
     private static char[] CsvSeparators = new char[] { ',' };
 
     protected GlacierClientSettings Settings
@@ -49,7 +49,7 @@ public partial class GlacierClient : RequestClientBase
 
         // Both casts throw if the settings are not of the expected types, so a mismatched
         // configuration fails at construction.
-        EndpointResolver = RetrievalTracker.ForGlacierSettings((GlacierSettings)((AccountContext)generalOptions).A());
+        EndpointResolver = RetrievalTracker.ForGlacierSettings((GlacierSettings)((StorageProviderBase)generalOptions).A());
     }
 
     protected override String UriStart
@@ -57,7 +57,7 @@ public partial class GlacierClient : RequestClientBase
         get
         {
             // When SSL is on, a fixed scheme prefix replaces the base URI start.
-            if (((GlacierSettings)((AccountContext)m_generalOptions).A()).UseSSL)
+            if (((GlacierSettings)((StorageProviderBase)m_generalOptions).A()).UseSSL)
             {
                 return StringTable.GetString67();
             }
@@ -78,7 +78,7 @@ public partial class GlacierClient : RequestClientBase
             // Each thread gets its own connection group, so pooled keep-alive connections are
             // never shared between threads that probe the server time at once.
             httpWebRequest.ConnectionGroupName = Convert.ToString(Thread.CurrentThread.ManagedThreadId);
-            httpWebRequest.Method = HttpMethod.NT;
+            httpWebRequest.Method = FormatValidator.AllowedVerb4;
 
             try
             {
@@ -110,7 +110,7 @@ public partial class GlacierClient : RequestClientBase
     {
         // The retry count and the delay between attempts are read from configuration each time a
         // policy is created.
-        return new PartRange(AppConfig.A().a().GeneralOptions.RetryAttempts, AppConfig.A().a().GeneralOptions.TimeBetweenRetryAttempts);
+        return new PartRange(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
     }
 
     protected override DateTime GetRequestTime(IRequest requestParameters)
@@ -119,7 +119,7 @@ public partial class GlacierClient : RequestClientBase
 
         // The short-circuit means the extra round trip to the server happens only when the option
         // is on. If the option is off or the probe fails, the local UTC clock is used.
-        if (!(AppConfig.A().a().AdvancedOptions.UseServerTimeInRequests && GetServerTimeUtc((GlacierRequest)requestParameters, out serverTime)))
+        if (!(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseServerTimeInRequests && GetServerTimeUtc((GlacierRequest)requestParameters, out serverTime)))
         {
             serverTime = DateTime.UtcNow;
         }
@@ -137,7 +137,7 @@ public partial class GlacierClient : RequestClientBase
         ((IRequest)request).A(requestThrottler);
         if (((IRequest)request).c() == null)
         {
-            ((IRequest)request).A(new RequestHeaders(false));
+            ((IRequest)request).A(new CaseInsensitiveDictionary(false));
         }
         ((Dictionary<string, string>)((IRequest)request).c())[StringTable.GetString982()] = StringTable.GetString983();
 
@@ -444,14 +444,14 @@ public partial class GlacierClient : RequestClientBase
         // The region must be a key in the settings map. The same entry supplies the request's
         // endpoint data.
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(HttpMethod.ServiceNamespace);
+        ((IRequest)request).a(FormatValidator.AllowedVerb1);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
 
         // Without a range the whole output is requested and a 200 is expected.
         if (byteRange != null)
         {
-            var headers = new RequestHeaders(false);
+            var headers = new CaseInsensitiveDictionary(false);
             headers[HeaderKeys.nO] = byteRange.C();
             ((IRequest)request).A(headers);
         }
@@ -502,7 +502,7 @@ public partial class GlacierClient : RequestClientBase
     /// <returns></returns>
     public Stream OpenResumableDownload(StorageKey2 vaultRegion, string vaultName, string jobId, ByteRange byteRange, CancelToken callback)
     {
-        var attempts = AppConfig.A().a().GeneralOptions.RetryAttempts;
+        var attempts = ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts;
 
         // The retry count comes from the general retry setting, the same one the request retry
         // policy uses.
@@ -521,20 +521,20 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString994();
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(HttpMethod.Nu);
+        ((IRequest)request).a(FormatValidator.AllowedVerb5);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
         ((IRequest)request).A(callback);
 
         // encoding content
-        var input = new JsonWriter();
+        var input = new JsonBuilder();
         data.Ei(input);
 
         // The body stream lives only inside this block, so the request must finish before it is
         // disposed. The content length header is taken from the serialized bytes.
         using (var inputStream = ByteFormatter.C(input.ToString()))
         {
-            var headers = new RequestHeaders(false);
+            var headers = new CaseInsensitiveDictionary(false);
             headers[HeaderKeys.nc] = Convert.ToString(inputStream.Length);
 
             request.a(ByteFormatter.A(inputStream));
@@ -566,14 +566,14 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(HttpMethod.Nt);
+        ((IRequest)request).a(FormatValidator.AllowedVerb3);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
         ((IRequest)request).A(callback);
         request.a(ByteFormatter.A(inputStream));
         ((IRequest)request).A(false);
 
-        var headers = new RequestHeaders(false);
+        var headers = new CaseInsensitiveDictionary(false);
         headers[StringTable.GetString998()] = ByteFormatter.b(partChecksum);
         headers[StringTable.Gm()] = request.B();
         headers[HeaderKeys.nc] = Convert.ToString(length);
@@ -625,7 +625,7 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(HttpMethod.Nt);
+        ((IRequest)request).a(FormatValidator.AllowedVerb3);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
         ((IRequest)request).A(callback);
@@ -654,7 +654,7 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString1003() + jobId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(HttpMethod.NU);
+        ((IRequest)request).a(FormatValidator.AllowedVerb2);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
         ((IRequest)request).A(callback);
@@ -676,7 +676,7 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(HttpMethod.NU);
+        ((IRequest)request).a(FormatValidator.AllowedVerb2);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
         ((IRequest)request).A(callback);
@@ -702,7 +702,7 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + archiveId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(HttpMethod.NU);
+        ((IRequest)request).a(FormatValidator.AllowedVerb2);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
         ((IRequest)request).A(callback);
@@ -728,7 +728,7 @@ public partial class GlacierClient : RequestClientBase
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
 
-        var headers = new RequestHeaders(false);
+        var headers = new CaseInsensitiveDictionary(false);
         if (uploadRange != null)
         {
             headers[StringTable.GetString987()] = uploadRange.D();
@@ -740,7 +740,7 @@ public partial class GlacierClient : RequestClientBase
         // The declared length comes from the caller, not from data.
         headers[HeaderKeys.nc] = Convert.ToString(dataLength);
 
-        ((IRequest)request).a(HttpMethod.Nu);
+        ((IRequest)request).a(FormatValidator.AllowedVerb5);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
         ((IRequest)request).A(callback);
@@ -769,12 +769,12 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString1011();
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(HttpMethod.Nu);
+        ((IRequest)request).a(FormatValidator.AllowedVerb5);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
         ((IRequest)request).A(callback);
 
-        var headers = new RequestHeaders(false);
+        var headers = new CaseInsensitiveDictionary(false);
 
         if (uploadRange != null)
         {
@@ -809,12 +809,12 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(HttpMethod.Nu);
+        ((IRequest)request).a(FormatValidator.AllowedVerb5);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
         ((IRequest)request).A(callback);
 
-        var headers = new RequestHeaders(false);
+        var headers = new CaseInsensitiveDictionary(false);
         headers[StringTable.GetString998()] = ByteFormatter.b(treeHash);
         headers[StringTable.GetString1015()] = Convert.ToString(archiveSize);
 
@@ -887,7 +887,7 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString992() + jobId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(HttpMethod.ServiceNamespace);
+        ((IRequest)request).a(FormatValidator.AllowedVerb1);
         ((IRequest)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
         ((IRequest)request).A(callback);
@@ -988,7 +988,7 @@ public partial class GlacierClient : RequestClientBase
             var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
             ((IParameterized)request).A(dict.a());
-            ((IRequest)request).a(HttpMethod.ServiceNamespace);
+            ((IRequest)request).a(FormatValidator.AllowedVerb1);
             ((IRequest)request).A(uri);
             request.A(m_generalOptions.a()[vaultRegion].B());
             ((IRequest)request).A(callback);

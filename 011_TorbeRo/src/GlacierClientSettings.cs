@@ -4,7 +4,7 @@ using System.IO;
 using App.Strings;
 using TorbeRo.Client.Options;
 
-public abstract class GlacierClientSettings : AccountContext {
+public abstract class GlacierClientSettings : StorageProviderBase {
   private GlacierClient service1;
   private Dictionary<StorageKey2, StorageClassInfo> tierTypeDictionary;
   private ItemFactory storageType;
@@ -45,7 +45,7 @@ public abstract class GlacierClientSettings : AccountContext {
     tierTypeDictionary = value;
   }
 
-  protected override IParentItem CreateRoot() {
+  protected override StorageFolder CreateRoot() {
     return new GlacierRootEntry(this);
   }
 
@@ -81,7 +81,7 @@ public abstract class GlacierClientSettings : AccountContext {
     return result;
   }
 
-  public override ArchiveObject FindEntry(string path, bool create) {
+  public override IOFile FindEntry(string path, bool create) {
     int num = path.LastIndexOf(base.GetSettings().DefaultPathDelimiter);
 
     if (num <= 0) {

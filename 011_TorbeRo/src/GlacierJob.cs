@@ -149,7 +149,7 @@ public abstract class GlacierJob
 	public IEnumerable<ArchiveRecord> EnumerateJobs(CancelToken cancel)
 	{
 		IEnumerable<ArchiveRecord> records = ((VaultItem)Parent).GetClient().EnumerateJobOutput(
-			Parent.GetRootPath(), ((StorageItem)Parent).GetName(), Location,
+			Parent.GetRootPath(), ((CloudNode)Parent).GetName(), Location,
 			StringTable.GetString591(), cancel);
 
 		foreach (ArchiveRecord record in records)

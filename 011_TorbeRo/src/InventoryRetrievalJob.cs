@@ -110,7 +110,7 @@ public class InventoryRetrievalJob : GlacierJob
 		}
 
 		IEnumerable<ArchiveRecord> records = ((VaultItem)Parent).GetClient().EnumerateJobOutput(
-			Parent.GetRootPath(), ((StorageItem)Parent).GetName(), Location, marker, cancel);
+			Parent.GetRootPath(), ((CloudNode)Parent).GetName(), Location, marker, cancel);
 
 		foreach (ArchiveRecord record in records)
 		{
@@ -126,7 +126,7 @@ public class InventoryRetrievalJob : GlacierJob
 		if (Outcome != null && Outcome.RawCode() == StringTable.GetString598())
 		{
 			var job = (InventoryRetrievalJob)((VaultItem)Parent).GetClient().DescribeJob(
-				Parent.GetRootPath(), ((StorageItem)Parent).GetName(), Location, cancel);
+				Parent.GetRootPath(), ((CloudNode)Parent).GetName(), Location, cancel);
 
 			// A described job with no outcome clears the code, which IsCompleted then reads as
 			// completed.

@@ -40,10 +40,10 @@ internal class S3Request : IParameterized
 
     private S3Request(string bucketName, Binding endpoint, CancelToken cancelToken)
     {
-        Method = HttpMethod.ServiceNamespace;
+        Method = FormatValidator.AllowedVerb1;
         BucketName = bucketName;
         Endpoint = endpoint;
-        RequestStyle = RequestStyle.VirtualHost;
+        RequestStyle = RequestStyle.VHost;
         // Path style is forced when there is no endpoint, the name is not DNS-valid, or it has the
         // excluded ending; the bucket then becomes the address prefix.
         if (endpoint == null
@@ -55,7 +55,7 @@ internal class S3Request : IParameterized
         }
         UseChunkedEncoding = false;
         CancelToken = cancelToken;
-        Headers = new RequestHeaders(false);
+        Headers = new CaseInsensitiveDictionary(false);
         // Requests start with the empty-payload hash; a request with a body must replace it before
         // signing.
         Headers[StringTable.GetPayloadHashHeader()] = SigV4Signer.EmptyPayloadHash;

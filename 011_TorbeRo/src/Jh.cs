@@ -8,7 +8,7 @@ using TorbeRo.Client.Options;
 /// </summary>
 internal class S3CompatibleHandler : S3ClientBase
 {
-    public S3CompatibleHandler(S3Storage storage, bool preserveMetadata, Fn<RequestContext2> clientFactory = null)
+    public S3CompatibleHandler(S3Storage storage, bool preserveMetadata, Fn<RequestOptions> clientFactory = null)
         : base(storage, preserveMetadata, clientFactory)
     {
     }
@@ -22,7 +22,7 @@ internal class S3CompatibleHandler : S3ClientBase
         {
             // The style comes from the account's stored settings, so each account decides whether
             // the bucket is placed in the host.
-            return ((S3SettingsBase)((AccountContext)Account).GetSettings()).RequestStyle == RequestStyle.VirtualHost;
+            return ((S3SettingsBase)((StorageProviderBase)Account).GetSettings()).RequestStyle == RequestStyle.VHost;
         }
     }
 }
@@ -42,7 +42,7 @@ public class S3Handler : S3ClientBase
         SetEndpoint(endpoint);
     }
 
-    public S3Handler(S3Storage storage, bool preserveMetadata, Fn<RequestContext2> clientFactory = null)
+    public S3Handler(S3Storage storage, bool preserveMetadata, Fn<RequestOptions> clientFactory = null)
         : base(storage, preserveMetadata, clientFactory)
     {
     }

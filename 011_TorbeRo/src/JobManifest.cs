@@ -12,7 +12,7 @@ public class JobManifest
     private string m_bucketName;
     private Version m_formatVersion;
     private string m_accountName;
-    private AccountContext m_credentials;
+    private StorageProviderBase m_credentials;
     private string m_returnAddress;
     private bool m_isEncrypted;
     private string m_comment;
@@ -56,7 +56,7 @@ public class JobManifest
         set { this.m_accountName = value; }
     }
 
-    public AccountContext Credentials
+    public StorageProviderBase Credentials
     {
         get { return this.m_credentials; }
         set { this.m_credentials = value; }

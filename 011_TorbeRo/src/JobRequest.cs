@@ -1,7 +1,7 @@
 /// <summary>
 /// Carries the job id into a queued inventory command.
 /// </summary>
-public class JobRequest : CommandParams
+public class JobRequest : OperationParams
 {
     private string jobId;
     public string JobId

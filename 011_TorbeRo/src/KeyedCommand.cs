@@ -7,7 +7,7 @@ using App.Strings;
 /// </summary>
 public class KeyedCommand : CommandBase
 {
-	public KeyedCommand(StorageItem item, StorageClassHolder storageClass)
+	public KeyedCommand(CloudNode item, StorageClassHolder storageClass)
 		: base(item, null)
 	{
 		if (storageClass == null)

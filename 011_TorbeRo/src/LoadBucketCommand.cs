@@ -4,8 +4,8 @@ using TorbeRo.Client.Command;
 
 public class LoadBucketCommand : CommandBase
 {
-    public LoadBucketCommand(StorageItem item)
-        : base(item, (IParentItem)null)
+    public LoadBucketCommand(CloudNode item)
+        : base(item, (StorageFolder)null)
     {
         // Only buckets can be loaded; the check runs at construction.
         if (!(item is BucketItem))

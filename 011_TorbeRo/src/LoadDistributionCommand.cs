@@ -2,7 +2,7 @@ using TorbeRo.Client.Command;
 
 public class LoadDistributionCommand : CommandBase
 {
-    public LoadDistributionCommand(StorageItem item, IParentItem parent)
+    public LoadDistributionCommand(CloudNode item, StorageFolder parent)
         : base(item, parent)
     {
     }

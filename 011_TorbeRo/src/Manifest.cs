@@ -19,7 +19,7 @@ public class Manifest {
   }
 
   public string ToJsonString(bool indentOutput) {
-    var writer = new JsonWriter();
+    var writer = new JsonBuilder();
     WriteJson(writer, indentOutput);
     return writer.ToString();
   }
@@ -28,28 +28,28 @@ public class Manifest {
   /// The formatting is set on the writer's shared text writer, so it stays in effect for later
   /// writes through the same writer.
   /// </summary>
-  public void WriteJson(JsonWriter writer, bool indentOutput) {
+  public void WriteJson(JsonBuilder writer, bool indentOutput) {
     if (indentOutput) {
-      writer.GetTextWriter().SetFormatting(Formatting.Indented);
+      writer.Writer.SetFormatting(Formatting.Indented);
     }
     else {
-      writer.GetTextWriter().SetFormatting(Formatting.None);
+      writer.Writer.SetFormatting(Formatting.None);
     }
 
-    using (writer.WriteObject()) {
+    using (writer.BeginObject()) {
       if (Name != null) {
-        writer.WriteStringProperty(StringTable.GetString146(), Name);
+        writer.WriteProperty(StringTable.GetString146(), Name);
       }
       if (Type != null) {
-        writer.WriteStringProperty(StringTable.GetString147(), Type);
+        writer.WriteProperty(StringTable.GetString147(), Type);
       }
 
       // An empty Entries list is left out of the output. Parsing that output gives a null Entries,
       // not an empty list.
       if (Entries != null && Entries.Count > 0) {
-        writer.WritePropertyName(StringTable.GetString16());
+        writer.WriteName(StringTable.GetString16());
 
-        using (writer.WriteArray()) {
+        using (writer.BeginArray()) {
           foreach (var entry in Entries) {
             entry.Write(writer);
           }
@@ -60,8 +60,8 @@ public class Manifest {
       // input.
       if (ExtraProperties != null && ExtraProperties.Count > 0) {
         foreach (var property in ExtraProperties) {
-          writer.WritePropertyName(property.PropertyName);
-          JsonValueHelper.WriteValue(writer.GetTextWriter(), property.PropertyValue);
+          writer.WriteName(property.PropertyName);
+          JsonNode.WriteValue(writer.Writer, property.PropertyValue);
         }
       }
     }
@@ -158,7 +158,7 @@ public class Manifest {
       var item = new ExtraProperty();
       item.PropertyName = propertyName;
       reader.Read();
-      item.PropertyValue = JsonValueHelper.ReadValue(reader);
+      item.PropertyValue = JsonNode.ReadValue(reader);
       ExtraProperties.Add(item);
     }
   }

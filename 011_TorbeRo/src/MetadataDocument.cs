@@ -40,8 +40,8 @@ public class MetadataDocument : ICloneable {
   /// <summary>
   /// Groups must not be null here. Parse always sets it, even for an empty object.
   /// </summary>
-  public void Write(JsonWriter writer) {
-    using (writer.WriteObject()) {
+  public void Write(JsonBuilder writer) {
+    using (writer.BeginObject()) {
       foreach (var group in Groups) {
         group.Write(writer);
       }
@@ -49,7 +49,7 @@ public class MetadataDocument : ICloneable {
   }
 
   public override string ToString() {
-    var writer = new JsonWriter();
+    var writer = new JsonBuilder();
     Write(writer);
     return writer.ToString();
   }

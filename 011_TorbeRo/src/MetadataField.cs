@@ -25,9 +25,9 @@ public class MetadataField : ICloneable {
     return result;
   }
 
-  public void Write(JsonWriter writer) {
+  public void Write(JsonBuilder writer) {
     // Writes the name and the array together, straight to the underlying text writer.
-    JsonArrayHelper.WriteArray(writer.GetTextWriter(), FieldName, Values);
+    JsonArrayHelper.WriteArray(writer.Writer, FieldName, Values);
   }
 
   public object Clone() {

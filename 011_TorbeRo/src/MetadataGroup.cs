@@ -45,10 +45,10 @@ public class MetadataGroup : ICloneable {
     return result;
   }
 
-  public void Write(JsonWriter writer) {
-    writer.WritePropertyName(GroupName);
+  public void Write(JsonBuilder writer) {
+    writer.WriteName(GroupName);
 
-    using (writer.WriteObject()) {
+    using (writer.BeginObject()) {
       if (Fields != null) {
         foreach (var field in Fields) {
           field.Write(writer);

@@ -9,7 +9,7 @@ using App.Strings;
 /// </summary>
 public class MultiDeleteCommand : CommandBase
 {
-	public MultiDeleteCommand(StorageItem item, MultiDeleteRequest2 request)
+	public MultiDeleteCommand(CloudNode item, MultiDeleteRequest2 request)
 		: base(item, null)
 	{
 		if (item == null)
@@ -71,7 +71,7 @@ public class MultiDeleteCommand : CommandBase
 					if (versioning.MfaEnabled)
 					{
 						MfaTokenResult tokenResult = new MfaTokenResult();
-						StorageItem.RequestUserInput(this, tokenResult);
+						CloudNode.RequestUserInput(this, tokenResult);
 						mfaToken = tokenResult.GetToken();
 					}
 				}
@@ -93,7 +93,7 @@ public class MultiDeleteCommand : CommandBase
 		}
 	}
 
-	public override DataSettings Prepare()
+	public override ICloudObject Prepare()
 	{
 		// On a retry after a partial failure, the list is rebuilt from the failed keys only, so
 		// objects already deleted are not sent again.

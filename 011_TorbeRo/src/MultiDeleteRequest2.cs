@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TorbeRo.S3Client.Data;
 
-public class MultiDeleteRequest2 : CommandParams
+public class MultiDeleteRequest2 : OperationParams
 {
 	/// <summary>
 	/// MultiDeleteCommand rewrites this list in place on retry, so it must not be read-only.

@@ -12,9 +12,9 @@ using TorbeRo.S3Client.Data;
 public abstract class MultipartUploadBase : IChunkUpload
 {
     protected StorageClient UploadClient;
-    protected RequestHeaders UploadOptions;
+    protected CaseInsensitiveDictionary UploadOptions;
     protected SseCustomerKey StorageLocation;
-    protected DataSettings CommandSource;
+    protected ICloudObject CommandSource;
     protected Dictionary<uint, UploadPartDetailed> UploadedParts;
 
     protected abstract bool ShouldReusePart(ChunkDescriptor chunk, UploadPartDetailed existingPart);
@@ -43,7 +43,7 @@ public abstract class MultipartUploadBase : IChunkUpload
     /// </summary>
     protected object syncLock = new object();
 
-    protected MultipartUploadBase(string bucket, string key, SseCustomerKey storageLocation, long contentLength, StorageClient uploadClient, RequestHeaders uploadOptions, string uploadId, DataSettings commandSource)
+    protected MultipartUploadBase(string bucket, string key, SseCustomerKey storageLocation, long contentLength, StorageClient uploadClient, CaseInsensitiveDictionary uploadOptions, string uploadId, ICloudObject commandSource)
     {
         Bucket = bucket;
         Key = key;
@@ -224,11 +224,11 @@ public abstract class MultipartUploadBase : IChunkUpload
         }
     }
 
-    protected virtual void PrepareRequest(UploadRequest request, ref RequestHeaders headers)
+    protected virtual void PrepareRequest(UploadRequest request, ref CaseInsensitiveDictionary headers)
     {
     }
 
-    protected RequestHeaders GetDefaultConfig()
+    protected CaseInsensitiveDictionary GetDefaultConfig()
     {
         return null;
     }

@@ -11,7 +11,7 @@ public class NotifyCommand : CommandBase
 	/// Only a bucket can carry a policy, so any other item is rejected before the command is
 	/// queued.
 	/// </summary>
-	public NotifyCommand(StorageItem item)
+	public NotifyCommand(CloudNode item)
 		: base(item, null)
 	{
 		// Checked here so a wrong target fails at creation rather than at run time.

@@ -1,6 +1,6 @@
 using TorbeRo.S3Client.S3;
 
-public class ObjectInfoBase : ITransferEvent
+public class ObjectInfoBase : OperationState
 {
 	/// <summary>
 	/// Customer keys for the source and target copies of an object.

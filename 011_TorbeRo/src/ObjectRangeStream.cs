@@ -15,7 +15,7 @@ public class ObjectRangeStream : ReadStreamBase
     private StorageClient storageClient;
     private bool requires2;
     private CancellationState execTask;
-    private RequestHeaders responseHeaders;
+    private CaseInsensitiveDictionary responseHeaders;
 
     /// <summary>
     /// -1 means no length was requested.
@@ -35,7 +35,7 @@ public class ObjectRangeStream : ReadStreamBase
             bufferSize,
             ReadStreamBase.A(byteRange),
             GetRequestedLength(byteRange),
-            AppConfig.A().a().GeneralOptions.PreReadBufferSize
+            ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.PreReadBufferSize
         )
     {
         this.bucketName = bucketName;
@@ -47,7 +47,7 @@ public class ObjectRangeStream : ReadStreamBase
         this.execTask = execTask;
     }
 
-    public RequestHeaders ResponseHeaders
+    public CaseInsensitiveDictionary ResponseHeaders
     {
         get { return responseHeaders; }
         private set { responseHeaders = value; }
@@ -67,7 +67,7 @@ public class ObjectRangeStream : ReadStreamBase
         {
             by = ByteRange.A(offset, length);
         }
-        RequestHeaders headers; HttpResponse response;
+        CaseInsensitiveDictionary headers; HttpStatusInfo response;
         var s = storageClient.GetObjectStreamWithMetadata(bucketName, key, version, headersToReturn, by, requires2, out headers, out response, execTask);
         // Keeps the headers of the most recent request so that callers can read them.
         this.ResponseHeaders = headers;

@@ -2,7 +2,7 @@
 /// Holds the storage, name, value and owner for aborting a multipart upload; all are fixed at
 /// creation.
 /// </summary>
-public class ObjectRequest : CommandParams
+public class ObjectRequest : OperationParams
 {
 	private S3Storage m_Settings;
 	private string m_Name;

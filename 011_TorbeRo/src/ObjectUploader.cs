@@ -12,7 +12,7 @@ using TorbeRo.S3Client.Data;
 /// </summary>
 public class ObjectUploader : MultipartUploadBase
 {
-    public ObjectUploader(string bucket, string key, SseCustomerKey encryption, long contentLength, StorageClient client, RequestHeaders headers, string uploadId, DataSettings settings)
+    public ObjectUploader(string bucket, string key, SseCustomerKey encryption, long contentLength, StorageClient client, CaseInsensitiveDictionary headers, string uploadId, ICloudObject settings)
         : base(bucket, key, encryption, contentLength, client, headers, uploadId, settings)
     {
     }
@@ -40,7 +40,7 @@ public class ObjectUploader : MultipartUploadBase
         return string.Compare(part.ETag, localETag, StringComparison.OrdinalIgnoreCase) == 0;
     }
 
-    protected override void PrepareRequest(UploadRequest request, ref RequestHeaders headers)
+    protected override void PrepareRequest(UploadRequest request, ref CaseInsensitiveDictionary headers)
     {
         base.PrepareRequest(request, ref headers);
         // The header values depend on the source's ChunkPlan, so the request must have one.
@@ -49,7 +49,7 @@ public class ObjectUploader : MultipartUploadBase
         EncryptionSettings encryption = plan.Encryption;
         // headers may come back null from the base, so an empty set is created before writing into
         // it.
-        headers = headers ?? new RequestHeaders(false);
+        headers = headers ?? new CaseInsensitiveDictionary(false);
         if (EncryptionSettings.IsEncryptionUsed(encryption))
         {
             // With encryption the compression flag goes into the single manifest header, so the
@@ -68,7 +68,7 @@ public class ObjectUploader : MultipartUploadBase
     protected override string CopyPart(ChunkDescriptor descriptor, CancellationState cancellation)
     {
         ChunkPayload payload = GetPayload(descriptor);
-        RequestHeaders headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.PartNumber, descriptor.Length, () => payload.GetStream(), GetDefaultConfig(), cancellation);
+        CaseInsensitiveDictionary headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.PartNumber, descriptor.Length, () => payload.GetStream(), GetDefaultConfig(), cancellation);
         return headers[HeaderKeys.ETag];
     }
 

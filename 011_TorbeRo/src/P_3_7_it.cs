@@ -2,7 +2,7 @@
 /// Immutable parameters for a vault call: client settings, key, vault name and account id. The
 /// setters are private and run once, in the constructor.
 /// </summary>
-public class JobContextOptions : CommandParams
+public class JobContextOptions : OperationParams
 {
     GlacierClientSettings request;
     
@@ -64,6 +64,6 @@ public class JobContextOptions : CommandParams
 /// <summary>
 /// Adds nothing to CommandParams.
 /// </summary>
-internal class DefaultJobContext : CommandParams
+internal class DefaultJobContext : OperationParams
 {
 }

@@ -10,10 +10,10 @@ using TorbeRo.S3Client.Data;
 public class PartUploader : MultipartUploadBase
 {
     private string sourceVersionId;
-    private ArchiveObject sourceObject;
+    private IOFile sourceObject;
     private SseCustomerKey sourceEncryption;
 
-    public PartUploader(string bucket, string key, string sourceVersionId, SseCustomerKey encryption, ArchiveObject sourceObject, SseCustomerKey sourceEncryption, StorageClient client, RequestHeaders headers, string uploadId, DataSettings settings)
+    public PartUploader(string bucket, string key, string sourceVersionId, SseCustomerKey encryption, IOFile sourceObject, SseCustomerKey sourceEncryption, StorageClient client, CaseInsensitiveDictionary headers, string uploadId, ICloudObject settings)
         : base(bucket, key, encryption, sourceObject.GetSize(), client, headers, uploadId, settings)
     {
         this.sourceVersionId = sourceVersionId;

@@ -11,7 +11,7 @@ internal class PathStyleRequest : S3ClientBase
 	/// <summary>
 	/// Initializes a new instance of the <see cref="PathStyleRequest"/> class.
 	/// </summary>
-	public PathStyleRequest(S3Storage storage, bool secure, Fn<RequestContext2> streamOpener = null)
+	public PathStyleRequest(S3Storage storage, bool secure, Fn<RequestOptions> streamOpener = null)
 		: base(storage, secure, streamOpener)
 	{
 	}
@@ -20,8 +20,8 @@ internal class PathStyleRequest : S3ClientBase
 	{
 		get
 		{
-			var settings = (S3SettingsBase)((AccountContext)Account).GetSettings();
-			return settings.RequestStyle == RequestStyle.VirtualHosted;
+			var settings = (S3SettingsBase)((StorageProviderBase)Account).GetSettings();
+			return settings.RequestStyle == RequestStyle.VHost;
 		}
 	}
 }

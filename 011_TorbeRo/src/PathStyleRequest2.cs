@@ -8,13 +8,13 @@ using TorbeRo.Client.Options;
 /// </summary>
 internal class PathStyleRequest2 : S3ClientBase
 {
-    public PathStyleRequest2(S3Storage bucket, bool needTryAgain, Fn<RequestContext2> credentialsProvider = null) : 
+    public PathStyleRequest2(S3Storage bucket, bool needTryAgain, Fn<RequestOptions> credentialsProvider = null) : 
         base(bucket, needTryAgain, credentialsProvider)
     {
     }
 
     protected override bool UsesVirtualHostedStyle()
     {
-        return ((S3SettingsBase) ((AccountContext) Account).ClientTypeOptions).RequestStyle == RequestStyle.VirtualHostStyle;
+        return ((S3SettingsBase) ((StorageProviderBase) Account).ClientTypeOptions).RequestStyle == RequestStyle.VHost;
     }
 }

@@ -16,11 +16,11 @@ using ObjectType = TorbeRo.Client.IO.ObjectType;
 /// Background worker that routes storage commands to permission, deletion, invalidation, storage
 /// class and website handlers, falling back to the base worker for anything not handled here.
 /// </summary>
-public class PermissionCopyWorker : OperationWorkerBase
+public class PermissionCopyWorker : CommandExecutor
 {
 	public CancelEventHandler CancelRequested;
 
-	private static volatile OperationWorkerBase instance;
+	private static volatile CommandExecutor instance;
 
 	private static object instanceLock = new object();
 
@@ -52,7 +52,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 	/// <summary>
 	/// True for s3(->s3|<->local) that should be processed as one portion
 	/// </summary>
-	public bool CanDelegateCopyMove(OperationContext command)
+	public bool CanDelegateCopyMove(IQueueCommand command)
 	{
 		if (command == null)
 			return false;
@@ -60,20 +60,20 @@ public class PermissionCopyWorker : OperationWorkerBase
 		if (!(command.GetLocation() is CloudFolder) || !(command.GetTarget() is CloudFolder))
 			return false;
 
-		if (!(((StorageItem)command.GetLocation()).GetSettings() is S3Settings))
+		if (!(((CloudNode)command.GetLocation()).GetSettings() is S3Settings))
 			return false;
 
-		if (!(((StorageItem)command.GetTarget()).GetSettings() is S3Settings))
+		if (!(((CloudNode)command.GetTarget()).GetSettings() is S3Settings))
 			return false;
 
 		// When the two S3 settings compare equal by credential, the copy is not delegated.
-		if (((S3Settings)((StorageItem)command.GetLocation()).GetSettings()).CompareS3Credential((S3Settings)((StorageItem)command.GetTarget()).GetSettings()))
+		if (((S3Settings)((CloudNode)command.GetLocation()).GetSettings()).CompareS3Credential((S3Settings)((CloudNode)command.GetTarget()).GetSettings()))
 			return false;
 
 		if (command.GetCommandType() != CommandType.Transfer && command.GetCommandType() != CommandType.SyncTransfer)
 			return false;
 
-		if (!AppConfig.GetInstance().GetOptions().CopyMoveOptions.IsBackgroundCopyEnabled())
+		if (!ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.IsBackgroundCopyEnabled())
 			return false;
 
 		CloudFolder destinationParent = ((CloudFolder)command.GetLocation()).GetPermission();
@@ -86,7 +86,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 
 	protected override void ProcessWork(object sender, DoWorkEventArgs e)
 	{
-		var command = (OperationContext)e.Argument;
+		var command = (IQueueCommand)e.Argument;
 
 		if (CanDelegateCopyMove(command))
 		{
@@ -111,12 +111,12 @@ public class PermissionCopyWorker : OperationWorkerBase
 		base.ProcessWork(sender, e);
 	}
 
-	protected override DataSettings CreateProcessor(StorageItem item)
+	protected override ICloudObject CreateProcessor(CloudNode item)
 	{
 		return new RemoveSharedCommand(item, null);
 	}
 
-	public override void Dispatch(OperationContext context)
+	public override void Dispatch(IQueueCommand context)
 	{
 		CommandType commandType = context.GetCommandType();
 		switch (commandType)
@@ -129,7 +129,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 				break;
 			case CommandType.SetObjectSettings:
 				ObjectCommand objectCommand = new ObjectCommand((ObjectRequest)context.GetArgument());
-				base.EnqueueCommands(new List<DataSettings>() { objectCommand }, context);
+				base.EnqueueCommands(new List<ICloudObject>() { objectCommand }, context);
 				break;
 			case CommandType.GetBucketWebsiteSettings:
 				StartChunkedUpload(context);
@@ -145,13 +145,13 @@ public class PermissionCopyWorker : OperationWorkerBase
 		}
 	}
 
-	protected override void ProcessS3Deletion(OperationContext context)
+	protected override void ProcessS3Deletion(IQueueCommand context)
 	{
 		// Batched deletion is used only when the first item is Amazon S3 and the command is not
 		// GetOriginalMarker; anything else, including an empty item list, goes to the base
 		// handling.
 		bool useMultiDelete = context.GetItems().Count > 0
-			&& ((StorageItem)context.GetItems()[0]).GetSettings().CloudType == CloudType.AmazonS3
+			&& ((CloudNode)context.GetItems()[0]).GetSettings().CloudType == CloudType.AmazonS3
 			&& context.GetCommandType() != CommandType.GetOriginalMarker;
 
 		if (!useMultiDelete)
@@ -175,7 +175,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 		int folderCount = 0;
 		BucketItem bucket = null;
 
-		foreach (StorageItem item in context.GetItems())
+		foreach (CloudNode item in context.GetItems())
 		{
 			if (item is ObjectGroupItem)
 			{
@@ -222,7 +222,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 						// Pages of up to 1000 keys under the folder prefix; the page marker feeds
 						// the next request until the result is no longer truncated.
 						page = client.ListBucketPage(((CloudFolder)item).GetBucketName(), prefix, marker, 1000, null, waiter);
-						foreach (BucketObject obj in page.Objects)
+						foreach (ObjectEntry obj in page.Objects)
 						{
 							batch.Add(new MultiDeleteObject(obj.GetKey(), null));
 							// Example: on the 10th and 20th folder the batch is flushed after each
@@ -244,7 +244,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 				// versions listed and emptied here.
 				if (item.GetObjectType() == ObjectType.Bucket)
 				{
-					base.EnqueueCommands(new List<DataSettings>() { CreateProcessor(item) }, context);
+					base.EnqueueCommands(new List<ICloudObject>() { CreateProcessor(item) }, context);
 				}
 				else if (item.GetObjectType() == ObjectType.RootBucket)
 				{
@@ -262,9 +262,9 @@ public class PermissionCopyWorker : OperationWorkerBase
 							// Version listing needs both the key marker and the version-id marker,
 							// because one key can span pages.
 							page = client.ListVersionsPage(item.GetName(), null, keyMarker, versionIdMarker, 1000, null, waiter);
-							foreach (ISortableItem version in page.Objects)
+							foreach (ObjectVersion version in page.Objects)
 							{
-								batch.Add(new MultiDeleteObject(((BucketObject)version).GetKey(), version.GetVersionId(), true));
+								batch.Add(new MultiDeleteObject(((ObjectEntry)version).GetKey(), version.GetVersionId(), true));
 							}
 							keyMarker = page.NextKeyMarker;
 							versionIdMarker = page.NextVersionIdMarker;
@@ -316,7 +316,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 		FlushDeleteBatch(ref batch, bucket, context, true);
 	}
 
-	private void FlushDeleteBatch(ref List<MultiDeleteObject> batch, StorageItem bucket, OperationContext context, bool force)
+	private void FlushDeleteBatch(ref List<MultiDeleteObject> batch, CloudNode bucket, IQueueCommand context, bool force)
 	{
 		// Sends only at exactly 1000 entries or when forced, and never sends an empty request; a
 		// new list replaces the sent one, so the caller's list is swapped through ref.
@@ -333,20 +333,20 @@ public class PermissionCopyWorker : OperationWorkerBase
 		}
 	}
 
-	private void StartChunkedUpload(OperationContext context)
+	private void StartChunkedUpload(IQueueCommand context)
 	{
-		ChunkedUploadCommand command = new ChunkedUploadCommand((ArchiveObject)context.GetItems()[0], context.GetTarget(), (EncryptionOptions)context.GetArgument());
+		ChunkedUploadCommand command = new ChunkedUploadCommand((IOFile)context.GetItems()[0], context.GetTarget(), (EncryptionOptions)context.GetArgument());
 
-		base.EnqueueCommands(new List<DataSettings>() { command }, context);
+		base.EnqueueCommands(new List<ICloudObject>() { command }, context);
 	}
 
 	#region Get Commands
 	/// <summary>
 	/// Maps each command type to its operation object; unknown types go to the base class.
 	/// </summary>
-	public override DataSettings CreateOperation(StorageItem item, IParentItem parent, CommandParams parameters, CommandType commandType, object argument)
+	public override ICloudObject CreateOperation(CloudNode item, StorageFolder parent, OperationParams parameters, CommandType commandType, object argument)
 	{
-		DataSettings operation = null;
+		ICloudObject operation = null;
 		switch (commandType)
 		{
 			case CommandType.GetUploadSyncInfo:
@@ -448,7 +448,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 	/// Reports empty only for a cloud folder whose permission object is a root bucket; every other
 	/// folder reports not empty.
 	/// </summary>
-	protected override bool IsFolderEmpty(IParentItem folder)
+	protected override bool IsFolderEmpty(StorageFolder folder)
 	{
 		if (folder != null && folder is CloudFolder)
 		{
@@ -463,7 +463,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 		return false;
 	}
 
-	protected override DataSettings CreateSyncAction(SyncSettings settings)
+	protected override ICloudObject CreateSyncAction(SyncSettings settings)
 	{
 		return new CacheInvalidateCommand(settings);
 	}
@@ -472,7 +472,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 	/// Folders contribute only their direct S3 file children as listed by GetChildItems; other
 	/// child types are skipped.
 	/// </summary>
-	protected virtual void ApplyAclToItems(OperationContext command)
+	protected virtual void ApplyAclToItems(IQueueCommand command)
 	{
 		if (command == null)
 		{
@@ -488,16 +488,16 @@ public class PermissionCopyWorker : OperationWorkerBase
 
 		for (int i = 0; i < command.GetItems().Count; i++)
 		{
-			StorageItem item = command.GetItems()[i] as StorageItem;
+			CloudNode item = command.GetItems()[i] as CloudNode;
 
-			if (item is IParentItem)
+			if (item is StorageFolder)
 			{
 				ManualResetEvent doneEvent1 = new ManualResetEvent(false);
 				try
 				{
-					var token = base.CreateWaiter((StorageItem)command.GetItems()[i], doneEvent1, command);
+					var token = base.CreateWaiter((CloudNode)command.GetItems()[i], doneEvent1, command);
 
-					foreach (StorageItem item1 in ((IParentItem)command.GetItems()[i]).GetChildItems(token))
+					foreach (CloudNode item1 in ((StorageFolder)command.GetItems()[i]).GetChildItems(token))
 					{
 						if (item1 is S3FileItem)
 						{
@@ -521,7 +521,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 		}
 	}
 
-	protected virtual void ApplyPermissions(OperationContext command)
+	protected virtual void ApplyPermissions(IQueueCommand command)
 	{
 		if (command == null)
 		{
@@ -537,16 +537,16 @@ public class PermissionCopyWorker : OperationWorkerBase
 
 		for (int i = 0; i < command.GetItems().Count; i++)
 		{
-			StorageItem item = command.GetItems()[i] as StorageItem;
+			CloudNode item = command.GetItems()[i] as CloudNode;
 
-			if (item is IParentItem)
+			if (item is StorageFolder)
 			{
 				ManualResetEvent doneEvent1 = new ManualResetEvent(false);
 				try
 				{
-					var token = base.CreateWaiter((StorageItem)command.GetItems()[i], doneEvent1, command);
+					var token = base.CreateWaiter((CloudNode)command.GetItems()[i], doneEvent1, command);
 
-					foreach (StorageItem item1 in ((IParentItem)command.GetItems()[i]).GetChildItems(token))
+					foreach (CloudNode item1 in ((StorageFolder)command.GetItems()[i]).GetChildItems(token))
 					{
 						var kitem1 = item1 as S3FileItem;
 
@@ -578,23 +578,23 @@ public class PermissionCopyWorker : OperationWorkerBase
 	/// Returns an empty list, never null, when there are no permissions or no bucket is found.
 	/// Scope decides inclusion: Selected and NotSelected match on the bucket's full name.
 	/// </summary>
-	protected override PermissionList FilterPermissions(PermissionList permissions, IParentItem parent)
+	protected override UploadRuleCollection FilterPermissions(UploadRuleCollection permissions, StorageFolder parent)
 	{
 		if (permissions == null || !(parent is CloudFolder))
 		{
-			return new PermissionList();
+			return new UploadRuleCollection();
 		}
 
 		BucketItem bucket = (BucketItem)((CloudFolder)parent).GetPermission();
 
 		if (bucket == null)
 		{
-			return new PermissionList();
+			return new UploadRuleCollection();
 		}
 
-		PermissionList result = new PermissionList();
+		UploadRuleCollection result = new UploadRuleCollection();
 
-		foreach (PermissionEntry item in permissions.GetApplicable(((StorageItem)parent).GetSettings()))
+		foreach (PermissionEntry item in permissions.GetApplicable(((CloudNode)parent).GetSettings()))
 		{
 			switch (item.GetTarget().GetScope())
 			{
@@ -638,16 +638,16 @@ public class PermissionCopyWorker : OperationWorkerBase
 		return result;
 	}
 
-	protected override void ProcessPermissionCopy(OperationContext command)
+	protected override void ProcessPermissionCopy(IQueueCommand command)
 	{
-		List<DataSettings> cmdList = new List<DataSettings>();
-		PermissionList ruleMap = FilterPermissions(command.GetPermissions(), command.GetLocation());
+		List<ICloudObject> cmdList = new List<ICloudObject>();
+		UploadRuleCollection ruleMap = FilterPermissions(command.GetPermissions(), command.GetLocation());
 		// The rule-reset task is always queued first; the ACL task, when present, follows it in
 		// the same list.
 		var resetRULEScmd = new PermissionSetTask(command.GetLocation(), CreatePermissionOptions(GetDefaultPermissions()), (string)command.GetArgument());
 		base.AssignPermissionRules(ruleMap, resetRULEScmd);
 		cmdList.Add(resetRULEScmd);
-		var setInheritance = AppConfig.GetInstance().GetOptions().CopyMoveOptions.GetPermissionsInheritance();
+		var setInheritance = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.GetPermissionsInheritance();
 		if (setInheritance != PermissionsInheritance.None)
 		{
 			bool setAcl = true;
@@ -663,8 +663,8 @@ public class PermissionCopyWorker : OperationWorkerBase
 			{
 				// The target folder key is the location key, then the command argument, then a
 				// fixed suffix string.
-				string folderKey = ((StorageItem)command.GetLocation()).GetKey() + (string)command.GetArgument() + StringTable.GetString4();
-				var newItem = new CloudFolder((S3Storage)((StorageItem)command.GetLocation()).GetStorage(), ((CloudFolder)command.GetLocation()).GetBucketName(), folderKey);
+				string folderKey = ((CloudNode)command.GetLocation()).GetKey() + (string)command.GetArgument() + StringTable.GetString4();
+				var newItem = new CloudFolder((S3Storage)((CloudNode)command.GetLocation()).GetStorage(), ((CloudFolder)command.GetLocation()).GetBucketName(), folderKey);
 				var setAclCmd = new PermissionTask(newItem, null);
 				var acl = CloneAce(command.GetLocation() as CloudFolder);
 				// When no ACL can be read up the folder chain, only the rules task is queued.
@@ -678,11 +678,11 @@ public class PermissionCopyWorker : OperationWorkerBase
 		base.EnqueueCommands(cmdList, command);
 	}
 
-	protected override List<DataSettings> CreateCopyTasks(OperationContext command, StorageItem folder, ManualResetEvent mainDone, ManualResetEvent subTaskDone)
+	protected override List<ICloudObject> CreateCopyTasks(IQueueCommand command, CloudNode folder, ManualResetEvent mainDone, ManualResetEvent subTaskDone)
 	{
-		var cmdList = new List<DataSettings>();
-		var ruleMap = FilterPermissions(command.GetPermissions(), (IParentItem)folder.GetParent());
-		var updateRules = new PermissionSetTask((IParentItem)folder.GetParent(), CreatePermissionOptions(GetDefaultPermissions()), folder.GetFullName());
+		var cmdList = new List<ICloudObject>();
+		var ruleMap = FilterPermissions(command.GetPermissions(), (StorageFolder)folder.GetParent());
+		var updateRules = new PermissionSetTask((StorageFolder)folder.GetParent(), CreatePermissionOptions(GetDefaultPermissions()), folder.GetFullName());
 		base.AssignPermissionRules(ruleMap, updateRules);
 		cmdList.Add(updateRules);
 		var updateAcl = new PermissionTask(folder, null);
@@ -697,7 +697,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 	/// Splits CloudFront invalidation paths into batches sized by InvalidationBatch.IsFull, queuing
 	/// each full batch and starting a new one.
 	/// </summary>
-	protected void ProcessPermissionBatches(OperationContext argument)
+	protected void ProcessPermissionBatches(IQueueCommand argument)
 	{
 		var loc = (CloudFolder)argument.GetLocation();
 		bool isBucket = loc.GetObjectType() == ObjectType.Root;
@@ -754,9 +754,9 @@ public class PermissionCopyWorker : OperationWorkerBase
 			}
 		}
 
-		foreach (StorageItem item in argument.GetItems())
+		foreach (CloudNode item in argument.GetItems())
 		{
-			var gb = item as IParentItem;
+			var gb = item as StorageFolder;
 			if (gb != null)
 			{
 				// For a root location, each folder starts a fresh batch; otherwise paths carry on
@@ -771,7 +771,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 				{
 					var token = base.CreateWaiter(item, doneEvent1, argument);
 
-					foreach (StorageItem sitem in gb.GetChildItems(token))
+					foreach (CloudNode sitem in gb.GetChildItems(token))
 					{
 						var kitem = sitem as S3FileItem;
 						if (kitem != null)
@@ -800,9 +800,9 @@ public class PermissionCopyWorker : OperationWorkerBase
 	}
 
 
-	private void EnqueueInvalidation(ref InvalidationBatch part, OperationContext argument)
+	private void EnqueueInvalidation(ref InvalidationBatch part, IQueueCommand argument)
 	{
-		var commandList = new List<DataSettings>();
+		var commandList = new List<ICloudObject>();
 
 		var command = new CacheInvalidateCommand(part);
 
@@ -836,15 +836,15 @@ public class PermissionCopyWorker : OperationWorkerBase
 	}
 
 
-	protected override ResultSet CreateResultSet()
+	protected override UserResponseHandler CreateResultSet()
 	{
-		return new ResultSet();
+		return new UserResponseHandler();
 	}
 
 	/// <summary>
 	/// ACL read errors are logged and yield null instead of failing the copy.
 	/// </summary>
-	protected override object CreateHeaderState(StorageItem item)
+	protected override object CreateHeaderState(CloudNode item)
 	{
 		try
 		{
@@ -866,7 +866,7 @@ public class PermissionCopyWorker : OperationWorkerBase
 		return null;
 	}
 
-	protected override List<StorageItem> GetChildren(IParentItem folder, CancellationState attributes)
+	protected override List<CloudNode> GetChildren(StorageFolder folder, CancellationState attributes)
 	{
 		var attrs = attributes as CommandBase;
 		if (attrs != null && attrs.GetCommandType() == CommandType.GetOriginalMarker
@@ -880,37 +880,37 @@ public class PermissionCopyWorker : OperationWorkerBase
 	/// <summary>
 	/// Folders whose name equals the same suffix used for ACL folder keys are skipped.
 	/// </summary>
-	protected override bool ShouldProcess(IParentItem folder)
+	protected override bool ShouldProcess(StorageFolder folder)
 	{
-		if (folder is CloudFolder && ((StorageItem)folder).GetName() == StringTable.GetString4())
+		if (folder is CloudFolder && ((CloudNode)folder).GetName() == StringTable.GetString4())
 		{
 			return false;
 		}
 		return true;
 	}
 
-	public override TransferResult CreateDefaultResult()
+	public override CopySettings CreateDefaultResult()
 	{
 		var result = base.CreateDefaultResult();
 		result.SetObjectInfo(new ObjectInfo());
 		return result;
 	}
 
-	public override TransferResult CreateNamedResult(string name)
+	public override CopySettings CreateNamedResult(string name)
 	{
 		var result = base.CreateNamedResult(name);
 		result.SetObjectInfo(new ObjectInfo());
 		return result;
 	}
 
-	public override TransferResult CreateNamedResultWith(string name, IParentItem parent)
+	public override CopySettings CreateNamedResultWith(string name, StorageFolder parent)
 	{
 		var result = base.CreateNamedResultWith(name, parent);
 		result.SetObjectInfo(new ObjectInfo());
 		return result;
 	}
 
-	public override StreamTransferResult CreateStreamResult(Stream stream)
+	public override StreamSourceInfo CreateStreamResult(Stream stream)
 	{
 		var result = base.CreateStreamResult(stream);
 		result.SetObjectInfo(new ObjectInfo());

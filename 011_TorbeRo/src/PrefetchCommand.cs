@@ -1,6 +1,6 @@
 public class PrefetchCommand : CopyCommandBase
 {
-	public PrefetchCommand(StorageItem item, IParentItem parent, CommandParams parameters)
+	public PrefetchCommand(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 	}

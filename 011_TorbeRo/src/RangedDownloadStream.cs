@@ -29,7 +29,7 @@ internal class RangedDownloadStream : ReadStreamBase
     }
 
     public RangedDownloadStream(int id, GlacierClient client, StorageKey2 bucket, string key, string fingerPrint, ByteRange range, CancelToken progress)
-        : base(id, ReadStreamBase.A(range), RangedDownloadStream.GetLength(range), AppConfig.A().a().GeneralOptions.PreReadBufferSize)
+        : base(id, ReadStreamBase.A(range), RangedDownloadStream.GetLength(range), ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.PreReadBufferSize)
     {
         this.client = client;
         this.storageKey = bucket;

@@ -2,7 +2,7 @@ using TorbeRo.Client.Command;
 
 public class RefreshDistributionCommand : CommandBase
 {
-    public RefreshDistributionCommand(StorageItem item, IParentItem parent)
+    public RefreshDistributionCommand(CloudNode item, StorageFolder parent)
         : base(item, parent)
     {
     }

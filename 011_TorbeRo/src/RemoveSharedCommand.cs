@@ -6,7 +6,7 @@ using TorbeRo.Client.Options;
 /// </summary>
 public class RemoveSharedCommand : CommandBase
 {
-	public RemoveSharedCommand(StorageItem item, IParentItem parent)
+	public RemoveSharedCommand(CloudNode item, StorageFolder parent)
 		: base(item, parent)
 	{
 	}

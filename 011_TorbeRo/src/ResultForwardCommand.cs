@@ -7,7 +7,7 @@ using App.Strings;
 /// </summary>
 public class ResultForwardCommand : CommandBase
 {
-	public ResultForwardCommand(StorageItem item)
+	public ResultForwardCommand(CloudNode item)
 		: base(item, null)
 	{
 		if (!(item is BucketItem))

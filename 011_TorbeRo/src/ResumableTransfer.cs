@@ -11,7 +11,7 @@ public class ResumableTransfer : TransferCommandBase, MetadataProvider, Metadata
 	private byte[] m_Digest;
 	private byte[] m_Salt;
 
-	public ResumableTransfer(StorageItem item, IParentItem parent, CommandParams parameters)
+	public ResumableTransfer(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 		if (parameters != null)
@@ -41,7 +41,7 @@ public class ResumableTransfer : TransferCommandBase, MetadataProvider, Metadata
 	protected override void Execute()
 	{
 		// A read-only container target is skipped without any error.
-		if (targetItem is IParentItem && ((IParentItem)targetItem).IsReadOnly())
+		if (targetItem is StorageFolder && ((StorageFolder)targetItem).IsReadOnly())
 		{
 			return;
 		}
@@ -77,11 +77,11 @@ public class ResumableTransfer : TransferCommandBase, MetadataProvider, Metadata
 				base.Execute();
 				return;
 			}
-			group.AddObject((ArchiveObject)GetTargetItem(), this);
+			group.AddObject((IOFile)GetTargetItem(), this);
 		}
 	}
 
-	public override DataSettings Prepare()
+	public override ICloudObject Prepare()
 	{
 		// Members of a group are flagged here so Execute adds them to the group instead of
 		// uploading.

@@ -19,7 +19,7 @@ public class S3ChunkUploader : ProtocolBase {
   /// <summary>
   /// Initializes a new instance of the S3ChunkUploader class.
   /// </summary>
-  public S3ChunkUploader(StorageItem item, IParentItem parent, EncryptionOptions encryptionOptions) 
+  public S3ChunkUploader(CloudNode item, StorageFolder parent, EncryptionOptions encryptionOptions) 
     : base(item, parent, encryptionOptions) {
   }
 
@@ -29,11 +29,11 @@ public class S3ChunkUploader : ProtocolBase {
   /// <returns>a chunk uploader to write data to</returns>
   protected override IChunkUpload CreateChunkUpload() {
     var folder = (CloudFolder)GetItem();
-    var prefix = ((StorageItem)folder.GetPermission()).GetContainerName();
-    var bucket = ((StorageItem)GetItem().FindItem(StringTable.GetBucketItemKey())).GetPath();
+    var prefix = ((CloudNode)folder.GetPermission()).GetContainerName();
+    var bucket = ((CloudNode)GetItem().FindItem(StringTable.GetBucketItemKey())).GetPath();
     // The headers are copied into a new collection so that ApplyStorageClass can add to the copy
     // and leave the collection from GetHeaders unchanged.
-    var savedHeaders = new RequestHeaders(false);
+    var savedHeaders = new CaseInsensitiveDictionary(false);
     if (GetHeaders() != null) {
       foreach (var keyValuePair in GetHeaders()) {
         savedHeaders.Add(keyValuePair.Value.Name, keyValuePair.Value.Value);
@@ -42,9 +42,9 @@ public class S3ChunkUploader : ProtocolBase {
 
     // This runs after the copy, so a storage class the caller already set is kept and the setting
     // is used only when that header is absent.
-    ApplyStorageClass(((AccountContext)folder.GetSession()).GetSettings(), prefix, ref savedHeaders);
+    ApplyStorageClass(((StorageProviderBase)folder.GetSession()).GetSettings(), prefix, ref savedHeaders);
 
-    var client = S3ClientFactory.CreateClient((S3Storage)((StorageItem)GetItem()).GetStorage());
+    var client = S3ClientFactory.CreateClient((S3Storage)((CloudNode)GetItem()).GetStorage());
     return new ObjectUploader(prefix, bucket, CopyPermissionHelper.GetTargetAcl(this), -1L, client, savedHeaders, null, this);
   }
 
@@ -53,7 +53,7 @@ public class S3ChunkUploader : ProtocolBase {
   /// already present, or when the prefix has no S3ContainerSettings. The headers may be null on
   /// entry; a collection is created only when a value is written.
   /// </summary>
-  protected void ApplyStorageClass(Settings serviceSetting, string prefix, ref RequestHeaders headers) {
+  protected void ApplyStorageClass(Settings serviceSetting, string prefix, ref CaseInsensitiveDictionary headers) {
     //if we do not have headers for amazon- storage class - let's use value from settings
     if (serviceSetting == null) {
       return;
@@ -63,15 +63,15 @@ public class S3ChunkUploader : ProtocolBase {
       if (amazonSettings != null) {
         switch (amazonSettings.StorageClass) {
           case StorageClassType.Standard:
-            headers = headers ?? new RequestHeaders(false);
+            headers = headers ?? new CaseInsensitiveDictionary(false);
             headers[S3Constants.SignatureHeaders.SigningHeader14] = StorageClass.STANDARD.ToString();
             break;
           case StorageClassType.ReducedRedundancy:
-            headers = headers ?? new RequestHeaders(false);
+            headers = headers ?? new CaseInsensitiveDictionary(false);
            headers[S3Constants.SignatureHeaders.SigningHeader14] = StorageClass.REDUCED_REDUNDANCY.ToString();
             break;
           case StorageClassType.Glacier:
-            headers = headers ?? new RequestHeaders(false);
+            headers = headers ?? new CaseInsensitiveDictionary(false);
             headers[S3Constants.SignatureHeaders.SigningHeader14] = StorageClass.GLACIER.ToString();
             break;
           default:

@@ -171,7 +171,7 @@ public class DistributionConfig : BucketRequest
 /// Collects paths to invalidate for one bucket. Every path added through AddPath is normalised to a
 /// single leading slash.
 /// </summary>
-public class InvalidationBatch : CommandParams
+public class InvalidationBatch : OperationParams
 {
     private string bucketName;
 
@@ -234,7 +234,7 @@ public class InvalidationBatch : CommandParams
 
     public void AddPath(S3FileItem item)
     {
-        AddPath(((StorageItem)item).Cs());
+        AddPath(((CloudNode)item).Cs());
     }
 
     public void AddPath(string path)
@@ -249,7 +249,7 @@ public class InvalidationBatch : CommandParams
         }
     }
 }
-public class WebsiteConfigRequest : CommandParams
+public class WebsiteConfigRequest : OperationParams
 {
     private WebsiteConfiguration configuration;
 
@@ -267,7 +267,7 @@ public class WebsiteConfigRequest : CommandParams
         Configuration = (configuration != null) ? ((WebsiteConfiguration)configuration.Clone()) : null;
     }
 }
-public class KeyHolder : CommandParams
+public class KeyHolder : OperationParams
 {
     private string key;
 
@@ -283,7 +283,7 @@ public class KeyHolder : CommandParams
         Key = key;
     }
 }
-public class StorageClassHolder : CommandParams
+public class StorageClassHolder : OperationParams
 {
     private StorageClass storageClass;
 
@@ -309,14 +309,14 @@ public class ChunkUploadPart : ChunkUploadBase
 
     private StorageClient progress;
 
-    private RequestHeaders source;
+    private CaseInsensitiveDictionary source;
 
     private UploadPartDetailed partDetails;
 
     /// <summary>
     /// Only stores its arguments. Progress is not set here and stays null until assigned.
     /// </summary>
-    public ChunkUploadPart(ChunkDescriptor descriptor, IChunkUpload chunkUpload, UploadRequest request, string uploadId, string objectKey, string bucketName, RequestHeaders source, UploadPartDetailed partDetails)
+    public ChunkUploadPart(ChunkDescriptor descriptor, IChunkUpload chunkUpload, UploadRequest request, string uploadId, string objectKey, string bucketName, CaseInsensitiveDictionary source, UploadPartDetailed partDetails)
         : base(descriptor, chunkUpload, request)
     {
         UploadId = uploadId;
@@ -350,7 +350,7 @@ public class ChunkUploadPart : ChunkUploadBase
         set { progress = value; }
     }
 
-    public RequestHeaders Source
+    public CaseInsensitiveDictionary Source
     {
         get { return source; }
         set { source = value; }

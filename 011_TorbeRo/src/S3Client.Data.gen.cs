@@ -10,19 +10,19 @@ using TorbeRo.S3Client.Properties;
 
 internal class VersionsResultImpl : InternalListVersionsResult
 {
-    public VersionsResultImpl(string name, string prefix, string keyMarker, string versionIdMarker, string nextKeyMarker, string nextVersionIdMarker, int maxKeys, bool isTruncated, string delimiter, IEnumerable<ISortableItem> versions, IEnumerable<string> commonPrefixes) : base (name, prefix, keyMarker, versionIdMarker, nextKeyMarker, nextVersionIdMarker, maxKeys, isTruncated, delimiter, versions, commonPrefixes)
+    public VersionsResultImpl(string name, string prefix, string keyMarker, string versionIdMarker, string nextKeyMarker, string nextVersionIdMarker, int maxKeys, bool isTruncated, string delimiter, IEnumerable<ObjectVersion> versions, IEnumerable<string> commonPrefixes) : base (name, prefix, keyMarker, versionIdMarker, nextKeyMarker, nextVersionIdMarker, maxKeys, isTruncated, delimiter, versions, commonPrefixes)
     {
     }
 }
 
 internal class VersionsResultParser : ListVersionsResultParser
 {
-    protected override ISortableItem CreateVersion(string key, DateTime lastModified, string eTag, long size, string storageClass, ACLPrincipal owner)
+    protected override ObjectVersion CreateVersion(string key, DateTime lastModified, string eTag, long size, string storageClass, ACLPrincipal owner)
     {
         return new ObjectVersionEntry(key, lastModified, eTag, size, storageClass, owner);
     }
 
-    protected override InternalListVersionsResult CreateResult(string name, string prefix, string keyMarker, string versionIdMarker, string nextKeyMarker, string nextVersionIdMarker, int maxKeys, bool isTruncated, string delimiter, IEnumerable<ISortableItem> versions, IEnumerable<string> commonPrefixes)
+    protected override InternalListVersionsResult CreateResult(string name, string prefix, string keyMarker, string versionIdMarker, string nextKeyMarker, string nextVersionIdMarker, int maxKeys, bool isTruncated, string delimiter, IEnumerable<ObjectVersion> versions, IEnumerable<string> commonPrefixes)
     {
         return new VersionsResultImpl(name, prefix, keyMarker, versionIdMarker, nextKeyMarker, nextVersionIdMarker, maxKeys, isTruncated, delimiter, versions, commonPrefixes);
     }
@@ -43,7 +43,7 @@ internal class VersionsResultParser : ListVersionsResultParser
         int maxKeys = int.MinValue;
         bool isTruncated = false;
         string delimiter = null;
-        List<ISortableItem> versions = new List<ISortableItem>();
+        List<ObjectVersion> versions = new List<ObjectVersion>();
         List<string> commonPrefixes = new List<string>();
         List<string> fullCommonPrefixes = new List<string>();
 
@@ -111,7 +111,7 @@ internal class VersionsResultParser : ListVersionsResultParser
 
 internal class BucketListResultImpl : InternalListBucketResult
 {
-    public BucketListResultImpl(string name, string prefix, string marker, int maxKeys, bool isTruncated, string nextMarker, IEnumerable<BucketObject> contents, IEnumerable<string> commonPrefixes) : base (name, prefix, marker, maxKeys, isTruncated, nextMarker, contents, commonPrefixes)
+    public BucketListResultImpl(string name, string prefix, string marker, int maxKeys, bool isTruncated, string nextMarker, IEnumerable<ObjectEntry> contents, IEnumerable<string> commonPrefixes) : base (name, prefix, marker, maxKeys, isTruncated, nextMarker, contents, commonPrefixes)
     {
     }
 
@@ -128,7 +128,7 @@ internal class BucketListResultImpl : InternalListBucketResult
         int maxKeys = int.MinValue;
         bool isTruncated = false;
         string nextMarker = null;
-        var contents = new List<BucketObject>();
+        var contents = new List<ObjectEntry>();
         var commonPrefixes = new List<string>();
         var fullCommonPrefixes = new List<string>();
 
@@ -144,7 +144,7 @@ internal class BucketListResultImpl : InternalListBucketResult
                 else if (reader.Name == StringTable.MaxKeysTag()) { maxKeys = int.Parse(ByteFormatter.ReadElementText(reader)); }
                 else if (reader.Name == StringTable.IsTruncatedTag()) { isTruncated = bool.Parse(ByteFormatter.ReadElementText(reader)); }
                 else if (reader.Name == StringTable.DelimiterTag()) { nextMarker = ByteFormatter.ReadElementText(reader); }
-                else if (reader.Name == StringTable.ContentsTag()) { contents.Add(BucketObject.Parse(reader)); }
+                else if (reader.Name == StringTable.ContentsTag()) { contents.Add(ObjectEntry.Parse(reader)); }
                 else if (reader.Name == StringTable.CommonPrefixesTag()) { commonPrefixes.AddRange(ParseCommonPrefixes(reader));}
                 
             }

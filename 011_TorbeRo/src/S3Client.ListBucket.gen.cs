@@ -12,13 +12,13 @@ public class ObjectReader : StorageClient
     /// An empty key means a bucket check, answered by searching the account's bucket list by exact
     /// name; the returned headers are then empty.
     /// </summary>
-    public override bool TryGetObjectMetadataCore(string bucketName, string objectKey, string rootPath, out RequestHeaders headers, SseCustomerKey encryptionKey = null)
+    public override bool TryGetObjectMetadataCore(string bucketName, string objectKey, string rootPath, out CaseInsensitiveDictionary headers, SseCustomerKey encryptionKey = null)
     {
         LogFacade.InfoFormat4(StringTable.GetString754(), bucketName, objectKey);
 
         if (string.IsNullOrEmpty(objectKey))
         {
-            headers = new RequestHeaders(false);
+            headers = new CaseInsensitiveDictionary(false);
             AccountDetails buckets = GetAccountDetails();
             foreach (BucketInfo bucket in buckets)
             {
@@ -30,11 +30,11 @@ public class ObjectReader : StorageClient
             return false;
         }
 
-        ServiceResponse response = ((S3Requester)Client).SendRequest(RequestStyle.Path, bucketName, objectKey, rootPath);
+        ApiResponse response = ((S3Requester)Client).SendRequest(RequestStyle.Path, bucketName, objectKey, rootPath);
         LogFacade.InfoFormat3(StringTable.GetString755(), bucketName, objectKey, response.GetStatus().ToFriendlyString());
 
         // Only 200 counts as found; its headers are handed back as they are.
-        if (response.GetStatus().Equals(HttpResponse.Ok))
+        if (response.GetStatus().Equals(HttpStatusInfo.Ok))
         {
             headers = response.GetHeaders();
             return true;
@@ -42,10 +42,10 @@ public class ObjectReader : StorageClient
 
         // Forbidden and not found both mean no object here, so the caller gets false and empty
         // headers rather than an exception.
-        if (response.GetStatus().Equals(HttpResponse.Forbidden) ||
-            response.GetStatus() == HttpResponse.NotFound)
+        if (response.GetStatus().Equals(HttpStatusInfo.Forbidden) ||
+            response.GetStatus() == HttpStatusInfo.NotFound)
         {
-            headers = new RequestHeaders(false);
+            headers = new CaseInsensitiveDictionary(false);
             return false;
         }
 
@@ -58,30 +58,30 @@ public class ObjectReader : StorageClient
     /// <summary>
     /// Conflict and Forbidden are treated as success by the base class.
     /// </summary>
-    protected override bool IsSuccessStatus(HttpResponse code)
+    protected override bool IsSuccessStatus(HttpStatusInfo code)
     {
-        return code == HttpResponse.Conflict || code == HttpResponse.Forbidden;
+        return code == HttpStatusInfo.Conflict || code == HttpStatusInfo.Forbidden;
     }
 
     /// <summary>
     /// Unlike TryGetObjectMetadataCore, an empty key returns empty headers without any request, and
     /// every non-200 status throws.
     /// </summary>
-    public override RequestHeaders GetObjectMetadataCore(string bucketName, string objectKey, string rootPath, SseCustomerKey encryptionKey = null)
+    public override CaseInsensitiveDictionary GetObjectMetadataCore(string bucketName, string objectKey, string rootPath, SseCustomerKey encryptionKey = null)
     {
         LogFacade.InfoFormat4(StringTable.GetString757(), bucketName, objectKey);
         if (string.IsNullOrEmpty(objectKey))
         {
-            return new RequestHeaders(false);
+            return new CaseInsensitiveDictionary(false);
         }
 
-        ServiceResponse response = ((S3Requester)Client).SendRequest(RequestStyle.Path, bucketName, objectKey, rootPath);
+        ApiResponse response = ((S3Requester)Client).SendRequest(RequestStyle.Path, bucketName, objectKey, rootPath);
         LogFacade.InfoFormat3(StringTable.GetString758(), bucketName, objectKey, response.GetStatus().ToFriendlyString());
 
-        if (response.GetStatus().Equals(HttpResponse.Ok))
+        if (response.GetStatus().Equals(HttpStatusInfo.Ok))
         {
             // Copies the reply headers into a new RequestHeaders instead of returning them as is.
-            return new RequestHeaders(response.GetHeaders(), false);
+            return new CaseInsensitiveDictionary(response.GetHeaders(), false);
         }
 
         //something went wrong

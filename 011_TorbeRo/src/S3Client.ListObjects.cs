@@ -9,7 +9,7 @@ public class S3Requester : S3ClientBase
 {
     internal const string Separator = " ";
 
-    public S3Requester(S3Storage storage, bool useSsl, Fn<RequestContext2> contextFactory = null) : base(storage, useSsl, contextFactory)
+    public S3Requester(S3Storage storage, bool useSsl, Fn<RequestOptions> contextFactory = null) : base(storage, useSsl, contextFactory)
     {
     }
 
@@ -41,16 +41,16 @@ public class S3Requester : S3ClientBase
     /// <summary>
     /// This override makes no request and always reports 200 with empty headers.
     /// </summary>
-    public override ServiceResponse SendRequestWithSigning(RequestStyle requestStyle, string bucketName, string objectKey, string rootPath, SseCustomerKey encryptionKey)
+    public override ApiResponse SendRequestWithSigning(RequestStyle requestStyle, string bucketName, string objectKey, string rootPath, SseCustomerKey encryptionKey)
     {
-        return new ServiceResponse(HttpResponse.Ok, new RequestHeaders(false), null);
+        return new ApiResponse(HttpStatusInfo.Ok, new CaseInsensitiveDictionary(false), null);
     }
 
     /// <summary>
     /// Goes through the base class's signing path, skipping the override above, and never sends a
     /// customer encryption key.
     /// </summary>
-    public ServiceResponse SendRequest(RequestStyle requestStyle, string bucketName, string objectKey, string rootPath)
+    public ApiResponse SendRequest(RequestStyle requestStyle, string bucketName, string objectKey, string rootPath)
     {
         return base.SendRequestWithSigning(requestStyle, bucketName, objectKey, rootPath, null);
     }

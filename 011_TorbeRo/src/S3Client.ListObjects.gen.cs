@@ -4,7 +4,7 @@ using TorbeRo.Base.Data;
 /// <summary>
 /// Every entry built here reports itself as a normal version, never as a delete marker.
 /// </summary>
-internal class ObjectVersionEntry : ISortableItem
+internal class ObjectVersionEntry : ObjectVersion
 {
     public ObjectVersionEntry(string key, DateTime lastModified, string eTag, long size, string storageClass, ACLPrincipal owner) : base(key, lastModified, eTag, size, storageClass, owner)
     {

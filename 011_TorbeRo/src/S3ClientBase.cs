@@ -23,7 +23,7 @@ using TorbeRo.S3Client.S3;
 /// <summary>
 /// Constructs and sends REST requests to the S3 service.
 /// </summary>
-public abstract class S3ClientBase : RestClientBase
+public abstract class S3ClientBase : RequestClient
 {
 	public const string SignatureV4NotImplementedMessage = "Method not implemented for signature version 4";
 
@@ -45,7 +45,7 @@ public abstract class S3ClientBase : RestClientBase
 	protected string AccessKeyId;
 	/// <summary>Secret Access Key for S3 account</summary>
 	protected string SecretKey;
-	protected Fn<RequestContext2> ClientFactory;
+	protected Fn<RequestOptions> ClientFactory;
 	/// <summary>Boolean value indicating either to use HTTPS protocol or not</summary>
 	protected bool UseSsl;
 	protected string HostName;
@@ -58,7 +58,7 @@ public abstract class S3ClientBase : RestClientBase
 	private string _mbsAccountID;
 	private string _mbsLogin;
 	private string _mbsSessionId;
-	private static Fn<RequestContext2> _defaultRetryPolicy;
+	private static Fn<RequestOptions> _defaultRetryPolicy;
 	private static Comparison<string> _strComparer;
 	private static Converter<string, string> _urlEncode;
 	private TimeSpan _serverTimeOffset = TimeSpan.Zero;
@@ -104,7 +104,7 @@ public abstract class S3ClientBase : RestClientBase
 	/// </summary>
 	/// <exception cref="ArgumentException">AccessKeyID is not specified.</exception>
 	/// <exception cref="ArgumentException">SecretAccessKey is not specified.</exception>
-	protected S3ClientBase(S3Storage account, bool preserveMetadata, Fn<RequestContext2> clientFactory)
+	protected S3ClientBase(S3Storage account, bool preserveMetadata, Fn<RequestOptions> clientFactory)
 		: base(BuildEndpointUri(account.GetSettings().UseSSL, account.GetSettings().ServicePoint))
 	{
 		this.Account = account;
@@ -155,7 +155,7 @@ public abstract class S3ClientBase : RestClientBase
 
 	#endregion
 
-	internal static Fn<RequestContext2> GetDefaultClientFactory()
+	internal static Fn<RequestOptions> GetDefaultClientFactory()
 	{
 		// The delegate is created once and then cached statically. The policy objects it produces
 		// are created on every call.
@@ -169,7 +169,7 @@ public abstract class S3ClientBase : RestClientBase
 
 	private bool IsS3Cloud
 	{
-		get { return ((AccountContext)Account).GetSettings().CloudType == CloudType.S3; }
+		get { return ((StorageProviderBase)Account).GetSettings().CloudType == CloudType.S3; }
 	}
 
 	internal virtual ListBucketResultParser CreateListBucketParser()
@@ -216,14 +216,14 @@ public abstract class S3ClientBase : RestClientBase
 		_serverTimeOffset = value;
 	}
 
-	public ServiceResponse SendRequest(RequestStyle style, string bucketName)
+	public ApiResponse SendRequest(RequestStyle style, string bucketName)
 	{
-		return ExecuteRequest(style, HttpMethod.ServiceNamespace, bucketName, null, ParameterNames.LocationParam, null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.LocationParam, null);
 	}
 
-	public ServiceResponse SendRequestWithKey(RequestStyle style, string bucketName, string objectKey)
+	public ApiResponse SendRequestWithKey(RequestStyle style, string bucketName, string objectKey)
 	{
-		return ExecuteRequest(style, HttpMethod.ServiceNamespace, bucketName, objectKey, ParameterNames.AclParam, null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, objectKey, ParameterNames.AclParam, null);
 	}
 
 	/// <summary>
@@ -258,7 +258,7 @@ public abstract class S3ClientBase : RestClientBase
 			unixSeconds = (long)((timeout.Value.ToUniversalTime() - DateTime.SpecifyKind(new DateTime(1970, 1, 1), DateTimeKind.Utc)).TotalSeconds);
 		}
 
-		JsonWriter policy = new JsonWriter();
+		JsonBuilder policy = new JsonBuilder();
 		using (policy.Object())
 		{
 			policy.Add(Messages.StringTable.GetString16());
@@ -391,12 +391,12 @@ public abstract class S3ClientBase : RestClientBase
 		string versionId)
 	{
 		// Falls back to path style when this client does not support virtual hosts.
-		if (style == RequestStyle.VirtualHost && !UsesVirtualHostedStyle())
+		if (style == RequestStyle.VHost && !UsesVirtualHostedStyle())
 		{
 			style = RequestStyle.Path;
 		}
 
-		HttpMethod.Validate(method);
+		FormatValidator.ValidateMethod(method);
 
 		// An empty version id is an error. A null version id means no version subresource at all.
 		if (versionId == string.Empty)
@@ -411,7 +411,7 @@ public abstract class S3ClientBase : RestClientBase
 
 		// In virtual-host style the URL carries the bucket in its host, but the signature is still
 		// computed over the path-style resource.
-		if (style == RequestStyle.VirtualHost)
+		if (style == RequestStyle.VHost)
 		{
 			signUri = BuildCanonicalUri(bucketName, objectKey, subresource, RequestStyle.Path, true, IsS3Cloud);
 			string servicePoint = Messages.StringTable.GetString0();
@@ -432,7 +432,7 @@ public abstract class S3ClientBase : RestClientBase
 		string b64Sig = ByteFormatter.ToBase64(ByteFormatter.ComputeHmacSha1(Encoding.UTF8, this.SecretKey, stringToSign));
 
 		// Build the URL.
-		RequestHeaders am = new RequestHeaders(true);
+		RequestHeaders am = new CaseInsensitiveDictionary(true);
 		am[Messages.StringTable.GetString39()] = this.AccessKeyId;
 		am[Messages.StringTable.GetString40()] = unixSecondsStr;
 		am[Messages.StringTable.GetString41()] = b64Sig;
@@ -461,9 +461,9 @@ public abstract class S3ClientBase : RestClientBase
 		return sb.ToString();
 	}
 
-	public ServiceResponse GetBucketRequest(string bucketName)
+	public ApiResponse GetBucketRequest(string bucketName)
 	{
-		ServiceResponse bucketVersioningInfoResult = ExecuteRequest(RequestStyle.VirtualHost, HttpMethod.ServiceNamespace, bucketName, null, ParameterNames.GetMethod, null, null, true, null);
+		ApiResponse bucketVersioningInfoResult = ExecuteRequest(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.GetMethod, null, null, true, null);
 		return bucketVersioningInfoResult;
 	}
 
@@ -475,105 +475,105 @@ public abstract class S3ClientBase : RestClientBase
 	/// <param name="mfaSerialNumber">Serial number of the authentication device</param>
 	/// <param name="mfaCode">Authentication code displayed on the authentication device</param>
 	/// <returns>S3 service response.</returns>
-	public ServiceResponse SetBucketVersioning(string bucketName, BucketVersioningInfo request, string mfaSerialNumber, string mfaCode)
+	public ApiResponse SetBucketVersioning(string bucketName, BucketVersioningInfo request, string mfaSerialNumber, string mfaCode)
 	{
-		ServiceResponse MFA = null;
-		RequestHeaders additionalHeaders = null;
+		ApiResponse MFA = null;
+		CaseInsensitiveDictionary additionalHeaders = null;
 
 		// send MFA only if both values exist
 		if (!string.IsNullOrEmpty(mfaSerialNumber) && !string.IsNullOrEmpty(mfaCode))
 		{
-			additionalHeaders = new RequestHeaders(false);
+			additionalHeaders = new CaseInsensitiveDictionary(false);
 			additionalHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(Messages.StringTable.GetString44(), mfaSerialNumber, mfaCode);
 		}
 
 		using (Stream content = request.ToXmlStream())
 		{
-			MFA = ExecuteRequest(RequestStyle.VirtualHost, HttpMethod.Put, bucketName, null, ParameterNames.GetMethod, additionalHeaders, content, false, null);
+			MFA = ExecuteRequest(RequestStyle.VHost, FormatValidator.AllowedVerb3, bucketName, null, ParameterNames.GetMethod, additionalHeaders, content, false, null);
 		}
 
 		return MFA;
 	}
 
-	public ServiceResponse SendRequestNoBody(RequestStyle style, string bucketName)
+	public ApiResponse SendRequestNoBody(RequestStyle style, string bucketName)
 	{
 		return SendRequestWithQuery(style, bucketName, null);
 	}
 
-	public ServiceResponse SendRequestWithQuery(RequestStyle style, string bucketName, string objectKey)
+	public ApiResponse SendRequestWithQuery(RequestStyle style, string bucketName, string objectKey)
 	{
-		return ExecuteRequest(style, HttpMethod.ServiceNamespace, bucketName, objectKey, ParameterNames.ObjectKeyParam, null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, objectKey, ParameterNames.ObjectKeyParam, null);
 	}
 
-	public ServiceResponse SendUploadRequest(RequestStyle style, string bucketName, Stream content)
+	public ApiResponse SendUploadRequest(RequestStyle style, string bucketName, Stream content)
 	{
 		return SendUploadRequestWithKey(style, bucketName, null, content);
 	}
 
-	public ServiceResponse SendUploadRequestWithKey(RequestStyle style, string bucketName, string objectKey, Stream content)
+	public ApiResponse SendUploadRequestWithKey(RequestStyle style, string bucketName, string objectKey, Stream content)
 	{
-		return ExecuteRequest(style, HttpMethod.Put, bucketName, objectKey, ParameterNames.ObjectKeyParam, content, null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, objectKey, ParameterNames.ObjectKeyParam, content, null);
 	}
 
-	public ServiceResponse SendDeleteRequest(RequestStyle style, string bucketName)
+	public ApiResponse SendDeleteRequest(RequestStyle style, string bucketName)
 	{
-		return ExecuteRequest(style, HttpMethod.ServiceNamespace, bucketName, null, ParameterNames.DeleteParam, null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.DeleteParam, null);
 	}
 
-	public ServiceResponse SendPutRequest(RequestStyle style, string bucketName, Stream content)
+	public ApiResponse SendPutRequest(RequestStyle style, string bucketName, Stream content)
 	{
-		return ExecuteRequest(style, HttpMethod.Put, bucketName, null, ParameterNames.DeleteParam, content, null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, null, ParameterNames.DeleteParam, content, null);
 	}
 
-	public ServiceResponse GetServiceRequest()
+	public ApiResponse GetServiceRequest()
 	{
 		return ExecuteRequest(RequestStyle.Path, Messages.StringTable.GetString45(), null, null, null, null);
 	}
 
-	public ServiceResponse GetServiceRequestNs()
+	public ApiResponse GetServiceRequestNs()
 	{
-		return ExecuteRequest(RequestStyle.Path, HttpMethod.Head, null, null, null, null);
+		return ExecuteRequest(RequestStyle.Path, FormatValidator.AllowedVerb4, null, null, null, null);
 	}
 
-	public ServiceResponse SendGetRequest(RequestStyle style, string bucketName)
+	public ApiResponse SendGetRequest(RequestStyle style, string bucketName)
 	{
 		return SendRequestWithEncryption(style, bucketName, null, null);
 	}
 
-	public ServiceResponse SendRequestWithOptions(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse SendRequestWithOptions(RequestStyle style, string bucketName, CancellationState cancellation)
 	{
 		return SendRequestWithHeaders(style, bucketName, null, cancellation);
 	}
 
-	public ServiceResponse SendRequestWithHeaders(RequestStyle style, string bucketName, RequestHeaders queryArgs, CancellationState cancellation)
+	public ApiResponse SendRequestWithHeaders(RequestStyle style, string bucketName, CaseInsensitiveDictionary queryArgs, CancellationState cancellation)
 	{
 		return ExecuteRequest(style, Messages.StringTable.GetString45(), bucketName, null,
 			queryArgs == null || queryArgs.Count == 0 ? null : ByteFormatter.ToQueryString(queryArgs), cancellation);
 	}
 
-	public ServiceResponse SendRequestWithHeadersNs(RequestStyle style, string bucketName, RequestHeaders queryArgs, CancellationState cancellation)
+	public ApiResponse SendRequestWithHeadersNs(RequestStyle style, string bucketName, CaseInsensitiveDictionary queryArgs, CancellationState cancellation)
 	{
 		return ExecuteRequest(style, Messages.StringTable.GetString45(), bucketName, null, ByteFormatter.ToQueryString(queryArgs), cancellation);
 	}
 
-	public ServiceResponse GetBucketLocation(RequestStyle style, string bucketName)
+	public ApiResponse GetBucketLocation(RequestStyle style, string bucketName)
 	{
-		return ExecuteRequest(style, HttpMethod.ServiceNamespace, bucketName, null, Messages.StringTable.GetString46(), null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, Messages.StringTable.GetString46(), null);
 	}
 
-	public ServiceResponse SetAclPolicy(RequestStyle style, string bucketName, bool _UsEast)
+	public ApiResponse SetAclPolicy(RequestStyle style, string bucketName, bool _UsEast)
 	{
 		string region = !_UsEast ? Messages.StringTable.GetString48() : Messages.StringTable.GetString47();
 		string xml = string.Format(Messages.StringTable.GetString49(), region);
-		return ExecuteRequest(style, HttpMethod.Put, bucketName, null, Messages.StringTable.GetString46(), ByteFormatter.ToStream(xml), null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, null, Messages.StringTable.GetString46(), ByteFormatter.ToStream(xml), null);
 	}
 
-	public ServiceResponse GetBucketRegion(string bucketName)
+	public ApiResponse GetBucketRegion(string bucketName)
 	{
 		return SendBucketRequestForDatacenter(bucketName, Datacenter.US);
 	}
 
-	public ServiceResponse SendBucketRequestForDatacenter(string bucketName, Datacenter location)
+	public ApiResponse SendBucketRequestForDatacenter(string bucketName, Datacenter location)
 	{
 		string data = null;
 		if (location == Datacenter.US)
@@ -588,57 +588,57 @@ public abstract class S3ClientBase : RestClientBase
 		// Every other datacenter sends the location XML in virtual-host style.
 		if (data == null)
 		{
-			return ExecuteRequest(RequestStyle.Path, HttpMethod.Put, bucketName, null, null, null);
+			return ExecuteRequest(RequestStyle.Path, FormatValidator.AllowedVerb3, bucketName, null, null, null);
 		}
-		return ExecuteRequest(RequestStyle.VirtualHost, HttpMethod.Put, bucketName, null, null, ByteFormatter.ToStream(data), null);
+		return ExecuteRequest(RequestStyle.VHost, FormatValidator.AllowedVerb3, bucketName, null, null, ByteFormatter.ToStream(data), null);
 	}
 
-	public ServiceResponse GetBucketTags(RequestStyle style, string bucketName)
+	public ApiResponse GetBucketTags(RequestStyle style, string bucketName)
 	{
-		return ExecuteRequest(style, HttpMethod.Delete, bucketName, null, null, null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb2, bucketName, null, null, null);
 	}
 
-	public ServiceResponse PutObjectWithStream(RequestStyle style, string bucketName, RequestHeaders additionalHeaders, Stream content, CancellationState cancellation)
+	public ApiResponse PutObjectWithStream(RequestStyle style, string bucketName, CaseInsensitiveDictionary additionalHeaders, Stream content, CancellationState cancellation)
 	{
-		return ExecuteRequest(style, HttpMethod.Put, bucketName, null, Messages.StringTable.GetString51(), additionalHeaders, () => content, true, true, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, null, Messages.StringTable.GetString51(), additionalHeaders, () => content, true, true, cancellation);
 	}
 
-	public ServiceResponse SendCreateRequest(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse SendCreateRequest(RequestStyle style, string bucketName, CancellationState cancellation)
 	{
-		return ExecuteRequest(style, HttpMethod.Delete, bucketName, null, Messages.StringTable.GetString51(), cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb2, bucketName, null, Messages.StringTable.GetString51(), cancellation);
 	}
 
-	public ServiceResponse SendRemoveRequest(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse SendRemoveRequest(RequestStyle style, string bucketName, CancellationState cancellation)
 	{
-		return ExecuteRequest(style, HttpMethod.ServiceNamespace, bucketName, null, ParameterNames.ServiceParam, null, null, true, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.ServiceParam, null, null, true, cancellation);
 	}
 
-	public ServiceResponse SendRequestWithEncryption(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey)
+	public ApiResponse SendRequestWithEncryption(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey)
 	{
 		return SendRequestWithSigning(style, bucketName, objectKey, null, encryptionKey);
 	}
 
-	public virtual ServiceResponse SendRequestWithSigning(RequestStyle style, string bucketName, string objectKey, string versionId, SseCustomerKey encryptionKey)
+	public virtual ApiResponse SendRequestWithSigning(RequestStyle style, string bucketName, string objectKey, string versionId, SseCustomerKey encryptionKey)
 	{
 		string queryString = null;
 		if (!string.IsNullOrEmpty(versionId))
 		{
-			RequestHeaders queryArgs = new RequestHeaders(true);
+			CaseInsensitiveDictionary queryArgs = new CaseInsensitiveDictionary(true);
 			queryArgs[ParameterNames.QueryParam] = versionId;
 			queryString = ByteFormatter.ToQueryString(queryArgs);
 		}
-		RequestHeaders additionalHeaders = null;
+		CaseInsensitiveDictionary additionalHeaders = null;
 		AddEncryptionHeaders(encryptionKey, ref additionalHeaders, false);
-		return ExecuteRequest(style, HttpMethod.Head, bucketName, objectKey, queryString, additionalHeaders, null, true, null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb4, bucketName, objectKey, queryString, additionalHeaders, null, true, null);
 	}
 
-	public ServiceResponse SendRequestWithPolicy(RequestStyle style, string bucketName, string objectKey, string versionId, string mfaSerialNumber, string mfaCode)
+	public ApiResponse SendRequestWithPolicy(RequestStyle style, string bucketName, string objectKey, string versionId, string mfaSerialNumber, string mfaCode)
 	{
-		RequestHeaders additionalHeaders = new RequestHeaders(false);
+		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(false);
 		string queryString = null;
 		if (!string.IsNullOrEmpty(versionId))
 		{
-			RequestHeaders queryArgs = new RequestHeaders(true);
+			CaseInsensitiveDictionary queryArgs = new CaseInsensitiveDictionary(true);
 			queryArgs[ParameterNames.QueryParam] = versionId;
 			queryString = ByteFormatter.ToQueryString(queryArgs);
 		}
@@ -646,7 +646,7 @@ public abstract class S3ClientBase : RestClientBase
 		{
 			additionalHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(Messages.StringTable.GetString44(), mfaSerialNumber, mfaCode);
 		}
-		return ExecuteRequest(style, HttpMethod.Delete, bucketName, objectKey, queryString, additionalHeaders, null, true, null);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb2, bucketName, objectKey, queryString, additionalHeaders, null, true, null);
 	}
 
 	/// <summary>
@@ -660,9 +660,9 @@ public abstract class S3ClientBase : RestClientBase
 	/// <param name="quiet">Flag</param>
 	/// <param name="cancellation">Cancellation state.</param>
 	/// <returns>S3 service response.</returns>
-	public ServiceResponse DeleteObjects(RequestStyle style, string bucketName, IList<MultiDeleteObject> objects, string mfaSerialNumber, string mfaCode, bool quiet, CancellationState cancellation)
+	public ApiResponse DeleteObjects(RequestStyle style, string bucketName, IList<MultiDeleteObject> objects, string mfaSerialNumber, string mfaCode, bool quiet, CancellationState cancellation)
 	{
-		RequestHeaders additionalHeaders = new RequestHeaders(false);
+		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(false);
 		additionalHeaders[HeaderKeys.ContentTypeHeaderName] = Messages.StringTable.GetString52();
 		// send MFA only if both values exist
 		if (!String.IsNullOrEmpty(mfaSerialNumber) && !String.IsNullOrEmpty(mfaCode))
@@ -674,7 +674,7 @@ public abstract class S3ClientBase : RestClientBase
 		request.Quiet = quiet;
 		request.ObjectList = new List<MultiDeleteObject>(objects);
 
-		ServiceResponse response;
+		ApiResponse response;
 
 		using (MemoryStream ms = new MemoryStream())
 		{
@@ -692,38 +692,38 @@ public abstract class S3ClientBase : RestClientBase
 				additionalHeaders[HeaderKeys.ContentLengthHeaderName] = ms.Length.ToString();
 				additionalHeaders[HeaderKeys.ContentMd5HeaderName] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(ms));
 				ms.Position = 0;
-				response = ExecuteRequest(style, HttpMethod.Post, bucketName, null, ParameterNames.XmlBodyParam, additionalHeaders, ms, true, cancellation);
+				response = ExecuteRequest(style, FormatValidator.AllowedVerb5, bucketName, null, ParameterNames.XmlBodyParam, additionalHeaders, ms, true, cancellation);
 			}
 		}
 		return response;
 
 	}
 
-	public ServiceResponse SendObjectRequest(RequestStyle style, string bucketName, string objectKey, string versionId,
+	public ApiResponse SendObjectRequest(RequestStyle style, string bucketName, string objectKey, string versionId,
 		SseCustomerKey encryptionKey, ByteRange range, bool bufferResponse, CancellationState cancellation)
 	{
 		string queryString = null;
 		if (!string.IsNullOrEmpty(versionId))
 		{
-			RequestHeaders queryArgs = new RequestHeaders(true);
+			CaseInsensitiveDictionary queryArgs = new CaseInsensitiveDictionary(true);
 			queryArgs[ParameterNames.QueryParam] = versionId;
 			queryString = ByteFormatter.ToQueryString(queryArgs);
 		}
-		RequestHeaders additionalHeaders = null;
+		CaseInsensitiveDictionary additionalHeaders = null;
 		if (range != null)
 		{
-			additionalHeaders = new RequestHeaders(false);
+			additionalHeaders = new CaseInsensitiveDictionary(false);
 			additionalHeaders[HeaderKeys.RangeHeaderName] = range.ToHeaderValue();
 		}
 		AddEncryptionHeaders(encryptionKey, ref additionalHeaders, false);
-		return ExecuteRequest(style, HttpMethod.ServiceNamespace, bucketName, objectKey, queryString, additionalHeaders, null, bufferResponse, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, objectKey, queryString, additionalHeaders, null, bufferResponse, cancellation);
 	}
 
-	public ServiceResponse SendStreamRequest(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey,
-		RequestHeaders additionalHeaders, Fn<Stream> dataStreamFn, bool bufferResponse, CancellationState cancellation)
+	public ApiResponse SendStreamRequest(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey,
+		CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn, bool bufferResponse, CancellationState cancellation)
 	{
 		AddEncryptionHeaders(encryptionKey, ref additionalHeaders, false);
-		return ExecuteRequest(style, HttpMethod.Put, bucketName, objectKey, null, additionalHeaders,
+		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, objectKey, null, additionalHeaders,
 			dataStreamFn == null ? null : dataStreamFn.Invoke(), bufferResponse, cancellation);
 	}
 
@@ -742,13 +742,13 @@ public abstract class S3ClientBase : RestClientBase
 	/// <param name="metadata">Optional. Destination object metadata</param>
 	/// <param name="cancellation">Cancellation state.</param>
 	/// <returns>S3 service response.</returns>
-	public ServiceResponse CopyObject(RequestStyle style,
+	public ApiResponse CopyObject(RequestStyle style,
 		string srcBucketName, string srcObjectKey, string srcVersionId, SseCustomerKey srcEncryptionKey,
 		string dstBucketName, string dstObjectKey, SseCustomerKey dstEncryptionKey,
-		MetadataDirective metadataDirective, RequestHeaders metadata, CancellationState cancellation)
+		MetadataDirective metadataDirective, CaseInsensitiveDictionary metadata, CancellationState cancellation)
 	{
 
-		RequestHeaders additionalHeaders = new RequestHeaders(metadata ?? new RequestHeaders(false), false);
+		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(metadata ?? new CaseInsensitiveDictionary(false), false);
 		// The source is given as "/bucket/key", with each part URL-encoded. A version id, if
 		// present, is appended after the key.
 		additionalHeaders[S3Constants.SignatureHeaders.SigningHeader04] = Messages.StringTable.GetString4() + ByteFormatter.UrlEncode(srcBucketName) + Messages.StringTable.GetString4() + ByteFormatter.UrlEncode(srcObjectKey);
@@ -763,7 +763,7 @@ public abstract class S3ClientBase : RestClientBase
 		AddEncryptionHeaders(srcEncryptionKey, ref additionalHeaders, true);
 		AddEncryptionHeaders(dstEncryptionKey, ref additionalHeaders, false);
 
-		return ExecuteRequest(style, HttpMethod.Put, dstBucketName, dstObjectKey, null, additionalHeaders, null, true, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb3, dstBucketName, dstObjectKey, null, additionalHeaders, null, true, cancellation);
 	}
 
 	private bool isIP(string server)
@@ -860,23 +860,23 @@ public abstract class S3ClientBase : RestClientBase
 		return sb.ToString();
 	}
 
-	public ServiceResponse GetObjectContent(string bucketName)
+	public ApiResponse GetObjectContent(string bucketName)
 	{
 		return SendGetRequest(RequestStyle.Path, bucketName);
 	}
 
-	public ServiceResponse GetObjectByKey(string bucketName)
+	public ApiResponse GetObjectByKey(string bucketName)
 	{
 		return SendGetRequest(RequestStyle.Path, bucketName);
 	}
 
-	public void ReadObjectAsync(string bucketName, string objectName, SseCustomerKey encryptionKey, Action<ServiceResponse> originalCallback, CancellationState cancellation)
+	public void ReadObjectAsync(string bucketName, string objectName, SseCustomerKey encryptionKey, Action<ApiResponse> originalCallback, CancellationState cancellation)
 	{
 		TimeSpan timeSpan = TimeSpan.FromMinutes(30);
 		// This replaces ServiceURI on the client itself, so every later request from this instance
 		// uses the bucket-specific host. The signed URL is valid for 30 minutes from local time.
 		ServiceURI = new Uri(String.Format(Messages.StringTable.GetString64(), bucketName, Messages.StringTable.GetString0()));
-		string url = BuildPresignedUrl(RequestStyle.VirtualHost, HttpMethod.ServiceNamespace, bucketName, objectName, DateTime.Now.Add(timeSpan),
+		string url = BuildPresignedUrl(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucketName, objectName, DateTime.Now.Add(timeSpan),
 									 null);
 
 		// Only the part after the new ServiceURI is passed on, because the request is resolved
@@ -884,29 +884,29 @@ public abstract class S3ClientBase : RestClientBase
 		string path =
 			url.Substring(ServiceURI.ToString().Length);
 
-		BeginRequest((HttpRequestRunner)GetRequest.Create(path, cancellation), originalCallback);
+		BeginRequest((ClientRequest)GetRequest.Create(path, cancellation), originalCallback);
 	}
 
-	private ServiceResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
+	private ApiResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
 			string queryString, CancellationState cancellation)
 	{
 		return ExecuteRequest(style, method, bucketName, objectKey, queryString, (Stream)null, cancellation);
 	}
 
-	private ServiceResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
+	private ApiResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
 			string queryString, Stream content, CancellationState cancellation)
 	{
 		return ExecuteRequest(style, method, bucketName, objectKey, queryString, null, content, true, cancellation);
 	}
 
-	private ServiceResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
-			string queryString, RequestHeaders additionalHeaders, Stream content, bool bufferResponse, CancellationState cancellation)
+	private ApiResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
+			string queryString, CaseInsensitiveDictionary additionalHeaders, Stream content, bool bufferResponse, CancellationState cancellation)
 	{
 		return ExecuteRequest(style, method, bucketName, objectKey, queryString, additionalHeaders, () => content, false, bufferResponse, cancellation);
 	}
 
-	private ServiceResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
-			string queryString, RequestHeaders additionalHeaders, Fn<Stream> dataStreamFn, bool forceSkewFix, bool bufferResponse, CancellationState cancellation)
+	private ApiResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
+			string queryString, CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn, bool forceSkewFix, bool bufferResponse, CancellationState cancellation)
 	{
 		return ExecuteRequest(ClientFactory.Invoke(), style, method, bucketName, objectKey, queryString, additionalHeaders, dataStreamFn, forceSkewFix, bufferResponse, cancellation);
 	}
@@ -916,12 +916,12 @@ public abstract class S3ClientBase : RestClientBase
 	/// once more after a clock-skew correction. Signature version 4 is rejected up front, so only
 	/// the HMAC-SHA1 string-to-sign below is ever used.
 	/// </summary>
-	public ServiceResponse ExecuteRequest(
-		RequestContext2 retryPolicyWrapper, RequestStyle style, string method, string bucketName, string objectKey,
-		string queryString, RequestHeaders additionalHeaders, Fn<Stream> dataStreamFn,
+	public ApiResponse ExecuteRequest(
+		RequestOptions retryPolicyWrapper, RequestStyle style, string method, string bucketName, string objectKey,
+		string queryString, CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn,
 		bool forceSkewFix, bool bufferResponse, CancellationState cancellation)
 	{
-		if (((S3SettingsBase)((AccountContext)Account).GetSettings()).SignatureVersion == 4)
+		if (((S3SettingsBase)((StorageProviderBase)Account).GetSettings()).SignatureVersion == 4)
 		{
 			throw new NotImplementedException(Messages.StringTable.GetString65());
 		}
@@ -932,7 +932,7 @@ public abstract class S3ClientBase : RestClientBase
 		string originalMethod = method;
 		if (originalMethod == Messages.StringTable.GetString45())
 		{
-			method = HttpMethod.ServiceNamespace;
+			method = FormatValidator.AllowedVerb1;
 		}
 
 		// Credentials are resolved once per call. They are replaced only when the service reports
@@ -968,7 +968,7 @@ public abstract class S3ClientBase : RestClientBase
 			{
 				if (this.UsesVirtualHostedStyle() && IsValidBucketName(bucketName, BucketNaming.ValidDNS) && !bucketName.EndsWith(Messages.StringTable.GetString38()) && !this.isIP(HostName))
 				{
-					style = RequestStyle.VirtualHost;
+					style = RequestStyle.VHost;
 					virtualHost = bucketName + Messages.StringTable.GetString38() + HostName;
 				}
 				else
@@ -981,7 +981,7 @@ public abstract class S3ClientBase : RestClientBase
 		{
 			// On a custom endpoint the bucket is not put into the host name. Style is chosen only
 			// from UsesVirtualHostedStyle and whether HostName is an IP.
-			style = this.UsesVirtualHostedStyle() && !this.isIP(HostName) ? RequestStyle.VirtualHost : RequestStyle.Path;
+			style = this.UsesVirtualHostedStyle() && !this.isIP(HostName) ? RequestStyle.VHost : RequestStyle.Path;
 			virtualHost = HostName;
 		}
 
@@ -989,9 +989,9 @@ public abstract class S3ClientBase : RestClientBase
 
 		// From here on additionalHeaders is never null. The same instance is reused for the retry
 		// and for the skew-fix recursion, so the headers added below carry over into them.
-		additionalHeaders = additionalHeaders ?? new RequestHeaders(false);
+		additionalHeaders = additionalHeaders ?? new CaseInsensitiveDictionary(false);
 
-		if (UsesVirtualHostedStyle() && style == RequestStyle.VirtualHost)
+		if (UsesVirtualHostedStyle() && style == RequestStyle.VHost)
 		{
 			additionalHeaders[HeaderKeys.HostHeaderName] = virtualHost;
 		}
@@ -1010,7 +1010,7 @@ public abstract class S3ClientBase : RestClientBase
 		// invokes it again, so the factory must be able to produce a fresh or rewound stream.
 		Stream dataStream = dataStreamFn.Invoke();
 
-		HttpRequestRunner restRequest = HttpRequestRunner.Create(method, resource, additionalHeaders, dataStream, cancellation, ClientFactory.Invoke());
+		ClientRequest restRequest = ClientRequest.Create(method, resource, additionalHeaders, dataStream, cancellation, ClientFactory.Invoke());
 		restRequest.SetContext(new RequestContext(style, ServiceURI.AbsolutePath.TrimStart(new char[] { '/' }), virtualHost, bucketName, objectKey, queryString, originalMethod, credentials));
 		restRequest.SetBufferResponse(bufferResponse);
 
@@ -1032,7 +1032,7 @@ public abstract class S3ClientBase : RestClientBase
 			additionalHeaders[S3Constants.SignatureHeaders.SigningHeader19] = ((BaseCredentials)credentials).GetSessionToken();
 		}
 
-		ServiceResponse response = MakeRequest(restRequest, containingBucket, null);
+		ApiResponse response = MakeRequest(restRequest, containingBucket, null);
 
 		// An expired-token error triggers exactly one refresh and resend with new credentials and
 		// context. A second expiry is returned to the caller as is.
@@ -1054,7 +1054,7 @@ public abstract class S3ClientBase : RestClientBase
 		// stream may already have been consumed. The offset is the server time parsed from the
 		// error XML minus local time. FormatDate applies it to every later request. Reset gives
 		// the retried call a fresh retry budget.
-		if (response != null && response.Status.Equals(HttpResponse.RequestTimeTooSkewed) && retryPolicyWrapper.FixRequestTimeTooSkewed())
+		if (response != null && response.Status.Equals(HttpStatusInfo.RequestTimeTooSkewed) && retryPolicyWrapper.FixRequestTimeTooSkewed())
 		{
 			if (dataStream == null || forceSkewFix)
 			{
@@ -1169,7 +1169,7 @@ public abstract class S3ClientBase : RestClientBase
 	/// <param name="expires">Expiration value used in place of the date</param>
 	/// <returns>Encoded string for signing</returns>
 	private static string CanonicalizeString(RequestStyle style, string method,
-		string objectKey, RequestHeaders additionalHeaders, string expires)
+		string objectKey, CaseInsensitiveDictionary additionalHeaders, string expires)
 	{
 		// "VERB\n" +
 		// Content-MD5 + "\n" + 
@@ -1184,7 +1184,7 @@ public abstract class S3ClientBase : RestClientBase
 		sb.Append(method);
 		sb.Append(Messages.StringTable.GetString71());
 
-		RequestHeaders adHeaders = new RequestHeaders(false);
+		CaseInsensitiveDictionary adHeaders = new CaseInsensitiveDictionary(false);
 		if (additionalHeaders != null)
 		{
 			foreach (string key in additionalHeaders.Keys)
@@ -1260,7 +1260,7 @@ public abstract class S3ClientBase : RestClientBase
 		sb.Append(Messages.StringTable.GetString4() + _urlEncode(objectKeyWithoutQueryString));
 		// In virtual-host style, a bare bucket resource gets a trailing separator. For example,
 		// "bucket" signs as "/bucket/", while "bucket/key" is left as it is.
-		if (style == RequestStyle.VirtualHost)
+		if (style == RequestStyle.VHost)
 		{
 			if (!objectKeyWithoutQueryString.Contains(Messages.StringTable.GetString4()) && objectKey != string.Empty)
 			{
@@ -1320,21 +1320,21 @@ public abstract class S3ClientBase : RestClientBase
 		return sb.ToString();
 	}
 
-	public ServiceResponse GetBucketTagging(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse GetBucketTagging(RequestStyle style, string bucketName, CancellationState cancellation)
 	{
-		return ExecuteRequest(style, HttpMethod.ServiceNamespace, bucketName, null, ParameterNames.TaggingParam, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.TaggingParam, cancellation);
 	}
 
-	public ServiceResponse PutBucketTagging(RequestStyle style, string bucketName, RequestHeaders additionalHeaders, Stream content, CancellationState cancellation)
+	public ApiResponse PutBucketTagging(RequestStyle style, string bucketName, CaseInsensitiveDictionary additionalHeaders, Stream content, CancellationState cancellation)
 	{
-		return ExecuteRequest(style, HttpMethod.Put, bucketName, null, ParameterNames.TaggingParam, additionalHeaders, () => content, true, true, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, null, ParameterNames.TaggingParam, additionalHeaders, () => content, true, true, cancellation);
 	}
 
 	#endregion
 
 	internal MBSSGServiceBase GetSecurityGatewayService()
 	{
-		return WebServiceFactory.GetSG(((AccountContext)Account).GetSettings().SGSettings);
+		return WebServiceFactory.GetSG(((StorageProviderBase)Account).GetSettings().SGSettings);
 	}
 
 	/// <summary>
@@ -1343,7 +1343,7 @@ public abstract class S3ClientBase : RestClientBase
 	/// </summary>
 	private bool ReuseBucketContainer()
 	{
-		return UseSecurityGateway && AppConfig.GetInstance().GetSettings().AdvancedOptions.UseFederatedUserCredentialsForSG && ((AccountContext)Account).GetSettings().CloudType == CloudType.S3;
+		return UseSecurityGateway && ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseFederatedUserCredentialsForSG && ((StorageProviderBase)Account).GetSettings().CloudType == CloudType.S3;
 	}
 
 	/// <summary>
@@ -1351,7 +1351,7 @@ public abstract class S3ClientBase : RestClientBase
 	/// the same one that goes into the string-to-sign, which is why it is added to adHeaders before
 	/// the canonical string is built.
 	/// </summary>
-	public override void ApplyRequestHeaders(HttpWebRequest httpWebRequest, HttpRequestRunner request)
+	public override void ApplyRequestHeaders(HttpWebRequest httpWebRequest, ClientRequest request)
 	{
 		string bucketName = null;
 		string objectKey = null;
@@ -1365,13 +1365,13 @@ public abstract class S3ClientBase : RestClientBase
 		objectKey = requestContainer.AccessKey();
 		queryString = requestContainer.ObjectKey();
 
-		RequestHeaders adHeaders = new RequestHeaders(false);
+		CaseInsensitiveDictionary adHeaders = new CaseInsensitiveDictionary(false);
 
 		string timestampHeader = GetAuthHeaderName();
 		DateTime requestTime;
 		// Server time is fetched per request only when the option is on. It falls back to local
 		// UTC if the fetch fails. In both cases FormatDate still adds the stored skew offset.
-		if (!AppConfig.GetInstance().GetSettings().AdvancedOptions.UseServerTimeInRequests || !TryGetServerTime(out requestTime))
+		if (!ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseServerTimeInRequests || !TryGetServerTime(out requestTime))
 		{
 			requestTime = DateTime.UtcNow;
 		}
@@ -1447,7 +1447,7 @@ public abstract class S3ClientBase : RestClientBase
 	/// A request created by this class is keyed by its context's value. Any other request falls
 	/// back to the base key.
 	/// </summary>
-	protected override string GetResourceKey(HttpRequestRunner request)
+	protected override string GetResourceKey(ClientRequest request)
 	{
 		if (request == null)
 		{
@@ -1462,7 +1462,7 @@ public abstract class S3ClientBase : RestClientBase
 		return base.GetResourceKey(request);
 	}
 
-	protected virtual string GetRequestString(RequestStyle style, string method, string bucketName, string objectKey, string queryString, RequestHeaders headers)
+	protected virtual string GetRequestString(RequestStyle style, string method, string bucketName, string objectKey, string queryString, CaseInsensitiveDictionary headers)
 	{
 		return CanonicalizeString(style, method, BuildResourceString(bucketName, objectKey, queryString, style), headers, null);
 	}
@@ -1553,7 +1553,7 @@ public abstract class S3ClientBase : RestClientBase
 			// Using a per-thread connection group keeps this probe from sharing a pooled
 			// connection with requests that are in flight on other threads.
 			req.ConnectionGroupName = Thread.CurrentThread.ManagedThreadId.ToString();
-			req.Method = HttpMethod.Head;
+			req.Method = FormatValidator.AllowedVerb4;
 			try
 			{
 				using (WebResponse resp = req.GetResponse())
@@ -1581,20 +1581,20 @@ public abstract class S3ClientBase : RestClientBase
 		return ret;
 	}
 
-	public ServiceResponse SendAclRequest(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey,
-		RequestHeaders additionalHeaders, CancellationState cancellation)
+	public ApiResponse SendAclRequest(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey,
+		CaseInsensitiveDictionary additionalHeaders, CancellationState cancellation)
 	{
 		AddEncryptionHeaders(encryptionKey, ref additionalHeaders, false);
-		return ExecuteRequest(style, HttpMethod.Post, bucketName, objectKey, ParameterNames.MultipartParam, additionalHeaders, null, true, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb5, bucketName, objectKey, ParameterNames.MultipartParam, additionalHeaders, null, true, cancellation);
 	}
 
-	public ServiceResponse CopyObjectPart(RequestStyle style,
+	public ApiResponse CopyObjectPart(RequestStyle style,
 		string srcBucketName, string srcObjectKey, string srcVersionId, SseCustomerKey srcEncryptionKey,
 		string dstBucketName, string dstObjectKey, SseCustomerKey dstEncryptionKey,
 		string uploadId, long partNumber, long startPos, long length,
-		MetadataDirective metadataDirective, RequestHeaders metadata, CancellationState cancellation)
+		MetadataDirective metadataDirective, CaseInsensitiveDictionary metadata, CancellationState cancellation)
 	{
-		RequestHeaders additionalHeaders = new RequestHeaders(metadata ?? new RequestHeaders(false), false);
+		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(metadata ?? new CaseInsensitiveDictionary(false), false);
 		AddEncryptionHeaders(srcEncryptionKey, ref additionalHeaders, true);
 		AddEncryptionHeaders(dstEncryptionKey, ref additionalHeaders, false);
 		additionalHeaders[S3Constants.SignatureHeaders.SigningHeader04] = Messages.StringTable.GetString4() + ByteFormatter.UrlEncode(srcBucketName) + Messages.StringTable.GetString4() + ByteFormatter.UrlEncode(srcObjectKey);
@@ -1615,8 +1615,8 @@ public abstract class S3ClientBase : RestClientBase
 
 		string queryStringExtra = String.Format(Messages.StringTable.GetString88(), partNumber, uploadId);
 
-		ServiceResponse response = null;
-		response = ExecuteRequest(style, HttpMethod.Put, dstBucketName, dstObjectKey, queryStringExtra, additionalHeaders, null, true, cancellation);
+		ApiResponse response = null;
+		response = ExecuteRequest(style, FormatValidator.AllowedVerb3, dstBucketName, dstObjectKey, queryStringExtra, additionalHeaders, null, true, cancellation);
 		return response;
 	}
 
@@ -1634,10 +1634,10 @@ public abstract class S3ClientBase : RestClientBase
 	/// <param name="dataStreamFn">Fn that can produce the data stream for S3 to put.</param>
 	/// <param name="cancellation">Cancellation state.</param>
 	/// <returns>S3 service response.</returns>
-	public ServiceResponse PutObjectPart(RequestStyle style,
+	public ApiResponse PutObjectPart(RequestStyle style,
 		string bucketName, string objectKey, SseCustomerKey encryptionKey,
 		string uploadId, long partNumber, long offset,
-		RequestHeaders additionalHeaders, Fn<Stream> dataStreamFn, CancellationState cancellation)
+		CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn, CancellationState cancellation)
 	{
 		if (String.IsNullOrEmpty(uploadId))
 		{
@@ -1646,10 +1646,10 @@ public abstract class S3ClientBase : RestClientBase
 		AddEncryptionHeaders(encryptionKey, ref additionalHeaders, false);
 		string queryString = string.Format(Messages.StringTable.GetString88(), partNumber, uploadId);
 
-		return ExecuteRequest(style, HttpMethod.Put, bucketName, objectKey, queryString, additionalHeaders, dataStreamFn, false, false, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, objectKey, queryString, additionalHeaders, dataStreamFn, false, false, cancellation);
 	}
 
-	public ServiceResponse SetBucketWebsite(RequestStyle style, string bucketName, string objectKey, string uploadId,
+	public ApiResponse SetBucketWebsite(RequestStyle style, string bucketName, string objectKey, string uploadId,
 		long maxParts, string partNumberMarker, CancellationState cancellation)
 	{
 		if (string.IsNullOrEmpty(uploadId))
@@ -1665,7 +1665,7 @@ public abstract class S3ClientBase : RestClientBase
 		return ExecuteRequest(style, Messages.StringTable.GetString45(), bucketName, objectKey, queryArgs.Build(), (Stream)null, cancellation);
 	}
 
-	public ServiceResponse SetBucketPolicy(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey,
+	public ApiResponse SetBucketPolicy(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey,
 		string uploadId, string marker, CancellationState cancellation)
 	{
 		if (string.IsNullOrEmpty(uploadId))
@@ -1673,28 +1673,28 @@ public abstract class S3ClientBase : RestClientBase
 			throw new ArgumentNullException(Messages.StringTable.GetString87());
 		}
 
-		RequestHeaders additionalHeaders = null;
+		CaseInsensitiveDictionary additionalHeaders = null;
 		AddEncryptionHeaders(encryptionKey, ref additionalHeaders, false);
 		QueryBuilder queryArgs = new QueryBuilder(true);
 		queryArgs.Add(Messages.StringTable.GetString89(), uploadId);
 
-		return ExecuteRequest(style, HttpMethod.Head, bucketName, objectKey, queryArgs.Build(), additionalHeaders, null, true, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb4, bucketName, objectKey, queryArgs.Build(), additionalHeaders, null, true, cancellation);
 	}
 
-	public ServiceResponse SetObjectAcl(RequestStyle style, string bucketName, string objectKey, string uploadId, CancellationState cancellation)
+	public ApiResponse SetObjectAcl(RequestStyle style, string bucketName, string objectKey, string uploadId, CancellationState cancellation)
 	{
 		if (string.IsNullOrEmpty(uploadId))
 		{
 			throw new ArgumentNullException(Messages.StringTable.GetString87());
 		}
 
-		return ExecuteRequest(style, HttpMethod.Delete, bucketName, objectKey, string.Format(Messages.StringTable.GetString76(), uploadId), cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb2, bucketName, objectKey, string.Format(Messages.StringTable.GetString76(), uploadId), cancellation);
 	}
 
 	/// <summary>
 	/// Completes a multipart upload from the given parts.
 	/// </summary>
-	public ServiceResponse CompleteMultipartUpload(RequestStyle style, string bucketName,
+	public ApiResponse CompleteMultipartUpload(RequestStyle style, string bucketName,
 		string objectKey, string uploadId, List<UploadPart> parts, CancellationState cancellation)
 	{
 		if (string.IsNullOrEmpty(uploadId))
@@ -1706,19 +1706,19 @@ public abstract class S3ClientBase : RestClientBase
 		completeMultipartUpload.PartList = parts;
 		XmlSerializer serializer = new XmlSerializer(typeof(CompleteMultipartUpload));
 
-		ServiceResponse response;
+		ApiResponse response;
 		using (Stream writer = new MemoryStream())
 		{
 			serializer.Serialize(writer, completeMultipartUpload);
 			// The stream is rewound after serialization so the body is sent from its first byte.
 			// Content-Length is taken from the full serialized size.
 			writer.Position = 0;
-			RequestHeaders addHeaders = new RequestHeaders(false);
+			CaseInsensitiveDictionary addHeaders = new CaseInsensitiveDictionary(false);
 			addHeaders[HeaderKeys.ContentLengthHeaderName] = writer.Length.ToString();
 
 			response = ExecuteRequest(
 						   style,
-						   HttpMethod.Post,
+						   FormatValidator.AllowedVerb5,
 						   bucketName,
 						   objectKey,
 						   string.Format(Messages.StringTable.GetString76(), uploadId),
@@ -1727,7 +1727,7 @@ public abstract class S3ClientBase : RestClientBase
 		return response;
 	}
 
-	public ServiceResponse ListParts(RequestStyle style, string bucketName, long maxUploads, string keyMarker,
+	public ApiResponse ListParts(RequestStyle style, string bucketName, long maxUploads, string keyMarker,
 		string uploadIdMarker, CancellationState cancellation)
 	{
 		QueryBuilder queryArgs = new QueryBuilder(true);
@@ -1739,22 +1739,22 @@ public abstract class S3ClientBase : RestClientBase
 			ParameterNames.MultipartParam + Messages.StringTable.GetString42() + queryArgs.Build(), cancellation);
 	}
 
-	public ServiceResponse GetBucketCors(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse GetBucketCors(RequestStyle style, string bucketName, CancellationState cancellation)
 	{
-		return ExecuteRequest(style, HttpMethod.ServiceNamespace, bucketName, null, ParameterNames.CorsParam, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.CorsParam, cancellation);
 	}
 
-	public ServiceResponse SetBucketCors(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse SetBucketCors(RequestStyle style, string bucketName, CancellationState cancellation)
 	{
-		return ExecuteRequest(style, HttpMethod.Delete, bucketName, null, ParameterNames.CorsParam, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb2, bucketName, null, ParameterNames.CorsParam, cancellation);
 	}
 
-	public ServiceResponse PutObjectStream(RequestStyle style, string bucketName, Stream content, CancellationState cancellation)
+	public ApiResponse PutObjectStream(RequestStyle style, string bucketName, Stream content, CancellationState cancellation)
 	{
-		return ExecuteRequest(style, HttpMethod.Put, bucketName, null, ParameterNames.CorsParam, null, content, true, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, null, ParameterNames.CorsParam, null, content, true, cancellation);
 	}
 
-	public ServiceResponse PutObjectWithKey(RequestStyle style,
+	public ApiResponse PutObjectWithKey(RequestStyle style,
 		string bucketName, string objectKey, string queryValue, Stream content, CancellationState cancellation)
 	{
 		if (bucketName == null)
@@ -1762,12 +1762,12 @@ public abstract class S3ClientBase : RestClientBase
 			throw new ArgumentNullException(Messages.StringTable.GetString95());
 		}
 
-		RequestHeaders additionalData = new RequestHeaders(false);
+		CaseInsensitiveDictionary additionalData = new CaseInsensitiveDictionary(false);
 		string uploadArgs = ParameterNames.UploadParam;
 
 		if (!string.IsNullOrEmpty(queryValue))
 		{
-			RequestHeaders queryArgs = new RequestHeaders(true);
+			CaseInsensitiveDictionary queryArgs = new CaseInsensitiveDictionary(true);
 			queryArgs[ParameterNames.QueryParam] = queryValue;
 			uploadArgs = uploadArgs + Messages.StringTable.GetString42() + ByteFormatter.ToQueryString(queryArgs);
 		}
@@ -1778,25 +1778,25 @@ public abstract class S3ClientBase : RestClientBase
 		additionalData[HeaderKeys.ContentMd5HeaderName] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(content));
 		content.Position = 0;
 
-		return ExecuteRequest(style, HttpMethod.Post, bucketName, objectKey, uploadArgs, content, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb5, bucketName, objectKey, uploadArgs, content, cancellation);
 	}
 
-	public ServiceResponse DeleteBucketTagging(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse DeleteBucketTagging(RequestStyle style, string bucketName, CancellationState cancellation)
 	{
 		if (bucketName == null)
 		{
 			throw new ArgumentNullException(Messages.StringTable.GetString96());
 		}
-		return ExecuteRequest(style, HttpMethod.ServiceNamespace, bucketName, null, ParameterNames.LifecycleParam, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.LifecycleParam, cancellation);
 	}
 
-	public ServiceResponse DeleteBucketPolicy(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse DeleteBucketPolicy(RequestStyle style, string bucketName, CancellationState cancellation)
 	{
 		if (bucketName == null)
 		{
 			throw new ArgumentNullException(Messages.StringTable.GetString96());
 		}
-		return ExecuteRequest(style, HttpMethod.Delete, bucketName, null, ParameterNames.LifecycleParam, cancellation);
+		return ExecuteRequest(style, FormatValidator.AllowedVerb2, bucketName, null, ParameterNames.LifecycleParam, cancellation);
 	}
 
 	/// <summary>
@@ -1807,7 +1807,7 @@ public abstract class S3ClientBase : RestClientBase
 	/// <param name="policy">Lifecycle configuration</param>
 	/// <param name="cancellation">Cancellation state.</param>
 	/// <returns>S3 service response.</returns>
-	public ServiceResponse SetBucketLifecycle(RequestStyle style, string bucketName, LifecycleConfiguration policy, CancellationState cancellation)
+	public ApiResponse SetBucketLifecycle(RequestStyle style, string bucketName, LifecycleConfiguration policy, CancellationState cancellation)
 	{
 		if (bucketName == null)
 		{
@@ -1849,36 +1849,36 @@ public abstract class S3ClientBase : RestClientBase
 			string data = Convert.ToBase64String(ByteFormatter.ComputeMd5(writer));
 			writer.Position = 0;
 
-			RequestHeaders additionalHeaders = new RequestHeaders(false);
+			CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(false);
 
 			additionalHeaders[HeaderKeys.ContentLengthHeaderName] = writer.Length.ToString();
 			additionalHeaders[HeaderKeys.ContentMd5HeaderName] = data;
 
-			ServiceResponse rv =
+			ApiResponse rv =
 				ExecuteRequest(
-					style, HttpMethod.Put, bucketName, null, ParameterNames.LifecycleParam, additionalHeaders, () => writer, true, true, cancellation);
+					style, FormatValidator.AllowedVerb3, bucketName, null, ParameterNames.LifecycleParam, additionalHeaders, () => writer, true, true, cancellation);
 			return rv;
 		}
 	}
 
-	internal ServiceResponse GetBucketInfo(string bucketName, CancellationState cancellation)
+	internal ApiResponse GetBucketInfo(string bucketName, CancellationState cancellation)
 	{
-		return ExecuteRequest(RequestStyle.VirtualHost, HttpMethod.ServiceNamespace, bucketName, null, ParameterNames.BucketConfigParam, null, null, true, cancellation);
+		return ExecuteRequest(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.BucketConfigParam, null, null, true, cancellation);
 	}
 
-	internal ServiceResponse PutBucketPayload(string bucketName, Stream content, CancellationState cancellation)
+	internal ApiResponse PutBucketPayload(string bucketName, Stream content, CancellationState cancellation)
 	{
-		RequestHeaders additionalHeaders = new RequestHeaders(false);
+		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(false);
 		// The MD5 read consumes the stream, so it is rewound to position 0 before sending. The
 		// stream must be seekable.
 		additionalHeaders[HeaderKeys.ContentMd5HeaderName] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(content));
 		content.Position = 0;
-		return ExecuteRequest(RequestStyle.VirtualHost, HttpMethod.Put, bucketName, null, ParameterNames.BucketConfigParam, additionalHeaders, content, true, cancellation);
+		return ExecuteRequest(RequestStyle.VHost, FormatValidator.AllowedVerb3, bucketName, null, ParameterNames.BucketConfigParam, additionalHeaders, content, true, cancellation);
 	}
 
-	internal ServiceResponse GetBucketStatus(string bucketName, CancellationState cancellation)
+	internal ApiResponse GetBucketStatus(string bucketName, CancellationState cancellation)
 	{
-		return ExecuteRequest(RequestStyle.VirtualHost, HttpMethod.Delete, bucketName, null, ParameterNames.BucketConfigParam, null, null, true, cancellation);
+		return ExecuteRequest(RequestStyle.VHost, FormatValidator.AllowedVerb2, bucketName, null, ParameterNames.BucketConfigParam, null, null, true, cancellation);
 	}
 
 	#region Request Helpers
@@ -1888,7 +1888,7 @@ public abstract class S3ClientBase : RestClientBase
 	/// keys go into a separate header set, so the source and destination keys can both appear on
 	/// one copy request.
 	/// </summary>
-	internal static void AddEncryptionHeaders(SseCustomerKey encryptionKey, ref RequestHeaders headers, bool forCopySource = false)
+	internal static void AddEncryptionHeaders(SseCustomerKey encryptionKey, ref CaseInsensitiveDictionary headers, bool forCopySource = false)
 	{
 		if (!SseCustomerKey.HasEncryption(encryptionKey))
 		{
@@ -1897,7 +1897,7 @@ public abstract class S3ClientBase : RestClientBase
 
 		// A null header collection is created only when encryption headers actually need to be
 		// added.
-		headers = headers ?? new RequestHeaders(false);
+		headers = headers ?? new CaseInsensitiveDictionary(false);
 
 		if (!forCopySource)
 		{
@@ -1912,11 +1912,11 @@ public abstract class S3ClientBase : RestClientBase
 		headers[S3Constants.SignatureHeaders.SigningHeader25] = Convert.ToBase64String(encryptionKey.CopyKeyMaterial());
 	}
 
-	private static RequestContext2 _GetRetryPolicy()
+	private static RequestOptions _GetRetryPolicy()
 	{
 		return new ExponentialRetryPolicy(
-			AppConfig.GetInstance().GetSettings().GeneralOptions.RetryAttempts,
-			AppConfig.GetInstance().GetSettings().GeneralOptions.TimeBetweenRetryAttempts);
+			ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts,
+			ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
 	}
 
 	private static int StrCompare(string x, string y)

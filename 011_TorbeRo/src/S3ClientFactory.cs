@@ -20,8 +20,8 @@ public class S3ClientFactory {
     return CreateClient(theStorage, false);
   }
   public static StorageClient CreateClient(S3Storage theStorage, bool theUseTests) {
-    Settings anMp = ((AccountContext)theStorage).GetSettings();
-    ChunkSettings chunks = new ChunkSettings(AppConfig.GetInstance().GetOptions().AdvancedOptions.UseChunks, AppConfig.GetInstance().GetOptions().AdvancedOptions.ChunkSizeKB, AppConfig.GetInstance().GetOptions().AdvancedOptions.ChunkTransparency);
+    Settings anMp = ((StorageProviderBase)theStorage).GetSettings();
+    ChunkSettings chunks = new ChunkSettings(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSizeKB, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
     if (anMp is S3SettingsBase) {
       S3SettingsBase amlS = (S3SettingsBase)anMp;
       S3ClientBase lib;
@@ -37,7 +37,7 @@ public class S3ClientFactory {
           lib = new PathStyleRequest2(theStorage, theUseTests, null);
         }
         else {
-          lib = new S3Handler(theStorage, theUseTests, (Fn<RequestContext2>)null);
+          lib = new S3Handler(theStorage, theUseTests, (Fn<RequestOptions>)null);
 
           if (anMp is S3Settings) {
             S3RequestExecutor libBase;
@@ -47,7 +47,7 @@ public class S3ClientFactory {
             else {
               libBase = new S3RequestExecutor(theStorage);
             }
-            return new S3SignedClient(lib, libBase, theStorage, amlS.RequestStyle, chunks, AppConfig.GetInstance().GetOptions().GeneralOptions.UseMD5);
+            return new S3SignedClient(lib, libBase, theStorage, amlS.RequestStyle, chunks, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5);
           }
         }
       }
@@ -56,7 +56,7 @@ public class S3ClientFactory {
       }
       else if (anMp is WalrusSettings) {
         lib = new S3Requester(theStorage, theUseTests, S3ClientBase.GetDefaultClientFactory());
-        return new ObjectReader(lib, theStorage, amlS.RequestStyle, chunks, AppConfig.GetInstance().GetOptions().GeneralOptions.UseMD5);
+        return new ObjectReader(lib, theStorage, amlS.RequestStyle, chunks, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5);
       }
       else if (anMp is ArubaSettings) {
         lib = new ThrottledRequestClient(theStorage, S3ClientBase.GetDefaultClientFactory());
@@ -88,10 +88,10 @@ public class S3ClientFactory {
           else {
             libBase = new S3RequestExecutor(theStorage);
           }
-          return new S3SignedClient(lib, libBase, theStorage, amlS.RequestStyle, chunks, AppConfig.GetInstance().GetOptions().GeneralOptions.UseMD5);
+          return new S3SignedClient(lib, libBase, theStorage, amlS.RequestStyle, chunks, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5);
         }
       }
-      return new StorageClient(lib, theStorage, amlS.RequestStyle, chunks, AppConfig.GetInstance().GetOptions().GeneralOptions.UseMD5);
+      return new StorageClient(lib, theStorage, amlS.RequestStyle, chunks, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5);
     }
     else {
       // The message names the runtime settings type so the unsupported class can be spotted.
@@ -137,10 +137,10 @@ public class S3ClientFactory {
       // Bucket names valid as DNS labels use virtual-host style; others, and names with the
       // checked suffix, fall back to path style.
       if (lib.CheckBucketName(theBucket, BucketNaming.ValidDNS) && !theBucket.EndsWith(StringTable.GetString38())) {
-        ret = lib.GetPresignedUrl(RequestStyle.VirtualHosting, HttpMethod.ServiceNamespace, theBucket, theBKeyS, dt, theHostReplacement);
+        ret = lib.GetPresignedUrl(RequestStyle.VHost, FormatValidator.AllowedVerb1, theBucket, theBKeyS, dt, theHostReplacement);
       }
       else {
-        ret = lib.GetPresignedUrl(RequestStyle.Standard, HttpMethod.ServiceNamespace, theBucket, theBKeyS, dt, theHostReplacement);
+        ret = lib.GetPresignedUrl(RequestStyle.Path, FormatValidator.AllowedVerb1, theBucket, theBKeyS, dt, theHostReplacement);
       }
       // https://domain.amazonaws.com/xx/yy?params=... -> https://domain.amazonaws.com/xx/yy 
       if (!theExpiresAt.HasValue) {

@@ -22,7 +22,7 @@ using TorbeRo.S3Client.Exceptions;
 using TorbeRo.S3Client.Properties;
 using TorbeRo.S3Client.S3;
 
-public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, FileInfoBase, IItemSink, IDownloadable
+public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBase, IItemSink, IDownloadable
 {
 	private string bucketName;
 	private string objectKey;
@@ -33,7 +33,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 	private string versionId;
 	private int index;
 	internal string displayName;
-	private List<StorageItem> versions;
+	private List<CloudNode> versions;
 	protected string etag;
 	private List<string> chunkMapKeys;
 	private event ItemChangedHandler itemsChanged;
@@ -48,7 +48,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 	private int retrievalDelay;
 	private DateTime retrievalTime;
 
-	public void UpdateFrom(BucketObject item)
+	public void UpdateFrom(ObjectEntry item)
 	{
 		fileSize = item.GetSize();
 		SetStorageClassName(item.GetStorageClass());
@@ -145,7 +145,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		return bucketName;
 	}
 
-	internal S3FileItem(S3Storage bucket, IParentItem parent, string container, string key, long size, DateTime lastModified, string title, string fileName, string requestId, int itemId, bool isPublic, bool ignoreRestore)
+	internal S3FileItem(S3Storage bucket, StorageFolder parent, string container, string key, long size, DateTime lastModified, string title, string fileName, string requestId, int itemId, bool isPublic, bool ignoreRestore)
 		: this(bucket, parent, container, key, size, lastModified, title)
 	{
 		displayName = fileName;
@@ -155,15 +155,15 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		isPlaceholder = ignoreRestore;
 	}
 
-	internal S3FileItem(S3Storage bucket, IParentItem parent, string container, string key, long size, DateTime lastModified)
+	internal S3FileItem(S3Storage bucket, StorageFolder parent, string container, string key, long size, DateTime lastModified)
 		: this(bucket, parent, container, key, size, lastModified, (string)null)
 	{
 	}
 
 	private object syncRoot = new object();
 
-	internal S3FileItem(S3Storage bucket, IParentItem parent, string container, string key, long size, DateTime lastModified, string title)
-		: base(((AccountContext)bucket).GetContext(), parent, size, lastModified)
+	internal S3FileItem(S3Storage bucket, StorageFolder parent, string container, string key, long size, DateTime lastModified, string title)
+		: base(((StorageProviderBase)bucket).GetContext(), parent, size, lastModified)
 	{
 		// The name is the last key segment; a key ending in the separator gives an empty name.
 		string[] array = key.Split(new char[]
@@ -267,7 +267,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 	/// A versioned item deletes just that version. Otherwise chunks are removed first, then the
 	/// plain object, each only if present.
 	/// </summary>
-	public override void Delete(CancellationToken token)
+	public override void Delete(CancelToken token)
 	{
 		StorageClient client = CreateStorageClient(GetStorage());
 		if (versionId != null)
@@ -304,9 +304,9 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			return;
 		}
 		LogFacade.DebugFormat4(StringTable.GetString1327(), bucketName, objectKey);
-		ListResult listing = client.CollectObjects(bucketName, GetKey() + StringTable.GetString1328(), StringTable.GetString4(), null, null, handle);
+		ObjectListing listing = client.CollectObjects(bucketName, GetKey() + StringTable.GetString1328(), StringTable.GetString4(), null, null, handle);
 		long count = 0L;
-		foreach (BucketObject item in listing.GetItems())
+		foreach (ObjectEntry item in listing.GetItems())
 		{
 			if (handle.IsCancelled())
 			{
@@ -318,7 +318,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		LogFacade.DebugFormat3(StringTable.GetString1329(), bucketName, objectKey, count);
 	}
 
-	private void DeleteObject(StorageClient client, CancellationToken token)
+	private void DeleteObject(StorageClient client, CancelToken token)
 	{
 		string mfaCode = null;
 		// A non-empty version id means a versioned delete. If the bucket requires MFA and the
@@ -332,7 +332,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				if (versioning.MfaEnabled && (object)token is CommandBase)
 				{
 					MfaPrompt prompt = new MfaPrompt();
-					StorageItem.AskUser((DataSettings)(object)token, (ResultSet)prompt);
+					CloudNode.AskUser((ICloudObject)(object)token, (UserResponseHandler)prompt);
 					mfaCode = prompt.GetCode();
 				}
 			}
@@ -379,11 +379,11 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 	/// </summary>
 	private void LoadExistence()
 	{
-		if (AppConfig.GetInstance().GetOptions().AdvancedOptions.ChunkTransparency)
+		if (ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency)
 		{
 			StorageClient client = CreateStorageClient(GetStorage());
-			ListResult listing = client.CollectObjects(bucketName, objectKey, StringTable.GetString4(), null, null, null);
-			foreach (BucketObject item in listing.GetItems())
+			ObjectListing listing = client.CollectObjects(bucketName, objectKey, StringTable.GetString4(), null, null, null);
+			foreach (ObjectEntry item in listing.GetItems())
 			{
 				if (objectKey == item.GetKey())
 				{
@@ -408,7 +408,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 		else
 		{
-			RequestHeaders headers;
+			CaseInsensitiveDictionary headers;
 			SetExists(CreateStorageClient(GetStorage()).TryGetObjectMetadata(bucketName, objectKey, versionId, out headers, GetSseCustomerKey()));
 			metadata = headers;
 			SetChunkChecked(false);
@@ -570,7 +570,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		StorageClient client = CreateStorageClient(GetStorage());
 		// Ranged reads and the no-decode option return raw bytes with no decompression, and never
 		// go through a distribution.
-		if (range != null || AppConfig.GetInstance().GetOptions().AdvancedOptions.DoNotDecompressDecrypt)
+		if (range != null || ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
 		{
 			return client.OpenObjectRange(bucketName, objectKey, range, state);
 		}
@@ -592,10 +592,10 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				return new DecompressingStream(api.OpenUrlStream(text, state), fileSize);
 			}
 		}
-		return new DecompressingStream(client.GetObjectStreamRange(bucketName, objectKey, versionId, GetSseCustomerKey(), range, false, AppConfig.GetInstance().GetOptions().AdvancedOptions.DecryptionPassword, state), GetStoredLength());
+		return new DecompressingStream(client.GetObjectStreamRange(bucketName, objectKey, versionId, GetSseCustomerKey(), range, false, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword, state), GetStoredLength());
 	}
 
-	private void CopyCustomHeaders(RequestHeaders customHeaders, HeaderCollection hc)
+	private void CopyCustomHeaders(CaseInsensitiveDictionary customHeaders, HeaderSet hc)
 	{
 		foreach (KeyValuePair<string, HttpFileHeader> keyValuePair in hc)
 		{
@@ -606,29 +606,29 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 	}
 
-	protected ObjectInfoBase GetUploadInfo(DataSettings settings)
+	protected ObjectInfoBase GetUploadInfo(ICloudObject settings)
 	{
 		CommandBase command = (object)settings as CommandBase;
 		if (command == null)
 		{
 			return null;
 		}
-		return CopyPermissionHelper.GetTransferInfo((DataSettings)command);
+		return CopyPermissionHelper.GetTransferInfo((ICloudObject)command);
 	}
 
 	/// <summary>
 	/// Chooses single, chunked or multipart upload after checking the size limit and building
 	/// headers. The storage class, SSE and custom headers are applied first.
 	/// </summary>
-	public void Upload(Stream sourceStream, long length, CancellationToken token, TransferLink link)
+	public void Upload(Stream sourceStream, long length, CancelToken token, TransferLink link)
 	{
 		OnBeforeUpload();
 		CheckSizeLimit(length);
 		CreateStorageClient(GetStorage());
-		RequestHeaders customHeaders = null;
+		CaseInsensitiveDictionary customHeaders = null;
 		if (token != null && ((CommandBase)(object)token).GetHeaders() != null)
 		{
-			customHeaders = new RequestHeaders(false);
+			customHeaders = new CaseInsensitiveDictionary(false);
 			CopyCustomHeaders(customHeaders, ((CommandBase)(object)token).GetHeaders());
 			base.AddHeaders(customHeaders, link);
 			// Custom headers from the command have been moved into the link. The variable is reset
@@ -637,23 +637,23 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 		base.ApplyDefaultHeaders(link);
 		ApplyStorageClass(bucketName, ref customHeaders, token);
-		EncryptionSettings encryptionSettings = (token == null) ? AppConfig.GetInstance().GetOptions().AdvancedOptions.EncryptionSettings : ((CommandBase)(object)token).GetEncryptionSettings();
-		bool useCompression = (token == null) ? AppConfig.GetInstance().GetOptions().AdvancedOptions.UseCompression : ((CommandBase)(object)token).GetUseCompression();
+		EncryptionSettings encryptionSettings = (token == null) ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings : ((CommandBase)(object)token).GetEncryptionSettings();
+		bool useCompression = (token == null) ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseCompression : ((CommandBase)(object)token).GetUseCompression();
 		if (GetSettings() is S3Settings)
 		{
-			ObjectInfoBase info = GetUploadInfo((object)token as DataSettings);
+			ObjectInfoBase info = GetUploadInfo((object)token as ICloudObject);
 			// Server-side encryption is requested when it is enabled in the settings, or when the
 			// transfer info enables it. This applies to S3 settings only.
 			if ((encryptionSettings != null && encryptionSettings.UseServerSideEncryption) || (info != null && info.enabled == true))
 			{
-				customHeaders = customHeaders ?? new RequestHeaders(false);
+				customHeaders = customHeaders ?? new CaseInsensitiveDictionary(false);
 				customHeaders[S3Constants.SignatureHeaders.SigningHeader16] = ServerSideEncryption.AES256.ToString();
 			}
 		}
 		link.SetCustomHeaders(customHeaders);
 		// Chunking needs both the option and provider support. Multipart is preferred over
 		// home-made chunks when the provider supports it.
-		if (AppConfig.GetInstance().GetOptions().AdvancedOptions.UseChunks && GetSettings().IsChunksSupported)
+		if (ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks && GetSettings().IsChunksSupported)
 		{
 			if (!GetSettings().IsMultipartSupported)
 			{
@@ -671,7 +671,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		// Without chunks the limit is 5 GiB (5,368,709,120 bytes). With chunks, IBMBluemix allows
 		// 5 TiB (5,497,558,138,880 bytes) and other clouds have no limit.
 		long num = 5368709120L;
-		if (AppConfig.GetInstance().GetOptions().AdvancedOptions.UseChunks)
+		if (ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks)
 		{
 			if (GetSettings().CloudType == CloudType.IBMBluemix)
 			{
@@ -693,14 +693,14 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 	/// Server-side copy is used only between folders of the same settings type and in fast mode.
 	/// All other cases use the base download-then-upload copy.
 	/// </summary>
-	public override StorageItem CopyTo(IParentItem destFolder, string newName, CancellationToken token)
+	public override CloudNode CopyTo(StorageFolder destFolder, string newName, CancelToken token)
 	{
-		StorageItem result = null;
-		if (destFolder is CloudFolder && ((StorageItem)destFolder).GetSettings().GetType() == GetSettings().GetType())
+		CloudNode result = null;
+		if (destFolder is CloudFolder && ((CloudNode)destFolder).GetSettings().GetType() == GetSettings().GetType())
 		{
 			string text = newName ?? GetName();
 			S3FileItem destFile = (S3FileItem)destFolder.CreateChild(text);
-			if (AppConfig.GetInstance().GetOptions().CopyMoveOptions.UseFastMode())
+			if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.UseFastMode())
 			{
 				CommandBase command = (CommandBase)(object)token;
 				// The destination is checked for existence only when an overwrite question is
@@ -709,24 +709,24 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				{
 					if (!token.IsUnattended())
 					{
-						StorageItem.AskUser((DataSettings)(object)token, command.GetOverwriteQuestion());
+						CloudNode.AskUser((ICloudObject)(object)token, command.GetOverwriteQuestion());
 					}
 					if (UserResponse.Skip == command.GetOverwriteQuestion().GetResponse() || UserResponse.SkipAll == command.GetOverwriteQuestion().GetResponse())
 					{
 						return null;
 					}
 				}
-				RequestHeaders headers = null;
+				CaseInsensitiveDictionary headers = null;
 				if (command.GetHeaders() != null)
 				{
-					headers = new RequestHeaders(false);
+					headers = new CaseInsensitiveDictionary(false);
 					CopyCustomHeaders(headers, command.GetHeaders());
 				}
-				StorageClient destClient = S3ClientFactory.CreateClient((S3Storage)((StorageItem)destFolder).GetAccount(), true);
+				StorageClient destClient = S3ClientFactory.CreateClient((S3Storage)((CloudNode)destFolder).GetAccount(), true);
 				HandleDateModifyHeader(ref headers, GetModifiedDate());
 				ApplyStorageClass(((CloudFolder)destFolder).GetBucketName(), ref headers, token);
 				// With matching credentials a 403 is not caught and propagates.
-				if (((S3SettingsBase)GetSettings()).CompareS3Credential((S3SettingsBase)((StorageItem)destFolder).GetSettings()))
+				if (((S3SettingsBase)GetSettings()).CompareS3Credential((S3SettingsBase)((CloudNode)destFolder).GetSettings()))
 				{
 					StorageClient sourceClient = S3ClientFactory.CreateClient(GetStorage());
 					result = CopyObject(sourceClient, destClient, destFile, headers, token);
@@ -740,14 +740,14 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 					}
 					catch (Status403Exception)
 					{
-						LogFacade.WarnFormat2(StringTable.GetString1332(), new object[] { bucketName, objectKey, ((CloudFolder)destFolder).GetBucketName(), ((StorageItem)destFolder).GetKey() });
+						LogFacade.WarnFormat2(StringTable.GetString1332(), new object[] { bucketName, objectKey, ((CloudFolder)destFolder).GetBucketName(), ((CloudNode)destFolder).GetKey() });
 						try
 						{
-							TemporaryAclGrant grant = new TemporaryAclGrant(bucketName, objectKey, versionId, sourceClient, (ACLPrincipal)(object)((StorageItem)((CloudFolder)destFolder).GetRoot()).GetAcl().GetOwner());
+							TemporaryAclGrant grant = new TemporaryAclGrant(bucketName, objectKey, versionId, sourceClient, (ACLPrincipal)(object)((CloudNode)((CloudFolder)destFolder).GetRoot()).GetAcl().GetOwner());
 							grant.Grant();
 							try
 							{
-								LogFacade.InfoFormat2(StringTable.GetString1333(), new object[] { bucketName, objectKey, ((CloudFolder)destFolder).GetBucketName(), ((StorageItem)destFolder).GetKey() });
+								LogFacade.InfoFormat2(StringTable.GetString1333(), new object[] { bucketName, objectKey, ((CloudFolder)destFolder).GetBucketName(), ((CloudNode)destFolder).GetKey() });
 								result = CopyObject(sourceClient, destClient, destFile, headers, token);
 							}
 							finally
@@ -759,10 +759,10 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 						}
 						catch (Status403Exception)
 						{
-							LogFacade.WarnFormat2(StringTable.GetString1334(), new object[] { bucketName, objectKey, ((CloudFolder)destFolder).GetBucketName(), ((StorageItem)destFolder).GetKey() });
-							if (AppConfig.GetInstance().GetOptions().CopyMoveOptions.FallbackToDownloadUpload())
+							LogFacade.WarnFormat2(StringTable.GetString1334(), new object[] { bucketName, objectKey, ((CloudFolder)destFolder).GetBucketName(), ((CloudNode)destFolder).GetKey() });
+							if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.FallbackToDownloadUpload())
 							{
-								LogFacade.InfoFormat2(StringTable.GetString1335(), new object[] { bucketName, objectKey, ((CloudFolder)destFolder).GetBucketName(), ((StorageItem)destFolder).GetKey() });
+								LogFacade.InfoFormat2(StringTable.GetString1335(), new object[] { bucketName, objectKey, ((CloudFolder)destFolder).GetBucketName(), ((CloudNode)destFolder).GetKey() });
 								result = base.CopyTo(destFolder, newName, token);
 							}
 							else
@@ -785,7 +785,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		return result;
 	}
 
-	private StorageItem CopyObject(StorageClient source, StorageClient dest, S3FileItem destFile, RequestHeaders headers, CancellationToken token)
+	private CloudNode CopyObject(StorageClient source, StorageClient dest, S3FileItem destFile, CaseInsensitiveDictionary headers, CancelToken token)
 	{
 		if (AdvancedOptions.Instance.EncryptionSettings.UseServerSideEncryption && GetSettings() is S3Settings)
 		{
@@ -814,15 +814,15 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		return destFile;
 	}
 
-	private void CopySingle(StorageClient source, StorageClient dest, S3FileItem destFile, RequestHeaders headers, CancellationToken token)
+	private void CopySingle(StorageClient source, StorageClient dest, S3FileItem destFile, CaseInsensitiveDictionary headers, CancelToken token)
 	{
-		SseCustomerKey sourceKey = CopyPermissionHelper.GetSourceAcl((object)token as DataSettings);
-		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)token as DataSettings);
+		SseCustomerKey sourceKey = CopyPermissionHelper.GetSourceAcl((object)token as ICloudObject);
+		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)token as ICloudObject);
 		CommandBase command = (object)token as CommandBase;
 		KeepHeadersType keepHeadersType;
 		if (command == null || command.GetHeaders() == null || command.GetHeaders().GetKeepType() == default(KeepHeadersType))
 		{
-			keepHeadersType = AppConfig.GetInstance().GetOptions().CopyMoveOptions.KeepHeaders() ? KeepHeadersType.Copy : KeepHeadersType.Replace;
+			keepHeadersType = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepHeaders() ? KeepHeadersType.Copy : KeepHeadersType.Replace;
 		}
 		else
 		{
@@ -845,13 +845,13 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		SetSseCustomerKey(targetKey);
 	}
 
-	private void CopyMultipart(StorageClient source, StorageClient dest, S3FileItem destFile, RequestHeaders headers, CancellationToken token)
+	private void CopyMultipart(StorageClient source, StorageClient dest, S3FileItem destFile, CaseInsensitiveDictionary headers, CancelToken token)
 	{
-		SseCustomerKey sourceKey = CopyPermissionHelper.GetSourceAcl((object)token as DataSettings);
-		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)token as DataSettings);
+		SseCustomerKey sourceKey = CopyPermissionHelper.GetSourceAcl((object)token as ICloudObject);
+		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)token as ICloudObject);
 		long numberOfParts = S3Storage.CalculateMultipartSize(GetLength(), objectKey);
-		bool allowParallelUpload = AppConfig.GetInstance().GetOptions().AdvancedOptions.UseParallelUpload;
-		ServerSideCopyUpload copyUpload = new ServerSideCopyUpload(destFile.GetBucketName(), destFile.GetKey(), targetKey, bucketName, objectKey, versionId, sourceKey, GetLength(), dest, headers, null, (DataSettings)(object)token);
+		bool allowParallelUpload = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseParallelUpload;
+		ServerSideCopyUpload copyUpload = new ServerSideCopyUpload(destFile.GetBucketName(), destFile.GetKey(), targetKey, bucketName, objectKey, versionId, sourceKey, GetLength(), dest, headers, null, (ICloudObject)(object)token);
 		ChunkUploadContext context = new ChunkUploadContext(this, GetLength(), numberOfParts);
 		UploadRequest request = new UploadRequest(context, allowParallelUpload, true, copyUpload);
 		request.AddProgressHandler((sender, e) =>
@@ -865,7 +865,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		SetSseCustomerKey(targetKey);
 	}
 
-	protected void ApplyStorageClass(string destPath, ref RequestHeaders customHeaders, CancellationToken token)
+	protected void ApplyStorageClass(string destPath, ref CaseInsensitiveDictionary customHeaders, CancelToken token)
 	{
 		// An explicit storage class header is never overridden by container settings. The transfer
 		// info, however, is applied afterwards and overrides both.
@@ -879,15 +879,15 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 					switch (containerSettings.StorageClass)
 					{
 					case StorageClassType.Standard:
-						customHeaders = customHeaders ?? new RequestHeaders(false);
+						customHeaders = customHeaders ?? new CaseInsensitiveDictionary(false);
 						customHeaders[S3Constants.SignatureHeaders.SigningHeader14] = StorageClass.STANDARD.ToString();
 						break;
 					case StorageClassType.ReducedRedundancy:
-						customHeaders = customHeaders ?? new RequestHeaders(false);
+						customHeaders = customHeaders ?? new CaseInsensitiveDictionary(false);
 						customHeaders[S3Constants.SignatureHeaders.SigningHeader14] = StorageClass.REDUCED_REDUNDANCY.ToString();
 						break;
 					case StorageClassType.Glacier:
-						customHeaders = customHeaders ?? new RequestHeaders(false);
+						customHeaders = customHeaders ?? new CaseInsensitiveDictionary(false);
 						customHeaders[S3Constants.SignatureHeaders.SigningHeader14] = StorageClass.GLACIER.ToString();
 						break;
 					default:
@@ -897,21 +897,21 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				}
 			}
 		}
-		ObjectInfoBase info = GetUploadInfo((object)token as DataSettings);
+		ObjectInfoBase info = GetUploadInfo((object)token as ICloudObject);
 		if (info != null && info.storageClass.HasValue)
 		{
-			customHeaders = customHeaders ?? new RequestHeaders(false);
+			customHeaders = customHeaders ?? new CaseInsensitiveDictionary(false);
 			customHeaders[S3Constants.SignatureHeaders.SigningHeader14] = info.storageClass.ToString();
 		}
 	}
 
-	protected void SetLastModifiedHeader(ref RequestHeaders h, DateTime dt)
+	protected void SetLastModifiedHeader(ref CaseInsensitiveDictionary h, DateTime dt)
 	{
 		// The default mode writes no date header. Error and Fatal each pick a different header
 		// name.
 		if (Settings2.GetSettings().GetModifiedDateMode() != default(LogLevel))
 		{
-			h = h ?? new RequestHeaders(false);
+			h = h ?? new CaseInsensitiveDictionary(false);
 			if (Settings2.GetSettings().GetModifiedDateMode() == LogLevel.Error)
 			{
 				h[S3Constants.SignatureHeaders.SigningHeader29] = ByteFormatter.FormatDate(dt);
@@ -924,7 +924,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 	}
 
-	private void CopyModifyDateHeader(ref RequestHeaders h, bool copyFromThis)
+	private void CopyModifyDateHeader(ref CaseInsensitiveDictionary h, bool copyFromThis)
 	{
 		if (copyFromThis)
 		{
@@ -945,7 +945,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				}
 				if (text != null)
 				{
-					h = h ?? new RequestHeaders(false);
+					h = h ?? new CaseInsensitiveDictionary(false);
 					h[S3Constants.SignatureHeaders.SigningHeader36] = text;
 					h.Remove(S3Constants.SignatureHeaders.SigningHeader35);
 					return;
@@ -969,9 +969,9 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 	/// The key and names are updated only after the move succeeds. The new key is parent path,
 	/// separator and the new name.
 	/// </summary>
-	public override void Rename(string value, CancellationToken token)
+	public override void Rename(string value, CancelToken token)
 	{
-		IParentItem parent = (IParentItem)GetParent();
+		StorageFolder parent = (StorageFolder)GetParent();
 		if (parent == null)
 		{
 			parent = new CloudFolder((S3Storage)GetAccount(), GetBucketName(), PathHelper.GetParentPath(GetKey()));
@@ -1120,7 +1120,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 
 	public CloudFolder GetPermission()
 	{
-		StorageItem item = this;
+		CloudNode item = this;
 		// Walks up to the nearest bucket or shared item. When none is found, a bucket item is
 		// built once from the bucket name and cached.
 		while (item != null && item.GetObjectType() != ObjectType.Bucket && item.GetObjectType() != ObjectType.SharedToMe)
@@ -1142,12 +1142,12 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		return item as CloudFolder;
 	}
 
-	private static HeaderCollection ToHeaderCollection(Dictionary<string, string> customHeaders)
+	private static HeaderSet ToHeaderCollection(Dictionary<string, string> customHeaders)
 	{
-		HeaderCollection hc = new HeaderCollection();
+		HeaderSet hc = new HeaderSet();
 		foreach (KeyValuePair<string, string> keyValuePair in customHeaders)
 		{
-			HttpHeaderRegistry headerRegistry = AppConfig.GetInstance().GetOptions().HttpHeaders;
+			HttpHeaderRegistry headerRegistry = ClientEnvironment.Instance().GetGlobalOptions().HttpHeaders;
 			// Headers under the given prefix are never treated as system headers, so they stay
 			// editable and are copied.
 			bool isSystem = headerRegistry.IsSystemHeader(keyValuePair.Key) && !keyValuePair.Key.StartsWith(S3Constants.SignatureHeaders.SigningHeader06);
@@ -1163,7 +1163,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		return metadata;
 	}
 
-	public override HeaderCollection Headers
+	public override HeaderSet Headers
 	{
 		get
 		{
@@ -1171,12 +1171,12 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 	}
 
-	public void SaveHeaders(HeaderCollection headers, CancellationToken token)
+	public void SaveHeaders(HeaderSet headers, CancelToken token)
 	{
 		StorageClient client = CreateStorageClient(GetStorage());
-		RequestHeaders values;
+		CaseInsensitiveDictionary values;
 		TransferLink link = new TransferLink(this);
-		values = new RequestHeaders(false);
+		values = new CaseInsensitiveDictionary(false);
 		// All current non-system headers are removed first, then the new set is added. A header
 		// absent from the new set is dropped.
 		foreach (KeyValuePair<string, HttpFileHeader> keyValuePair in Headers)
@@ -1187,7 +1187,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			}
 		}
 		base.RemoveHeaders(values, link);
-		values = new RequestHeaders(false);
+		values = new CaseInsensitiveDictionary(false);
 		foreach (KeyValuePair<string, HttpFileHeader> keyValuePair2 in headers)
 		{
 			// The SSE header is kept even though it is a system header, so encryption survives the
@@ -1199,7 +1199,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 		base.AddHeaders(values, link);
 		base.ApplyDefaultHeaders(link);
-		values = new RequestHeaders(false);
+		values = new CaseInsensitiveDictionary(false);
 		values.AddHeader(S3Constants.SignatureHeaders.SigningHeader14, GetStorageClass().ToString());
 		values.AddHeader(HeaderKeys.ContentType, MimeTypes.GetMimeType(objectKey));
 		AclPermission permission = AclPermission.Private;
@@ -1214,13 +1214,13 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			}
 		}
 		link.SetCustomHeaders(values);
-		RequestHeaders requestHeaders = link.ToRequestHeaders();
+		CaseInsensitiveDictionary requestHeaders = link.ToRequestHeaders();
 		// Objects up to 5 GiB are rewritten in place by one copy; larger ones are rewritten with a
 		// multipart copy onto themselves.
 		if (GetLength() <= 5368709120L)
 		{
-			SseCustomerKey sourceKey = CopyPermissionHelper.GetSourceAcl((object)token as DataSettings);
-			SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)token as DataSettings);
+			SseCustomerKey sourceKey = CopyPermissionHelper.GetSourceAcl((object)token as ICloudObject);
+			SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)token as ICloudObject);
 			client.CopyObjectReplacingMetadata(bucketName, objectKey, versionId, sourceKey, bucketName, objectKey, targetKey, requestHeaders);
 			SetSseCustomerKey(targetKey);
 		}
@@ -1234,7 +1234,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 	}
 
-	public void HandleDateModifyHeader(ref RequestHeaders h, DateTime responsesDate)
+	public void HandleDateModifyHeader(ref CaseInsensitiveDictionary h, DateTime responsesDate)
 	{
 		PathHelper.SetDateHeader(ref h, responsesDate, CustomModifyDateHeaderName);
 	}
@@ -1247,9 +1247,9 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 	}
 
-	public void SetServerSideEncryption(ServerSideEncryption sse, CancellationToken token)
+	public void SetServerSideEncryption(ServerSideEncryption sse, CancelToken token)
 	{
-		HeaderCollection hc = Headers;
+		HeaderSet hc = Headers;
 		if (sse == default(ServerSideEncryption))
 		{
 			hc.Remove(S3Constants.SignatureHeaders.SigningHeader16);
@@ -1276,12 +1276,12 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 	}
 
-	public void ChangeStorageClass(StorageClass newStorageClass, CancellationToken token)
+	public void ChangeStorageClass(StorageClass newStorageClass, CancelToken token)
 	{
 		HttpFileHeader httpFileHeader = new HttpFileHeader(S3Constants.SignatureHeaders.SigningHeader14, newStorageClass.ToString(), false);
 		// The collection is copied so the cached headers are not modified before the save
 		// succeeds.
-		HeaderCollection hc = new HeaderCollection(Headers);
+		HeaderCollection hc = new HeaderSet(Headers);
 		hc[S3Constants.SignatureHeaders.SigningHeader14] = httpFileHeader;
 		SaveHeaders(hc, token);
 		SetStorageClass(newStorageClass);
@@ -1339,9 +1339,9 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		return isPublic;
 	}
 
-	public StorageItem[] GetChildren(CancellationState state)
+	public CloudNode[] GetChildren(CancellationState state)
 	{
-		StorageItem[] result;
+		CloudNode[] result;
 		if (versions != null)
 		{
 			// Cached versions are returned as a snapshot. Otherwise a listing starts, results
@@ -1386,7 +1386,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		return itemsChanged != null;
 	}
 
-	private bool OnVersionsPage(ReadOnlyList<string> prefixes, List<BucketObject> folders, List<BucketObject> objects, RequestOptions options, bool cancel)
+	private bool OnVersionsPage(ReadOnlyList<string> prefixes, List<ObjectEntry> folders, List<ObjectEntry> objects, RequestOptions options, bool cancel)
 	{
 		// Sorts by key, then by last-modified, so versions of one key are ordered oldest first.
 		objects.Sort((left, right) =>
@@ -1401,16 +1401,16 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		// instead of adding to it, and indices start at 1.
 		if (IsReadOnly())
 		{
-			StorageItem[] items = new StorageItem[objects.Count];
+			CloudNode[] items = new CloudNode[objects.Count];
 			int position = 1;
-			foreach (ISortableItem entry in objects)
+			foreach (ObjectVersion entry in objects)
 			{
-				BucketObject item = (BucketObject)entry;
+				ObjectEntry item = (ObjectEntry)entry;
 				string[] parts = item.GetKey().Split(new char[]
 				{
 					'/'
 				});
-				S3FileItem version = new S3FileItem(GetStorage(), (IParentItem)parentItem, bucketName, item.GetKey(), item.GetSize(), item.GetLastModified(), item.GetETag(), parts[parts.Length - 1], entry.GetVersionId(), position, entry.IsLatest(), entry.IsDeleteMarker());
+				S3FileItem version = new S3FileItem(GetStorage(), (StorageFolder)parentItem, bucketName, item.GetKey(), item.GetSize(), item.GetLastModified(), item.GetETag(), parts[parts.Length - 1], entry.GetVersionId(), position, entry.IsLatest(), entry.IsDeleteMarker());
 				items[position - 1] = version;
 				position++;
 			}
@@ -1418,7 +1418,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			{
 				if (versions == null)
 				{
-					versions = new List<StorageItem>();
+					versions = new List<CloudNode>();
 				}
 				else
 				{
@@ -1433,7 +1433,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		return cancel;
 	}
 
-	internal void SetVersions(List<StorageItem> list)
+	internal void SetVersions(List<CloudNode> list)
 	{
 		lock (this)
 		{
@@ -1456,12 +1456,12 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		{
 			if (versions == null)
 			{
-				versions = new List<StorageItem>();
+				versions = new List<CloudNode>();
 			}
 			// The new version gets index 1 and every existing one moves up by one, so the newest
 			// is always first.
 			fi.index = 1;
-			foreach (StorageItem item in versions)
+			foreach (CloudNode item in versions)
 			{
 				S3FileItem s3File = item as S3FileItem;
 				if (s3File != null)
@@ -1521,8 +1521,8 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 
 	protected void UploadSingle(Stream inputStream, long inputStreamSize, CancellationState state, EncryptionSettings encSettings, bool useCompression, TransferLink link)
 	{
-		CopyPermissionHelper.GetSourceAcl((object)state as DataSettings);
-		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)state as DataSettings);
+		CopyPermissionHelper.GetSourceAcl((object)state as ICloudObject);
+		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)state as ICloudObject);
 		StorageClient client = CreateStorageClient(GetStorage());
 		EncryptionSettings encryptionSettings = (encSettings == null || !encSettings.UseEncryption) ? new EncryptionSettings() : encSettings.Clone();
 		bool encrypt = EncryptionSettings.IsEncryptionUsed(encryptionSettings);
@@ -1573,7 +1573,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 							SizeHeader sizeHeader = new SizeHeader(S3Constants.SignatureHeaders.SigningHeader32, inputStreamSize);
 							link.AddHeader(sizeHeader, Sources.OutputFile);
 						}
-						RequestHeaders headers = link.ToRequestHeaders();
+						CaseInsensitiveDictionary headers = link.ToRequestHeaders();
 						client.PutObjectData(bucketName, objectKey, targetKey, headers, () =>
 						{
 							// The factory rewinds the temp stream every time it is called, so a
@@ -1581,13 +1581,13 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 							tempStream.Position = 0L;
 							return tempStream;
 						}, false, tempStream.Length, state);
-						if ((object)state is DataSettings)
+						if ((object)state is ICloudObject)
 						{
-							((DataSettings)(object)state).SetTransferredBytes(tempStream.Length);
+							((ICloudObject)(object)state).SetTransferredBytes(tempStream.Length);
 						}
 						if (state != null && !state.IsCancelled())
 						{
-							ProgressEventArgs4 progress = ProgressEventArgs4.FromPercent(100);
+							ProgressEventArgs progress = ProgressEventArgs.FromPercent(100);
 							state.ReportProgress(progress);
 						}
 					}
@@ -1605,7 +1605,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 					encryptionPipeline.Finish();
 					ChunkInfoHeader chunkInfoHeader = new ChunkInfoHeader(S3Constants.SignatureHeaders.SigningHeader36, ChunkManifest.CreateHeaderString(useCompression, encryptionSettings, encryptionPipeline.GetIV(), inputStreamSize, tempStream.Length));
 					link.AddHeader(chunkInfoHeader, Sources.OutputFile);
-					RequestHeaders headers = link.ToRequestHeaders();
+					CaseInsensitiveDictionary headers = link.ToRequestHeaders();
 					client.PutObjectData(bucketName, objectKey, targetKey, headers, () =>
 					{
 						tempStream.Position = 0L;
@@ -1616,13 +1616,13 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 		else
 		{
-			RequestHeaders headers = link.ToRequestHeaders();
+			CaseInsensitiveDictionary headers = link.ToRequestHeaders();
 			// The unmodified stream is passed through and returns at its current position, not
 			// rewound.
 			client.PutObjectData(bucketName, objectKey, targetKey, headers, () => inputStream, false, inputStreamSize, state);
-			if ((object)state is DataSettings)
+			if ((object)state is ICloudObject)
 			{
-				((DataSettings)(object)state).SetTransferredBytes(inputStreamSize);
+				((ICloudObject)(object)state).SetTransferredBytes(inputStreamSize);
 			}
 		}
 		// The target key is kept so later metadata and download calls use the same customer key.
@@ -1638,9 +1638,9 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 	{
 		// The part count is computed from the full size and key, independent of any resume offset.
 		long numberOfParts = S3Storage.CalculateMultipartSize(inputStreamSize, objectKey);
-		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)state as DataSettings);
+		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)state as ICloudObject);
 		StorageClient client = CreateStorageClient(GetStorage());
-		RequestHeaders headers = link.ToRequestHeaders();
+		CaseInsensitiveDictionary headers = link.ToRequestHeaders();
 		string uploadId = null;
 		// When the state carries an upload id, the existing multipart upload is resumed instead of
 		// starting a new one.
@@ -1648,11 +1648,11 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		{
 			uploadId = ((MetadataProvider)(object)state).GetUploadId();
 		}
-		MultipartUploadBase upload = new ObjectUploader(bucketName, objectKey, targetKey, inputStreamSize, client, headers, uploadId, (object)state as DataSettings);
+		MultipartUploadBase upload = new ObjectUploader(bucketName, objectKey, targetKey, inputStreamSize, client, headers, uploadId, (object)state as ICloudObject);
 		upload.AddProgressChanged(new EventHandler<ProgressEventArgs3>(OnUploadProgress));
 		// The ETag fix-up is requested only when the option is on and the input is under 5 GiB
 		// (5,368,709,120 bytes).
-		upload.IsComplete(AppConfig.GetInstance().GetOptions().AdvancedOptions.FixETagAfterMultipartUpload && inputStreamSize < 5368709120L);
+		upload.IsComplete(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.FixETagAfterMultipartUpload && inputStreamSize < 5368709120L);
 		ChunkSplitter splitter;
 		if (String.IsNullOrEmpty(uploadId))
 		{
@@ -1670,7 +1670,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 		using (splitter)
 		{
-			bool allowParallelUpload = AppConfig.GetInstance().GetOptions().AdvancedOptions.UseParallelUpload;
+			bool allowParallelUpload = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseParallelUpload;
 			UploadRequest request = new UploadRequest(splitter, allowParallelUpload, true, upload);
 			request.AddProgressHandler((sender, e) =>
 			{
@@ -1697,17 +1697,17 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 
 	private void UploadChunked(Stream inputStream, long inputStreamSize, CancellationState state, EncryptionSettings encSettings, bool useCompression, TransferLink link)
 	{
-		CopyPermissionHelper.GetSourceAcl((object)state as DataSettings);
-		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)state as DataSettings);
+		CopyPermissionHelper.GetSourceAcl((object)state as ICloudObject);
+		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)state as ICloudObject);
 		string fileKey = objectKey;
-		long chunkSize = AppConfig.GetInstance().GetOptions().AdvancedOptions.ChunkSize;
+		long chunkSize = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSize;
 		// A chunk size of zero or less is rejected before any request is made.
 		if (chunkSize <= 0L)
 		{
 			throw ClientLibException.Create(Resources.strFormatInvalidChunkSize, new object[] { chunkSize });
 		}
 		StorageClient client = CreateStorageClient(GetStorage());
-		new ChunkManagerHelper(client, new ChunkSettings(AppConfig.GetInstance().GetOptions().AdvancedOptions.ChunkSizeKB));
+		new ChunkManagerHelper(client, new ChunkSettings(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSizeKB));
 		long uploadedBytes = 0L;
 		ChunkManifest chunkManifest = new ChunkManifest();
 		chunkManifest.Size = inputStreamSize;
@@ -1726,7 +1726,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			if (state != null)
 			{
 				long bytes = e.GetBytes();
-				ProgressEventArgs4 progress = ProgressEventArgs4.Create(uploadedBytes + bytes, inputStreamSize);
+				ProgressEventArgs progress = ProgressEventArgs.Create(uploadedBytes + bytes, inputStreamSize);
 				state.ReportProgress(progress);
 			}
 		});
@@ -1759,7 +1759,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 					link.AddHeader(sizeHeader, Sources.OutputFile);
 				}
 				chunkKey = fileKey;
-				RequestHeaders headers = link.ToRequestHeaders();
+				CaseInsensitiveDictionary headers = link.ToRequestHeaders();
 				client.PutObjectData(bucketName, chunkKey, targetKey, headers, () => payload.GetStream(), false, descriptor.GetLength(), chunkRaiser);
 			}
 			else
@@ -1780,7 +1780,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 					}
 				}
 				chunkKey = ChunkManagerHelper.GetChunkKey(fileKey, descriptor.GetIndex());
-				RequestHeaders headers = link.ToRequestHeaders();
+				CaseInsensitiveDictionary headers = link.ToRequestHeaders();
 				client.PutObjectData(bucketName, chunkKey, targetKey, headers, () => payload.GetStream(), false, descriptor.GetLength(), chunkRaiser);
 				if (!uploadedKeys.Contains(chunkKey))
 				{
@@ -1792,9 +1792,9 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			// The uploaded byte count is updated after each put, so progress reports include the
 			// bytes of finished chunks plus the current chunk's partial bytes.
 			uploadedBytes += descriptor.GetLength();
-			if ((object)state is DataSettings)
+			if ((object)state is ICloudObject)
 			{
-				((DataSettings)(object)state).SetTransferredBytes(uploadedBytes);
+				((ICloudObject)(object)state).SetTransferredBytes(uploadedBytes);
 			}
 			if (!singleObject)
 			{
@@ -1815,7 +1815,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				}
 				using (MemoryStream mapStream = chunkManifest.GetMapStream())
 				{
-					RequestHeaders mapHeaders = link.ToRequestHeaders();
+					CaseInsensitiveDictionary mapHeaders = link.ToRequestHeaders();
 					client.PutObjectData(bucketName, mapKey, targetKey, mapHeaders, () => mapStream, true, mapStream.Length, mapRaiser);
 					if (!uploadedKeys.Contains(mapKey))
 					{
@@ -1840,7 +1840,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		// The 100% progress report is suppressed when the operation was cancelled.
 		if (state != null && !state.IsCancelled())
 		{
-			ProgressEventArgs4 progress = ProgressEventArgs4.FromPercent(100);
+			ProgressEventArgs progress = ProgressEventArgs.FromPercent(100);
 			state.ReportProgress(progress);
 		}
 		SetSseCustomerKey(targetKey);
@@ -1862,12 +1862,12 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 	}
 
-	public override OperationWorkerBase GetCopyWorker()
+	public override CommandExecutor GetCopyWorker()
 	{
 		return PermissionCopyWorker.GetInstance();
 	}
 
-	public override AccountContext GetAccount()
+	public override StorageProviderBase GetAccount()
 	{
 		return GetStorage();
 	}

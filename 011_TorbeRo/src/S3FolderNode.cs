@@ -9,7 +9,7 @@ using TorbeRo.Client.Options;
 public class S3FolderNode : StorageNode
 {
     public S3FolderNode(S3Storage client, string bucket, string key, string name)
-        : base(((AccountContext)client).A())
+        : base(((StorageProviderBase)client).A())
     {
         context = client;
         bucketName = bucket;
@@ -290,7 +290,7 @@ public class S3FolderNode : StorageNode
     {
         lock (ahV)
         {
-            foreach (BucketObject obj in base.g())
+            foreach (ObjectEntry obj in base.g())
             {
                 AddItem(obj);
             }
@@ -311,14 +311,14 @@ public class S3FolderNode : StorageNode
     }
 
 
-    protected bool AddItems(ReadOnlyList<string> roots, List<BucketObject> objects, List<BucketObject> versions, RequestOptions oper, bool isList)
+    protected bool AddItems(ReadOnlyList<string> roots, List<ObjectEntry> objects, List<ObjectEntry> versions, RequestOptions oper, bool isList)
     {
         lock (this)
         {
             string key = string.Empty;
             try
             {
-                foreach (BucketObject obj in objects)
+                foreach (ObjectEntry obj in objects)
                 {
                     // Objects outside this node's key are ignored; the folder marker whose key
                     // equals this key is skipped too.
@@ -357,7 +357,7 @@ public class S3FolderNode : StorageNode
         return gcl.b();
     }
 
-    protected void AddItem(BucketObject obj)
+    protected void AddItem(ObjectEntry obj)
     {
         string root = ahT ?? string.Empty;
         int rootLength = root.Length;

@@ -34,7 +34,7 @@ internal class S3RequestExecutor : RequestClientBase
     {
         get
         {
-            if (((TorbeRo.Client.Options.S3SettingsBase)((AccountContext)this.GetClientContext()).GetSettings()).UseSSL) { return StringTable.GetString67(); }
+            if (((TorbeRo.Client.Options.S3SettingsBase)((StorageProviderBase)this.GetClientContext()).GetSettings()).UseSSL) { return StringTable.GetString67(); }
             return base.UriStart;
         }
     }
@@ -58,7 +58,7 @@ internal class S3RequestExecutor : RequestClientBase
     /// </summary>
     protected override IRetryPolicy CreateRetryPolicy()
     {
-        return new RangeTaskBase(AppConfig.GetInstance().GetSettings().GeneralOptions.RetryAttempts, AppConfig.GetInstance().GetSettings().GeneralOptions.TimeBetweenRetryAttempts);
+        return new RangeTaskBase(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
     }
 
     protected override System.DateTime GetRequestDate(IRequest request)
@@ -66,7 +66,7 @@ internal class S3RequestExecutor : RequestClientBase
         System.DateTime dateTime;
         // The service time is fetched only when the option is on. If the lookup fails, the local
         // UTC clock is used instead, so this never throws for that reason.
-        if (!(AppConfig.GetInstance().GetSettings().AdvancedOptions.UseServerTimeInRequests && this.TryGetServerTime((S3Request)request, out dateTime))) { dateTime = System.DateTime.UtcNow; }
+        if (!(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseServerTimeInRequests && this.TryGetServerTime((S3Request)request, out dateTime))) { dateTime = System.DateTime.UtcNow; }
         return dateTime;
     }
 
@@ -86,7 +86,7 @@ internal class S3RequestExecutor : RequestClientBase
             // The connection group is keyed to the managed thread id, which keeps this probe on
             // connections owned by the calling thread.
             httpWebRequest.ConnectionGroupName = System.Convert.ToString(System.Threading.Thread.CurrentThread.ManagedThreadId);
-            httpWebRequest.Method = HttpMethod.Head;
+            httpWebRequest.Method = FormatValidator.AllowedVerb4;
 
             // Get date from response
             try
@@ -166,7 +166,7 @@ internal class S3RequestExecutor : RequestClientBase
         // steps never see null headers.
         if (((IRequest)request).GetHeaders() == null)
         {
-            ((IRequest)request).SetHeaders(new RequestHeaders(false));
+            ((IRequest)request).SetHeaders(new CaseInsensitiveDictionary(false));
         }
 
         // There are two nested handlers. The inner one turns a service error body into an
@@ -611,7 +611,7 @@ internal class S3RequestExecutor : RequestClientBase
         // request goes to the default endpoint. The bucket's own region is not known yet at this
         // point.
         S3Request iSRequestS = this.CreateRequest(bucketName, null, cancelToken, bucketName);
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.ServiceNamespace);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb1);
         LogFacade.InfoFormat5(StringTable.GetString658(), bucketName);
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
@@ -628,13 +628,13 @@ internal class S3RequestExecutor : RequestClientBase
         }
     }
 
-    public void PutObject(string bucketName, string key, SseCustomerKey sseKey, RequestHeaders headers, System.IO.Stream content, bool option, CancellationState cancelState)
+    public void PutObject(string bucketName, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, System.IO.Stream content, bool option, CancellationState cancelState)
     {
         // content.Length is read for logging, so a stream that does not support Length throws
         // before any request is made.
         LogFacade.InfoFormat3(StringTable.GetString659(), bucketName, key, content.Length);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState, key);
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref headers, false);
         ((IRequest)iSRequestS).SetHeaders(headers);
         ((IRequest)iSRequestS).SetBody(content);
@@ -646,10 +646,10 @@ internal class S3RequestExecutor : RequestClientBase
         }
     }
 
-    public RequestHeaders HeadObject(string bucketName, string key, string versionId, SseCustomerKey sseKey, CancelToken cancelToken)
+    public CaseInsensitiveDictionary HeadObject(string bucketName, string key, string versionId, SseCustomerKey sseKey, CancelToken cancelToken)
     {
         LogFacade.InfoFormat3(StringTable.GetString660(), bucketName, key, versionId);
-        RequestHeaders encryptionHeaders = new RequestHeaders(false);
+        CaseInsensitiveDictionary encryptionHeaders = new CaseInsensitiveDictionary(false);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref encryptionHeaders, false);
 
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
@@ -657,16 +657,16 @@ internal class S3RequestExecutor : RequestClientBase
         string text = null;
         if (!string.IsNullOrEmpty(versionId))
         {
-            RequestHeaders query = new RequestHeaders(true);
+            CaseInsensitiveDictionary query = new CaseInsensitiveDictionary(true);
             query[S3ClientBase.ParameterNames.QueryParam] = versionId;
             text = ByteFormatter.ToQueryString(query);
         }
         ((IParameterized)iSRequestS).Query = text;
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Head);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb4);
 
         using (GlacierResponse response = this.SendRequest(iSRequestS))
         {
-            return RequestHeaders.FromCollection(response.GetResponse().Headers);
+            return CaseInsensitiveDictionary.FromCollection(response.GetResponse().Headers);
         }
     }
 
@@ -692,19 +692,19 @@ internal class S3RequestExecutor : RequestClientBase
         }
     }
 
-    public TorbeRo.S3Client.Data.InitiateMultipartUploadResult InitiateMultipartUpload(string bucketName, string key, SseCustomerKey sseKey, RequestHeaders headers, CancelToken cancelToken)
+    public TorbeRo.S3Client.Data.InitiateMultipartUploadResult InitiateMultipartUpload(string bucketName, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, CancelToken cancelToken)
     {
         LogFacade.InfoFormat4(StringTable.GetString662(), bucketName, key);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Post);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref headers, false);
         if (headers == null)
         {
-            headers = new RequestHeaders(false);
+            headers = new CaseInsensitiveDictionary(false);
         }
         else
         {
-            headers = new RequestHeaders(headers, false);
+            headers = new CaseInsensitiveDictionary(headers, false);
         }
         // The content type is always taken from the key's extension and overrides any value the
         // caller passed. The caller's headers are copied first, so the caller's object is not
@@ -728,7 +728,7 @@ internal class S3RequestExecutor : RequestClientBase
     /// Uploads one part of a multipart upload. It returns the response headers, whose ETag the
     /// caller needs in order to complete the upload.
     /// </summary>
-    public RequestHeaders UploadPart(string bucketName, string key, SseCustomerKey sseKey, string uploadId, long partNumber, long partSize, System.IO.Stream content, RequestHeaders headers, CancelToken cancelToken)
+    public CaseInsensitiveDictionary UploadPart(string bucketName, string key, SseCustomerKey sseKey, string uploadId, long partNumber, long partSize, System.IO.Stream content, CaseInsensitiveDictionary headers, CancelToken cancelToken)
     {
         LogFacade.InfoFormat2(StringTable.GetString663(), new object[]
 		{
@@ -740,7 +740,7 @@ internal class S3RequestExecutor : RequestClientBase
 			partSize
 		});
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref headers, false);
         ((IRequest)iSRequestS).SetHeaders(headers);
         ((IRequest)iSRequestS).SetBody(content);
@@ -755,7 +755,7 @@ internal class S3RequestExecutor : RequestClientBase
         ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
         using (GlacierResponse response = this.SendRequest(iSRequestS))
         {
-            return RequestHeaders.FromCollection(response.GetResponse().Headers);
+            return CaseInsensitiveDictionary.FromCollection(response.GetResponse().Headers);
         }
     }
 
@@ -770,7 +770,7 @@ internal class S3RequestExecutor : RequestClientBase
 
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState, key);
 
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Post);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
         QueryBuilder queryBuilder = new QueryBuilder(true, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString89(), uploadId);
@@ -833,7 +833,7 @@ internal class S3RequestExecutor : RequestClientBase
 			mfaSerial
 		});
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Delete);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.QueryParam, versionId);
@@ -843,7 +843,7 @@ internal class S3RequestExecutor : RequestClientBase
         // headers here replaces the whole header set.
         if (!string.IsNullOrEmpty(mfaSerial) && !string.IsNullOrEmpty(mfaToken))
         {
-            RequestHeaders mfaHeaders = new RequestHeaders(false);
+            CaseInsensitiveDictionary mfaHeaders = new CaseInsensitiveDictionary(false);
             mfaHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(StringTable.GetString44(), mfaSerial, mfaToken);
             ((IRequest)iSRequestS).SetHeaders(mfaHeaders);
             ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
@@ -858,7 +858,7 @@ internal class S3RequestExecutor : RequestClientBase
     {
         LogFacade.InfoFormat3(StringTable.GetString666(), bucketName, objects.Count, mfaSerial);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState);
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Post);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.XmlBodyParam);
@@ -866,7 +866,7 @@ internal class S3RequestExecutor : RequestClientBase
 
         if (!string.IsNullOrEmpty(mfaSerial) && !string.IsNullOrEmpty(mfaToken))
         {
-            RequestHeaders mfaHeaders = new RequestHeaders(false);
+            CaseInsensitiveDictionary mfaHeaders = new CaseInsensitiveDictionary(false);
             mfaHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(StringTable.GetString44(), mfaSerial, mfaToken);
             ((IRequest)iSRequestS).SetHeaders(mfaHeaders);
             ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
@@ -907,7 +907,7 @@ internal class S3RequestExecutor : RequestClientBase
     /// Returns the open response stream, and the caller owns it and must close it. On an exception
     /// after the send, the stream is closed here before rethrowing.
     /// </summary>
-    internal System.IO.Stream GetObject(string bucketName, string key, string versionId, SseCustomerKey sseKey, ByteRange range, out RequestHeaders responseHeaders, out HttpResponse status, CancellationState cancelState)
+    internal System.IO.Stream GetObject(string bucketName, string key, string versionId, SseCustomerKey sseKey, ByteRange range, out CaseInsensitiveDictionary responseHeaders, out HttpStatusInfo status, CancellationState cancelState)
     {
         LogFacade.InfoFormat2(StringTable.GetString667(), new object[]
 		{
@@ -943,8 +943,8 @@ internal class S3RequestExecutor : RequestClientBase
         GlacierResponse response = this.SendRequest(iSRequestS);
         try
         {
-            responseHeaders = RequestHeaders.FromCollection(response.GetResponse().Headers);
-            status = new HttpResponse((int)((System.Net.HttpWebResponse)response.GetResponse()).StatusCode, string.Empty);
+            responseHeaders = CaseInsensitiveDictionary.FromCollection(response.GetResponse().Headers);
+            status = new HttpStatusInfo((int)((System.Net.HttpWebResponse)response.GetResponse()).StatusCode, string.Empty);
             return response.GetResponseStream();
         }
         catch
@@ -980,7 +980,7 @@ internal class S3RequestExecutor : RequestClientBase
     {
         LogFacade.InfoFormat5(StringTable.GetString669(), bucketName);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Delete);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1010,7 +1010,7 @@ internal class S3RequestExecutor : RequestClientBase
         // No endpoint is passed, because the bucket does not exist yet and has no region to look
         // up.
         S3Request iSRequestS = this.CreateRequest(bucketName, null, cancelToken);
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         if (text != null)
         {
             ((IRequest)iSRequestS).SetBody(ByteFormatter.ToStream(text));
@@ -1059,7 +1059,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ObjectKeyParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         ((IRequest)iSRequestS).SetBody(content);
 
         ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
@@ -1069,7 +1069,7 @@ internal class S3RequestExecutor : RequestClientBase
         }
     }
 
-    public CopyResult CopyObject(string sourceBucketName, string sourceKey, string sourceVersionId, SseCustomerKey sourceSseKey, string bucketName, string key, SseCustomerKey sseKey, TorbeRo.S3Client.S3.MetadataDirective metadataDirective, RequestHeaders headers, CancellationState cancelState)
+    public CopyResult CopyObject(string sourceBucketName, string sourceKey, string sourceVersionId, SseCustomerKey sourceSseKey, string bucketName, string key, SseCustomerKey sseKey, TorbeRo.S3Client.S3.MetadataDirective metadataDirective, CaseInsensitiveDictionary headers, CancellationState cancelState)
     {
         LogFacade.InfoFormat2(StringTable.GetString674(), new object[]
 		{
@@ -1081,7 +1081,7 @@ internal class S3RequestExecutor : RequestClientBase
 		});
         // The caller's headers are copied, so the source and directive headers never change the
         // caller's object.
-        RequestHeaders copyHeaders = new RequestHeaders(headers ?? new RequestHeaders(false), false);
+        RequestHeaders copyHeaders = new CaseInsensitiveDictionary(headers ?? new CaseInsensitiveDictionary(false), false);
         copyHeaders[S3Constants.SignatureHeaders.SigningHeader04] = StringTable.GetString4() + ByteFormatter.UrlEncode(sourceBucketName) + StringTable.GetString4() + ByteFormatter.UrlEncode(sourceKey);
         copyHeaders[S3Constants.SignatureHeaders.SigningHeader05] = metadataDirective.ToString().ToUpper();
         if (!string.IsNullOrEmpty(sourceVersionId))
@@ -1096,7 +1096,7 @@ internal class S3RequestExecutor : RequestClientBase
         S3ClientBase.AddEncryptionHeaders(sourceSseKey, ref copyHeaders, true);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref copyHeaders, false);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState, key);
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         ((IRequest)iSRequestS).SetHeaders(copyHeaders);
         ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
         using (GlacierResponse response = this.SendRequest(iSRequestS))
@@ -1141,7 +1141,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.GetMethod);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         TorbeRo.S3Client.Data.BucketVersioningInfo bucketVersioningInfo = new TorbeRo.S3Client.Data.BucketVersioningInfo(enabled, mfaDelete);
         using (System.IO.Stream stream = bucketVersioningInfo.ToXmlStream())
         {
@@ -1149,7 +1149,7 @@ internal class S3RequestExecutor : RequestClientBase
             // Otherwise the hash would be lost.
             if (!string.IsNullOrEmpty(mfaSerial) && !string.IsNullOrEmpty(mfaToken))
             {
-                RequestHeaders mfaHeaders = new RequestHeaders(false);
+                CaseInsensitiveDictionary mfaHeaders = new CaseInsensitiveDictionary(false);
                 mfaHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(StringTable.GetString44(), mfaSerial, mfaToken);
                 ((IRequest)iSRequestS).SetHeaders(mfaHeaders);
             }
@@ -1236,7 +1236,7 @@ internal class S3RequestExecutor : RequestClientBase
             // both start at byte 0.
             string value = System.Convert.ToBase64String(ByteFormatter.ComputeMd5(stream));
             stream.Position = 0L;
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers[HeaderKeys.ContentLengthHeaderName] = System.Convert.ToString(stream.Length);
             headers[HeaderKeys.ContentMd5HeaderName] = value;
             QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
@@ -1244,7 +1244,7 @@ internal class S3RequestExecutor : RequestClientBase
             iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
             S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.LifecycleParam);
             ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-            ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+            ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
             ((IRequest)iSRequestS).SetBody(stream);
             ((IRequest)iSRequestS).SetHeaders(headers);
 
@@ -1289,7 +1289,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString89(), uploadId);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Delete);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
 
         try
         {
@@ -1326,7 +1326,7 @@ internal class S3RequestExecutor : RequestClientBase
 
             iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
             ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-            ((IRequest)iSRequestS).SetMethod(HttpMethod.Post);
+            ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
             ((IRequest)iSRequestS).GetHeaders()[HeaderKeys.ContentMd5HeaderName] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(memoryStream));
             ((IRequest)iSRequestS).SetBody(memoryStream);
             // The body was set before this rewind; the MD5 read moved the stream to its end, so it
@@ -1373,7 +1373,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ContentTypeParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         string value = isPublic ? StringTable.GetString47() : StringTable.GetString48();
         string text = string.Format(StringTable.GetString49(), value);
         ((IRequest)iSRequestS).SetBody(ByteFormatter.ToStream(text));
@@ -1412,7 +1412,7 @@ internal class S3RequestExecutor : RequestClientBase
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ServiceParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
@@ -1447,7 +1447,7 @@ internal class S3RequestExecutor : RequestClientBase
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ServiceParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Delete);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1483,7 +1483,7 @@ internal class S3RequestExecutor : RequestClientBase
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsRulesParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
@@ -1535,7 +1535,7 @@ internal class S3RequestExecutor : RequestClientBase
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.TaggingParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
@@ -1587,7 +1587,7 @@ internal class S3RequestExecutor : RequestClientBase
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Put);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
         System.Xml.Serialization.XmlSerializer xmlSerializer = new System.Xml.Serialization.XmlSerializer(typeof(TorbeRo.S3Client.Data.WebsiteConfiguration), StringTable.GetString54());
@@ -1613,7 +1613,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsRulesParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Delete);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1628,7 +1628,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(HttpMethod.Delete);
+        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1661,7 +1661,7 @@ internal class S3RequestExecutor : RequestClientBase
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
         // The credential scope is assembled as key/date/region/service/terminator. Its pieces must
         // match the ones passed to ComputeSignature below, or the service rejects the signature.
-        stringBuilder.Append(((TorbeRo.Client.Options.S3SettingsBase)((AccountContext)this.GetClientContext()).GetSettings()).AWSKey).Append('/').Append(ByteFormatter.ToDateStamp(startDate)).Append('/');
+        stringBuilder.Append(((TorbeRo.Client.Options.S3SettingsBase)((StorageProviderBase)this.GetClientContext()).GetSettings()).AWSKey).Append('/').Append(ByteFormatter.ToDateStamp(startDate)).Append('/');
         string region;
 
         // A request whose bucket did not resolve to a cached endpoint falls back to the default
@@ -1689,7 +1689,7 @@ internal class S3RequestExecutor : RequestClientBase
         // CreateSortedHeaders adds for the host goes into the signed header set; the two values
         // above travel as query parameters instead.
         webHeaderCollection.Clear();
-        RequestHeaders sortedHeaders = SigV4Signer.CreateSortedHeaders(webHeaderCollection, iSRequestS.Hostname);
+        CaseInsensitiveDictionary sortedHeaders = SigV4Signer.CreateSortedHeaders(webHeaderCollection, iSRequestS.Hostname);
 
         stringBuilder.Clear();
         stringBuilder.Append(StringTable.GetString702());

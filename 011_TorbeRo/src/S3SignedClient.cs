@@ -92,7 +92,7 @@ internal class S3SignedClient : StorageClient
   {
     if (stream == null)
       return true;
-    if (RestClientBase.E() || length > 12582912L || !stream.CanSeek)
+    if (RequestClient.E() || length > 12582912L || !stream.CanSeek)
       return true;
     return false;
   }
@@ -130,7 +130,7 @@ internal class S3SignedClient : StorageClient
     string bucketName,
     string key,
     SseCustomerKey encryptionKey,
-    RequestHeaders headers,
+    CaseInsensitiveDictionary headers,
     Fn<Stream> streamFactory,
     bool flag,
     long length,
@@ -142,8 +142,8 @@ internal class S3SignedClient : StorageClient
       (object)key,
       (object)length);
     // A null argument becomes an empty set, so the header writes below never hit null.
-    headers = headers ?? new RequestHeaders(false);
-    headers = new RequestHeaders(headers, false);
+    headers = headers ?? new CaseInsensitiveDictionary(false);
+    headers = new CaseInsensitiveDictionary(headers, false);
     headers.A(HeaderKeys.nF, bC.A(key));
     // A canned-ACL header whose value maps to default(lL) is rejected. The error is logged with
     // bucket, key and length and thrown before any request.
@@ -177,7 +177,7 @@ internal class S3SignedClient : StorageClient
   /// LightWebException carrying a response; otherwise this handler itself throws. Other errors
   /// propagate.
   /// </summary>
-  public override bool TryGetObjectMetadataCore(string bucketName, string key, string versionId, out RequestHeaders headers, SseCustomerKey encryptionKey = null)
+  public override bool TryGetObjectMetadataCore(string bucketName, string key, string versionId, out CaseInsensitiveDictionary headers, SseCustomerKey encryptionKey = null)
   {
     try
     {
@@ -185,12 +185,12 @@ internal class S3SignedClient : StorageClient
     }
     catch (BadRequestException ex)
     {
-      headers = RequestHeaders.A((NameValueCollection)((LightWebException)((Exception)ex).InnerException).WebException.Response.Headers);
+      headers = CaseInsensitiveDictionary.A((NameValueCollection)((LightWebException)((Exception)ex).InnerException).WebException.Response.Headers);
       return true;
     }
     catch (Status404Exception)
     {
-      headers = (RequestHeaders)null;
+      headers = (CaseInsensitiveDictionary)null;
       return false;
     }
     return true;
@@ -205,7 +205,7 @@ internal class S3SignedClient : StorageClient
     string bucketName,
     string key,
     SseCustomerKey encryptionKey,
-    RequestHeaders headers,
+    CaseInsensitiveDictionary headers,
     CancellationState state)
   {
     InitiateMultipartUploadResult multipartUploadResult = this.executor.InitiateMultipartUpload(bucketName, key, encryptionKey, headers, (CancelToken)state);
@@ -218,7 +218,7 @@ internal class S3SignedClient : StorageClient
   /// is removed. The reply must contain the HeaderKeys.nG header. Without it, all response headers
   /// are logged and the call throws.
   /// </summary>
-  public override RequestHeaders UploadPart(
+  public override CaseInsensitiveDictionary UploadPart(
     string bucketName,
     string key,
     SseCustomerKey encryptionKey,
@@ -226,13 +226,13 @@ internal class S3SignedClient : StorageClient
     long partNumber,
     long length,
     Fn<Stream> streamFactory,
-    RequestHeaders headers,
+    CaseInsensitiveDictionary headers,
     CancellationState state)
   {
     // The existence check runs before any header work. A HEAD failure other than 400, 403 or 404
     // therefore ends the call with the caller's headers untouched.
     CheckObjectAccess(bucketName, key, streamFactory(), length, (CancelToken)state);
-    headers = headers ?? new RequestHeaders(false);
+    headers = headers ?? new CaseInsensitiveDictionary(false);
     if (Verbose)
     {
       string md5 = ComputeContentMd5(streamFactory);
@@ -241,7 +241,7 @@ internal class S3SignedClient : StorageClient
     }
     headers[HeaderKeys.nc] = Convert.ToString(length);
     headers.Remove(StringTable.GetString857());
-    RequestHeaders responseHeaders = this.executor.UploadPart(bucketName, key, encryptionKey, uploadId, partNumber, length, streamFactory(), headers, (CancelToken)state);
+    CaseInsensitiveDictionary responseHeaders = this.executor.UploadPart(bucketName, key, encryptionKey, uploadId, partNumber, length, streamFactory(), headers, (CancelToken)state);
     if (!((Dictionary<string, string>)responseHeaders).ContainsKey(HeaderKeys.nG))
     {
       StringBuilder stringBuilder = new StringBuilder();
@@ -278,7 +278,7 @@ internal class S3SignedClient : StorageClient
   /// <summary>
   /// Unlike TryGetObjectMetadataCore, a 404 or 400 here propagates to the caller.
   /// </summary>
-  public override RequestHeaders GetObjectMetadataCore(string bucketName, string key, string versionId, SseCustomerKey encryptionKey)
+  public override CaseInsensitiveDictionary GetObjectMetadataCore(string bucketName, string key, string versionId, SseCustomerKey encryptionKey)
   {
     return this.executor.HeadObject(bucketName, key, versionId, encryptionKey, (CancelToken)null);
   }
@@ -311,8 +311,8 @@ internal class S3SignedClient : StorageClient
     SseCustomerKey encryptionKey,
     ByteRange range,
     bool flag,
-    out RequestHeaders headers,
-    out HttpResponse response,
+    out CaseInsensitiveDictionary headers,
+    out HttpStatusInfo response,
     CancellationState state)
   {
     return this.executor.GetObject(bucketName, key, versionId, encryptionKey, range, out headers, out response, state);
@@ -375,7 +375,7 @@ internal class S3SignedClient : StorageClient
     string destinationKey,
     SseCustomerKey destinationEncryptionKey,
     MetadataDirective directive,
-    RequestHeaders headers,
+    CaseInsensitiveDictionary headers,
     CancellationState state)
   {
     if (!string.IsNullOrEmpty(versionId) && string.Compare(sourceBucket, destinationBucket, StringComparison.InvariantCulture) == 0 && (string.Compare(sourceKey, destinationKey, StringComparison.InvariantCulture) == 0 && headers == null))
@@ -395,7 +395,7 @@ internal class S3SignedClient : StorageClient
       headers.Remove(S3Constants.SignatureHeaders.SigningHeader12);
     }
     if (headers == null)
-      headers = new RequestHeaders(false);
+      headers = new CaseInsensitiveDictionary(false);
     return this.executor.CopyObject(sourceBucket, sourceKey, versionId, sourceEncryptionKey, destinationBucket, destinationKey, destinationEncryptionKey, directive, headers, state);
   }
 

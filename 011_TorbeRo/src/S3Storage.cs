@@ -10,7 +10,7 @@ using App.Strings;
 /// <summary>
 /// Account context for S3-style storage. Holds provider tables and the shared-group provider.
 /// </summary>
-public class S3Storage : AccountContext
+public class S3Storage : StorageProviderBase
 {
     Dictionary<string, Binding> m_data;
     Dictionary<KeyBase, Binding> m_locations;
@@ -30,7 +30,7 @@ public class S3Storage : AccountContext
     {
         return (S3SettingsBase)m_settings;
     }
-    protected override IParentItem CreateRootFolder()
+    protected override StorageFolder CreateRootFolder()
     {
         return new CloudFolder(this, m_settings);
     }
@@ -110,9 +110,9 @@ public class S3Storage : AccountContext
             exception = new Exception(string.Format(Resources.strAlreadyAdded, driveId));
             return false;
         }
-        foreach (IParentItem item in this.Root.MyDrives)
+        foreach (StorageFolder item in this.Root.MyDrives)
         {
-            if (((StorageItem)item).ID().Equals(driveId, StringComparison.CurrentCultureIgnoreCase))
+            if (((CloudNode)item).ID().Equals(driveId, StringComparison.CurrentCultureIgnoreCase))
             {
                 exception = new Exception(string.Format(Resources.strYouAreOwner));
                 return false;
@@ -122,10 +122,10 @@ public class S3Storage : AccountContext
     }
 
 
-    public IParentItem CreateFolder(string driveId)
+    public StorageFolder CreateFolder(string driveId)
     {
-        IParentItem drive = new BucketItem(this, driveId);
-        ((StorageItem)drive).Item = CreateRootFolder();
+        StorageFolder drive = new BucketItem(this, driveId);
+        ((CloudNode)drive).Item = CreateRootFolder();
         return drive;
     }
 
@@ -141,7 +141,7 @@ public class S3Storage : AccountContext
         return client.CreateLogUploader(bucket, key, target);
     }
 
-    public override ArchiveObject GetFileNode(string path, bool reload)
+    public override IOFile GetFileNode(string path, bool reload)
     {
         // idx <= 0 rejects a path with no delimiter or with the delimiter first. For example,
         // "bucket/dir/a.txt" splits into folder "bucket/dir" and file "a.txt".
@@ -156,7 +156,7 @@ public class S3Storage : AccountContext
         return file;
     }
 
-    public override ArchiveObject GetFirstFileNode(string path)
+    public override IOFile GetFirstFileNode(string path)
     {
         int idx = path.LastIndexOf(base.Settings.DefaultPathDelimiter);
         if (idx <= 0)
@@ -192,8 +192,8 @@ public class S3Storage : AccountContext
     public static long CalculateMultipartSize(long fileSize, string fileName)
     {
         long res = (long)(fileSize * 1.05);
-        if (res < AppConfig.Instance().Settings.AdvancedOptions.ChunkSize * 10000L)
-            return AppConfig.Instance().Settings.AdvancedOptions.ChunkSize;
+        if (res < ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSize * 10000L)
+            return ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSize;
 
         long step = 1024 * 1024 * 10;
         while (res > step * 10000)

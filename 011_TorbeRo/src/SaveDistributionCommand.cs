@@ -6,8 +6,8 @@ using TorbeRo.Client.Command;
 
 public class SaveDistributionCommand : CommandBase
 {
-    public SaveDistributionCommand(StorageItem item, object obj)
-        : base(item, (IParentItem)null)
+    public SaveDistributionCommand(CloudNode item, object obj)
+        : base(item, (StorageFolder)null)
     {
         Data = obj;
     }

@@ -5,7 +5,7 @@ using TorbeRo.Base;
 /// </summary>
 public class SelectableItem : S3ClientBase
 {
-    public SelectableItem(S3Storage storage, bool secure, Fn<RequestContext2> callback = null)
+    public SelectableItem(S3Storage storage, bool secure, Fn<RequestOptions> callback = null)
         : base(storage, secure, callback)
     {
     }

@@ -12,7 +12,7 @@ internal class ServerSideCopyUpload : MultipartUploadBase
     private readonly string _sourceVersion;
     private readonly SseCustomerKey _sourceLocation;
 
-    public ServerSideCopyUpload(string targetBucket, string targetKey, SseCustomerKey targetLocation, string sourceBucket, string sourceKey, string sourceVersion, SseCustomerKey sourceLocation, long contentLength, StorageClient uploadClient, RequestHeaders uploadOptions, string uploadId, DataSettings commandSource)
+    public ServerSideCopyUpload(string targetBucket, string targetKey, SseCustomerKey targetLocation, string sourceBucket, string sourceKey, string sourceVersion, SseCustomerKey sourceLocation, long contentLength, StorageClient uploadClient, CaseInsensitiveDictionary uploadOptions, string uploadId, ICloudObject commandSource)
         : base(targetBucket, targetKey, targetLocation, contentLength, uploadClient, uploadOptions, uploadId, commandSource)
     {
         _sourceBucket = sourceBucket;

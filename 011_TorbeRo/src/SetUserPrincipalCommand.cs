@@ -3,8 +3,8 @@ using TorbeRo.S3Client.Properties;
 
 public class SetUserPrincipalCommand : CommandBase
 {
-    public SetUserPrincipalCommand(StorageItem item, object obj)
-        : base(item, (IParentItem)null)
+    public SetUserPrincipalCommand(CloudNode item, object obj)
+        : base(item, (StorageFolder)null)
     {
         Data = obj;
     }

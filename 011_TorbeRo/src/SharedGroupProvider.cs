@@ -22,7 +22,7 @@ internal class SharedGroupProvider : CredentialProvider
   internal SharedGroupProvider(S3Storage con, SGSettings settings)
   {
       storage = con;
-      ((AccountContext)storage).A().Changed += OnSettingsChanged;
+      ((StorageProviderBase)storage).A().Changed += OnSettingsChanged;
     SgSettings = settings;
   }
 
@@ -38,11 +38,11 @@ internal class SharedGroupProvider : CredentialProvider
   /// </summary>
   protected override BaseCredentials GetCredentials(CancelToken data)
   {
-    if(((AccountContext)storage).A().SGSettings != null)
+    if(((StorageProviderBase)storage).A().SGSettings != null)
       return (BaseCredentials) GetTempCredentials2(data);
       return new TemporaryCredentials(null, 
-              ((S3SettingsBase)(object)((AccountContext)storage).A()).AWSKey, 
-              ((S3SettingsBase)(object)((AccountContext)storage).A()).AWSSecret,
+              ((S3SettingsBase)(object)((StorageProviderBase)storage).A()).AWSKey, 
+              ((S3SettingsBase)(object)((StorageProviderBase)storage).A()).AWSSecret,
               DateTime.MaxValue);
   }
 

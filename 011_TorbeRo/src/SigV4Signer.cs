@@ -37,7 +37,7 @@ public static class SigV4Signer
     /// Writes the lower-cased header names separated by ';'. The trailing separator is removed
     /// afterwards, so headers must not be empty or Remove gets a negative index.
     /// </summary>
-    private static void AppendSignedHeaders(System.Text.StringBuilder builder, RequestHeaders headers)
+    private static void AppendSignedHeaders(System.Text.StringBuilder builder, CaseInsensitiveDictionary headers)
     {
         foreach(var key in headers.Keys)
         {
@@ -92,7 +92,7 @@ public static class SigV4Signer
     /// already be sorted, because they are emitted in the order received.
     /// </summary>
     public static String BuildCanonicalRequest(
-        RequestHeaders headers,
+        CaseInsensitiveDictionary headers,
         List<String> parameters,
         String        method,
         String        path,
@@ -167,10 +167,10 @@ public static class SigV4Signer
     /// case-insensitively by name, because the canonical request and the signed-header list depend
     /// on this order.
     /// </summary>
-    public static RequestHeaders CreateSortedHeaders(WebHeaderCollection headers, String host)
+    public static CaseInsensitiveDictionary CreateSortedHeaders(WebHeaderCollection headers, String host)
     {
         Comparison<String> comparison = (x, y) => String.Compare(x, y, StringComparison.OrdinalIgnoreCase);
-        var result = new RequestHeaders(false);
+        var result = new CaseInsensitiveDictionary(false);
 
         foreach (String key in headers.Keys)
         {
@@ -179,7 +179,7 @@ public static class SigV4Signer
         }
         result.Add(HeaderKeys.HostHeaderName, host);
 
-        var sorted = new RequestHeaders(false);
+        var sorted = new CaseInsensitiveDictionary(false);
         foreach (var key in ByteFormatter.Sort<String>(result.Keys, comparison))
             sorted.Add(key, result[key]);
 
@@ -235,7 +235,7 @@ public static class SigV4Signer
     /// the same sorted collection that was passed to BuildCanonicalRequest.
     /// </summary>
     public static String BuildAuthorizationHeader(
-        RequestHeaders headers,
+        CaseInsensitiveDictionary headers,
         String   signature,
         String accessKeyID,
         DateTime    nowUTC,

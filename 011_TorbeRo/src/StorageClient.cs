@@ -111,27 +111,27 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public bool BucketIsMissing(string bucket)
     {
         LogFacade.InfoFormat5(StringTable.GetString710(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.GetObjectContent(bucket));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetObjectContent(bucket));
         LogFacade.InfoFormat4(StringTable.GetString711(), bucket, response.GetStatus().GetCode());
         // Only a 404 counts as missing. Every other status, errors included, returns false.
-        return response.GetStatus() == HttpResponse.NotFound;
+        return response.GetStatus() == HttpStatusInfo.NotFound;
     }
 
     public bool ValidateBucketAccess(string bucket)
     {
         LogFacade.InfoFormat5(StringTable.GetString712(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.GetObjectByKey(bucket));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetObjectByKey(bucket));
         LogFacade.InfoFormat4(StringTable.GetString713(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             return true;
         }
         // A 403 gets its own exception type so callers can tell missing permission apart from
         // other failures.
-        if (response.GetStatus().Equals(HttpResponse.Forbidden))
+        if (response.GetStatus().Equals(HttpStatusInfo.Forbidden))
         {
-            LogFacade.Debug3(StringTable.GetString714() + HttpResponse.Forbidden.GetName());
-            throw new Status403Exception(HttpResponse.Forbidden.GetName());
+            LogFacade.Debug3(StringTable.GetString714() + HttpStatusInfo.Forbidden.GetName());
+            throw new Status403Exception(HttpStatusInfo.Forbidden.GetName());
         }
         Exception error = BuildException(response);
         LogFacade.Error2(string.Format(StringTable.GetString715(), bucket), error);
@@ -148,7 +148,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         get
         {
             LogFacade.Info3(StringTable.GetString716());
-            ServiceResponse response = SendRequest(null, null, (client, style) => client.GetServiceRequestNs());
+            ApiResponse response = SendRequest(null, null, (client, style) => client.GetServiceRequestNs());
             LogFacade.InfoFormat5(StringTable.GetString717(), response.GetStatus().GetCode());
             string date = response.GetHeaders()[HeaderKeys.Date];
             // A missing Date header makes the parse throw. The parsed value is converted to UTC.
@@ -218,9 +218,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual AccountDetails GetAccountDetails()
     {
         LogFacade.InfoFormat2(StringTable.GetString718(), new object[0]);
-        ServiceResponse response = SendRequest(null, null, (client, style) => client.GetServiceRequest());
+        ApiResponse response = SendRequest(null, null, (client, style) => client.GetServiceRequest());
         LogFacade.InfoFormat5(StringTable.GetString719(), response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             using (XmlReader reader = response.GetContentReader())
             {
@@ -248,9 +248,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual bool GetRequestPayer(string bucket)
     {
         LogFacade.InfoFormat5(StringTable.GetString722(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketLocation(style, bucket));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketLocation(style, bucket));
         LogFacade.InfoFormat4(StringTable.GetString723(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             using (XmlReader reader = response.GetContentReader())
             {
@@ -265,12 +265,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual void SetRequestPayer(string bucket, bool requesterPays)
     {
         LogFacade.InfoFormat5(StringTable.GetString725(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SetAclPolicy(style, bucket, requesterPays));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SetAclPolicy(style, bucket, requesterPays));
         LogFacade.InfoFormat4(StringTable.GetString726(), bucket, response.GetStatus().GetCode());
         Exception error = null;
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
-            RequestHeaders headers = response.GetHeaders();
+            CaseInsensitiveDictionary headers = response.GetHeaders();
             // When asking for requester-pays, a reply header that is present but holds another
             // value means the setting did not take, so a 200 is still treated as failure. If the
             // header is absent, the 200 is accepted.
@@ -304,9 +304,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             LogFacade.Error2(Resources.strBucketNameIsNotValidforVHost, error);
             throw error;
         }
-        ServiceResponse response = SendRequest(bucketName, null, (client, style) => client.SendBucketRequestForDatacenter(bucketName, datacenter));
+        ApiResponse response = SendRequest(bucketName, null, (client, style) => client.SendBucketRequestForDatacenter(bucketName, datacenter));
         LogFacade.InfoFormat3(StringTable.GetString729(), bucketName, datacenter, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             return;
         }
@@ -318,10 +318,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual void DeleteBucket(string bucket)
     {
         LogFacade.InfoFormat5(StringTable.GetString731(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketTags(style, bucket));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketTags(style, bucket));
         LogFacade.InfoFormat4(StringTable.GetString732(), bucket, response.GetStatus().GetCode());
         // Only 204 counts as success.
-        if (response.GetStatus().Equals(HttpResponse.NoContent))
+        if (response.GetStatus().Equals(HttpStatusInfo.NoContent))
         {
             return;
         }
@@ -332,18 +332,18 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
 
     public virtual void PutObjectText(string bucket, string text, CancellationState token)
     {
-        ServiceResponse response;
+        ApiResponse response;
         LogFacade.InfoFormat4(StringTable.GetString734(), bucket, text.Length);
         using (MemoryStream content = new MemoryStream(Encoding.UTF8.GetBytes(text)))
         {
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             // The length is measured from the UTF-8 bytes, not from text.Length.
             headers[HeaderKeys.ContentLength] = content.Length.ToString();
             response = SendRequest(bucket, null, (client, style) => client.PutObjectWithStream(style, bucket, headers, content, token));
         }
         LogFacade.InfoFormat4(StringTable.GetString735(), bucket, response.GetStatus().GetCode());
         // Only 204 counts as success.
-        if (response.GetStatus() == HttpResponse.NoContent)
+        if (response.GetStatus() == HttpStatusInfo.NoContent)
         {
             return;
         }
@@ -355,9 +355,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual void DeleteBucketPolicy(string bucket, CancellationState token)
     {
         LogFacade.InfoFormat5(StringTable.GetString737(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SendCreateRequest(style, bucket, token));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendCreateRequest(style, bucket, token));
         LogFacade.InfoFormat4(StringTable.GetString738(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpResponse.NoContent)
+        if (response.GetStatus() == HttpStatusInfo.NoContent)
         {
             return;
         }
@@ -369,14 +369,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual string GetBucketPolicy(string bucket, CancellationState token)
     {
         LogFacade.InfoFormat5(StringTable.GetString740(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SendRemoveRequest(style, bucket, token));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendRemoveRequest(style, bucket, token));
         LogFacade.InfoFormat4(StringTable.GetString741(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpResponse.OK)
+        if (response.GetStatus() == HttpStatusInfo.OK)
         {
             return response.GetContent();
         }
         // A 404 gives an empty string instead of an error.
-        if (response.GetStatus() == HttpResponse.NotFound)
+        if (response.GetStatus() == HttpStatusInfo.NotFound)
         {
             return string.Empty;
         }
@@ -385,31 +385,31 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public ReadOnlyList<BucketObject, string> ListObjects(string bucket, CancellationState token)
+    public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, CancellationState token)
     {
         return ListObjects(bucket, string.Empty, (ItemFilterHandler)null, token);
     }
 
-    public ReadOnlyList<BucketObject, string> ListObjects(string bucket, ItemFilterHandler filter, CancellationState token)
+    public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, ItemFilterHandler filter, CancellationState token)
     {
         return ListObjects(bucket, (string)null, filter, token);
     }
 
-    public ReadOnlyList<BucketObject, string> ListObjects(string bucket, string prefix, ItemFilterHandler filter, CancellationState token)
+    public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, string prefix, ItemFilterHandler filter, CancellationState token)
     {
         return ListAllObjects(bucket, prefix, (string)null, filter, token).GetItems();
     }
 
-    public ListResult ListAllObjects(string bucket, string prefix, string delimiter, ItemFilterHandler filter, CancellationState token)
+    public ObjectListing ListAllObjects(string bucket, string prefix, string delimiter, ItemFilterHandler filter, CancellationState token)
     {
         // This is the default options for plain listings.
         return ListAllObjectsWithFilter(bucket, prefix, delimiter, filter, new RequestOptions(StringTable.GetString743(), (SearchType)1), token);
     }
 
-    public ListResult ListAllObjectsWithFilter(string bucket, string prefix, string delimiter, ItemFilterHandler filter, RequestOptions options, CancellationState token)
+    public ObjectListing ListAllObjectsWithFilter(string bucket, string prefix, string delimiter, ItemFilterHandler filter, RequestOptions options, CancellationState token)
     {
-        ListResult result = CollectObjects(bucket, prefix, delimiter, filter, options, token);
-        foreach (BucketObject item in result.GetItems())
+        ObjectListing result = CollectObjects(bucket, prefix, delimiter, filter, options, token);
+        foreach (ObjectEntry item in result.GetItems())
         {
             // Every owner met in a listing joins the known principal list.
             AddAclPrincipal(item.GetOwner());
@@ -420,7 +420,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public ObjectVersionListing ListAllObjectVersions(string bucket, string prefix, string delimiter, ItemFilterHandler filter, RequestOptions options, CancellationState token)
     {
         ObjectVersionListing result = CollectObjectVersions(bucket, prefix, delimiter, filter, options, token);
-        foreach (BucketObject item in result.GetItems())
+        foreach (ObjectEntry item in result.GetItems())
         {
             AddAclPrincipal(item.GetOwner());
         }
@@ -429,8 +429,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
 
     public ObjectVersionListing CollectObjectVersions(string bucket, string prefix, string delimiter, ItemFilterHandler filter, RequestOptions options, CancellationState token)
     {
-        List<BucketObject> objects = new List<BucketObject>();
-        List<BucketObject> page = new List<BucketObject>();
+        List<ObjectEntry> objects = new List<ObjectEntry>();
+        List<ObjectEntry> page = new List<ObjectEntry>();
         List<string> prefixes = new List<string>();
         string keyMarker = null;
         string versionIdMarker = null;
@@ -444,9 +444,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             {
                 // A null page is replaced by an empty, untruncated result, so the loop ends
                 // without dereferencing null.
-                result = new InternalListVersionsResult(bucket, prefix, keyMarker, versionIdMarker, null, null, 0, false, delimiter, new List<ISortableItem>(), new List<string>());
+                result = new InternalListVersionsResult(bucket, prefix, keyMarker, versionIdMarker, null, null, 0, false, delimiter, new List<ObjectVersion>(), new List<string>());
             }
-            foreach (BucketObject item in result.Objects)
+            foreach (ObjectEntry item in result.Objects)
             {
                 objects.Add(item);
                 page.Add(item);
@@ -471,7 +471,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             {
                 if (result.Objects.Count > 0)
                 {
-                    keyMarker = ((BucketObject)result.Objects[result.Objects.Count - 1]).GetKey();
+                    keyMarker = ((ObjectEntry)result.Objects[result.Objects.Count - 1]).GetKey();
                 }
                 else if (prefixes.Count > 0)
                 {
@@ -498,8 +498,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         while (result.IsTruncated);
         // This copies into an ISortableItem list because the listing type takes that element type.
         // The order is the sorted order only if a filter was supplied.
-        List<ISortableItem> items = new List<ISortableItem>();
-        foreach (ISortableItem item in objects)
+        List<ObjectVersion> items = new List<ObjectVersion>();
+        foreach (ObjectVersion item in objects)
         {
             items.Add(item);
         }
@@ -508,7 +508,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
 
     public virtual InternalListVersionsResult ListVersionsPage(string bucket, string prefix, string keyMarker, string versionIdMarker, int maxKeys, string delimiter, CancellationState token)
     {
-        RequestHeaders parameters = new RequestHeaders(true);
+        CaseInsensitiveDictionary parameters = new CaseInsensitiveDictionary(true);
         // This parameter is always added, with a null value, whatever the other arguments are.
         parameters[StringTable.GetString108()] = null;
         if (prefix != null)
@@ -534,15 +534,15 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             parameters[StringTable.GetString655()] = delimiter;
         }
         LogFacade.InfoFormat2(StringTable.GetString744(), new object[] { bucket, prefix, keyMarker, maxKeys, delimiter });
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SendRequestWithHeadersNs(style, bucket, parameters, token));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendRequestWithHeadersNs(style, bucket, parameters, token));
         // A null response is turned into a 204 with no body. That is not OK, so it ends in the
         // cancelled branch or in BuildException.
         if (response == null)
         {
-            response = new ServiceResponse(HttpResponse.NoContent, new RequestHeaders(false), new MemoryStream());
+            response = new ApiResponse(HttpStatusInfo.NoContent, new CaseInsensitiveDictionary(false), new MemoryStream());
         }
         LogFacade.InfoFormat2(StringTable.GetString745(), new object[] { bucket, prefix, keyMarker, maxKeys, delimiter, response.GetStatus().GetCode() });
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             using (Stream content = response.GetContentStream())
             {
@@ -554,7 +554,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // instead of an exception, so paging loops stop quietly.
         if (token != null && token.IsCancelled())
         {
-            return new InternalListVersionsResult(bucket, prefix, keyMarker, versionIdMarker, null, null, maxKeys, false, delimiter, new List<ISortableItem>(), new List<string>());
+            return new InternalListVersionsResult(bucket, prefix, keyMarker, versionIdMarker, null, null, maxKeys, false, delimiter, new List<ObjectVersion>(), new List<string>());
         }
         Exception error = BuildException(response);
         LogFacade.Error2(string.Format(StringTable.GetString746(), new object[] { bucket, prefix, keyMarker, maxKeys, delimiter }), error);
@@ -599,7 +599,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     protected virtual void DeleteObjectRequest(string bucket, string key, string versionId, string mfaSerial, string mfaToken)
     {
         LogFacade.InfoFormat4(StringTable.GetString747(), bucket, key);
-        ServiceResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithPolicy(style, bucket, key, versionId, mfaSerial, mfaToken));
+        ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithPolicy(style, bucket, key, versionId, mfaSerial, mfaToken));
         LogFacade.InfoFormat3(StringTable.GetString748(), bucket, key, response.GetStatus().GetCode());
         if (IsSuccessStatus(response.GetStatus()))
         {
@@ -615,8 +615,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         string operation = StringTable.GetString750();
         string details = string.Format(StringTable.GetString751(), new object[] { bucket, objects.Count, mfaSerial, mfaToken });
         LogRequestStart(operation, details);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.DeleteObjects(style, bucket, objects, mfaSerial, mfaToken, quiet, token));
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.DeleteObjects(style, bucket, objects, mfaSerial, mfaToken, quiet, token));
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             LogFacade.InfoFormat5(StringTable.GetString752(), operation);
             MultiDeleteResult result;
@@ -655,7 +655,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return result.CommonPrefixes.Count + result.Objects.Count > 0;
     }
 
-    public bool TryGetObjectMetadata(string bucket, string key, string versionId, out RequestHeaders headers, SseCustomerKey sseKey = null)
+    public bool TryGetObjectMetadata(string bucket, string key, string versionId, out CaseInsensitiveDictionary headers, SseCustomerKey sseKey = null)
     {
         // A null bucket returns false without a request.
         if (bucket == null)
@@ -666,22 +666,22 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return TryGetObjectMetadataCore(bucket, key, versionId, out headers, sseKey);
     }
 
-    public virtual bool TryGetObjectMetadataCore(string bucket, string key, string versionId, out RequestHeaders headers, SseCustomerKey sseKey = null)
+    public virtual bool TryGetObjectMetadataCore(string bucket, string key, string versionId, out CaseInsensitiveDictionary headers, SseCustomerKey sseKey = null)
     {
         LogFacade.InfoFormat4(StringTable.GetString754(), bucket, key);
-        ServiceResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithSigning(style, bucket, key, versionId, null));
+        ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithSigning(style, bucket, key, versionId, null));
         LogFacade.InfoFormat3(StringTable.GetString755(), bucket, key, response.GetStatus().GetCode());
         // A 400 counts as present and returns the headers. The SSE key is not passed here, so for
         // objects that need a customer key, 400 is still taken as found.
-        if (response.GetStatus().Equals(HttpResponse.OK) || response.GetStatus() == HttpResponse.BadRequest)
+        if (response.GetStatus().Equals(HttpStatusInfo.OK) || response.GetStatus() == HttpStatusInfo.BadRequest)
         {
             headers = response.GetHeaders();
             return true;
         }
         // A 404 returns false with an empty header set. Any other status throws.
-        if (response.GetStatus().Equals(HttpResponse.NotFound))
+        if (response.GetStatus().Equals(HttpStatusInfo.NotFound))
         {
-            headers = new RequestHeaders(false);
+            headers = new CaseInsensitiveDictionary(false);
             return false;
         }
         Exception error = BuildException(response);
@@ -689,19 +689,19 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public RequestHeaders GetObjectMetadata(string bucket, string key, string versionId, SseCustomerKey sseKey)
+    public CaseInsensitiveDictionary GetObjectMetadata(string bucket, string key, string versionId, SseCustomerKey sseKey)
     {
         return GetObjectMetadataCore(bucket, key, versionId, sseKey);
     }
 
-    public virtual RequestHeaders GetObjectMetadataCore(string bucket, string key, string versionId, SseCustomerKey sseKey)
+    public virtual CaseInsensitiveDictionary GetObjectMetadataCore(string bucket, string key, string versionId, SseCustomerKey sseKey)
     {
         LogFacade.InfoFormat4(StringTable.GetString757(), bucket, key);
-        ServiceResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithSigning(style, bucket, key, versionId, sseKey));
+        ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithSigning(style, bucket, key, versionId, sseKey));
         LogFacade.InfoFormat3(StringTable.GetString758(), bucket, key, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
-            return new RequestHeaders(response.GetHeaders(), false);
+            return new CaseInsensitiveDictionary(response.GetHeaders(), false);
         }
         Exception error = BuildException(response);
         LogFacade.Error2(string.Format(StringTable.GetString759(), bucket, key), error);
@@ -765,12 +765,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return result;
     }
 
-    internal virtual Stream GetObjectStreamWithMetadata(string bucket, string key, string versionId, SseCustomerKey sseKey, ByteRange range, bool strict, out RequestHeaders headers, out HttpResponse status, CancellationState token)
+    internal virtual Stream GetObjectStreamWithMetadata(string bucket, string key, string versionId, SseCustomerKey sseKey, ByteRange range, bool strict, out CaseInsensitiveDictionary headers, out HttpStatusInfo status, CancellationState token)
     {
-        ServiceResponse response = SendRequest(bucket, key, (client, style) => client.SendObjectRequest(style, bucket, key, versionId, sseKey, range, strict, token));
+        ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendObjectRequest(style, bucket, key, versionId, sseKey, range, strict, token));
         // 206 is accepted alongside 200 because a range may be requested. The caller receives the
         // status so it can tell which one came back.
-        if (ByteFormatter.IsOneOf(response.GetStatus(), new object[] { HttpResponse.OK, HttpResponse.PartialContent }))
+        if (ByteFormatter.IsOneOf(response.GetStatus(), new object[] { HttpStatusInfo.OK, HttpStatusInfo.PartialContent }))
         {
             headers = response.GetHeaders();
             status = response.GetStatus();
@@ -784,14 +784,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     private Stream OpenReadStream(string bucket, string key, string versionId, SseCustomerKey sseKey, ByteRange range, string password, bool strict, CancellationState token)
     {
         LogFacade.InfoFormat2(StringTable.GetString763(), new object[] { bucket, key, strict, range == null ? StringTable.GetString364() : range.ToString() });
-        ObjectRangeStream rangeStream = new ObjectRangeStream(AppConfig.GetInstance().GetSettings().GeneralOptions.RetryAttempts, this, bucket, key, versionId, sseKey, range, strict, token);
+        ObjectRangeStream rangeStream = new ObjectRangeStream(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, this, bucket, key, versionId, sseKey, range, strict, token);
         ((ReadStreamBase)rangeStream).Open();
         Stream result = rangeStream;
-        RequestHeaders headers = rangeStream.ResponseHeaders();
+        CaseInsensitiveDictionary headers = rangeStream.ResponseHeaders();
         // A ranged read, or the DoNotDecompressDecrypt option, returns the stored bytes undecoded.
         // Decoding a byte range in the middle of compressed or encrypted data is not attempted.
         // The wrapper gets the Content-Length, or -1 when that header is missing.
-        if (range != null || AppConfig.GetInstance().GetSettings().AdvancedOptions.DoNotDecompressDecrypt)
+        if (range != null || ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
         {
             long length = headers.ContainsKey(HeaderKeys.ContentLength) ? Convert.ToInt64(headers[HeaderKeys.ContentLength]) : -1L;
             result = new DecompressingStream(result, length);
@@ -849,27 +849,27 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
 
     public void PutObjectFromString(string bucket, string key, SseCustomerKey sseKey, string text, CancellationState token)
     {
-        PutObjectFromBytes(bucket, key, sseKey, new RequestHeaders(false), Encoding.UTF8.GetBytes(text), token);
+        PutObjectFromBytes(bucket, key, sseKey, new CaseInsensitiveDictionary(false), Encoding.UTF8.GetBytes(text), token);
     }
 
-    public void PutObjectFromBytes(string bucket, string key, SseCustomerKey sseKey, RequestHeaders headers, byte[] data, CancellationState token)
+    public void PutObjectFromBytes(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, byte[] data, CancellationState token)
     {
         UploadObject(bucket, key, sseKey, headers, () => new MemoryStream(data), true, (long)data.Length, token);
     }
 
-    public void PutObjectFromFile(string bucket, string key, SseCustomerKey sseKey, RequestHeaders headers, string path, CancellationState token)
+    public void PutObjectFromFile(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, string path, CancellationState token)
     {
         LogFacade.InfoFormat3(StringTable.GetString764(), bucket, key, path);
         UploadObject(bucket, key, sseKey, headers, () => FileStreamFactory.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), true, new FileEntry(path).GetLength(), token);
         LogFacade.InfoFormat3(StringTable.GetString765(), bucket, key, path);
     }
 
-    private void UploadObject(string bucket, string key, SseCustomerKey sseKey, RequestHeaders headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
+    private void UploadObject(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
     {
         UploadObjectCore(bucket, key, sseKey, headers, streamFactory, flag, length, token);
     }
 
-    private void UploadObjectCore(string bucket, string key, SseCustomerKey sseKey, RequestHeaders headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
+    private void UploadObjectCore(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
     {
         // A cancelled token skips the upload without an error.
         if (token != null && token.IsCancelled())
@@ -879,9 +879,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         PutObjectData(bucket, key, sseKey, headers, streamFactory, flag, length, token);
         // Progress is reported only when the token is a DataSettings, and only after the whole
         // upload has succeeded.
-        if (token is DataSettings)
+        if (token is ICloudObject)
         {
-            ((DataSettings)token).ReportBytes(length);
+            ((ICloudObject)token).ReportBytes(length);
         }
     }
 
@@ -899,20 +899,20 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // checked when the check is forced or the stream cannot seek. A non-seekable stream cannot
         // be rewound for a retried send, so the host is settled with a metadata request before any
         // data goes out.
-        if (RestClientBase.IsUploadCheckForced() || length > 12582912L || !stream.CanSeek)
+        if (RequestClient.IsUploadCheckForced() || length > 12582912L || !stream.CanSeek)
         {
             return true;
         }
         return false;
     }
 
-    internal virtual void PutObjectData(string bucket, string key, SseCustomerKey sseKey, RequestHeaders headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
+    internal virtual void PutObjectData(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
     {
         LogFacade.InfoFormat3(StringTable.GetString766(), bucket, key, length);
-        headers = headers ?? new RequestHeaders(false);
+        headers = headers ?? new CaseInsensitiveDictionary(false);
         // The headers are copied so that the content type, MD5 and length set below never change
         // the caller's collection.
-        headers = new RequestHeaders(headers, false);
+        headers = new CaseInsensitiveDictionary(headers, false);
         // The content type always comes from the key's extension and replaces any value the caller
         // supplied.
         headers.SetHeader(HeaderKeys.ContentType, MimeTypeMap.GetContentType(key));
@@ -926,7 +926,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
         S3ClientBase requestClient = ServiceClient;
         RequestStyle usedStyle = (RequestStyle)0;
-        ServiceResponse response = null;
+        ApiResponse response = null;
         // When checkFirst is true, the preliminary metadata request runs through SendRequest. It
         // records the client and style that finally answered, so the upload can go straight to
         // that host.
@@ -943,7 +943,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // The upload continues after a check that returned 200, 404, 403 or 400, or when no check
         // was made. Any other status from the check is turned into an exception without sending
         // the body.
-        if (response == null || response.GetStatus() == HttpResponse.OK || response.GetStatus() == HttpResponse.NotFound || response.GetStatus() == HttpResponse.Forbidden || response.GetStatus() == HttpResponse.BadRequest)
+        if (response == null || response.GetStatus() == HttpStatusInfo.OK || response.GetStatus() == HttpStatusInfo.NotFound || response.GetStatus() == HttpStatusInfo.Forbidden || response.GetStatus() == HttpStatusInfo.BadRequest)
         {
             // Content-MD5 is sent only in verbose mode. It is left out when the hash cannot be
             // computed, for example for a non-seekable stream.
@@ -977,7 +977,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                     return client.SendStreamRequest(usedStyle, bucket, key, sseKey, headers, streamFactory, flag, token);
                 });
             }
-            if (response.GetStatus().Equals(HttpResponse.OK))
+            if (response.GetStatus().Equals(HttpStatusInfo.OK))
             {
                 LogFacade.InfoFormat3(StringTable.GetString768(), bucket, key, response.GetStatus().GetCode());
                 return;
@@ -1022,24 +1022,24 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return null;
     }
 
-    public void PutObjectDirect(string bucket, string key, SseCustomerKey sseKey, RequestHeaders headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
+    public void PutObjectDirect(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
     {
         PutObjectData(bucket, key, sseKey, headers, streamFactory, flag, length, token);
     }
 
-    private static void PrepareCopyHeaders(out RequestHeaders headers, out MetadataDirective directive, string cannedAcl, RequestHeaders extraHeaders, string versionId)
+    private static void PrepareCopyHeaders(out CaseInsensitiveDictionary headers, out MetadataDirective directive, string cannedAcl, CaseInsensitiveDictionary extraHeaders, string versionId)
     {
         headers = null;
         if (cannedAcl != null)
         {
-            headers = new RequestHeaders(false);
+            headers = new CaseInsensitiveDictionary(false);
             headers[SignatureHeaders.SigningHeader03] = cannedAcl;
         }
         if (extraHeaders != null)
         {
             if (headers == null)
             {
-                headers = new RequestHeaders(false);
+                headers = new CaseInsensitiveDictionary(false);
             }
             foreach (KeyValuePair<string, string> pair in extraHeaders)
             {
@@ -1056,33 +1056,33 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
     }
 
-    public CopyResult CopyObject(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string cannedAcl, RequestHeaders headers, CancellationState token)
+    public CopyResult CopyObject(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string cannedAcl, CaseInsensitiveDictionary headers, CancellationState token)
     {
-        RequestHeaders copyHeaders;
+        CaseInsensitiveDictionary copyHeaders;
         MetadataDirective directive;
         PrepareCopyHeaders(out copyHeaders, out directive, cannedAcl, headers, versionId);
         return CopyObjectInternal(bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, copyHeaders, token);
     }
 
-    public CopyResult CopyObjectFrom(StorageClient source, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string cannedAcl, RequestHeaders headers, CancellationState token)
+    public CopyResult CopyObjectFrom(StorageClient source, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string cannedAcl, CaseInsensitiveDictionary headers, CancellationState token)
     {
-        RequestHeaders copyHeaders;
+        CaseInsensitiveDictionary copyHeaders;
         MetadataDirective directive;
         PrepareCopyHeaders(out copyHeaders, out directive, cannedAcl, headers, versionId);
         return CopyObjectInternal(source, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, copyHeaders, token);
     }
 
-    public CopyResult CopyObject(string bucket, string key, string destinationBucket, string destinationKey, RequestHeaders headers)
+    public CopyResult CopyObject(string bucket, string key, string destinationBucket, string destinationKey, CaseInsensitiveDictionary headers)
     {
         return CopyObjectReplacingMetadata(bucket, key, (string)null, (SseCustomerKey)null, destinationBucket, destinationKey, (SseCustomerKey)null, headers);
     }
 
-    public CopyResult CopyObjectReplacingMetadata(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, RequestHeaders headers)
+    public CopyResult CopyObjectReplacingMetadata(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, CaseInsensitiveDictionary headers)
     {
         return CopyObjectInternal(bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, MetadataDirective.Replace, headers, (CancellationState)null);
     }
 
-    private CopyResult CopyObjectInternal(StorageClient source, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, RequestHeaders headers, CancellationState token)
+    private CopyResult CopyObjectInternal(StorageClient source, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancellationState token)
     {
         // The chunk check runs against the source client, so layout detection uses the source
         // account's view.
@@ -1090,13 +1090,13 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return CopyObjectInternal(chunked, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, headers, token);
     }
 
-    private CopyResult CopyObjectInternal(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, RequestHeaders headers, CancellationState token)
+    private CopyResult CopyObjectInternal(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancellationState token)
     {
         bool chunked = chunkHelper.IsChunkedObject(bucket, key);
         return CopyObjectInternal(chunked, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, headers, token);
     }
 
-    private CopyResult CopyObjectInternal(bool chunked, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, RequestHeaders headers, CancellationState token)
+    private CopyResult CopyObjectInternal(bool chunked, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancellationState token)
     {
         if (!chunked)
         {
@@ -1129,7 +1129,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return result;
     }
 
-    protected virtual CopyResult CopyObjectCore(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, RequestHeaders headers, CancellationState token)
+    protected virtual CopyResult CopyObjectCore(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancellationState token)
     {
         LogFacade.InfoFormat2(StringTable.GetString769(), new object[] { bucket, key, destinationBucket, destinationKey });
         // This covers copying an older version onto its own key with no caller headers. That
@@ -1137,10 +1137,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // object keeps its own metadata rather than the current one.
         if (!string.IsNullOrEmpty(versionId) && string.Compare(bucket, destinationBucket, StringComparison.InvariantCulture) == 0 && string.Compare(key, destinationKey, StringComparison.InvariantCulture) == 0 && headers == null)
         {
-            ServiceResponse metadata = SendRequest(bucket, key, (client, style) => client.SendRequestWithSigning(style, bucket, key, versionId, sseKey));
+            ApiResponse metadata = SendRequest(bucket, key, (client, style) => client.SendRequestWithSigning(style, bucket, key, versionId, sseKey));
             // A null or non-200 metadata reply aborts the copy. BuildException also handles the
             // null case.
-            if (metadata == null || metadata.GetStatus() != HttpResponse.OK)
+            if (metadata == null || metadata.GetStatus() != HttpStatusInfo.OK)
             {
                 LogFacade.InfoFormat3(StringTable.GetString770(), bucket, key, versionId);
                 throw BuildException(metadata);
@@ -1161,11 +1161,11 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             headers.Remove(SignatureHeaders.SigningHeader02);
             headers.Remove(SignatureHeaders.SigningHeader12);
         }
-        headers = headers ?? new RequestHeaders(false);
+        headers = headers ?? new CaseInsensitiveDictionary(false);
         // The copy is routed by the destination bucket, since that is where the PUT lands.
         ServiceResponse response = SendRequest(destinationBucket, destinationKey, (client, style) => client.CopyObject(style, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, headers, token));
         LogFacade.InfoFormat2(StringTable.GetString771(), new object[] { bucket, key, destinationBucket, destinationKey, response.GetStatus().GetCode() });
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             InternalCopyObjectResult result;
             using (XmlReader reader = response.GetContentReader())
@@ -1193,9 +1193,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    internal ServiceResponse SendRequest(string bucket, string key, Fn<S3ClientBase, RequestStyle, ServiceResponse> request)
+    internal ApiResponse SendRequest(string bucket, string key, Fn<S3ClientBase, RequestStyle, ApiResponse> request)
     {
-        ServiceResponse response = null;
+        ApiResponse response = null;
         // This captures and overwrites the outer response, so whichever attempt runs last decides
         // what SendRequest returns.
         Action<string> sendToHost = host =>
@@ -1203,7 +1203,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             // A new handler is built for each target host from the base client and the current URI
             // scheme. The clock skew is copied so signatures computed for the other host use the
             // same time offset.
-            S3ClientBase hostClient = new S3Handler((S3Handler)(object)ServiceClient, new Uri(((RestClientBase)ServiceClient).GetBaseUri().Scheme + StringTable.GetString3() + host + StringTable.GetString4()));
+            S3ClientBase hostClient = new S3Handler((S3Handler)(object)ServiceClient, new Uri(((RequestClient)ServiceClient).GetBaseUri().Scheme + StringTable.GetString3() + host + StringTable.GetString4()));
             hostClient.SetClockSkew(ServiceClient.GetClockSkew());
             // Requests sent to a specific host always use style 1, whatever style this client was
             // configured with.
@@ -1221,7 +1221,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // A null response means the path-style attempt was skipped, and a 301 means the service
         // wants the bucket host. Either way the request is sent again to "bucket + suffix". The
         // log line is written only for the 301 case.
-        if (response == null || response.GetStatus().Equals(HttpResponse.MovedPermanently))
+        if (response == null || response.GetStatus().Equals(HttpStatusInfo.MovedPermanently))
         {
             if (response != null)
             {
@@ -1233,7 +1233,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // header. If that host answers with another redirect, the redirect is returned to the
         // caller as is. The request lambda can therefore run up to three times, so it must be safe
         // to repeat; that is why callers rewind their streams inside it.
-        if (response != null && response.GetStatus().Equals(HttpResponse.TemporaryRedirect))
+        if (response != null && response.GetStatus().Equals(HttpStatusInfo.TemporaryRedirect))
         {
             string redirectHost = new Uri(response.GetHeaders()[HeaderKeys.Location]).Host;
             LogFacade.InfoFormat5(StringTable.GetString776(), redirectHost);
@@ -1242,13 +1242,13 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return response;
     }
 
-    protected virtual bool IsSuccessStatus(HttpResponse status)
+    protected virtual bool IsSuccessStatus(HttpStatusInfo status)
     {
         // The base rule accepts only 204 for deletes. Subclasses can widen it.
-        return status == HttpResponse.NoContent;
+        return status == HttpStatusInfo.NoContent;
     }
 
-    public static Exception TranslateTokenError(ServiceResponse response)
+    public static Exception TranslateTokenError(ApiResponse response)
     {
         // Statuses whose text starts with a certain prefix are never token errors, so null is
         // returned without reading the body.
@@ -1273,7 +1273,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return null;
     }
 
-    public static Exception BuildException(ServiceResponse response)
+    public static Exception BuildException(ApiResponse response)
     {
         // A null response, for example from a skipped request, becomes a generic client exception.
         if (response == null)
@@ -1281,7 +1281,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             return new ClientLibException(StringTable.GetString778());
         }
         string content = response.GetContent();
-        HttpResponse status = response.GetStatus();
+        HttpStatusInfo status = response.GetStatus();
         LogFacade.ErrorFormat5(StringTable.GetString779(), status);
         foreach (KeyValuePair<string, string> header in response.GetHeaders())
         {
@@ -1295,18 +1295,18 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         switch (status.GetCode())
         {
             case 407:
-                return new Status407Exception(HttpResponse.ProxyAuthenticationRequired.GetName(), response.GetError());
+                return new Status407Exception(HttpStatusInfo.ProxyAuthenticationRequired.GetName(), response.GetError());
             case 502:
-                return new Status502Exception(HttpResponse.BadGateway.GetName(), response.GetError());
+                return new Status502Exception(HttpStatusInfo.BadGateway.GetName(), response.GetError());
             case 412:
                 return new Status412Exception(status.GetName(), response.GetError());
         }
-        if (response.GetStatus() == HttpResponse.Canceled)
+        if (response.GetStatus() == HttpStatusInfo.Canceled)
         {
             return new OperationCanceledException(response.GetStatus().ToString(), response.GetError());
         }
         // For transport failures, the body, if any, is used as the message.
-        if (response.GetStatus() == HttpResponse.ConnectFailure || response.GetStatus() == HttpResponse.ReceiveFailure || response.GetStatus() == HttpResponse.SendFailure)
+        if (response.GetStatus() == HttpStatusInfo.ConnectFailure || response.GetStatus() == HttpStatusInfo.ReceiveFailure || response.GetStatus() == HttpStatusInfo.SendFailure)
         {
             if (string.IsNullOrEmpty(content))
             {
@@ -1318,18 +1318,18 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // text.
         if (string.IsNullOrEmpty(content))
         {
-            if (response.GetStatus() == HttpResponse.Forbidden)
+            if (response.GetStatus() == HttpStatusInfo.Forbidden)
             {
                 return new Status403Exception(StringTable.GetString781());
             }
-            if (response.GetStatus() == HttpResponse.BadRequest)
+            if (response.GetStatus() == HttpStatusInfo.BadRequest)
             {
-                return new BadRequestException(HttpResponse.BadRequest.GetName(), response.GetError());
+                return new BadRequestException(HttpStatusInfo.BadRequest.GetName(), response.GetError());
             }
             return new ClientLibException(response.GetStatus().ToString(), response.GetError());
         }
         string message = string.Empty;
-        RequestHeaders values = new RequestHeaders(true);
+        CaseInsensitiveDictionary values = new CaseInsensitiveDictionary(true);
         using (XmlReader reader = response.GetContentReader())
         {
             // The status is stored under its own key before the body elements are read. A body
@@ -1434,15 +1434,15 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 return new RequestTimeoutException(message, response.GetError());
             }
         }
-        if (status == HttpResponse.Forbidden)
+        if (status == HttpStatusInfo.Forbidden)
         {
             return new Status403Exception(message);
         }
-        if (status == HttpResponse.NotFound)
+        if (status == HttpStatusInfo.NotFound)
         {
             return new Status404Exception(message);
         }
-        if (status == HttpResponse.BadRequest)
+        if (status == HttpStatusInfo.BadRequest)
         {
             return new BadRequestException(message, response.GetError());
         }
@@ -1472,9 +1472,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
     }
 
-    internal ListResult CollectObjects(string bucket, string prefix, string delimiter, ItemFilterHandler filter, RequestOptions options, CancellationState token)
+    internal ObjectListing CollectObjects(string bucket, string prefix, string delimiter, ItemFilterHandler filter, RequestOptions options, CancellationState token)
     {
-        List<BucketObject> objects = new List<BucketObject>();
+        List<ObjectEntry> objects = new List<ObjectEntry>();
         List<string> prefixes = new List<string>();
         string marker = null;
         InternalListBucketResult result;
@@ -1484,9 +1484,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             if (result == null)
             {
                 // A null page is replaced by an empty, untruncated result, so the loop ends.
-                result = new InternalListBucketResult(bucket, prefix, marker, 0, false, delimiter, new List<BucketObject>(), new List<string>());
+                result = new InternalListBucketResult(bucket, prefix, marker, 0, false, delimiter, new List<ObjectEntry>(), new List<string>());
             }
-            objects.AddRange((IEnumerable<BucketObject>)result.Objects);
+            objects.AddRange((IEnumerable<ObjectEntry>)result.Objects);
             foreach (string commonPrefix in result.CommonPrefixes)
             {
                 if (!prefixes.Contains(commonPrefix))
@@ -1499,19 +1499,19 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             marker = result.Marker;
             // The filter gets a copy of this page's objects, plus the full accumulated list.
             // Returning true stops paging.
-            if (filter != null && filter.Invoke(result.CommonPrefixes, new List<BucketObject>((IEnumerable<BucketObject>)result.Objects), objects, options, !result.IsTruncated))
+            if (filter != null && filter.Invoke(result.CommonPrefixes, new List<ObjectEntry>((IEnumerable<ObjectEntry>)result.Objects), objects, options, !result.IsTruncated))
             {
                 break;
             }
         }
         while (result.IsTruncated);
         LogFacade.InfoFormat3(StringTable.GetString790(), bucket, prefix, objects.Count);
-        return new ListResult(objects, prefixes);
+        return new ObjectListing(objects, prefixes);
     }
 
     internal virtual InternalListBucketResult ListBucketPage(string bucket, string prefix, string marker, int maxKeys, string delimiter, CancellationState token)
     {
-        RequestHeaders parameters = new RequestHeaders(true);
+        CaseInsensitiveDictionary parameters = new CaseInsensitiveDictionary(true);
         if (prefix != null)
         {
             parameters[StringTable.GetString652()] = prefix;
@@ -1529,8 +1529,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             parameters[StringTable.GetString655()] = delimiter;
         }
         LogFacade.InfoFormat2(StringTable.GetString791(), new object[] { bucket, prefix, marker, maxKeys, delimiter });
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SendRequestWithHeaders(style, bucket, parameters, token));
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendRequestWithHeaders(style, bucket, parameters, token));
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             try
             {
@@ -1557,7 +1557,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // result rather than an error.
         if (token != null && token.IsCancelled())
         {
-            return new InternalListBucketResult(bucket, prefix, marker, maxKeys, false, delimiter, new List<BucketObject>(), new List<string>());
+            return new InternalListBucketResult(bucket, prefix, marker, maxKeys, false, delimiter, new List<ObjectEntry>(), new List<string>());
         }
         Exception error = BuildException(response);
         LogFacade.Error2(string.Format(StringTable.GetString794(), new object[] { bucket, prefix, marker, maxKeys, delimiter }), error);
@@ -1567,8 +1567,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual BucketVersioningInfo GetVersioningInfo(string bucket)
     {
         LogFacade.InfoFormat5(StringTable.GetString795(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketRequest(bucket));
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketRequest(bucket));
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             BucketVersioningInfo info = null;
             using (XmlReader reader = response.GetContentReader())
@@ -1587,9 +1587,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat3(StringTable.GetString798(), bucket, enabled, mfaDelete);
         BucketVersioningInfo info = new BucketVersioningInfo(enabled, mfaDelete);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SetBucketVersioning(bucket, info, mfaSerial, mfaToken));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SetBucketVersioning(bucket, info, mfaSerial, mfaToken));
         LogFacade.InfoFormat4(StringTable.GetString799(), bucket, response.GetStatus().GetCode());
-        if (!response.GetStatus().Equals(HttpResponse.OK))
+        if (!response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             Exception error = BuildException(response);
             throw error;
@@ -1630,9 +1630,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     protected virtual AccessControlList ReadAclCore(string bucket, string key)
     {
         LogFacade.InfoFormat4(StringTable.GetString800(), bucket, key);
-        ServiceResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithQuery(style, bucket, key));
+        ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithQuery(style, bucket, key));
         LogFacade.InfoFormat3(StringTable.GetString801(), bucket, key, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             using (XmlReader reader = response.GetContentReader())
             {
@@ -1753,7 +1753,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         try
         {
             LogFacade.InfoFormat4(StringTable.GetString818(), bucket, key);
-            ServiceResponse response = SendRequest(bucket, key, (client, style) =>
+            ApiResponse response = SendRequest(bucket, key, (client, style) =>
             {
                 // The stream is positioned past the writer's encoding preamble, so the byte-order
                 // mark is not sent. The position is set inside the lambda because SendRequest may
@@ -1767,7 +1767,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 return client.SendUploadRequestWithKey(style, bucket, key, content);
             });
             LogFacade.InfoFormat3(StringTable.GetString819(), bucket, key, response.GetStatus().GetCode());
-            if (response.GetStatus().Equals(HttpResponse.OK))
+            if (response.GetStatus().Equals(HttpStatusInfo.OK))
             {
                 return;
             }
@@ -1798,7 +1798,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public static string MapAclGrant(string permission)
     {
         // The lookup table is rebuilt on every call, with case-insensitive keys.
-        RequestHeaders names = new RequestHeaders(true);
+        RequestHeaders names = new CaseInsensitiveDictionary(true);
         names.Add(AclConstants.AclPermissionNames.ReadPermission, StringTable.GetString821());
         names.Add(AclConstants.AclPermissionNames.WritePermission, StringTable.GetString822());
         names.Add(AclConstants.AclPermissionNames.ReadAcpPermission, StringTable.GetString823());
@@ -1936,14 +1936,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             writer.WriteEndDocument();
             writer.Flush();
             LogFacade.InfoFormat4(StringTable.GetString834(), bucket, granteeEmail);
-            ServiceResponse response = SendRequest(bucket, null, (client, style) =>
+            ApiResponse response = SendRequest(bucket, null, (client, style) =>
             {
                 // The preamble is skipped on every attempt, as in SetAclCore.
                 content.Position = (long)writer.Settings.Encoding.GetPreamble().Length;
                 return client.SendPutRequest(style, bucket, content);
             });
             LogFacade.InfoFormat3(StringTable.GetString835(), bucket, granteeEmail, response.GetStatus().GetCode());
-            if (response.GetStatus().Equals(HttpResponse.OK))
+            if (response.GetStatus().Equals(HttpStatusInfo.OK))
             {
                 return;
             }
@@ -2039,9 +2039,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual LoggingConfig GetLoggingConfig(string bucket)
     {
         LogFacade.InfoFormat5(StringTable.GetString837(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SendDeleteRequest(style, bucket));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendDeleteRequest(style, bucket));
         LogFacade.InfoFormat4(StringTable.GetString838(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             using (XmlReader reader = response.GetContentReader())
             {
@@ -2056,9 +2056,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual Datacenter GetBucketRegion(string bucket)
     {
         LogFacade.InfoFormat5(StringTable.GetString840(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SendRequest(style, bucket));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendRequest(style, bucket));
         LogFacade.InfoFormat4(StringTable.GetString841(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             using (XmlReader reader = response.GetContentReader())
             {
@@ -2091,9 +2091,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual RRSNotification GetRrsNotification(string bucket, CancellationState token)
     {
         LogFacade.InfoFormat5(StringTable.GetString845(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.GetNotificationConfig(style, bucket, token));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetNotificationConfig(style, bucket, token));
         LogFacade.InfoFormat4(StringTable.GetString846(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             using (XmlReader reader = response.GetContentReader())
             {
@@ -2107,11 +2107,11 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
 
     public virtual void SetRrsNotification(string bucket, RRSNotification notification, CancellationState token)
     {
-        ServiceResponse response;
+        ApiResponse response;
         LogFacade.InfoFormat4(StringTable.GetString848(), bucket, notification.ToString());
         using (Stream content = RRSNotificationParser.GetStream(notification))
         {
-            RequestHeaders headers = new RequestHeaders(false);
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             // Content-Length is taken from the whole stream before any attempt.
             headers[HeaderKeys.ContentLength] = content.Length.ToString();
             response = SendRequest(bucket, null, (client, style) =>
@@ -2125,7 +2125,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             });
         }
         LogFacade.InfoFormat4(StringTable.GetString849(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpResponse.OK)
+        if (response.GetStatus() == HttpStatusInfo.OK)
         {
             return;
         }
@@ -2134,18 +2134,18 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public virtual InitiateMultipartUploadResult InitiateMultipartUpload(string bucket, string key, SseCustomerKey sseKey, RequestHeaders headers, CancellationState token)
+    public virtual InitiateMultipartUploadResult InitiateMultipartUpload(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, CancellationState token)
     {
         string operation = StringTable.GetString851();
         string details = string.Format(StringTable.GetString852(), bucket, key);
         LogRequestStart(operation, details);
         // The headers are copied, so setting the content type does not change the caller's
         // collection.
-        headers = headers == null ? new RequestHeaders(false) : new RequestHeaders(headers, false);
+        headers = headers == null ? new CaseInsensitiveDictionary(false) : new CaseInsensitiveDictionary(headers, false);
         headers.SetHeader(HeaderKeys.ContentType, MimeTypeMap.GetContentType(key));
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SendAclRequest(style, bucket, key, sseKey, headers, token));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendAclRequest(style, bucket, key, sseKey, headers, token));
         LogRequestSent(operation);
-        if (response.GetStatus() != HttpResponse.OK)
+        if (response.GetStatus() != HttpStatusInfo.OK)
         {
             Exception error = BuildException(response);
             LogRequestFailed(operation, details, response, error);
@@ -2166,14 +2166,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
     }
 
-    public virtual RequestHeaders UploadPart(string bucket, string key, SseCustomerKey sseKey, string uploadId, long partNumber, long length, Fn<Stream> streamFactory, RequestHeaders headers, CancellationState token)
+    public virtual CaseInsensitiveDictionary UploadPart(string bucket, string key, SseCustomerKey sseKey, string uploadId, long partNumber, long length, Fn<Stream> streamFactory, CaseInsensitiveDictionary headers, CancellationState token)
     {
         string operation = StringTable.GetString855();
         string details = string.Format(StringTable.GetString856(), new object[] { bucket, key, uploadId, partNumber, ByteFormatter.FormatSize(length), length });
         LogRequestStart(operation, details);
         S3ClientBase requestClient = ServiceClient;
         RequestStyle usedStyle = (RequestStyle)0;
-        ServiceResponse response = null;
+        ApiResponse response = null;
         bool checkFirst = ShouldCheckBeforeUpload(requestClient, streamFactory, length);
         if (checkFirst)
         {
@@ -2185,10 +2185,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             });
         }
         // Unlike whole-object uploads, a 403 from the check stops a part upload with an exception.
-        if (response == null || response.GetStatus() == HttpResponse.OK || response.GetStatus() == HttpResponse.NotFound || response.GetStatus() == HttpResponse.BadRequest)
+        if (response == null || response.GetStatus() == HttpStatusInfo.OK || response.GetStatus() == HttpStatusInfo.NotFound || response.GetStatus() == HttpStatusInfo.BadRequest)
         {
             // When headers are given, the caller's collection is changed in place.
-            headers = headers ?? new RequestHeaders(false);
+            headers = headers ?? new CaseInsensitiveDictionary(false);
             if (Verbose)
             {
                 string md5 = ComputeContentMd5(streamFactory);
@@ -2216,7 +2216,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                     return client.PutObjectPart(usedStyle, bucket, key, sseKey, uploadId, partNumber, length, headers, streamFactory, token);
                 });
             }
-            if (response.GetStatus().Equals(HttpResponse.OK))
+            if (response.GetStatus().Equals(HttpStatusInfo.OK))
             {
                 // A 200 without an ETag is treated as failure, because the part could not be
                 // listed when completing the upload. The body is logged only when Content-Length
@@ -2251,19 +2251,19 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public CopyPartResult UploadPartCopy(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string uploadId, long partNumber, long firstByte, long length, RequestHeaders headers, CancellationState token)
+    public CopyPartResult UploadPartCopy(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string uploadId, long partNumber, long firstByte, long length, CaseInsensitiveDictionary headers, CancellationState token)
     {
         string operation = StringTable.GetString861();
         string details = string.Format(StringTable.GetString862(), new object[] { bucket, key, uploadId, partNumber, ByteFormatter.FormatSize(length), length, firstByte });
         LogRequestStart(operation, details);
-        headers = headers ?? new RequestHeaders(false);
+        headers = headers ?? new CaseInsensitiveDictionary(false);
         // The caller's header collection is changed in place here; it is not copied.
         headers.Remove(HeaderKeys.ContentLength);
         headers.Remove(StringTable.GetString857());
         // The part copy is routed by the destination bucket and always uses the Copy directive.
         ServiceResponse response = SendRequest(destinationBucket, destinationKey, (client, style) => client.CopyObjectPart(style, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, uploadId, partNumber, firstByte, length, MetadataDirective.Copy, headers, token));
         CopyPartResult result;
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             LogRequestSent(operation);
             try
@@ -2291,9 +2291,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         string operation = StringTable.GetString864();
         string details = string.Format(StringTable.GetString865(), new object[] { bucket, key, uploadId, maxParts, partNumberMarker });
         LogRequestStart(operation, details);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SetBucketWebsite(style, bucket, key, uploadId, maxParts, partNumberMarker, token));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SetBucketWebsite(style, bucket, key, uploadId, maxParts, partNumberMarker, token));
         LogRequestSent(operation);
-        if (response.GetStatus() != HttpResponse.OK)
+        if (response.GetStatus() != HttpStatusInfo.OK)
         {
             Exception error = BuildException(response);
             LogRequestFailed(operation, details, response, error);
@@ -2333,14 +2333,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         string operation = StringTable.GetString867();
         string details = string.Format(StringTable.GetString868(), bucket, key, uploadId);
         LogRequestStart(operation, details);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SetObjectAcl(style, bucket, key, uploadId, token));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SetObjectAcl(style, bucket, key, uploadId, token));
         LogRequestSent(operation);
         // Only 204 counts as a successful abort.
-        if (response.GetStatus() != HttpResponse.NoContent)
+        if (response.GetStatus() != HttpStatusInfo.NoContent)
         {
             // A 404 means the upload no longer exists. It is logged as a warning and the abort
             // counts as done.
-            if (response.GetStatus() == HttpResponse.NotFound)
+            if (response.GetStatus() == HttpStatusInfo.NotFound)
             {
                 LogFacade.WarnFormat4(StringTable.GetString869(), operation, uploadId);
                 return;
@@ -2356,9 +2356,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         string operation = StringTable.GetString870();
         string details = string.Format(StringTable.GetString871(), new object[] { bucket, key, uploadId, parts.Count });
         LogRequestStart(operation, details);
-        ServiceResponse response = SendRequest(bucket, key, (client, style) => client.CompleteMultipartUpload(style, bucket, key, uploadId, parts, token));
+        ApiResponse response = SendRequest(bucket, key, (client, style) => client.CompleteMultipartUpload(style, bucket, key, uploadId, parts, token));
         CompleteMultipartUploadResult result;
-        if (response.GetStatus().Equals(HttpResponse.OK))
+        if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
             LogFacade.InfoFormat5(StringTable.GetString752(), operation);
             try
@@ -2388,9 +2388,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         string operation = StringTable.GetString873();
         string details = string.Format(StringTable.GetString874(), new object[] { bucket, maxUploads, keyMarker, uploadIdMarker });
         LogRequestStart(operation, details);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.ListParts(style, bucket, maxUploads, keyMarker, uploadIdMarker, token));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.ListParts(style, bucket, maxUploads, keyMarker, uploadIdMarker, token));
         LogRequestSent(operation);
-        if (response.GetStatus() != HttpResponse.OK)
+        if (response.GetStatus() != HttpStatusInfo.OK)
         {
             Exception error = BuildException(response);
             LogRequestFailed(operation, details, response, error);
@@ -2413,7 +2413,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual void DeleteBucketTagging(string bucket, CancelToken token)
     {
         LogFacade.InfoFormat5(StringTable.GetString876(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) =>
+        ApiResponse response = SendRequest(bucket, null, (client, style) =>
         {
             // A new state is made for each attempt, and its cancel handler cancels the caller's
             // token.
@@ -2423,7 +2423,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         });
         LogFacade.InfoFormat4(StringTable.GetString877(), bucket, response.GetStatus().GetCode());
         // Only 204 counts as success.
-        if (response.GetStatus() != HttpResponse.NoContent)
+        if (response.GetStatus() != HttpStatusInfo.NoContent)
         {
             Exception error = BuildException(response);
             LogFacade.Error2(string.Format(StringTable.GetString878(), bucket), error);
@@ -2434,14 +2434,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual WebsiteConfiguration GetBucketWebsite(string bucket, CancelToken token)
     {
         LogFacade.InfoFormat5(StringTable.GetString879(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) =>
+        ApiResponse response = SendRequest(bucket, null, (client, style) =>
         {
             EventRaiser raiser = new EventRaiser();
             ((CancellationState)raiser).AddCancelHandler((sender, e) => token.Cancel());
             return client.GetBucketCors(style, bucket, (CancellationState)raiser);
         });
         LogFacade.InfoFormat4(StringTable.GetString880(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpResponse.OK)
+        if (response.GetStatus() == HttpStatusInfo.OK)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(WebsiteConfiguration), StringTable.GetString54());
             try
@@ -2455,7 +2455,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             }
         }
         // A 404 means no website is configured and returns null.
-        if (response.GetStatus() == HttpResponse.NotFound)
+        if (response.GetStatus() == HttpStatusInfo.NotFound)
         {
             return null;
         }
@@ -2467,19 +2467,19 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual void SetBucketWebsite(string bucket, WebsiteConfiguration configuration, CancelToken token)
     {
         LogFacade.InfoFormat3(StringTable.GetString883(), bucket, configuration == null || configuration.IndexDocument == null ? string.Empty : configuration.IndexDocument.Suffix, configuration == null || configuration.ErrorDocument == null ? string.Empty : configuration.ErrorDocument.Key);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) =>
+        ApiResponse response = SendRequest(bucket, null, (client, style) =>
         {
             XmlSerializer serializer = new XmlSerializer(typeof(WebsiteConfiguration), StringTable.GetString54());
             using (Stream content = new MemoryStream())
             {
                 serializer.Serialize(content, configuration);
                 content.Position = 0L;
-                RequestHeaders headers = new RequestHeaders(false);
+                CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
                 headers[HeaderKeys.ContentLength] = content.Length.ToString();
                 CancellationState cancelState;
                 // A token that is already a cancellation state is passed through. Otherwise an
                 // adapter forwards its cancellation to the token.
-                if (token is CancellationToken)
+                if (token is CancelToken)
                 {
                     cancelState = (CancellationState)(object)token;
                 }
@@ -2492,7 +2492,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             }
         });
         LogFacade.InfoFormat4(StringTable.GetString884(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus() != HttpResponse.OK)
+        if (response.GetStatus() != HttpStatusInfo.OK)
         {
             Exception error = BuildException(response);
             LogFacade.Error2(string.Format(StringTable.GetString885(), bucket), error);
@@ -2505,12 +2505,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         string operation = StringTable.GetString886();
         string details = string.Format(StringTable.GetString887(), bucket);
         LogRequestStart(operation, details);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.DeleteBucketPolicy(style, bucket, token));
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.DeleteBucketPolicy(style, bucket, token));
         LogRequestSent(operation);
-        if (response.GetStatus() != HttpResponse.NoContent)
+        if (response.GetStatus() != HttpStatusInfo.NoContent)
         {
             // A 404 is logged as a warning and treated as already deleted.
-            if (response.GetStatus() == HttpResponse.NotFound)
+            if (response.GetStatus() == HttpStatusInfo.NotFound)
             {
                 LogFacade.WarnFormat4(StringTable.GetString888(), operation, bucket);
                 return;
@@ -2526,8 +2526,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         string operation = StringTable.GetString889();
         string details = string.Format(StringTable.GetString887(), bucket);
         LogRequestStart(operation, details);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.SetBucketLifecycle(style, bucket, lifecycle, token));
-        if (response.GetStatus() == HttpResponse.OK)
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.SetBucketLifecycle(style, bucket, lifecycle, token));
+        if (response.GetStatus() == HttpStatusInfo.OK)
         {
             LogRequestSent(operation);
             return;
@@ -2542,8 +2542,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         string operation = StringTable.GetString890();
         string details = string.Format(StringTable.GetString887(), bucket);
         LogRequestStart(operation, details);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.DeleteBucketTagging(style, bucket, token));
-        if (response.GetStatus() == HttpResponse.OK)
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.DeleteBucketTagging(style, bucket, token));
+        if (response.GetStatus() == HttpStatusInfo.OK)
         {
             LogRequestSent(operation);
             try
@@ -2562,7 +2562,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // A 404 with one specific error code means no configuration exists, and an empty
         // configuration is returned. Any other 404, or an unreadable body, falls through to an
         // exception.
-        if (response.GetStatus() == HttpResponse.NotFound)
+        if (response.GetStatus() == HttpStatusInfo.NotFound)
         {
             try
             {
@@ -2603,7 +2603,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 // fallback and redirect handling do not apply.
                 ServiceResponse response = ServiceClient.PutObjectWithKey((RequestStyle)1, bucket, key, versionId, content, token);
                 // 202 counts as success as well as 200.
-                if (response.GetStatus() != HttpResponse.OK && response.GetStatus() != HttpResponse.Accepted)
+                if (response.GetStatus() != HttpStatusInfo.OK && response.GetStatus() != HttpStatusInfo.Accepted)
                 {
                     Exception error = BuildException(response);
                     LogRequestFailed(StringTable.GetString895(), details, response, error);
@@ -2633,12 +2633,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         LogFacade.DebugFormat5(StringTable.GetString898(), operation);
     }
 
-    private static void LogRequestFailed(string operation, string details, ServiceResponse response, Exception error)
+    private static void LogRequestFailed(string operation, string details, ApiResponse response, Exception error)
     {
         LogFacade.Error2(string.Format(StringTable.GetString899(), operation, response.GetStatus(), details), error);
     }
 
-    public Stream OpenObject(string bucket, string key, StorageItem item, CancellationState token)
+    public Stream OpenObject(string bucket, string key, CloudNode item, CancellationState token)
     {
         SseCustomerKey sseKey = null;
         // The item's path is used as the key and the key argument is ignored. No password is
@@ -2646,7 +2646,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return OpenReadStream(bucket, item.GetPath(), (string)null, sseKey, (ByteRange)null, (string)null, false, token);
     }
 
-    public Stream OpenObjectSpan(string bucket, string key, StorageItem item, CancellationState token, long first, long last)
+    public Stream OpenObjectSpan(string bucket, string key, CloudNode item, CancellationState token, long first, long last)
     {
         SseCustomerKey sseKey = null;
         // first and last are passed to ByteRange.Create. A range skips decoding in OpenReadStream.
@@ -2662,7 +2662,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
 
     public bool ObjectExists(string bucket, string key)
     {
-        RequestHeaders headers = null;
+        CaseInsensitiveDictionary headers = null;
         SseCustomerKey sseKey = null;
         // Existence is decided by the metadata rules above, so a 400 counts as existing.
         return TryGetObjectMetadataCore(bucket, key, null, out headers, sseKey);
@@ -2677,8 +2677,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual Tagging GetTagging(string bucket, CancellationState token)
     {
         LogFacade.InfoFormat5(StringTable.GetString900(), bucket);
-        ServiceResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketInfo(bucket, token));
-        if (response.GetStatus() == HttpResponse.OK)
+        ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketInfo(bucket, token));
+        if (response.GetStatus() == HttpStatusInfo.OK)
         {
             using (Stream content = response.GetContentStream())
             {
@@ -2686,7 +2686,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             }
         }
         // A 404 means no tags and returns an empty Tagging.
-        if (response.GetStatus() == HttpResponse.NotFound)
+        if (response.GetStatus() == HttpStatusInfo.NotFound)
         {
             return new Tagging();
         }
@@ -2709,9 +2709,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         string xml = builder.ToString();
         using (Stream content = ByteFormatter.ToStream(xml))
         {
-            ServiceResponse response = ServiceClient.PutBucketPayload(bucket, content, token);
+            ApiResponse response = ServiceClient.PutBucketPayload(bucket, content, token);
             // Both 200 and 204 count as success.
-            if (!ByteFormatter.IsOneOf(response.GetStatus(), new object[] { HttpResponse.OK, HttpResponse.NoContent }))
+            if (!ByteFormatter.IsOneOf(response.GetStatus(), new object[] { HttpStatusInfo.OK, HttpStatusInfo.NoContent }))
             {
                 Exception error = BuildException(response);
                 LogFacade.Error2(StringTable.GetString903(), error);
@@ -2723,9 +2723,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual void DeleteTagging(string bucket, CancellationState token)
     {
         LogFacade.InfoFormat5(StringTable.GetString904(), bucket);
-        ServiceResponse response = ServiceClient.GetBucketStatus(bucket, token);
+        ApiResponse response = ServiceClient.GetBucketStatus(bucket, token);
         // Only 204 counts as success.
-        if (response.GetStatus() != HttpResponse.NoContent)
+        if (response.GetStatus() != HttpStatusInfo.NoContent)
         {
             Exception error = BuildException(response);
             LogFacade.Error2(StringTable.GetString905(), error);

@@ -13,7 +13,7 @@ public class TextUploadCommand : CommandBase
 	/// </summary>
 	private long m_DataSize;
 
-	public TextUploadCommand(StorageItem item, KeyHolder text)
+	public TextUploadCommand(CloudNode item, KeyHolder text)
 		: base(item, null)
 	{
 		// A null policy is rejected before the target check, so a null text fails even on a wrong

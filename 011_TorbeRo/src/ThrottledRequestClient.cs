@@ -3,7 +3,7 @@ using TorbeRo.Client.Options;
 
 public class ThrottledRequestClient : S3ClientBase
 {
-    public ThrottledRequestClient(S3Storage service, Fn<RequestContext2> isCancelled = null) :
+    public ThrottledRequestClient(S3Storage service, Fn<RequestOptions> isCancelled = null) :
         base(service, false, isCancelled)
     {
         // Every instance gets the same static throttler, so the request limit counts requests from

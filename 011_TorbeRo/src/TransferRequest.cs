@@ -3,7 +3,7 @@ using TorbeRo.Client.Options;
 /// <summary>
 /// CloudFront request data; options are null unless the three-argument constructor is used.
 /// </summary>
-public class TransferRequest : CommandParams
+public class TransferRequest : OperationParams
 {
 	private DistributionConfigBase m_Source;
 	private S3Settings m_Settings;

@@ -100,7 +100,7 @@ class TreeHash
 	public static byte[] ComputeSha256(byte[] input, int length)
 	{
 		// Each call gets a digest from CryptoHelper.a, and the digest is not disposed here.
-		System.Security.Cryptography.SHA256 digest = CryptoHelper.a();
+		System.Security.Cryptography.SHA256 digest = CryptoHelper.CreateSha256();
 
 		//writes a byte[] of data into the digest and calculates the resulting hash
 		byte[] hashData = digest.ComputeHash(input, 0, length);

@@ -32,7 +32,7 @@ public class TreeHashAlgorithm : HashAlgorithm
 
 	public TreeHashAlgorithm()
 	{
-		this.sha256 = CryptoHelper.a();
+		this.sha256 = CryptoHelper.CreateSha256();
 		this.leaveHashOpen = true;
 		this.chunkSize = 1048576;
 

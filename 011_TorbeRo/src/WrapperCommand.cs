@@ -1,6 +1,6 @@
 public class WrapperCommand : CopyCommandBase
 {
-	public WrapperCommand(StorageItem item, IParentItem parent, CommandParams parameters)
+	public WrapperCommand(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 	}

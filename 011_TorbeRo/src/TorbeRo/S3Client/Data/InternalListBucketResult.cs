@@ -18,11 +18,11 @@ namespace TorbeRo.S3Client.Data
         private readonly int _maxKeys;
         private readonly bool _isTruncated;
         private readonly string _delimiter;
-        private readonly ReadOnlyList<BucketObject> _objects;
+        private readonly ReadOnlyList<ObjectEntry> _objects;
         private readonly ReadOnlyList<string> _commonPrefixes;
 
         public InternalListBucketResult(string name, string prefix, string marker,
-            int maxKeys, bool isTruncated, string delimiter, IEnumerable<BucketObject> objects, IEnumerable<string> commonPrefixes)
+            int maxKeys, bool isTruncated, string delimiter, IEnumerable<ObjectEntry> objects, IEnumerable<string> commonPrefixes)
         {
             _name = name;
             _prefix = prefix;
@@ -30,7 +30,7 @@ namespace TorbeRo.S3Client.Data
             _maxKeys = maxKeys;
             _isTruncated = isTruncated;
             _delimiter = delimiter;
-            _objects = new ReadOnlyList<BucketObject>(objects);
+            _objects = new ReadOnlyList<ObjectEntry>(objects);
             _commonPrefixes = new ReadOnlyList<string>(commonPrefixes);
         }
 
@@ -64,7 +64,7 @@ namespace TorbeRo.S3Client.Data
             get { return _delimiter; }
         }
 
-        public ReadOnlyList<BucketObject> Objects
+        public ReadOnlyList<ObjectEntry> Objects
         {
             get { return _objects; }
         }
@@ -91,7 +91,7 @@ namespace TorbeRo.S3Client.Data
             bool isTruncated = false;
             string delimiter = null;
 
-            var objects = new List<BucketObject>();
+            var objects = new List<ObjectEntry>();
             var prefihes = new List<string>();
 
             while (reader.Read())
@@ -111,7 +111,7 @@ namespace TorbeRo.S3Client.Data
                     else if (reader.Name == "Delimiter")
                         delimiter = ByteFormatter.A(reader);
                     else if (reader.Name == "Contents") 
-                        objects.Add(BucketObject.A(reader));
+                        objects.Add(ObjectEntry.Parse(reader));
                     else if (reader.Name == "CommonPrefixes")
                         prefihes.AddRange(ParseCommonPrefixes(reader));
                 } 
@@ -127,7 +127,7 @@ namespace TorbeRo.S3Client.Data
                         if (isTruncated && marker == null)
                         {
                             if (objects.Count > 0)
-                                marker = objects[objects.Count - 1].A();
+                                marker = objects[objects.Count - 1].GetKey();
                             else if (prefihes.Count > 0)
                                 marker = prefihes[prefihes.Count - 1];
                             else

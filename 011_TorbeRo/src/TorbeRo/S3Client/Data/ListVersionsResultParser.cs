@@ -13,7 +13,7 @@ namespace TorbeRo.S3Client.Data
   class ListVersionsResultParser
   {
     // Allows for creating derived types.
-    protected virtual InternalListVersionsResult CreateResult(string name, string prefix, string keyMarker, string versionIdMarker, string nextKeyMarker, string nextVersionIdMarker, int maxKeys, bool isTruncated, string delimiter, IEnumerable<ISortableItem> objects, IEnumerable<string> commonPrefixes) {
+    protected virtual InternalListVersionsResult CreateResult(string name, string prefix, string keyMarker, string versionIdMarker, string nextKeyMarker, string nextVersionIdMarker, int maxKeys, bool isTruncated, string delimiter, IEnumerable<ObjectVersion> objects, IEnumerable<string> commonPrefixes) {
       // Override this to return a derived result type; Parse hands it every value it collected.
       var result = new InternalListVersionsResult(name, prefix, keyMarker, versionIdMarker, nextKeyMarker, nextVersionIdMarker, maxKeys, isTruncated,
         delimiter, objects, commonPrefixes);
@@ -23,8 +23,8 @@ namespace TorbeRo.S3Client.Data
     /// <summary>
     /// Override this to build a derived item type for each Version or DeleteMarker entry.
     /// </summary>
-    protected virtual ISortableItem CreateVersion(string name, System.DateTime lastModified, string etag, long size, string  storageClass, ACLPrincipal owner) {
-      return new ISortableItem(name, lastModified, etag, size, storageClass, owner);
+    protected virtual ObjectVersion CreateVersion(string name, System.DateTime lastModified, string etag, long size, string  storageClass, ACLPrincipal owner) {
+      return new ObjectVersion(name, lastModified, etag, size, storageClass, owner);
     }
 
     /// <summary>
@@ -42,7 +42,7 @@ namespace TorbeRo.S3Client.Data
       int maxKeys = System.Int32.MinValue;
       bool isTruncated = false;
       string delimiter = null;
-      List<ISortableItem> objects = new List<ISortableItem>();
+      List<ObjectVersion> objects = new List<ObjectVersion>();
       List<string> commonPrefixes = new List<string>();
       // The reader is disposed when the method leaves, which also closes the underlying stream s.
       using (XmlTextReader reader = new XmlTextReader(s)) {
@@ -99,7 +99,7 @@ namespace TorbeRo.S3Client.Data
     /// through the matching end tag. Missing fields keep their defaults: MinValue for the date, 0
     /// for the size, null for strings, and IsLatest true.
     /// </summary>
-    protected ISortableItem ParseVersion(XmlReader reader) {
+    protected ObjectVersion ParseVersion(XmlReader reader) {
       string key = null;
       System.DateTime lastModified = System.DateTime.MinValue;
       string eTag = null;
@@ -153,9 +153,9 @@ namespace TorbeRo.S3Client.Data
           // Either end tag closes the entry, because the start tag could be either kind.
           if (ByteFormatter.In(reader.Name, new object[] { "Version", "DeleteMarker" })) {
             var av = CreateVersion(key, lastModified, eTag, size, storageClass, owner);
-            av.ObjectVersionId = versionId;
-            av.IsObjectLatest = isLatest;
-            av.IsDeleteMarker = isDeleteMarker;
+            av.VersionId = versionId;
+            av.IsLatest = isLatest;
+            av.SetIsDeleteMarker(isDeleteMarker);
             return av;
           }
         }

@@ -7,8 +7,8 @@ namespace TorbeRo.S3Client.Data {
     }
 
     public static S3DataBucket Parse(XmlReader reader) {
-      BucketInfo asp = BucketInfo.Read(reader);
-      return new S3DataBucket(asp.GetName(), asp.GetCreationDate());
+      BucketInfo asp = BucketInfo.Parse(reader);
+      return new S3DataBucket(asp.GetBucketName(), asp.GetCreatedUtc());
     }
 
     /// <summary>

@@ -28,7 +28,7 @@ namespace TorbeRo.S3Client.Exceptions
         /// Parses the response text once and passes the result on, so the message and
         /// S3ErrorResponse come from the same parse.
         /// </summary>
-        public S3WebException(LightWebException inner) : this(ErrorResponse2.Create(inner.ResponseText), inner)
+        public S3WebException(LightWebException inner) : this(ErrorResponse2.Parse(inner.ResponseText), inner)
         {
         }
 

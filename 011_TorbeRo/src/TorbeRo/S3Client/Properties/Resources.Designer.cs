@@ -947,5 +947,194 @@ namespace TorbeRo.S3Client.Properties {
                 return ResourceManager.GetString("strYouAreOwner", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string for errorSG2000; no text of it is known (placeholder).
+        /// </summary>
+        internal static string errorSG2000 {
+            get {
+                return ResourceManager.GetString("errorSG2000", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for errorSG2001; no text of it is known (placeholder).
+        /// </summary>
+        internal static string errorSG2001 {
+            get {
+                return ResourceManager.GetString("errorSG2001", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for errorSG2002; no text of it is known (placeholder).
+        /// </summary>
+        internal static string errorSG2002 {
+            get {
+                return ResourceManager.GetString("errorSG2002", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for errorSG2003; no text of it is known (placeholder).
+        /// </summary>
+        internal static string errorSG2003 {
+            get {
+                return ResourceManager.GetString("errorSG2003", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for errorSG2004; no text of it is known (placeholder).
+        /// </summary>
+        internal static string errorSG2004 {
+            get {
+                return ResourceManager.GetString("errorSG2004", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for errorSG2005; no text of it is known (placeholder).
+        /// </summary>
+        internal static string errorSG2005 {
+            get {
+                return ResourceManager.GetString("errorSG2005", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for errorSG2007; no text of it is known (placeholder).
+        /// </summary>
+        internal static string errorSG2007 {
+            get {
+                return ResourceManager.GetString("errorSG2007", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for errorSG2008; no text of it is known (placeholder).
+        /// </summary>
+        internal static string errorSG2008 {
+            get {
+                return ResourceManager.GetString("errorSG2008", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for errorSG2009; no text of it is known (placeholder).
+        /// </summary>
+        internal static string errorSG2009 {
+            get {
+                return ResourceManager.GetString("errorSG2009", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strAccessConditionFalse; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strAccessConditionFalse {
+            get {
+                return ResourceManager.GetString("strAccessConditionFalse", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strAccessConditionTrue; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strAccessConditionTrue {
+            get {
+                return ResourceManager.GetString("strAccessConditionTrue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strAccessSplit; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strAccessSplit {
+            get {
+                return ResourceManager.GetString("strAccessSplit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strBucketAccessCondition; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strBucketAccessCondition {
+            get {
+                return ResourceManager.GetString("strBucketAccessCondition", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strDeleteMultipleKey; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strDeleteMultipleKey {
+            get {
+                return ResourceManager.GetString("strDeleteMultipleKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strDeleteMultipleMessage; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strDeleteMultipleMessage {
+            get {
+                return ResourceManager.GetString("strDeleteMultipleMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strRangeDownloadFailedToDetermineContentLength; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strRangeDownloadFailedToDetermineContentLength {
+            get {
+                return ResourceManager.GetString("strRangeDownloadFailedToDetermineContentLength", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strSG403Exception; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strSG403Exception {
+            get {
+                return ResourceManager.GetString("strSG403Exception", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strSizeMismatchRangeDownloadStream; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strSizeMismatchRangeDownloadStream {
+            get {
+                return ResourceManager.GetString("strSizeMismatchRangeDownloadStream", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strUnableToDetermineDownlaodStreamLength; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strUnableToDetermineDownlaodStreamLength {
+            get {
+                return ResourceManager.GetString("strUnableToDetermineDownlaodStreamLength", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strUploadLimitWarning; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strUploadLimitWarning {
+            get {
+                return ResourceManager.GetString("strUploadLimitWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string for strWholeObject; no text of it is known (placeholder).
+        /// </summary>
+        internal static string strWholeObject {
+            get {
+                return ResourceManager.GetString("strWholeObject", resourceCulture);
+            }
+        }
     }
 }

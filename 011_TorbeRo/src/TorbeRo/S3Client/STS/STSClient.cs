@@ -36,7 +36,7 @@ namespace TorbeRo.S3Client.STS
             // allowed error statuses to read.
             if (webRequestProps.AllowErrorStatuses() == null)
             {
-                webRequestProps.SetAllowedErrorStatuses(new RequestHeaders(false));
+                webRequestProps.SetAllowedErrorStatuses(new CaseInsensitiveDictionary(false));
             }
 
             try
@@ -126,7 +126,7 @@ namespace TorbeRo.S3Client.STS
         /// </summary>
         private string CreateSignature(SignedRequestProperties props)
         {
-            RequestHeaders headersToSign = new RequestHeaders(false);
+            CaseInsensitiveDictionary headersToSign = new CaseInsensitiveDictionary(false);
             string canonicalRequest;
             canonicalRequest = SigV4Signer.BuildCanonicalRequest(headersToSign, props.Query(),
                                                                        props.RequestProperties().Resource(),
@@ -141,18 +141,18 @@ namespace TorbeRo.S3Client.STS
         /// Copies every request header, adds Host, then rebuilds the set in ordinal key order,
         /// since the canonical request lists signed headers sorted.
         /// </summary>
-        private static RequestHeaders GetRequestHeadersToSign(WebRequest request, string host)
+        private static CaseInsensitiveDictionary GetRequestHeadersToSign(WebRequest request, string host)
         {
             Comparison<string> byOrdinalCompare = (lhs, rhs) => string.Compare(lhs, rhs, StringComparison.Ordinal);
 
-            var requestHeadersToSign = new RequestHeaders(false);
+            var requestHeadersToSign = new CaseInsensitiveDictionary(false);
             foreach (var headerKey in request.Headers.Keys)
             {
                 var headerValue = request.Headers[headerKey as string];
                 requestHeadersToSign.Add(headerKey as string, headerValue);
             }
             requestHeadersToSign.Add(HeaderKeys.HostHeaderName, host);
-            var headersToSign = new RequestHeaders(false);
+            var headersToSign = new CaseInsensitiveDictionary(false);
             foreach (var headerName in ByteFormatter.Sort(requestHeadersToSign.Keys, byOrdinalCompare))
                 headersToSign.Add(headerName, requestHeadersToSign[headerName]);
             return headersToSign;
@@ -167,7 +167,7 @@ namespace TorbeRo.S3Client.STS
         protected override void AuthorizeRequest(WebRequest request, IRequest webRequestProps)
         {
             SignedRequestProperties props = (SignedRequestProperties)webRequestProps;
-            RequestHeaders headersToSign = GetRequestHeadersToSign(request, webRequestProps.GetDomain());
+            CaseInsensitiveDictionary headersToSign = GetRequestHeadersToSign(request, webRequestProps.GetDomain());
 
             string canonicalRequest;
             // The body hash is always that of an empty payload, matching what CreateSignature
@@ -209,7 +209,7 @@ namespace TorbeRo.S3Client.STS
             webRequestProps.SetRegion("us-east-1");
 
             webRequestProps.RequestProperties().SetDateTime(dateTime);
-            webRequestProps.RequestProperties().SetService(HttpMethod.ServiceNamespace);
+            webRequestProps.RequestProperties().SetService(FormatValidator.AllowedVerb1);
             webRequestProps.RequestProperties().SetResource("/");
             webRequestProps.RequestProperties().SetCancelable(cancelable);
             var parameters = new QueryBuilder(true);

@@ -38,7 +38,7 @@ namespace TorbeRo.S3Client.Glacier.Command
                     LogFacade.WarnFormat5("Get inventory command for {0} must be in idle mode only", AbsolutePath);
                     return null;
                 }
-                AccountContext inst = FindInstance(CloudInstances, Instance);
+                StorageProviderBase inst = FindInstance(CloudInstances, Instance);
                 var obj = (ArchiveRecordContext)inst.Do(AbsolutePath, true);
                 var param = new JobRequest() { JobId = JobID };
                 var cmd = new InventoryQueueItem(obj, param);

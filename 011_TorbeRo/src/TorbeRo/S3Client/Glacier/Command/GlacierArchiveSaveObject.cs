@@ -12,7 +12,7 @@ namespace TorbeRo.S3Client.Glacier.Command
         /// <summary>
         /// Returns null when the archive record cannot be found; the error is logged, not thrown.
         /// </summary>
-        public override StorageItem CreateIOBaseObject(CloudInstanceSet cloudInstances)
+        public override CloudNode CreateIOBaseObject(CloudInstanceSet cloudInstances)
         {
             var inst = (GlacierClientSettings) FindInstance(cloudInstances, Instance);
             ArchiveRecord obj = inst.A(AbsolutePath);
@@ -21,7 +21,7 @@ namespace TorbeRo.S3Client.Glacier.Command
                 // A size of zero or less leaves the record's size unchanged.
                 if (Size > 0)
                 {
-                    ((ArchiveObject) obj).A(Size);
+                    ((IOFile) obj).A(Size);
                 }
                 // The job id is applied even when it is null or empty.
                 obj.c(JobID);
