@@ -15,7 +15,7 @@ class BlockCursor : BlockLookup {
 
 	// this property will not change after item is loaded for viewing so no synch required
 	public uint BlockSize {
-		get { return zip.GetHeader().BlockSize(); }
+		get { return zip.GetHeader().BlockSize; }
 	}
 
 	// this property will not change after item is loaded for viewing so no synch required
@@ -41,19 +41,19 @@ class BlockCursor : BlockLookup {
 		if (currentStreamEntry != null) {
 			// A repeated request for the current position returns the cached block without
 			// advancing.
-			if (currentStreamEntry.Offset() == pos) {
+			if (currentStreamEntry.Offset == pos) {
 				return currentStreamEntry;
 			}
 			// A position before the current block was skipped or has no block, so null is returned
 			// rather than rewinding.
-			if (currentStreamEntry.Offset() > pos) {
+			if (currentStreamEntry.Offset > pos) {
 				return null;
 			}
 		}
 
 		// Blocks before pos are discarded while advancing; a later request for them returns null.
 		AssumePosAccess(pos);
-		if (currentStreamEntry != null && currentStreamEntry.Offset() == pos) {
+		if (currentStreamEntry != null && currentStreamEntry.Offset == pos) {
 			return currentStreamEntry;
 		}
 
@@ -66,7 +66,7 @@ class BlockCursor : BlockLookup {
 	/// </summary>
 	private void AssumePosAccess(long pos) {
 		while (zipStreamEntryEnumerator.MoveNext()) {
-			if (zipStreamEntryEnumerator.Current.Offset() >= pos) {
+			if (zipStreamEntryEnumerator.Current.Offset >= pos) {
 				currentStreamEntry = zipStreamEntryEnumerator.Current; // fast forwarded until position requested 
 				return;
 			}

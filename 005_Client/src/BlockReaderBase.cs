@@ -39,22 +39,22 @@ public abstract class BlockReaderBase {
 		byte[] key = null;
 		// A key is derived only when the header names an algorithm; an encrypted container with no
 		// password fails before any data is opened.
-		if (header.Algorithm() != default(EncryptionAlgorithm)) {
-			Logger.Debug(StringTable.GetString192(), header.Algorithm(), header.KeySize());
+		if (header.Algorithm != default(EncryptionAlgorithm)) {
+			Logger.Debug(StringTable.GetString192(), header.Algorithm, header.KeySize);
 			if (password == null)
 				throw new InvalidKeyException(StringTable.GetString193());
-			key = CryptoHelper.DeriveKey(password, (int)header.KeySize(), header.Salt(), header.KeyIterations());
+			key = CryptoHelper.DeriveKey(password, (int)header.KeySize, header.Salt, header.KeyIterations);
 		} else {
 			Logger.Debug((object)StringTable.GetString194());
 		}
 
-		if (header.IsCompressed())
+		if (header.IsCompressed)
 			Logger.Debug((object)StringTable.GetString195());
 		else
 			Logger.Debug((object)StringTable.GetString196());
 
 		using (Stream source = OpenStream()) {
-			int blockSize = Convert.ToInt32(header.BlockSize());
+			int blockSize = Convert.ToInt32(header.BlockSize);
 			int blockIndex = 0;
 			long bytesRead = 0L;
 			bool restartPending = false;
@@ -88,11 +88,11 @@ public abstract class BlockReaderBase {
 						try {
 							try {
 								Stream stream = inflater;
-								if (header.Algorithm() != default(EncryptionAlgorithm)) {
-									cipherStream = new CipherStream(stream, header.Algorithm(), key, null);
+								if (header.Algorithm != default(EncryptionAlgorithm)) {
+									cipherStream = new CipherStream(stream, header.Algorithm, key, null);
 									stream = cipherStream;
 								}
-								if (header.IsCompressed()) {
+								if (header.IsCompressed) {
 									checkStream = new CompressStream(stream);
 									stream = checkStream;
 								}
@@ -126,7 +126,7 @@ public abstract class BlockReaderBase {
 									// else is rethrown.
 									if (cipherStream != null || checkStream == null)
 										throw;
-									if (header.Version() != 1u)
+									if (header.Version != 1u)
 										throw;
 									if (ex.TargetSite.Name == StringTable.GetString203() && ex.Message == StringTable.GetString204()) {
 										Logger.Warn(StringTable.GetString205(), blockIndex, SourcePath);
@@ -137,7 +137,7 @@ public abstract class BlockReaderBase {
 										throw;
 									}
 								} catch (EndOfStreamException ex) {
-									if (cipherStream != null || checkStream == null || header.Version() != 1u)
+									if (cipherStream != null || checkStream == null || header.Version != 1u)
 										throw;
 									// An early end is accepted only when exactly one byte less
 									// than the segment length was consumed.

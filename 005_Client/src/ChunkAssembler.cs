@@ -222,7 +222,7 @@ public class ChunkAssembler
             if (chunks[i].GetUploadInfo().A()!=i) throw new InvalidOperationException(Resources2.StringTable.GetString51());
         }
 
-        LocalFile restoredContext = (LocalFile)_destinationSG.GetFile(_context.Path());
+        LocalFile restoredContext = (LocalFile)_destinationSG.GetFile(_context.Path);
 
         LocalFileStream restoredFs=null;
         try
@@ -235,13 +235,13 @@ public class ChunkAssembler
                 FileOperations.b(restoredContext.FullPath());
                 // Chunk 1 becomes the restored file itself, so only chunks 2..n need to be
                 // appended and deleted.
-                FileOperations.B(ChunkPathBuilder.a(_destinationSG.FullPath(), chunks[1].ToText()), restoredContext.FullPath());
+                FileOperations.B(ChunkPathBuilder.a(_destinationSG.FullPath, chunks[1].ToText()), restoredContext.FullPath());
 
                 restoredFs = new LocalFileStream(restoredContext.FullPath(), FileMode.Append, FileAccess.Write);
 
                 for (int i = 2; i <= chunks.Count; ++i)
                 {
-                    string chunkFilePath = ChunkPathBuilder.a(_destinationSG.FullPath(), chunks[i].ToText());
+                    string chunkFilePath = ChunkPathBuilder.a(_destinationSG.FullPath, chunks[i].ToText());
                     using(LocalFileStream chunkFs = new LocalFileStream(chunkFilePath, FileMode.Open))
                     {
                         // Extends the file length before copying, which reserves the space for
@@ -256,7 +256,7 @@ public class ChunkAssembler
             } else
             {
 
-                Stream chunkStream = new ChunkSequenceStream(chunks, _destinationSG.FullPath(), _context.GetBaseSize());
+                Stream chunkStream = new ChunkSequenceStream(chunks, _destinationSG.FullPath, _context.GetBaseSize());
                 Stream stream = chunkStream;
                 try
                 {

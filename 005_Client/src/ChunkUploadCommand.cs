@@ -41,7 +41,7 @@ public abstract class ChunkUploadCommand : CommandBase
         {
             base.Description(),
             Resources2.StringTable.GetString191(),
-            Run().GetOwner().Index().ToString()
+            Run().GetOwner().Index.ToString()
         });
     }
 
@@ -71,7 +71,7 @@ public abstract class ChunkUploadCommand : CommandBase
 
     public ChunkUploadContext Run()
     {
-        return (ChunkUploadContext)Status();
+        return (ChunkUploadContext)Status;
     }
 
     /// <summary>
@@ -79,7 +79,7 @@ public abstract class ChunkUploadCommand : CommandBase
     /// </summary>
     public override long TotalBytes()
     {
-        return Run().GetOwner().Offset();
+        return Run().GetOwner().Offset;
     }
 
     public override CommandType CommandKind()

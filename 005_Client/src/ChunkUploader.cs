@@ -74,7 +74,7 @@ public class ChunkUploader
     {
         if (m_transfer != null)
         {
-            return m_transfer.Stream;
+            return m_transfer.Stream();
         }
         return null;
     }
@@ -308,7 +308,7 @@ public class ChunkUploader
             if (m_queue == null)
             {
                 Logger.InfoFormat(Resources2.StringTable.GetString37(), m_upload.GetObjectName());
-                m_queue = JobQueue.GetInstance().CreateEmptyItem(true, ClientEnvironment.Instance.GetGlobalOptions().AdvancedOptions.ShowParallelUploadQueue);
+                m_queue = JobQueue.GetInstance().CreateEmptyItem(true, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ShowParallelUploadQueue);
                 m_queue.AddItemStatusChangedHandler(OnQueueItemStatusChanged);
                 m_queue.AddCancelRequestedHandler(OnQueueCancelRequested);
                 m_queue.AddItemPositionChangedHandler(OnQueueBatchChanged);

@@ -94,9 +94,9 @@ public abstract class CloudNode
         {
             // For other handlers, a global option other than Ask decides without asking: Overwrite
             // gives AllYes, anything else AllNo.
-            if (ClientEnvironment.Instance.GetGlobalOptions().CopyMoveOptions.OverwriteAction != OverwriteAction.Ask)
+            if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction != OverwriteAction.Ask)
             {
-                handler.Response = OverwriteAction.Overwrite == ClientEnvironment.Instance.GetGlobalOptions().CopyMoveOptions.OverwriteAction
+                handler.Response = OverwriteAction.Overwrite == ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction
                     ? UserResponse.AllYes
                     : UserResponse.AllNo;
                 return;
@@ -110,7 +110,7 @@ public abstract class CloudNode
                     if (UserResponse.AllYes == handler.Response || UserResponse.AllNo == handler.Response)
                         return;
 
-                    var args = new CommandEventArgs2(handler.Response);
+                    var args = new UserResponseEventArgs(handler.Response);
                     _responseRequested(command, args);
                     handler.Response = args.Response;
                 }
@@ -140,7 +140,7 @@ public abstract class CloudNode
             notApplicable = true;
         }
 
-        if (OverwriteAction.Overwrite != ClientEnvironment.Instance.GetGlobalOptions().CopyMoveOptions.OverwriteAction && !notApplicable)
+        if (OverwriteAction.Overwrite != ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction && !notApplicable)
         {
             // Falls back to the folder's default args when Status is not CopySettings.
             CopySettings settings = command.Status as CopySettings ?? folder.GetItemState().CreateDefaultArgs();
@@ -152,7 +152,7 @@ public abstract class CloudNode
             if (settings.ExistState == ExistState.Exists)
             {
                 // Skip is decided without prompting.
-                if (OverwriteAction.Skip == ClientEnvironment.Instance.GetGlobalOptions().CopyMoveOptions.OverwriteAction)
+                if (OverwriteAction.Skip == ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction)
                 {
                     skip = true;
                     return;

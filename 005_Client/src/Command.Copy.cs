@@ -105,7 +105,7 @@ public class CopyCommand : CommandBase, IQueueItemSerializer {
     CommandCopyQueueSerializationItem item = (CommandCopyQueueSerializationItem)serializationItem;
     item.Source = Settings.CreateSaveObject();
     item.Target = Policy.CreateSaveObject();
-    item.IdleMode = Worker.Paused;
+    item.IdleMode = Worker.Paused();
   }
 
   /// <summary>

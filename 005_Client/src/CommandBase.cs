@@ -215,7 +215,7 @@ public abstract class CommandBase : ResumableRangeTracker, ICloudObject {
   {
     AttemptCount++;
 
-    if (IsRunning())
+    if (IsRunning)
       return;
 
     Logger.Trace(StringTable.GetString62(), GetType());

@@ -267,7 +267,7 @@ public abstract class CommandExecutor {
             var copyCmd = new TransferCommand(child, null);
             copyCmd.SetTag(tag);
             copyCmd.SetWaitEvent(startEvent);
-            if (child.Kind() != ObjectType.VirtualFolder)
+            if (child.Kind != ObjectType.VirtualFolder)
             {
 
                 var list = new List<ICloudObject>();
@@ -296,7 +296,7 @@ public abstract class CommandExecutor {
 
         foreach (CloudNode file in command.Items())
         {
-            if (file.Kind() == ObjectType.VirtualFolder)
+            if (file.Kind == ObjectType.VirtualFolder)
             {
                 mreAclCopy = new ManualResetEvent(false);
                 folders.AddRange(CreateVirtualFolderCommands(command, file, mreAclCopy, mreAfterFolders));
@@ -447,7 +447,7 @@ public abstract class CommandExecutor {
                 // Each item is removed after dispatch, even when it is not a ComparisonSession.
                 for (int i = command.Items().Count - 1; i >= 0; i--)
                 {
-                    if (handler.IsRunning())
+                    if (handler.IsRunning)
                     {
                         return;
                     }
@@ -510,12 +510,12 @@ public abstract class CommandExecutor {
                     stgs.ObjectsToInvalidate = new List<ICloudObject>();
                 }
 
-                if (handler.IsRunning())
+                if (handler.IsRunning)
                 {
                     return;
                 }
 
-                string left = stgs.FolderLeft.FullPath();
+                string left = stgs.FolderLeft.FullPath;
 
                 Logger.Info(Resources2.StringTable.GetString104(), left);
 
@@ -525,7 +525,7 @@ public abstract class CommandExecutor {
 
                 Dictionary<string, IOFile> objects1 = new Dictionary<string, IOFile>();
 
-                if (handler.IsRunning())
+                if (handler.IsRunning)
                 {
                     return;
                 }
@@ -539,13 +539,13 @@ public abstract class CommandExecutor {
                 {
                     if (item is IOFile && ((IOFile)item).IsLink() == false)
                     {
-                        if (item.FullPath().StartsWith(left))
+                        if (item.FullPath.StartsWith(left))
                         {
                             // The key is the path relative to the left root, with '/' separators
                             // and no leading or trailing slash. For example, a left root "C:\data"
                             // and an item "C:\data\a\b.txt" give "a/b.txt". Items not under the
                             // root are neither keyed nor counted as processed.
-                            string key = item.FullPath().Substring(left.Length).Replace('\\', '/').Trim('/');
+                            string key = item.FullPath.Substring(left.Length).Replace('\\', '/').Trim('/');
                             // A duplicate key keeps the first file. The later one is only logged
                             // and counted.
                             if (objects1.ContainsKey(key))
@@ -566,18 +566,18 @@ public abstract class CommandExecutor {
                 }
                 syncHandler.Entries(objects1);
 
-                if (handler.IsRunning())
+                if (handler.IsRunning)
                 {
                     return;
                 }
 
-                string right = stgs.FolderRight.FullPath();
+                string right = stgs.FolderRight.FullPath;
 
                 Logger.Info(Resources2.StringTable.GetString104(), right);
 
                 CloudNode[] objects2 = stgs.IncludeSubfolders ? stgs.FolderRight.CollectItems(handler).ToArray() : stgs.FolderRight.GetItems(handler);
 
-                if (handler.IsRunning())
+                if (handler.IsRunning)
                 {
                     return;
                 }
@@ -588,7 +588,7 @@ public abstract class CommandExecutor {
 
                 for (int i = 0; i < objects2.Length; i++)
                 {
-                    if (handler.IsRunning())
+                    if (handler.IsRunning)
                     {
                         return;
                     }
@@ -599,9 +599,9 @@ public abstract class CommandExecutor {
                         // Quick sync skips comparing a right item whose relative key also exists
                         // on the left. It counts 2 processed, one entry for each side, and removes
                         // the key so the left file is not handled again later.
-                        if (quickSync && item.FullPath().StartsWith(right))
+                        if (quickSync && item.FullPath.StartsWith(right))
                         {
-                            var key = item.FullPath().Substring(right.Length).Replace('\\', '/').Trim('/');
+                            var key = item.FullPath.Substring(right.Length).Replace('\\', '/').Trim('/');
                             if (syncHandler.ContainsEntry(key))
                             {
                                 syncHandler.RemoveEntry(key);
@@ -632,7 +632,7 @@ public abstract class CommandExecutor {
                     }
                 }
 
-                if (handler.IsRunning())
+                if (handler.IsRunning)
                 {
                     return;
                 }
@@ -716,9 +716,9 @@ public abstract class CommandExecutor {
         // Math.Min keeps Substring in range when the source key is shorter than the root key, and
         // then the relative path is empty. For example, root "a/b" and source "a/b/c/d.txt" give
         // "c/d.txt", whose folder part is ["c"].
-        string pathSync = source.Key().Substring(Math.Min(sourceRoot.Key().Length, source.Key().Length));
-        pathSync = pathSync.TrimStart(source.Settings().PathDelimiters);
-        string[] items = pathSync.Split(source.Settings().PathDelimiters, StringSplitOptions.RemoveEmptyEntries);
+        string pathSync = source.Key.Substring(Math.Min(sourceRoot.Key.Length, source.Key.Length));
+        pathSync = pathSync.TrimStart(source.Settings.PathDelimiters);
+        string[] items = pathSync.Split(source.Settings.PathDelimiters, StringSplitOptions.RemoveEmptyEntries);
         string[] path;
         if (items.Length == 0)
         {
@@ -764,8 +764,8 @@ public abstract class CommandExecutor {
             // its counter.
             if (stgs.InvalidateCloudFront && ShouldInvalidateCloudFront(destination) && stgs.Locker != null && stgs.ObjectsToInvalidate != null)
             {
-                IOFile newobj = obj.Policy().GetFile(obj.Settings().Path());
-                if (newobj.IsDirectory())
+                IOFile newobj = obj.Policy.GetFile(obj.Settings.Path);
+                if (newobj.IsDirectory)
                 {
                     stgs.Locker.Increment();
                     copyData.SetCounter(stgs.Locker);
@@ -870,7 +870,7 @@ public abstract class CommandExecutor {
         StorageFolder dest = new LocalFolder(PhysicalFileSettings.Default, path);
         // The local path is made before the download runs. It must match where LoadCommand writes
         // the file, or the execute step finds nothing.
-        LocalFile src = new LocalFile(PhysicalFileSettings.Default, global::ChunkPathBuilder.Combine(path, ((CloudNode)command.Items()[0]).Path()));
+        LocalFile src = new LocalFile(PhysicalFileSettings.Default, global::ChunkPathBuilder.Combine(path, ((CloudNode)command.Items()[0]).Path));
 
         cmd.Add(new LoadCommand((CloudNode)command.Items()[0], dest as StorageFolder));
 
@@ -885,7 +885,7 @@ public abstract class CommandExecutor {
 
     protected virtual object CloneAcl(CloudNode f)
     {
-        return FakeCloudClientACL.Clone(f.Acl());
+        return FakeCloudClientACL.Clone(f.Acl);
     }
 
     public ICloudObject CreateCommand(CloudNode source, StorageFolder destination, CommandType c, object o)
@@ -1109,7 +1109,7 @@ public abstract class CommandExecutor {
                         // dispatched.
                         var saveHeadersCmd = new SaveHeadersCommand(f, (SourceHolder)command.Tag());
 
-                        if (f.Kind() == ObjectType.File)
+                        if (f.Kind == ObjectType.File)
                         {
                             List<ICloudObject> run = new List<ICloudObject>();
                             run.Add(saveHeadersCmd);
@@ -1124,7 +1124,7 @@ public abstract class CommandExecutor {
             }
             else
             {
-                if (((CloudNode)command.Items()[i]).Kind() == ObjectType.File)
+                if (((CloudNode)command.Items()[i]).Kind == ObjectType.File)
                 {
                     var saveHeadersCmd = new SaveHeadersCommand((CloudNode)command.Items()[i], (SourceHolder)command.Tag());
                     var run = new List<ICloudObject>();
@@ -1150,7 +1150,7 @@ public abstract class CommandExecutor {
                 try
                 {
                     skipped = item.Matches(f);
-                    reason = item.Rule();
+                    reason = item.Rule;
 
                 }
                 catch (Exception ex)
@@ -1190,7 +1190,7 @@ public abstract class CommandExecutor {
         UserResponseHandler resolveResult = null;
         // The prompt-capable response is used only when destination and target settings are of the
         // same type. Either handler is preset to Yes.
-        if (destination.Settings().GetType() == command.Target().Settings().GetType())
+        if (destination.Settings.GetType() == command.Target().Settings.GetType())
         {
             resolveResult = this.CreateResponse();
         }
@@ -1259,7 +1259,7 @@ public abstract class CommandExecutor {
 
                     foreach (CloudNode srcFile in sequence)
                     {
-                        if (command.Timestamp() != null && command.Timestamp().IsRunning())
+                        if (command.Timestamp() != null && command.Timestamp().IsRunning)
                         {
                             Logger.Debug(Resources2.StringTable.GetString120());
                             break;
@@ -1282,24 +1282,24 @@ public abstract class CommandExecutor {
                         {
                             if (command.Items()[i] == srcFile)
                             {
-                                pathSync = srcFile.Name();
+                                pathSync = srcFile.Name;
                             }
                             else
                             {
-                                CloudNode source = ((CloudNode)command.Items()[i]).Parent() ?? destination;
+                                CloudNode source = ((CloudNode)command.Items()[i]).Parent ?? destination;
                                 // The relative path is taken from the item's parent, or from
                                 // destination when there is none, so the item's own name stays in
                                 // the path.
-                                pathSync = srcFile.Key().Substring(Math.Min(source.Key().Length, srcFile.Key().Length));
-                                pathSync = pathSync.TrimStart(srcFile.Settings().PathDelimiters);
+                                pathSync = srcFile.Key.Substring(Math.Min(source.Key.Length, srcFile.Key.Length));
+                                pathSync = pathSync.TrimStart(srcFile.Settings.PathDelimiters);
                             }
                         }
                         else
                         {
-                            pathSync = srcFile.Key().Substring(Math.Min(destination.Key().Length, srcFile.Key().Length));
-                            pathSync = pathSync.TrimStart(srcFile.Settings().PathDelimiters);
+                            pathSync = srcFile.Key.Substring(Math.Min(destination.Key.Length, srcFile.Key.Length));
+                            pathSync = pathSync.TrimStart(srcFile.Settings.PathDelimiters);
                         }
-                        string[] items = pathSync.Split(srcFile.Settings().PathDelimiters, StringSplitOptions.RemoveEmptyEntries);
+                        string[] items = pathSync.Split(srcFile.Settings.PathDelimiters, StringSplitOptions.RemoveEmptyEntries);
                         string[] path;
                         bool useSimpleWay;
                         if (items.Length == 0)
@@ -1429,11 +1429,11 @@ public abstract class CommandExecutor {
                             if (command.CommandKind() == CommandType.Move || command.CommandKind() == CommandType.Rename)
                             {
                                 //update file count for old folders
-                                var oldPath = cmd.Settings().SplitPath();
-                                var fdFileRes = (IHeaderProvider)cmd.Status();
+                                var oldPath = cmd.Settings.SplitPath();
+                                var fdFileRes = (IHeaderProvider)cmd.Status;
 
                                 //for move/delete folder itself
-                                if (cmd.Settings() is StorageFolder)
+                                if (cmd.Settings is StorageFolder)
                                 {
                                     var tempPath = String.Join(Resources2.StringTable.GetString119(), oldPath);
                                     if (!newPaths.ContainsKey(tempPath))
@@ -1454,7 +1454,7 @@ public abstract class CommandExecutor {
                             }
 
                             // Upload rules are applied only to file commands.
-                            if (!(cmd.Settings() is StorageFolder))
+                            if (!(cmd.Settings is StorageFolder))
                             {
                                 this.ApplyCommandSettings(fileResult, (CommandBase)cmd);
                             }
@@ -1492,7 +1492,7 @@ public abstract class CommandExecutor {
             return new UploadRuleCollection();
         }
 
-        return rules.GetEnabledRulesFor(folder.Settings());
+        return rules.GetEnabledRulesFor(folder.Settings);
         
     }
 
@@ -1513,7 +1513,7 @@ public abstract class CommandExecutor {
         {
             if (rule is CompressionRules)
             {
-                if (rule.Filter.SkipByFileName(command.Settings().Name()))
+                if (rule.Filter.SkipByFileName(command.Settings.Name))
                 {
                     if (!needSkip.HasValue)
                         needSkip = false;
@@ -1526,7 +1526,7 @@ public abstract class CommandExecutor {
             }
             else if (rule is EncryptionRules)
             {
-                if (rule.Filter.SkipByFileName(command.Settings().Name()))
+                if (rule.Filter.SkipByFileName(command.Settings.Name))
                 {
                     if (!needEnc.HasValue)
                         needEnc = false;
@@ -1539,19 +1539,19 @@ public abstract class CommandExecutor {
             }
             else if (rule is HttpHeadersRules)
             {
-                if (!rule.Filter.SkipByFileName(command.Settings().Name()))
+                if (!rule.Filter.SkipByFileName(command.Settings.Name))
                 {
-                    if (command.Headers() == null || command.Headers().GetKeepHeaders() == KeepHeadersType.UseGlobalDefaults)
+                    if (command.Headers == null || command.Headers.GetKeepHeaders() == KeepHeadersType.UseGlobalDefaults)
                     {
-                        if (command.Headers() == null)
+                        if (command.Headers == null)
                             command.SetHeaders(new HeaderSet());
 
-                        command.Headers().SetKeepHeaders(((HttpHeadersRules)rule).Id());
+                        command.Headers.SetKeepHeaders(((HttpHeadersRules)rule).Id);
 
-                        foreach (HttpFileHeader hd in ((HttpHeadersRules)rule).Label())
+                        foreach (HttpFileHeader hd in ((HttpHeadersRules)rule).Label)
                         {
-                            if(!command.Headers().ContainsKey(hd.Name))
-                                command.Headers().Add(hd.Name, hd);
+                            if(!command.Headers.ContainsKey(hd.Name))
+                                command.Headers.Add(hd.Name, hd);
                         }
                     }
                 }
@@ -1594,13 +1594,13 @@ public abstract class CommandExecutor {
             command.Items()[0] is CachedFolder)
         {
             CopySettings eventData = new CopySettings(command.Path());
-            RenameCommand rename = new RenameCommand((CloudNode)command.Items()[0], (StorageFolder)((CloudNode)command.Items()[0]).Parent(), eventData);
+            RenameCommand rename = new RenameCommand((CloudNode)command.Items()[0], (StorageFolder)((CloudNode)command.Items()[0]).Parent, eventData);
             cmd.Add(rename);
             DispatchCommands(cmd, command);
         }
         else
         {
-            this.ProcessTransferCommands((StorageFolder)((CloudNode)command.Items()[0]).Parent(), command);
+            this.ProcessTransferCommands((StorageFolder)((CloudNode)command.Items()[0]).Parent, command);
         }
     }
 
@@ -1659,7 +1659,7 @@ public abstract class CommandExecutor {
                 List<CloudNode> gfiles = new List<CloudNode>();
                 gfiles.Add((CloudNode)command.Items()[i]);
                 // External buckets are not expanded. They get their own command and no counters.
-                if (command.Items()[i] is StorageFolder && ((CloudNode)command.Items()[i]).Kind() != ObjectType.ExternalBucket)
+                if (command.Items()[i] is StorageFolder && ((CloudNode)command.Items()[i]).Kind != ObjectType.ExternalBucket)
                 {
                     WaitCommand mreSource = StartWaitCommand((CloudNode)command.Items()[i], windowClosing, command);
 
@@ -1672,7 +1672,7 @@ public abstract class CommandExecutor {
 
                 foreach (CloudNode f in gfiles)
                 {
-                    if (f.Kind() == ObjectType.ExternalBucket)
+                    if (f.Kind == ObjectType.ExternalBucket)
                     {
                         cmd.Add(CreateExternalBucketCommand(f));
                     }
@@ -1714,8 +1714,8 @@ public abstract class CommandExecutor {
                         // waits on it.
                         if (command.CommandKind() == CommandType.DeleteVersions)
                         {
-                            RunState fd = (RunState)cmd[j].Status();
-                            if (cmd[j].Settings() == command.Items()[i])
+                            RunState fd = (RunState)cmd[j].Status;
+                            if (cmd[j].Settings == command.Items()[i])
                             {
                                 fd.SetPrimaryCounter(num);
                             }
@@ -1727,11 +1727,11 @@ public abstract class CommandExecutor {
                         }
                         else
                         {
-                            var path = cmd[j].Settings().SplitPath();
-                            RunState fd = (RunState)cmd[j].Status();
+                            var path = cmd[j].Settings.SplitPath();
+                            RunState fd = (RunState)cmd[j].Status;
 
                             //for move/delete folder itself
-                            if (cmd[j].Settings() is StorageFolder)
+                            if (cmd[j].Settings is StorageFolder)
                             {
                                 var tempPath = String.Join(Resources2.StringTable.GetString119(), path);
                                 if (!nums.ContainsKey(tempPath))

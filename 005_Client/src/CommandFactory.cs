@@ -142,7 +142,7 @@ public class CommandFactory : CommandExecutor
     {
         // A move across connections falls back to the base; on the same connection each item gets
         // its own command dispatch.
-        bool sameConnection = queueCommand.Policy.Settings.Compare(queueCommand.Target.Settings);
+        bool sameConnection = queueCommand.Policy().Settings.Compare(queueCommand.Target().Settings);
         if (!sameConnection)
         {
             base.ProcessMove(queueCommand);

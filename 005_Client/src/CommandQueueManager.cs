@@ -227,7 +227,7 @@ public class CommandQueueManager
         if (QueueItemStatus.Success == queueItemStatus)
         {
             flag = false;
-            if (ClientEnvironment.Instance.GetGlobalOptions().CopyMoveOptions.F() && checked(this._processed_file_number - this._current_file_number) >= ClientEnvironment.Instance.GetGlobalOptions().CopyMoveOptions.d())
+            if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.F() && checked(this._processed_file_number - this._current_file_number) >= ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.d())
             {
                 this.OnItemsChanged(new ItemEventArgs(queue_item.Command));
                 this._current_file_number = this._processed_file_number;
@@ -235,10 +235,10 @@ public class CommandQueueManager
             }
             try
             {
-                num1 = queue_item.Command.Offset;
-                if (ClientEnvironment.Instance.GetGlobalOptions().CopyMoveOptions.f())
+                num1 = queue_item.Command.Offset();
+                if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.f())
                 {
-                    if (checked(this._processed_file_bytes + num1) >= ClientEnvironment.Instance.GetGlobalOptions().CopyMoveOptions.e())
+                    if (checked(this._processed_file_bytes + num1) >= ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.e())
                     {
                         this._processed_file_bytes = 0L;
                         if (!flag)
@@ -267,7 +267,7 @@ public class CommandQueueManager
                     num2 = 0L;
                     try
                     {
-                        num2 = item.TotalBytes;
+                        num2 = item.TotalBytes();
                     }
                     catch (Exception exception1)
                     {
@@ -306,7 +306,7 @@ public class CommandQueueManager
         {
             try
             {
-                totalBytes = item.Command.TotalBytes;
+                totalBytes = item.Command.TotalBytes();
                 if (totalBytes >= 0L)
                 {
                     this._total_bytes = checked(this._total_bytes - totalBytes);
@@ -790,7 +790,7 @@ public class CommandQueueManager
                     bool flag1 = true;
                     lock (this._queue)
                     {
-                        if (!item.Command.IsEnabled || this._queue.HasRoomForMore() || this.Paused)
+                        if (!item.Command.IsEnabled || this._queue.HasRoomForMore || this.Paused)
                         {
                             this._queue.Enqueue(item);
                             // Negative TotalBytes means an unknown size and is left out of the
@@ -815,7 +815,7 @@ public class CommandQueueManager
                 {
                     item.AddIdled(new EventHandler(this.OnItemIdled));
                     item.AddInterrupted(new EventHandler(this.OnItemInterrupted));
-                    if (worker.Paused)
+                    if (worker.Paused())
                     {
                         item.Status = QueueItemStatus.RunningIdly;
                         worker.Execute();
@@ -1082,7 +1082,7 @@ public class CommandQueueManager
             case CommandType.Restore:
             case CommandType.ContinueUpload:
             {
-                id = command.Etag;
+                id = command.Etag();
                 if (command.IsLocked)
                 {
                     id += '/' + command.ContentType;
@@ -1094,11 +1094,11 @@ public class CommandQueueManager
                 // Rename with a priority above 2 groups by Etag alone, ignoring the lock.
                 if (command.Priority > 2)
                 {
-                    id = command.Etag;
+                    id = command.Etag();
                 }
                 else
                 {
-                    id = command.Etag;
+                    id = command.Etag();
                     if (command.IsLocked)
                     {
                         id += '/' + command.ContentType;
@@ -1113,7 +1113,7 @@ public class CommandQueueManager
             }
             default:
             {
-                id = command.Description;
+                id = command.Description();
                 break;
             }
         }

@@ -50,7 +50,7 @@ public class CompareCommand : CommandBase {
                 this.Run().WaitForZero();
             }
 
-            SyncProgress compareArg = (SyncProgress)this.Status();
+            SyncProgress compareArg = (SyncProgress)this.Status;
             if (compareArg == null || compareArg.Settings() == null) {
                 Logger.Error(Resources2.StringTable.GetString181());
                 return;
@@ -98,19 +98,19 @@ public class CompareCommand : CommandBase {
                 string path;
                 // When a single right-side item is set, it is matched against the left entries by
                 // its relative path.
-                if (this.Settings() != null) {
-                    if (this.Settings() is IOFile && !((IOFile)this.Settings()).IsLink()) {
+                if (this.Settings != null) {
+                    if (this.Settings is IOFile && !((IOFile)this.Settings).IsLink()) {
                         if (compareArg.Settings().FolderRight == null) {
                             Logger.Error(Resources2.StringTable.GetString182());
                             return;
                         }
 
-                        rootPath = compareArg.Settings().FolderRight.FullPath();
+                        rootPath = compareArg.Settings().FolderRight.FullPath;
                         // Example: with root "C:\R" and item "C:\R\a\b.txt", the relative path
                         // becomes "a/b.txt" and the folder path "a"; a top-level file gets an
                         // empty folder path.
-                        if (this.Settings().FullPath().StartsWith(rootPath)) {
-                            relativePath = this.Settings().FullPath().Substring(rootPath.Length);
+                        if (this.Settings.FullPath.StartsWith(rootPath)) {
+                            relativePath = this.Settings.FullPath.Substring(rootPath.Length);
                             relativePath = relativePath.Replace('\\', '/').Trim('/');
                             index = relativePath.LastIndexOf('/');
                             path = index == -1 ? string.Empty : relativePath.Substring(0, index);
@@ -118,7 +118,7 @@ public class CompareCommand : CommandBase {
                             // is left over later counts as present on the left only.
                             if (compareArg.ContainsEntry(relativePath)) {
                                 FileState compareData = new FileState(compareArg.Settings().FolderLeft, compareArg.GetEntry(relativePath));
-                                FileState compareDataRight = new FileState(compareArg.Settings().FolderRight, (IOFile)this.Settings());
+                                FileState compareDataRight = new FileState(compareArg.Settings().FolderRight, (IOFile)this.Settings);
                                 ComparisonSession result;
                                 if (compareArg.Settings().QuickSync) {
                                     result = new ComparisonSession(compareData, compareDataRight, CompareHelper.CompareStates(compareData, compareDataRight), path);
@@ -133,7 +133,7 @@ public class CompareCommand : CommandBase {
                                 compareArg.AddProcessed(2);
                             }
                             else {
-                                FileState compareDataRight = new FileState(compareArg.Settings().FolderRight, (IOFile)this.Settings());
+                                FileState compareDataRight = new FileState(compareArg.Settings().FolderRight, (IOFile)this.Settings);
                                 FileState compareData = new FileState(compareArg.Settings().FolderLeft, null);
 
                                 ComparisonSession result = new ComparisonSession(compareData, compareDataRight, CompareAction.None, path);
@@ -146,7 +146,7 @@ public class CompareCommand : CommandBase {
                     }
                 } else {
                     // With no item set, every left entry still waiting has no right-side match.
-                    dirLeft = compareArg.Entries;
+                    dirLeft = compareArg.Entries();
                     if (dirLeft != null) {
                         foreach (KeyValuePair<string, IOFile> el in dirLeft) {
                             int index1 = el.Key.LastIndexOf('/');

@@ -111,7 +111,7 @@ public static class CompareHelper
                 return true;
             }
         }
-        return b.SkipByFileName(c.Target().Name());
+        return b.SkipByFileName(c.Target().Name);
     }
 
     internal static ComparisonSession ApplyCompareRules(ComparisonSession b, SyncSettings c)
@@ -122,12 +122,12 @@ public static class CompareHelper
             return b;
         }
         // Cloud sides compare against the file's raw time, not the second-truncated one.
-        if (b.Right.IsFolder() && b.Left.IsCloudStorage() && b.Right.ModifiedTime() > b.Left.Target().ModifiedTime())
+        if (b.Right.IsFolder() && b.Left.IsCloudStorage() && b.Right.ModifiedTime() > b.Left.Target().ModifiedTime)
         {
             b.Comparison = (c.Direction == CompareDirection.LeftToRight) ? CompareAction.NotEquals : CompareAction.RightToLeft;
             return b;
         }
-        if (b.Left.IsFolder() && b.Right.IsCloudStorage() && b.Left.ModifiedTime() > b.Right.Target().ModifiedTime())
+        if (b.Left.IsFolder() && b.Right.IsCloudStorage() && b.Left.ModifiedTime() > b.Right.Target().ModifiedTime)
         {
             b.Comparison = (c.Direction == CompareDirection.RightToLeft) ? CompareAction.NotEquals : CompareAction.LeftToRight;
             return b;

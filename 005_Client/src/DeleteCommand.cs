@@ -23,7 +23,7 @@ public class DeleteCommand : CommandBase {
 
     protected override void Execute()
     {
-        object q = base.Status();
+        object q = base.Status;
         RunState fh = (RunState)((object)q);
         try
         {

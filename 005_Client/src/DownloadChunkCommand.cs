@@ -32,7 +32,7 @@ public class DownloadChunkCommand : CommandBase {
     }
 
     private IndexedItem ChunkInfo() {
-        return (IndexedItem) Status();
+        return (IndexedItem) Status;
     }
 
     public override string Description() {
@@ -70,7 +70,7 @@ public class DownloadChunkCommand : CommandBase {
     /// The byte total is the chunk length, not the whole file size.
     /// </summary>
     public override long TotalBytes() {
-        return ((IndexedItem) Status()).GetItem().b();
+        return ((IndexedItem) Status).GetItem().b();
     }
 
     public override CommandType CommandKind() {
@@ -82,6 +82,6 @@ public class DownloadChunkCommand : CommandBase {
     }
 
     public string Reset() {
-        return string.Format(Resources2.StringTable.GetString46(), location.Path(), ChunkInfo().GetOwner());
+        return string.Format(Resources2.StringTable.GetString46(), location.Path, ChunkInfo().GetOwner());
     }
 }

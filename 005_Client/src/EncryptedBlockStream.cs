@@ -63,7 +63,7 @@ public class EncryptedBlockStream : Stream
         header.HasCrc(hasCrc);
 
         // E.g. 10 indexes and 4 entries per segment give 3 segments holding 4, 4 and 2 entries.
-        int blockCount = checked((int)Math.Ceiling((double)blockIndexes.Length / (double)header.EntriesPerBlock()));
+        int blockCount = checked((int)Math.Ceiling((double)blockIndexes.Length / (double)header.EntriesPerBlock));
         header.Blocks = new Block[blockCount];
         for (int i = 0; i < this.blockIndexes.Length; i = checked(i + 1))
             AddEntry(i, this.blockIndexes[i]);
@@ -71,14 +71,14 @@ public class EncryptedBlockStream : Stream
 
     private void AddEntry(int index, uint blockNumber)
     {
-        int blockNo = checked((int)Math.Floor((double)index / (double)header.EntriesPerBlock()));
-        int entryNo = checked(index - blockNo * header.EntriesPerBlock());
+        int blockNo = checked((int)Math.Floor((double)index / (double)header.EntriesPerBlock));
+        int entryNo = checked(index - blockNo * header.EntriesPerBlock);
         if (header.Blocks[blockNo] == null)
         {
             header.Blocks[blockNo] = new Block();
             int count = blockNo < checked(header.Blocks.Length - 1)
-                ? header.EntriesPerBlock()
-                : checked(header.EntriesPerBlock() - (header.Blocks.Length * header.EntriesPerBlock() - blockIndexes.Length));
+                ? header.EntriesPerBlock
+                : checked(header.EntriesPerBlock - (header.Blocks.Length * header.EntriesPerBlock - blockIndexes.Length));
             header.Blocks[blockNo].Entries = new uint[count];
         }
         header.Blocks[blockNo].Entries[entryNo] = blockNumber;
@@ -97,7 +97,7 @@ public class EncryptedBlockStream : Stream
         catch (Exception)
         {
             Logger.Error((object)StringTable.GetString217());
-            Logger.Error(StringTable.GetString218(), blockIndexes.Length, header.EntriesPerBlock(), index);
+            Logger.Error(StringTable.GetString218(), blockIndexes.Length, header.EntriesPerBlock, index);
             Logger.Error(StringTable.GetString219(), Position, Length);
             Logger.Error(StringTable.GetString220(), baseStream.Position, baseStream.Length);
             if (blockIndexes.Length > 0)

@@ -372,7 +372,7 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
                             (isFinalChunk && i == readys.Count - 1), hereStream);
                         ChunkEventArgs simpleEb = new ChunkEventArgs(thue);
 
-                        Logger.A(Resources2.StringTable.GetString59(), updNumber, thue.Offset());
+                        Logger.A(Resources2.StringTable.GetString59(), updNumber, thue.Offset);
                         FireChunkedBytesTranferEvent(simpleEb);
                         updNumber++;
                         // A cancelled chunk is left unmarked, so cleanup drops it without

@@ -109,7 +109,7 @@ public class FileState
     /// </summary>
     public bool IsCloudStorage()
     {
-      return Target() != null && Target().Settings() != null && (Target().Settings().CloudType == TorbeRo.Base.CloudType.S3 || Target().Settings().CloudType == TorbeRo.Base.CloudType.Azure);
+      return Target() != null && Target().Settings != null && (Target().Settings.CloudType == TorbeRo.Base.CloudType.S3 || Target().Settings.CloudType == TorbeRo.Base.CloudType.Azure);
     }
 
     private StorageFolder source;

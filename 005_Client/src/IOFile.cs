@@ -313,7 +313,7 @@ public abstract class IOFile : CloudNode
 	{
 		// A name without a dot gives an empty string. A trailing dot also gives an empty string,
 		// because of the empty last part.
-		string[] extensionParts = Path().Split('.');
+		string[] extensionParts = Path.Split('.');
 		if (extensionParts.Length == 1)
 		{
 			return String.Empty;
@@ -324,7 +324,7 @@ public abstract class IOFile : CloudNode
 
 	public virtual DateTime GetLastWriteTime()
 	{
-		return ModifiedTime();
+		return ModifiedTime;
 	}
 
 	public virtual void Flush()
@@ -374,7 +374,7 @@ public abstract class IOFile : CloudNode
 		// callback is cast without a check, so it must be a CommandBase. The null checks below
 		// only guard the handler registration.
 		CommandBase thisCallback = (CommandBase)callback;
-		string name2 = name ?? Path();
+		string name2 = name ?? Path;
 
 		IOFile to = dest.GetFile(name2);
 
@@ -689,8 +689,8 @@ public abstract class IOFile : CloudNode
 		{
 			bool shouldCreate;
 
-			IOFile destination = dest.GetFile(name ?? Name());
-			CopySettings condition = thisCallback.Status() as CopySettings;
+			IOFile destination = dest.GetFile(name ?? Name);
+			CopySettings condition = thisCallback.Status as CopySettings;
 
 			// When AlwaysReplace is set globally, existence checks and user prompts are skipped
 			// entirely.
@@ -713,7 +713,7 @@ public abstract class IOFile : CloudNode
 					{
 						// With no known existence state, IsDirectory() on the target result is
 						// what is used as the existence flag.
-						destinationExistsFlag = destination.IsDirectory();
+						destinationExistsFlag = destination.IsDirectory;
 					}
 					else
 					{
@@ -767,7 +767,7 @@ public abstract class IOFile : CloudNode
 				{
 					// Completion is raised here only when no command is still running. Otherwise
 					// the running command is responsible for reporting it.
-					if ((callback == null) || (callback.IsRunning() == false))
+					if ((callback == null) || (callback.IsRunning == false))
 					{
 						base.Remove2();
 					}
@@ -816,7 +816,7 @@ public abstract class IOFile : CloudNode
 	{
 		IOBaseSaveObject obj = new IOBaseSaveObject();
 		obj.Instance = GetChildren().GetLocation().Name;
-		obj.AbsolutePath = FullPath();
+		obj.AbsolutePath = FullPath;
 		obj.IsFile = true;
 
 		return obj;
@@ -1012,7 +1012,7 @@ public abstract class IOFile : CloudNode
 					}
 					// When the command is no longer running, 100% is reported explicitly so that
 					// listeners still see the upload complete.
-					if (cb != null && !cb.IsRunning())
+					if (cb != null && !cb.IsRunning)
 					{
 						ProgressEventArgs progress = ProgressEventArgs.Create(100);
 						cb.ApplyRange(progress);
@@ -1186,7 +1186,7 @@ public abstract class IOFile : CloudNode
 				Logger.WarnFormat(
 					StringTable.GetString402(),
 					ResetAcl(),
-					Key(), myChunkSize / 1024);
+					Key, myChunkSize / 1024);
 			}
 		}
 

@@ -147,7 +147,7 @@ public class JobQueue
                     for (int index = batchIndex * 100; index < endIndex; index++) {
                         batch.Add(new QueueItem(mE.GetItems()[index], mE.GetIsRunning()));
                     }
-                    mE.GetCommand().Condition.Enqueue(batch);
+                    mE.GetCommand().Condition().Enqueue(batch);
                     batchIndex++;
                 } while (endIndex != mE.GetItems().Count);
                 return;
@@ -156,11 +156,11 @@ public class JobQueue
             foreach (ICloudObject item in mE.GetItems()) {
                 queueItems.Add(new QueueItem(item, mE.GetIsRunning()));
             }
-            mE.GetCommand().Condition.Enqueue(queueItems);
+            mE.GetCommand().Condition().Enqueue(queueItems);
             // A queue that was not already running is woken so its items get picked up; a running
             // one is left alone.
             if (!mE.GetIsRunning()) {
-                mE.GetCommand().Condition.Wake();
+                mE.GetCommand().Condition().Wake();
                 return;
             }
             Logger.Info(StringTable.GetString173());

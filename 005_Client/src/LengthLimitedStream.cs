@@ -6,6 +6,13 @@ public class LengthLimitedStream : StreamWrapper
     {
     }
 
+    /// <summary>
+    /// Reads at most length bytes of the stream.
+    /// </summary>
+    public LengthLimitedStream(Stream stream, long length) : base(stream, length)
+    {
+    }
+
     public override bool CanRead
     {
         get { return true; }

@@ -68,7 +68,7 @@ public partial class LocalInstance : StorageProviderBase
         LocalFolder folder = new LocalFolder(GetSettings(), path);
         // A path that is not an existing directory throws DirectoryNotFoundException carrying the
         // path in its message.
-        if (!folder.IsDirectory())
+        if (!folder.IsDirectory)
         {
             throw new DirectoryNotFoundException(string.Format(Resources2.StringTable.GetString438(), path));
         }

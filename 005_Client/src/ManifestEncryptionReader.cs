@@ -12,7 +12,7 @@ public class ManifestEncryptionReader : IContextProvider
 
     public EncryptionParameters Context()
     {
-        CloudClientACL acl = _file.Acl;
+        CloudClientACL acl = _file.Acl();
         // This cast throws InvalidCastException unless Headers is a Dictionary.
         var headers = (Dictionary<string, HttpFileHeader>)_file.Headers;
         ChunkManifest manifest;

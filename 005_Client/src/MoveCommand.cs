@@ -34,12 +34,12 @@ public class MoveCommand : CommandBase
 
         // The header ACL is applied before the transfer and the footer ACL is always reset
         // afterwards, even when the transfer throws.
-        ActiveOperationHolder holder = (ActiveOperationHolder)Status();
+        ActiveOperationHolder holder = (ActiveOperationHolder)Status;
 
         try
         {
 
-            Logger.Write(Resources2.StringTable.GetString124(), Settings(), holder.Header());
+            Logger.Write(Resources2.StringTable.GetString124(), Settings, holder.Header());
 
             if (holder.Header() != null)
 
@@ -49,7 +49,7 @@ public class MoveCommand : CommandBase
 
             }
 
-            Logger.Write(Resources2.StringTable.GetString125(), Settings(), holder.Header());
+            Logger.Write(Resources2.StringTable.GetString125(), Settings, holder.Header());
 
             location.TransferWith(target, null, this);
 
@@ -64,7 +64,7 @@ public class MoveCommand : CommandBase
             if (holder.Footer() != null)
             {
 
-                Logger.Write(Resources2.StringTable.GetString126(), Settings(), holder.Footer());
+                Logger.Write(Resources2.StringTable.GetString126(), Settings, holder.Footer());
 
                 holder.Footer().ResetAcl();
 
@@ -82,7 +82,7 @@ public class MoveCommand : CommandBase
 
     {
 
-        ActiveOperationHolder holder = (ActiveOperationHolder)Status();
+        ActiveOperationHolder holder = (ActiveOperationHolder)Status;
 
         try
 
@@ -143,7 +143,7 @@ public class MoveCommand : CommandBase
 
         {
 
-            totalBytes = ((IOFile)Settings()).GetBaseSize();
+            totalBytes = ((IOFile)Settings).GetBaseSize();
 
         }
 

@@ -14,3 +14,4 @@ namespace TorbeRo.Client.Exceptions { }
 namespace TorbeRo.Client.Item { }
 namespace TorbeRo.Client.Logic { }
 namespace TorbeRo.Base.Xml { }
+namespace TorbeRo.Client.Stat { }

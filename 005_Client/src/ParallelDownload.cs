@@ -19,18 +19,18 @@ public class ParallelDownload : ParallelCopyCommand
         if (progressCancelled)
             return;
 
-        progress = new ChunkAssembler(GetUseCompression(), (LocalFolder)AData, ClientEnvironment.Instance.GetGlobalOptions().AdvancedOptions.DecryptionPassword, this);
+        progress = new ChunkAssembler(GetUseCompression(), (LocalFolder)AData, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword, this);
 
         var fileSize = GetUseCompression().GetBaseSize();
         int threadCount;
 
         // Integer division gives the part count. It is then capped at the configured thread count,
         // so 100 MB with a 30 MB minimum gives 3 parts.
-        var chunksCount = fileSize / ClientEnvironment.Instance.GetGlobalOptions().AdvancedOptions.MinDownloadChunkSize;
-        if (chunksCount < ClientEnvironment.Instance.GetGlobalOptions().AdvancedOptions.ThreadCount)
+        var chunksCount = fileSize / ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.MinDownloadChunkSize;
+        if (chunksCount < ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ThreadCount)
             threadCount = (int)chunksCount;
         else
-            threadCount = ClientEnvironment.Instance.GetGlobalOptions().AdvancedOptions.ThreadCount;
+            threadCount = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ThreadCount;
 
         Logger.Info(Localization.StringTable.GetString69(), fSPathElem, threadCount);
 

@@ -13,8 +13,8 @@ internal class PathComparer : IComparer<ICloudObject> {
 
     public int Compare(ICloudObject a, ICloudObject b) {
         int num = 0;
-        string s1 = string.Join(Resources2.StringTable.GetString15(), a.Settings().SplitPath());
-        string s2 = string.Join(Resources2.StringTable.GetString15(), b.Settings().SplitPath());
+        string s1 = string.Join(Resources2.StringTable.GetString15(), a.Settings.SplitPath());
+        string s2 = string.Join(Resources2.StringTable.GetString15(), b.Settings.SplitPath());
         if (ascending) {
             num = string.Compare(s1, s2);
         } else {

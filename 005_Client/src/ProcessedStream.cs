@@ -52,13 +52,13 @@ public class ProcessedStream : MetadataStream
         // attribute header names one.
         if (Metadata.ContainsKey(attributeHeader.ETag))
         {
-            header = attributeHeader.ETag;
+            header = attributeHeader.ETag();
         }
         else if (attributeHeader.LastModified != null)
         {
             if (Metadata.ContainsKey(attributeHeader.LastModified))
             {
-                header = attributeHeader.LastModified;
+                header = attributeHeader.LastModified();
             }
         }
 

@@ -51,7 +51,7 @@ internal class QueueItemGroup
 
         {
 
-            if (item.Status() == QueueItemStatus.Paused)
+            if (item.Status == QueueItemStatus.Paused)
 
             {
 
@@ -74,7 +74,7 @@ internal class QueueItemGroup
 
         {
 
-            if (item.Status() == QueueItemStatus.RunningIdly)
+            if (item.Status == QueueItemStatus.RunningIdly)
 
             {
 
@@ -100,7 +100,7 @@ internal class QueueItemGroup
 
         {
 
-            if ( item.Command().CommandKind() == CommandType.Copy )
+            if ( item.Command.CommandKind() == CommandType.Copy )
 
             {
 

@@ -35,11 +35,11 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
     /// </summary>
     public bool Paused()
     {
-        if (Command().Settings() is StorageFolder)
+        if (Command().Settings is StorageFolder)
         {
             return false;
         }
-        IOFile file = Command().Settings() as IOFile;
+        IOFile file = Command().Settings as IOFile;
         if (file != null)
         {
             IScheduleEntry entry = file as IScheduleEntry;
@@ -127,14 +127,14 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
     {
         SetCommand(b);
         Command().AddStoppedListener(new EventHandler(OnCommandStopped));
-        IOFile file = Command().Settings() as IOFile;
+        IOFile file = Command().Settings as IOFile;
         if (file != null)
         {
             IScheduleEntry entry = file as IScheduleEntry;
             if (entry != null)
             {
                 // Initial paused value mirrors the schedule entry's enabled state.
-                paused = entry.IsEnabled();
+                paused = entry.IsEnabled;
             }
         }
     }
@@ -200,11 +200,11 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
         string arg;
         try
         {
-            if (Command().Settings() == null)
+            if (Command().Settings == null)
             {
                 throw new Exception(Resources2.StringTable.GetString79());
             }
-            file = (IOFile)Command().Settings();
+            file = (IOFile)Command().Settings;
             entry = (IScheduleEntry)file;
             if (entry.Matches(Command()))
             {
@@ -220,8 +220,8 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
                     Monitor.Enter(obj, ref flag);
                     // Reschedules a single shot after Priority milliseconds; e.g. 30000 means next
                     // run in 30 s, and timestamp becomes now plus 30 s.
-                    timer.Change(entry.Priority(), -1);
-                    ts = TimeSpan.FromMilliseconds((double)entry.Priority());
+                    timer.Change(entry.Priority, -1);
+                    ts = TimeSpan.FromMilliseconds((double)entry.Priority);
                     timestamp = DateTime.UtcNow.Add(ts);
                     Logger.Info(Resources2.StringTable.GetString81(), timestamp.ToLocalTime(), ts, Command());
                 }
@@ -281,7 +281,7 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
                 Monitor.Exit(obj);
             }
         }
-        IOFile file = this.Command().Settings() as IOFile;
+        IOFile file = this.Command().Settings as IOFile;
         if (file != null)
         {
             IScheduleEntry entry = file as IScheduleEntry;

@@ -25,33 +25,33 @@ public class SaveHeadersCommand : CommandBase
         }
 
         arguments = cmdArgs;
-        Attach(((SourceHolder)Tag()).GetOwner());
+        Attach(((SourceHolder)Tag).GetOwner());
     }
 
     protected void Run()
     {
         // With no owner there is no keep-headers setting, so the headers are saved as they were
         // attached.
-        if (((SourceHolder)Tag()).GetOwner() == null)
+        if (((SourceHolder)Tag).GetOwner() == null)
         {
             return;
         }
         HeaderSet clientHeaders;
-        switch (((SourceHolder)Tag()).GetOwner().GetKeepHeaders())
+        switch (((SourceHolder)Tag).GetOwner().GetKeepHeaders())
         {
             case KeepHeadersType.ResetAllApplyNew:
                 break;
             case KeepHeadersType.KeepAllAddOnlyNew:
                 // Client headers are merged only when Settings() reports a directory, otherwise
                 // the attached headers stay as they are.
-                if (!Settings().IsDirectory())
+                if (!Settings.IsDirectory)
                 {
                     break;
                 }
-                clientHeaders = ((IWebItem)Settings()).Headers;
+                clientHeaders = ((IWebItem)Settings).Headers;
                 // With no headers attached, the client's whole set is used as it stands rather
                 // than merged.
-                if (Headers() == null)
+                if (Headers == null)
                 {
                     Attach(clientHeaders);
                     break;
@@ -60,19 +60,19 @@ public class SaveHeadersCommand : CommandBase
                 // wins over the client's.
                 foreach (HttpFileHeader clientHeader in clientHeaders.Values)
                 {
-                    if (!Headers().ContainsKey(clientHeader.Name))
+                    if (!Headers.ContainsKey(clientHeader.Name))
                     {
-                        Headers().Add(clientHeader.Name, clientHeader);
+                        Headers.Add(clientHeader.Name, clientHeader);
                     }
                 }
                 break;
             case KeepHeadersType.KeepAllOverwrite:
-                if (!Settings().IsDirectory())
+                if (!Settings.IsDirectory)
                 {
                     break;
                 }
-                clientHeaders = ((IWebItem)Settings()).Headers;
-                if (Headers() == null)
+                clientHeaders = ((IWebItem)Settings).Headers;
+                if (Headers == null)
                 {
                     Attach(clientHeaders);
                     break;
@@ -81,13 +81,13 @@ public class SaveHeadersCommand : CommandBase
                 // wins on a clash.
                 foreach (HttpFileHeader clientHeader in clientHeaders.Values)
                 {
-                    if (Headers().ContainsKey(clientHeader.Name))
+                    if (Headers.ContainsKey(clientHeader.Name))
                     {
-                        Headers()[clientHeader.Name] = clientHeader;
+                        Headers[clientHeader.Name] = clientHeader;
                     }
                     else
                     {
-                        Headers().Add(clientHeader.Name, clientHeader);
+                        Headers.Add(clientHeader.Name, clientHeader);
                     }
                 }
                 break;
@@ -100,7 +100,7 @@ public class SaveHeadersCommand : CommandBase
         if (location is IOFile)
         {
             Run();
-            ((IWebItem)location).SaveHeaders(Headers(), this);
+            ((IWebItem)location).SaveHeaders(Headers, this);
         }
     }
 

@@ -298,7 +298,7 @@ public abstract class StorageFolder : CloudNode
             }
             catch (Exception ex)
             {
-                Logger.B(String.Format(Resources2.StringTable.GetString347(), f.Path()), ex);
+                Logger.B(String.Format(Resources2.StringTable.GetString347(), f.Path), ex);
             }
             g.Add(f);
         }
@@ -455,7 +455,7 @@ public abstract class StorageFolder : CloudNode
             {
                 Logger.B(String.Format(Resources2.StringTable.GetString352(), m.Message));
             }
-            if (i.Match(l.Name()).Success)
+            if (i.Match(l.Name).Success)
                 j.Add(l);
         }
         return j;
@@ -478,9 +478,9 @@ public abstract class StorageFolder : CloudNode
             }
             catch (Exception ex)
             {
-                Logger.B(String.Format(Resources2.StringTable.GetString347(), h.Path()), ex);
+                Logger.B(String.Format(Resources2.StringTable.GetString347(), h.Path), ex);
             }
-            if (f == null || f.Match(h.Name()).Success)
+            if (f == null || f.Match(h.Name).Success)
                 e.Add(h);
         }
     }
@@ -488,13 +488,13 @@ public abstract class StorageFolder : CloudNode
 
     public override CloudNode OpenWith(StorageFolder e, String f, ResumableRangeTracker g)
     {
-        return e.CreateFolder(f ?? Name(), g);
+        return e.CreateFolder(f ?? Name, g);
     }
 
 
     public virtual StorageFolder ResolvePathParts(String e)
     {
-        String[] f = e.Split(Settings().PathDelimiters, StringSplitOptions.None);
+        String[] f = e.Split(Settings.PathDelimiters, StringSplitOptions.None);
         return FromPathParts(f);
     }
 
@@ -506,7 +506,7 @@ public abstract class StorageFolder : CloudNode
     public virtual StorageFolder ResolvePath(String e, bool f)
     {
         if (String.IsNullOrEmpty(e)) return this;
-        char g = Settings().DefaultPathDelimiter;
+        char g = Settings.DefaultPathDelimiter;
         if (e.EndsWith(Convert.ToString(g)))
             e = e.Substring(0, e.Length - 1);
         String[] h = e.Split(g);
@@ -529,7 +529,7 @@ public abstract class StorageFolder : CloudNode
 
     public virtual CloudClientACL GetAccessControl()
     {
-        return base.Acl();
+        return base.Acl;
     }
 
 
@@ -573,7 +573,7 @@ public abstract class StorageFolder : CloudNode
         return new IOBaseSaveObject()
                    {
                        Instance = GetChildren().GetSettings().Name,
-                       AbsolutePath = FullPath(),
+                       AbsolutePath = FullPath,
                        IsFile = false
                    };
     }

@@ -22,7 +22,7 @@ public abstract class StorageNode {
     protected bool resetPending;
     protected bool Completed;
     protected Dictionary<string, StorageNode> Children;
-    protected List<StorageItem> Records;
+    protected List<IOFile> Records;
     private ResultHandler changedHandlers;
     private bool busy;
     private bool selected;
@@ -140,8 +140,8 @@ public abstract class StorageNode {
         return Children ?? (Children = new Dictionary<string, StorageNode>());
     }
 
-    protected List<StorageItem> GetRecords() {
-        return Records ?? (Records = new List<StorageItem>());
+    protected List<IOFile> GetRecords() {
+        return Records ?? (Records = new List<IOFile>());
     }
 
     /// <summary>
@@ -249,7 +249,7 @@ public abstract class StorageNode {
     /// <summary>
     /// Size, count and list are updated under recordsLock so they stay consistent with each other.
     /// </summary>
-    public void AddRecord(StorageItem item) {
+    public void AddRecord(IOFile item) {
         lock (recordsLock) {
             AccumulateSize(item);
             ItemCount++;
@@ -257,7 +257,7 @@ public abstract class StorageNode {
         }
     }
 
-    protected void AccumulateSize(StorageItem item) {
+    protected void AccumulateSize(IOFile item) {
         // Only a TrackedItem that reports itself non-local counts toward ChildSize; every other
         // item counts as local.
         var external = item is TrackedItem && !((TrackedItem)item).IsLocal();
@@ -317,4 +317,12 @@ public abstract class StorageNode {
         return builder.ToString();
     }
 
+}
+
+/// <summary>
+/// A file that knows whether it lies in the node's own storage (IsLocal) or is counted from
+/// elsewhere (shared or external items).
+/// </summary>
+public abstract class TrackedItem : IOFile {
+    public abstract bool IsLocal();
 }

@@ -97,8 +97,8 @@ public abstract class StorageProviderBase
 				IsHidden = (cryptHeader.Flags & ContainerHeaderFlags.DataCompressed) != 0,
 				IsFolder = (cryptHeader.Flags & ContainerHeaderFlags.DataEncrypted) != 0,
 				FolderCount = checked((long)cryptHeader.fileSize),
-				FileCount = checked((long)cryptHeader.TotalLength() * (long)cryptHeader.BlockSize()),
-				TotalSize = cryptHeader.HeaderSize()
+				FileCount = checked((long)cryptHeader.TotalLength * (long)cryptHeader.BlockSize),
+				TotalSize = cryptHeader.HeaderSize
 			};
 
 		return blockMetaInfo;

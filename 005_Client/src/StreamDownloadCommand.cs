@@ -33,7 +33,7 @@ public class StreamDownloadCommand : CommandBase {
         }
 
         public IOFile Run() {
-            return (IOFile) Settings();
+            return (IOFile) Settings;
         }
 
         public void SetTarget(IOFile value) {

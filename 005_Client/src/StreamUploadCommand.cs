@@ -30,7 +30,7 @@ public class StreamUploadCommand : CommandBase {
     protected override void Execute() {
             // Passes the full stream length and the source creation time, and passes the command
             // itself for progress and cancellation.
-            Run().WriteSmartStream(sourceStream, sourceStream.Length, ((StreamSourceInfo) Status()).GetCreatedUtc(), this);
+            Run().WriteSmartStream(sourceStream, sourceStream.Length, ((StreamSourceInfo) Status).GetCreatedUtc(), this);
 
             try {
                 // Only local targets report their final size as position; a failure here is logged
@@ -49,7 +49,7 @@ public class StreamUploadCommand : CommandBase {
         }
 
         public IOFile Run() {
-            return (IOFile) Settings();
+            return (IOFile) Settings;
         }
 
         public void SetTarget(IOFile value) {

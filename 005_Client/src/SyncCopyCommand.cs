@@ -16,8 +16,8 @@ public class SyncCopyCommand : CommandBase {
         finally {
             // Decrements in finally so that a waiter on the counter is released even when the copy
             // fails.
-            if (((CopySettings)this.Status()).GetCounter() != null) {
-                ((CopySettings)this.Status()).GetCounter().Decrement();
+            if (((CopySettings)this.Status).GetCounter() != null) {
+                ((CopySettings)this.Status).GetCounter().Decrement();
             }
         }
     }

@@ -131,3 +131,18 @@ public class TextDownloader {
 
     public enum Endpoint : int { Primary, Alternate, Backup }
 }
+
+/// <summary>
+/// The end of a TextDownloader fetch: the text read (the path itself when it failed) and the error,
+/// if any.
+/// </summary>
+public class DownloadCompletedEventArgs : EventArgs {
+    public DownloadCompletedEventArgs(string text, Exception error) {
+        Text = text;
+        Error = error;
+    }
+
+    public string Text { get; private set; }
+
+    public Exception Error { get; private set; }
+}

@@ -63,7 +63,7 @@ public class TimerTask : TaskBase, ITimedWorkItem, IWorkItem
         CountChangedEventArgs idleTimerEventArgs;
         try
         {
-            if (this.GetCommand().Settings() == null)
+            if (this.GetCommand().Settings == null)
             {
                 throw new System.Exception(Resources2.StringTable.GetString79());
             }

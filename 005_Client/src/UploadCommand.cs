@@ -12,7 +12,7 @@ public class UploadCommand : CommandBase {
     }
 
     protected override void Execute() {
-        this.location.OpenWith(this.target, ((CopySettings)this.Status()).GetTargetPath(), this);
+        this.location.OpenWith(this.target, ((CopySettings)this.Status).GetTargetPath(), this);
     }
 
 

@@ -2,7 +2,7 @@ using System;
 using TorbeRo.Base.Encryption;
 using TorbeRo.Client.Command;
 
-public class UserResponseEventArgs : EventArgs
+public class UserResponseEventArgs : BaseEventArgs
 {
 	public UserResponseEventArgs(UserResponse res)
 	{

@@ -3,7 +3,7 @@ using TorbeRo.Client.Command;
 /// <summary>
 /// Carries a user response through the command event arguments base.
 /// </summary>
-public class UserResponseEventArgs2 : CommandEventArgs2
+public class UserResponseEventArgs2 : UserResponseEventArgs
 {
     public UserResponseEventArgs2(UserResponse response) : base(response)
     {
