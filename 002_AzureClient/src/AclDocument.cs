@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using TorbeRo.Base.Collections;
 using TorbeRo.Base.Data;
 
 /// <summary>
@@ -22,27 +23,38 @@ public class AclDocument
         m_converter = converter;
     }
 
+    /// <summary>
+    /// The flag the document was made with; a copy of the document keeps it.
+    /// </summary>
+    public bool IsReadOnly
+    {
+        get { return m_readOnly; }
+    }
+
     public ACLPrincipal CurrentUser
     {
         get { return m_currentUser; }
     }
 
-    public IEnumerable<ACLPrincipal> Principals
+    /// <summary>
+    /// A copy, so principals can be removed while the result is walked.
+    /// </summary>
+    public ReadOnlyList<ACLPrincipal> Principals
     {
-        get { return m_principals; }
+        get { return new ReadOnlyList<ACLPrincipal>(m_principals); }
     }
 
     /// <summary>
-    /// A principal not in the document has no values.
+    /// A copy of the principal's values; a principal not in the document has none.
     /// </summary>
-    public IEnumerable<string> GetValues(ACLPrincipal principal)
+    public ReadOnlyList<string> GetValues(ACLPrincipal principal)
     {
         List<string> values;
         if (principal != null && m_values.TryGetValue(principal, out values))
         {
-            return values;
+            return new ReadOnlyList<string>(values);
         }
-        return new string[0];
+        return new ReadOnlyList<string>(null);
     }
 
     /// <summary>
@@ -58,5 +70,28 @@ public class AclDocument
             m_principals.Add(principal);
         }
         values.Add(value);
+    }
+
+    /// <summary>
+    /// Removes one value from the principal; the principal stays listed.
+    /// </summary>
+    public void Remove(ACLPrincipal principal, string value)
+    {
+        List<string> values;
+        if (m_values.TryGetValue(principal, out values))
+        {
+            values.Remove(value);
+        }
+    }
+
+    /// <summary>
+    /// Removes the principal with all its values.
+    /// </summary>
+    public void Remove(ACLPrincipal principal)
+    {
+        if (m_values.Remove(principal))
+        {
+            m_principals.Remove(principal);
+        }
     }
 }

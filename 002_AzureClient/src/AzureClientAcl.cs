@@ -34,7 +34,7 @@ public class AzureClientAcl : CloudClientACL
         // still work on an empty list when access lists are off.
         base.m_internalList = new Dictionary<string, CloudClientACE>();
         client = ClientFactory.CreateClient(settings);
-        this.aclEnabled = client.A();
+        this.aclEnabled = client.UseAccessControl;
         if (!this.aclEnabled)
         {
             return;
@@ -42,11 +42,11 @@ public class AzureClientAcl : CloudClientACL
         AclDocument document = null;
         if (string.IsNullOrEmpty(containerName))
         {
-            document = client.c(objectName);
+            document = client.GetAccessList(objectName);
         }
         else
         {
-            document = client.E(objectName, containerName);
+            document = client.GetAccessList(objectName, containerName);
         }
         this.aclDocument = document;
         bool fullControl = false;
@@ -57,12 +57,12 @@ public class AzureClientAcl : CloudClientACL
         ReadOnlyList<string> permissions = null;
         // The owner is added first under a display name made from the ServiceNames.ET format.
         // Because of that, its key differs from the raw owner name.
-        principal = document.a();
+        principal = document.CurrentUser;
         item = new ACLPrincipal(principal.ID, string.Format(Localization.ServiceNames.ET(), principal.Name), principal.IsGroup, default(PrincipalType));
         list = new List<ACLPrincipal>();
         list.Add(item);
         list.ForEach(delegate (ACLPrincipal userOrGroup) {
-            permissions = document.a(userOrGroup);
+            permissions = document.GetValues(userOrGroup);
             // Full control implies every other right, so each flag is ORed with it.
             fullControl = permissions.Contains(Localization.ServiceNames.bb());
             write = permissions.Contains(Localization.ServiceNames.bA()) || fullControl;
@@ -71,13 +71,13 @@ public class AzureClientAcl : CloudClientACL
             readAcp = permissions.Contains(Localization.ServiceNames.ba()) || fullControl;
             this.AddAce(userOrGroup, fullControl, write, read, writeAcp, readAcp);
         });
-        foreach (ACLPrincipal grantee in document.B())
+        foreach (ACLPrincipal grantee in document.Principals)
         {
             // Skips the owner so it is not added to the dictionary a second time. A duplicate key
             // would make Dictionary.Add throw.
             if (grantee.ID != principal.ID)
             {
-                permissions = document.a(grantee);
+                permissions = document.GetValues(grantee);
                 fullControl = permissions.Contains(Localization.ServiceNames.bb());
                 write = permissions.Contains(Localization.ServiceNames.bA()) || fullControl;
                 read = permissions.Contains(Localization.ServiceNames.Bz()) || fullControl;
@@ -118,8 +118,8 @@ public class AzureClientAcl : CloudClientACL
         }
         // Only the read permission is written to the document here. The other flags go into the
         // entry alone, and Save writes them into the document later from the entry's Permissions.
-        ACLPrincipal principal = JC.A(name, false);
-        this.aclDocument.A(new ACLPrincipal(null, name, false), Localization.ServiceNames.Bz());
+        ACLPrincipal principal = AclPrincipalFactory.CreatePrincipal(name, false);
+        this.aclDocument.Add(new ACLPrincipal(null, name, false), Localization.ServiceNames.Bz());
         return this.AddAce(principal, fullControl, write, read, writeACP, readACP);
     }
 
@@ -133,23 +133,23 @@ public class AzureClientAcl : CloudClientACL
         // constructor reads them back.
         if (read || fullControl)
         {
-            this.aclDocument.A(principal, Localization.ServiceNames.Bz());
+            this.aclDocument.Add(principal, Localization.ServiceNames.Bz());
         }
         if (write || fullControl)
         {
-            this.aclDocument.A(principal, Localization.ServiceNames.bA());
+            this.aclDocument.Add(principal, Localization.ServiceNames.bA());
         }
         if (readACP || fullControl)
         {
-            this.aclDocument.A(principal, Localization.ServiceNames.ba());
+            this.aclDocument.Add(principal, Localization.ServiceNames.ba());
         }
         if (writeACP || fullControl)
         {
-            this.aclDocument.A(principal, Localization.ServiceNames.bB());
+            this.aclDocument.Add(principal, Localization.ServiceNames.bB());
         }
         if (fullControl)
         {
-            this.aclDocument.A(principal, Localization.ServiceNames.bb());
+            this.aclDocument.Add(principal, Localization.ServiceNames.bb());
         }
         return this.AddAce(principal, fullControl, write, read, writeACP, readACP);
     }
@@ -165,7 +165,7 @@ public class AzureClientAcl : CloudClientACL
             string[] strArray = new string[] { Localization.ServiceNames.bb(), Localization.ServiceNames.bA(), Localization.ServiceNames.Bz(), Localization.ServiceNames.bB(), Localization.ServiceNames.ba() };
             foreach (string str in strArray)
             {
-                this.aclDocument.a(principal, str);
+                this.aclDocument.Remove(principal, str);
             }
         }
     }
@@ -177,27 +177,27 @@ public class AzureClientAcl : CloudClientACL
     public override void Save()
     {
         BlobStorageClient client = ClientFactory.CreateClient(this.settings);
-        foreach (ACLPrincipal principal in this.aclDocument.B())
+        foreach (ACLPrincipal principal in this.aclDocument.Principals)
         {
-            foreach (string str in this.aclDocument.a(principal))
+            foreach (string str in this.aclDocument.GetValues(principal))
             {
-                this.aclDocument.a(principal, str);
+                this.aclDocument.Remove(principal, str);
             }
         }
         foreach (CloudClientACE kace in base.m_internalList.Values)
         {
             foreach (string str2 in kace.Permissions)
             {
-                this.aclDocument.A(kace.Principal, str2);
+                this.aclDocument.Add(kace.Principal, str2);
             }
         }
         if (string.IsNullOrEmpty(this.containerName))
         {
-            client.A(this.objectName, this.aclDocument);
+            client.UpdateOwnership(this.objectName, this.aclDocument);
         }
         else
         {
-            client.A(this.objectName, this.containerName, this.aclDocument);
+            client.UpdateOwnership(this.objectName, this.containerName, this.aclDocument);
         }
     }
 
@@ -207,7 +207,7 @@ public class AzureClientAcl : CloudClientACL
     /// </summary>
     internal ACLPrincipal GetOwnerPrincipal()
     {
-        return this.aclDocument.a();
+        return this.aclDocument.CurrentUser;
     }
 
     public override CloudClientACE Find(string name)
@@ -238,14 +238,14 @@ public class AzureClientAcl : CloudClientACL
         if (this.aclEnabled)
         {
             base.m_internalList.Clear();
-            bool flag = this.aclDocument.A();
-            ACLPrincipal principal = this.aclDocument.a();
+            bool flag = this.aclDocument.IsReadOnly;
+            ACLPrincipal principal = this.aclDocument.CurrentUser;
             // Keeps only the flag and owner of the old document. The grantees are then removed in
             // reverse order, so deleting by index does not skip any.
-            this.aclDocument = new AclDocument(flag, principal, new Converter<string, string>(BlobStorageClient.D));
-            for (int i = this.aclDocument.B().Count - 1; i >= 0; i--)
+            this.aclDocument = new AclDocument(flag, principal, new Converter<string, string>(BlobStorageClient.ReverseTranslateHeader));
+            for (int i = this.aclDocument.Principals.Count - 1; i >= 0; i--)
             {
-                this.aclDocument.a(this.aclDocument.B()[i]);
+                this.aclDocument.Remove(this.aclDocument.Principals[i]);
             }
         }
     }

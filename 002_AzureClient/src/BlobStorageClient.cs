@@ -18,6 +18,7 @@ using TorbeRo.Client;
 using TorbeRo.Client.Options;
 using ServiceNames = Localization.ServiceNames;
 using CancellationToken = CancelToken;
+using DecompressMode = TransferMode;
 using ETagValue = ChunkRange;
 using HeaderCollection = CaseInsensitiveDictionary;
 using IStorageItem = ChunkEntry;
@@ -383,13 +384,13 @@ public class BlobStorageClient : IBlobStorage {
       s = new LengthLimitedStream(s, size);
       try
       {
-        DecompressMode cdo = DecompressMode.None;
+        DecompressMode cdo = DecompressMode.Unspecified;
         if (es != null || ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
-          cdo = DecompressMode.None;
+          cdo = DecompressMode.Unspecified;
         else if (!ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
-          cdo = DecompressMode.Decompress;
+          cdo = DecompressMode.Secondary;
 
-        return new DecryptingStream(s, ho, DefaultNameProvider.Instance, cdo, pwAlg);
+        return new ProcessedStream(s, ho, DefaultNameProvider.Instance, cdo, pwAlg);
       }
       catch {
         s.Dispose();
@@ -1198,7 +1199,7 @@ public class BlobStorageClient : IBlobStorage {
     
     if (es == null && rr.Status == StorageStatus.Ok || 
        es != null && rr.Status == StorageStatus.PartialContent) {
-      return new DecryptingStream(rr.GetStream(), rr.Headers, DefaultNameProvider.Instance, DecompressMode.None, null);
+      return new ProcessedStream(rr.GetStream(), rr.Headers, DefaultNameProvider.Instance, DecompressMode.Unspecified, null);
     } 
 
     Exception exception = ToException(rr);

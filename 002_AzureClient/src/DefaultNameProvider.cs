@@ -2,11 +2,11 @@
 /// Singleton that hands out the blob copy response header names; the private constructor keeps it
 /// to the one instance created in the static constructor.
 /// </summary>
-class DefaultNameProvider : NameProvider
+class DefaultNameProvider : NameMatcher
 {
-    private static NameProvider _instance;
+    private static NameMatcher _instance;
 
-    public static NameProvider Instance
+    public static NameMatcher Instance
     {
         get { return _instance; }
     }
@@ -22,29 +22,29 @@ class DefaultNameProvider : NameProvider
 
     #region Overriden properties
 
-    public override string GetPrimaryName
+    public override string ContentType()
     {
-        get { return StorageConstants.ResponseHeaderNames.CopySourceValue; }
+        return StorageConstants.ResponseHeaderNames.CopySourceValue;
     }
 
-    public override string GetSecondaryName
+    public override string ContentEncoding()
     {
-        get { return StorageConstants.ResponseHeaderNames.CopyProgressHeader; }
+        return StorageConstants.ResponseHeaderNames.CopyProgressHeader;
     }
 
-    public override string GetTertiaryName
+    public override string CacheControl()
     {
-        get { return StorageConstants.ResponseHeaderNames.CopyProgressValue; }
+        return StorageConstants.ResponseHeaderNames.CopyProgressValue;
     }
 
-    public override string GetQuaternaryName
+    public override string ETag()
     {
-        get { return StorageConstants.ResponseHeaderNames.CopyCompletionHeader; }
+        return StorageConstants.ResponseHeaderNames.CopyCompletionHeader;
     }
 
-    public override string GetQuinaryName
+    public override string LastModified()
     {
-        get { return StorageConstants.ResponseHeaderNames.CopyCompletionValue; }
+        return StorageConstants.ResponseHeaderNames.CopyCompletionValue;
     }
 
     #endregion

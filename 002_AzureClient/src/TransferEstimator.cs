@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using CancellationToken = CancelToken;
 
 /// <summary>
 /// Keeps a running progress estimate between real reports, extrapolating from the average rate
@@ -63,7 +64,7 @@ class TransferEstimator
                 progressValue = EstimateProgress();
                 progressMaxValue = TotalBytes;
             }
-            _handler.Dj(new ProgressSnapshot(progressValue, progressMaxValue));
+            _handler.ApplyRange(new ProgressEventArgs(progressValue, progressMaxValue));
         }
         catch (Exception ex)
         {
