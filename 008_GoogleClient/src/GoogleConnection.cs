@@ -111,7 +111,7 @@ public class GoogleConnection : StorageConnection
 	}
 
 	private GoogleConnection(string accessKeyId, string secretKey, string hostname, TorbeRo.GoogleClient.Data.AuthType authType, string token, bool useSsl)
-		: this(accessKeyId, secretKey, hostname, authType, token, useSsl, RequestStyle.REST)
+		: this(accessKeyId, secretKey, hostname, authType, token, useSsl, RequestStyle.Path)
 	{
 	}
 
@@ -190,7 +190,7 @@ public class GoogleConnection : StorageConnection
 						googleSettings.Name + StringTable.DecodedText152() + googleSettings.UniqueName,
 						googleSettings.AccessKey,
 						googleSettings.SecretKey,
-						googleSettings.AuthType == GoogleAuthType.AccessKeys ? TorbeRo.GoogleClient.Data.AuthType.Keys : TorbeRo.GoogleClient.Data.AuthType.Registry,
+						googleSettings.AuthType == GoogleAuthType.AccessAndSecretKey ? TorbeRo.GoogleClient.Data.AuthType.AccessAndSecretKey : TorbeRo.GoogleClient.Data.AuthType.OAuth20,
 						null,
 						googleSettings.UseSSL,
 						StorageClient.GetDefaultClockFactory());
@@ -835,7 +835,7 @@ public class GoogleConnection : StorageConnection
 		string bucketName,
 		string objectKey,
 		string version,
-		IMetadataSource metadataSource,
+		ChunkRange metadataSource,
 		bool decompress,
 		string password,
 		CancelToken cancelable
@@ -899,7 +899,7 @@ public class GoogleConnection : StorageConnection
 		string bucketName,
 		string objectKey,
 		string version,
-		IMetadataSource metadataSource,
+		ChunkRange metadataSource,
 		string password,
 		bool retrieveMetaData,
 		CancelToken cancelable
@@ -1576,7 +1576,7 @@ public class GoogleConnection : StorageConnection
 
 		StorageClient amz = m_google;
 
-		RequestStyle rs = RequestStyle.REST;
+		RequestStyle rs = RequestStyle.Path;
 
 		ApiResponse response = null;
 
@@ -1834,7 +1834,7 @@ public class GoogleConnection : StorageConnection
 		{
 			var g = new StorageClient(m_google, new Uri(((RequestClient)m_google).a().Scheme + StringTable.DecodedText297() + host + StringTable.DecodedText1()));
 			g.A(m_google.ClockSkew());
-			response = operation(g, RequestStyle.PathStyle);
+			response = operation(g, RequestStyle.Path);
 		};
 
 		string bucketHost = bucketName + StringTable.DecodedText110() + GoogleConstants.BucketAclKey;
@@ -1843,12 +1843,12 @@ public class GoogleConnection : StorageConnection
 		// that is not DNS-valid, a bucket host that fails the CollectionHelper.G check, or this one
 		// object key. In every other case response stays null here and the first request goes
 		// straight to the bucket host.
-		if (m_requestStyle == RequestStyle.REST ||
+		if (m_requestStyle == RequestStyle.Path ||
 			!IsBucketNameValid(bucketName, BucketNaming.ValidDNS) ||
 			!CollectionHelper.G(bucketHost) ||
 			objectKey == StringTable.DecodedText205())
 		{
-			response = operation(m_google, RequestStyle.REST);
+			response = operation(m_google, RequestStyle.Path);
 		}
 
 		// A null response means no direct attempt was made. aVc from the direct attempt also sends
@@ -2544,7 +2544,7 @@ public class GoogleConnection : StorageConnection
 
 		// Sent path style on m_google directly, without the redirect handling. Any non-success
 		// status is reported as a location parse failure, not through CreateException.
-		ApiResponse response = m_google.SendGet(RequestStyle.PathStyle, bucketName);
+		ApiResponse response = m_google.SendGet(RequestStyle.Path, bucketName);
 
 		Logger.InfoFormat(StringTable.DecodedText264(), bucketName, response.Status.StatusCode);
 
@@ -2665,7 +2665,7 @@ public class GoogleConnection : StorageConnection
 		InfoRequest(methodName, methodpatameters);
 
 		StorageClient connection = m_google;
-		RequestStyle style = RequestStyle.REST;
+		RequestStyle style = RequestStyle.Path;
 
 		ApiResponse response = SendWithRedirect(
 			bucketName,
@@ -2970,12 +2970,12 @@ public class GoogleConnection : StorageConnection
 	/// Get an object from the server. It is up to the caller to dispose of the
 	/// Stream.
 	/// </summary>
-	public Stream DownloadObject(string bucketName, string objectKey, IStreamSource source, CancelToken cancelable)
+	public Stream DownloadObject(string bucketName, string objectKey, ChunkEntry source, CancelToken cancelable)
 	{
-		return OpenObjectRequestStream(bucketName, source.A(), null, null, null, false, cancelable);
+		return OpenObjectRequestStream(bucketName, source.Name, null, null, null, false, cancelable);
 	}
 
-	public Stream DownloadRange(string bucketName, string objectKey, IStreamSource source, CancelToken cancelable, long offset, long expectedLength)
+	public Stream DownloadRange(string bucketName, string objectKey, ChunkEntry source, CancelToken cancelable, long offset, long expectedLength)
 	{
 		// Only -1 for both arguments is accepted, and the whole object is then returned. Any other
 		// value throws.
@@ -2999,7 +2999,7 @@ public class GoogleConnection : StorageConnection
 		return TryGetSingleObjectHeaders(bucketName, objectKey, null, out metaData);
 	}
 
-	public Stream DownloadObjectFromSource(string bucketName, string objectKey, IMetadataSource source, CancelToken cancelable)
+	public Stream DownloadObjectFromSource(string bucketName, string objectKey, ChunkRange source, CancelToken cancelable)
 	{
 		if (source == null)
 		{

@@ -20,10 +20,10 @@ public class StorageClient : RequestClient
 {
 	private static string _Version = StringTable.DecodedText310();
 	private static object _LockToken = new object();
-	private static Dictionary<string, AuthToken> _TokenPool = new Dictionary<string, AuthToken>();
+	private static Dictionary<string, TorbeRo.GoogleClient.Data.AuthToken> _TokenPool = new Dictionary<string, TorbeRo.GoogleClient.Data.AuthToken>();
 
 	private string m_ProductId;
-	private AuthType m_AuthType;
+	private TorbeRo.GoogleClient.Data.AuthType m_AuthType;
 
 	private static readonly Regex m_RegIPAddress = new Regex(StringTable.DecodedText311());
 	private static readonly Regex m_RegSubresource = new Regex(StringTable.DecodedText312() + CollectionHelper.Join<string>(StringTable.DecodedText313(), HeaderNames.All) + StringTable.DecodedText314());
@@ -34,7 +34,7 @@ public class StorageClient : RequestClient
 	private readonly bool m_bIsSecured;
 	private string m_sAuthority;
 	private readonly bool m_bSendVersionHeader;
-	private static TorbeRo.Client.SG.SG _SecurityGateway = null;
+	private static TorbeRo.Client.SG.GatewayClient _SecurityGateway = null;
 
 	public string SessionToken { get; set; }
 
@@ -53,7 +53,7 @@ public class StorageClient : RequestClient
 
 	static StorageClient()
 	{
-		AppConfig.A().A(StringTable.DecodedText315() + GoogleConstants.ObjectAclKey);
+		CertificateValidator.GetInstance().AddIgnoredHost(StringTable.DecodedText315() + GoogleConstants.ObjectAclKey);
 	}
 
 	internal static Fn<RequestOptions> GetDefaultClockFactory
@@ -95,15 +95,15 @@ public class StorageClient : RequestClient
 		this.m_ProductId = productToken;
 	}
 
-	public StorageClient(string productToken, string accessKeyID, string secretAccessKey, AuthType authType, string serviceUrl) : this(productToken, accessKeyID, secretAccessKey, authType, serviceUrl, DefaultUseHttps)
+	public StorageClient(string productToken, string accessKeyID, string secretAccessKey, TorbeRo.GoogleClient.Data.AuthType authType, string serviceUrl) : this(productToken, accessKeyID, secretAccessKey, authType, serviceUrl, DefaultUseHttps)
 	{
 	}
 
-	public StorageClient(string productToken, string accessKeyID, string secretAccessKey, AuthType authType, string serviceUrl, bool isHttps) : this(productToken, accessKeyID, secretAccessKey, authType, serviceUrl, isHttps, GetDefaultClockFactory)
+	public StorageClient(string productToken, string accessKeyID, string secretAccessKey, TorbeRo.GoogleClient.Data.AuthType authType, string serviceUrl, bool isHttps) : this(productToken, accessKeyID, secretAccessKey, authType, serviceUrl, isHttps, GetDefaultClockFactory)
 	{
 	}
 
-	public StorageClient(string productToken, string accessKeyID, string secretAccessKey, AuthType authType, string serviceUrl, bool isHttps, Fn<RequestOptions> settingsFn) : this(productToken, accessKeyID, secretAccessKey, authType, GetUri(isHttps, serviceUrl), settingsFn)
+	public StorageClient(string productToken, string accessKeyID, string secretAccessKey, TorbeRo.GoogleClient.Data.AuthType authType, string serviceUrl, bool isHttps, Fn<RequestOptions> settingsFn) : this(productToken, accessKeyID, secretAccessKey, authType, GetUri(isHttps, serviceUrl), settingsFn)
 	{
 	}
 
@@ -123,7 +123,7 @@ public class StorageClient : RequestClient
 		}
 	}
 
-	protected StorageClient(string productToken, string accessKeyID, string secretAccessKey, AuthType authType, Uri serviceUrl) : this(productToken, accessKeyID, secretAccessKey, authType, serviceUrl, GetDefaultClockFactory)
+	protected StorageClient(string productToken, string accessKeyID, string secretAccessKey, TorbeRo.GoogleClient.Data.AuthType authType, Uri serviceUrl) : this(productToken, accessKeyID, secretAccessKey, authType, serviceUrl, GetDefaultClockFactory)
 	{
 	}
 
@@ -131,7 +131,7 @@ public class StorageClient : RequestClient
 	/// Both credentials are required even for OAuth, because they are used to obtain the token. The
 	/// scheme check sets UseHttps.
 	/// </summary>
-	private StorageClient(string productToken, string accessKeyID, string secretAccessKey, AuthType authType, Uri serviceUrl, Fn<RequestOptions> settingsFn) : this(productToken, serviceUrl)
+	private StorageClient(string productToken, string accessKeyID, string secretAccessKey, TorbeRo.GoogleClient.Data.AuthType authType, Uri serviceUrl, Fn<RequestOptions> settingsFn) : this(productToken, serviceUrl)
 	{
 		if (string.IsNullOrEmpty(accessKeyID))
 			throw new ArgumentException(Resources.strAccessKeyIDCannotBeBlank);
@@ -168,9 +168,9 @@ public class StorageClient : RequestClient
 	/// fetches the token while holding the lock, so other threads wait for that fetch to finish.
 	/// ClearToken removes the entry so the next request fetches a new one.
 	/// </summary>
-	private AuthToken GetToken(CancelToken options)
+	private TorbeRo.GoogleClient.Data.AuthToken GetToken(CancelToken options)
 	{
-		AuthToken rval;
+		TorbeRo.GoogleClient.Data.AuthToken rval;
 		lock (_LockToken)
 		{
 			if (!_TokenPool.ContainsKey(m_ProductId))
@@ -201,11 +201,11 @@ public class StorageClient : RequestClient
 	/// The options argument is not used; the token request depends only on the key pair and the
 	/// auth type.
 	/// </summary>
-	private AuthToken ObtainToken(CancelToken options)
+	private TorbeRo.GoogleClient.Data.AuthToken ObtainToken(CancelToken options)
 	{
 		OAuthClient login = new OAuthClient(m_AccessKeyId, m_SecretAccessKey);
-		TokenResponse ws = login.A(StringTable.DecodedText318());
-		AuthToken authToken = AuthToken.Parse(m_AuthType, ws);
+		JsonObject ws = login.A(StringTable.DecodedText318());
+		TorbeRo.GoogleClient.Data.AuthToken authToken = TorbeRo.GoogleClient.Data.AuthToken.Parse(m_AuthType, ws);
 		return authToken;
 	}
 
@@ -227,7 +227,7 @@ public class StorageClient : RequestClient
 
 	public ApiResponse SendHead(string bucket)
 	{
-		ApiResponse rval = CreateRequest(RequestStyle.VirtualHosted, FormatValidator.AllowedVerb1, bucket, null, HeaderNames.StateSubresource, null, null, false, null);
+		ApiResponse rval = CreateRequest(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucket, null, HeaderNames.StateSubresource, null, null, false, null);
 		return rval;
 	}
 
@@ -236,7 +236,7 @@ public class StorageClient : RequestClient
 		ApiResponse rval = null;
 		using (System.IO.Stream xmlstm = versioningInfo.ToXmlStream())
 		{
-			rval = CreateRequest(RequestStyle.VirtualHosted, FormatValidator.AllowedVerb3, bucket, null, HeaderNames.StateSubresource, null, xmlstm, false, null);
+			rval = CreateRequest(RequestStyle.VHost, FormatValidator.AllowedVerb3, bucket, null, HeaderNames.StateSubresource, null, xmlstm, false, null);
 		}
 		return rval;
 	}
@@ -263,12 +263,12 @@ public class StorageClient : RequestClient
 
 	public ApiResponse ListBuckets()
 	{
-		return CreateRequest(RequestStyle.PathBased, FormatValidator.AllowedVerb1, null, null, null, null);
+		return CreateRequest(RequestStyle.Path, FormatValidator.AllowedVerb1, null, null, null, null);
 	}
 
 	public ApiResponse GetBucketRoot()
 	{
-		return CreateRequest(RequestStyle.PathBased, FormatValidator.AllowedVerb2, null, null, null, null);
+		return CreateRequest(RequestStyle.Path, FormatValidator.AllowedVerb2, null, null, null, null);
 	}
 
 	public ApiResponse SendDelete(RequestStyle type, string bucket)
@@ -324,8 +324,8 @@ public class StorageClient : RequestClient
 				break;
 		}
 		if (actualNameLocation == null)
-			return CreateRequest(RequestStyle.PathBased, FormatValidator.AllowedVerb3, bucket, null, null, null);
-		return CreateRequest(RequestStyle.VirtualHosted, FormatValidator.AllowedVerb3, bucket, null, null, CollectionHelper.ToStream(actualNameLocation), null);
+			return CreateRequest(RequestStyle.Path, FormatValidator.AllowedVerb3, bucket, null, null, null);
+		return CreateRequest(RequestStyle.VHost, FormatValidator.AllowedVerb3, bucket, null, null, CollectionHelper.ToStream(actualNameLocation), null);
 	}
 
 	public ApiResponse SendWithSubresource(RequestStyle type, string bucket)
@@ -349,7 +349,7 @@ public class StorageClient : RequestClient
 			sQuery = CollectionHelper.A(queryParams);
 		}
 		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-		headers[HeaderNames.HeaderKey03] = StringTable.DecodedText15();
+		headers[global::HeaderNames.HeaderKey03] = StringTable.DecodedText15();
 		return CreateRequest(type, FormatValidator.AllowedVerb2, bucket, objectKey, sQuery, headers, null, true, null);
 	}
 
@@ -370,7 +370,7 @@ public class StorageClient : RequestClient
 		return SendObjectWithMetadata(type, bucket, objectKey, versionId, null, true, options);
 	}
 
-	public ApiResponse SendObjectWithMetadata(RequestStyle type, string bucket, string objectKey, string versionId, IMetadataSource metadata, bool hinted, CancelToken options)
+	public ApiResponse SendObjectWithMetadata(RequestStyle type, string bucket, string objectKey, string versionId, ChunkRange metadata, bool hinted, CancelToken options)
 	{
 		string sQuery = null;
 		CaseInsensitiveDictionary queryParams;
@@ -381,12 +381,12 @@ public class StorageClient : RequestClient
 			sQuery = CollectionHelper.A(queryParams);
 		}
 		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-		headers[HeaderNames.HeaderKey03] = StringTable.DecodedText15();
+		headers[global::HeaderNames.HeaderKey03] = StringTable.DecodedText15();
 		if (metadata != null)
 		{
 			// Metadata replaces the whole header map, so the header set just above is dropped.
 			headers = new CaseInsensitiveDictionary(false);
-			headers[HeaderNames.HeaderKey36] = metadata.ToString();
+			headers[global::HeaderNames.HeaderKey36] = metadata.ToString();
 		}
 		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, objectKey, sQuery, headers, null, hinted, options);
 	}
@@ -448,7 +448,7 @@ public class StorageClient : RequestClient
 				}
 			}
 		}
-		if (bucketNfo <= BucketNaming.LegacyDNS)
+		if (bucketNfo <= BucketNaming.Valid)
 			return true;
 		if (!char.IsLetterOrDigit(bucket[0]))
 			return false;
@@ -543,12 +543,12 @@ public class StorageClient : RequestClient
 
 	public ApiResponse GetBucket(string bucket)
 	{
-		return SendDelete(RequestStyle.PathBased, bucket);
+		return SendDelete(RequestStyle.Path, bucket);
 	}
 
 	public ApiResponse GetBucketAlt(string bucket)
 	{
-		return SendDelete(RequestStyle.PathBased, bucket);
+		return SendDelete(RequestStyle.Path, bucket);
 	}
 
 	public void PostObject(string bucket, string objectKey, string fileName, string acl, DateTime expires, Stream dataStream, Action<ApiResponse> respHandler, CancelToken options)
@@ -610,7 +610,7 @@ public class StorageClient : RequestClient
 		// The link is valid for 30 minutes from the local time, with no skew adjustment.
 		TimeSpan life = TimeSpan.FromMinutes(30);
 		base.BaseUri = new Uri(string.Format(StringTable.DecodedText342(), bucket, GoogleConstants.BucketAclKey));
-		string url = FormatSignedUrl(RequestStyle.VirtualHosted, FormatValidator.AllowedVerb1, bucket, objectKey, DateTime.Now.Add(life));
+		string url = FormatSignedUrl(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucket, objectKey, DateTime.Now.Add(life));
 		// Strips the base URI prefix, so the formatted URL must begin with the current base.
 		string signedLocation = url.Substring(base.BaseUri.ToString().Length);
 		base.Execute(GetRequest.Create(signedLocation, options), respHandler);
@@ -653,18 +653,18 @@ public class StorageClient : RequestClient
 			{
 				if (this.IsValidBucketName(bucket, BucketNaming.ValidDNS) && !bucket.EndsWith(StringTable.DecodedText110()))
 				{
-					requestType = RequestStyle.VirtualHosted;
+					requestType = RequestStyle.VHost;
 					newHost = bucket + StringTable.DecodedText110() + GoogleConstants.BucketAclKey;
 				}
 				else
 				{
-					requestType = RequestStyle.PathBased;
+					requestType = RequestStyle.Path;
 				}
 			}
 		}
 		else
 		{
-			requestType = RequestStyle.VirtualHosted;
+			requestType = RequestStyle.VHost;
 			newHost = m_sAuthority;
 		}
 
@@ -679,14 +679,14 @@ public class StorageClient : RequestClient
 		requestHeaders[GoogleConstants.MetaHeaders.MetaStorageHeader] = _Version;
 		// Only virtual-hosted requests get the host header, and the URI override below is built
 		// only when that header is present.
-		if (requestType == RequestStyle.VirtualHosted)
+		if (requestType == RequestStyle.VHost)
 		{
-			requestHeaders[HeaderNames.HeaderKey24] = newHost;
+			requestHeaders[global::HeaderNames.HeaderKey24] = newHost;
 		}
 
-		if (FeatureFlags.IsFlagTwoSet() && !requestHeaders.ContainsKey(HeaderNames.HeaderKey18))
+		if (FeatureFlags.IsFlagTwoSet() && !requestHeaders.ContainsKey(global::HeaderNames.HeaderKey18))
 		{
-			requestHeaders[HeaderNames.HeaderKey18] = ContentTypes.aqy;
+			requestHeaders[global::HeaderNames.HeaderKey18] = ContentTypes.aqy;
 		}
 		if (m_bSendVersionHeader)
 		{
@@ -701,10 +701,10 @@ public class StorageClient : RequestClient
 		// 0.
 		if (method != StringTable.DecodedText347() || subResource != StringTable.DecodedText338())
 		{
-			if (!requestHeaders.ContainsKey(HeaderNames.HeaderKey13))
+			if (!requestHeaders.ContainsKey(global::HeaderNames.HeaderKey13))
 			{
 				long contentLength = dataStream == null ? 0 : dataStream.Length;
-				requestHeaders[HeaderNames.HeaderKey13] = contentLength.ToString();
+				requestHeaders[global::HeaderNames.HeaderKey13] = contentLength.ToString();
 			}
 		}
 		// The two header checks below are order-sensitive: when the prefixed header E is present,
@@ -714,17 +714,17 @@ public class StorageClient : RequestClient
 		int nHeadersWithContentType = 0;
 		if (requestHeaders.ContainsKey(GoogleConstants.MetaHeaders.MetaPrefixedNameE))
 		{
-			if (requestHeaders.ContainsKey(HeaderNames.HeaderKey11) && requestHeaders[HeaderNames.HeaderKey11] == StringTable.DecodedText15())
+			if (requestHeaders.ContainsKey(global::HeaderNames.HeaderKey11) && requestHeaders[global::HeaderNames.HeaderKey11] == StringTable.DecodedText15())
 			{
 				throw new ClientLibException(
-					String.Format(StringTable.DecodedText348(), GoogleConstants.MetaHeaders.MetaPrefixedNameE, HeaderNames.HeaderKey11)
+					String.Format(StringTable.DecodedText348(), GoogleConstants.MetaHeaders.MetaPrefixedNameE, global::HeaderNames.HeaderKey11)
 					);
 			}
 		}
 		else
 		{
 			nHeadersWithContentType = 0;
-			if (requestHeaders.ContainsKey(HeaderNames.HeaderKey11) && requestHeaders[HeaderNames.HeaderKey11] == StringTable.DecodedText15())
+			if (requestHeaders.ContainsKey(global::HeaderNames.HeaderKey11) && requestHeaders[global::HeaderNames.HeaderKey11] == StringTable.DecodedText15())
 			{
 				++nHeadersWithContentType;
 			}
@@ -735,7 +735,7 @@ public class StorageClient : RequestClient
 			if (nHeadersWithContentType == 1)
 			{
 				throw new ClientLibException(
-					String.Format(StringTable.DecodedText349(), HeaderNames.HeaderKey11, GoogleConstants.MetaHeaders.MetaPrefixedNameA)
+					String.Format(StringTable.DecodedText349(), global::HeaderNames.HeaderKey11, GoogleConstants.MetaHeaders.MetaPrefixedNameA)
 					);
 			}
 		}
@@ -749,9 +749,9 @@ public class StorageClient : RequestClient
 		wsReq.BufferResponse = hinted;
 
 		Uri uri = null;
-		if (requestHeaders.ContainsKey(HeaderNames.HeaderKey24))
+		if (requestHeaders.ContainsKey(global::HeaderNames.HeaderKey24))
 		{
-			uri = new Uri((m_bIsSecured ? StringTable.DecodedText351() : StringTable.DecodedText28()) + requestHeaders[HeaderNames.HeaderKey24] + base.BaseUri.PathAndQuery);
+			uri = new Uri((m_bIsSecured ? StringTable.DecodedText351() : StringTable.DecodedText28()) + requestHeaders[global::HeaderNames.HeaderKey24] + base.BaseUri.PathAndQuery);
 		}
 
 		ApiResponse response = base.Execute(wsReq, uri, (Action<ApiResponse>)null);
@@ -759,7 +759,7 @@ public class StorageClient : RequestClient
 		// response body, the skew is stored in _TimeShift, and the request is sent again. A retry
 		// happens only if there is no body stream or retryWithBody is set, because a stream that
 		// has already been sent may not be readable again.
-		if (response != null && response.Status.Equals(HttpStatusInfo.Forbidden) && settings.Ep())
+		if (response != null && response.Status.Equals(HttpStatusInfo.Forbidden) && settings.CanRetry)
 		{
 			if (dataStream == null || retryWithBody)
 			{
@@ -774,7 +774,7 @@ public class StorageClient : RequestClient
 					_TimeShift = DateTime.Parse(serverDate) - DateTime.Now;
 					// The settings call here is expected to stop further retries; recursion ends
 					// only when Ep() turns false or the body no longer matches.
-					settings.ER();
+					settings.Reset();
 					return CreateRequest(settings, requestType, method, bucket, objectKey, subResource, requestHeaders, dataStreamFn, retryWithBody, hinted, options);
 				}
 			}
@@ -797,13 +797,13 @@ public class StorageClient : RequestClient
 		StringBuilder sbResource = new StringBuilder();
 		// Path-based resources start with the bucket name and put a '/' before the key;
 		// virtual-hosted ones start with the key alone.
-		if (requestType == RequestStyle.PathBased)
+		if (requestType == RequestStyle.Path)
 		{
 			sbResource.Append(bucket);
 		}
 		if (objectKey != null)
 		{
-			if (requestType == RequestStyle.PathBased)
+			if (requestType == RequestStyle.Path)
 				sbResource.Append('/');
 			foreach (char c in objectKey)
 			{
@@ -854,10 +854,10 @@ public class StorageClient : RequestClient
 		{
 			foreach (string key in headers.Keys)
 			{
-				if (key.Equals(HeaderNames.HeaderKey18, StringComparison.OrdinalIgnoreCase) ||
-					key.Equals(HeaderNames.HeaderKey16, StringComparison.OrdinalIgnoreCase) ||
-					key.Equals(HeaderNames.HeaderKey19, StringComparison.OrdinalIgnoreCase) ||
-					StringHelpers.A(key, GoogleConstants.MetaHeaders.MetaPrefixHeader, StringComparison.OrdinalIgnoreCase))
+				if (key.Equals(global::HeaderNames.HeaderKey18, StringComparison.OrdinalIgnoreCase) ||
+					key.Equals(global::HeaderNames.HeaderKey16, StringComparison.OrdinalIgnoreCase) ||
+					key.Equals(global::HeaderNames.HeaderKey19, StringComparison.OrdinalIgnoreCase) ||
+					StringHelpers.StartsWith(key, GoogleConstants.MetaHeaders.MetaPrefixHeader, StringComparison.OrdinalIgnoreCase))
 				{
 					// Keys with this prefix are lowercased so the ordinal sort and the output
 					// match no matter what case the caller used.
@@ -877,16 +877,16 @@ public class StorageClient : RequestClient
 		// then replaces it.
 		if (temp.ContainsKey(GoogleConstants.MetaHeaders.MetaNameHeader))
 		{
-			temp[HeaderNames.HeaderKey19.ToLower()] = string.Empty;
+			temp[global::HeaderNames.HeaderKey19.ToLower()] = string.Empty;
 		}
 		if (date != null)
 		{
-			temp[HeaderNames.HeaderKey19.ToLower()] = date;
+			temp[global::HeaderNames.HeaderKey19.ToLower()] = date;
 		}
 
 		// The two standard slots are always written, empty if absent, so their positions in the
 		// signed string stay fixed.
-		foreach (string s in new string[] { HeaderNames.HeaderKey18, HeaderNames.HeaderKey16 })
+		foreach (string s in new string[] { global::HeaderNames.HeaderKey18, global::HeaderNames.HeaderKey16 })
 		{
 			if (!temp.ContainsKey(s))
 			{
@@ -899,7 +899,7 @@ public class StorageClient : RequestClient
 		);
 		foreach (string key in CollectionHelper.Sort<string>(temp.Keys, comparer))
 		{
-			if (StringHelpers.A(key, GoogleConstants.MetaHeaders.MetaPrefixHeader, StringComparison.OrdinalIgnoreCase))
+			if (StringHelpers.StartsWith(key, GoogleConstants.MetaHeaders.MetaPrefixHeader, StringComparison.OrdinalIgnoreCase))
 			{
 				buffer.Append(key.ToLower());
 				buffer.Append(StringTable.DecodedText350());
@@ -927,7 +927,7 @@ public class StorageClient : RequestClient
 		}
 		// A virtual-hosted path with no slash gets a trailing one so that a bucket root still
 		// signs as a path.
-		if (requestStyle == RequestStyle.VirtualHosted && !relPath.Contains(StringTable.DecodedText1()))
+		if (requestStyle == RequestStyle.VHost && !relPath.Contains(StringTable.DecodedText1()))
 		{
 			buffer.Append(StringTable.DecodedText1());
 		}
@@ -958,7 +958,7 @@ public class StorageClient : RequestClient
 
 	protected virtual string GetSignatureHeaderName()
 	{
-		return HeaderNames.HeaderKey19;
+		return global::HeaderNames.HeaderKey19;
 	}
 
 	protected virtual string FormatDate(DateTime currentTime)
@@ -973,7 +973,7 @@ public class StorageClient : RequestClient
 	/// </summary>
 	protected virtual void SetRequestHeader(HttpWebRequest httpRequest, string date)
 	{
-		if (String.Compare(GetSignatureHeaderName(), HeaderNames.HeaderKey19, true) == 0)
+		if (String.Compare(GetSignatureHeaderName(), global::HeaderNames.HeaderKey19, true) == 0)
 		{
 			Type headersType = httpRequest.Headers.GetType();
 			MethodInfo forceHeaderIntoCollection = headersType.GetMethod(StringTable.DecodedText355(), BindingFlags.Instance | BindingFlags.NonPublic);
@@ -987,12 +987,12 @@ public class StorageClient : RequestClient
 	/// The gateway is static and created once from the first caller's SessionToken; later clients
 	/// reuse it even if their token differs. This check is not locked.
 	/// </summary>
-	internal TorbeRo.Client.SG.SG GetSecurityGateway()
+	internal TorbeRo.Client.SG.GatewayClient GetSecurityGateway()
 	{
 		if (_SecurityGateway == null)
 		{
 			string servicePath = StringTable.DecodedText357();
-			_SecurityGateway = WebServiceFactory.GetSG(this.SessionToken.TrimEnd('/') + servicePath);
+			_SecurityGateway = new GatewayClient { Url = this.SessionToken.TrimEnd('/') + servicePath };
 		}
 		return _SecurityGateway;
 	}
@@ -1015,7 +1015,7 @@ public class StorageClient : RequestClient
 		resource = httpInfo.Date;
 
 		// Signing always uses the path-based form, whatever style was used to send.
-		string sResource = BuildResourcePath(bucket, objectKey, resource, RequestStyle.PathBased);
+		string sResource = BuildResourcePath(bucket, objectKey, resource, RequestStyle.Path);
 
 		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
 
@@ -1035,11 +1035,11 @@ public class StorageClient : RequestClient
 
 		if (httpRequest.ContentType != null)
 		{
-			headers[HeaderNames.HeaderKey18] = httpRequest.ContentType;
+			headers[global::HeaderNames.HeaderKey18] = httpRequest.ContentType;
 		}
 
 		string authHeader = string.Empty;
-		if (m_AuthType == AuthType.Hmac)
+		if (m_AuthType == TorbeRo.GoogleClient.Data.AuthType.AccessAndSecretKey)
 		{
 			string canonicalString = CanonicalString(requestType, httpRequest.Method, sResource, headers, null);
 			string secret;
@@ -1076,7 +1076,7 @@ public class StorageClient : RequestClient
 			}
 			authHeader = string.Format(StringTable.DecodedText361(), m_AccessKeyId, secret);
 		}
-		else if (m_AuthType == AuthType.OAuth20)
+		else if (m_AuthType == TorbeRo.GoogleClient.Data.AuthType.OAuth20)
 		{
 			authHeader = GetToken(request.Cancellation).ToHttpHeader();
 			if (string.IsNullOrEmpty(request.Url))
@@ -1085,7 +1085,7 @@ public class StorageClient : RequestClient
 			}
 		}
 
-		httpRequest.Headers[HeaderNames.HeaderKey08] = authHeader;
+		httpRequest.Headers[global::HeaderNames.HeaderKey08] = authHeader;
 		httpRequest.Accept = StringTable.DecodedText363();
 	}
 
@@ -1102,7 +1102,7 @@ public class StorageClient : RequestClient
 		}
 		// The offset is passed to a format string and sent in the range header to ask how much of
 		// the upload has been received.
-		headers[HeaderNames.HeaderKey17] = string.Format(StringTable.DecodedText364(), offset);
+		headers[global::HeaderNames.HeaderKey17] = string.Format(StringTable.DecodedText364(), offset);
 		string subResource = string.Format(StringTable.DecodedText320(), uploadId);
 		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, objectKey, subResource, headers, null, false, options);
 	}
@@ -1112,7 +1112,7 @@ public class StorageClient : RequestClient
 		// The range runs from offset to offset + length - 1 inclusive; for example, offset 0 and
 		// length 256 give 0 to 255. The total is sent only on the last chunk, and a placeholder
 		// otherwise. headers must not be null.
-		headers[HeaderNames.HeaderKey17] = string.Format(StringTable.DecodedText365(), offset, offset + length - 1L, isLast ? totalLength.ToString() : StringTable.DecodedText177());
+		headers[global::HeaderNames.HeaderKey17] = string.Format(StringTable.DecodedText365(), offset, offset + length - 1L, isLast ? totalLength.ToString() : StringTable.DecodedText177());
 		string subResource = string.Format(StringTable.DecodedText320(), uploadId);
 		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, objectKey, subResource, headers, dataStreamFn, false, false, options);
 	}

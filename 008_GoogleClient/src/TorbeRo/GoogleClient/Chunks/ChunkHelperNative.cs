@@ -130,7 +130,7 @@ namespace TorbeRo.GoogleClient.Chunks
             // Listing starts at the key itself and stops once the next marker moves past it, so
             // only uploads for this key are scanned.
             do {
-                listMultipartUploadsResponse = connection.ListMultipartUploading (RequestStyle.BUCKET, 
+                listMultipartUploadsResponse = connection.ListMultipartUploading (RequestStyle.VHost, 
 				                                                               bucket, 
 				                                                               500, 
 				                                                               keyMarker, 

@@ -29,7 +29,7 @@ namespace TorbeRo.GoogleClient.Data
         public string ToHttpHeader()
         {
             // Only OAuth 2.0 tokens can become a header; any other type throws.
-            if (GAuthType == AuthType.OAuth20)
+            if (GAuthType == TorbeRo.GoogleClient.Data.AuthType.OAuth20)
             {
                 return String.Format("OAuth {0}", Auth);
             }
