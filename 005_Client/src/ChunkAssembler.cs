@@ -232,12 +232,12 @@ public class ChunkAssembler
             bool needEncOrComp = _context.IsCompressed() || _context.IsEncrypted();
             if (!needEncOrComp)
             {
-                FileOperations.b(restoredContext.FullPath());
+                FileOperations.b(restoredContext.FullPath);
                 // Chunk 1 becomes the restored file itself, so only chunks 2..n need to be
                 // appended and deleted.
-                FileOperations.B(ChunkPathBuilder.a(_destinationSG.FullPath, chunks[1].ToText()), restoredContext.FullPath());
+                FileOperations.B(ChunkPathBuilder.a(_destinationSG.FullPath, chunks[1].ToText()), restoredContext.FullPath);
 
-                restoredFs = new LocalFileStream(restoredContext.FullPath(), FileMode.Append, FileAccess.Write);
+                restoredFs = new LocalFileStream(restoredContext.FullPath, FileMode.Append, FileAccess.Write);
 
                 for (int i = 2; i <= chunks.Count; ++i)
                 {
@@ -287,7 +287,7 @@ public class ChunkAssembler
                         stream = new CompressStream(stream);
                     }
 
-                    restoredFs = new LocalFileStream(restoredContext.FullPath(), FileMode.Append, FileAccess.Write);
+                    restoredFs = new LocalFileStream(restoredContext.FullPath, FileMode.Append, FileAccess.Write);
 
                     Base64Helper.A(stream, restoredFs, _anyStream, false);
                 } finally
@@ -302,16 +302,16 @@ public class ChunkAssembler
             DateTime zero = new DateTime(1601, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             if (_context.GetLastWriteTime() < zero.ToLocalTime())
             {
-                FileOperations.A(restoredContext.Key(), restoredFs.d(), DateTime.Now);
+                FileOperations.A(restoredContext.Key, restoredFs.d(), DateTime.Now);
             }
             else
             {
                 try
                 {
-                    FileOperations.A(restoredContext.Key(), restoredFs.d(), _context.GetLastWriteTime());
+                    FileOperations.A(restoredContext.Key, restoredFs.d(), _context.GetLastWriteTime());
                 } catch(ArgumentOutOfRangeException)
                 {
-                    string fileName = restoredContext.Key();
+                    string fileName = restoredContext.Key;
                     Logger.B(Resources2.StringTable.GetString52(), _context.GetLastWriteTime(), fileName);
                     FileOperations.A(fileName, restoredFs.d(), DateTime.Now);
                 }

@@ -103,7 +103,7 @@ public class ChunkUploader
         CurrentCommand = command;
         if (command != null)
         {
-            command.AddCancelHandler(OnCommandCancelled);
+            command.AddCancelledHandler(OnCommandCancelled);
         }
         if (m_parallel)
         {
@@ -261,7 +261,7 @@ public class ChunkUploader
         }
         else if (m_tracker != null)
         {
-            m_tracker.Pause();
+            m_tracker.Cancel();
         }
     }
 
@@ -440,7 +440,7 @@ public class ChunkUploader
         m_queueCancelled = true;
         if (CurrentCommand != null && !CurrentCommand.IsRunning)
         {
-            CurrentCommand.Pause();
+            CurrentCommand.Cancel();
         }
         LogDebug(Resources2.StringTable.GetString44());
         m_queueFree.Set();
@@ -451,7 +451,7 @@ public class ChunkUploader
         if (e.GetIsEmpty())
         {
             m_queueCancelled = true;
-            CurrentCommand.Pause();
+            CurrentCommand.Cancel();
         }
     }
 

@@ -256,7 +256,7 @@ public class ChunkedFileStream : Stream
     {
         int orgCount = count;
 
-        if (dataTransfer != null && dataTransfer.IsCancellationPending)
+        if (dataTransfer != null && dataTransfer.IsCancelled())
             throw new OperationCanceledException();
 
         int offset = bufferOffset;
@@ -312,7 +312,7 @@ public class ChunkedFileStream : Stream
 
                     streamed = 0;
 
-                    if (dataTransfer != null && dataTransfer.IsCancellationPending)
+                    if (dataTransfer != null && dataTransfer.IsCancelled())
                         throw new OperationCanceledException();
                 }
 

@@ -71,9 +71,9 @@ public abstract class CloudNode
                 var defaultHandler = (DefaultResponseHandler)handler;
                 lock (handler)
                 {
-                    var args = new UserResponseEventArgs2(handler.Response);
+                    var args = new UserResponseEventArgs2(handler.Response());
                     _responseRequested(command, args);
-                    defaultHandler.Response = args.Response;
+                    defaultHandler.Response(args.Response);
                 }
             }
         }
@@ -84,7 +84,7 @@ public abstract class CloudNode
                 var promptHandler = (PromptResponseHandler)handler;
                 lock (handler)
                 {
-                    var args = new MessageEventArgs2(promptHandler.Response);
+                    var args = new MessageEventArgs2(promptHandler.Response());
                     _responseRequested(command, args);
                     promptHandler.Prompt(args.Message);
                 }
@@ -94,11 +94,11 @@ public abstract class CloudNode
         {
             // For other handlers, a global option other than Ask decides without asking: Overwrite
             // gives AllYes, anything else AllNo.
-            if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction != OverwriteAction.Ask)
+            if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction != OverwriteAction.AskEveryTime)
             {
-                handler.Response = OverwriteAction.Overwrite == ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction
+                handler.Response(OverwriteAction.ForceOverwrite == ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction
                     ? UserResponse.AllYes
-                    : UserResponse.AllNo;
+                    : UserResponse.AllNo);
                 return;
             }
 
@@ -107,12 +107,12 @@ public abstract class CloudNode
                 lock (handler)
                 {
                     // An earlier AllYes or AllNo answer is reused without raising the event again.
-                    if (UserResponse.AllYes == handler.Response || UserResponse.AllNo == handler.Response)
+                    if (UserResponse.AllYes == handler.Response() || UserResponse.AllNo == handler.Response())
                         return;
 
-                    var args = new UserResponseEventArgs(handler.Response);
+                    var args = new UserResponseEventArgs(handler.Response());
                     _responseRequested(command, args);
-                    handler.Response = args.Response;
+                    handler.Response(args.Response);
                 }
             }
         }
@@ -127,7 +127,7 @@ public abstract class CloudNode
         bool notApplicable;
         if (command != null)
         {
-            notApplicable = Base64Helper.IsOneOf(command.CommandKind, new object[]
+            notApplicable = Base64Helper.IsOneOf(command.CommandKind(), new object[]
             {
                 CommandType.Load,
                 CommandType.Upload,
@@ -140,19 +140,19 @@ public abstract class CloudNode
             notApplicable = true;
         }
 
-        if (OverwriteAction.Overwrite != ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction && !notApplicable)
+        if (OverwriteAction.ForceOverwrite != ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction && !notApplicable)
         {
             // Falls back to the folder's default args when Status is not CopySettings.
             CopySettings settings = command.Status as CopySettings ?? folder.GetItemState().CreateDefaultArgs();
             // An unknown state is resolved once: a directory counts as existing, anything else as
             // not existing.
-            if (settings.ExistState == ExistState.Unknown)
-                settings.ExistState = file.IsDirectory ? ExistState.Exists : ExistState.NotExists;
+            if (settings.ExistState() == ExistState.Unknown)
+                settings.ExistState(file.IsDirectory ? ExistState.Exists : ExistState.NotExists);
 
-            if (settings.ExistState == ExistState.Exists)
+            if (settings.ExistState() == ExistState.Exists)
             {
                 // Skip is decided without prompting.
-                if (OverwriteAction.Skip == ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction)
+                if (OverwriteAction.ForceSkip == ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.OverwriteAction)
                 {
                     skip = true;
                     return;
@@ -165,7 +165,7 @@ public abstract class CloudNode
                     if (!options.Run() && !options.Reset())
                         ResolveOverwrite(command, command.GetStrategy());
 
-                    if (UserResponse.No == command.GetStrategy().Response || UserResponse.AllNo == command.GetStrategy().Response)
+                    if (UserResponse.No == command.GetStrategy().Response() || UserResponse.AllNo == command.GetStrategy().Response())
                     {
                         skip = true;
                         return;

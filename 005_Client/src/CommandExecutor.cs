@@ -230,7 +230,13 @@ public abstract class CommandExecutor {
         } while (!ReferenceEquals(previous, current));
     }
 
-    protected abstract ICloudObject CreateExternalBucketCommand(CloudNode item);
+    /// <summary>
+    /// Only providers with external (shared) buckets make this command.
+    /// </summary>
+    protected virtual ICloudObject CreateExternalBucketCommand(CloudNode item)
+    {
+        throw new NotSupportedException();
+    }
 
     protected virtual String GetFileTargetName(IOFile fileBase)
     {

@@ -48,7 +48,7 @@ public class ContainerStream : Stream, IContainerStream {
   /// <summary>
   /// Encryption stream (when writing encrypted data)
   /// </summary>
-  private CryptoStream m_encryptionStream;
+  private EncryptingStream m_encryptionStream;
 
   /// <summary>
   /// Compression stream (when writing compressed data)
@@ -176,7 +176,7 @@ public class ContainerStream : Stream, IContainerStream {
     }
 
     EncryptionSettings encryption = settings;
-    // Writes flow through ChecksumStream, then CryptoStream, then outputStream, so data is
+    // Writes flow through ChecksumStream, then EncryptingStream, then outputStream, so data is
     // compressed before it is encrypted.
     m_newInputStream = outputStream;
     m_inputStream = outputStream;
@@ -191,7 +191,7 @@ public class ContainerStream : Stream, IContainerStream {
       // Key header data is captured before the container header is built, because the header
       // stores it.
       SetHeaderData(key.GetKeyHeader());
-      m_encryptionStream = new CryptoStream(m_newInputStream, encryption.Algorithm, key.GetKey(), iv, false, true);
+      m_encryptionStream = new EncryptingStream(m_newInputStream, encryption.Algorithm, key.GetKey(), iv, false, true);
       m_newInputStream = m_encryptionStream;
     }
 

@@ -100,7 +100,7 @@ public class DiffRestoreCommand : CommandBase {
             this.Worker().SetPaused(false);
             ((ITimedWorkItem)this.Worker()).AddTimestampListener(new System.EventHandler<CountChangedEventArgs>(this.OnIntervalRequested));
 
-            this.aN(new System.EventHandler(this.OnStopped));
+            this.AddCancelledHandler(new System.EventHandler(this.OnStopped));
 
             TotalSize = c.GetSize();
         }
@@ -267,7 +267,7 @@ public class DiffRestoreCommand : CommandBase {
                         alphaFileEntry.A(alphaFileEntry.a() | System.IO.FileAttributes.Hidden);
                         EventHandler<ProgressEventArgs> handler = null;
                         // Stopping the command signals the range tracker.
-                        base.aN((sender, e) => bufCopyObserver.ap());
+                        base.AddCancelledHandler((sender, e) => bufCopyObserver.Cancel());
 
                         System.IO.Stream inputStream;
                         try {

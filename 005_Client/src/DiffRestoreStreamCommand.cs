@@ -34,7 +34,7 @@ public class DiffRestoreStreamCommand : DiffRestoreCommand {
             try {
                 using (Stream outputStream = Run().GetOwner()) {
                 RangeTracker bufCopyObserver = new RangeTracker();
-                base.aN((sender, e) => bufCopyObserver.ap());
+                base.AddCancelledHandler((sender, e) => bufCopyObserver.Cancel());
                 Stream inputStream;
 
                 try {

@@ -487,7 +487,7 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
         byte[] buffer = new byte[BUFFER_SIZE];
         while(bytesRemained > 0)
         {
-            if (token != null && token.aP()) throw new OperationCanceledException();
+            if (token != null && token.IsCancelled()) throw new OperationCanceledException();
             int currentBytesToRead = (int) (bytesRemained < buffer.Length ? bytesRemained : buffer.Length);
             if (inputStream!=null && outputStream!=null)
             {
@@ -495,7 +495,7 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
                 if (len == 0) break;
                 bytesRemained -= len;
 
-                if (token != null && token.aP()) throw new OperationCanceledException();
+                if (token != null && token.IsCancelled()) throw new OperationCanceledException();
                 outputStream.Write(buffer, 0, len);
                 readBytes += len;
             }

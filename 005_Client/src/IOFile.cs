@@ -392,7 +392,7 @@ public abstract class IOFile : CloudNode
 		// Cancelling the command pauses the tracker that the source stream was opened with.
 		EventHandler cancelHandler = delegate(object sender, EventArgs e)
 		{
-			emptyHeader.Pause();
+			emptyHeader.Cancel();
 		};
 		EventHandler<MessageEventArgs> copyToProgress = delegate(object sender, MessageEventArgs e)
 		{
@@ -695,21 +695,21 @@ public abstract class IOFile : CloudNode
 			// When AlwaysReplace is set globally, existence checks and user prompts are skipped
 			// entirely.
 			if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.GetOverwriteAction() ==
-				OverwriteAction.AlwaysReplace
+				OverwriteAction.ForceOverwrite
 				)
 			{
 				shouldCreate = true;
 			}
 			else if (thisCallback.GetStrategy() != null)
 			{
-				if (thisCallback.GetStrategy().GetResponse() == UserResponse.AllYes)
+				if (thisCallback.GetStrategy().Response() == UserResponse.AllYes)
 				{
 					shouldCreate = true;
 				}
 				else
 				{
 					bool destinationExistsFlag;
-					if ((condition == null) || (condition.GetExistState() == ExistState.Unknown))
+					if ((condition == null) || (condition.ExistState() == ExistState.Unknown))
 					{
 						// With no known existence state, IsDirectory() on the target result is
 						// what is used as the existence flag.
@@ -717,7 +717,7 @@ public abstract class IOFile : CloudNode
 					}
 					else
 					{
-						destinationExistsFlag = (condition.GetExistState() == ExistState.Exists);
+						destinationExistsFlag = (condition.ExistState() == ExistState.Exists);
 					}
 
 					if ((destinationExistsFlag == false))
@@ -728,11 +728,11 @@ public abstract class IOFile : CloudNode
 					else
 					{
 						if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.GetOverwriteAction() ==
-							OverwriteAction.SkipAll)
+							OverwriteAction.ForceSkip)
 						{
 							shouldCreate = false;
 						}
-						else if (thisCallback.GetStrategy().GetResponse() == UserResponse.AllNo)
+						else if (thisCallback.GetStrategy().Response() == UserResponse.AllNo)
 						{
 							shouldCreate = false;
 						}
@@ -740,10 +740,10 @@ public abstract class IOFile : CloudNode
 						{
 							CloudNode.ResolveOverwrite((ICloudObject)thisCallback, thisCallback.GetStrategy());
 
-							// An Unknown answer after the prompt is treated as permission to
+							// A Yes (the default answer) after the prompt is treated as permission to
 							// overwrite.
-							if ((thisCallback.GetStrategy().GetResponse() == UserResponse.Unknown) ||
-								(thisCallback.GetStrategy().GetResponse() == UserResponse.AllYes))
+							if ((thisCallback.GetStrategy().Response() == UserResponse.Yes) ||
+								(thisCallback.GetStrategy().Response() == UserResponse.AllYes))
 							{
 								shouldCreate = true;
 							}
@@ -815,7 +815,7 @@ public abstract class IOFile : CloudNode
 	public override IOBaseSaveObject CreateSaveObject()
 	{
 		IOBaseSaveObject obj = new IOBaseSaveObject();
-		obj.Instance = GetChildren().GetLocation().Name;
+		obj.Instance = GetChildren().GetSettings().Name;
 		obj.AbsolutePath = FullPath;
 		obj.IsFile = true;
 
@@ -958,7 +958,7 @@ public abstract class IOFile : CloudNode
 			Stream temp = TempStreamFactory.Instance().CreateStream(finalSize);
 			try
 			{
-				using (CryptoStream aedStream = new CryptoStream(temp, encryptionInfo.Algorithm, encryptionInfo.Key))
+				using (EncryptingStream aedStream = new EncryptingStream(temp, encryptionInfo.Algorithm, encryptionInfo.Key))
 				using (ChecksumStream ce = new ChecksumStream(aedStream))
 				{
 					RangeTracker abortFlag = new RangeTracker();
@@ -967,7 +967,7 @@ public abstract class IOFile : CloudNode
 					{
 						cb.AddCancelledHandler(delegate(object sender, EventArgs e)
 						{
-							abortFlag.Pause();
+							abortFlag.Cancel();
 						});
 					}
 
@@ -978,13 +978,13 @@ public abstract class IOFile : CloudNode
 					// final output.
 					ce.Finish();
 
-					aedStream.CloseOut();
+					aedStream.FinishEncryption();
 
 					if (useEncryption)
 					{
 						ChunkManifestHeader dataHeaderHeader = new ChunkManifestHeader(GetHeaderMap().ETag(),
 							ChunkManifest.CreateHeaderString(setEncryptionHeader,
-								encryptionInfo, aedStream.GetMetadata(), size, temp.Length));
+								encryptionInfo, aedStream.GetIv(), size, temp.Length));
 
 						destHeaders.Add(dataHeaderHeader, Sources.FinalPreparation);
 					}
@@ -1034,18 +1034,18 @@ public abstract class IOFile : CloudNode
 			Stream temp = TempStreamFactory.Instance().CreateStream(size + 256);
 			try
 			{
-				using (CryptoStream aedStream = new CryptoStream(temp, encryptionInfo.Algorithm, encryptionInfo.Key))
+				using (EncryptingStream aedStream = new EncryptingStream(temp, encryptionInfo.Algorithm, encryptionInfo.Key))
 				{
 					// This copy passes no abort tracker, so cancellation is not observed while the
 					// content is being encrypted.
 					Base64Helper.Copy(source, aedStream, null, false);
 
-					aedStream.CloseOut();
+					aedStream.FinishEncryption();
 
 					ChunkManifestHeader dataHeaderHeader = new ChunkManifestHeader(GetHeaderMap().ETag(),
 						ChunkManifest.CreateHeaderString(setEncryptionHeader,
 							encryptionInfo,
-							aedStream.GetMetadata(),
+							aedStream.GetIv(),
 							size,
 							temp.Length));
 
@@ -1204,13 +1204,13 @@ public abstract class IOFile : CloudNode
 			ChunkUploader virtualData = new ChunkUploader(cs, isThreadPooled, true, dest);
 
 			// Progress is forwarded only when a cancel token was supplied.
-			virtualData.AddCompletedHandler(delegate(object sender, ProgressEventArgs e)
+			virtualData.Progress += delegate(object sender, ProgressEventArgs e)
 			{
 				if (cb != null)
 				{
 					cb.ApplyRange(e);
 				}
-			});
+			};
 
 			virtualData.Start(size, cb);
 		}
@@ -1221,6 +1221,6 @@ public abstract class IOFile : CloudNode
 	/// </summary>
 	public virtual bool CanDownloadInParallel()
 	{
-		return GetChildren().GetLocation().SupportsParallelDownload;
+		return GetChildren().GetSettings().SupportsParallelDownload;
 	}
 }

@@ -482,10 +482,10 @@ public class LocalFolder : StorageFolder
         // deeper levels are dropped; only this folder's own files are returned, after all folders.
         foreach (var subDirectory in EnumerateFolders(pattern, SearchOption.TopDirectoryOnly))
         {
-            if (empty != null && empty.IsStop()) break;
+            if (empty != null && empty.IsCancelled()) break;
             foreach (var item in subDirectory.EnumerateItems(pattern, empty))
             {
-                if (empty != null && empty.IsStop()) break;
+                if (empty != null && empty.IsCancelled()) break;
                 if (item is StorageFolder)
                     yield return item;
             }
@@ -494,7 +494,7 @@ public class LocalFolder : StorageFolder
 
         foreach (var file in EnumerateFiles(pattern, SearchOption.TopDirectoryOnly))
         {
-            if (empty != null && empty.IsStop()) break;
+            if (empty != null && empty.IsCancelled()) break;
             yield return file;
         }
     }
@@ -517,13 +517,13 @@ public class LocalFolder : StorageFolder
 
         while (pending.Count > 0)
         {
-            if (empty != null && empty.IsStop()) yield break;
+            if (empty != null && empty.IsCancelled()) yield break;
             var current = pending.Peek();
             if (!current.Visited)
             {
                 foreach (var subDirectory in current.Item.EnumerateFolders(null, SearchOption.TopDirectoryOnly))
                 {
-                    if (empty != null && empty.IsStop()) yield break;
+                    if (empty != null && empty.IsCancelled()) yield break;
                     pending.Push(new VisitEntry(subDirectory));
                 }
                 // The entry stays on the stack after its children are pushed, so the children,
@@ -535,7 +535,7 @@ public class LocalFolder : StorageFolder
             pending.Pop();
             foreach (var file in current.Item.EnumerateFiles(null, SearchOption.TopDirectoryOnly))
             {
-                if (empty != null && empty.IsStop()) yield break;
+                if (empty != null && empty.IsCancelled()) yield break;
                 yield return file;
             }
             // The root of the walk is skipped so callers get only its contents; HasChildren relies

@@ -49,7 +49,7 @@ public partial class LocalInstance : StorageProviderBase
         LocalFile rootDirectory = new LocalFile(GetSettings(), path);
         // Only a path that is an existing directory is accepted here; any other path throws
         // FileNotFoundException.
-        if (!rootDirectory.IsDirectory())
+        if (!rootDirectory.IsDirectory)
         {
             throw new FileNotFoundException(Resources2.StringTable.GetString437(), path);
         }

@@ -210,8 +210,8 @@ public abstract class StorageFolder : CloudNode
     override public void TransferWith(StorageFolder e, String f, ResumableRangeTracker g)
     {
         OpenWith(e, f, g);
-        // The source is removed after the copy unless a tracker is given and reports aP().
-        if (g == null || !g.aP()) RemoveWith(g);
+        // The source is removed after the copy unless a tracker is given and reports IsCancelled().
+        if (g == null || !g.IsCancelled()) RemoveWith(g);
     }
 
 
@@ -289,7 +289,7 @@ public abstract class StorageFolder : CloudNode
         CloudNode[] h = GetItemsMatching(null, e);
         foreach (CloudNode f in h)
         {
-            if (e != null && e.aP())
+            if (e != null && e.IsCancelled())
                 break;
             try
             {
@@ -321,7 +321,7 @@ public abstract class StorageFolder : CloudNode
             // Subscribes so that cancellation wakes WaitForItem; Dispose removes this
             // subscription.
             if (cancelToken != null)
-                cancelToken.aN(OnCancelled);
+                cancelToken.AddCancelledHandler(OnCancelled);
         }
 
         public bool HasItems()
@@ -362,7 +362,7 @@ public abstract class StorageFolder : CloudNode
 
         public void Dispose()
         {
-            if (cancelToken != null) cancelToken.an(OnCancelled);
+            if (cancelToken != null) cancelToken.RemoveCancelledHandler(OnCancelled);
         }
     }
 
@@ -404,7 +404,7 @@ public abstract class StorageFolder : CloudNode
                 // Leaving here exits the using block, which disposes the queue and unsubscribes
                 // from the token. The background scan is not waited for, and EndInvoke is not
                 // reached on this path.
-                if (e != null && e.aP())
+                if (e != null && e.IsCancelled())
                     yield break;
             }
 

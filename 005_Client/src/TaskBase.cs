@@ -23,7 +23,7 @@ public class TaskBase : IWorkItem {
         SetRunning(false);
         SetCommand(b);
         // Registers for the command's stop event so the task stops itself when the command stops.
-        this.GetCommand().aN(new System.EventHandler(this.OnCommandStopped));
+        this.GetCommand().AddCancelledHandler(new System.EventHandler(this.OnCommandStopped));
     }
 
     protected virtual void OnStopping() {

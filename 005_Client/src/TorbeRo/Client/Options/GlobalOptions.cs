@@ -184,6 +184,8 @@ namespace TorbeRo.Client.Options
 
 		public bool UseParallelUpload { get; set; }
 
+		public bool UseParallelDownload { get; set; }
+
 		public int CommandQueueSizeLimit { get; set; }
 
 		public bool UseServerTimeInRequests { get; set; }
