@@ -28,7 +28,7 @@ public class CopyCommand : CommandBase, IQueueItemSerializer {
   }
 
   protected new string Run() {
-    return Reset().TargetName;
+    return Reset().Path();
   }
 
   protected override void Execute() {
@@ -58,8 +58,8 @@ public class CopyCommand : CommandBase, IQueueItemSerializer {
       }
     }
     finally {
-      if (Reset().Lock != null) {
-        Reset().Lock.Release();
+      if (Reset().Provider() != null) {
+        Reset().Provider().Decrement();
       }
     }
   }

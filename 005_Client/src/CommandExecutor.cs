@@ -363,20 +363,20 @@ public abstract class CommandExecutor {
         switch (objectCompare.Comparison)
         {
             case CompareAction.LeftToRight:
-                this.QueueSyncCopy((CloudNode)objectCompare.Left.GetItem(), objectCompare.Right.GetFolder(), objectCompare.Left.GetFolder(), command);
+                this.QueueSyncCopy((CloudNode)objectCompare.Left.Target(), objectCompare.Right.Source(), objectCompare.Left.Source(), command);
                 break;
 
             case CompareAction.RightToLeft:
-                this.QueueSyncCopy((CloudNode)objectCompare.Right.GetItem(), objectCompare.Left.GetFolder(), objectCompare.Right.GetFolder(), command);
+                this.QueueSyncCopy((CloudNode)objectCompare.Right.Target(), objectCompare.Left.Source(), objectCompare.Right.Source(), command);
                 break;
 
             case CompareAction.Delete:
                 // ?? binds more loosely than the cast, so the as CloudNode applies only to the
                 // right-hand item. When Left is missing, the item exists only on the right.
-                var tmpObj = objectCompare.Left.GetItem() ?? objectCompare.Right.GetItem() as CloudNode;
+                var tmpObj = objectCompare.Left.Target() ?? objectCompare.Right.Target() as CloudNode;
                 // The delete target folder is picked by which side is missing: Target when Left
                 // has no item, Policy otherwise.
-                var tmpPath = objectCompare.Left.GetItem() == null ? command.Target() : command.Policy();
+                var tmpPath = objectCompare.Left.Target() == null ? command.Target() : command.Policy();
                 var rmCmd = new RunState(true);
                 rmCmd.SetPrimaryFlag(true);
                 var cmd = BuildCommand(tmpObj, tmpPath, rmCmd, CommandType.Delete, null);
@@ -481,7 +481,7 @@ public abstract class CommandExecutor {
                     }
                     else
                     {
-                        stgs.FolderLeft = (StorageFolder)(stgs.InstanceLeft.GetFolder(stgs.Path1));
+                        stgs.FolderLeft = (StorageFolder)(stgs.InstanceLeft.OpenFolder(stgs.Path1));
                     }
                 }
                 if (stgs.FolderRight == null)
@@ -493,7 +493,7 @@ public abstract class CommandExecutor {
                     }
                     else
                     {
-                        stgs.FolderRight = (StorageFolder)(stgs.InstanceRight.GetFolder(stgs.Path2));
+                        stgs.FolderRight = (StorageFolder)(stgs.InstanceRight.OpenFolder(stgs.Path2));
                     }
                 }
                 if (stgs.FolderLeft == null ||
@@ -774,7 +774,7 @@ public abstract class CommandExecutor {
                 if (newobj.IsDirectory)
                 {
                     stgs.Locker.Increment();
-                    copyData.SetCounter(stgs.Locker);
+                    copyData.Provider(stgs.Locker);
                     stgs.ObjectsToInvalidate.Add(obj);
                 }
             }
@@ -1362,20 +1362,20 @@ public abstract class CommandExecutor {
                                 eventData = this.CreateSyncArgs();
                             }
 
-                            ((CopySettings)eventData).SetDestination(command.Target());
+                            ((CopySettings)eventData).Target(command.Target());
                         }
                         else if (currentCommand == CommandType.Rename)
                         {
-                            if (command.Tag() is RenameSettings)
+                            if (command.Tag() is ExtendedCommandParameters)
                             {
-                                eventData = (RenameSettings)command.Tag();
+                                eventData = (ExtendedCommandParameters)command.Tag();
                             }
                             else
                             {
-                                eventData = new RenameSettings();
+                                eventData = new ExtendedCommandParameters();
                             }
 
-                            ((RenameSettings)eventData).SetDestination(command.Policy());
+                            ((ExtendedCommandParameters)eventData).Target(command.Policy());
                         }
                         else
                         {
@@ -1388,7 +1388,7 @@ public abstract class CommandExecutor {
                                 eventData = CreateDefaultArgs();
                             }
 
-                            ((CopySettings)eventData).SetDestination((currentCommand == CommandType.Rename) ? command.Policy() : command.Target());
+                            ((CopySettings)eventData).Target((currentCommand == CommandType.Rename) ? command.Policy() : command.Target());
                         }
 
                         // When the item is placed with no renamed folder part, a given Path
@@ -1396,7 +1396,7 @@ public abstract class CommandExecutor {
                         // gets the subclass name, which is null by default.
                         if (useSimpleWay && !String.IsNullOrEmpty(command.Path()))
                         {
-                            ((CopySettings)eventData).SetTargetName(command.Path());
+                            ((CopySettings)eventData).Path(command.Path());
                         }
                         else
                         {
@@ -1405,7 +1405,7 @@ public abstract class CommandExecutor {
                                 IOFile fileBase = command.Items()[0] as IOFile;
                                 if (fileBase != null)
                                 {
-                                    ((CopySettings)eventData).SetTargetName(this.GetFileTargetName(fileBase));
+                                    ((CopySettings)eventData).Path(this.GetFileTargetName(fileBase));
                                 }
                             }
                         }
@@ -1413,7 +1413,7 @@ public abstract class CommandExecutor {
                         //re-use encryption settings.
                         if (eventData is CopySettings)
                         {
-                            ((CopySettings)eventData).SetCipher(enc);
+                            ((CopySettings)eventData).Profile(enc);
                         }
 
                         var cmd = BuildCommand(srcFile, newDest, eventData, currentCommand, command.Tag());
@@ -1423,7 +1423,7 @@ public abstract class CommandExecutor {
                             
                             if (command.Tag() is CopySettings)
                             {
-                                cmd.Attach(((CopySettings)command.Tag()).GetAttachment());
+                                cmd.Attach(((CopySettings)command.Tag()).Callback());
                             }
                             else
                             {
@@ -1456,7 +1456,7 @@ public abstract class CommandExecutor {
                                     newPaths.Add(tempPath1, new PendingCounter(tempPath1));
                                 }
                                 newPaths[tempPath1].Increment();
-                                ((CopySettings)fdFileRes).SetCounter(newPaths[tempPath1]);
+                                ((CopySettings)fdFileRes).Provider(newPaths[tempPath1]);
                             }
 
                             // Upload rules are applied only to file commands.

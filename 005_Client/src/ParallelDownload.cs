@@ -110,8 +110,8 @@ public class ParallelDownload : ParallelCopyCommand
         {
             Reset();
 
-            if (((CopyCommand)this).Reset().ITaskVariables != null)
-                ((CopyCommand)this).Reset().ITaskVariables.Check();
+            if (((CopyCommand)this).Reset().Provider() != null)
+                ((CopyCommand)this).Reset().Provider().Decrement();
         }
     }
 

@@ -19,18 +19,18 @@ public class RenameCommand: CommandBase
         try
         {
             IHeaderProvider headerProvider = settings as IHeaderProvider;
-            if (headerProvider != null && headerProvider.Header != null)
+            if (headerProvider != null && headerProvider.Header() != null)
             {
                 headerProvider.Header().Reset();
             }
-            location.DeleteWith(((CopySettings)Status).GetNewName(), this);
+            location.DeleteWith(((CopySettings)Status).Path(), this);
         }
         finally
         {
-            // The error log is closed whether or not the rename succeeds.
-            if (settings.GetErrorLog() != null)
+            // The pending counter is released whether or not the rename succeeds.
+            if (settings.Provider() != null)
             {
-                settings.GetErrorLog().Close();
+                settings.Provider().Decrement();
             }
         }
     }
