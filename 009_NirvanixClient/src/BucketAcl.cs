@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using TorbeRo.Base.Data;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.Security;
+using TorbeRo.NirvanixClient.Nirvanix;
 using ResourceStrings = ResourceText.ResourceStrings;
 
 /// <summary>
@@ -10,7 +11,7 @@ using ResourceStrings = ResourceText.ResourceStrings;
 /// </summary>
 public class BucketAcl : CloudClientACL
 {
-    private DM _nirvanixAcl;
+    private PrincipalGroups _nirvanixAcl;
     private Settings settings;
     private string _bucket;
     private string _key;
@@ -50,12 +51,12 @@ public class BucketAcl : CloudClientACL
         // The owner and the three predefined groups are added first even when they hold no grant,
         // so they always appear as entries, possibly with every flag false.
         var owner = _nirvanixAcl.Owner;
-        var ownerAce = new ACLPrincipal(owner.ID, string.Format(ResourceStrings.da(), owner.Name), owner.IsGroup, PrincipalType.ByID);
+        var ownerAce = new ACLPrincipal(owner.ID, string.Format(ResourceStrings.da(), owner.Name), owner.IsGroup, PrincipalType.Owner);
         var ignoreList = new List<ACLPrincipal> { ownerAce, AclConstants.WellKnownPrincipals.AuthenticatedUsers, AclConstants.WellKnownPrincipals.AllUsers, AclConstants.WellKnownPrincipals.LogDelivery };
 
         ignoreList.ForEach(o =>
             {
-                var acl = _nirvanixAcl.GetAcl(o);
+                var acl = _nirvanixAcl.GroupsOf(o);
                 var fullControl = acl.Contains(ResourceStrings.dB());
                 // Full control implies every narrower right, so each flag is also set when full
                 // control is present.
@@ -67,7 +68,7 @@ public class BucketAcl : CloudClientACL
                 AddInternal(o, fullControl, write, read, writeAcp, readAcp);
             });
 
-        foreach (var acePrincipal in _nirvanixAcl.GetPrincipals())
+        foreach (var acePrincipal in _nirvanixAcl.AllPrincipals)
         {
             // Principals already added from the fixed list are skipped by ID, because a second
             // AddInternal with the same name would throw on the duplicate dictionary key.
@@ -77,7 +78,7 @@ public class BucketAcl : CloudClientACL
                 || acePrincipal.ID == AclConstants.WellKnownPrincipals.LogDelivery.ID)
                 continue;
 
-            var acl = _nirvanixAcl.GetAcl(acePrincipal);
+            var acl = _nirvanixAcl.GroupsOf(acePrincipal);
             var fullControl = acl.Contains(ResourceStrings.dB());
             var write = acl.Contains(ResourceStrings.db()) || fullControl;
             var read = acl.Contains(ResourceStrings.dC()) || fullControl;
@@ -108,9 +109,9 @@ public class BucketAcl : CloudClientACL
     {
         if (!Exists(name))
         {
-            var principal = PrincipalFactory.Create(name, false);
+            var principal = AclPrincipalFactory.CreatePrincipal(name, false);
 
-            _nirvanixAcl.Add(new ACLPrincipal(null, name, false), ResourceStrings.dC());
+            _nirvanixAcl.AddToGroup(new ACLPrincipal(null, name, false), ResourceStrings.dC());
 
             return AddInternal(principal, fullControll, write, read, writeAcp, readAcp);
         }
@@ -126,15 +127,15 @@ public class BucketAcl : CloudClientACL
             return null;
 
         if (read || fullControll)
-            _nirvanixAcl.Add(principal, ResourceStrings.dC());
+            _nirvanixAcl.AddToGroup(principal, ResourceStrings.dC());
         if (write || fullControll)
-            _nirvanixAcl.Add(principal, ResourceStrings.db());
+            _nirvanixAcl.AddToGroup(principal, ResourceStrings.db());
         if (readAcp || fullControll)
-            _nirvanixAcl.Add(principal, ResourceStrings.dD());
+            _nirvanixAcl.AddToGroup(principal, ResourceStrings.dD());
         if (writeAcp || fullControll)
-            _nirvanixAcl.Add(principal, ResourceStrings.dc());
+            _nirvanixAcl.AddToGroup(principal, ResourceStrings.dc());
         if (fullControll)
-            _nirvanixAcl.Add(principal, ResourceStrings.dB());
+            _nirvanixAcl.AddToGroup(principal, ResourceStrings.dB());
 
         return AddInternal(principal, fullControll, write, read, writeAcp, readAcp);
     }
@@ -161,7 +162,7 @@ public class BucketAcl : CloudClientACL
         };
 
         foreach (var perm in permisions)
-            _nirvanixAcl.Remove(principal, perm);
+            _nirvanixAcl.RemoveFromGroup(principal, perm);
     }
 
     /// <summary>
@@ -176,13 +177,13 @@ public class BucketAcl : CloudClientACL
         var mgmt = ClientFactory.CreateClient(settings);
 
         //remove all
-        foreach (var ACLPrincipal in _nirvanixAcl.GetPrincipals())
+        foreach (var ACLPrincipal in _nirvanixAcl.AllPrincipals)
         {
             // Removing while walking GetAcl assumes it returns a separate collection; if it
             // returns the live list the loop would change it mid-enumeration.
-            foreach (var perm in _nirvanixAcl.GetAcl(ACLPrincipal))
+            foreach (var perm in _nirvanixAcl.GroupsOf(ACLPrincipal))
             {
-                _nirvanixAcl.Remove(ACLPrincipal, perm);
+                _nirvanixAcl.RemoveFromGroup(ACLPrincipal, perm);
             }
         }
 
@@ -191,7 +192,7 @@ public class BucketAcl : CloudClientACL
         {
             foreach (var perm in ACE.Permissions)
             {
-                _nirvanixAcl.Add(ACE.Principal, perm);
+                _nirvanixAcl.AddToGroup(ACE.Principal, perm);
             }
         }
 
@@ -236,14 +237,14 @@ public class BucketAcl : CloudClientACL
 
         m_internalList.Clear();
 
-        var alowDeny = _nirvanixAcl.AllowOnly;
+        var alowDeny = _nirvanixAcl.IsEnabled;
         var owner = _nirvanixAcl.Owner;
-        _nirvanixAcl = new DM(alowDeny, owner, StorageClient.ParseNameCallBack);
+        _nirvanixAcl = new PrincipalGroups(alowDeny, owner, StorageClient.ParseNameCallBack);
 
         // Walks backwards so removing by index does not shift principals not yet visited.
-        for (var i = _nirvanixAcl.GetPrincipals().Count - 1; i >= 0; i--)
+        for (var i = _nirvanixAcl.AllPrincipals.Count - 1; i >= 0; i--)
         {
-            _nirvanixAcl.Remove(_nirvanixAcl.GetPrincipals()[i]);
+            _nirvanixAcl.RemoveFromGroups(_nirvanixAcl.AllPrincipals[i]);
         }
     }
 

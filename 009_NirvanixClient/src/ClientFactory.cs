@@ -6,6 +6,7 @@ using TorbeRo.Client;
 using TorbeRo.Client.Chunks;
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
+using TorbeRo.NirvanixClient.Nirvanix;
 
 public class ClientFactory
 {
@@ -16,14 +17,15 @@ public class ClientFactory
     public static StorageClient CreateClient(Settings settings)
     {
         NirvanixSettings nirvanixSettings = (NirvanixSettings)settings;
-        int maxRetries = HG.A().a().GeneralOptions.B();
-        int retryDelay = HG.A().a().GeneralOptions.b();
+        int maxRetries = ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts;
+        int retryDelay = ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts;
         // Each call of the factory gets its own session object carrying the retry count and delay
         // read above.
-        Fn<EM> sessionFactory = delegate() { return new Fv(maxRetries, retryDelay); };
+        Fn<RetryPolicy> sessionFactory = delegate() { return new RetryPolicy(maxRetries, retryDelay); };
         jm credentials = new jm(nirvanixSettings.ApplicationKey, nirvanixSettings.UserName, nirvanixSettings.Password, false, nirvanixSettings.UseSSL, sessionFactory);
-        ChunkSettings chSettings = new ChunkSettings(HG.A().a().AdvancedOptions.UseChunks, HG.A().a().AdvancedOptions.ChunkSizeKB, HG.A().a().AdvancedOptions.ChunkTransparency);
-        EncryptionSettings encryptionSettings = HG.A().a().AdvancedOptions.EncryptionSettings;
+        credentials.ServiceUrl = nirvanixSettings.ServiceUrl;
+        ChunkSettings chSettings = new ChunkSettings(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSizeKB, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
+        EncryptionSettings encryptionSettings = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings;
         // A missing encryption block is replaced with a default one so the password step below
         // never sees null.
         if (encryptionSettings == null)
@@ -35,10 +37,10 @@ public class ClientFactory
         // set.
         if (encryptionSettings.Password == null)
         {
-            encryptionSettings.Password = HG.A().a().AdvancedOptions.DecryptionPassword;
+            encryptionSettings.Password = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword;
         }
 
-        return new StorageClient(credentials, nirvanixSettings.RequestStyle, chSettings, encryptionSettings, HG.A().a().AdvancedOptions.UseCompression);
+        return new StorageClient(credentials, nirvanixSettings.RequestStyle, chSettings, encryptionSettings, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseCompression);
     }
 
     /// <summary>
@@ -49,7 +51,7 @@ public class ClientFactory
     {
         TimeSpan expires = expiresTime.HasValue ? TimeSpan.FromSeconds((Convert.ToDateTime(expiresTime.Value) - DateTime.Now).TotalSeconds) : TimeSpan.Zero;
         StorageClient client = CreateClient(settings);
-        string url = client.A(RequestStyle.Rest, DO.UB, containerName, itemPath, expires, null);
+        string url = client.A(RequestStyle.Path, DO.UB, containerName, itemPath, expires, null);
         return FormatUrl(url, urlType, bucketBaseUrl);
     }
 
@@ -58,7 +60,7 @@ public class ClientFactory
         // Simple links use http and every other kind uses https, whatever scheme the signed URL
         // came with.
         Uri uri = new Uri(url);
-        string protocol = urlType == UrlType.Simple ? Uri.UriSchemeHttp : Uri.UriSchemeHttps;
+        string protocol = urlType == UrlType.Normal ? Uri.UriSchemeHttp : Uri.UriSchemeHttps;
         // With no base host given, the host of the signed URL is kept.
         if (string.IsNullOrEmpty(bucketBaseUrl))
         {

@@ -15,8 +15,9 @@ using TorbeRo.Base.Exceptions;
 using TorbeRo.NirvanixClient.Nirvanix;
 using TorbeRo.ShortUrl.Api;
 using TorbeRo.NirvanixClient.Properties;
+using TorbeRo.Client.Security;
 
-public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
+public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 
 	private const string TraceSeparator = "/***************************** portion  trace content *****************************/";
 
@@ -43,19 +44,19 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	protected bool NeedsRefresh;
 	private CloudFolder rootFolder;
 	private Dictionary<string, bool> loadFlags;
-	private Dictionary<string, CommandSession> children;
+	private Dictionary<string, CloudNode> children;
 	private bool isBusy;
 
-	internal Dictionary<string, CommandSession> GetChildren2() {
+	internal Dictionary<string, CloudNode> GetChildren2() {
 		return children;
 	}
 
-	internal void SetChildren(Dictionary<string, CommandSession> j) {
+	internal void SetChildren(Dictionary<string, CloudNode> j) {
 		children = j;
 	}
 
 	private BucketAcl GetAcl() {
-		return (BucketAcl)aMk;
+		return (BucketAcl)acl;
 	}
 
 	private void SetLoadFlag(string j, bool o) {
@@ -103,10 +104,10 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	}
 
 	protected StorageClient GetApiClient() {
-		return ClientFactory.CreateClient(I());
+		return ClientFactory.CreateClient(Settings);
 	}
 
-	private string DumpKeys(Dictionary<string, CommandSession> j) {
+	private string DumpKeys(Dictionary<string, CloudNode> j) {
 		StringBuilder o = new StringBuilder();
 
 		if (j == null) {
@@ -144,7 +145,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		StringBuilder o = new StringBuilder();
 
 		foreach (ObjectEntry p in j) {
-			o.Append(p.A());
+			o.Append(p.GetKey());
 			o.AppendLine();
 		}
 		return o.ToString();
@@ -154,7 +155,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		StringBuilder o = new StringBuilder();
 
 		foreach (DatedEntry p in j) {
-			o.Append(p.A());
+			o.Append(p.GetBucketName());
 			o.AppendLine();
 		}
 		return o.ToString();
@@ -166,8 +167,8 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	/// <param name="o"></param>
 	/// <returns>a flag which determines for how long to keep the loop</returns>
 	protected virtual bool MergeChildNames(ReadOnlyList<string> j, List<ObjectEntry> o, bool p) {
-		TraceLog.A(ResourceText.ResourceStrings.DC(), j.Count, o.Count);
-		TraceLog.A(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
+		Logger.A(ResourceText.ResourceStrings.DC(), j.Count, o.Count);
+		Logger.A(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
 		string q = string.Empty;
 		lock (this) {
 			try {
@@ -184,7 +185,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 						}
 					}
 					if (!s) {
-						CloudFolder u = new CloudFolder(I(), bucketName, FolderPath + r);
+						CloudFolder u = new CloudFolder(Settings, bucketName, FolderPath + r);
 						u.owner = owner;
 						// A child whose path equals this folder's path would make the node its own
 						// child, so it is dropped.
@@ -192,11 +193,11 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 							u = null;
 							continue;
 						}
-						u.aMK = this;
+						u.parent = this;
 						if (ResourceText.ResourceStrings.A() == r) {
-							u.A(ObjectType.File);
+							u.SetKind(ObjectType.File);
 						} else {
-							u.A(ObjectType.Folder);
+							u.SetKind(ObjectType.Folder);
 						}
 						q = r;
 						// Dictionary.Add throws on a duplicate key; that lands in the catch below,
@@ -209,8 +210,8 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				w += string.Format(ResourceText.ResourceStrings.DE(), DumpLines(j));
 				w += string.Format(ResourceText.ResourceStrings.De(), DumpKeys(GetChildren2()));
 				Exception x = new ContentPreviewException(v.Message, v, w);
-				TraceLog.b(ResourceText.ResourceStrings.DF(), v);
-				TraceLog.b(w);
+				Logger.b(ResourceText.ResourceStrings.DF(), v);
+				Logger.b(w);
 				throw x;
 			}
 
@@ -219,26 +220,26 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				foreach (ObjectEntry y in o) {
 					this.IsListed = true;
 					SetLoadFlag(ResourceText.ResourceStrings.Df(), true);
-					TotalSize = TotalSize + y.B();
-					string z = y.A();
+					TotalSize = TotalSize + y.GetSize();
+					string z = y.GetKey();
 					// Entry names may carry the bucket name plus one delimiter in front; both are
 					// cut so z is relative to the bucket.
-					if (!string.IsNullOrEmpty(bucketName) && y.A().StartsWith(bucketName)) {
-						z = y.A().Substring(bucketName.Length + 1);
+					if (!string.IsNullOrEmpty(bucketName) && y.GetKey().StartsWith(bucketName)) {
+						z = y.GetKey().Substring(bucketName.Length + 1);
 					}
-					string aa = PathHelper.B(z);
+					string aa = PathHelper.B(z, Settings.DefaultPathDelimiter);
 					if (!GetChildren2().ContainsKey(aa)) {
 						bool ab = false;
-						ab |= y.A().EndsWith(ResourceText.ResourceStrings.A());
+						ab |= y.GetKey().EndsWith(ResourceText.ResourceStrings.A());
 						if (ab) {
-							CloudFolder ac = new CloudFolder(I(), bucketName, z);
+							CloudFolder ac = new CloudFolder(Settings, bucketName, z);
 							ac.entryName = aa;
-							ac.aMK = this;
-							ac.aMJ = y.a();
+							ac.parent = this;
+							ac.modifiedTime = y.GetLastModified();
 							bool ad = false;
 							// Besides the key check, a folder is also rejected when another child
 							// folder already has the same entryName.
-							foreach (KeyValuePair<string, CommandSession> ae in GetChildren2()) {
+							foreach (KeyValuePair<string, CloudNode> ae in GetChildren2()) {
 								CloudFolder af = ae.Value as CloudFolder;
 								if (af != null && af.entryName == ac.entryName) {
 									ad = true;
@@ -252,7 +253,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 						} else {
 							EnsureChildren();
 							if (!GetChildren2().ContainsKey(aa)) {
-								NirvanixFile ag = new NirvanixFile(I(), this, bucketName, z, y.B(), y.a(), y.c());
+								NirvanixFile ag = new NirvanixFile(Settings, this, bucketName, z, y.GetSize(), y.GetLastModified(), y.GetOwner());
 								GetChildren2().Add(aa, ag);
 								FileCount = FileCount + 1;
 							}
@@ -265,8 +266,8 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				ai += string.Format(ResourceText.ResourceStrings.De(), DumpKeys(GetChildren2()));
 				Exception aj = new ContentPreviewException(ah.Message, ah, ai);
 
-				TraceLog.b(ResourceText.ResourceStrings.DF(), ah);
-				TraceLog.b(ai);
+				Logger.b(ResourceText.ResourceStrings.DF(), ah);
+				Logger.b(ai);
 				throw aj;
 			}
 		}
@@ -274,7 +275,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		EnsureChildren();
 
 		{
-			CommandSession[] ak = new CommandSession[GetChildren2().Count];
+			CloudNode[] ak = new CloudNode[GetChildren2().Count];
 			GetChildren2().Values.CopyTo(ak, 0);
 			{
 				// When a reset came in while this listing ran, the merged children are thrown away
@@ -282,11 +283,11 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				// list.
 				if (!NeedsRefresh) {
 					ItemCollection al = new ItemCollection(ak, p);
-					A(al);
+					RaisePortion(al);
 					return al.b();
 				} else {
-					this.aMn = false;
-					SetChildren((Dictionary<string, CommandSession>)null);
+					this.populated = false;
+					SetChildren((Dictionary<string, CloudNode>)null);
 
 					return true;
 				}
@@ -300,8 +301,8 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	/// <param name="j"></param>
 	/// <param name="o"></param>
 	protected virtual bool MergePathTree(ReadOnlyList<string> j, List<ObjectEntry> o, bool p) {
-		TraceLog.A(ResourceText.ResourceStrings.DH(), j.Count, o.Count);
-		TraceLog.A(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
+		Logger.A(ResourceText.ResourceStrings.DH(), j.Count, o.Count);
+		Logger.A(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
 
 		string r = string.Empty;
 		lock (this) {
@@ -316,23 +317,23 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				{
 					// With an empty FolderPath every entry is taken; otherwise only keys under
 					// "bucket" + separator + FolderPath.
-					if (String.IsNullOrEmpty(FolderPath) || u.A().StartsWith(bucketName + ResourceText.ResourceStrings.A() + FolderPath))
+					if (String.IsNullOrEmpty(FolderPath) || u.GetKey().StartsWith(bucketName + ResourceText.ResourceStrings.A() + FolderPath))
 					{
 						// The marker object of this folder itself only marks the folder as listed
 						// and adds no child or size.
-						if (s == u.A()) {
+						if (s == u.GetKey()) {
 							this.IsListed = true;
 							SetLoadFlag(ResourceText.ResourceStrings.Df(), true);
 							continue;
 						}
 
-						TotalSize = TotalSize + u.B();
+						TotalSize = TotalSize + u.GetSize();
 
 						int v = -1;
 						CloudFolder w = this;
 						// x is the key relative to this folder; for this folder "a/" and key
 						// "bucket/a/b/c.txt", x is "b/c.txt".
-						string x = u.A().Substring(t);
+						string x = u.GetKey().Substring(t);
 						do {
 							try {
 								v = x.IndexOf('/');
@@ -342,20 +343,20 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 							// relative to the bucket.
 							if (v < 0) {
 								// file found
-								w.AddFileEntry(u, u.A().Substring(bucketName.Length + 1));
+								w.AddFileEntry(u, u.GetKey().Substring(bucketName.Length + 1));
 								break;
 							}
 							// A delimiter in last position means the rest names a folder, such as
 							// "b/".
 							if ((v + 1) == x.Length) {
 								// found folder
-								CloudFolder y = (CloudFolder)w.AddFolderEntry(u, u.A());
+								CloudFolder y = (CloudFolder)w.AddFolderEntry(u, u.GetKey());
 								y.IsListed = true;
 								y.SetLoadFlag(ResourceText.ResourceStrings.DI(), true);
 								break;
 							}
 							// found folder path
-							CommandSession z = w.AddFolderEntry(u, w.FolderPrefix() + x.Substring(0, v + 1));
+							CloudNode z = w.AddFolderEntry(u, w.FolderPrefix() + x.Substring(0, v + 1));
 							w = (CloudFolder)z;
 							w.SetLoadFlag(ResourceText.ResourceStrings.DI(), true);
 
@@ -371,9 +372,9 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				ab += string.Format(ResourceText.ResourceStrings.De(), DumpKeys(GetChildren2()));
 				Exception ac = new ContentPreviewException(aa.Message, aa, ab);
 
-				TraceLog.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
-				TraceLog.b(ResourceText.ResourceStrings.Di(), aa);
-				TraceLog.b(ab);
+				Logger.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
+				Logger.b(ResourceText.ResourceStrings.Di(), aa);
+				Logger.b(ab);
 				throw ac;
 			}
 		}
@@ -382,18 +383,18 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 
 		{
 
-			CommandSession[] ad = SelectFolders(null, SearchOption.AllDirectories);
+			CloudNode[] ad = SelectFolders(null, SearchOption.AllDirectories);
 			{
-				ItemReference[] ae = this.FilterFiles(null, SearchOption.AllDirectories);
+				IOFile[] ae = this.FilterFiles(null, SearchOption.AllDirectories);
 				{
-					CommandSession[] af = new CommandSession[ad.Length + ae.Length];
+					CloudNode[] af = new CloudNode[ad.Length + ae.Length];
 					ad.CopyTo(af, 0);
 					ae.CopyTo(af, ad.Length);
 
-					this.aMn = true;
+					this.populated = true;
 					{
 						ItemCollection ag = new ItemCollection(af, p);
-						A(ag);
+						RaisePortion(ag);
 						return ag.b();
 					}
 				}
@@ -403,7 +404,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 
 	private void EnsureChildren() {
 		if (GetChildren2() == null) {
-			SetChildren(new Dictionary<string, CommandSession>());
+			SetChildren(new Dictionary<string, CloudNode>());
 		}
 	}
 
@@ -411,17 +412,17 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	/// Returns the existing child for key o if present, so repeated keys across pages reuse one
 	/// node and count it once.
 	/// </summary>
-	private CommandSession AddFolderEntry(ObjectEntry j, string o) {
+	private CloudNode AddFolderEntry(ObjectEntry j, string o) {
 		EnsureChildren();
 
 		if (GetChildren2().ContainsKey(o)) {
 			return GetChildren2()[o];
 		}
 
-		CloudFolder p = new CloudFolder(I(), bucketName, FolderPath + o);
-		p.A(j.A() == o ? ObjectType.Folder : ObjectType.File);
-		p.aMK = this;
-		p.aMJ = j.a();
+		CloudFolder p = new CloudFolder(Settings, bucketName, FolderPath + o);
+		p.SetKind(j.GetKey() == o ? ObjectType.Folder : ObjectType.File);
+		p.parent = this;
+		p.modifiedTime = j.GetLastModified();
 		GetChildren2().Add(o, p);
 		// The new child immediately starts its own flat listing.
 		p.LoadChildren(false);
@@ -440,7 +441,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			return;
 		}
 
-		NirvanixFile p = new NirvanixFile(I(), this, bucketName, o, j.B(), j.a(), j.c());
+		NirvanixFile p = new NirvanixFile(Settings, this, bucketName, o, j.GetSize(), j.GetLastModified(), j.GetOwner());
 		GetChildren2().Add(o, p);
 		FileCount = FileCount + 1;
 	}
@@ -449,35 +450,35 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	/// listing of a folder without callback, so result is available as soon as function return it
 	/// </summary>
 	public virtual void LoadChildren(bool j) {
-		TraceLog.A(ResourceText.ResourceStrings.DJ());
-		TraceLog.A(ResourceText.ResourceStrings.Dj(), bucketName, FolderPath, j);
+		Logger.A(ResourceText.ResourceStrings.DJ());
+		Logger.A(ResourceText.ResourceStrings.Dj(), bucketName, FolderPath, j);
 
 		SetIsBusy(true);
-		this.aMn = false;
+		this.populated = false;
 		// An existing children map is kept as it is and no listing is made.
 		if (GetChildren2() != null) {
 			return;  // it have been modified not in query
 		}
-		SetChildren(new Dictionary<string, CommandSession>());
+		SetChildren(new Dictionary<string, CloudNode>());
 		StorageClient jz = GetApiClient();
 		// The root node lists own buckets first and then the names shared to this account; a
 		// shared name that matches an own bucket or is empty is skipped.
 		if (bucketName == null) {
 			lock (this) {
 				string aa = string.Empty;
-				ListingResponse dt = null;
+				BucketListing dt = null;
 				try {
 					dt = jz.g();
 
-					foreach (FolderEntry dq in dt.a()) {
-						CloudFolder jp = new CloudFolder(I(), dq.A(), null);
-						jp.aMK = this;
+					foreach (BucketInfo dq in dt.Buckets) {
+						CloudFolder jp = new CloudFolder(Settings, dq.GetBucketName(), null);
+						jp.parent = this;
 						jp.TotalSize = 0;
 						jp.IsVirtualNode = true;
-						jp.aMJ = dq.a();
-						jp.A(ObjectType.Folder);
-						aa = dq.A();
-						GetChildren2().Add(dq.A(), jp);
+						jp.modifiedTime = dq.GetCreatedUtc();
+						jp.SetKind(ObjectType.Folder);
+						aa = dq.GetBucketName();
+						GetChildren2().Add(dq.GetBucketName(), jp);
 						// With j set every bucket is listed deeply at once, which performs a
 						// listing request per bucket.
 						if (j) 
@@ -489,25 +490,25 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 					SetIsBusy(false);
 					string ac = string.Format(ResourceText.ResourceStrings.DK(), aa);
 					if (dt != null)
-						ac = ac + string.Format(ResourceText.ResourceStrings.Dk(), DumpLines((System.Collections.IEnumerable)dt.a()));
+						ac = ac + string.Format(ResourceText.ResourceStrings.Dk(), DumpLines((System.Collections.IEnumerable)dt.Buckets));
 					ac = ac + string.Format(ResourceText.ResourceStrings.DL(), DumpKeys(GetChildren2()));
 					TorbeRo.Base.Exceptions.ContentPreviewException ad = new TorbeRo.Base.Exceptions.ContentPreviewException(ab.Message, ab, ac);
-					TraceLog.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
-					TraceLog.b(ResourceText.ResourceStrings.Dl(), ab);
-					TraceLog.b(ac);
+					Logger.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
+					Logger.b(ResourceText.ResourceStrings.Dl(), ab);
+					Logger.b(ac);
 					throw ad;
 				}
 				aa = string.Empty;
-				TorbeRo.Client.Options.NirvanixSettings ae = (TorbeRo.Client.Options.NirvanixSettings)I();
+				TorbeRo.Client.Options.NirvanixSettings ae = (TorbeRo.Client.Options.NirvanixSettings)Settings;
 				try
 				{
 					foreach (string af in ae.SharedToMe) {
 						if (!string.IsNullOrEmpty(af) && !GetChildren2().ContainsKey(af)) {
-							CloudFolder ag = new CloudFolder(I(), af, null);
-							ag.aMK = this;
+							CloudFolder ag = new CloudFolder(Settings, af, null);
+							ag.parent = this;
 							ag.TotalSize = 0;
 							ag.IsVirtualNode = true;
-							ag.A(ObjectType.SharedFolder);
+							ag.SetKind(ObjectType.ExternalBucket);
 							aa = af;
 							GetChildren2().Add(af, ag);
 							if (j) 
@@ -521,9 +522,9 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 					ai += string.Format(ResourceText.ResourceStrings.DN(), DumpLines(ae.SharedToMe));
 					ai += string.Format(ResourceText.ResourceStrings.De(), DumpKeys(GetChildren2()));
 					TorbeRo.Base.Exceptions.ContentPreviewException aj = new TorbeRo.Base.Exceptions.ContentPreviewException(ah.Message, ah, ai);
-					TraceLog.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
-					TraceLog.b(ResourceText.ResourceStrings.Dl(), ah);
-					TraceLog.b(ai);
+					Logger.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
+					Logger.b(ResourceText.ResourceStrings.Dl(), ah);
+					Logger.b(ai);
 					throw aj;
 				}
 
@@ -532,7 +533,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			CloudFolder[] ak = new CloudFolder[GetChildren2().Count];
 			GetChildren2().Values.CopyTo(ak, 0);
 			ItemCollection al = new ItemCollection(ak, true);
-			A(al);
+			RaisePortion(al);
 		} else {
 			lock (this) {
 				string am = (string.IsNullOrEmpty(FolderPath)) ? string.Empty : FolderPath;
@@ -550,27 +551,29 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 					}
 				} catch (Exception ao) {
 					this.SetIsBusy(false);
-					TraceLog.b(ResourceText.ResourceStrings.Dn(), bucketName, FolderPath, am);
-					TraceLog.b(ResourceText.ResourceStrings.DO(), ao);
+					Logger.b(ResourceText.ResourceStrings.Dn(), bucketName, FolderPath, am);
+					Logger.b(ResourceText.ResourceStrings.DO(), ao);
 					throw;
 				}
 				IsListed = false;
 				ClearLoadFlags();
 			}
 		}
-		this.aMn = true;
+		this.populated = true;
 
 		// An empty result still raises an empty item collection so listeners learn that loading
 		// finished.
 		if (GetChildren2() != null && GetChildren2().Count == 0)
 		{
-			A(new ItemCollection(new CommandSession[0], true));
+			RaisePortion(new ItemCollection(new CloudNode[0], true));
 		}
 		SetIsBusy(false);
 	}
 
-	public override string EntryName() {
+	public override string Name {
+		get {
 		return entryName;
+		}
 	}
 
 	#region ctors
@@ -585,12 +588,12 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	public CloudFolder(Settings j, string o, string p)
 		: base() {
 		IsVirtualNode = true;
-		base.a(j);
+		SetSettings(j);
 		bucketName = o;
-		A(ObjectType.Folder);
+		SetKind(ObjectType.Folder);
 		if (string.IsNullOrEmpty(o)) {
 			this.entryName = Resources.strRoot;
-			A(ObjectType.Container);
+			SetKind(ObjectType.VirtualRoot);
 			return;
 		}
 
@@ -610,45 +613,45 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			// An empty folder path with a bucket name means the node is the bucket itself, named
 			// after the bucket.
 			entryName = o;
-			A(ObjectType.Bucket);
+			SetKind(ObjectType.Bucket);
 		}
 	}
 	#endregion
 
 	protected bool IsVirtualNode;
 
-	public override void ClearContents(ProgressSink j) {
+	public override void RefreshCore(ResumableRangeTracker j) {
 		if (bucketName == null) {
 			CreateBucket(this.FolderPath, BucketLocation.US, j);
 		} else {
-			this.GetApiClient().A(bucketName, FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A(), new RequestOptions(false), null, new byte[0], j);
+			this.GetApiClient().A(bucketName, FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A(), new CaseInsensitiveDictionary(false), null, new byte[0], j);
 		}
 	}
 
-	public void CreateFolderIn(BucketLocation j, ProgressSink o) {
+	public void CreateFolderIn(BucketLocation j, ResumableRangeTracker o) {
 		if (bucketName == null) {
 			this.CreateBucket(this.FolderPath, j, o);
 		}
 		else {
-			this.GetApiClient().A(bucketName, ResourceText.ResourceStrings.A(), new RequestOptions(false), null, new byte[0], o);
+			this.GetApiClient().A(bucketName, ResourceText.ResourceStrings.A(), new CaseInsensitiveDictionary(false), null, new byte[0], o);
 		}
 	}
 
-	public override CommandRequest CreateChildFolder(string j, ProgressSink o) {
+	public override StorageFolder CreateFolder(string j, ResumableRangeTracker o) {
 		return CreateFolderAt(j, BucketLocation.US, o);
 	}
 
-	public CommandRequest CreateFolderAt(string j, BucketLocation o, ProgressSink p) {
+	public StorageFolder CreateFolderAt(string j, BucketLocation o, ResumableRangeTracker p) {
 		if (bucketName == null) {
 			return this.CreateBucket(j, o, p);
 		} else {
 			string q = FolderPrefix() + j + ResourceText.ResourceStrings.A();
-			this.GetApiClient().A(bucketName, q, new RequestOptions(false), null, new byte[0], p);
-			return new CloudFolder(this.I(), bucketName, q);
+			this.GetApiClient().A(bucketName, q, new CaseInsensitiveDictionary(false), null, new byte[0], p);
+			return new CloudFolder(Settings, bucketName, q);
 		}
 	}
 
-	private CommandRequest CreateBucket(string j, BucketLocation o, ProgressSink p) {
+	private StorageFolder CreateBucket(string j, BucketLocation o, ResumableRangeTracker p) {
 		StorageClient q = this.GetApiClient();
 		string r = j.Trim('/');
 		// Only EU and US create a bucket; any other location creates nothing, yet a new root-level
@@ -661,20 +664,20 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				q.A(r, Datacenter.US);
 				break;
 		}
-		return new CloudFolder(this.I(), bucketName, null);
+		return new CloudFolder(Settings, bucketName, null);
 	}
 
-	public override void SetPublicAccess(bool j) {
+	public override void SetAutoRefresh(bool j) {
 		throw new NotSupportedException();
 	}
 
-	public override CommandRequest[] GetChildItems(string j, SearchOption o) {
-		CommandRequest[] p = null;
+	public override StorageFolder[] SearchFolders(string j, SearchOption o) {
+		StorageFolder[] p = null;
 		lock (this) {
 			if (GetChildren2() == null) {
 				LoadChildren(false);
-				if (k())
-					return new CommandRequest[0];
+				if (HasPortionHandlers)
+					return new StorageFolder[0];
 			}
 			p = SelectFolders(j, o);
 		}
@@ -685,14 +688,14 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	/// Only virtual folder nodes count as folders here; others are reported as files by
 	/// FilterFiles.
 	/// </summary>
-	private CommandRequest[] SelectFolders(string j, SearchOption o) {
+	private StorageFolder[] SelectFolders(string j, SearchOption o) {
 		List<CloudFolder> p = new List<CloudFolder>();
 		foreach (string q in GetChildren2().Keys)
 		{
 			CloudFolder r = GetChildren2()[q] as CloudFolder;
 			if ((r != null) && r.IsVirtualNode)
 			{
-				if (string.IsNullOrEmpty(j) || PathHelper.A(r.EntryName(), j))
+				if (string.IsNullOrEmpty(j) || PathHelper.A(r.Name, j))
 				{
 					p.Add(r);
 				}
@@ -702,13 +705,13 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		return s;
 	}
 
-	public override ItemReference[] GetFileItems(string j, SearchOption o) {
-		ItemReference[] p = null;
+	public override IOFile[] SearchFiles(string j, SearchOption o) {
+		IOFile[] p = null;
 		lock (this) {
 			if (GetChildren2() == null) {
 				LoadChildren(false);
-				if (k()) {
-					return new ItemReference[0];
+				if (HasPortionHandlers) {
+					return new IOFile[0];
 				}
 			}
 			p = FilterFiles(j, o);
@@ -716,7 +719,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		return p;
 	}
 
-	protected virtual ItemReference[] FilterFiles(string j, SearchOption o)
+	protected virtual IOFile[] FilterFiles(string j, SearchOption o)
 	{
 		List<NirvanixFile> p = new List<NirvanixFile>();
 		foreach (string q in GetChildren2().Keys)
@@ -735,8 +738,8 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				if (r.FolderPath == null) {
 					continue;
 				}
-				NirvanixFile s = new NirvanixFile(this.I(), this, r.GetBucketName(), r.FolderPath, r.TotalSize, r.aMJ, r.owner);
-				if (string.IsNullOrEmpty(j) || PathHelper.A(s.Path(), j)) {
+				NirvanixFile s = new NirvanixFile(Settings, this, r.GetBucketName(), r.FolderPath, r.TotalSize, r.modifiedTime, r.owner);
+				if (string.IsNullOrEmpty(j) || PathHelper.A(s.Path, j)) {
 					p.Add(s);
 				}
 			}
@@ -745,7 +748,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		return t;
 	}
 
-	public override CommandSession[] GetEntries(CancelToken j) {
+	public override CloudNode[] GetItems(CancelToken j) {
 		lock (this) {
 			if (GetChildren2() == null) {
 				LoadChildren(false);
@@ -757,20 +760,20 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		if (NeedsRefresh) {
 			NeedsRefresh = false;
 			SetIsBusy(false);
-			A(new ItemCollection(new CommandSession[0], true));
-			return new CommandSession[0];
+			RaisePortion(new ItemCollection(new CloudNode[0], true));
+			return new CloudNode[0];
 		}
 
-		CommandRequest[] o = base.B(null);
-		ItemReference[] p = base.b(null);
-		CommandSession[] q = new CommandSession[o.Length + p.Length];
+		StorageFolder[] o = GetSubFolders((string)null);
+		IOFile[] p = GetFiles((string)null);
+		CloudNode[] q = new CloudNode[o.Length + p.Length];
 		o.CopyTo(q, 0);
 		p.CopyTo(q, o.Length);
 		return q;
 	}
 
-	public override void MoveInto(CommandRequest j, string o, ProgressSink p) {
-		A(j, o, p);
+	public override void TransferWith(StorageFolder j, string o, ResumableRangeTracker p) {
+		OpenWith(j, o, p);
 		StorageClient q = this.GetApiClient();
 		string r = string.IsNullOrEmpty(FolderPath) ? FolderPath : FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A();
 		// After the move the old prefix is listed; more than one remaining entry means content is
@@ -781,12 +784,12 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		}
 		// The old folder is deleted only when no progress sink exists or it does not report
 		// cancellation.
-		if (p == null || !p.A()) {
-			this.DeleteFolder(p);
+		if (p == null || !p.IsCancelled()) {
+			this.RemoveWith(p);
 		}
 	}
 
-	public override void DeleteFolder(ProgressSink j) {
+	public override void RemoveWith(ResumableRangeTracker j) {
 		StorageClient q = this.GetApiClient();
 		if (string.IsNullOrEmpty(FolderPath)) {
 			q.a(bucketName, FolderPath);
@@ -799,7 +802,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		return string.Format(ResourceText.ResourceStrings.Do(), this.bucketName, this.FolderPath);
 	}
 
-	public override void ResetState() {
+	public override void ClearCache() {
 		Invalidate(true);
 	}
 
@@ -829,20 +832,20 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	/// </summary>
 	/// <param name="j"></param>
 	private void ClearState(bool j) {
-		this.aMn = false;
+		this.populated = false;
 		if (GetChildren2() != null) {
 			GetChildren2().Clear();
-			SetChildren((Dictionary<string, CommandSession>)null);
+			SetChildren((Dictionary<string, CloudNode>)null);
 		}
 		if (j) {
-			aMk = null;
+			acl = null;
 			shareState = null;
 		}
 		ClearLoadFlags();
 		this.IsListed = false;
-		this.aMN = false;
-		// aMn ends up true, so IsReady reports ready after a reset.
-		this.aMn = true;
+		this.hidden = false;
+		// populated ends up true, so IsReady reports ready after a reset.
+		this.populated = true;
 	}
 
 	internal string FolderPrefix() {
@@ -852,25 +855,25 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	/// <summary>
 	/// When no parent is known, a parent node is built from the full path without its last segment.
 	/// </summary>
-	public override void RenameItem(string j, ProgressSink o) {
-		CommandRequest p = (CommandRequest)this.K();
+	public override void DeleteWith(string j, ResumableRangeTracker o) {
+		StorageFolder p = (StorageFolder)this.Parent;
 		if (p == null) {
-			TorbeRo.Client.Options.Settings ae = this.I();
+			TorbeRo.Client.Options.Settings ae = Settings;
 			string af = GetBucketName();
 
-			string ag = this.FullPath().TrimEnd('/');
+			string ag = this.FullPath.TrimEnd('/');
 
-			p = new CloudFolder(ae, af, PathHelper.A(ag) + ResourceText.ResourceStrings.A());
+			p = new CloudFolder(ae, af, PathHelper.GetParentPath(ag, Settings.DefaultPathDelimiter) + ResourceText.ResourceStrings.A());
 		}
 
-		MoveInto(p, j, o);
+		TransferWith(p, j, o);
 		this.entryName = j;
-		aMj = j;
+		path = j;
 		string q = FolderPath;
 
 		// For FolderPath "a/b/" renamed to "c" the new path is "a/c/"; a top-level folder becomes
 		// "c/".
-		string r = PathHelper.A(q.TrimEnd('/'));
+		string r = PathHelper.GetParentPath(q.TrimEnd('/'), Settings.DefaultPathDelimiter);
 
 		if (string.IsNullOrEmpty(r)) {
 			this.FolderPath = j + ResourceText.ResourceStrings.A();
@@ -879,22 +882,25 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		this.FolderPath = r + ResourceText.ResourceStrings.A() + j + ResourceText.ResourceStrings.A();
 	}
 
-	public override string FullPath() {
+	public override string FullPath {
+		get {
 		return string.Format(ResourceText.ResourceStrings.Do(), bucketName, FolderPath).Trim();
+		}
 	}
 
-	protected override void CreateFolderCache() {
+	protected override void LoadAcl() {
 		if (string.IsNullOrEmpty(FolderPath)) {
-			aMk = new BucketAcl(I(), bucketName, FolderPath);
+			acl = new BucketAcl(Settings, bucketName, FolderPath);
 			return;
 		}
 
-		aMk = new BucketAcl(I(), bucketName, FolderPath);
+		acl = new BucketAcl(Settings, bucketName, FolderPath);
 	}
 
-	public override bool IsLoaded() {
+	public override bool IsDirectory {
+		get {
 		if (!GetLoadFlag(ResourceText.ResourceStrings.Df())) {
-			TorbeRo.Client.Options.NirvanixSettings wp = (TorbeRo.Client.Options.NirvanixSettings)I();
+			TorbeRo.Client.Options.NirvanixSettings wp = (TorbeRo.Client.Options.NirvanixSettings)Settings;
 			StorageClient jz = GetApiClient();
 			try {
 				IsListed = true;
@@ -904,10 +910,11 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			}
 		}
 		return this.IsListed;
+		}
 	}
 
-	public override bool IsReady() {
-		return this.aMn;
+	public bool IsReady() {
+		return this.populated;
 	}
 
 	/// <summary>        
@@ -915,58 +922,60 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	/// used in ClassCloud-provider (browser)
 	/// </summary>
 	/// <returns></returns>
-	public override Dictionary<string, string> GetStatistics(CancelToken j)
+	public override Dictionary<string, string> GetProperties(CancelToken j)
 	{
-		if (aMO == null) {
-			aMO = new Dictionary<string, string>();
+		if (properties == null) {
+			properties = new Dictionary<string, string>();
 			StorageClient jz = GetApiClient();
 			string op = FolderPath;
 			ReadOnlyList<ObjectEntry, string> aw = jz.A(bucketName, op, null, j);
 			TotalSize = 0;
 			FileCount = 0; FolderCount = 0;
-			if (j != null && j.A()) {
-				aMO = null;
-				return aMO;
+			if (j != null && j.IsCancelled()) {
+				properties = null;
+				return properties;
 			}
 			foreach (ObjectEntry mv in aw) {
-				TotalSize = TotalSize + mv.B();
+				TotalSize = TotalSize + mv.GetSize();
 				// Keys ending with the separator are folder markers and count as folders; all
 				// other keys count as files, and every size is summed.
-				if (mv.A().EndsWith(ResourceText.ResourceStrings.A())) {
+				if (mv.GetKey().EndsWith(ResourceText.ResourceStrings.A())) {
 					FolderCount = FolderCount + 1;
 					continue;
 				}
 				FileCount = FileCount + 1;
 			}
-			aMO.Add(ResourceText.ResourceStrings.Dp(), Convert.ToString(FolderCount));
-			aMO.Add(ResourceText.ResourceStrings.DQ(), Convert.ToString(FileCount));
-			aMO.Add(ResourceText.ResourceStrings.Dq(), Convert.ToString(TotalSize));
+			properties.Add(ResourceText.ResourceStrings.Dp(), Convert.ToString(FolderCount));
+			properties.Add(ResourceText.ResourceStrings.DQ(), Convert.ToString(FileCount));
+			properties.Add(ResourceText.ResourceStrings.Dq(), Convert.ToString(TotalSize));
 		}
-		return aMO;
+		return properties;
 	}
 	/// <summary>
 	/// for bucket and folder 
 	/// </summary>
 	/// <returns></returns>
-	public override System.Collections.Generic.Dictionary<string, string> Metadata() {
-		if (aMM == null) {
+	public override System.Collections.Generic.Dictionary<string, string> Metadata {
+		get {
+		if (metadata == null) {
 			StorageClient jz = this.GetApiClient();
 			string op = this.FolderPath;
-			this.aMM = new System.Collections.Generic.Dictionary<string, string>();
-			aMM.Add(ResourceText.ResourceStrings.DR(), this.bucketName);
-			if (IsLoaded()) {
-				RequestOptions d = jz.b(bucketName, op);
+			this.metadata = new System.Collections.Generic.Dictionary<string, string>();
+			metadata.Add(ResourceText.ResourceStrings.DR(), this.bucketName);
+			if (IsDirectory) {
+				CaseInsensitiveDictionary d = jz.b(bucketName, op);
 				foreach (string p in d.Keys) {
-					aMM.Add(p, d[p]);
+					metadata.Add(p, d[p]);
 				}
-				if (c() != null) {
-					aMM.Add(ResourceText.ResourceStrings.Dr(), this.owner == null ? string.Empty : this.owner.Name);
-					aMM.Add(ResourceText.ResourceStrings.DS(), this.owner == null ? string.Empty : this.owner.ID);
-					aMM.Add(ResourceText.ResourceStrings.Ds(), string.Format(ResourceText.ResourceStrings.DP(), jz.G(bucketName)));
+				if (Acl != null) {
+					metadata.Add(ResourceText.ResourceStrings.Dr(), this.owner == null ? string.Empty : this.owner.Name);
+					metadata.Add(ResourceText.ResourceStrings.DS(), this.owner == null ? string.Empty : this.owner.ID);
+					metadata.Add(ResourceText.ResourceStrings.Ds(), string.Format(ResourceText.ResourceStrings.DP(), jz.G(bucketName)));
 				}
 			}
 		}
-		return aMM;
+		return metadata;
+		}
 	}
 
 	/// <summary>
@@ -974,7 +983,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	/// a full reset.
 	/// </summary>
 	public ShareState ItemInfo() {
-		if (ObjectType.Bucket != base.E()) {
+		if (ObjectType.Bucket != ((CloudNode)this).Kind) {
 			return null;
 		}
 
@@ -993,11 +1002,11 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		// With neither flag set a file gets a lower-case link and a folder a link from the client
 		// factory; q appends a suffix, r shortens the plain link through TinyURL.
 		if (!q && !r) {
-			if (ObjectType.File == base.E()) {
+			if (ObjectType.File == ((CloudNode)this).Kind) {
 				return BuildUrl(j, o).ToLower();
 			}
 
-			return ClientFactory.BuildUrl(I(), bucketName, FolderPath, o, j, p);
+			return ClientFactory.BuildUrl(Settings, bucketName, FolderPath, o, j, p);
 		} else {
 			if (q) {
 				return  BuildUrl(j, o) + ResourceText.ResourceStrings.DT();
@@ -1009,7 +1018,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				url = sh.GetShortUrl(url, ShortUrlHelper.ShortenUrlSite.TinyURL);
 				// For download links the returned short link gets extra text inserted after its
 				// first four characters.
-				if (UrlType.LinkWithDownloadOption == j && url.StartsWith(ResourceText.ResourceStrings.Dt())) {
+				if (UrlType.Security == j && url.StartsWith(ResourceText.ResourceStrings.Dt())) {
 					url = url.Insert(4, ResourceText.ResourceStrings.DU());
 				}
 				return url;
@@ -1022,7 +1031,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		string p;
 		if (string.IsNullOrEmpty(o)) {
 			switch(j) {
-				case UrlType.Link: 
+				case UrlType.Normal: 
 					p = ResourceText.ResourceStrings.Du();
 					break;
 				default: 
@@ -1032,19 +1041,19 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 
 			string u1;
 			string v1;
-			if (base.E() == ObjectType.Bucket || base.E() == ObjectType.SharedFolder) {
-				u1 = EntryName();
+			if (((CloudNode)this).Kind == ObjectType.Bucket || ((CloudNode)this).Kind == ObjectType.ExternalBucket) {
+				u1 = Name;
 				v1 = string.Empty;
 			} else {
 				u1 = bucketName;
-				v1 = FullPath();
+				v1 = FullPath;
 			}
 
 			return string.Format(p, u1, v1);
 		}
 
 		switch(j) {
-			case UrlType.Link: 
+			case UrlType.Normal: 
 				p = ResourceText.ResourceStrings.Dv();
 				break;
 			default: 
@@ -1052,37 +1061,37 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				break;
 		}
 
-		return string.Format(p, o, (base.E() == ObjectType.Bucket || base.E() == ObjectType.SharedFolder) ? string.Empty : FullPath());
+		return string.Format(p, o, (((CloudNode)this).Kind == ObjectType.Bucket || ((CloudNode)this).Kind == ObjectType.ExternalBucket) ? string.Empty : FullPath);
 	}
 
 	/// <summary>
 	/// Walks up parents to the nearest bucket or shared folder; without one, a root node is created
 	/// once and cached.
 	/// </summary>
-	public CloudFolder GetChildren() {
-		CommandSession o = this;
-		while (null != o && ObjectType.Bucket != o.E() && ObjectType.SharedFolder != o.E()) {
-			o = o.K();
+	public CloudFolder GetBucketFolder() {
+		CloudNode o = this;
+		while (null != o && ObjectType.Bucket != o.Kind && ObjectType.ExternalBucket != o.Kind) {
+			o = o.Parent;
 		}
 		if (null == o) {
 			if (rootFolder == null) {
-				rootFolder = new CloudFolder(I(), bucketName, null);
+				rootFolder = new CloudFolder(Settings, bucketName, null);
 			}
 			o = rootFolder;
 		}
 		return o as CloudFolder;
 	}
 
-	public override CommandSession[] Refresh(string j, CancelToken o) {
+	public override CloudNode[] GetItemsMatching(string j, CancelToken o) {
 		lock (this) {
 			Invalidate(false);
 			LoadChildren(true);
 		}
-		return base.N();
+		return GetAllItems();
 	}
 
-	public override ItemReference GetFileReference(string j) {
-		NirvanixFile aw = new NirvanixFile(I(), this, bucketName, string.Format(ResourceText.ResourceStrings.Dw(), FolderPath, j), 0, DateTime.MinValue, null);
+	public override IOFile GetFile(string j) {
+		NirvanixFile aw = new NirvanixFile(Settings, this, bucketName, string.Format(ResourceText.ResourceStrings.Dw(), FolderPath, j), 0, DateTime.MinValue, null);
 		return aw;
 	}
 
@@ -1090,36 +1099,36 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	/// At the account root one segment names a shared root; with more, the first is the bucket and
 	/// the rest the path, so ["b","x","y"] with delimiter d gives bucket b and path "x" d "y" d.
 	/// </summary>
-	public override CommandRequest CombinePaths(string[] j) {
+	public override StorageFolder FromPathParts(string[] j) {
 		if (j == null)
 			throw new ArgumentNullException(ResourceText.ResourceStrings.DX());
 		if (j.Length == 0)
 			throw new ArgumentOutOfRangeException(ResourceText.ResourceStrings.DX());
 
-		string ss = I().DefaultPathDelimiter.ToString();
+		string ss = Settings.DefaultPathDelimiter.ToString();
 
 		CloudFolder o;
 
 		if (null == bucketName) {
 			if (1 == j.Length) {
-				o = new ShareRootFolder(this.I(), j[0]);
+				o = new ShareRootFolder(Settings, j[0]);
 			} else {
 				string path = string.Join(ss, j, 1, j.Length - 1) + ss;
-				o = new CloudFolder(I(), j[0], path);
+				o = new CloudFolder(Settings, j[0], path);
 			}
 		} else {
 			// Below the root the segments are appended to the full path with a trailing delimiter.
-			string op = FullPath() + string.Join(ss, j) + ss;
-			o = new CloudFolder(I(), this.bucketName, op);
+			string op = FullPath + string.Join(ss, j) + ss;
+			o = new CloudFolder(Settings, this.bucketName, op);
 		}
 		return o;
 	}
 
-	public override CommandRequest GetOrCreateChild(string j, bool o) {
+	public override StorageFolder GetChild(string j, bool o) {
 		CloudFolder ax = FindChild(FolderPath + j + ResourceText.ResourceStrings.A());
 		// it is called only for copying, moving, renaming. Usually of file, but it can be
 		// a folder during creation folders
-		ax.aMK = this;
+		ax.parent = this;
 		return ax;
 	}
 
@@ -1132,7 +1141,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		}
 		// Without a parent the trailing separator is removed, since root children are keyed by
 		// bare bucket names.
-		if (null == aMK) {
+		if (null == parent) {
 			j = j.Substring(0, j.Length - 1);
 		}
 		CloudFolder ax;
@@ -1140,22 +1149,23 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			ax = (CloudFolder)GetChildren2()[j];
 		} else {
 			if (bucketName == null) {
-				ax = new CloudFolder(I(), j, null);
+				ax = new CloudFolder(Settings, j, null);
 			} else {
-				ax = new CloudFolder(I(), this.bucketName, j);
+				ax = new CloudFolder(Settings, this.bucketName, j);
 			}
 		}
 		return ax;
 	}
 
-	public override CommandRequest GetExistingChild(string j, bool o) {
-		CommandRequest op = base.a(j, o);
-		if (!o && op.K() != null && !op.f())
+	public override StorageFolder ResolvePath(string j, bool o) {
+		StorageFolder op = base.ResolvePath(j, o);
+		if (!o && op.Parent != null && !op.IsDirectory)
 			throw new Exception(string.Format(ResourceText.ResourceStrings.Dx(), j));
 		return op;
 	}
 
-	public override string RelativePath() {
+	public override string Key {
+		get {
 		// For bucket "b" and FolderPath "x/" this gives "b" + separator + "x/", returned without
 		// its final separator.
 		string j = (bucketName + ResourceText.ResourceStrings.A() + FolderPath).TrimStart('/');
@@ -1164,21 +1174,22 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		if (j.EndsWith(ResourceText.ResourceStrings.A()))
 			return j.Substring(0, j.Length - 1);
 		return j;
+		}
 	}
 
 	#region IWebItem Members
 
-	public HeaderCollection Headers
+	public HeaderSet Headers
 	{
 		get { throw new NotSupportedException(); }
 	}
 
-	public void SaveHeaders(HeaderCollection headers, ProgressSink callback)
+	public void SaveHeaders(HeaderSet headers, ResumableRangeTracker callback)
 	{
 		throw new NotSupportedException();
 	}
 
-	public void HandleDateModifyHeader(ref RequestOptions headers, DateTime date)
+	public void HandleDateModifyHeader(ref CaseInsensitiveDictionary headers, DateTime date)
 	{
 		throw new NotSupportedException();
 	}
@@ -1189,11 +1200,11 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	}
 
 	#endregion
-	public override IPathProvider CreateProvider() {
-		return new NirvanixFolderProvider(I());
+	public override StorageProviderBase GetChildren() {
+		return new NirvanixFolderProvider(Settings);
 	}
 
-	public override CommandFactoryBase GetStorageStatus() {
-		return CommandFactory.Instance();
+	public override CommandExecutor GetItemState() {
+		return CommandFactory.Instance;
 	}
 }

@@ -5,10 +5,10 @@ using TorbeRo.Client.Command;
 /// Process-wide factory that builds UnshareCommand itself and hands every other command type to the
 /// base factory.
 /// </summary>
-public class CommandFactory: CommandFactoryBase
+public class CommandFactory: CommandExecutor
 {
     public CancelEventHandler CancelRequested;
-    private static volatile CommandFactoryBase m_Instance;
+    private static volatile CommandExecutor m_Instance;
     /// <summary>
     /// Double-checked lazy creation: the volatile field and the second null test under m_Sync make
     /// sure that threads racing on first access all get one instance.
@@ -33,44 +33,44 @@ public class CommandFactory: CommandFactoryBase
 
     }
 
-    #region Overrides of CommandFactoryBase
-    protected override BaseCommand CreateCommand(CommandSession session)
+    #region Overrides of CommandExecutor
+    protected override ICloudObject CreateExternalBucketCommand(CloudNode session)
     {
         var command = new UnshareCommand(session);
         return command;
     }
 
-    public override BaseCommand CreateCommand(CommandSession session, CommandRequest request, CommandContext context, CommandType type, object state)
+    public override ICloudObject BuildCommand(CloudNode session, StorageFolder request, OperationParams context, CommandType type, object state)
     {
-        BaseCommand command = null;
+        ICloudObject command = null;
         switch (type)
         {
 
-            case CommandType.Unshare:
+            case CommandType.RemoveExternalBucket:
                 // The request argument is not passed on; the command takes its input from the
-                // state given to SetData below.
+                // state given to SetTag below.
                 command = new UnshareCommand(session, null);
                 break;
             default:
-                command = base.CreateCommand(session, request, context, type, state);
+                command = base.BuildCommand(session, request, context, type, state);
                 break;
         }
 
         // Every command, built here or by the base, gets the caller's state, so a base result of
         // null would throw at this call.
-        command.SetData(state);
+        command.SetTag(state);
         return command;
     }
 
-    protected override ServiceState CreateState()
+    protected override UserResponseHandler CreateResponse()
     {
-        return new ServiceState();
+        return new UserResponseHandler();
     }
     /// <summary>
     /// Refuses only a CloudFolder whose connection type equals the read-only marker; every other
     /// request, including a non-folder one, is accepted.
     /// </summary>
-    protected override bool CanHandle(CommandRequest request)
+    protected override bool CanWriteTo(StorageFolder request)
     {
         if (request is CloudFolder && ((CloudFolder)request).ConnectionType == ResourceText.ResourceStrings.ReadOnlyConnectionType)
             return false;

@@ -4,5 +4,5 @@ public interface IWebFolder : IWebItem {
     /// <summary>
     /// Lists this folder's contents, returned together as a single CloudFolder.
     /// </summary>
-    CloudFolder GetChildren();
+    CloudFolder GetBucketFolder();
 }

@@ -12,11 +12,12 @@ using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
 using TorbeRo.NirvanixClient.Properties;
 using TorbeRo.ShortUrl.Api;
+using TorbeRo.NirvanixClient.Nirvanix;
 
 /// <summary>
 /// A stored file addressed by bucket and full key; its name is the last segment of the key.
 /// </summary>
-public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
+public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
 {
     private string strBucket;
     private string pathValue;
@@ -30,15 +31,15 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
 
     private BucketAcl tree
     {
-        get { return (BucketAcl)aMk; }
+        get { return (BucketAcl)acl; }
     }
 
     /// <summary>
-    /// Reading LoadHeaders fills fileHttpHeaders as a side effect; the returned flag is not used.
+    /// Reading IsDirectory fills fileHttpHeaders as a side effect; the returned flag is not used.
     /// </summary>
     private void init()
     {
-        bool loaded = LoadHeaders;
+        bool loaded = IsDirectory;
     }
 
     private string destinationBucket
@@ -52,21 +53,21 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
 
     protected StorageClient CreateService()
     {
-        return ClientFactory.CreateClient(I());
+        return ClientFactory.CreateClient(Settings);
     }
 
-    internal NirvanixFile(Settings settings, CommandRequest parent, string bucket, string pathValue, long size, DateTime lastModified)
+    internal NirvanixFile(Settings settings, StorageFolder parent, string bucket, string pathValue, long size, DateTime lastModified)
         : this(settings, parent, bucket, pathValue, size, lastModified, null)
     {
     }
 
-    internal NirvanixFile(Settings settings, CommandRequest parent, string bucket, string pathValue, long size, DateTime lastModified, ACLPrincipal acl)
+    internal NirvanixFile(Settings settings, StorageFolder parent, string bucket, string pathValue, long size, DateTime lastModified, ACLPrincipal acl)
         : base(settings, parent, size, lastModified)
     {
         // Splitting on '/' means a key ending in '/' yields an empty name.
         string[] keyParts = pathValue.Split('/');
-        A(TorbeRo.Client.IO.ObjectType.File);
-        aMj = keyParts[(keyParts.Length - 1)];
+        SetKind(TorbeRo.Client.IO.ObjectType.File);
+        path = keyParts[(keyParts.Length - 1)];
         strBucket = bucket;
         this.pathValue = pathValue;
         owner = acl;
@@ -108,21 +109,21 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
                 return pathValue;
             }
 
-            return e();
+            return base.Path;
         }
     }
 
-    public override string DisplayName
+    public override string Name
     {
         get { return string.Format(ResourceText.ResourceStrings.Do(), destinationBucket, pathValue); }
     }
 
-    public override void ClearHeaders()
+    public override void Flush()
     {
         fileHttpHeaders = null;
     }
 
-    public override void DeleteFolder(ProgressSink callback)
+    public override void RemoveWith(ResumableRangeTracker callback)
     {
         StorageClient client = CreateService();
         client.a(strBucket, pathValue);
@@ -132,11 +133,11 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
     /// Each read calls the service and replaces the cached headers, even when the call throws, so
     /// after a failure the cache is empty rather than null.
     /// </summary>
-    public override bool LoadHeaders
+    public override bool IsDirectory
     {
         get
         {
-            RequestOptions response = null;
+            CaseInsensitiveDictionary response = null;
             bool result = false;
             try
             {
@@ -158,17 +159,17 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         }
     }
 
-    public override Stream OpenRead(CancelToken callback)
+    public override Stream OpenStream(CancelToken callback)
     {
         StorageClient client = CreateService();
-        Stream stream = client.A(strBucket, pathValue, false, HG.A().a().AdvancedOptions.DecryptionPassword, callback);
+        Stream stream = client.A(strBucket, pathValue, false, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword, callback);
 
-        // The stream is wrapped with ComputeSize, which for chunked files is the manifest size
+        // The stream is wrapped with GetSize(), which for chunked files is the manifest size
         // rather than the stored length.
-        return new fS(stream, ComputeSize);
+        return new LengthLimitedStream(stream, GetSize());
     }
 
-    private void CopyHeaders(RequestOptions destHeaders, HeaderCollection sourceHeaders)
+    private void CopyHeaders(CaseInsensitiveDictionary destHeaders, HeaderSet sourceHeaders)
     {
         // Headers marked System are left out of the request.
         foreach (KeyValuePair<string, HttpFileHeader> header in sourceHeaders)
@@ -180,7 +181,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         }
     }
 
-    public override void Upload(Stream source, long length, DateTime lastModified, ProgressSink callback)
+    public override void WriteSmartStream(Stream source, long length, DateTime lastModified, ResumableRangeTracker callback)
     {
         StorageClient client = CreateService();
         // Progress is reported against source.Length, so the source must be a seekable stream with
@@ -188,25 +189,25 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         Action<long> progressNow = progress => {
             if (callback != null)
             {
-                ((CancelToken)callback).A(new Fr(progress, source.Length));
+                ((CancelToken)callback).ApplyRange(new ProgressEventArgs(progress, source.Length));
             }
         };
-        RequestOptions initialHeaders = null;
+        CaseInsensitiveDictionary initialHeaders = null;
         // When the checksum option is on, the checksum of the whole stream is sent as a header;
-        // wrapped fS streams are skipped.
-        if (HG.A().a().GeneralOptions.C() && !(source is fS))
+        // wrapped LengthLimitedStream streams are skipped.
+        if (ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5 && !(source is LengthLimitedStream))
         {
-            initialHeaders = new RequestOptions(false);
+            initialHeaders = new CaseInsensitiveDictionary(false);
             initialHeaders.Add(Do.UM, Convert.ToBase64String(XmlReaderHelper.a(source)));
             // A header already supplied by the command takes priority over the one made from the
             // path.
-            if (callback == null || ((CommandBase)callback).H() == null)
+            if (callback == null || ((CommandBase)callback).Headers == null)
             {
-                initialHeaders.Add(Do.UN, EB.A(pathValue));
+                initialHeaders.Add(Do.UN, MimeLookup.FindContentType(pathValue));
             }
-            else if (!((CommandBase)callback).H().ContainsKey(Do.UN))
+            else if (!((CommandBase)callback).Headers.ContainsKey(Do.UN))
             {
-                initialHeaders.Add(Do.UN, EB.A(pathValue));
+                initialHeaders.Add(Do.UN, MimeLookup.FindContentType(pathValue));
             }
 
             // Computing the checksum read the stream to the end, so it is rewound before the
@@ -215,127 +216,127 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         }
 
         // Command headers are added after the checksum headers, so both go with the upload.
-        if (callback != null && ((CommandBase)callback).H() != null)
+        if (callback != null && ((CommandBase)callback).Headers != null)
         {
             if (initialHeaders == null)
             {
-                initialHeaders = new RequestOptions(false);
+                initialHeaders = new CaseInsensitiveDictionary(false);
             }
 
-            CopyHeaders(initialHeaders, ((CommandBase)callback).H());
+            CopyHeaders(initialHeaders, ((CommandBase)callback).Headers);
         }
 
         client.A(destinationBucket, pathValue, initialHeaders, progressNow, source, length, (CancelToken)callback);
     }
 
-    public override CommandSession CopyTo(CommandRequest destination, string newDestinationFolder, ProgressSink callback)
+    public override CloudNode OpenWith(StorageFolder destination, string newDestinationFolder, ResumableRangeTracker callback)
     {
         if (destination is CloudFolder)
         {
             string targetName = newDestinationFolder ?? Path;
-            ItemReference target = destination.GetFileReference(targetName);
+            IOFile target = destination.GetFile(targetName);
             // A server-side copy is used only when both ends share the same credential; otherwise
             // the base copy streams the data.
-            if (((NirvanixSettings)I()).CompareNirvanixCredential((NirvanixSettings)((CommandSession)destination).I()))
+            if (((NirvanixSettings)Settings).CompareNirvanixCredential((NirvanixSettings)((CloudNode)destination).Settings))
             {
                 CommandBase command = (CommandBase)callback;
-                // If the target already exists the user is asked once, and Skip or Cancel stops
+                // If the target already exists the user is asked once, and No or Cancel stops
                 // the copy with a null result.
-                if (command.q() != null && target.LoadHeaders)
+                if (command.GetStrategy() != null && target.IsDirectory)
                 {
-                    if (!callback.a())
+                    if (!callback.Run())
                     {
-                        CommandSession.A((GU)callback, command.q());
+                        CloudNode.ResolveOverwrite((ICloudObject)callback, command.GetStrategy());
                     }
 
-                    if (UserResponse.Skip == command.q().A() || UserResponse.Cancel == command.q().A())
+                    if (UserResponse.No == command.GetStrategy().Response || UserResponse.Cancel == command.GetStrategy().Response)
                     {
                         return null;
                     }
                 }
 
-                RequestOptions destHeaders = null;
-                if (command.H() != null)
+                CaseInsensitiveDictionary destHeaders = null;
+                if (command.Headers != null)
                 {
-                    destHeaders = new RequestOptions(false);
-                    CopyHeaders(destHeaders, command.H());
+                    destHeaders = new CaseInsensitiveDictionary(false);
+                    CopyHeaders(destHeaders, command.Headers);
                 }
 
                 StorageClient client = CreateService();
-                client.A(strBucket, pathValue, ((CloudFolder)destination).GetBucketName(), target.DisplayName, null, destHeaders);
-                // Only commands of type ga get a progress update, with the full size at once.
-                ga progressCommand = callback as ga;
+                client.A(strBucket, pathValue, ((CloudFolder)destination).GetBucketName(), target.Name, null, destHeaders);
+                // Only copy commands get a progress update, with the full size at once.
+                CopyCommand progressCommand = callback as CopyCommand;
                 if (progressCommand != null)
                 {
-                    progressCommand.B(a());
+                    progressCommand.SetKnownSize(GetBaseSize());
                 }
             }
             else
             {
-                return base.CopyTo(destination, newDestinationFolder, callback);
+                return base.OpenWith(destination, newDestinationFolder, callback);
             }
 
             return target;
         }
 
-        return base.CopyTo(destination, newDestinationFolder, callback);
+        return base.OpenWith(destination, newDestinationFolder, callback);
     }
 
-    public override void Rename(string newName, ProgressSink callback)
+    public override void DeleteWith(string newName, ResumableRangeTracker callback)
     {
-        CommandRequest parent = (CommandRequest)K();
+        StorageFolder parent = (StorageFolder)Parent;
         if (parent == null)
         {
-            parent = new CloudFolder(I(), destinationBucket, PathHelper.A(DisplayName));
+            parent = new CloudFolder(Settings, destinationBucket, PathHelper.GetParentPath(Name, Settings.DefaultPathDelimiter));
         }
 
         // The move runs first; the local key and name change only if it did not throw.
-        MoveInto(parent, newName, callback);
-        pathValue = PathHelper.A(pathValue) + ResourceText.ResourceStrings.A() + newName;
-        aMj = newName;
+        TransferWith(parent, newName, callback);
+        pathValue = PathHelper.GetParentPath(pathValue, Settings.DefaultPathDelimiter) + ResourceText.ResourceStrings.A() + newName;
+        path = newName;
     }
 
-    protected override void Initialize()
+    protected override void LoadAcl()
     {
-        GetChildren();
+        GetBucketFolder();
         // The ACL is built against the bucket and key after the owning folder has been resolved.
-        aMk = new BucketAcl(I(), strBucket, pathValue, false);
+        acl = new BucketAcl(Settings, strBucket, pathValue, false);
     }
 
     public override Dictionary<string, string> Metadata
     {
         get
         {
-            // Metadata is fetched once and cached in aMM; a null from base.c() returns null but
+            // Metadata is fetched once and cached in metadata; a null from base.Acl returns null but
             // leaves the fetched values cached.
-            if (aMM == null)
+            if (metadata == null)
             {
                 StorageClient client = CreateService();
-                aMM = new Dictionary<string, string>(client.b(strBucket, pathValue));
-                if (base.c() == null)
+                metadata = new Dictionary<string, string>(client.b(strBucket, pathValue));
+                if (base.Acl == null)
                 {
                     return null;
                 }
 
                 // A file with no known owner gets empty owner name and id entries.
-                aMM.Add(ResourceText.ResourceStrings.Dr(), owner == null ? string.Empty : owner.Name);
-                aMM.Add(ResourceText.ResourceStrings.DS(), owner == null ? string.Empty : owner.ID);
-                aMM.Add(ResourceText.ResourceStrings.DR(), strBucket);
-                aMM.Add(ResourceText.ResourceStrings.DZ(), Resources.strEmpty);
+                metadata.Add(ResourceText.ResourceStrings.Dr(), owner == null ? string.Empty : owner.Name);
+                metadata.Add(ResourceText.ResourceStrings.DS(), owner == null ? string.Empty : owner.ID);
+                metadata.Add(ResourceText.ResourceStrings.DR(), strBucket);
+                metadata.Add(ResourceText.ResourceStrings.DZ(), Resources.strEmpty);
             }
 
-            return aMM;
+            return metadata;
         }
     }
 
-    public override bool CanEnumerate()
+    public override bool CanDownloadInParallel()
     {
         return false;
     }
 
     public override string ToString()
     {
-        return DisplayName;
+        return Name;
     }
 
     public string GetUrl(UrlType urlType, string bucketBaseUrl, DateTime? expiresTime)
@@ -349,12 +350,12 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         // expiresTime.
         if (!isGenerateDownloadLink && !isGenerateShortUrl)
         {
-            if (ObjectType.Bucket == base.E())
+            if (ObjectType.Bucket == ((CloudNode)this).Kind)
             {
                 return GetBasicUrl(urlType, bucketBaseUrl);
             }
 
-            return ClientFactory.BuildUrl(I(), destinationBucket, pathValue, bucketBaseUrl, urlType, expiresTime);
+            return ClientFactory.BuildUrl(Settings, destinationBucket, pathValue, bucketBaseUrl, urlType, expiresTime);
         }
 
         // When both flags are set, the download link wins and no short link is made.
@@ -371,7 +372,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
             fullPath = shortUrlHelper.GetShortUrl(fullPath, ShortUrlHelper.ShortenUrlSite.ThreeWordz);
             // The shortener may give back a plain-scheme link; for secure links text is inserted
             // after the first four characters to restore the secure form.
-            if (UrlType.Secure == urlType && fullPath.StartsWith(ResourceText.ResourceStrings.Dt()))
+            if (UrlType.Security == urlType && fullPath.StartsWith(ResourceText.ResourceStrings.Dt()))
             {
                 return fullPath.Insert(4, ResourceText.ResourceStrings.DU());
             }
@@ -384,19 +385,19 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
 
     public string GetBasicUrl(UrlType urlType, string bucketBaseUrl)
     {
-        return ClientFactory.BuildUrl(I(), destinationBucket, pathValue, bucketBaseUrl, urlType, null);
+        return ClientFactory.BuildUrl(Settings, destinationBucket, pathValue, bucketBaseUrl, urlType, null);
     }
 
     /// <summary>
     /// Walks up the parents to the nearest container or shared bucket, falling back to a cached
     /// share root made from the bucket name.
     /// </summary>
-    public CloudFolder GetChildren()
+    public CloudFolder GetBucketFolder()
     {
-        CommandSession folder = this;
-        for (; null != folder; folder = folder.K())
+        CloudNode folder = this;
+        for (; null != folder; folder = folder.Parent)
         {
-            if (ObjectType.Container == folder.E() || ObjectType.SharedBucket == folder.E())
+            if (ObjectType.VirtualRoot == folder.Kind || ObjectType.ExternalBucket == folder.Kind)
             {
                 break;
             }
@@ -406,7 +407,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         {
             if (null == bucketOriginal)
             {
-                bucketOriginal = new ShareRootFolder(I(), strBucket);
+                bucketOriginal = new ShareRootFolder(Settings, strBucket);
             }
 
             folder = bucketOriginal;
@@ -414,22 +415,22 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
 
         // A folder whose path is in the shared-with-me list is marked as a shared bucket on each
         // call.
-        if (((NirvanixSettings)I()).SharedToMe.Contains(folder.Path))
+        if (((NirvanixSettings)Settings).SharedToMe.Contains(folder.Path))
         {
-            folder.a(TorbeRo.Client.IO.ObjectType.SharedBucket);
+            folder.SetKind(TorbeRo.Client.IO.ObjectType.ExternalBucket);
         }
 
         return folder as CloudFolder;
     }
 
-    private static HeaderCollection ToHeaderCollection(Dictionary<string, string> dictionary)
+    private static HeaderSet ToHeaderSet(Dictionary<string, string> dictionary)
     {
-        HeaderCollection result = new HeaderCollection();
+        HeaderSet result = new HeaderSet();
         foreach (KeyValuePair<string, string> item in dictionary)
         {
-            EE httpHeaders = HG.A().a().HttpHeaders;
+            HttpHeaderRegistry httpHeaders = ClientEnvironment.Instance().GetGlobalOptions().HttpHeaders;
             // Whether each header counts as system is decided by the global header list.
-            HttpFileHeader header = new HttpFileHeader(item.Key, item.Value, httpHeaders.a(item.Key));
+            HttpFileHeader header = new HttpFileHeader(item.Key, item.Value, httpHeaders.IsSystemHeader(item.Key));
 
             result.Add(header.Name, header);
         }
@@ -437,7 +438,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         return result;
     }
 
-    public HeaderCollection Headers
+    public override HeaderSet Headers
     {
         get
         {
@@ -447,14 +448,14 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
                 init();
             }
 
-            return ToHeaderCollection(fileHttpHeaders);
+            return ToHeaderSet(fileHttpHeaders);
         }
     }
 
-    public void SaveHeaders(HeaderCollection headers, ProgressSink callback)
+    public void SaveHeaders(HeaderSet headers, ResumableRangeTracker callback)
     {
         StorageClient client = CreateService();
-        RequestOptions destHeaders = new RequestOptions(false);
+        CaseInsensitiveDictionary destHeaders = new CaseInsensitiveDictionary(false);
         foreach (KeyValuePair<string, HttpFileHeader> header in headers)
         {
             if (!header.Value.System)
@@ -466,12 +467,12 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         client.A(strBucket, pathValue, destHeaders);
     }
 
-    public override string Label
+    public override string Key
     {
-        get { return DisplayName; }
+        get { return Name; }
     }
 
-    public void HandleDateModifyHeader(ref RequestOptions newFileHeaders, DateTime modifyDateTime)
+    public void HandleDateModifyHeader(ref CaseInsensitiveDictionary newFileHeaders, DateTime modifyDateTime)
     {
     }
 
@@ -480,27 +481,31 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         get { return null; }
     }
 
-    public override long ComputeSize
+    public override long GetSize()
     {
-        get
         {
             // A chunked file reports the size in its chunk manifest; otherwise the stored size is
             // used.
-            StorageClient ncrClient = ClientFactory.CreateClient(I());
-            ChunkSettings chSettings = new ChunkSettings(HG.A().a().AdvancedOptions.UseChunks, HG.A().a().AdvancedOptions.ChunkSizeKB, HG.A().a().AdvancedOptions.ChunkTransparency);
-            GM mgr = new GM(ncrClient, chSettings);
-            if (!mgr.a(destinationBucket, pathValue))
+            StorageClient ncrClient = ClientFactory.CreateClient(Settings);
+            ChunkSettings chSettings = new ChunkSettings(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSizeKB, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
+            ChunkNaming mgr = new ChunkNaming(ncrClient, chSettings);
+            if (!mgr.IsChunked(destinationBucket, pathValue))
             {
-                return a();
+                return GetBaseSize();
             }
 
-            ChunkManifest manifest = mgr.GetChunkMap(destinationBucket, GM.e(pathValue), null);
+            ChunkManifest manifest = mgr.LoadManifest(destinationBucket, ChunkNaming.ToChunkMapName(pathValue), null);
             return manifest.Size;
         }
     }
 
-    public override IPathProvider CreateChildList()
+    public override StorageProviderBase GetChildren()
     {
-        return new NirvanixFolderProvider(I());
+        return new NirvanixFolderProvider(Settings);
+    }
+
+    public override CommandExecutor GetItemState()
+    {
+        return CommandFactory.Instance;
     }
 }

@@ -2,20 +2,20 @@ using System;
 using TorbeRo.Client.Options;
 using ResourceStrings = ResourceText.ResourceStrings;
 
-public class NirvanixFolderProvider : IPathProvider
+public class NirvanixFolderProvider : StorageProviderBase
 {
-    public NirvanixFolderProvider(Settings options) { m_settings = (NirvanixSettings)options; }
+    public NirvanixFolderProvider(Settings options) { settings = (NirvanixSettings)options; }
 
-    protected override CommandRequest CreateContainer()
+    protected override StorageFolder CreateRootFolder()
     {
-        return new CloudFolder(m_settings);
+        return new CloudFolder(settings);
     }
 
     /// <summary>
     /// Needs at least one slash after the first character; "a/b.txt" splits into parent "a", while
     /// "/b.txt" or a path with no slash throws.
     /// </summary>
-    public override ItemReference ResolveItem(string path, bool isPublic)
+    public override IOFile ResolveItem(string path, bool isPublic)
     {
         var parentPos = path.LastIndexOf('/');
 
@@ -24,13 +24,23 @@ public class NirvanixFolderProvider : IPathProvider
 
         var parent = path.Substring(0, parentPos);
 
-        var api = (CloudFolder)ResolveFolder(parent, isPublic);
+        var api = (CloudFolder)OpenPath(parent, isPublic);
 
         // Takes everything from the first slash, so for "a/b/c.txt" the file is looked up as
         // "b/c.txt" inside the folder resolved for "a/b".
         var relativePath = path.Substring(path.IndexOf('/'));
-        var retFile = (NirvanixFile)((CommandRequest)api).GetFileReference(relativePath.TrimStart('/'));
+        var retFile = (NirvanixFile)((StorageFolder)api).GetFile(relativePath.TrimStart('/'));
 
         return retFile;
+    }
+
+    public override IOFile FindItem(string objectPath)
+    {
+        return ResolveItem(objectPath, false);
+    }
+
+    public override StorageFolder GetFolderByPath(string containerPath)
+    {
+        return OpenPath(containerPath, false);
     }
 }

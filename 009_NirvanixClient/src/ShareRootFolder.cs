@@ -1,5 +1,6 @@
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
+using TorbeRo.NirvanixClient.Nirvanix;
 
 /// <summary>
 /// A folder that stands for a share root; its name is the full path it was built with.
@@ -13,16 +14,16 @@ public class ShareRootFolder : CloudFolder
     public ShareRootFolder(Settings settings, string path)
         : base(settings, path, null)
     {
-        aMj = path;
+        this.path = path;
 
-        A(ObjectType.Container);
+        SetKind(ObjectType.VirtualRoot);
     }
 
-    public override void DeleteFolder(ProgressSink callback)
+    public override void RemoveWith(ResumableRangeTracker callback)
     {
         // Deleting goes through a fresh client built from this folder's settings, passing only the
         // root name.
-        StorageClient nirvanixClient = ClientFactory.CreateClient(I());
-        nirvanixClient.C(aMj);
+        StorageClient nirvanixClient = ClientFactory.CreateClient(Settings);
+        nirvanixClient.C(path);
     }
 }

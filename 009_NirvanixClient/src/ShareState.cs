@@ -1,6 +1,7 @@
 using TorbeRo.Base.Data;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Options;
+using TorbeRo.NirvanixClient.Nirvanix;
 
 /// <summary>
 /// Holds a bucket's logging state; the enabled flag, target bucket and prefix are held in the
@@ -22,7 +23,7 @@ public class ShareState
     {
         ShareState aclSettings = new ShareState();
         aclSettings.dirPath = bucket.GetBucketName();
-        aclSettings.settings = bucket.I();
+        aclSettings.settings = bucket.Settings;
         aclSettings.enabled = principal.GetEnabled();
         aclSettings.principalId = principal.GetTargetBucket();
         aclSettings.emailAddress = principal.GetTargetPrefix();

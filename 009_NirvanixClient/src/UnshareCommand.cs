@@ -7,7 +7,7 @@ using TorbeRo.Client.Options;
 /// </summary>
 public class UnshareCommand: CommandBase
 {
-    public UnshareCommand(CommandSession session, CommandRequest request)
+    public UnshareCommand(CloudNode session, StorageFolder request)
         : base(session, request)
     {
     }
@@ -20,14 +20,14 @@ public class UnshareCommand: CommandBase
     {
         // Runs only when the options are NirvanixSettings; any other options type leaves this
         // command doing nothing.
-        if (m_ClientOptions.Options as NirvanixSettings != null)
-            (m_ClientOptions.Options as NirvanixSettings).SharedToMe.Remove(m_ClientOptions.Path );
+        if (location.Settings as NirvanixSettings != null)
+            (location.Settings as NirvanixSettings).SharedToMe.Remove(location.Path );
     }
     #endregion
     #region Overrides of CommandBase
-    public override CommandType Kind
+    public override CommandType CommandKind()
     {
-        get { return CommandType.Unshare; }
+        return CommandType.RemoveExternalBucket;
     }
     #endregion
 }

@@ -222,8 +222,14 @@ class Handler(BaseHTTPRequestHandler):
         headers = {META + k: v for k, v in item["meta"].items()}
         modified = item.get("modified", item.get("created"))
         headers["Last-Modified"] = formatdate(modified, usegmt=True)
-        body = item.get("data", b"")
-        self.reply(200, body, "application/octet-stream", headers, head=method == "HEAD")
+        body, code = item.get("data", b""), 200
+        if self.headers.get("Range", "").startswith("bytes="):
+            first, last = self.headers["Range"][len("bytes="):].split("-")
+            first = int(first)
+            last = min(int(last) if last else len(body) - 1, len(body) - 1)
+            headers["Content-Range"] = "bytes %d-%d/%d" % (first, last, len(body))
+            body, code = body[first:last + 1], 206
+        self.reply(code, body, "application/octet-stream", headers, head=method == "HEAD")
 
     def set_metadata(self, store, q, data, method):
         item = store.item(Store.norm(q.get("path")))

@@ -19,9 +19,10 @@ namespace TorbeRo.NirvanixClient.Nirvanix
     /// <summary>
     /// The storage service's calls in the bucket and key form the folders and files of the part use:
     /// a bucket is a top-level folder of the account, a key the path below it. A key that ends with
-    /// the part's separator names a folder. User metadata travels as headers with MetaPrefix.
+    /// the part's separator names a folder. User metadata travels as headers with MetaPrefix. As an
+    /// IStorageClient it reads the pieces of chunked files.
     /// </summary>
-    public class StorageClient
+    public class StorageClient : IStorageClient
     {
         public const string MetaPrefix = "x-nirvanix-meta-";
         private const int PageSize = 500;
@@ -292,6 +293,53 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         public Stream A(string bucket, string key, bool strict, string password, CancelToken token)
         {
             return Get("/Download.ashx", Query("filePath", ToPath(bucket, key)), token).GetResponseStream();
+        }
+
+        /// <summary>
+        /// Bytes offset to offset + length - 1 of the file; a negative offset reads it whole.
+        /// </summary>
+        private Stream ReadRange(string bucket, string key, long offset, long length, CancelToken token)
+        {
+            if (offset < 0)
+                return A(bucket, key, false, null, token);
+            Dictionary<string, string> range = new Dictionary<string, string>();
+            range["Range"] = "bytes=" + offset.ToString(CultureInfo.InvariantCulture) + "-" + (offset + length - 1).ToString(CultureInfo.InvariantCulture);
+            return m_connection.Request("GET", "/Download.ashx", Query("filePath", ToPath(bucket, key)), range, null, -1, null, token).GetResponseStream();
+        }
+
+        /// <summary>
+        /// The content of the chunk the entry names.
+        /// </summary>
+        public Stream OpenReadStream(string container, string key, ChunkEntry entry, CancelToken sync)
+        {
+            return A(container, entry.Name, false, null, sync);
+        }
+
+        public Stream OpenReadRange(string container, string key, ChunkEntry entry, CancelToken sync, long offset, long length)
+        {
+            return ReadRange(container, entry.Name, offset, length, sync);
+        }
+
+        /// <summary>
+        /// The content of the file at the key (the chunk manifest is read this way).
+        /// </summary>
+        public Stream OpenWriteStream(string container, string key, CancelToken sync)
+        {
+            return A(container, key, false, null, sync);
+        }
+
+        public bool Exists(string container, string key)
+        {
+            CaseInsensitiveDictionary headers;
+            return A(container, key, out headers);
+        }
+
+        /// <summary>
+        /// The given byte range of the file at the key.
+        /// </summary>
+        public Stream OpenWriteWithHeaders(string container, string key, ChunkRange range, CancelToken sync)
+        {
+            return ReadRange(container, key, range.A(), range.b(), sync);
         }
 
         /// <summary>

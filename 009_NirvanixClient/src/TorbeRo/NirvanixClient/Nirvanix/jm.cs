@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -124,7 +125,17 @@ namespace TorbeRo.NirvanixClient.Nirvanix
                     if (headers != null)
                     {
                         foreach (KeyValuePair<string, string> header in headers)
-                            request.Headers[header.Key] = header.Value;
+                        {
+                            // A byte range "bytes=first-last" goes through AddRange, as the
+                            // request refuses the Range header itself.
+                            if (string.Equals(header.Key, "Range", StringComparison.OrdinalIgnoreCase))
+                            {
+                                string[] range = header.Value.Substring("bytes=".Length).Split('-');
+                                request.AddRange(long.Parse(range[0], CultureInfo.InvariantCulture), long.Parse(range[1], CultureInfo.InvariantCulture));
+                            }
+                            else
+                                request.Headers[header.Key] = header.Value;
+                        }
                     }
                     if (body != null)
                         WriteBody(request, body, length, progress, token);
