@@ -28,7 +28,7 @@ public class ChunkedFileNode : StorageFile
     private StorageFile m_firstChunk;
     private StorageFile m_lastChunk;
     private StorageFile m_manifestFile;
-    private ChunkHelperBase readerChunkManifest;
+    private ChunkNaming readerChunkManifest;
     /// <summary>
     /// Cached manifest read through the first chunk; it is reset only when the manifest file is
     /// released, and by GetChunkManifest(true).
@@ -66,20 +66,20 @@ public class ChunkedFileNode : StorageFile
 
         // Numbered chunks are tested first, so a name matching several patterns is treated as a
         // numbered chunk.
-        if (ChunkHelperBase.D(node.fc()))
+        if (ChunkNaming.IsChunkName(node.fc()))
         {
-            int index = ChunkHelperBase.I(node.fc());
+            int index = ChunkNaming.GetChunkIndex(node.fc());
             m_dictChunks.Add(index, node);
         }
-        else if (ChunkHelperBase.b(node.fc()))
+        else if (ChunkNaming.IsChunkMap(node.fc()))
         {
             m_firstChunk = node;
         }
-        else if (ChunkHelperBase.c(node.fc()))
+        else if (ChunkNaming.IsLegacyName(node.fc()))
         {
             m_lastChunk = node;
         }
-        else if (ChunkHelperBase.C(node.fc()))
+        else if (ChunkNaming.IsManifestName(node.fc()))
         {
             m_manifestFile = node;
         }
@@ -244,7 +244,7 @@ public class ChunkedFileNode : StorageFile
 
                 Stream previousPipe = null;
 
-                var firstChunkStub0 = ChunkHelperBase.f(sContainer);
+                var firstChunkStub0 = ChunkNaming.ToLegacyName(sContainer);
 
                 int maxcisize;
                 // The buffer capacity is the smaller of the source length and the chunk size, and
@@ -427,7 +427,7 @@ public class ChunkedFileNode : StorageFile
                                             Storage.B(sChunkFolder, firstChunkStub0, null, null, true, 0L, cancelSync);
                                             chunkNames.Add(firstChunkStub0);
                                         }
-                                        string sChunkFileName = ChunkHelperBase.A(sContainer, chunkNo);
+                                        string sChunkFileName = ChunkNaming.MakeChunkName(sContainer, chunkNo);
                                         if (!chunkNames.Contains(sChunkFileName))
                                         {
                                             chunkNames.Insert(0, sChunkFileName);
@@ -460,11 +460,11 @@ public class ChunkedFileNode : StorageFile
                                         try
                                         {
                                             Storage.B(sChunkFolder,
-                                                      ChunkHelperBase.e(sContainer),
+                                                      ChunkNaming.ToChunkMapName(sContainer),
                                                       null, () => ms,
                                                       true, ms.Length, cancelSync);
-                                            if (!chunkNames.Contains(ChunkHelperBase.e(sContainer)))
-                                                chunkNames.Add(ChunkHelperBase.e(sContainer));
+                                            if (!chunkNames.Contains(ChunkNaming.ToChunkMapName(sContainer)))
+                                                chunkNames.Add(ChunkNaming.ToChunkMapName(sContainer));
                                         }
                                         finally
                                         {
@@ -504,7 +504,7 @@ public class ChunkedFileNode : StorageFile
                 using (Stream stMs = pManifest.GetMapStream())
                 {
                     Storage.B(sChunkFolder,
-                              ChunkHelperBase.e(sContainer),
+                              ChunkNaming.ToChunkMapName(sContainer),
                               null, () => stMs,
                               true, stMs.Length, oCancel);
                 }
@@ -632,7 +632,7 @@ public class ChunkedFileNode : StorageFile
         this.EnsureInitialized();
         Logger.DebugFormat(StringTable.DecodedText63(), ((EntryState)fy()).fc(), ((EntryState)m_firstChunk).CR());
         m_cachedManifest =
-            readerChunkManifest.GetChunkMap(((EntryState)fy()).fc(), ((EntryState)m_firstChunk).CR(), null);
+            readerChunkManifest.LoadManifest(((EntryState)fy()).fc(), ((EntryState)m_firstChunk).CR(), null);
 
         return m_cachedManifest;
     }
@@ -681,7 +681,7 @@ public class ChunkedFileNode : StorageFile
                         if (!manifest.Completed)
                             return true;
 
-                        int ind = ChunkHelperBase.I(oNode.fc());
+                        int ind = ChunkNaming.GetChunkIndex(oNode.fc());
 
                         // Indexes beyond the manifest are not checked here.
                         if (ind <= manifest.Chunks.Count &&
@@ -787,7 +787,7 @@ public class ChunkedFileNode : StorageFile
         if (Storage == null)
             Storage = i();
         if (readerChunkManifest == null)
-            readerChunkManifest = new ChunkHelperBase(Storage, Storage.C());
+            readerChunkManifest = new ChunkNaming(Storage, Storage.C());
     }
 
     #region properties

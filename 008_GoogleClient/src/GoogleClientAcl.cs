@@ -8,7 +8,7 @@ using Strings;
 
 public class GoogleClientAcl : CloudClientACL
 {
-    private AclStore m_googleObjectAcl;
+    private PrincipalGroups m_googleObjectAcl;
     private Settings m_options;
     private string m_bucket;
     private string m_key;
@@ -30,7 +30,7 @@ public class GoogleClientAcl : CloudClientACL
 
     public override object GetOwner()
     {
-        return m_googleObjectAcl.a();
+        return m_googleObjectAcl.Owner;
     }
 
     /// <summary>
@@ -60,7 +60,7 @@ public class GoogleClientAcl : CloudClientACL
         bool isRead;
         ReadOnlyList<string> permissions;
 
-        var ownerACP = m_googleObjectAcl.a();
+        var ownerACP = m_googleObjectAcl.Owner;
 
         var ownerACL = new ACLPrincipal(ownerACP.ID, string.Format(StringTable.DecodedText374(), ownerACP.Name), ownerACP.IsGroup,
             PrincipalType.SpecialPrincipalType);
@@ -180,7 +180,7 @@ public class GoogleClientAcl : CloudClientACL
         {
             var gClient = RequestFactory.CreateRequest(m_options);
             var acl = gClient.c(m_bucket, m_key, null);
-            options.UserID = acl.a().ID;
+            options.UserID = acl.Owner.ID;
         }
 
         if (!string.IsNullOrEmpty(options.UserID))
@@ -210,7 +210,7 @@ public class GoogleClientAcl : CloudClientACL
             foreach (var perm in ace.Permissions)
             {
                 // The owner's rights are implicit, so no grants are written for it.
-                if (m_googleObjectAcl.a().ID != ace.Principal.ID)
+                if (m_googleObjectAcl.Owner.ID != ace.Principal.ID)
                 {
                     m_googleObjectAcl.A(ace.Principal, perm);
                 }
@@ -244,7 +244,7 @@ public class GoogleClientAcl : CloudClientACL
 
     internal ACLPrincipal OwnerPrincipal
     {
-        get { return m_googleObjectAcl.a(); }
+        get { return m_googleObjectAcl.Owner; }
     }
 
 
@@ -280,8 +280,8 @@ public class GoogleClientAcl : CloudClientACL
     {
         m_internalList.Clear();
         var readOnly = m_googleObjectAcl.A();
-        var owner = m_googleObjectAcl.a();
-        m_googleObjectAcl = new AclStore(readOnly, owner, GoogleConnection.d);
+        var owner = m_googleObjectAcl.Owner;
+        m_googleObjectAcl = new PrincipalGroups(readOnly, owner, GoogleConnection.d);
         for (var i = m_googleObjectAcl.B().Count - 1; i >= 0; i--)
         {
             m_googleObjectAcl.a(m_googleObjectAcl.B()[i]);
@@ -308,7 +308,7 @@ public class GoogleClientAcl : CloudClientACL
         var clone = new GoogleClientAcl(m_options);
         clone.m_bucket = bucket;
         clone.m_key = key;
-        clone.m_googleObjectAcl = new AclStore(IsReadOnly, m_googleObjectAcl.a(), GoogleConnection.d);
+        clone.m_googleObjectAcl = new PrincipalGroups(IsReadOnly, m_googleObjectAcl.Owner, GoogleConnection.d);
         foreach (var ace in this)
         {
             // Goes through the public overload so each grant is written into the new store as well

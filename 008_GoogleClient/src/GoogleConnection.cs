@@ -23,7 +23,7 @@ using TorbeRo.GoogleClient.Google;
 using Strings;
 using Resources = TorbeRo.GoogleClient.Properties.Resources;
 
-public class GoogleConnection : StorageConnection
+public class GoogleConnection : IStorageClient
 {
 	private readonly List<ACLPrincipal> m_knownPrincipals;
 
@@ -35,7 +35,7 @@ public class GoogleConnection : StorageConnection
 
 	private ChunkSettings m_chunkSettings;
 
-	private ChunkHelperBase m_chunksManager;
+	private ChunkNaming m_chunksManager;
 
 	private bool m_UsePrefix;
 
@@ -165,10 +165,10 @@ public class GoogleConnection : StorageConnection
 
 		this.m_chunkSettings = chunkSettings == null ? new ChunkSettings() : chunkSettings;
 
-		m_chunksManager = new ChunkHelperBase(this, m_chunkSettings);
+		m_chunksManager = new ChunkNaming(this, m_chunkSettings);
 
 		this.m_encryption = (encryption == null ? new EncryptionSettings() : encryption);
-		Logger.DebugFormat(StringTable.DecodedText150(), StringTable.DecodedText151(), google.UseHttps());
+		Logger.DebugFormat(StringTable.DecodedText150(), StringTable.DecodedText151(), google.UseHttps);
 	}
 
 	/// <summary>
@@ -193,9 +193,9 @@ public class GoogleConnection : StorageConnection
 						googleSettings.AuthType == GoogleAuthType.AccessAndSecretKey ? TorbeRo.GoogleClient.Data.AuthType.AccessAndSecretKey : TorbeRo.GoogleClient.Data.AuthType.OAuth20,
 						null,
 						googleSettings.UseSSL,
-						StorageClient.GetDefaultClockFactory());
+						StorageClient.GetDefaultClockFactory);
 
-			google.SetAccessToken(googleSettings.ProjectID);
+			google.AccessToken = googleSettings.ProjectID;
 
 			requestStyle = googleSettings.RequestStyle;
 		}
@@ -260,17 +260,17 @@ public class GoogleConnection : StorageConnection
 
 	public string GetEndpoint()
 	{
-		return m_google.AccessKeyId();
+		return m_google.AccessKeyId;
 	}
 
 	public bool UsesSsl()
 	{
-		return m_google.UseHttps();
+		return m_google.UseHttps;
 	}
 
 	public TimeSpan GetRequestTimeout()
 	{
-		return m_google.ClockSkew();
+		return m_google.ClockSkew;
 	}
 
 	public bool IsBucketNameValid(string bucketName, BucketNaming bucketNaming)
@@ -363,7 +363,7 @@ public class GoogleConnection : StorageConnection
 		// tries again.
 		if (m_owner == null)
 		{
-			m_owner = ReadAcl().A();
+			m_owner = ReadAcl().Owner;
 		}
 
 		return m_owner;
@@ -417,8 +417,8 @@ public class GoogleConnection : StorageConnection
 		BucketListing ret;
 		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
-			ret = BucketListing.A(response.GetXmlReader());
-			AddKnownPrincipal(ret.A());
+			ret = BucketListing.Parse(response.GetXmlReader());
+			AddKnownPrincipal(ret.Owner);
 
 			return ret;
 		}
@@ -506,7 +506,7 @@ public class GoogleConnection : StorageConnection
 
 	public ReadOnlyList<ObjectEntry, string> ListObjects(string bucketName, string prefix, ItemFilterHandler processor, CancelToken cancelable)
 	{
-		return ListObjects(bucketName, prefix, null, processor, cancelable).A();
+		return ListObjects(bucketName, prefix, null, processor, cancelable).Objects;
 	}
 
 	public ObjectListing ListObjects(
@@ -531,10 +531,10 @@ public class GoogleConnection : StorageConnection
 	{
 		ObjectListing ret = CollectObjectPages(bucketName, prefix, delimiter, processor, sortComparer, cancelable);
 
-		foreach (ObjectEntry objectMetaData in (ReadOnlyList<ObjectEntry>)ret.A())
+		foreach (ObjectEntry objectMetaData in (ReadOnlyList<ObjectEntry>)ret.Objects)
 		{
 			//update custom principal list
-			AddKnownPrincipal(objectMetaData.c());
+			AddKnownPrincipal(objectMetaData.GetOwner());
 		}
 
 		return ret;
@@ -600,7 +600,7 @@ public class GoogleConnection : StorageConnection
 				// forever, so the loop stops instead.
 				if (res.Objects.Count > 0)
 				{
-					nextMarker = res.Objects[res.Objects.Count - 1].A();
+					nextMarker = res.Objects[res.Objects.Count - 1].GetKey();
 				}
 				else if (res.CommonPrefixes.Count > 0)
 				{
@@ -657,14 +657,14 @@ public class GoogleConnection : StorageConnection
 	/// </summary>
 	public void DeleteObject(string bucketName, string objectKey, string version)
 	{
-		if (!m_chunksManager.a(bucketName, objectKey))
+		if (!m_chunksManager.IsChunked(bucketName, objectKey))
 		{
 			DeleteObjectInternal(bucketName, objectKey, version);
 			return;
 		}
 
-		string mapKey = m_chunksManager.a(objectKey);
-		List<string> chunkNames = m_chunksManager.A(bucketName, mapKey);
+		string mapKey = m_chunksManager.ResolveName(objectKey);
+		List<string> chunkNames = m_chunksManager.ListChunkNames(bucketName, mapKey);
 		foreach (string chunkName in chunkNames)
 		{
 			DeleteObjectInternal(bucketName, chunkName, null);
@@ -727,13 +727,13 @@ public class GoogleConnection : StorageConnection
 			return false;
 		}
 
-		if (!m_chunksManager.a(bucketName, objectKey))
+		if (!m_chunksManager.IsChunked(bucketName, objectKey))
 		{
 			return TryGetSingleObjectHeaders(bucketName, objectKey, version, out metaData);
 		}
 
-		string mapKey = m_chunksManager.a(objectKey);
-		m_chunksManager.GetChunkMap(bucketName, mapKey, null);
+		string mapKey = m_chunksManager.ResolveName(objectKey);
+		m_chunksManager.LoadManifest(bucketName, mapKey, null);
 		return TryGetSingleObjectHeaders(bucketName, mapKey, version, out metaData);
 	}
 
@@ -749,7 +749,7 @@ public class GoogleConnection : StorageConnection
 			BucketListing buckets = ReadAcl();
 			foreach (BucketInfo bucket in buckets)
 			{
-				if (bucket.A() == bucketName)
+				if (bucket.GetBucketName() == bucketName)
 				{
 					return true;
 				}
@@ -785,13 +785,13 @@ public class GoogleConnection : StorageConnection
 
 	public CaseInsensitiveDictionary GetObjectHeaders(string bucketName, string objectKey, string version)
 	{
-		if (!m_chunksManager.a(bucketName, objectKey))
+		if (!m_chunksManager.IsChunked(bucketName, objectKey))
 		{
 			return GetSingleObjectHeaders(bucketName, objectKey, version);
 		}
 
-		string mapKey = m_chunksManager.a(objectKey);
-		ChunkManifest map = m_chunksManager.GetChunkMap(bucketName, mapKey, null);
+		string mapKey = m_chunksManager.ResolveName(objectKey);
+		ChunkManifest map = m_chunksManager.LoadManifest(bucketName, mapKey, null);
 		CaseInsensitiveDictionary headers = GetSingleObjectHeaders(bucketName, mapKey, version);
 		// The map object's own headers describe the map, so the length header is replaced by the
 		// total size recorded in the map.
@@ -847,18 +847,18 @@ public class GoogleConnection : StorageConnection
 			return null;
 		}
 
-		if (!m_chunksManager.a(bucketName, objectKey))
+		if (!m_chunksManager.IsChunked(bucketName, objectKey))
 		{
 			return OpenObjectRequestStream(bucketName, objectKey, version, metadataSource, password, decompress, cancelable);
 		}
 
 		// Make sure to get the corresponding map here...
-		string mapKey = m_chunksManager.a(objectKey);
+		string mapKey = m_chunksManager.ResolveName(objectKey);
 		// For chunked objects the map is read first. Its compression and encryption info decide
 		// which wrappers are applied.
-		ChunkManifest map = m_chunksManager.GetChunkMap(bucketName, mapKey, null);
+		ChunkManifest map = m_chunksManager.LoadManifest(bucketName, mapKey, null);
 
-		ChunkedObjectStream chunkedStream = new ChunkedObjectStream(this, bucketName, objectKey, map, cancelable);
+		ChunkedFileStream chunkedStream = new ChunkedFileStream(this, bucketName, objectKey, map, cancelable);
 
 		Stream decompressed;
 		Stream decrypted;
@@ -866,15 +866,15 @@ public class GoogleConnection : StorageConnection
 		// PutObject, which compresses before it encrypts.
 		if (map.EncryptionInfo != null && map.EncryptionInfo.Algo != EncryptionAlgorithm.None)
 		{
-			byte[] key = KeyDerivation.A(password, map.EncryptionInfo.KeySize);
+			byte[] key = CryptoHelper.DeriveKey(password, map.EncryptionInfo.KeySize);
 			// When the map stores a key hash, a wrong password fails here with InvalidKeyException
 			// before any chunk is read. Without a stored hash, no check is made.
-			if (map.EncryptionInfo.Hash != null && !KeyDerivation.A(KeyDerivation.A(key), map.EncryptionInfo.Hash))
+			if (map.EncryptionInfo.Hash != null && !CryptoHelper.BytesEqual(CryptoHelper.ComputeSha1(key), map.EncryptionInfo.Hash))
 			{
 				throw new InvalidKeyException(string.Format(Resources.strInvalidDecryptionPassword, StringTable.DecodedText1() + bucketName + StringTable.DecodedText1() + objectKey));
 			}
 
-			decrypted = new EncryptingStream(chunkedStream, map.EncryptionInfo.Algo, key, map.EncryptionInfo.IV);
+			decrypted = new DecryptingStream(chunkedStream, map.EncryptionInfo.Algo, key, map.EncryptionInfo.IV);
 		}
 		else
 		{
@@ -929,19 +929,19 @@ public class GoogleConnection : StorageConnection
 
 			try
 			{
-				CompressionMode mode;
+				DecompressMode mode;
 				// With a metadata source, or with DoNotDecompressDecrypt set, the body is passed
 				// through without decompression.
 				if (metadataSource != null || ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
 				{
-					mode = CompressionMode.None;
+					mode = DecompressMode.None;
 				}
 				else
 				{
-					mode = CompressionMode.Decompress;
+					mode = DecompressMode.Decompress;
 				}
 
-				result = new DecryptingStream(stream, responseHeaders, (IStreamFilter)SharedProvider.GetInstance(), mode, password);
+				result = new DecryptingStream(stream, responseHeaders, (NameProvider)SharedProvider.GetInstance(), mode, password);
 			}
 			catch
 			{
@@ -982,7 +982,7 @@ public class GoogleConnection : StorageConnection
 		// FileShare.ReadWrite lets other processes keep the file open for writing. The length is
 		// taken once, before the upload starts.
 		PutObject(bucketName, objectKey, metaData,
-				  () => TempFileHelper.A(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite),
+				  () => FileOperations.A(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite),
 				  true, new iG(filePath).G(), cancelable);
 
 		Logger.InfoFormat(StringTable.DecodedText194(), bucketName, objectKey, filePath);
@@ -1045,7 +1045,7 @@ public class GoogleConnection : StorageConnection
 				MemoryStream memoryStream = null;
 
 				CancelSync progressSync = new CancelSync();
-				((CancelToken)progressSync).B(new EventHandler<ProgressEventArgs>((o, e) =>
+				((CancelToken)progressSync).AddProgressListener(new EventHandler<ProgressEventArgs>((o, e) =>
 				{
 					if (cancelable != null)
 					{
@@ -1054,7 +1054,7 @@ public class GoogleConnection : StorageConnection
 						// obL of 1000 reports 250.
 						double percentage = Convert.ToDouble(progressSync.A()) / progressSync.a() / 2d;
 						long processedIncome = Convert.ToInt64(obL * percentage);
-						cancelable.EV(processedIncome);
+						cancelable.ApplyPosition(processedIncome);
 					}
 				}));
 
@@ -1078,7 +1078,7 @@ public class GoogleConnection : StorageConnection
 
 						try
 						{
-							using (Stream tempFileStream = TempFileHelper.a(tempFile))
+							using (Stream tempFileStream = FileOperations.a(tempFile))
 							{
 								compressor = new CompressionStream(tempFileStream);
 								CollectionHelper.A(datadelegate(), compressor, (ICancelable)progressSync, false);
@@ -1092,9 +1092,9 @@ public class GoogleConnection : StorageConnection
 							// exception is the one that surfaces.
 							try
 							{
-								if (TempFileHelper.C(tempFile))
+								if (FileOperations.C(tempFile))
 								{
-									TempFileHelper.b(tempFile);
+									FileOperations.b(tempFile);
 								}
 							}
 							catch
@@ -1106,7 +1106,7 @@ public class GoogleConnection : StorageConnection
 
 						// DeleteOnClose removes the temp file when dataStream is closed in the
 						// finally block.
-						dataStream = new TempFileStream(tempFile, FileMode.Open, FileAccess.Read, FileShare.Read, 65536, FileOptions.DeleteOnClose | FileOptions.SequentialScan);
+						dataStream = new LocalFileStream(tempFile, FileMode.Open, FileAccess.Read, FileShare.Read, 65536, FileOptions.DeleteOnClose | FileOptions.SequentialScan);
 						compressedLength = dataStream.Length;
 
 						UploadSingleObject(bucketName, objectKey, metaData, () => dataStream, retrieveMetaData, compressedLength, cancelable);
@@ -1180,13 +1180,13 @@ public class GoogleConnection : StorageConnection
 
 			if (m_UsePrefix)
 			{
-				map.CompressionInfo = new ChunkCompressionInfo(ChunkCompressionInfo.CompressionAlgorithm.ICSharpCodeSharpZipLib);
+				map.CompressionInfo = new ChunkCompressionInfo(ChunkCompressionInfo.CompressionAlgorithm.GZip);
 			}
 
 			Stream preCrypt = null;
 			Stream source = null;
 			bool singleObject = false;
-			string markerKey = ChunkHelperBase.f(objectKey);
+			string markerKey = ChunkNaming.ToLegacyName(objectKey);
 
 			// chunk data size
 			int chunkSize;
@@ -1205,12 +1205,12 @@ public class GoogleConnection : StorageConnection
 
 			try
 			{
-				var splitter = new ChunkWriter(temp, m_chunkSettings.Size, obL);
+				var splitter = new StreamChunker(temp, m_chunkSettings.Size, obL);
 
 				try
 				{
 					CompressionStream fundalicStream = null;
-					EncryptionWriter cryptStream = null;
+					EncryptingStream cryptStream = null;
 					var chunkKeys = new StringCollection();
 
 					try
@@ -1221,14 +1221,14 @@ public class GoogleConnection : StorageConnection
 						// reverse order.
 						if (m_encryption.UseEncryption)
 						{
-							cryptStream = new EncryptionWriter(temp, m_encryption.Algorithm, m_encryption.Key);
+							cryptStream = new EncryptingStream(temp, m_encryption.Algorithm, m_encryption.Key);
 							preCrypt = cryptStream;
 							// The algorithm, the key size in bits and the IV go into the map; the
 							// key itself does not, so reading back derives it from a password.
 							// Example: a 32-byte key is recorded as 256.
-							map.EncryptionInfo = new ChunkEncryptionInfo(cryptStream.a());
+							map.EncryptionInfo = new ChunkEncryptionInfo(cryptStream.GetAlgorithm());
 							map.EncryptionInfo.KeySize = m_encryption.Key.Length * 8;
-							map.EncryptionInfo.IV = cryptStream.B();
+							map.EncryptionInfo.IV = cryptStream.GetIv();
 						}
 						else
 						{
@@ -1247,7 +1247,7 @@ public class GoogleConnection : StorageConnection
 						}
 
 						CancelSync chunkSync = new CancelSync();
-						((CancelToken)chunkSync).B(new EventHandler<ProgressEventArgs>((o, e) =>
+						((CancelToken)chunkSync).AddProgressListener(new EventHandler<ProgressEventArgs>((o, e) =>
 						{
 							if (cancelable != null)
 							{
@@ -1264,7 +1264,7 @@ public class GoogleConnection : StorageConnection
 									position = obL - remaining;
 								}
 								ProgressEventArgs args = new ProgressEventArgs(position, obL);
-								cancelable.Eu(args);
+								cancelable.ApplyRange(args);
 							}
 						}));
 
@@ -1283,7 +1283,7 @@ public class GoogleConnection : StorageConnection
 							// lowers remaining by what was read. The pass that brings remaining to
 							// zero or below is the last one; zero-length input finishes on the
 							// first pass.
-							long bytesRead = ChunkWriter.A(datadelegate(), source, m_chunkSettings.Size, remaining, (CancelToken)chunkSync);
+							long bytesRead = StreamChunker.CopyBytes(datadelegate(), source, m_chunkSettings.Size, remaining, (CancelToken)chunkSync);
 
 							remaining = remaining - bytesRead;
 
@@ -1305,13 +1305,13 @@ public class GoogleConnection : StorageConnection
 
 								if (m_encryption.UseEncryption)
 								{
-									cryptStream.C();
+									cryptStream.FinishEncryption();
 								}
 							}
 
-							splitter.b();
+							splitter.Distribute();
 
-							List<Stream> chunks = splitter.A();
+							List<Stream> chunks = splitter.GetFilledStreams();
 
 							if (isEmpty || chunks.Count != 0)
 							{
@@ -1319,7 +1319,7 @@ public class GoogleConnection : StorageConnection
 								{
 									// The remainder shorter than one chunk is taken only on the
 									// last pass, and only if it holds bytes.
-									Stream lastChunk = splitter.c();
+									Stream lastChunk = splitter.GetLastStreamAtStart();
 
 									if (lastChunk != null && lastChunk.Length > 0L)
 									{
@@ -1371,7 +1371,7 @@ public class GoogleConnection : StorageConnection
 											chunkKeys.Add(markerKey);
 										}
 
-										chunkname = ChunkHelperBase.A(objectKey, chunkCounter);
+										chunkname = ChunkNaming.MakeChunkName(objectKey, chunkCounter);
 									}
 
 									// Chunk names go to the front of the list, and the marker and
@@ -1416,7 +1416,7 @@ public class GoogleConnection : StorageConnection
 
 										using (MemoryStream mapStream = map.GetMapStream())
 										{
-											string chunkMapKey = ChunkHelperBase.e(objectKey);
+											string chunkMapKey = ChunkNaming.ToChunkMapName(objectKey);
 											UploadSingleObject(bucketName,
 												chunkMapKey,
 												metaData,
@@ -1435,11 +1435,11 @@ public class GoogleConnection : StorageConnection
 
 								if (isEmpty)
 								{
-									splitter.d();
+									splitter.Reset();
 								}
 								else
 								{
-									splitter.D();
+									splitter.RemoveFullStreams();
 								}
 							}
 						}
@@ -1495,7 +1495,7 @@ public class GoogleConnection : StorageConnection
 				using (MemoryStream manifestStream = map.GetMapStream())
 				{
 					UploadSingleObject(bucketName,
-						ChunkHelperBase.e(objectKey),
+						ChunkNaming.ToChunkMapName(objectKey),
 						metaData,
 						() => manifestStream,
 						retrieveMetaData,
@@ -1570,7 +1570,7 @@ public class GoogleConnection : StorageConnection
 		}
 
 		// The key is also sent URL-encoded in its own header.
-		metaData.A(HeaderNames.HeaderKey18, UrlEncoder.A(objectKey));
+		metaData.AddIfMissing(HeaderNames.HeaderKey18, UrlEncoder.A(objectKey));
 
 		Exception exc = null;
 
@@ -1582,7 +1582,7 @@ public class GoogleConnection : StorageConnection
 
 		metaData[HeaderNames.HeaderKey13] = expectedLength.ToString();
 
-		response = amz.A(rs, bucketName, objectKey, metaData, streamdelegate, retrieveMetaData, cancelable);
+		response = amz.SendStreamFactory(rs, bucketName, objectKey, metaData, streamdelegate, retrieveMetaData, cancelable);
 
 		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
@@ -1627,7 +1627,7 @@ public class GoogleConnection : StorageConnection
 		{
 			// The ACL is read before the in-place copy and written back after it, so the object
 			// keeps its grants. If the copy throws, no ACL is written.
-			AclStore acl = GetObjectAccessControl(bucketName, objectKey, null);
+			PrincipalGroups acl = GetObjectAccessControl(bucketName, objectKey, null);
 			result = CopyObjectInternal(bucketName, objectKey, null, bucketName, objectKey, MetadataDirective.Replace, metaData, null);
 			SetObjectAcl(bucketName, objectKey, null, acl);
 			Logger.InfoFormat(StringTable.DecodedText199(), bucketName, objectKey);
@@ -1702,13 +1702,13 @@ public class GoogleConnection : StorageConnection
 
 	private CopyResult CopyObjectInternal(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, MetadataDirective directive, CaseInsensitiveDictionary metaData, CancelToken cancelable)
 	{
-		if (!m_chunksManager.a(sourceBucket, sourceKey))
+		if (!m_chunksManager.IsChunked(sourceBucket, sourceKey))
 		{
 			return CopySingleObject(sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, directive, metaData, cancelable);
 		}
 
-		string mapKey = m_chunksManager.a(sourceKey);
-		ChunkManifest map = m_chunksManager.GetChunkMap(sourceBucket, mapKey, cancelable);
+		string mapKey = m_chunksManager.ResolveName(sourceKey);
+		ChunkManifest map = m_chunksManager.LoadManifest(sourceBucket, mapKey, cancelable);
 		List<string> chunkNames = map.GetChunkNameList();
 
 		// The result returned is that of the last chunk copied, or null for a map with no chunks.
@@ -1722,7 +1722,7 @@ public class GoogleConnection : StorageConnection
 		// order and length.
 		for (int i = 0; i < nodes.Count; i++)
 		{
-			nodes[i].Name = ChunkHelperBase.A(destinationKey, (uint)i + 1u);
+			nodes[i].Name = ChunkNaming.MakeChunkName(destinationKey, (uint)i + 1u);
 		}
 
 		newMap.Key = destinationKey;
@@ -1735,13 +1735,13 @@ public class GoogleConnection : StorageConnection
 			result = CopySingleObject(sourceBucket, chunkNames[i], null, destinationBucket, nodes[i].Name, directive, metaData, cancelable);
 		}
 
-		string newMapKey = ChunkHelperBase.e(destinationKey);
+		string newMapKey = ChunkNaming.ToChunkMapName(destinationKey);
 		newMap.Completed = true;
 
 		using (Stream mapStream = newMap.GetMapStream())
 		{
 			UploadSingleObject(destinationBucket, newMapKey, metaData, () => mapStream, true, mapStream.Length, cancelable);
-			m_google.A(this.GetRequestStyle(), null, destinationBucket, destinationKey, destinationBucket, destinationKey, MetadataDirective.Copy, metaData, cancelable);
+			m_google.CopyObject(this.GetRequestStyle(), null, destinationBucket, destinationKey, destinationBucket, destinationKey, MetadataDirective.Copy, metaData, cancelable);
 		}
 
 		return result;
@@ -1789,7 +1789,7 @@ public class GoogleConnection : StorageConnection
 		ApiResponse response = SendWithRedirect(destinationBucket, destinationKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
-				return g.A(requestStyle, sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, directive, metaData, cancelable);
+				return g.CopyObject(requestStyle, sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, directive, metaData, cancelable);
 			},
 			cancelable);
 
@@ -1832,8 +1832,8 @@ public class GoogleConnection : StorageConnection
 		// repeat. PutAcl rewinds its body stream inside the delegate for that reason.
 		System.Action<string> cmd = delegate(string host)
 		{
-			var g = new StorageClient(m_google, new Uri(((RequestClient)m_google).a().Scheme + StringTable.DecodedText297() + host + StringTable.DecodedText1()));
-			g.A(m_google.ClockSkew());
+			var g = new StorageClient(m_google, new Uri(((RequestClient)m_google).BaseUri.Scheme + StringTable.DecodedText297() + host + StringTable.DecodedText1()));
+			g.ClockSkew = m_google.ClockSkew;
 			response = operation(g, RequestStyle.Path);
 		};
 
@@ -1979,11 +1979,11 @@ public class GoogleConnection : StorageConnection
 		return new ClientLibException(message);
 	}
 
-	private void AddKnownPrincipal(AclStore acl)
+	private void AddKnownPrincipal(PrincipalGroups acl)
 	{
-		AddKnownPrincipal(acl.a());
+		AddKnownPrincipal(acl.Owner);
 
-		foreach (ACLPrincipal principal in acl.B())
+		foreach (ACLPrincipal principal in acl.AllPrincipals)
 		{
 			AddKnownPrincipal(principal);
 		}
@@ -2139,36 +2139,36 @@ public class GoogleConnection : StorageConnection
 		}
 	}
 
-	public AclStore GetAccessControl(string bucketName)
+	public PrincipalGroups GetAccessControl(string bucketName)
 	{
 		return GetObjectAccessControl(bucketName, null, null);
 	}
 
-	public AclStore GetObjectAccessControl(string bucketName, string objectKey, string version)
+	public PrincipalGroups GetObjectAccessControl(string bucketName, string objectKey, string version)
 	{
 		// A chunked object's ACL is read from one of its derived keys, chosen by
 		// m_chunksManager.B, not from the chunks.
-		if (!m_chunksManager.A(bucketName, objectKey, false))
+		if (!m_chunksManager.IsChunked(bucketName, objectKey, false))
 		{
 			return GetAclInternal(bucketName, objectKey);
 		}
 
 		string mapKey = null;
-		if (!m_chunksManager.B(bucketName, objectKey))
+		if (!m_chunksManager.MatchesChunkName(bucketName, objectKey))
 		{
-			mapKey = ChunkHelperBase.e(objectKey);
+			mapKey = ChunkNaming.ToChunkMapName(objectKey);
 		}
 		else
 		{
-			mapKey = ChunkHelperBase.B(objectKey);
+			mapKey = ChunkNaming.NormalizeName(objectKey);
 		}
 
 		return GetAclInternal(bucketName, mapKey);
 	}
 
-	private AclStore GetAclInternal(string bucketName, string objectKey)
+	private PrincipalGroups GetAclInternal(string bucketName, string objectKey)
 	{
-		Converter<XmlReader, AclStore> convert = ParseAclResponse;
+		Converter<XmlReader, PrincipalGroups> convert = ParseAclResponse;
 
 		Logger.InfoFormat(StringTable.DecodedText233(), bucketName, objectKey);
 
@@ -2181,7 +2181,7 @@ public class GoogleConnection : StorageConnection
 
 		Logger.InfoFormat(StringTable.DecodedText234(), bucketName, objectKey, response.Status.StatusCode);
 
-		AclStore acl;
+		PrincipalGroups acl;
 		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
 			using (XmlReader reader = response.GetXmlReader())
@@ -2199,31 +2199,31 @@ public class GoogleConnection : StorageConnection
 		return acl;
 	}
 
-	public void SetBucketAcl(string bucketName, AclStore acl)
+	public void SetBucketAcl(string bucketName, PrincipalGroups acl)
 	{
 		SetObjectAcl(bucketName, null, null, acl);
 	}
 
-	public void SetObjectAcl(string bucketName, string objectKey, string version, AclStore acl)
+	public void SetObjectAcl(string bucketName, string objectKey, string version, PrincipalGroups acl)
 	{
-		if (!m_chunksManager.A(bucketName, objectKey, false))
+		if (!m_chunksManager.IsChunked(bucketName, objectKey, false))
 		{
 			PutAcl(bucketName, objectKey, acl);
 			return;
 		}
 
 		string mapKey = null;
-		if (!m_chunksManager.B(bucketName, objectKey))
+		if (!m_chunksManager.MatchesChunkName(bucketName, objectKey))
 		{
-			mapKey = ChunkHelperBase.e(objectKey);
+			mapKey = ChunkNaming.ToChunkMapName(objectKey);
 		}
 		else
 		{
-			mapKey = ChunkHelperBase.B(objectKey);
+			mapKey = ChunkNaming.NormalizeName(objectKey);
 		}
 
 		// Chunks get the ACL first and the map last.
-		List<string> chunkNames = m_chunksManager.A(bucketName, mapKey);
+		List<string> chunkNames = m_chunksManager.ListChunkNames(bucketName, mapKey);
 		foreach (string chunkName in chunkNames)
 		{
 			PutAcl(bucketName, chunkName, acl);
@@ -2259,7 +2259,7 @@ public class GoogleConnection : StorageConnection
 	/// Builds the ACL XML in memory and sends it. An empty objectKey sets the bucket ACL instead of
 	/// an object ACL.
 	/// </summary>
-	private void PutAcl(string bucketName, string objectKey, AclStore acl)
+	private void PutAcl(string bucketName, string objectKey, PrincipalGroups acl)
 	{
 		MemoryStream stream = new MemoryStream();
 
@@ -2271,12 +2271,12 @@ public class GoogleConnection : StorageConnection
 			writer.WriteStartElement(StringTable.DecodedText237());
 
 			writer.WriteStartElement(StringTable.DecodedText238());
-			writer.WriteElementString(StringTable.DecodedText239(), acl.a().ID);
+			writer.WriteElementString(StringTable.DecodedText239(), acl.Owner.ID);
 			writer.WriteEndElement(); // end of Owner element
 
 			writer.WriteStartElement(StringTable.DecodedText240());
 
-			foreach (ACLPrincipal grantee in acl.B())
+			foreach (ACLPrincipal grantee in acl.AllPrincipals)
 			{
 				// Unknown principals are left out, and so are grantees with no permissions.
 				if (grantee.PrincipalType == PrincipalType.Unknown)
@@ -2284,7 +2284,7 @@ public class GoogleConnection : StorageConnection
 					continue;
 				}
 
-				List<string> grees = new List<string>(acl.a(grantee).ToArray());
+				List<string> grees = new List<string>(acl.GroupsOf(grantee));
 
 				// Sorting uses PermissionOrder. A permission outside that order throws, and no ACL
 				// is sent.
@@ -2313,27 +2313,27 @@ public class GoogleConnection : StorageConnection
 
 					if (grantee.IsGroup)
 					{
-						if (grantee is GroupPrincipal)
+						if (grantee is SecurityGroup)
 						{
-							GroupPrincipal groupPrincipal = (GroupPrincipal)grantee;
+							SecurityGroup groupPrincipal = (SecurityGroup)grantee;
 
 							writer.WriteAttributeString(StringTable.DecodedText90(), StringTable.DecodedText245());
 							writer.WriteElementString(StringTable.DecodedText239(), groupPrincipal.ID);
 						}
-						else if (grantee is UriGroupPrincipal)
+						else if (grantee is BasicGroup)
 						{
-							UriGroupPrincipal uriGroupPrincipal = (UriGroupPrincipal)grantee;
+							BasicGroup uriGroupPrincipal = (BasicGroup)grantee;
 
 							writer.WriteAttributeString(StringTable.DecodedText90(), StringTable.DecodedText246());
-							writer.WriteElementString(StringTable.DecodedText247(), uriGroupPrincipal.A());
-							writer.WriteElementString(StringTable.DecodedText248(), uriGroupPrincipal.A());
+							writer.WriteElementString(StringTable.DecodedText247(), uriGroupPrincipal.ID);
+							writer.WriteElementString(StringTable.DecodedText248(), uriGroupPrincipal.ID);
 						}
-						else if (grantee is DomainPrincipal)
+						else if (grantee is SecurityGroupEntry)
 						{
-							DomainPrincipal domainPrincipal = (DomainPrincipal)grantee;
+							SecurityGroupEntry domainPrincipal = (SecurityGroupEntry)grantee;
 
 							writer.WriteAttributeString(StringTable.DecodedText90(), StringTable.DecodedText249());
-							writer.WriteElementString(StringTable.DecodedText250(), domainPrincipal.A());
+							writer.WriteElementString(StringTable.DecodedText250(), domainPrincipal.EntryId);
 						}
 						else if (grantee.PrincipalType == PrincipalType.Owner)
 						{
@@ -2362,7 +2362,7 @@ public class GoogleConnection : StorageConnection
 
 					// The owner gets a single grant carrying the first permission of
 					// PermissionOrder, and the owner's other permissions are skipped.
-					if (grantee.ID == acl.a().ID)
+					if (grantee.ID == acl.Owner.ID)
 					{
 						writer.WriteElementString(StringTable.DecodedText254(), StringTable.DecodedText129());
 						// end of Grant element
@@ -2435,9 +2435,9 @@ public class GoogleConnection : StorageConnection
 		return new ReadOnlyList<ACLPrincipal>(m_knownPrincipals);
 	}
 
-	public AclStore CreateAccessControl()
+	public PrincipalGroups CreateAccessControl()
 	{
-		AclStore acl = new AclStore(false, this.GetOwner(), new Converter<string, string>(TranslatePermission));
+		PrincipalGroups acl = new PrincipalGroups(false, this.GetOwner(), new Converter<string, string>(TranslatePermission));
 		return acl;
 	}
 
@@ -2453,13 +2453,13 @@ public class GoogleConnection : StorageConnection
 	}
 
 	/// <summary>
-	/// The AclStore is created when the owner element is read, and grants are added to it as they
+	/// The PrincipalGroups is created when the owner element is read, and grants are added to it as they
 	/// arrive. The store is returned at the closing policy element; a reader that ends without that
 	/// element throws.
 	/// </summary>
-	public static AclStore ParseAccessControl(XmlReader reader, Converter<string, string> convert)
+	public static PrincipalGroups ParseAccessControl(XmlReader reader, Converter<string, string> convert)
 	{
-		AclStore ret = null;
+		PrincipalGroups ret = null;
 
 		ACLPrincipal owner = null;
 
@@ -2471,7 +2471,7 @@ public class GoogleConnection : StorageConnection
 				{
 					owner = ACLPrincipal.Parse(reader, StringTable.DecodedText238());
 
-					ret = new AclStore(false, owner, convert);
+					ret = new PrincipalGroups(false, owner, convert);
 				}
 
 				if (reader.Name == StringTable.DecodedText261())
@@ -2487,10 +2487,10 @@ public class GoogleConnection : StorageConnection
 
 			if (reader.NodeType == XmlNodeType.EndElement && reader.Name == StringTable.DecodedText237())
 			{
-				// A group owner is also passed to the store as a GroupPrincipal.
+				// A group owner is also passed to the store as a SecurityGroup.
 				if (owner != null && owner.IsGroup)
 				{
-					ret.A(new GroupPrincipal(owner.ID, owner.Name));
+					ret.A(new SecurityGroup(owner.ID, owner.Name));
 				}
 
 				return ret;
@@ -2502,7 +2502,7 @@ public class GoogleConnection : StorageConnection
 		throw ex;
 	}
 
-	private static void ReadGrant(XmlReader reader, ACLPrincipal owner, AclStore acl)
+	private static void ReadGrant(XmlReader reader, ACLPrincipal owner, PrincipalGroups acl)
 	{
 		ACLPrincipal grantee = null;
 
@@ -2528,7 +2528,7 @@ public class GoogleConnection : StorageConnection
 			if (reader.Name == StringTable.DecodedText254())
 			{
 				string permission = CollectionHelper.GetValue(reader);
-				acl.A(grantee, permission);
+				acl.AddToGroup(grantee, permission);
 			}
 
 			if (reader.NodeType == XmlNodeType.EndElement && reader.Name == StringTable.DecodedText243())
@@ -2598,7 +2598,7 @@ public class GoogleConnection : StorageConnection
 			key,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
-				return g.A(requestStyle, bucketName, key, headerCollection, cancelable);
+				return g.SendObjectWithHeaders(requestStyle, bucketName, key, headerCollection, cancelable);
 			},
 			cancelable);
 
@@ -2704,7 +2704,7 @@ public class GoogleConnection : StorageConnection
 			headerCollection[HeaderNames.HeaderKey13] = dataLength.ToString();
 			headerCollection.Remove(StringTable.DecodedText275());
 
-			response = connection.A(style, bucketName, key, uploadId, firstByte, partNumber, dataLength, retrieveMetaData, headerCollection, streamdelegate, cancelable);
+			response = connection.SendChunk(style, bucketName, key, uploadId, firstByte, partNumber, dataLength, retrieveMetaData, headerCollection, streamdelegate, cancelable);
 
 			if (response.Status.Equals(HttpStatusInfo.Ok) || response.Status.Equals(HttpStatusInfo.PermanentRedirect))
 			{
@@ -2970,12 +2970,12 @@ public class GoogleConnection : StorageConnection
 	/// Get an object from the server. It is up to the caller to dispose of the
 	/// Stream.
 	/// </summary>
-	public Stream DownloadObject(string bucketName, string objectKey, ChunkEntry source, CancelToken cancelable)
+	public Stream OpenReadStream(string bucketName, string objectKey, ChunkEntry source, CancelToken cancelable)
 	{
 		return OpenObjectRequestStream(bucketName, source.Name, null, null, null, false, cancelable);
 	}
 
-	public Stream DownloadRange(string bucketName, string objectKey, ChunkEntry source, CancelToken cancelable, long offset, long expectedLength)
+	public Stream OpenReadRange(string bucketName, string objectKey, ChunkEntry source, CancelToken cancelable, long offset, long expectedLength)
 	{
 		// Only -1 for both arguments is accepted, and the whole object is then returned. Any other
 		// value throws.
@@ -2984,22 +2984,22 @@ public class GoogleConnection : StorageConnection
 			throw new NotImplementedException(StringTable.DecodedText291());
 		}
 
-		return DownloadObject(bucketName, objectKey, source, cancelable);
+		return OpenReadStream(bucketName, objectKey, source, cancelable);
 	}
 
-	public Stream OpenObjectStreamSimple(string bucketName, string objectKey, CancelToken cancelable)
+	public Stream OpenWriteStream(string bucketName, string objectKey, CancelToken cancelable)
 	{
 		return OpenObjectRequestStream(bucketName, objectKey, null, null, null, false, cancelable);
 	}
 
-	public bool TryReadObjectHeaders(string bucketName, string objectKey)
+	public bool Exists(string bucketName, string objectKey)
 	{
 		CaseInsensitiveDictionary metaData = null;
 
 		return TryGetSingleObjectHeaders(bucketName, objectKey, null, out metaData);
 	}
 
-	public Stream DownloadObjectFromSource(string bucketName, string objectKey, ChunkRange source, CancelToken cancelable)
+	public Stream OpenWriteWithHeaders(string bucketName, string objectKey, ChunkRange source, CancelToken cancelable)
 	{
 		if (source == null)
 		{
@@ -3019,9 +3019,9 @@ public class GoogleConnection : StorageConnection
 		return StringTable.DecodedText295() + value + StringTable.DecodedText296();
 	}
 
-	private AclStore ParseAclResponse(XmlReader reader)
+	private PrincipalGroups ParseAclResponse(XmlReader reader)
 	{
-		AclStore acl = ParseAccessControl(reader, new Converter<string, string>(TranslatePermission));
+		PrincipalGroups acl = ParseAccessControl(reader, new Converter<string, string>(TranslatePermission));
 		// Every principal in a parsed ACL is added to the known list.
 		AddKnownPrincipal(acl);
 		return acl;

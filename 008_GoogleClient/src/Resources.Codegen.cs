@@ -1,11 +1,11 @@
-internal class SharedProvider : ProviderBase {
+internal class SharedProvider : NameProvider {
     /// <summary>
     /// Volatile so a thread that skips the lock still sees a fully built instance once the
     /// reference is non-null.
     /// </summary>
-    private static volatile ProviderBase instance;
+    private static volatile NameProvider instance;
     [System.Runtime.CompilerServices.SpecialName]
-    public static ProviderBase GetInstance() {
+    public static NameProvider GetInstance() {
         bool lockTaken;
         object lockObject = default;
         if ((object)instance == null) {
@@ -31,25 +31,20 @@ internal class SharedProvider : ProviderBase {
     /// </summary>
     private SharedProvider() {
     }
-    [System.Runtime.CompilerServices.SpecialName]
-    public override string GetPrimaryText() {
-        return GoogleConstants.MetaHeaders.MetaPrefixedNameA;
+    public override string GetPrimaryName {
+        get { return GoogleConstants.MetaHeaders.MetaPrefixedNameA; }
     }
-    [System.Runtime.CompilerServices.SpecialName]
-    public override string GetSecondaryText() {
-        return GoogleConstants.MetaHeaders.MetaPrefixedNameB;
+    public override string GetSecondaryName {
+        get { return GoogleConstants.MetaHeaders.MetaPrefixedNameB; }
     }
-    [System.Runtime.CompilerServices.SpecialName]
-    public override string GetTertiaryText() {
-        return GoogleConstants.MetaHeaders.MetaPrefixedNameC;
+    public override string GetTertiaryName {
+        get { return GoogleConstants.MetaHeaders.MetaPrefixedNameC; }
     }
-    [System.Runtime.CompilerServices.SpecialName]
-    public override string GetQuaternaryText() {
-        return GoogleConstants.MetaHeaders.MetaPrefixedNameE;
+    public override string GetQuaternaryName {
+        get { return GoogleConstants.MetaHeaders.MetaPrefixedNameE; }
     }
-    [System.Runtime.CompilerServices.SpecialName]
-    public override string GetQuinaryText() {
-        return GoogleConstants.MetaHeaders.MetaPrefixedNameD;
+    public override string GetQuinaryName {
+        get { return GoogleConstants.MetaHeaders.MetaPrefixedNameD; }
     }
     private static object syncRoot = new object();
 }

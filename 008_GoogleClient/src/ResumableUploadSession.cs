@@ -101,7 +101,7 @@ public class ResumableUploadSession : ChunkedFileNode
         var objName = ChunkHelperNative.MapNameFromKeyName(Target);
 
         Logger.DebugFormat(StringTable.DecodedText300(), bucket, objName);
-        return (ChunkManifestNative)_chunkHelper.GetChunkMap(bucket, objName, null);
+        return (ChunkManifestNative)_chunkHelper.LoadManifest(bucket, objName, null);
     }
 
 

@@ -1148,6 +1148,30 @@ public class StorageClient : RequestClient
 		return response;
 	}
 
+	/// <summary>
+	/// Lists the multipart uploads in progress in a bucket (GoogleConnection.ListMultipartUploading):
+	/// a GET of the bucket's uploads subresource, with the page size and markers as parameters when
+	/// given.
+	/// </summary>
+	public ApiResponse SendNotImplemented(RequestStyle type, string bucket, long maxUploads, string keyMarker, string uploadIdMarker, CancelToken options)
+	{
+		CaseInsensitiveDictionary queryParams = new CaseInsensitiveDictionary(true);
+		if (maxUploads > 0)
+		{
+			queryParams["max-uploads"] = maxUploads.ToString();
+		}
+		if (keyMarker != null)
+		{
+			queryParams["key-marker"] = keyMarker;
+		}
+		if (uploadIdMarker != null)
+		{
+			queryParams["upload-id-marker"] = uploadIdMarker;
+		}
+		string subResource = queryParams.Count == 0 ? "uploads" : "uploads&" + CollectionHelper.A(queryParams);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, subResource, options);
+	}
+
 	public string AccessToken { get; set; }
 
 	private static class HeaderNames

@@ -20,7 +20,7 @@ using TorbeRo.Base.Logger;
 
 namespace TorbeRo.GoogleClient.Chunks
 {
-    class ChunkHelperNative : ChunkHelperBase
+    class ChunkHelperNative : ChunkNaming
     {
   
         /// <summary>
@@ -74,7 +74,7 @@ namespace TorbeRo.GoogleClient.Chunks
             }
         }
 
-        public ChunkHelperNative (StorageConnection connection, ChunkSettings chunkSettings):
+        public ChunkHelperNative (IStorageClient connection, ChunkSettings chunkSettings):
             base(connection, chunkSettings)
         {
 
@@ -84,7 +84,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// Throws NonChunkedException before any request when mapName lacks the suffix;
         /// GetChunkMapWithNovalidate skips that check.
         /// </summary>
-        public override ChunkManifest GetChunkMap (string bucket, string mapName, CancelToken streamSync)
+        public override ChunkManifest LoadManifest (string bucket, string mapName, CancelToken streamSync)
         {
             ChunkManifestNative map = null;
             CheckMapName (mapName);

@@ -1,0 +1,32 @@
+/// <summary>
+/// A cancel token that keeps the last progress reported to it (position and total), so a progress
+/// listener can read the ratio (GoogleConnection.PutObject's compression and chunk copies).
+/// </summary>
+internal class CancelSync : CancelToken
+{
+    private long position;
+    private long total;
+
+    public override void ApplyRange(ProgressEventArgs args)
+    {
+        position = args.A();
+        total = args.a();
+        base.ApplyRange(args);
+    }
+
+    /// <summary>
+    /// The position of the last progress report.
+    /// </summary>
+    public long A()
+    {
+        return position;
+    }
+
+    /// <summary>
+    /// The total of the last progress report.
+    /// </summary>
+    public long a()
+    {
+        return total;
+    }
+}

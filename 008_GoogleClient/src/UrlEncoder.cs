@@ -1,0 +1,13 @@
+using System;
+
+/// <summary>
+/// URL-encodes a text for a header value (GoogleConnection.UploadSingleObject sends the object key
+/// this way).
+/// </summary>
+internal static class UrlEncoder
+{
+    public static string A(string text)
+    {
+        return Uri.EscapeDataString(text ?? string.Empty);
+    }
+}
