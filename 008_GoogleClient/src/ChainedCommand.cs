@@ -2,7 +2,7 @@ using System;
 
 public class ChainedCommand : FolderTransferCommand
 {
-    public ChainedCommand(EntryState source, StorageEntry destination, CommandContext context)
+    public ChainedCommand(CloudNode source, StorageFolder destination, OperationParams context)
         : base(source, destination, context) { }
 
     /// <summary>
@@ -14,21 +14,21 @@ public class ChainedCommand : FolderTransferCommand
         PathParser parser = new PathParser(Source.Path);
         if (((IPathParser)parser).IsParsed())
         {
-            ((ContentSource)Source).ApplyPath(parser.Result);
+            ((IOFile)Source).ApplyPath(parser.Result);
         }
 
         FileTask cmd = null;
         if (Destination is GoogleFolder)
         {
-            EntryState target = Destination;
-            if (Source is ContentSource)
+            CloudNode target = Destination;
+            if (Source is IOFile)
             {
                 string name = ((CopyOptions)Options).NewName ?? Source.Name;
-                StorageFile file = new StorageFile(Destination.Settings, (StorageEntry)null, ((GoogleFolder)target).Id,
+                StorageFile file = new StorageFile(Destination.Settings, (StorageFolder)null, ((GoogleFolder)target).Id,
                     string.Format(Strings.StringTable.DecodedText0(), target.Path, name), 0, DateTime.MinValue);
                 target = file;
             }
-            cmd = new ItemTask(target, (StorageEntry)null);
+            cmd = new ItemTask(target, (StorageFolder)null);
             cmd.SetDetails(Details);
         }
 

@@ -1,6 +1,6 @@
 public class ChunkUploadCommand : CommandBase
 {
-    public ChunkUploadCommand(EntryState source, StorageEntry destination, UploadPartTask details)
+    public ChunkUploadCommand(CloudNode source, StorageFolder destination, UploadPartTask details)
         : base(source, destination, details) { }
 
     /// <summary>

@@ -38,12 +38,12 @@ public class ChunkedFileNode : StorageFile
 
     public ChunkedFileNode() {}
 
-    public ChunkedFileNode(Settings oSettings, StorageEntry oParent, string sStorageClass, string sContainer, long lSize, DateTime oTime)
+    public ChunkedFileNode(Settings oSettings, StorageFolder oParent, string sStorageClass, string sContainer, long lSize, DateTime oTime)
         : base(oSettings, oParent, sStorageClass, sContainer, lSize, oTime)
     {
     }
 
-    public ChunkedFileNode(Settings oSettings, StorageEntry oParent, string sStorageClass, string sContainer, long lSize, DateTime oTime, string sBucket, string sPath, int iStorageTypeNumb, Boolean fUsePublicLink, bool forceSimpleUpload)
+    public ChunkedFileNode(Settings oSettings, StorageFolder oParent, string sStorageClass, string sContainer, long lSize, DateTime oTime, string sBucket, string sPath, int iStorageTypeNumb, Boolean fUsePublicLink, bool forceSimpleUpload)
         : base(oSettings, oParent, sStorageClass, sContainer, lSize, oTime, null, sBucket, sPath, iStorageTypeNumb, fUsePublicLink, forceSimpleUpload) {}
 
     public override bool IsChunked => true;
@@ -93,12 +93,12 @@ public class ChunkedFileNode : StorageFile
     /// unchanged, a set with a missing or invalid chunk is deleted and uploaded again in one pass,
     /// and an unfinished map appends the rest of the source after the bytes already stored.
     /// </summary>
-    public virtual EntryState Upload(ContentSource oDest, CancelToken oCancel)
+    public virtual CloudNode Upload(IOFile oDest, CancelToken oCancel)
     {
         // Both names are read before the null check, so they exist for logging even when the
         // method throws.
         var sContainer = CR();
-        var sChunkFolder = ((EntryState)fy()).fc();
+        var sChunkFolder = ((CloudNode)fy()).fc();
 
         if (oDest == null)
             throw new ArgumentNullException(StringTable.DecodedText44());
@@ -123,7 +123,7 @@ public class ChunkedFileNode : StorageFile
             Logger.WarnFormat(StringTable.DecodedText47(), sChunkFolder, sContainer, state);
             #region This is broken chunk set; we won't try to fix it; remove and reupload one pass
             ReleaseChunks(oCancel);
-            return oDest.dN((StorageEntry)(object) this.fF(), null, oCancel);
+            return oDest.dN((StorageFolder)(object) this.fF(), null, oCancel);
             #endregion
         }
 
@@ -141,13 +141,13 @@ public class ChunkedFileNode : StorageFile
                 // with 3 manifest chunks, keys 4 and 5 are deleted.
                 if (ind > chunkManifest.Chunks.Count)
                 {
-                    Logger.DebugFormat(StringTable.DecodedText49(), ((EntryState)m_dictChunks[ind].fy()).fc(), m_dictChunks[ind].CR());
+                    Logger.DebugFormat(StringTable.DecodedText49(), ((CloudNode)m_dictChunks[ind].fy()).fc(), m_dictChunks[ind].CR());
                     removeChunks.Add(ind);
                 }
             }
             foreach (int ind in removeChunks)
             {
-                Logger.InfoFormat(StringTable.DecodedText50(), ((EntryState)m_dictChunks[ind].fy()).fc(), m_dictChunks[ind].CR());
+                Logger.InfoFormat(StringTable.DecodedText50(), ((CloudNode)m_dictChunks[ind].fy()).fc(), m_dictChunks[ind].CR());
                 m_dictChunks[ind].A();
                 m_dictChunks.Remove(ind);
             }
@@ -452,7 +452,7 @@ public class ChunkedFileNode : StorageFile
                                         // again.
                                         GetChunkManifest().AddNode(new ChunkNode(sChunkFileName,
                                             lAppendToChunkFileSize));
-                                        AddChunk(new StorageFile(fd(), fF() as StorageEntry, sChunkFolder, sChunkFileName, lAppendToChunkFileSize, ModifiedTime()));
+                                        AddChunk(new StorageFile(fd(), fF() as StorageFolder, sChunkFolder, sChunkFileName, lAppendToChunkFileSize, ModifiedTime()));
                                         GetChunkManifest().ChunkCount = chunkNo;
 
                                         Stream ms =
@@ -540,24 +540,24 @@ public class ChunkedFileNode : StorageFile
     {
         foreach (StorageFile oNode in m_dictChunks.Values)
         {
-            ((EntryState)oNode).ReleaseChunks(oCancel);
+            ((CloudNode)oNode).ReleaseChunks(oCancel);
         }
         m_dictChunks.Clear();
         if (m_manifestFile != null)
         {
-            ((EntryState)m_manifestFile).ReleaseChunks(oCancel);
+            ((CloudNode)m_manifestFile).ReleaseChunks(oCancel);
             m_manifestFile = null;
             RecalculateCachedManifest();
         }
 
         if (m_firstChunk != null)
         {
-            ((EntryState)m_firstChunk).ReleaseChunks(oCancel);
+            ((CloudNode)m_firstChunk).ReleaseChunks(oCancel);
             m_firstChunk = null;
         }
         if (m_lastChunk != null)
         {
-            ((EntryState)m_lastChunk).ReleaseChunks(oCancel);
+            ((CloudNode)m_lastChunk).ReleaseChunks(oCancel);
             m_lastChunk = null;
         }
     }
@@ -603,7 +603,7 @@ public class ChunkedFileNode : StorageFile
     public override DateTime ModifiedTime()
     {
         if (m_firstChunk != null)
-            return ((EntryState)m_firstChunk).ModifiedTime();
+            return ((CloudNode)m_firstChunk).ModifiedTime();
         return DateTime.MinValue;
     }
 
@@ -630,17 +630,17 @@ public class ChunkedFileNode : StorageFile
             return null;
 
         this.EnsureInitialized();
-        Logger.DebugFormat(StringTable.DecodedText63(), ((EntryState)fy()).fc(), ((EntryState)m_firstChunk).CR());
+        Logger.DebugFormat(StringTable.DecodedText63(), ((CloudNode)fy()).fc(), ((CloudNode)m_firstChunk).CR());
         m_cachedManifest =
-            readerChunkManifest.LoadManifest(((EntryState)fy()).fc(), ((EntryState)m_firstChunk).CR(), null);
+            readerChunkManifest.LoadManifest(((CloudNode)fy()).fc(), ((CloudNode)m_firstChunk).CR(), null);
 
         return m_cachedManifest;
     }
 
-    public EntryState MoveTo(ContentSource oDest, CancelToken oCancel)
+    public CloudNode MoveTo(IOFile oDest, CancelToken oCancel)
     {
         ReleaseChunks(oCancel);
-        return oDest.dN((StorageEntry)(object)this.fF(), null, oCancel);
+        return oDest.dN((StorageFolder)(object)this.fF(), null, oCancel);
     }
 
     /// <summary>
@@ -672,7 +672,7 @@ public class ChunkedFileNode : StorageFile
                         }
                         catch (System.Xml.XmlException ex)
                         {
-                            Logger.WarnFormat(StringTable.DecodedText64(), ((EntryState) fy()).fc(), CR(), ex.Message);
+                            Logger.WarnFormat(StringTable.DecodedText64(), ((CloudNode) fy()).fc(), CR(), ex.Message);
                             return true;
                         }
                         if (manifest.ChunkCount > m_dictChunks.Count)
@@ -730,7 +730,7 @@ public class ChunkedFileNode : StorageFile
             }
             catch (System.Xml.XmlException ex)
             {
-                Logger.WarnFormat(StringTable.DecodedText64(), ((EntryState)fy()).fc(), CR(), ex.Message);
+                Logger.WarnFormat(StringTable.DecodedText64(), ((CloudNode)fy()).fc(), CR(), ex.Message);
                 state |= BrokenState.InvalidFirstChunk;
                 return state;
             }

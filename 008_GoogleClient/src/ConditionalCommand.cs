@@ -1,6 +1,6 @@
 public class ConditionalCommand : ItemCommand
 {
-    public ConditionalCommand(EntryState source, StorageEntry destination, CommandContext context)
+    public ConditionalCommand(CloudNode source, StorageFolder destination, OperationParams context)
         : base(source, destination, context) { }
 
     /// <summary>
@@ -9,7 +9,7 @@ public class ConditionalCommand : ItemCommand
     /// </summary>
     protected override void Execute()
     {
-        if (SourceBucket is StorageEntry && ((StorageEntry)SourceBucket).Children.Length > 0)
+        if (SourceBucket is StorageFolder && ((StorageFolder)SourceBucket).Children.Length > 0)
         {
             SkipItem();
             return;

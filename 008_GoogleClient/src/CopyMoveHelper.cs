@@ -35,10 +35,10 @@ internal static class CopyMoveHelper
                 checkExisting = AppContext.A().a().CopyMoveOptions.D();
                 inheritAcl = (inheritance != TorbeRo.Base.Options.PermissionsInheritance.None);
             }
-            EntryState target = options.ec();
+            CloudNode target = options.ec();
             // For content sources the target is the named file inside the folder, and an explicit
             // file name from the options wins over the source name.
-            if (options.eb() as ContentSource != null)
+            if (options.eb() as IOFile != null)
             {
                 string fileName = string.IsNullOrEmpty(existOptions.a()) ? options.eb().fc() : existOptions.a();
                 target = options.ec().di(fileName);
@@ -69,8 +69,8 @@ internal static class CopyMoveHelper
             {
                 // The parent comes from the exist options unless the target folder itself exists
                 // for a content source.
-                StorageEntry parent = existOptions.B();
-                if (options.eb() as ContentSource != null && options.ec().CQ())
+                StorageFolder parent = existOptions.B();
+                if (options.eb() as IOFile != null && options.ec().CQ())
                 {
                     parent = options.ec();
                 }
@@ -109,7 +109,7 @@ internal static class CopyMoveHelper
         if (keepHttpHeaders == TorbeRo.Base.HttpUtil.KeepHeadersType.Replace ||
             keepHttpHeaders == TorbeRo.Base.HttpUtil.KeepHeadersType.All)
         {
-            if (options.ec() as GoogleFolder != null && options.eb() as ContentSource != null)
+            if (options.ec() as GoogleFolder != null && options.eb() as IOFile != null)
             {
                 le existOptions = (options.ef() as le) ?? options.ec().dl().DS();
                 string fileName = string.IsNullOrEmpty(existOptions.a()) ? options.eb().fc() : existOptions.a();

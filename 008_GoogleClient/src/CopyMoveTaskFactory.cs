@@ -50,7 +50,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     {
     }
 
-    protected override FileTask CreateEntryTask(EntryState entry)
+    protected override FileTask CreateEntryTask(CloudNode entry)
     {
         return new SharedRemoveCommand(entry);
     }
@@ -65,7 +65,7 @@ public class CopyMoveTaskFactory : FileOperationBase
         ManualResetEvent hasCmdEvent = new ManualResetEvent(false);
         List<FileTask> list = new List<FileTask>();
         list.Add(new Li(job.eY(), hasCmdEvent));
-        foreach (EntryState sourceItem in job.eU())
+        foreach (CloudNode sourceItem in job.eU())
         {
             // Each object-type source gets a fresh destinationReady event, so after the loop only
             // the last one created is still referenced and set at the end.
@@ -86,10 +86,10 @@ public class CopyMoveTaskFactory : FileOperationBase
         base.A(list, job);
         if (job.eV() == CommandType.Delete)
         {
-            foreach (EntryState item in job.eU())
+            foreach (CloudNode item in job.eU())
             {
                 NO destination = (NO)job.eY();
-                if (((object)item) is StorageEntry)
+                if (((object)item) is StorageFolder)
                 {
                     ManualResetEvent clientDeleteReady = new ManualResetEvent(false);
                     try
@@ -97,7 +97,7 @@ public class CopyMoveTaskFactory : FileOperationBase
                         // clientDeleteReady is set in the finally block even when building options
                         // or deleting throws, so anything waiting on it is never left blocked.
                         LZ deleteOptions = base.A(item, clientDeleteReady, job);
-                        base.A((StorageEntry)item, destination, job, destinationReady, deleteOptions);
+                        base.A((StorageFolder)item, destination, job, destinationReady, deleteOptions);
                     }
                     finally
                     {
@@ -114,7 +114,7 @@ public class CopyMoveTaskFactory : FileOperationBase
         }
     }
 
-    public override FileTask CreateTaskFor(EntryState entry, StorageEntry target, lD options, CommandType commandType, object parameter)
+    public override FileTask CreateTaskFor(CloudNode entry, StorageFolder target, lD options, CommandType commandType, object parameter)
     {
         FileTask task = null;
         switch (commandType)
@@ -180,7 +180,7 @@ public class CopyMoveTaskFactory : FileOperationBase
         if (inheritance != PermissionsInheritance.None)
         {
             string text = job.eW().CR() + job.eY() + Strings.StringTable.DecodedText1();
-            var folder = new GoogleFolder(job.eW().fd(), ((EntryState)((GoogleFolder)job.eW()).D()).fc(), text);
+            var folder = new GoogleFolder(job.eW().fd(), ((CloudNode)((GoogleFolder)job.eW()).D()).fc(), text);
             FileTask aclTask = new ItemTask(folder);
             // The ACL task is added only when an inheritable ACL was found somewhere up the folder
             // chain.
@@ -198,7 +198,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     /// Split tasks wait on destinationReady, which ProcessJob sets only after the whole job is
     /// queued.
     /// </summary>
-    protected override List<FileTask> CreateSplitTasks(CopyMoveJob job, EntryState source, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
+    protected override List<FileTask> CreateSplitTasks(CopyMoveJob job, CloudNode source, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
     {
         List<FileTask> list = new List<FileTask>();
         list.Add(new kS(source.fF(), A(FM()), source.Cq()));
@@ -210,7 +210,7 @@ public class CopyMoveTaskFactory : FileOperationBase
         return list;
     }
 
-    private List<FileTask> CreateBucketTasks(EntryState entry, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
+    private List<FileTask> CreateBucketTasks(CloudNode entry, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
     {
         List<FileTask> list = new List<FileTask>();
         if (entry is BucketClient)
@@ -253,7 +253,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     /// Returns an empty list, never null, when there are no permissions, the entry is not a folder,
     /// or it has no bucket.
     /// </summary>
-    protected override Nb FilterPermissions(Nb permissions, StorageEntry entry)
+    protected override Nb FilterPermissions(Nb permissions, StorageFolder entry)
     {
         if (permissions == null || !(entry is GoogleFolder))
         {
@@ -294,7 +294,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     /// <summary>
     /// Failures are logged and yield null, so a failed clone does not abort the copy.
     /// </summary>
-    protected override object CloneWithHeaders(EntryState entry)
+    protected override object CloneWithHeaders(CloudNode entry)
     {
         try
         {
@@ -314,9 +314,9 @@ public class CopyMoveTaskFactory : FileOperationBase
     /// <summary>
     /// A folder whose name equals the path separator string is refused as a copy source.
     /// </summary>
-    protected override bool AllowsCopy(StorageEntry entry)
+    protected override bool AllowsCopy(StorageFolder entry)
     {
-        if ((entry as GoogleFolder) != null && ((StorageEntry)entry).fc() == Strings.StringTable.DecodedText1())
+        if ((entry as GoogleFolder) != null && ((StorageFolder)entry).fc() == Strings.StringTable.DecodedText1())
         {
             return false;
         }

@@ -1,6 +1,6 @@
 public class ForcedReleaseCommand : CopyCommand
 {
-    public ForcedReleaseCommand(EntryState source, StorageEntry destination, CommandContext context)
+    public ForcedReleaseCommand(CloudNode source, StorageFolder destination, OperationParams context)
         : base(source, destination, context) { }
 
     /// <summary>

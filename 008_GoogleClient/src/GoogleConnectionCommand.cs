@@ -7,12 +7,12 @@ using TorbeRo.Client.Options;
 /// </summary>
 public class RetryCommand : UploadCommand
 {
-    public RetryCommand(EntryState source, StorageEntry destination, CommandContext context)
+    public RetryCommand(CloudNode source, StorageFolder destination, OperationParams context)
         : base(source, destination, context) { }
 
     protected override void Execute()
     {
-        if (SourceBucket is StorageEntry && ((StorageEntry)SourceBucket).IsBucket())
+        if (SourceBucket is StorageFolder && ((StorageFolder)SourceBucket).IsBucket())
         {
             return;
         }
@@ -52,7 +52,7 @@ public class RetryCommand : UploadCommand
                     }
                     else
                     {
-                        lsc.Upload((ContentSource)Source, this);
+                        lsc.Upload((IOFile)Source, this);
                         break;
                     }
                 }
@@ -82,7 +82,7 @@ public class RetryCommand : UploadCommand
 /// </summary>
 public class SharedRemoveCommand : UploadOptions
 {
-    public SharedRemoveCommand(EntryState source, StorageEntry destination)
+    public SharedRemoveCommand(CloudNode source, StorageFolder destination)
         : base(source, destination) { }
 
     public SharedRemoveCommand(object options)

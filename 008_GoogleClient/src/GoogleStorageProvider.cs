@@ -10,16 +10,16 @@ using Strings;
 /// <summary>
 ///  Accesses objects placed in storage as a listing of directories.
 /// </summary>
-public class GoogleStorageProvider : StorageProvider
+public class GoogleStorageProvider : StorageProviderBase
 {
     public GoogleStorageProvider(Settings options)
     {
-        BnO = options;
+        settings = options;
     }
 
-    protected override StorageEntry CreateRootEntry()
+    protected override StorageFolder CreateRootFolder()
     {
-        return new GoogleFolder(BnO);
+        return new GoogleFolder(settings);
     }
 
     /// <summary>
@@ -30,26 +30,26 @@ public class GoogleStorageProvider : StorageProvider
     {
         ex = null;
 
-        if (((GoogleSettings) BnO).SharedToMe.Contains(bucketName))
+        if (((GoogleSettings) settings).SharedToMe.Contains(bucketName))
         {
             ex = new Exception(string.Format(Resources.strAlreadyAdded, bucketName));
             return false;
         }
 
-        foreach (StorageEntry item in CreateRootEntry().C())
+        foreach (StorageFolder item in CreateRootFolder().C())
         {
             // Owned buckets are compared case-insensitively by name.
-            if (((EntryState) item).Cq().Equals(bucketName, StringComparison.CurrentCultureIgnoreCase))
+            if (((CloudNode) item).Cq().Equals(bucketName, StringComparison.CurrentCultureIgnoreCase))
             {
                 ex = new Exception(string.Format(Resources.strYouAreOwner));
                 return false;
             }
         }
 
-        var client = RequestFactory.CreateRequest(BnO);
+        var client = RequestFactory.CreateRequest(settings);
         try
         {
-            return client.a(bucketName);
+            return client.IsBucketAccessible(bucketName);
         }
         catch (Exception exception)
         {
@@ -58,15 +58,15 @@ public class GoogleStorageProvider : StorageProvider
         }
     }
 
-    public StorageEntry CreateChild(string bucketName)
+    public StorageFolder CreateChild(string bucketName)
     {
         // Links the bucket entry to a fresh root entry as its parent.
-        StorageEntry result = new GoogleFolder(BnO, bucketName, null);
-        ((EntryState) result).BlC = CreateRootEntry();
+        StorageFolder result = new GoogleFolder(BnO, bucketName, null);
+        ((CloudNode) result).BlC = CreateRootFolder();
         return result;
     }
 
-    public override ContentSource ResolveFileNode(string path, bool ensureExists)
+    public override IOFile ResolveItem(string path, bool ensureExists)
     {
         // A path with no slash, or with its only slash at index 0, has no bucket part and is
         // rejected.
@@ -77,18 +77,18 @@ public class GoogleStorageProvider : StorageProvider
         }
 
         string directoryPath = path.Substring(0, lastSlashIndex);
-        var container = (GoogleFolder) fw(directoryPath, ensureExists);
+        var container = (GoogleFolder) OpenPath(directoryPath, ensureExists);
         // The text after the last slash is the file name. For example, "bucket/dir/a.txt" resolves
         // "a.txt" inside the "bucket/dir" folder.
         var result = (StorageFile) container.di(path.Substring(path.LastIndexOf('/')).TrimStart(new[] { '/' }));
         return result;
     }
 
-    public override ContentSource GetExistingFile(string path)
+    public override IOFile FindItem(string path)
     {
-        var f = ResolveFileNode(path, true);
+        var f = ResolveItem(path, true);
         // Throws FileNotFoundException when the resolved node is not reported as existing.
-        if (((EntryState) f).CQ())
+        if (((CloudNode) f).CQ())
         {
             return f;
         }
@@ -96,54 +96,54 @@ public class GoogleStorageProvider : StorageProvider
         throw new FileNotFoundException(StringTable.DecodedText376(), path);
     }
 
-    public override StorageEntry OpenFolder(string path)
+    public override StorageFolder GetFolderByPath(string path)
     {
-        var client = RequestFactory.CreateRequest(base.A());
-        var gPath = ObjectPath.A(path);
+        var client = RequestFactory.CreateRequest(base.GetSettings());
+        var gPath = DelimitedPath.Parse(path);
         try
         {
-            if (gPath.FV())
+            if (gPath.IsEmpty())
             {
-                return a();
+                return GetRootFolder();
             }
 
-            if (gPath.b() == null)
+            if (gPath.GetRemainder() == null)
             {
                 // A path with only a bucket part is checked with a request; a missing bucket
                 // surfaces as DirectoryNotFoundException through the catch below.
-                client.C(gPath.a(), null, null);
-                return new BucketClient(base.A(), gPath.a());
+                client.GetSingleObjectHeaders(gPath.GetRootPath(), null, null);
+                return new BucketClient(base.GetSettings(), gPath.GetRootPath());
             }
 
-            var container = gPath.b();
+            var container = gPath.GetRemainder();
             // Prefixes are matched with a trailing delimiter, so a folder "a" does not also match
             // objects under "ab/".
             if (!container.EndsWith(StringTable.DecodedText1()))
             {
-                container += base.A().DefaultPathDelimiter;
+                container += base.GetSettings().DefaultPathDelimiter;
             }
 
             // Requests a single object, which is enough to tell whether the prefix exists.
-            InternalListBucketResult objectsList = client.A(gPath.B(), container, null, 1, null, (CancelToken) null);
+            InternalListBucketResult objectsList = client.ListBucketPage(gPath.GetRoot(), container, null, 1, null, (CancelToken) null);
             var isPseudoFolder = false;
 
             if (objectsList.Objects.Count == 0)
             {
-                throw new DirectoryNotFoundException(string.Format(StringTable.dg(), gPath.Fu()));
+                throw new DirectoryNotFoundException(string.Format(StringTable.dg(), gPath.ToPathString()));
             }
 
             // When the first object is not the folder marker itself, the folder exists only as a
             // prefix shared by other objects, and the entry is flagged as a pseudo-folder.
-            if (objectsList.Objects[0].A() != container)
+            if (objectsList.Objects[0].GetKey() != container)
             {
                 //this is a pseudo-folder case
                 isPseudoFolder = true;
             }
 
-            var googleDirInfo = new GoogleFolder(base.A(), gPath.B(), container);
+            var googleDirInfo = new GoogleFolder(base.GetSettings(), gPath.GetRoot(), container);
             if (isPseudoFolder)
             {
-                ((EntryState) googleDirInfo).a(ObjectType.PseudoFolderObject);
+                ((CloudNode) googleDirInfo).a(ObjectType.PseudoFolderObject);
             }
 
             return googleDirInfo;
@@ -154,7 +154,7 @@ public class GoogleStorageProvider : StorageProvider
             // rethrown unchanged.
             if (exception is Status404Exception)
             {
-                throw new DirectoryNotFoundException(string.Format(StringTable.dg(), gPath.Fu()));
+                throw new DirectoryNotFoundException(string.Format(StringTable.dg(), gPath.ToPathString()));
             }
 
             throw;

@@ -1,6 +1,6 @@
 public class ReleasingCommand : MoveCommand
 {
-    public ReleasingCommand(EntryState source, StorageEntry destination, CommandContext context)
+    public ReleasingCommand(CloudNode source, StorageFolder destination, OperationParams context)
         : base(source, destination, context) { }
 
     /// <summary>

@@ -12,7 +12,7 @@ public class RequestFactory
 {
     public static GoogleConnection CreateRequest(Settings settings, CancelToken cancelToken)
     {
-        return GoogleConnection.A(settings, cancelToken);
+        return GoogleConnection.GetInstance(settings, cancelToken);
     }
 
 
@@ -36,11 +36,11 @@ public class RequestFactory
         if (googleRequest.IsValidBucketName(bucket, BucketNaming.ValidDNS) &&
             !bucket.EndsWith(StringTable.DecodedText110()))
         {
-            url = googleRequest.A(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucket, key, timeSpan);
+            url = googleRequest.CreatePresignedUrl(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucket, key, timeSpan);
         }
         else
         {
-            url = googleRequest.A(RequestStyle.Path, FormatValidator.AllowedVerb1, bucket, key, timeSpan);
+            url = googleRequest.CreatePresignedUrl(RequestStyle.Path, FormatValidator.AllowedVerb1, bucket, key, timeSpan);
         }
 
 		// Without an expiry date the query string is trimmed from the url.

@@ -32,7 +32,7 @@ public class ResumableUploadSession : ChunkedFileNode
     private ChunkManifestNative _chunkManifest = null;
     private StorageFile _upload;
 
-    public ResumableUploadSession(Settings settings, StorageEntry target, string prefix, string suffix, long chunkSize)
+    public ResumableUploadSession(Settings settings, StorageFolder target, string prefix, string suffix, long chunkSize)
         : base(settings, target, prefix, suffix, chunkSize, DateTime.MinValue)
     {
     }
@@ -89,7 +89,7 @@ public class ResumableUploadSession : ChunkedFileNode
         {
             // A manifest with no upload id is only logged here. Its parts are not listed, so any
             // use of them must check for that case.
-            Logger.WarnFormat(StringTable.DecodedText299(), ((EntryState)Parent).Container, Target);
+            Logger.WarnFormat(StringTable.DecodedText299(), ((CloudNode)Parent).Container, Target);
         }
         return _chunkManifest;
     }
@@ -97,7 +97,7 @@ public class ResumableUploadSession : ChunkedFileNode
     private ChunkManifestNative FetchChunkManifest()
     {
         EnsureInitialized();
-        var bucket = ((EntryState)Parent).Container;
+        var bucket = ((CloudNode)Parent).Container;
         var objName = ChunkHelperNative.MapNameFromKeyName(Target);
 
         Logger.DebugFormat(StringTable.DecodedText300(), bucket, objName);
@@ -164,7 +164,7 @@ public class ResumableUploadSession : ChunkedFileNode
         long partNumber = 0;
         do
         {
-            listPartsResult = CreateConnection().ListParts(((EntryState)Parent).Container, Target, uploadId, -1, partNumber.ToString(), null);
+            listPartsResult = CreateConnection().ListParts(((CloudNode)Parent).Container, Target, uploadId, -1, partNumber.ToString(), null);
             partNumber = listPartsResult.NextPartNumberMarker;
             _uploadParts.AddRange(listPartsResult.PartList);
         } while (listPartsResult.IsTruncated);
@@ -197,20 +197,20 @@ public class ResumableUploadSession : ChunkedFileNode
         LoadChunkManifest();
         if (!String.IsNullOrEmpty(FirstChunk))
         {
-            CreateConnection().AbortMultipartUpload(((EntryState)Parent).Container, Target, FirstChunk, (CancelToken)token);
+            CreateConnection().AbortMultipartUpload(((CloudNode)Parent).Container, Target, FirstChunk, (CancelToken)token);
         }
         if (_upload != null)
         {
-            ((EntryState)_upload).ReleaseChunks(token);
+            ((CloudNode)_upload).ReleaseChunks(token);
             _upload = null;
             _chunkManifest = null;
         }
     }
 
-    public override EntryState Upload(ContentSource source, CancelToken token)
+    public override CloudNode Upload(IOFile source, CancelToken token)
     {
         var key = Target;
-        var bucket = ((EntryState)Parent).Container;
+        var bucket = ((CloudNode)Parent).Container;
 
         if (source == null)
             throw new ArgumentNullException(StringTable.DecodedText44());
@@ -286,7 +286,7 @@ public class ResumableUploadSession : ChunkedFileNode
     public override BrokenState GetBrokenState()
     {
         BrokenState brokenState = BrokenState.Valid;
-        string bucket = ((EntryState)Parent).Container;
+        string bucket = ((CloudNode)Parent).Container;
         string keyName = Target;
 
         ChunkManifestNative chunkManifest = null;

@@ -1,6 +1,6 @@
 public class SimpleReleaseCommand : MoveCommand
 {
-    public SimpleReleaseCommand(EntryState source, StorageEntry destination, CommandContext context)
+    public SimpleReleaseCommand(CloudNode source, StorageFolder destination, OperationParams context)
         : base(source, destination, context) { }
 
     /// <summary>

@@ -15,7 +15,7 @@ public class UploadPartTask : lm
     private CaseInsensitiveDictionary chunkInfo;
     private UploadPartDetailed partDetails;
 
-    public UploadPartTask(Chunk chunk, TorbeRo.Client.Chunks.IChunkUpload chunkUpload, Uploader uploader, string uploadId, string localPath, string objectKey, CaseInsensitiveDictionary chunkInfo, UploadPartDetailed partDetails) : base(chunk, chunkUpload, uploader)
+    public UploadPartTask(ChunkSegment chunk, TorbeRo.Client.Chunks.IChunkUpload chunkUpload, ChunkUploader uploader, string uploadId, string localPath, string objectKey, CaseInsensitiveDictionary chunkInfo, UploadPartDetailed partDetails) : base(chunk, chunkUpload, uploader)
     {
         this.SetUploadId(uploadId);
         this.SetLocalPath(localPath);

@@ -83,7 +83,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// Sets compression or encryption headers, then either starts a new upload and stores its
         /// manifest, or reuses the upload id from an existing manifest.
         /// </summary>
-        public void Init(Uploader sender)
+        public void Init(ChunkUploader sender)
         {
             var cho = VerifyChunkerOptions(sender);
             var compress = cho.IsCompress;
@@ -212,7 +212,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// New parts are recorded in the manifest as partly uploaded before any data is sent. A
         /// known part must match by size and MD5, or NeedRestartException is thrown.
         /// </summary>
-        public void UploadChunk(Uploader sender, Chunk chunk, CancelToken sync)
+        public void UploadChunk(ChunkUploader sender, ChunkSegment chunk, CancelToken sync)
         {
             StreamChunk schunk = VerifyChunkType(chunk);
             UploadPartDetailed part = m_mapX.GetPart ((int)schunk.ChunkNumber);
@@ -355,7 +355,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// Commits every part collected so far, then deletes the manifest. If that delete fails,
         /// the error is logged and rethrown even though the commit already succeeded.
         /// </summary>
-        public void FinalizeUpload (Uploader sender)
+        public void FinalizeUpload (ChunkUploader sender)
         {
             if (sender == null) {
                 throw new ArgumentNullException ("uploader");
@@ -404,7 +404,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// Stores the whole chunk as a single object with the same compression or encryption
         /// headers, without any manifest.
         /// </summary>
-        public void UploadSingleObject(Uploader sender, Chunk chunk, CancelToken syncx)
+        public void UploadSingleObject(ChunkUploader sender, ChunkSegment chunk, CancelToken syncx)
         {
             StreamChunk schunk = VerifyChunkType(chunk);
             ChunkerOptions settings = VerifyChunkerOptions(sender);
@@ -437,7 +437,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// Throws when no outer command was given; part may be null for a chunk that is not yet in
         /// the manifest.
         /// </summary>
-        public CommandBase GenerateUploadChunkCommand(Uploader sender, Chunk chunk)
+        public CommandBase GenerateUploadChunkCommand(ChunkUploader sender, ChunkSegment chunk)
         {
             if (m_OuterCommand == null) { 
                 throw new ArgumentException ("Outer execution command is not specified"); 
@@ -459,7 +459,7 @@ namespace TorbeRo.GoogleClient.Chunks
 
         #region Private methods
 
-        private ChunkerOptions VerifyChunkerOptions(Uploader uploader)
+        private ChunkerOptions VerifyChunkerOptions(ChunkUploader uploader)
         {
             if (uploader == null)
             {
@@ -481,7 +481,7 @@ namespace TorbeRo.GoogleClient.Chunks
             return (ChunkerOptions)options;
         }
 
-        private StreamChunk VerifyChunkType(Chunk chunk)
+        private StreamChunk VerifyChunkType(ChunkSegment chunk)
         {
             if (chunk == null)
             {
