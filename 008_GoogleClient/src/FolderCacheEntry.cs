@@ -21,10 +21,10 @@ using TorbeRo.GoogleClient.Properties;
 /// Cached node of the bucket and folder tree used to browse and total sizes; with no root it lists
 /// buckets, with an empty prefix it is a bucket, otherwise a folder.
 /// </summary>
-internal class FolderCacheEntry : mg
+internal class FolderCacheEntry : StorageNode
 {
     protected string rootName;
-    protected mH usageInfo;
+    protected UsageSample usageInfo;
 
     public FolderCacheEntry(TorbeRo.Client.Options.Settings settings, string root, string prefix, string displayName)
     : base(settings)
@@ -42,7 +42,7 @@ internal class FolderCacheEntry : mg
         return base.A() || this.BMK || string.IsNullOrEmpty(this.rootName);
     }
 
-    public override mH GetUsage()
+    public override UsageSample GetSnapshot()
     {
         // Usage is fetched once from the settings object and then cached.
         if (this.usageInfo == null && this.BMJ != null)
@@ -52,13 +52,13 @@ internal class FolderCacheEntry : mg
         return this.usageInfo;
     }
 
-    protected override Dictionary<string, mg> GetChildren()
+    protected override Dictionary<string, StorageNode> GetChildren()
     {
         // Children are created lazily; a bucket or folder always gets an empty-named child for its
         // loose files.
         if (this.BMk == null)
         {
-            this.BMk = new Dictionary<string, mg>();
+            this.BMk = new Dictionary<string, StorageNode>();
             if (!string.IsNullOrEmpty(this.rootName))
             {
                 this.GetOrCreateChild(string.Empty, null);
@@ -77,15 +77,15 @@ internal class FolderCacheEntry : mg
         return RequestFactory.CreateRequest(this.BMG);
     }
 
-    public override mg[] GetChildrenSnapshot(mJ procParams, CancelToken threadKiller)
+    public override StorageNode[] QueryChildren(NodeFilter procParams, CancelToken threadKiller)
     {
         Load(threadKiller);
-        mg[] array = new mg[this.GetChildren().Count];
+        StorageNode[] array = new StorageNode[this.GetChildren().Count];
         this.GetChildren().Values.CopyTo(array, 0);
         return array;
     }
 
-    public override mg[] GetChildrenSafe()
+    public override StorageNode[] GetAllChildren()
     {
         // Pending items are merged and flagged under the shared lock so the returned snapshot is
         // consistent.
@@ -93,7 +93,7 @@ internal class FolderCacheEntry : mg
         {
             ProcessPendingItems();
             FlagChildren();
-            mg[] array = new mg[this.GetChildren().Count];
+            StorageNode[] array = new StorageNode[this.GetChildren().Count];
             this.GetChildren().Values.CopyTo(array, 0);
             return array;
         }
@@ -144,7 +144,7 @@ internal class FolderCacheEntry : mg
                         var message = Strings.StringTable.DecodedText7();
                         if (bucketList != null)
                         {
-                            message += string.Format(Strings.StringTable.DecodedText8(), mg.A(bucketList.a()));
+                            message += string.Format(Strings.StringTable.DecodedText8(), StorageNode.A(bucketList.a()));
                         }
                         var previewException = new ContentPreviewException(ex3.Message, ex3, message);
                         Logger.Error(Strings.StringTable.DecodedText6(), ex3);
@@ -171,7 +171,7 @@ internal class FolderCacheEntry : mg
                     {
                         base.a(false);
                         var message = Strings.StringTable.DecodedText9();
-                        message += string.Format(Strings.StringTable.DecodedText10(), mg.A(googleSettings.SharedToMe));
+                        message += string.Format(Strings.StringTable.DecodedText10(), StorageNode.A(googleSettings.SharedToMe));
                         var previewException = new ContentPreviewException(ex5.Message, ex5, message);
                         Logger.Error(Strings.StringTable.DecodedText6(), ex5);
                         Logger.Error(message);
@@ -192,7 +192,7 @@ internal class FolderCacheEntry : mg
                     else
                     {
                         connection.A(this.rootName, text, null, new ItemFilterHandler(this.BuildChildren), new TransferOptions(null, SearchType.Recursive), threadKiller);
-                        this.usageInfo = new mH(base.c(), base.E());
+                        this.usageInfo = new UsageSample(base.c(), base.E());
                     }
                 }
                 catch (CapacityLimitException)
@@ -220,7 +220,7 @@ internal class FolderCacheEntry : mg
         // An empty node still publishes a complete, empty result so waiters are not left pending.
         if (this.GetChildren().Count == 0)
         {
-            base.A(new mI(new mg[0], true));
+            base.A(new NodeChangedEventArgs(new StorageNode[0], true));
         }
     }
 
@@ -288,9 +288,9 @@ internal class FolderCacheEntry : mg
                 throw previewException;
             }
         }
-        var array = new mg[this.GetChildren().Count];
+        var array = new StorageNode[this.GetChildren().Count];
         this.GetChildren().Values.CopyTo(array, 0);
-        var result = new mI(array, isComplete, skipped == null ? 0 : skipped.Count);
+        var result = new NodeChangedEventArgs(array, isComplete, skipped == null ? 0 : skipped.Count);
         base.A(result);
         // The callback's return value comes from the published result, which decides whether
         // listing goes on.
@@ -308,7 +308,7 @@ internal class FolderCacheEntry : mg
         // Assumes the item key starts with this prefix; a shorter key makes Substring throw.
         string str = (item.A() ?? string.Empty).Substring(num);
         int num2 = str.IndexOf('/');
-        mg child;
+        StorageNode child;
         if (num2 < 0)
         {
             child = this.GetOrCreateChild(string.Empty, null);
@@ -325,12 +325,12 @@ internal class FolderCacheEntry : mg
         child.A(item);
     }
 
-    protected mg GetOrCreateChild(string name, string prefix)
+    protected StorageNode GetOrCreateChild(string name, string prefix)
     {
         return this.GetOrCreateChild(name, prefix, this.rootName);
     }
 
-    protected mg GetOrCreateChild(string name, string prefix, string root)
+    protected StorageNode GetOrCreateChild(string name, string prefix, string root)
     {
         return this.GetOrCreateChild(name, prefix, root, string.IsNullOrEmpty(name) ? mh.File : mh.Folder);
     }
@@ -339,7 +339,7 @@ internal class FolderCacheEntry : mg
     /// Names are unique per parent; an existing child is returned unchanged even if the kind
     /// differs.
     /// </summary>
-    protected mg GetOrCreateChild(string name, string prefix, string root, mh kind)
+    protected StorageNode GetOrCreateChild(string name, string prefix, string root, mh kind)
     {
         name = (name ?? string.Empty);
         if (!this.GetChildren().ContainsKey(name))
@@ -358,7 +358,7 @@ internal class FolderCacheEntry : mg
     /// Root has no parent; a bucket's parent is a new root node; a folder's parent is the prefix
     /// minus its last segment.
     /// </summary>
-    protected override mg CreateParent()
+    protected override StorageNode CreateParent()
     {
         if (string.IsNullOrEmpty(this.BMg) && string.IsNullOrEmpty(this.rootName))
         {

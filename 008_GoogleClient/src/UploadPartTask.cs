@@ -6,7 +6,7 @@ using TorbeRo.GoogleClient.Security;
 /// Holds what one multipart upload part needs: the upload id, target key, local file, part headers
 /// and part details.
 /// </summary>
-public class UploadPartTask : lm
+public class UploadPartTask : ChunkUploadContext
 {
     private string objectKey;
     private string uploadId;
