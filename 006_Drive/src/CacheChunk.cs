@@ -179,7 +179,7 @@ internal class CacheChunk : IFileAttributes, IFileEntry, IDocumentSource
 		using (FileStream fileStream = new FileStream(Path, FileMode.Open, FileAccess.Read, FileShare.Read))
 		{
 			fileStream.Seek(offset, SeekOrigin.Begin);
-			int result = StreamCopier.Read(fileStream, buf, 0, len);
+			int result = CollectionHelper.ReadStream(fileStream, buf, 0, len);
 			UpdateTimeAttributeOnRead();
 			return result;
 		}

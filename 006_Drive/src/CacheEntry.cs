@@ -222,7 +222,7 @@ internal class CacheEntry : ICacheWriter, IFileWriter, IEntry
 		}
 	}
 
-	public void SetTimestamps(uint fileAttribute, DateTime lastWriteTime, DateTime lastAccessTime, DateTime creationTime)
+	public void SetTimestamps(uint fileAttribute, DateTime creationTime, DateTime lastAccessTime, DateTime lastWriteTime)
 	{
 		lock (syncObj)
 		{
@@ -350,7 +350,7 @@ internal class CacheEntry : ICacheWriter, IFileWriter, IEntry
 		{
 			using (Stream writeStream = target.OpenStream())
 			{
-				StreamCopier.Copy(readStream, writeStream);
+				CollectionHelper.CopyStream(readStream, writeStream, null);
 			}
 		}
 		target.SetAttributes((uint)fileInformationValue.Attributes);
@@ -372,9 +372,9 @@ internal class CacheEntry : ICacheWriter, IFileWriter, IEntry
 		int timeout = (int)TimeSpan.FromHours(5.0).TotalMilliseconds;
 		IUploader uploader = parentVFS.Listener.GetQuery();
 		IDriveItem item = uploader.StartUpload(Name, driveStream);
-		if (!RequestScheduler.GetInstance().Run(item, timeout, (IDriveContext)null))
+		if (!RequestScheduler.GetInstance().Execute(item, timeout, (IDriveContext)null))
 		{
-			throw IoErrors.OperationFailed();
+			throw C.RequestFailed();
 		}
 		if (!needsToRewind)
 		{
@@ -397,9 +397,12 @@ internal class CacheEntry : ICacheWriter, IFileWriter, IEntry
 		}
 	}
 
-	public string FileName()
+	/// <summary>
+	/// The last part of the drive path; the path's separator is the backslash on every platform.
+	/// </summary>
+	public string GetDisplayName()
 	{
-		return Path.GetFileName(Name);
+		return Name.Substring(Name.LastIndexOf('\\') + 1);
 	}
 
 	public int Read(byte[] buf, int len, long offset)

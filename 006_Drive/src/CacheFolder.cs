@@ -144,8 +144,8 @@ internal class CacheFolder : ICacheClient
 			}
 			else
 			{
-				Logger.WriteWarning(StringTable.GetString50(), path);
-				throw IoErrors.AlreadyExists();
+				Logger.Warning(StringTable.GetString50(), path);
+				throw C.ItemAlreadyExists();
 			}
 		}
 		return virtualFile;
@@ -164,7 +164,7 @@ internal class CacheFolder : ICacheClient
 		}
 		catch (Exception ex)
 		{
-			Logger.WriteError(StringTable.GetString51(), sender, ex);
+			Logger.Error(StringTable.GetString51(), sender, ex);
 		}
 	}
 
@@ -224,7 +224,7 @@ internal class CacheFolder : ICacheClient
 				}
 				catch (Exception ex)
 				{
-					Logger.WriteWarning(StringTable.GetString52(), file.FullName, ex.Message);
+					Logger.Warning(StringTable.GetString52(), file.FullName, ex.Message);
 				}
 			}
 		}

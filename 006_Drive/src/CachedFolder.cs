@@ -50,7 +50,7 @@ public class CachedFolder : FolderBase, IPathTranslator
         var CacheDirectory = CacheOptions.DefaultFileCacheDirectory;
         if (settings != null)
         {
-            CacheEntry2.DefaultTimeout(settings.FolderCacheExpirationTime);
+            CacheEntry2.DefaultTimeout = settings.FolderCacheExpirationTime;
             if (!string.IsNullOrEmpty(settings.FileCacheDirectory))
             {
                 CacheDirectory = settings.FileCacheDirectory;
@@ -64,7 +64,7 @@ public class CachedFolder : FolderBase, IPathTranslator
         ICacheClient cacheClient = new CacheFolder(CacheDir, false);
         store = new DefaultStore(this, accounts, cacheClient);
     }
-    public char Letter()
+    public char GetSession()
     {
         return drive.GetDriveLetter();
     }

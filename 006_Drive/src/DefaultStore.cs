@@ -137,8 +137,8 @@ internal partial class DefaultStore : StoreBase, IEventSubscriber, IStatusSource
 
   public IChunkWriter CreateWriter(string path)
   {
-    // Read stream over the encoded path with a buffer size of 65,536 bytes.
-    var stream = new ReadStream(_folder.GetStorage(), _folder.EncodePath(path), 65536);
+    // Sequential read stream over the encoded path.
+    var stream = new SequentialReader(_folder.GetStorage(), _folder.EncodePath(path));
     return stream;
   }
 

@@ -19,11 +19,11 @@ internal class FolderEmptyCheckCommand : ClientOperation, IItemChangeNotifier, I
     protected override void Execute()
     {
         string path = g();
-        IFolder folder = H().GetConnection().a(path);
+        IFolder folder = H().GetConnection().GetFolder(path);
 
         // Only the first MoveNext is made, so at most one item is fetched. The enumerator is
         // disposed right after.
-        using (IEnumerator<IItem> enumerator = folder.B(this).GetEnumerator())
+        using (IEnumerator<IItem> enumerator = folder.GetItems(this).GetEnumerator())
         {
             if (enumerator.MoveNext())
             {
@@ -70,6 +70,16 @@ internal class FolderEmptyCheckCommand : ClientOperation, IItemChangeNotifier, I
             }
             while (handler != handler2);
         }
+    }
+
+    public void AddRefreshed(EventHandler<ExistsCompletedArgs> value)
+    {
+        Refreshed += value;
+    }
+
+    public void RemoveRefreshed(EventHandler<ExistsCompletedArgs> value)
+    {
+        Refreshed -= value;
     }
 
     /// <summary>

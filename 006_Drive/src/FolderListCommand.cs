@@ -1,7 +1,8 @@
+using System.Collections.Generic;
 using App.Text;
 
 /// <summary>
-/// Lists the folder at the path. Items go to this command as the visitor.
+/// Lists the folder at the path, read again from the storage, and keeps its items as the result.
 /// </summary>
 internal class FolderListCommand : ClientOperation
 {
@@ -15,9 +16,9 @@ internal class FolderListCommand : ClientOperation
     {
         string path = g();
         // The extra true argument differs from the other commands' folder lookups.
-        IFolder folder = H().GetConnection().a(path, true);
+        IFolder folder = H().GetConnection().GetFolder(path, true);
 
-        folder.a(this);
+        B(new List<IItem>(folder.GetItems(this)));
     }
 
     protected override string GetTitle()

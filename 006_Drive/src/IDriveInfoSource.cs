@@ -3,5 +3,5 @@ internal interface IDriveInfoSource : IDriveItem
     /// <summary>
     /// Returns an asynchronous operation rather than the details themselves.
     /// </summary>
-    AsyncOperationBase GetDriveDetails();
+    CommandBase GetDriveDetails();
 }

@@ -1,15 +1,18 @@
 using System;
 
 /// <summary>
-/// Common shape for drive items: open, start, stop, refresh, and report completion.
+/// Common shape for drive items: open, start, stop, refresh, and report completion. The members
+/// take the method form their callers use; AddRefreshed/RemoveRefreshed subscribe to the completion
+/// (CompletionEventArgs) and to the start of the work (EventArgs).
 /// </summary>
 public interface IDriveItem
 {
-    char Letter { get; }
-    string ItemPath { get; }
-    ItemProperties Properties { get; }
-    int Position { get; set; }
-    ItemStatus Status { get; }
+    char Letter();
+    string ItemPath();
+    ItemProperties Properties();
+    int Position();
+    void Position(int value);
+    ItemStatus Status();
 
     void Refresh();
     void Open();
@@ -17,8 +20,10 @@ public interface IDriveItem
     void Start();
     void Stop();
 
-    string Title { get; }
+    string Title();
 
-    event EventHandler<CompletionEventArgs> Completed;
-    event EventHandler<EventArgs> Refreshed;
+    void AddRefreshed(EventHandler<CompletionEventArgs> value);
+    void RemoveRefreshed(EventHandler<CompletionEventArgs> value);
+    void AddRefreshed(EventHandler<EventArgs> value);
+    void RemoveRefreshed(EventHandler<EventArgs> value);
 }

@@ -5,7 +5,8 @@ internal interface IDriveNotifier : IDriveItem
     /// <summary>
     /// Hides the char Letter of IDriveItem with a string of the same name.
     /// </summary>
-    new string Letter { get; }
+    new string Letter();
 
-    new event EventHandler<DriveEventArgs> Refreshed;
+    void AddRefreshed(EventHandler<DriveEventArgs> value);
+    void RemoveRefreshed(EventHandler<DriveEventArgs> value);
 }

@@ -3,7 +3,8 @@ using System;
 internal interface IItemChangeNotifier : IDriveItem
 {
     /// <summary>
-    /// Hides the base Refreshed event so handlers receive ExistsCompletedArgs.
+    /// A further Refreshed subscription whose handlers receive ExistsCompletedArgs.
     /// </summary>
-    new event EventHandler<ExistsCompletedArgs> Refreshed;
+    void AddRefreshed(EventHandler<ExistsCompletedArgs> value);
+    void RemoveRefreshed(EventHandler<ExistsCompletedArgs> value);
 }

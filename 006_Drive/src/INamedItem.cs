@@ -3,5 +3,5 @@ public interface INamedItem : IDriveItem
     /// <summary>
     /// Hides the char Letter of IDriveItem with a string of the same name.
     /// </summary>
-    new string Letter { get; }
+    new string Letter();
 }

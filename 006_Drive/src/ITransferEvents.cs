@@ -3,7 +3,8 @@ using System;
 public interface ITransferEvents : IDriveItem
 {
     /// <summary>
-    /// Hides the base Refreshed event so handlers receive ItemInfoEventArgs.
+    /// A further Refreshed subscription whose handlers receive ItemInfoEventArgs.
     /// </summary>
-    new event EventHandler<ItemInfoEventArgs> Refreshed;
+    void AddRefreshed(EventHandler<ItemInfoEventArgs> value);
+    void RemoveRefreshed(EventHandler<ItemInfoEventArgs> value);
 }

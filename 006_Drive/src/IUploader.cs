@@ -1,8 +1,8 @@
 internal interface IUploader
 {
     /// <summary>
-    /// Despite the name, both methods return IDownloadOperation.
+    /// Despite the name, this fetches the file at the path into the source: it returns an
+    /// IDownloadOperation.
     /// </summary>
-    IDownloadOperation OpenUploadSession(string path, string localPath);
     IDownloadOperation StartUpload(string path, IDocumentSource source);
 }

@@ -14,13 +14,13 @@ abstract class IWorker : IDriveInfoSource, IDriveItem {
 
     char _driveLetter;
     ItemProperties _cookie;
-    TaskQueue _queueCommand;
+    CommandQueueManager _queueCommand;
     string _correctPath;
     string _path;
 
     #region Item info
 
-    protected abstract ItemCommandBase CreateJob();
+    protected abstract CommandBase CreateJob();
 
     public IDataSource Provider() {
         return _debugClient;
@@ -89,7 +89,7 @@ abstract class IWorker : IDriveInfoSource, IDriveItem {
 
     public abstract void Position(int value);
 
-    public AsyncOperationBase GetDriveDetails() {
+    public CommandBase GetDriveDetails() {
         return CreateJob();
     }
     #endregion
@@ -110,35 +110,35 @@ abstract class IWorker : IDriveInfoSource, IDriveItem {
     /// </summary>
     public void Close() {
         var command = CreateJob();
-        var commands = new List<QueueEntry>();
+        var commands = new List<QueueItem>();
 
-        commands.Add(new QueueEntry(command, false));
+        commands.Add(new QueueItem(command, false));
 
-        _queueCommand = TaskScheduler.Instance().AddTask(true, false);
-        _queueCommand.AddUpdate(OnSingleFolderTaskComplete);
-        _queueCommand.SetSMP();
-        _queueCommand.StartSMP();
+        _queueCommand = JobQueue.GetInstance().CreateEmptyItem(true, false);
+        _queueCommand.AddItemCompletedHandler(OnSingleFolderTaskComplete);
+        _queueCommand.Pause();
+        _queueCommand.Resume();
         // Status is set before Invoke so it already reads Active while the job runs.
         _status = ItemStatus.Active;
 
         // main call
-        _queueCommand.Invoke(commands);
+        _queueCommand.Enqueue(commands);
     }
 
     /// <summary>
-    /// completed is true only for Completed; the exception is passed only for Failed, otherwise
+    /// completed is true only for Success; the exception is passed only for Fail, otherwise
     /// null.
     /// </summary>
-    void OnSingleFolderTaskComplete(object sender, QueueItemEvent e) {
+    void OnSingleFolderTaskComplete(object sender, ItemStatusEventArgs e) {
 
         bool hasFinished;
-        hasFinished = e.Status() == QueueItemStatus.Completed;
+        hasFinished = e.GetStatus() == QueueItemStatus.Success;
         try {
-            RaiseStatusChanged(hasFinished, e.Status() == QueueItemStatus.Failed ? e.Context().Exc() : null, e.Context().Tag());
+            RaiseStatusChanged(hasFinished, e.GetStatus() == QueueItemStatus.Fail ? e.GetItem().LastError : null, e.GetItem().Tag);
         }
         finally {
             // Detaches in finally so the handler fires at most once even if a subscriber throws.
-            _queueCommand.RemoveUpdate(OnSingleFolderTaskComplete);
+            _queueCommand.RemoveItemCompletedHandler(OnSingleFolderTaskComplete);
         }
     }
 

@@ -2,7 +2,7 @@ using System;
 using App.Text;
 
 /// <summary>
-/// Fetches the single item at the path and lets it visit this command.
+/// Fetches the single file at the path and deletes it from the storage.
 /// </summary>
 internal class ItemVisitCommand : ClientOperation, FileItem, IDriveItem
 {
@@ -16,9 +16,9 @@ internal class ItemVisitCommand : ClientOperation, FileItem, IDriveItem
     {
         string path = g();
 
-        IItem item = H().GetConnection().A(path);
+        IItem item = H().GetConnection().GetFile(path);
 
-        item.A(this);
+        item.Delete(this);
     }
 
     protected override String GetTitle()

@@ -110,12 +110,17 @@ internal class KeyedEntryStore : IAccountService
 
         ItemNode node;
         // For a move between folders, the child is taken from the source folder listing first,
-        // then from the item-key entry.
+        // then from the item-key entry; it leaves both.
         if (_items.TryGetValue(sourceFolderKey, out node))
+        {
           item = node.GetChildOrNull(sourceName);
+          node.RemoveChild(sourceName);
+        }
 
         if (_items.TryGetValue(sourceItemKey, out node))
           item = item ?? node.GetChildOrNull(sourceName);
+
+        _items.Remove(sourceItemKey);
 
         ItemNode target;
         if (_items.TryGetValue(targetFolderKey, out target))

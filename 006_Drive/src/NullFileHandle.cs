@@ -19,7 +19,7 @@ internal class NullFileHandle : IFileHandle
     /// <summary>
     /// Only the final close drops the folder reference.
     /// </summary>
-    public void Release(bool closing)
+    public void Commit(bool closing)
     {
         if (closing)
         {

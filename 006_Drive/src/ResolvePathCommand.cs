@@ -16,6 +16,16 @@ internal class ResolvePathCommand : ClientOperation, IStatusEvents, IDriveItem
         G();
     }
 
+    public void AddRefreshed(EventHandler<ItemInfoEventArgs> value)
+    {
+        Refreshed += value;
+    }
+
+    public void RemoveRefreshed(EventHandler<ItemInfoEventArgs> value)
+    {
+        Refreshed -= value;
+    }
+
     private PathContext Context
     {
         get { return (PathContext)H(); }
@@ -27,11 +37,11 @@ internal class ResolvePathCommand : ClientOperation, IStatusEvents, IDriveItem
         ListedItem item = null;
         // A trailing delimiter means the path is treated as a folder. Otherwise it is tried as a
         // file first.
-        bool isFolder = path.EndsWith(Context.GetConnection().a().DefaultPathDelimiter.ToString());
+        bool isFolder = path.EndsWith(Context.GetConnection().GetConfiguration().DefaultPathDelimiter.ToString());
 
         if (isFolder)
         {
-            IFolder folder = Context.GetConnection().a(path);
+            IFolder folder = Context.GetConnection().GetFolder(path);
             try
             {
                 item = ListedItem.Create(folder, Context.GetPathResolver());
@@ -45,7 +55,7 @@ internal class ResolvePathCommand : ClientOperation, IStatusEvents, IDriveItem
         {
             try
             {
-                IDataHandle file = Context.GetConnection().A(path);
+                IDataHandle file = Context.GetConnection().GetFile(path);
                 item = ListedItem.Create(file, Context.GetPathResolver());
             }
             catch (Exception ex)
@@ -60,7 +70,7 @@ internal class ResolvePathCommand : ClientOperation, IStatusEvents, IDriveItem
 
                 try
                 {
-                    IFolder folder = Context.GetConnection().a(path);
+                    IFolder folder = Context.GetConnection().GetFolder(path);
                     item = ListedItem.Create(folder, Context.GetPathResolver());
                 }
                 catch (DirectoryNotFoundException)

@@ -44,7 +44,7 @@ class SequentialReader : IChunkWriter, IDisposable {
         _share = share;
         // Throws if the path has no item or the item cannot serve ranges, so later casts to
         // IRangeReader cannot fail.
-        _item = _share.GetDriveItemAsync(_path, true);
+        _item = _share.GetFile(_path, true);
         if (_item == null) {
             throw new ApplicationException(String.Format(Resources.StringTable.GetString91(), path));
         }
@@ -101,7 +101,7 @@ class SequentialReader : IChunkWriter, IDisposable {
                         }
                     }
                     catch (Exception exx) {
-                        Logger.TraceInfo(String.Format(Resources.StringTable.GetString107(), exx));
+                        Logger.Trace(String.Format(Resources.StringTable.GetString107(), exx));
 
                         // Skipping failed, so fall back to a fresh stream at the wanted offset.
                         Reopen(offset, -1);
@@ -114,12 +114,12 @@ class SequentialReader : IChunkWriter, IDisposable {
             else {
                 // normal sequential
                 try {
-                    read = StreamCopier.CorrectRead(_rangestream, buffer, 0, count);
+                    read = CollectionHelper.ReadStream(_rangestream, buffer, 0, count);
                     _offset += read;
                     return read;
                 }
                 catch (Exception ex) {
-                    Logger.TraceInfo(Resources.StringTable.GetString108(), ex);
+                    Logger.Trace(Resources.StringTable.GetString108(), ex);
                     // A failed sequential read is retried once on a new stream at the same offset;
                     // the read below is not caught here.
                     Reopen(offset, -1);
@@ -133,7 +133,7 @@ class SequentialReader : IChunkWriter, IDisposable {
             }
 
             // Reached after opening, skipping or reopening; the stream is now at offset.
-            read = StreamCopier.CorrectRead(_rangestream, buffer, 0, count);
+            read = CollectionHelper.ReadStream(_rangestream, buffer, 0, count);
             _offset += read;
             return read;
         }

@@ -30,6 +30,6 @@ internal class SourceReader : IChunkWriter
 
     public override string ToString()
     {
-        return string.Format("Cached file for {0}", entry.Name());
+        return string.Format("Cached file for {0}", entry.Name);
     }
 }

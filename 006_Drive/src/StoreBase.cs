@@ -110,7 +110,7 @@ internal abstract class StoreBase
     // The handler removes itself after the first result, so one request never fills content twice.
     completed = (sender, args) =>
     {
-      content = args.GetInfo().GetMetadata();
+      content = args.GetInfo().GetInfo();
       request.RemoveRefreshed(completed);
     };
     request.AddRefreshed(completed);
@@ -155,14 +155,14 @@ internal abstract class StoreBase
       // An existing folder entry for the new path means the directory is already cached, so
       // creating it again is refused.
       if (_cacheItems.Authenticate(pathKey) != null)
-        throw ExceptionFactory.ItemAlreadyExists();
+        throw C.ItemAlreadyExists();
 
       CacheEntry2 parent = _cacheItems.Authenticate(parentKey);
       if (parent == null)
         parent = _cacheItems.Authenticate(parentPath, Resources.StringTable.GetString68());
 
       if (parent.FindChild(name) != null)
-        throw ExceptionFactory.ItemAlreadyExists();
+        throw C.ItemAlreadyExists();
 
       // The new name is written into the parent listing before the directory's own entry is
       // created, so a throw from the create leaves the parent listing holding the name.
@@ -202,7 +202,7 @@ internal abstract class StoreBase
       {
         IEntry existing = parent.FindChild(name);
         if (existing != null)
-          throw ExceptionFactory.FileAlreadyExists();
+          throw C.FileAlreadyExists();
 
         ICacheWriter writer = Provider.OpenFile(path, attributes);
         parent.Attach((IEntry)writer);
@@ -265,7 +265,7 @@ internal abstract class StoreBase
       return;
     }
 
-    throw ExceptionFactory.RequestFailed();
+    throw C.RequestFailed();
   }
 
   /// <summary>
@@ -296,7 +296,7 @@ internal abstract class StoreBase
     }
     else
     {
-      throw ExceptionFactory.RequestFailed();
+      throw C.RequestFailed();
     }
   }
 
@@ -322,7 +322,7 @@ internal abstract class StoreBase
       bool found = false;
       IItemChangeNotifier request = GetAccessor().LocateItem(path);
       EventHandler<ExistsCompletedArgs> handler = null;
-      handler = (sender, args) => found = args.Enabled;
+      handler = (sender, args) => found = args.Enabled();
       request.AddRefreshed(handler);
 
       // The remote check runs while the lock is still held, so all cache access waits up to five
@@ -334,7 +334,7 @@ internal abstract class StoreBase
         return found;
       }
 
-      throw ExceptionFactory.RequestFailed();
+      throw C.RequestFailed();
     }
   }
 
@@ -351,7 +351,7 @@ internal abstract class StoreBase
     INamedItem request = GetMover().GetItemInfo(source, target);
     int timeout = 18000000;
     if (!RequestScheduler.GetInstance().Execute((IDriveItem)request, timeout, context))
-      throw ExceptionFactory.RequestFailed();
+      throw C.RequestFailed();
 
     RenameInCache(source, target);
   }
@@ -394,7 +394,8 @@ internal abstract class StoreBase
 
     lock (_threadSyncRoot)
     {
-      CacheEntry2 entry = _cacheItems.Authenticate(parentKey);
+      // Like DeleteItem: the folder listing first, else the item-key entry that ResolveItem made.
+      CacheEntry2 entry = _cacheItems.Authenticate(parentKey) ?? _cacheItems.Authenticate(new CacheKey(parentPath, name));
       if (entry != null)
         entry.SetChildSize(name, size);
     }
@@ -408,7 +409,7 @@ internal abstract class StoreBase
 
     lock (_threadSyncRoot)
     {
-      CacheEntry2 entry = _cacheItems.Authenticate(parentKey);
+      CacheEntry2 entry = _cacheItems.Authenticate(parentKey) ?? _cacheItems.Authenticate(new CacheKey(parentPath, name));
       if (entry != null)
         entry.SetChildTimes(name, attributes, creationTime, lastAccessTime, lastWriteTime);
     }
@@ -443,7 +444,7 @@ internal abstract class StoreBase
           if (parent != null)
           {
             if (parent.FindChild(targetName) != null)
-              throw ExceptionFactory.ItemAlreadyExists();
+              throw C.ItemAlreadyExists();
 
             // Recursive, so the directory's own folder entry is re-keyed under the target path.
             _cacheItems.Configure(folder, sourceName, folder, targetName, true);
@@ -488,8 +489,8 @@ internal abstract class StoreBase
 
     lock (_threadSyncRoot)
     {
-      string parentPath = GetParentPath(((IDriveItem)upload).ItemPath);
-      string name = GetItemName(((IDriveItem)upload).ItemPath);
+      string parentPath = GetParentPath(((IDriveItem)upload).ItemPath());
+      string name = GetItemName(((IDriveItem)upload).ItemPath());
       var folderKey = new CacheKey(parentPath, Resources.StringTable.GetString68());
       var itemKey = new CacheKey(parentPath, name);
 

@@ -14,7 +14,7 @@ namespace TorbeRo.Drive.Options
     [Obfuscation]
     [SuppressMessage("ReSharper", "InconsistentNaming")]
     [SuppressMessage("ReSharper", "UnusedAutoPropertyAccessor.Global")]
-    public class LogSettings : SettingsBase
+    public class LogSettings : ILoggingOptions
     {
         public LoggingLevel Level = LoggingLevel.Error;
 

@@ -95,9 +95,9 @@ namespace TorbeRo.Drive.Options
             try
             {
                 PathLock.B(fileName);
-                // fileName must contain a backslash. Otherwise LastIndexOf returns -1 and
-                // Substring throws, and that error is only logged.
-                var path = new DirectoryInfo(fileName.Substring(0, fileName.LastIndexOf("\\")));
+                // The file's folder is made when it is missing; the platform's separator splits the
+                // path, a backslash on Windows and a slash under Mono elsewhere.
+                var path = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(fileName)));
                 if (!path.Exists)
                 {
                     path.Create();

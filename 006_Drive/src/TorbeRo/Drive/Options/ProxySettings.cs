@@ -139,7 +139,7 @@ namespace TorbeRo.Drive.Options
         /// </summary>
         public void Apply()
         {
-            ProxyConfig proxy = AppContext.A().a().Proxy;
+            ProxyConfig proxy = ClientEnvironment.Instance().GetGlobalOptions().Proxy;
             proxy.A(UseProxy);
             proxy.a(UseDefault);
             proxy.A(Address);

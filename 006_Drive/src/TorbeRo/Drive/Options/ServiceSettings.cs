@@ -79,9 +79,9 @@ namespace TorbeRo.Drive.Options
             try
             {
                 PathLock.B(fileName);
-                // fileName needs a backslash, or Substring(0, -1) throws. That error is only
-                // logged.
-                var path = new DirectoryInfo(fileName.Substring(0, fileName.LastIndexOf("\\")));
+                // The file's folder is made when it is missing; the platform's separator splits the
+                // path.
+                var path = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(fileName)));
                 if (!path.Exists)
                 {
                     path.Create();

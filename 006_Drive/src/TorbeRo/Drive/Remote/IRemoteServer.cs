@@ -44,7 +44,13 @@ namespace TorbeRo.Drive.Remote
         Upload,
         Download,
         Delete,
-        Move
+        Move,
+        S3Download,
+        S3Upload,
+        GlacierDownload,
+        GlacierUpload,
+        AZDownload,
+        AZUpload
     }
 
     [Obfuscation]

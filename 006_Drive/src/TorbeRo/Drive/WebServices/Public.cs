@@ -27,3 +27,54 @@ namespace TorbeRo.Drive.WebServices {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.3038")]
     public delegate void ReleaseActivationKeyCompletedEventHandler(object sender, ReleaseActivationKeyCompletedEventArgs e);
 }
+
+namespace TorbeRo.Drive.WebServices {
+    /// <summary>
+    /// The results of the licensing web service's asynchronous calls; each holds the reply's values
+    /// as the service sent them.
+    /// </summary>
+    public class CanActivateWithThisVersionCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        private readonly object[] results;
+
+        internal CanActivateWithThisVersionCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
+            : base(exception, cancelled, userState) {
+            this.results = results;
+        }
+    }
+
+    public class GetTrialKeyCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        private readonly object[] results;
+
+        internal GetTrialKeyCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
+            : base(exception, cancelled, userState) {
+            this.results = results;
+        }
+    }
+
+    public class GetTrialKey2CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        private readonly object[] results;
+
+        internal GetTrialKey2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
+            : base(exception, cancelled, userState) {
+            this.results = results;
+        }
+    }
+
+    public class GetActivationKeyCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        private readonly object[] results;
+
+        internal GetActivationKeyCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
+            : base(exception, cancelled, userState) {
+            this.results = results;
+        }
+    }
+
+    public class ReleaseActivationKeyCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        private readonly object[] results;
+
+        internal ReleaseActivationKeyCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
+            : base(exception, cancelled, userState) {
+            this.results = results;
+        }
+    }
+}
