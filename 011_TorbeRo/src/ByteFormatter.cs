@@ -86,6 +86,12 @@ internal static class ByteFormatter
         return upperCase ? sb.ToString().ToUpperInvariant() : sb.ToString();
     }
 
+    /// <summary>One byte as two upper-case hex digits, as percent-encoding writes it.</summary>
+    public static string ToHex(byte data)
+    {
+        return ToHex(new byte[] { data }, true);
+    }
+
     public static string ToHexString(byte[] data) { return ToHex(data); }
     public static string ComputeHashInBase16(byte[] data) { return ToHex(data); }
     public static string b(byte[] data) { return ToHex(data); }

@@ -1079,9 +1079,9 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
         return null;
       // Missing headers default to size 0, DateTime.MinValue and a null ETag. Present values are
       // parsed and throw if malformed.
-      long size = !headers.ContainsKey(HeaderKeys.ContentLength) ? 0L : long.Parse(headers[HeaderKeys.ContentLength]);
-      DateTime modified = !headers.ContainsKey(HeaderKeys.LastModified) ? DateTime.MinValue : DateTime.Parse(headers[HeaderKeys.LastModified]);
-      string etag = !headers.ContainsKey(HeaderKeys.ETag) ? null : headers[HeaderKeys.ETag];
+      long size = !headers.ContainsKey(HeaderNames.HeaderKey13) ? 0L : long.Parse(headers[HeaderNames.HeaderKey13]);
+      DateTime modified = !headers.ContainsKey(HeaderNames.HeaderKey30) ? DateTime.MinValue : DateTime.Parse(headers[HeaderNames.HeaderKey30]);
+      string etag = !headers.ContainsKey(HeaderNames.HeaderKey20) ? null : headers[HeaderNames.HeaderKey20];
       S3FileItem file = new S3FileItem(GetSession(), this, BucketName, key, size, modified, etag);
       file.SetHidden(false);
       file.SetChunked(false);

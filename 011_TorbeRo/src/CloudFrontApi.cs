@@ -123,7 +123,7 @@ public class CloudFrontApi
         }
         // The ETag from the reply headers is stored on the settings so that a later update or
         // delete can send it back.
-        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderKeys.ETag]);
+        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
         return distribution;
     }
 
@@ -201,7 +201,7 @@ public class CloudFrontApi
         {
             distribution = Distribution.Parse(reader);
         }
-        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderKeys.ETag]);
+        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
         return distribution;
     }
 
@@ -225,7 +225,7 @@ public class CloudFrontApi
         {
             info = DistributionInfo.Parse(reader);
         }
-        info.SetETag(response.GetHeaders()[HeaderKeys.ETag]);
+        info.SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
         return info;
     }
 
@@ -307,7 +307,7 @@ public class CloudFrontApi
         {
             distribution = RuleResult.Parse(reader);
         }
-        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderKeys.ETag]);
+        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
         return distribution;
     }
 
@@ -325,7 +325,7 @@ public class CloudFrontApi
         }
         result = Distribution2.Deserialize(response.GetStream());
         // The ETag is stored as the config's version and not through SetETag.
-        result.Config.SetVersion(response.GetHeaders()[HeaderKeys.ETag]);
+        result.Config.SetVersion(response.GetHeaders()[HeaderNames.HeaderKey20]);
         return result;
     }
 
@@ -425,7 +425,7 @@ public class CloudFrontApi
         {
             distribution = RuleResult.Parse(reader);
         }
-        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderKeys.ETag]);
+        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
         return distribution;
     }
 
@@ -442,7 +442,7 @@ public class CloudFrontApi
             GetLogger().Error(StringTable.GetString334(), error);
             throw error;
         }
-        config.SetVersion(response.GetHeaders()[HeaderKeys.ETag]);
+        config.SetVersion(response.GetHeaders()[HeaderNames.HeaderKey20]);
         GetLogger().InfoFormat(StringTable.GetString335(), response.GetStatus().GetCode());
     }
 
@@ -465,7 +465,7 @@ public class CloudFrontApi
         {
             result = CachePolicyResult.Parse(reader);
         }
-        result.SetETag(response.GetHeaders()[HeaderKeys.ETag]);
+        result.SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
         return result;
     }
 
@@ -483,7 +483,7 @@ public class CloudFrontApi
             GetLogger().Error(StringTable.GetString338(), error);
             throw error;
         }
-        summary.Config.SetVersion(response.GetHeaders()[HeaderKeys.ETag]);
+        summary.Config.SetVersion(response.GetHeaders()[HeaderNames.HeaderKey20]);
     }
 
     /// <summary>
@@ -550,7 +550,7 @@ public class CloudFrontApi
         {
             identity = OriginAccessIdentity.Parse(reader);
         }
-        identity.Config.SetETag(response.GetHeaders()[HeaderKeys.ETag]);
+        identity.Config.SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
         return identity;
     }
 
@@ -721,7 +721,7 @@ public class CloudFrontApi
         // If the Content-Length header is missing, Convert gives 0, so progress is reported
         // against a total of 0. Each report carries the bytes sent so far together with that
         // total.
-        long contentLength = Convert.ToInt64(response.Headers[HeaderKeys.ContentLength]);
+        long contentLength = Convert.ToInt64(response.Headers[HeaderNames.HeaderKey13]);
         if (HttpStatusCode.OK == response.StatusCode)
         {
             ResponseStream stream = new ResponseStream(response.GetResponseStream());
@@ -745,7 +745,7 @@ public class CloudFrontApi
         GetLogger().DebugFormat(StringTable.GetString377(), url);
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(url));
         HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-        long contentLength = Convert.ToInt64(response.Headers[HeaderKeys.ContentLength]);
+        long contentLength = Convert.ToInt64(response.Headers[HeaderNames.HeaderKey13]);
         if (HttpStatusCode.OK == response.StatusCode)
         {
             ResponseStream stream = new ResponseStream(response.GetResponseStream());

@@ -158,10 +158,10 @@ public class CloudFrontClient : RequestClient
         // The date header is local time shifted by timeCorrection. A correction learned from an
         // earlier skew error therefore also applies to every later request on this client.
         headers[S3Constants.SignatureHeaders.SigningHeader02] = ByteFormatter.FormatRfc822(DateTime.Now.Add(this.timeCorrection));
-        headers[HeaderKeys.HostHeaderName] = this.host;
-        if (DebugMode.IsEnabled() && !headers.ContainsKey(HeaderKeys.ContentTypeHeaderName))
+        headers[HeaderNames.HeaderKey24] = this.host;
+        if (DebugMode.IsEnabled() && !headers.ContainsKey(HeaderNames.HeaderKey18))
         {
-            headers[HeaderKeys.ContentTypeHeaderName] = ContentTypes.Default;
+            headers[HeaderNames.HeaderKey18] = ContentTypes.Default;
         }
 
         // The signature covers only the date header value, HMAC-SHA1 keyed with the secret key and
@@ -169,7 +169,7 @@ public class CloudFrontClient : RequestClient
         // afterwards would make the signature wrong.
         string date = headers[S3Constants.SignatureHeaders.SigningHeader02];
         string signature = ByteFormatter.ToBase64(ByteFormatter.HmacSha1(Encoding.UTF8, this.key, date));
-        headers[HeaderKeys.AuthorizationHeaderName] = string.Format(StringTable.GetString81(), this.keyID, signature);
+        headers[HeaderNames.HeaderKey08] = string.Format(StringTable.GetString81(), this.keyID, signature);
 
         // The body is obtained through the getter on every attempt. With a recreatable getter,
         // each retry gets a fresh stream instead of one already read to the end.
@@ -177,7 +177,7 @@ public class CloudFrontClient : RequestClient
 
         // The runner gets its own context from the policy factory, separate from the one that
         // counts the retries below.
-        HttpRequestRunner request = ClientRequest.Create(method, pathPrefix + path, headers, stream, cancellation, this.policy());
+        ClientRequest request = ClientRequest.Create(method, pathPrefix + path, headers, stream, cancellation, this.policy());
         request.SetProgressCallback(progressCallback);
         request.SetRateLimiterCallback(rateLimiterCallback);
         request.SetSeekable(seekable);
@@ -307,8 +307,8 @@ public class CloudFrontClient : RequestClient
         using (Stream inputStream = info.ToStream())
         {
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-            headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
-            headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
+            headers.Add(HeaderNames.HeaderKey13, Convert.ToString(inputStream.Length));
+            headers.Add(HeaderNames.HeaderKey18, ContentTypes.ApplicationXml);
             result = this.NewRequest(FormatValidator.AllowedVerb5, StringTable.GetString274(), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;
@@ -391,14 +391,14 @@ public class CloudFrontClient : RequestClient
         {
             // The delete must carry, as If-Match, the ETag of the last fetch. Any earlier key is
             // outdated after the disable update.
-            dist.Config().SetKeyInternal(response.Headers[HeaderKeys.ETagHeaderName]);
+            dist.Config().SetKeyInternal(response.Headers[HeaderNames.HeaderKey20]);
 
             if (context != null && context.IsAbortFlagSet())
                 return null;
 
             LogFacade.WarnFormat4(StringTable.GetString279(), dist.Id(), dist.ToString());
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-            headers.Add(HeaderKeys.IfMatchHeaderName, dist.Config().GetKey());
+            headers.Add(HeaderNames.HeaderKey25, dist.Config().GetKey());
 
             // The delete has no body, so seekable false does not matter here; no stream is ever
             // rewound.
@@ -417,11 +417,11 @@ public class CloudFrontClient : RequestClient
         using (Stream inputStream = dist.Config().ToStream())
         {
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-            headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
-            headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
+            headers.Add(HeaderNames.HeaderKey13, Convert.ToString(inputStream.Length));
+            headers.Add(HeaderNames.HeaderKey18, ContentTypes.ApplicationXml);
             // If-Match carries the config key so that the service rejects the update if the
             // distribution changed since it was read.
-            headers.Add(HeaderKeys.IfMatchHeaderName, dist.Config().GetKey());
+            headers.Add(HeaderNames.HeaderKey25, dist.Config().GetKey());
 
             result = this.NewRequest(FormatValidator.AllowedVerb3, string.Format(StringTable.GetString278(), dist.Id()), headers, inputStream, null, null, true, StringTable.GetString269());
         }
@@ -500,8 +500,8 @@ public class CloudFrontClient : RequestClient
         using (Stream inputStream = config.ToStream())
         {
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-            headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
-            headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
+            headers.Add(HeaderNames.HeaderKey13, Convert.ToString(inputStream.Length));
+            headers.Add(HeaderNames.HeaderKey18, ContentTypes.ApplicationXml);
             result = this.NewRequest(FormatValidator.AllowedVerb5, StringTable.GetString281(), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;
@@ -522,8 +522,8 @@ public class CloudFrontClient : RequestClient
                 messageStream.Position = 0;
 
                 CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-                headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(messageStream.Length));
-                headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
+                headers.Add(HeaderNames.HeaderKey13, Convert.ToString(messageStream.Length));
+                headers.Add(HeaderNames.HeaderKey18, ContentTypes.ApplicationXml);
 
                 ApiResponse result = this.NewRequest(FormatValidator.AllowedVerb5, StringTable.GetString281(),
                     headers, () => messageStream, false, null, null, true, StringTable.GetString275());
@@ -605,14 +605,14 @@ public class CloudFrontClient : RequestClient
         if (DistributionStatus.Deployed == fetchedDist.Status() && !fetchedDist.Config().IsActive2())
         {
             // The ETag from the last successful poll becomes the If-Match value of the delete.
-            dist.Config().SetKeyInternal(response.Headers[HeaderKeys.ETagHeaderName]);
+            dist.Config().SetKeyInternal(response.Headers[HeaderNames.HeaderKey20]);
 
             if (context != null && context.IsAbortFlagSet())
                 return null;
 
             LogFacade.WarnFormat4(StringTable.GetString284(), dist.Id(), dist.ToString());
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-            headers.Add(HeaderKeys.IfMatchHeaderName, dist.Config().GetKey());
+            headers.Add(HeaderNames.HeaderKey25, dist.Config().GetKey());
 
             return this.NewRequest(FormatValidator.AllowedVerb2, string.Format(StringTable.GetString282(), dist.Id()), headers, null, null, null, false, StringTable.GetString269());
         }
@@ -628,9 +628,9 @@ public class CloudFrontClient : RequestClient
         using (Stream inputStream = dist.Config().ToStream())
         {
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-            headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
-            headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
-            headers.Add(HeaderKeys.IfMatchHeaderName, dist.Config().GetKey());
+            headers.Add(HeaderNames.HeaderKey13, Convert.ToString(inputStream.Length));
+            headers.Add(HeaderNames.HeaderKey18, ContentTypes.ApplicationXml);
+            headers.Add(HeaderNames.HeaderKey25, dist.Config().GetKey());
 
             result = this.NewRequest(FormatValidator.AllowedVerb3, string.Format(StringTable.GetString283(), dist.Id()), headers, inputStream, null, null, true, StringTable.GetString269());
         }
@@ -653,9 +653,9 @@ public class CloudFrontClient : RequestClient
                 messageStream.Position = 0;
 
                 CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-                headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(messageStream.Length));
-                headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
-                headers.Add(HeaderKeys.IfMatchHeaderName, summary.Config.Version);
+                headers.Add(HeaderNames.HeaderKey13, Convert.ToString(messageStream.Length));
+                headers.Add(HeaderNames.HeaderKey18, ContentTypes.ApplicationXml);
+                headers.Add(HeaderNames.HeaderKey25, summary.Config.Version);
 
                 ApiResponse result = this.NewRequest(FormatValidator.AllowedVerb3, string.Format(StringTable.GetString283(), summary.Id),
                     headers, messageStream, null, null, true, StringTable.GetString275());
@@ -680,8 +680,8 @@ public class CloudFrontClient : RequestClient
         using (Stream inputStream = config.ToStream())
         {
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-            headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
-            headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
+            headers.Add(HeaderNames.HeaderKey13, Convert.ToString(inputStream.Length));
+            headers.Add(HeaderNames.HeaderKey18, ContentTypes.ApplicationXml);
             result = this.NewRequest(FormatValidator.AllowedVerb5, StringTable.GetString286(), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;
@@ -703,9 +703,9 @@ public class CloudFrontClient : RequestClient
         using (Stream inputStream = identity.Config.ToStream())
         {
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-            headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
-            headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
-            headers.Add(HeaderKeys.IfMatchHeaderName, identity.Config.S3CanonicalUserId);
+            headers.Add(HeaderNames.HeaderKey13, Convert.ToString(inputStream.Length));
+            headers.Add(HeaderNames.HeaderKey18, ContentTypes.ApplicationXml);
+            headers.Add(HeaderNames.HeaderKey25, identity.Config.S3CanonicalUserId);
             result = this.NewRequest(FormatValidator.AllowedVerb3, string.Format(StringTable.GetString288(), identity.Id), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;
@@ -715,17 +715,17 @@ public class CloudFrontClient : RequestClient
     {
         // Fetches the identity only to obtain its current ETag. The parsed result is discarded, so
         // the caller's object is not refreshed.
-        ServiceResponse response = this.GetOriginAccessIdentity(identity.Id);
+        ApiResponse response = this.GetOriginAccessIdentity(identity.Id);
         using (XmlReader reader = response.GetXmlReader())
         {
             OriginAccessIdentity.Parse(reader);
         }
-        identity.Config.SetExpectedETag(response.Headers[HeaderKeys.ETagHeaderName]);
+        identity.Config.SetExpectedETag(response.Headers[HeaderNames.HeaderKey20]);
 
         CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
         // The If-Match value is taken from S3CanonicalUserId, not from the ETag that was just
         // stored.
-        headers.Add(HeaderKeys.IfMatchHeaderName, identity.Config.S3CanonicalUserId);
+        headers.Add(HeaderNames.HeaderKey25, identity.Config.S3CanonicalUserId);
         return this.NewRequest(FormatValidator.AllowedVerb2, string.Format(StringTable.GetString287(), identity.Id), headers, null, null, null, true, StringTable.GetString269());
     }
 
@@ -740,8 +740,8 @@ public class CloudFrontClient : RequestClient
         using (Stream inputStream = new MemoryStream(Encoding.UTF8.GetBytes(batch.ToString())))
         {
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-            headers.Add(HeaderKeys.ContentLengthHeaderName, Convert.ToString(inputStream.Length));
-            headers.Add(HeaderKeys.ContentTypeHeaderName, ContentTypes.ApplicationXml);
+            headers.Add(HeaderNames.HeaderKey13, Convert.ToString(inputStream.Length));
+            headers.Add(HeaderNames.HeaderKey18, ContentTypes.ApplicationXml);
             return this.NewRequest(FormatValidator.AllowedVerb5, string.Format(StringTable.GetString289(), distributionId), headers, inputStream, null, null, true, StringTable.GetString269());
         }
     }

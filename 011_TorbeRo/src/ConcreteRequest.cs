@@ -20,18 +20,18 @@ public class ConcreteRequest : S3ClientBase
         return S3Constants.SignatureHeaders.SigningHeader02;
     }
 
-    protected override Boolean UsesVirtualHostedStyle
+    protected override Boolean UsesVirtualHostedStyle()
     {
-        get { return false; }
+        return false;
     }
 
-    public override Boolean SupportsRetry
+    public override Boolean SupportsRetry()
     {
-        get { return true; }
+        return true;
     }
 
-    public override Boolean SupportsPathStyle
+    public override Boolean SupportsPathStyle()
     {
-        get { return true; }
+        return true;
     }
 }

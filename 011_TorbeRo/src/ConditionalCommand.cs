@@ -17,7 +17,7 @@ public class ConditionalCommand : ConditionalCommandBase
 	protected override void Execute()
 	{
 		// The extra true argument is passed only here among these commands.
-		DataSettings permissionTask = CopyPermissionHelper.BuildPermissionTask(this, true);
+		ICloudObject permissionTask = CopyPermissionHelper.BuildPermissionTask(this, true);
 		CopyPermissionHelper.ApplyKeepHeaders(this);
 		base.Execute();
 		if (permissionTask != null)

@@ -15,7 +15,7 @@ using TorbeRo.Base.Exceptions;
 using TorbeRo.S3Client.Glacier.Exceptions;
 using TorbeRo.S3Client.Glacier.Jobs;
 
-public partial class GlacierClient : RequestClientBase
+public partial class GlacierClient : DefaultHttpClient
 {
     private String m_signatureKey;
     private String m_accessKeyID;
@@ -24,7 +24,7 @@ public partial class GlacierClient : RequestClientBase
     /// This is one throttler for every instance in the process, built from the settings read at
     /// type initialisation. Changing those settings later does not resize it.
     /// </summary>
-    private static RequestThrottler requestThrottler = new RequestThrottler(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.RequestThrottlerNumRequests, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.RequestThrottlerTimeFrameWidth);
+    private static RequestThrottle requestThrottler = new RequestThrottle(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.RequestThrottlerNumRequests, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.RequestThrottlerTimeFrameWidth);
     private static char[] CsvSeparators = new char[] { ',' };
 
     protected GlacierClientSettings Settings
@@ -73,7 +73,7 @@ public partial class GlacierClient : RequestClientBase
 
         try
         {
-            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(((IRequestBase)this).UriStart + ((IRequest)request).w());
+            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(((HttpClientBase)this).UriStart + ((RequestBase)request).w());
 
             // Each thread gets its own connection group, so pooled keep-alive connections are
             // never shared between threads that probe the server time at once.
@@ -100,20 +100,20 @@ public partial class GlacierClient : RequestClientBase
         }
         catch (Exception)
         {
-            LogFacade.WarnFormat5(StringTable.GetString85(), ((IRequest)request).w());
+            LogFacade.WarnFormat5(StringTable.GetString85(), ((RequestBase)request).w());
         }
 
         return haveDate;
     }
 
-    protected override IRetryPolicy CreateRetryPolicy()
+    protected override RetryPolicy CreateRetryPolicy()
     {
         // The retry count and the delay between attempts are read from configuration each time a
         // policy is created.
-        return new PartRange(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
+        return new ExtendedRetryPolicy(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
     }
 
-    protected override DateTime GetRequestTime(IRequest requestParameters)
+    protected override DateTime GetRequestTime(RequestBase requestParameters)
     {
         DateTime serverTime;
 
@@ -132,14 +132,14 @@ public partial class GlacierClient : RequestClientBase
     /// sure a header collection exists, and sets one fixed header, overwriting any earlier value.
     /// It then turns HTTP failures into typed exceptions.
     /// </summary>
-    private GlacierResponse IssueAwsRequest(GlacierRequest request)
+    private HttpResponseWrapper IssueAwsRequest(GlacierRequest request)
     {
-        ((IRequest)request).A(requestThrottler);
-        if (((IRequest)request).c() == null)
+        ((RequestBase)request).A(requestThrottler);
+        if (((RequestBase)request).c() == null)
         {
-            ((IRequest)request).A(new CaseInsensitiveDictionary(false));
+            ((RequestBase)request).A(new CaseInsensitiveDictionary(false));
         }
-        ((Dictionary<string, string>)((IRequest)request).c())[StringTable.GetString982()] = StringTable.GetString983();
+        ((Dictionary<string, string>)((RequestBase)request).c())[StringTable.GetString982()] = StringTable.GetString983();
 
         try
         {
@@ -147,7 +147,7 @@ public partial class GlacierClient : RequestClientBase
             {
                 // A successful response is returned undisposed. Every caller owns it and must
                 // dispose it or hand its body stream on.
-                return ((IRequestBase)this).aC(request);
+                return ((HttpClientBase)this).aC(request);
             }
             catch (LightWebException ex)
             {
@@ -354,13 +354,13 @@ public partial class GlacierClient : RequestClientBase
         }
     }
 
-    override protected void AuthorizeRequest(WebRequest webRequest, IRequest parameters)
+    override protected void AuthorizeRequest(WebRequest webRequest, RequestBase parameters)
     {
         GlacierRequest request = (GlacierRequest)parameters;
 
         // The sorted headers are a copy used to build the signature. The metadata patch below
         // changes only the value that gets signed.
-        RequestHeaders headers = SigV4Signer.CreateSortedHeaders(webRequest.Headers, parameters.w());
+        CaseInsensitiveDictionary headers = SigV4Signer.CreateSortedHeaders(webRequest.Headers, parameters.w());
         //Glacier-specific patch for user-defined metadata
         if (headers.ContainsKey(StringTable.GetString987()))
         {
@@ -379,20 +379,20 @@ public partial class GlacierClient : RequestClientBase
         // The order matters: the canonical request feeds the string to sign, the key is derived
         // from that, and the authorization header is built from the key. Reordering these steps
         // breaks the signature.
-        String canonicalRequest = SigV4Signer.BuildCanonicalRequest(headers, request.b(), ((IRequest)request).D(), parameters.A(), parameters.w(), fileHash, false);
+        String canonicalRequest = SigV4Signer.BuildCanonicalRequest(headers, request.b(), ((RequestBase)request).D(), parameters.A(), parameters.w(), fileHash, false);
 
-        String stringToSign = SigV4Signer.BuildStringToSignPrefix(((IRequest)request).a(), request.a(), canonicalRequest, StringTable.GetString988());
+        String stringToSign = SigV4Signer.BuildStringToSignPrefix(((RequestBase)request).a(), request.a(), canonicalRequest, StringTable.GetString988());
 
-        String signingKey = SigV4Signer.ComputeSignature(m_signatureKey, stringToSign, ((IRequest)request).a(), request.a(), StringTable.GetString988());
+        String signingKey = SigV4Signer.ComputeSignature(m_signatureKey, stringToSign, ((RequestBase)request).a(), request.a(), StringTable.GetString988());
 
-        String signature = SigV4Signer.BuildAuthorizationHeader(headers, signingKey, m_accessKeyID, ((IRequest)request).a(), request.a(), StringTable.GetString988());
+        String signature = SigV4Signer.BuildAuthorizationHeader(headers, signingKey, m_accessKeyID, ((RequestBase)request).a(), request.a(), StringTable.GetString988());
 
         // All intermediate signing values are stored on the request so they remain available after
         // the call.
         request.A(new AuthorizationParts(canonicalRequest, stringToSign, signingKey, signature));
 
         // The authorization header is set last, after everything it covers has been computed.
-        webRequest.Headers[HeaderKeys.AuthorizationHeaderName] = signature;
+        webRequest.Headers[HeaderNames.HeaderKey08] = signature;
     }
 
     /// <summary>
@@ -444,19 +444,19 @@ public partial class GlacierClient : RequestClientBase
         // The region must be a key in the settings map. The same entry supplies the request's
         // endpoint data.
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(FormatValidator.AllowedVerb1);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb1);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
 
         // Without a range the whole output is requested and a 200 is expected.
         if (byteRange != null)
         {
             var headers = new CaseInsensitiveDictionary(false);
-            headers[HeaderKeys.nO] = byteRange.C();
-            ((IRequest)request).A(headers);
+            headers[HeaderNames.HeaderKey36] = byteRange.C();
+            ((RequestBase)request).A(headers);
         }
 
-        ((IRequest)request).A(callback);
+        ((RequestBase)request).A(callback);
 
         var response = IssueAwsRequest(request);
 
@@ -470,13 +470,13 @@ public partial class GlacierClient : RequestClientBase
             if (tmp.StatusCode.Equals(HttpStatusCode.OK))
             {
                 // On 200 the length is the Content-Length of the whole body.
-                length = Convert.ToInt64(tmp.Headers[HeaderKeys.nc]);
+                length = Convert.ToInt64(tmp.Headers[HeaderNames.HeaderKey13]);
             }
             else if (tmp.StatusCode.Equals(HttpStatusCode.PartialContent))
             {
                 // On 206 the length is the total object size from Content-Range, not the size of
                 // the requested slice.
-                length = ParseContentRange(tmp.Headers[HeaderKeys.ne]);
+                length = ParseContentRange(tmp.Headers[HeaderNames.HeaderKey17]);
             }
 
             return new ContentStream(response.a(), length);
@@ -521,10 +521,10 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString994();
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(FormatValidator.AllowedVerb5);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb5);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((IRequest)request).A(callback);
+        ((RequestBase)request).A(callback);
 
         // encoding content
         var input = new JsonBuilder();
@@ -535,15 +535,15 @@ public partial class GlacierClient : RequestClientBase
         using (var inputStream = ByteFormatter.C(input.ToString()))
         {
             var headers = new CaseInsensitiveDictionary(false);
-            headers[HeaderKeys.nc] = Convert.ToString(inputStream.Length);
+            headers[HeaderNames.HeaderKey13] = Convert.ToString(inputStream.Length);
 
             request.a(ByteFormatter.A(inputStream));
-            ((IRequest)request).A(inputStream);
-            ((IRequest)request).A(headers);
+            ((RequestBase)request).A(inputStream);
+            ((RequestBase)request).A(headers);
 
             using (var response = IssueAwsRequest(request))
             {
-                var archiveUri = response.A().Headers[HeaderKeys.nl];
+                var archiveUri = response.A().Headers[HeaderNames.HeaderKey31];
 
                 var archiveId = response.A().Headers[StringTable.GetString995()];
 
@@ -566,32 +566,32 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(FormatValidator.AllowedVerb3);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb3);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((IRequest)request).A(callback);
+        ((RequestBase)request).A(callback);
         request.a(ByteFormatter.A(inputStream));
-        ((IRequest)request).A(false);
+        ((RequestBase)request).A(false);
 
         var headers = new CaseInsensitiveDictionary(false);
         headers[StringTable.GetString998()] = ByteFormatter.b(partChecksum);
         headers[StringTable.Gm()] = request.B();
-        headers[HeaderKeys.nc] = Convert.ToString(length);
+        headers[HeaderNames.HeaderKey13] = Convert.ToString(length);
         // The range is inclusive. An offset of 1048576 with a length of 1048576 gives
         // 1048576-2097151, followed by the total size or, when rangeHasLength is false, the
         // unknown-size marker.
-        headers[HeaderKeys.ne] = String.Format(StringTable.GetString999(), streamOffset, streamOffset + length - 1, rangeHasLength ? Convert.ToString(totalLength) : StringTable.Hh());
-        headers[HeaderKeys.nF] = ContentTypes.eJ;
+        headers[HeaderNames.HeaderKey17] = String.Format(StringTable.GetString999(), streamOffset, streamOffset + length - 1, rangeHasLength ? Convert.ToString(totalLength) : StringTable.Hh());
+        headers[HeaderNames.HeaderKey18] = ContentTypes.eJ;
 
-        ((IRequest)request).A(headers);
-        ((IRequest)request).A(inputStream);
+        ((RequestBase)request).A(headers);
+        ((RequestBase)request).A(inputStream);
 
         // The response is not needed, so it is disposed at once to release the connection.
         using (IssueAwsRequest(request))
         {
         }
 
-        LogFacade.InfoFormat4(StringTable.GetString1000(), headers[HeaderKeys.ne], headers[HeaderKeys.nc]);
+        LogFacade.InfoFormat4(StringTable.GetString1000(), headers[HeaderNames.HeaderKey17], headers[HeaderNames.HeaderKey13]);
     }
 
     public virtual IEnumerable<ArchiveRecordContext> ListJobs(StorageKey2 vaultRegion, CancelToken callback)
@@ -625,10 +625,10 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(FormatValidator.AllowedVerb3);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb3);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((IRequest)request).A(callback);
+        ((RequestBase)request).A(callback);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -654,10 +654,10 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString1003() + jobId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(FormatValidator.AllowedVerb2);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb2);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((IRequest)request).A(callback);
+        ((RequestBase)request).A(callback);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -676,10 +676,10 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(FormatValidator.AllowedVerb2);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb2);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((IRequest)request).A(callback);
+        ((RequestBase)request).A(callback);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -702,10 +702,10 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + archiveId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(FormatValidator.AllowedVerb2);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb2);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((IRequest)request).A(callback);
+        ((RequestBase)request).A(callback);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -738,22 +738,22 @@ public partial class GlacierClient : RequestClientBase
         headers[StringTable.GetString998()] = ByteFormatter.b(TreeHash.ComputeTreeHash(data));
         headers[StringTable.Gm()] = ByteFormatter.A(data);
         // The declared length comes from the caller, not from data.
-        headers[HeaderKeys.nc] = Convert.ToString(dataLength);
+        headers[HeaderNames.HeaderKey13] = Convert.ToString(dataLength);
 
-        ((IRequest)request).a(FormatValidator.AllowedVerb5);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb5);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((IRequest)request).A(callback);
-        ((IRequest)request).A(data);
-        ((IRequest)request).A(headers);
-        ((IRequest)request).A(false);
+        ((RequestBase)request).A(callback);
+        ((RequestBase)request).A(data);
+        ((RequestBase)request).A(headers);
+        ((RequestBase)request).A(false);
 
         // The archive id, checksum and location are all read from the response headers.
         using (var response = IssueAwsRequest(request))
         {
             var id = response.A().Headers[StringTable.Gd()];
             LogFacade.InfoFormat3(StringTable.GetString1009(), response.A().Headers[StringTable.GetString1010()], vaultName, id);
-            return new ArchiveUploadResult(response.A().Headers[StringTable.GetString1010()], response.A().Headers[StringTable.GetString998()], response.A().Headers[HeaderKeys.nl]);
+            return new ArchiveUploadResult(response.A().Headers[StringTable.GetString1010()], response.A().Headers[StringTable.GetString998()], response.A().Headers[HeaderNames.HeaderKey31]);
         }
     }
 
@@ -769,10 +769,10 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString1011();
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(FormatValidator.AllowedVerb5);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb5);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((IRequest)request).A(callback);
+        ((RequestBase)request).A(callback);
 
         var headers = new CaseInsensitiveDictionary(false);
 
@@ -783,14 +783,14 @@ public partial class GlacierClient : RequestClientBase
         // The length is sent as its own header, separate from the range description.
         headers[StringTable.GetString1012()] = Convert.ToString(datalength);
 
-        ((IRequest)request).A(headers);
+        ((RequestBase)request).A(headers);
 
         using (var response = IssueAwsRequest(request))
         {
             var id = response.A().Headers[StringTable.Gd()];
             LogFacade.InfoFormat2(StringTable.GetString1013(), new object[] { response.A().Headers[StringTable.GetString1014()], vaultRegion, vaultName, id });
 
-            return new NameValuePair(response.A().Headers[StringTable.GetString1014()], response.A().Headers[HeaderKeys.nl]);
+            return new NameValuePair(response.A().Headers[StringTable.GetString1014()], response.A().Headers[HeaderNames.HeaderKey31]);
         }
     }
 
@@ -809,22 +809,22 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(FormatValidator.AllowedVerb5);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb5);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((IRequest)request).A(callback);
+        ((RequestBase)request).A(callback);
 
         var headers = new CaseInsensitiveDictionary(false);
         headers[StringTable.GetString998()] = ByteFormatter.b(treeHash);
         headers[StringTable.GetString1015()] = Convert.ToString(archiveSize);
 
-        ((IRequest)request).A(headers);
+        ((RequestBase)request).A(headers);
 
         using (var response = IssueAwsRequest(request))
         {
             WebHeaderCollection responseHeaders = response.A().Headers;
             // The completed archive's id, checksum and location come only from response headers.
-            return new StorageKey(responseHeaders[StringTable.GetString1010()], responseHeaders[StringTable.GetString998()], responseHeaders[HeaderKeys.nl]);
+            return new StorageKey(responseHeaders[StringTable.GetString1010()], responseHeaders[StringTable.GetString998()], responseHeaders[HeaderNames.HeaderKey31]);
         }
     }
 
@@ -887,10 +887,10 @@ public partial class GlacierClient : RequestClientBase
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString992() + jobId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((IRequest)request).a(FormatValidator.AllowedVerb1);
-        ((IRequest)request).A(uri);
+        ((RequestBase)request).a(FormatValidator.AllowedVerb1);
+        ((RequestBase)request).A(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((IRequest)request).A(callback);
+        ((RequestBase)request).A(callback);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -988,10 +988,10 @@ public partial class GlacierClient : RequestClientBase
             var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
             ((IParameterized)request).A(dict.a());
-            ((IRequest)request).a(FormatValidator.AllowedVerb1);
-            ((IRequest)request).A(uri);
+            ((RequestBase)request).a(FormatValidator.AllowedVerb1);
+            ((RequestBase)request).A(uri);
             request.A(m_generalOptions.a()[vaultRegion].B());
-            ((IRequest)request).A(callback);
+            ((RequestBase)request).A(callback);
 
             using (var response = IssueAwsRequest(request))
             {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using App.Strings;
 using TorbeRo.Base.HttpUtil;
 using TorbeRo.S3Client.S3;
+using TorbeRo.S3Client.Core;
 
 /// <summary>
 /// Represents a request to the S3 server
@@ -28,32 +29,32 @@ internal class S3Request : IParameterized
         {
             // Adds a separator only after an existing bucket prefix, so a virtual-hosted request
             // does not start with a slash.
-            if (!string.IsNullOrEmpty(Address))
+            if (!string.IsNullOrEmpty(((RequestBase)this).Prefix))
             {
-                Address = Address + '/';
+                ((RequestBase)this).Prefix = ((RequestBase)this).Prefix + '/';
             }
             // The key is percent-encoded without the slash flag, which is assumed to leave slashes
             // in the key unencoded.
-            Address = Address + SigV4Signer.UriEncode(key, false);
+            ((RequestBase)this).Prefix = ((RequestBase)this).Prefix + SigV4Signer.UriEncode(key, false);
         }
     }
 
     private S3Request(string bucketName, Binding endpoint, CancelToken cancelToken)
     {
-        Method = FormatValidator.AllowedVerb1;
+        ((RequestBase)this).HttpMethod = FormatValidator.AllowedVerb1;
         BucketName = bucketName;
         Endpoint = endpoint;
-        RequestStyle = RequestStyle.VHost;
+        Style = RequestStyle.VHost;
         // Path style is forced when there is no endpoint, the name is not DNS-valid, or it has the
         // excluded ending; the bucket then becomes the address prefix.
         if (endpoint == null
             || !S3ClientBase.IsValidBucketName(bucketName, BucketNaming.ValidDNS)
             || bucketName.EndsWith(StringTable.GetString38()))
         {
-            RequestStyle = RequestStyle.Path;
-            Address = bucketName;
+            Style = RequestStyle.Path;
+            ((RequestBase)this).Prefix = bucketName;
         }
-        UseChunkedEncoding = false;
+        IsCompressed = false;
         CancelToken = cancelToken;
         Headers = new CaseInsensitiveDictionary(false);
         // Requests start with the empty-payload hash; a request with a body must replace it before
@@ -76,21 +77,21 @@ internal class S3Request : IParameterized
     /// <summary>
     /// Gets the host name the request is sent to.
     /// </summary>
-    public sealed override string Hostname
+    public sealed override string Host
     {
         get
         {
             // An explicit host override wins over every addressing rule.
-            if (hostOverride != null)
+            if (redirectHost != null)
             {
-                return hostOverride;
+                return redirectHost;
             }
             // With an endpoint set, the bucket is prefixed even in path style.
             if (Endpoint != null)
             {
                 return BucketName + '.' + Key;
             }
-            if (string.IsNullOrEmpty(BucketName) || RequestStyle == RequestStyle.Path)
+            if (string.IsNullOrEmpty(BucketName) || Style == RequestStyle.Path)
             {
                 return Key;
             }
@@ -110,7 +111,7 @@ internal class S3Request : IParameterized
         {
             // A path-style or bucketless request keeps its configured path; otherwise the endpoint
             // tag is used.
-            if (string.IsNullOrEmpty(BucketName) || RequestStyle == RequestStyle.Path)
+            if (string.IsNullOrEmpty(BucketName) || Style == RequestStyle.Path)
             {
                 return Path;
             }

@@ -16,14 +16,11 @@ internal class S3CompatibleHandler : S3ClientBase
     /// <summary>
     /// Gets a value indicating whether the host name should contain the bucket name.
     /// </summary>
-    protected override bool UsesVirtualHostedStyle
+    protected override bool UsesVirtualHostedStyle()
     {
-        get
-        {
-            // The style comes from the account's stored settings, so each account decides whether
-            // the bucket is placed in the host.
-            return ((S3SettingsBase)((StorageProviderBase)Account).GetSettings()).RequestStyle == RequestStyle.VHost;
-        }
+        // The style comes from the account's stored settings, so each account decides whether
+        // the bucket is placed in the host.
+        return ((S3SettingsBase)((StorageProviderBase)Account).GetSettings()).RequestStyle == RequestStyle.VHost;
     }
 }
 

@@ -14,8 +14,11 @@ public class LogReaderRetry : StreamingLogImportTask {
         }
         return records;
     }
-    protected override SortOrder GetLogKind() {
-        // The records are reported as unsorted.
-        return SortOrder.Unsorted;
+    protected override SortOrder GetLogKind {
+        get
+        {
+            // The records are reported as unsorted.
+            return SortOrder.Unsorted;
+        }
     }
 }

@@ -14,7 +14,7 @@ using App.Strings;
 /// </summary>
 public class ObjectAcl : CloudClientACL 
 {
-    AccessControlList m_owner;
+    PrincipalGroups m_owner;
     S3Storage m_adClient;
     string m_container;
     string m_path;
@@ -181,7 +181,7 @@ public class ObjectAcl : CloudClientACL
     }
     public AclPermission GetPrincipalPermission(string bucketName)
     {
-        return GetPermissionFor((m_owner == null)?null:m_owner as AccessControlList, bucketName);
+        return GetPermissionFor((m_owner == null)?null:m_owner as PrincipalGroups, bucketName);
     }
 
     /// <summary>
@@ -189,7 +189,7 @@ public class ObjectAcl : CloudClientACL
     /// owner lacks full control. Also returns Private when more than one non-owner principal holds
     /// rights, or when a principal's rights fit none of the patterns below.
     /// </summary>
-    public static AclPermission GetPermissionFor(AccessControlList oAcl, string bucketName)
+    public static AclPermission GetPermissionFor(PrincipalGroups oAcl, string bucketName)
     {
         if ((object)oAcl == null)
             return AclPermission.Private;
@@ -359,7 +359,7 @@ public class ObjectAcl : CloudClientACL
         if (string.IsNullOrEmpty(OptS3.UserID))
         {
             StorageClient Aclient = S3ClientFactory.CreateClient(m_adClient);
-            AccessControlList acl = Aclient.ReadBucketAcl(m_path, m_container, null);
+            PrincipalGroups acl = Aclient.ReadBucketAcl(m_path, m_container, null);
             OptS3.UserID = acl.Owner.ID;
         }
         if (!string.IsNullOrEmpty(OptS3.UserID))
@@ -386,7 +386,7 @@ public class ObjectAcl : CloudClientACL
         }
         // When the edited ACL's owner differs from the owner read here, each right is granted to
         // that read owner. A grant that throws is skipped, and the remaining grants still run.
-        AccessControlList acl = Aclient.GetBucketAcl(m_path);
+        PrincipalGroups acl = Aclient.GetBucketAcl(m_path);
         
         if (this.GetOwnerPrincipal().ID != acl.Owner.ID)
         {
@@ -412,7 +412,7 @@ public class ObjectAcl : CloudClientACL
         else
             Aclient.SetObjectAcl(m_path, m_container, null, m_owner);
     }
-    internal AccessControlList GetAccessList()
+    internal PrincipalGroups GetAccessList()
     {
         return m_owner;
     }
@@ -446,7 +446,7 @@ public class ObjectAcl : CloudClientACL
         this.m_internalList.Clear();
         bool rdOnly = m_owner.IsReadOnly;
         ACLPrincipal owner = m_owner.Owner;
-        m_owner = new AccessControlList(rdOnly, owner, new Converter<string, string>(StorageClient.MapAclGrant));
+        m_owner = new PrincipalGroups(rdOnly, owner, new Converter<string, string>(StorageClient.MapAclGrant));
     }
     /// <summary>
     /// Copies the entries for another path and container. Nothing is written to storage until Save
@@ -457,7 +457,7 @@ public class ObjectAcl : CloudClientACL
         ObjectAcl res = new ObjectAcl(m_adClient);
         res.m_path = p;
         res.m_container = c;
-        res.m_owner = new AccessControlList(IsReadOnly, m_owner.Owner, new Converter<string, string> (StorageClient.MapAclGrant));
+        res.m_owner = new PrincipalGroups(IsReadOnly, m_owner.Owner, new Converter<string, string> (StorageClient.MapAclGrant));
         foreach (CloudClientACE permission in this)
         {
             res.AddPrincipal(permission.Principal, 

@@ -76,16 +76,16 @@ public class ObjectRangeStream : ReadStreamBase
         {
             // On a full 200 response, Zj is taken from the header only if it is still -1. A value
             // that is already set is left alone.
-            if (Zj == -1 && this.ResponseHeaders.ContainsKey(HeaderKeys.nc))
+            if (Zj == -1 && this.ResponseHeaders.ContainsKey(HeaderNames.HeaderKey13))
             {
-                Zj = Convert.ToInt64(this.ResponseHeaders[HeaderKeys.nc]);
+                Zj = Convert.ToInt64(this.ResponseHeaders[HeaderNames.HeaderKey13]);
             }
         }
         else if (response.A() == 206)
         {
-            if (this.ResponseHeaders.ContainsKey(HeaderKeys.nc))
+            if (this.ResponseHeaders.ContainsKey(HeaderNames.HeaderKey13))
             {
-                long contLength = Int64.Parse(this.ResponseHeaders[HeaderKeys.nc]);
+                long contLength = Int64.Parse(this.ResponseHeaders[HeaderNames.HeaderKey13]);
                 // On 206 this is always recomputed. Example: content length 100, offset 400 and Zk
                 // 0 give Zj = 500.
                 Zj = contLength + offset - Zk;

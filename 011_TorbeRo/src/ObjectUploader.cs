@@ -59,7 +59,7 @@ public class ObjectUploader : MultipartUploadBase
         }
         if (compressed)
         {
-            headers[HeaderKeys.ContentEncoding] = StringTable.GetString204();
+            headers[HeaderNames.HeaderKey11] = StringTable.GetString204();
             // Records the uncompressed length, since the bytes sent are compressed.
             headers[S3Constants.SignatureHeaders.SigningHeader32] = ContentLength.ToString();
         }
@@ -69,7 +69,7 @@ public class ObjectUploader : MultipartUploadBase
     {
         ChunkPayload payload = GetPayload(descriptor);
         CaseInsensitiveDictionary headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.PartNumber, descriptor.Length, () => payload.GetStream(), GetDefaultConfig(), cancellation);
-        return headers[HeaderKeys.ETag];
+        return headers[HeaderNames.HeaderKey20];
     }
 
     protected override void ProcessSingleObject(ChunkDescriptor descriptor, CancellationState cancellation)

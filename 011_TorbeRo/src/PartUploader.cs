@@ -60,8 +60,8 @@ public class PartUploader : MultipartUploadBase
                     }
                     // The factory returns the same stream every time, so a retry sends it from its
                     // current position.
-                    RequestHeaders headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.PartNumber, descriptor.Length, () => partStream, GetDefaultConfig(), cancellation);
-                    etag = headers[HeaderKeys.ETag];
+                    CaseInsensitiveDictionary headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.PartNumber, descriptor.Length, () => partStream, GetDefaultConfig(), cancellation);
+                    etag = headers[HeaderNames.HeaderKey20];
                 }
             }
         }

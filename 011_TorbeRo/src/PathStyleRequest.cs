@@ -16,12 +16,9 @@ internal class PathStyleRequest : S3ClientBase
 	{
 	}
 
-	protected override bool UsesVirtualHostedStyle
+	protected override bool UsesVirtualHostedStyle()
 	{
-		get
-		{
 			var settings = (S3SettingsBase)((StorageProviderBase)Account).GetSettings();
 			return settings.RequestStyle == RequestStyle.VHost;
-		}
 	}
 }

@@ -12,7 +12,7 @@ internal class PermissionSetter
   private readonly string objectName;
   private readonly string versionId;
   private readonly StorageClient client;
-  private AccessControlList acl;
+  private PrincipalGroups acl;
   private readonly ACLPrincipal principal;
 
   public PermissionSetter(

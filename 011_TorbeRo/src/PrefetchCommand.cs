@@ -8,7 +8,7 @@ public class PrefetchCommand : CopyCommandBase
 	protected override void Execute()
 	{
 		// Unlike the other copy commands, keep-headers is not applied here.
-		DataSettings permissionTask = CopyPermissionHelper.BuildPermissionTask(this);
+		ICloudObject permissionTask = CopyPermissionHelper.BuildPermissionTask(this);
 		base.Execute();
 		if (permissionTask != null)
 		{

@@ -1,4 +1,5 @@
 using App.Strings;
+using TorbeRo.S3Client.Core;
 
 /// <summary>
 /// A region entry of a storage provider.

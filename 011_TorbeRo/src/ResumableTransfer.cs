@@ -49,7 +49,7 @@ public class ResumableTransfer : TransferCommandBase, MetadataProvider, Metadata
 		{
 			// The permission task is built before the upload so it reads the source ACL first, and
 			// it runs only after the object exists.
-			DataSettings permissionTask = CopyPermissionHelper.BuildPermissionTask(this);
+			ICloudObject permissionTask = CopyPermissionHelper.BuildPermissionTask(this);
 			CopyPermissionHelper.ApplyKeepHeaders(this);
 			base.Execute();
 			if (permissionTask != null)

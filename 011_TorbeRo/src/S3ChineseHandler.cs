@@ -1,4 +1,5 @@
 using App.Strings;
+using TorbeRo.S3Client.Core;
 
 /// <summary>
 /// Request executor for the separate regional deployment with a single default endpoint.

@@ -19,7 +19,7 @@ public class ObjectReader : StorageClient
         if (string.IsNullOrEmpty(objectKey))
         {
             headers = new CaseInsensitiveDictionary(false);
-            AccountDetails buckets = GetAccountDetails();
+            BucketListing buckets = GetAccountDetails();
             foreach (BucketInfo bucket in buckets)
             {
                 if (bucket.GetName() == bucketName)

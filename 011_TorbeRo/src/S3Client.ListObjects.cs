@@ -57,7 +57,7 @@ public class S3Requester : S3ClientBase
 
     protected override string GetAuthHeaderName()
     {
-        return HeaderKeys.Authorization;
+        return HeaderNames.HeaderKey08;
     }
 
     internal override bool IsKeepAliveEnabled()

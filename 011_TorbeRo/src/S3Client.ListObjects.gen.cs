@@ -10,8 +10,11 @@ internal class ObjectVersionEntry : ObjectVersion
     {
     }
 
-    public override bool IsDeleteMarker()
+    public override bool IsDeleteMarker
     {
-        return false;
+        get
+        {
+            return false;
+        }
     }
 }

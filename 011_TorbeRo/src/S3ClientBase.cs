@@ -137,7 +137,7 @@ public abstract class S3ClientBase : RequestClient
 		// A null factory falls back to the shared exponential retry policy, which is built from
 		// the application retry settings.
 		this.ClientFactory = clientFactory ?? GetDefaultClientFactory();
-		this.HostName = ServiceURI.Host;
+		this.HostName = BaseUri.Host;
 		this.UseSsl = account.GetSettings().UseSSL;
 
 		// Blank key or secret checks apply only without a security gateway. The checks run after
@@ -407,7 +407,7 @@ public abstract class S3ClientBase : RequestClient
 		string subresource = (versionId == null ? null : Messages.StringTable.GetString36() + versionId);
 		string uri = BuildCanonicalUri(bucketName, objectKey, subresource, style, true, IsS3Cloud);
 		string signUri = uri;
-		string baseUri = ServiceURI.ToString();
+		string baseUri = BaseUri.ToString();
 
 		// In virtual-host style the URL carries the bucket in its host, but the signature is still
 		// computed over the path-style resource.
@@ -432,7 +432,7 @@ public abstract class S3ClientBase : RequestClient
 		string b64Sig = ByteFormatter.ToBase64(ByteFormatter.ComputeHmacSha1(Encoding.UTF8, this.SecretKey, stringToSign));
 
 		// Build the URL.
-		RequestHeaders am = new CaseInsensitiveDictionary(true);
+		CaseInsensitiveDictionary am = new CaseInsensitiveDictionary(true);
 		am[Messages.StringTable.GetString39()] = this.AccessKeyId;
 		am[Messages.StringTable.GetString40()] = unixSecondsStr;
 		am[Messages.StringTable.GetString41()] = b64Sig;
@@ -663,7 +663,7 @@ public abstract class S3ClientBase : RequestClient
 	public ApiResponse DeleteObjects(RequestStyle style, string bucketName, IList<MultiDeleteObject> objects, string mfaSerialNumber, string mfaCode, bool quiet, CancellationState cancellation)
 	{
 		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(false);
-		additionalHeaders[HeaderKeys.ContentTypeHeaderName] = Messages.StringTable.GetString52();
+		additionalHeaders[HeaderNames.HeaderKey18] = Messages.StringTable.GetString52();
 		// send MFA only if both values exist
 		if (!String.IsNullOrEmpty(mfaSerialNumber) && !String.IsNullOrEmpty(mfaCode))
 		{
@@ -689,8 +689,8 @@ public abstract class S3ClientBase : RequestClient
 				// request sends it from the start. The XML writer stays open until the send
 				// completes.
 				ms.Position = 0;
-				additionalHeaders[HeaderKeys.ContentLengthHeaderName] = ms.Length.ToString();
-				additionalHeaders[HeaderKeys.ContentMd5HeaderName] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(ms));
+				additionalHeaders[HeaderNames.HeaderKey13] = ms.Length.ToString();
+				additionalHeaders[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(ms));
 				ms.Position = 0;
 				response = ExecuteRequest(style, FormatValidator.AllowedVerb5, bucketName, null, ParameterNames.XmlBodyParam, additionalHeaders, ms, true, cancellation);
 			}
@@ -713,7 +713,7 @@ public abstract class S3ClientBase : RequestClient
 		if (range != null)
 		{
 			additionalHeaders = new CaseInsensitiveDictionary(false);
-			additionalHeaders[HeaderKeys.RangeHeaderName] = range.ToHeaderValue();
+			additionalHeaders[HeaderNames.HeaderKey36] = range.ToHeaderValue();
 		}
 		AddEncryptionHeaders(encryptionKey, ref additionalHeaders, false);
 		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, objectKey, queryString, additionalHeaders, null, bufferResponse, cancellation);
@@ -875,16 +875,16 @@ public abstract class S3ClientBase : RequestClient
 		TimeSpan timeSpan = TimeSpan.FromMinutes(30);
 		// This replaces ServiceURI on the client itself, so every later request from this instance
 		// uses the bucket-specific host. The signed URL is valid for 30 minutes from local time.
-		ServiceURI = new Uri(String.Format(Messages.StringTable.GetString64(), bucketName, Messages.StringTable.GetString0()));
+		BaseUri = new Uri(String.Format(Messages.StringTable.GetString64(), bucketName, Messages.StringTable.GetString0()));
 		string url = BuildPresignedUrl(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucketName, objectName, DateTime.Now.Add(timeSpan),
 									 null);
 
 		// Only the part after the new ServiceURI is passed on, because the request is resolved
 		// relative to that URI.
 		string path =
-			url.Substring(ServiceURI.ToString().Length);
+			url.Substring(BaseUri.ToString().Length);
 
-		BeginRequest((ClientRequest)GetRequest.Create(path, cancellation), originalCallback);
+		Execute((ClientRequest)GetRequest.Create(path, cancellation), originalCallback);
 	}
 
 	private ApiResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
@@ -993,12 +993,12 @@ public abstract class S3ClientBase : RequestClient
 
 		if (UsesVirtualHostedStyle() && style == RequestStyle.VHost)
 		{
-			additionalHeaders[HeaderKeys.HostHeaderName] = virtualHost;
+			additionalHeaders[HeaderNames.HeaderKey24] = virtualHost;
 		}
 
-		if (DebugMode.IsContentTypeForced() && !additionalHeaders.ContainsKey(HeaderKeys.ContentTypeHeaderName))
+		if (DebugMode.IsContentTypeForced() && !additionalHeaders.ContainsKey(HeaderNames.HeaderKey18))
 		{
-			additionalHeaders[HeaderKeys.ContentTypeHeaderName] = ContentTypes.Default;
+			additionalHeaders[HeaderNames.HeaderKey18] = ContentTypes.Default;
 		}
 
 		if (PreserveMetadata)
@@ -1011,8 +1011,8 @@ public abstract class S3ClientBase : RequestClient
 		Stream dataStream = dataStreamFn.Invoke();
 
 		ClientRequest restRequest = ClientRequest.Create(method, resource, additionalHeaders, dataStream, cancellation, ClientFactory.Invoke());
-		restRequest.SetContext(new RequestContext(style, ServiceURI.AbsolutePath.TrimStart(new char[] { '/' }), virtualHost, bucketName, objectKey, queryString, originalMethod, credentials));
-		restRequest.SetBufferResponse(bufferResponse);
+		restRequest.Tag = new RequestContext(style, BaseUri.AbsolutePath.TrimStart(new char[] { '/' }), virtualHost, bucketName, objectKey, queryString, originalMethod, credentials);
+		restRequest.BufferResponse = bufferResponse;
 
 		// Any request carrying the MFA header switches UseSsl on for this client. The flag is
 		// never switched back, so every later request also builds an HTTPS containing-bucket URI.
@@ -1023,7 +1023,7 @@ public abstract class S3ClientBase : RequestClient
 
 		// Path style sends to ServiceURI unchanged. Virtual-host style rebuilds the URI from the
 		// Host header set above plus the port suffix.
-		Uri containingBucket = style == RequestStyle.Path ? ServiceURI : new Uri((UseSsl ? Messages.StringTable.GetString67() : Messages.StringTable.GetString37()) + additionalHeaders[HeaderKeys.HostHeaderName] + requestPort + ServiceURI.AbsolutePath);
+		Uri containingBucket = style == RequestStyle.Path ? BaseUri : new Uri((UseSsl ? Messages.StringTable.GetString67() : Messages.StringTable.GetString37()) + additionalHeaders[HeaderNames.HeaderKey24] + requestPort + BaseUri.AbsolutePath);
 
 		// For federated credentials the session token is added as a header before the first send.
 		// It is overwritten below if the token turns out to be expired.
@@ -1032,7 +1032,7 @@ public abstract class S3ClientBase : RequestClient
 			additionalHeaders[S3Constants.SignatureHeaders.SigningHeader19] = ((BaseCredentials)credentials).GetSessionToken();
 		}
 
-		ApiResponse response = MakeRequest(restRequest, containingBucket, null);
+		ApiResponse response = Execute(restRequest, containingBucket, null);
 
 		// An expired-token error triggers exactly one refresh and resend with new credentials and
 		// context. A second expiry is returned to the caller as is.
@@ -1044,8 +1044,8 @@ public abstract class S3ClientBase : RequestClient
 				LogFacade.Info3(Messages.StringTable.GetString68());
 				credentials = (TemporaryCredentials)Account.GetServiceProvider().RefreshTemporaryCredentials((CancelToken)cancellation);
 				additionalHeaders[S3Constants.SignatureHeaders.SigningHeader19] = ((BaseCredentials)credentials).GetSessionToken();
-				restRequest.SetContext(new RequestContext(style, ServiceURI.AbsolutePath.TrimStart(new char[] { '/' }), virtualHost, bucketName, objectKey, queryString, originalMethod, credentials));
-				response = MakeRequest(restRequest, containingBucket, null);
+				restRequest.Tag = new RequestContext(style, BaseUri.AbsolutePath.TrimStart(new char[] { '/' }), virtualHost, bucketName, objectKey, queryString, originalMethod, credentials);
+				response = Execute(restRequest, containingBucket, null);
 			}
 		}
 
@@ -1192,9 +1192,9 @@ public abstract class S3ClientBase : RequestClient
 				// Only content-type, MD5, date and prefixed headers take part in signing; any
 				// other header is ignored. Headers matching the second prefix are lowercased so
 				// that the ordinal sort below groups them consistently.
-				if (key.Equals(HeaderKeys.ContentTypeHeaderName, StringComparison.OrdinalIgnoreCase) ||
-					key.Equals(HeaderKeys.ContentMd5HeaderName, StringComparison.OrdinalIgnoreCase) ||
-					key.Equals(HeaderKeys.DateHeaderName, StringComparison.OrdinalIgnoreCase) ||
+				if (key.Equals(HeaderNames.HeaderKey18, StringComparison.OrdinalIgnoreCase) ||
+					key.Equals(HeaderNames.HeaderKey16, StringComparison.OrdinalIgnoreCase) ||
+					key.Equals(HeaderNames.HeaderKey19, StringComparison.OrdinalIgnoreCase) ||
 					TextHelper.StartsWith(key, S3Constants.SignatureHeaders.SigningHeader01, StringComparison.OrdinalIgnoreCase) ||
 					key.StartsWith(Messages.StringTable.GetString72(), StringComparison.OrdinalIgnoreCase))
 				{
@@ -1214,11 +1214,11 @@ public abstract class S3ClientBase : RequestClient
 		// URL instead puts its expiry seconds in the Date slot, and that value wins because it is
 		// written second.
 		if (adHeaders.ContainsKey(S3Constants.SignatureHeaders.SigningHeader02))
-			adHeaders[HeaderKeys.DateHeaderName.ToLower()] = string.Empty;
+			adHeaders[HeaderNames.HeaderKey19.ToLower()] = string.Empty;
 		if (expires != null)
-			adHeaders[HeaderKeys.DateHeaderName.ToLower()] = expires;
+			adHeaders[HeaderNames.HeaderKey19.ToLower()] = expires;
 
-		string[] keysToProcess = new string[] { HeaderKeys.ContentTypeHeaderName, HeaderKeys.ContentMd5HeaderName };
+		string[] keysToProcess = new string[] { HeaderNames.HeaderKey18, HeaderNames.HeaderKey16 };
 		foreach (string key in keysToProcess)
 		{
 			if (!adHeaders.ContainsKey(key))
@@ -1351,13 +1351,13 @@ public abstract class S3ClientBase : RequestClient
 	/// the same one that goes into the string-to-sign, which is why it is added to adHeaders before
 	/// the canonical string is built.
 	/// </summary>
-	public override void ApplyRequestHeaders(HttpWebRequest httpWebRequest, ClientRequest request)
+	public override void ConfigureRequest(HttpWebRequest httpWebRequest, ClientRequest request)
 	{
 		string bucketName = null;
 		string objectKey = null;
 		string queryString = null;
 
-		RequestContext requestContainer = (RequestContext)request.GetContext();
+		RequestContext requestContainer = (RequestContext)request.Tag;
 
 		RequestStyle style = requestContainer.Style();
 
@@ -1388,7 +1388,7 @@ public abstract class S3ClientBase : RequestClient
 
 		if (httpWebRequest.ContentType != null)
 		{
-			adHeaders[HeaderKeys.ContentTypeHeaderName] = httpWebRequest.ContentType;
+			adHeaders[HeaderNames.HeaderKey18] = httpWebRequest.ContentType;
 		}
 
 		string canonicalRequest = GetRequestString(style, httpWebRequest.Method, bucketName, objectKey, queryString, adHeaders);
@@ -1434,7 +1434,7 @@ public abstract class S3ClientBase : RequestClient
 
 		// This runs last so the Authorization value uses the key id that the gateway may have just
 		// replaced.
-		httpWebRequest.Headers[HeaderKeys.AuthorizationHeaderName] = string.Format(Messages.StringTable.GetString81(), requestContainer.Credentials().AccessKeyId, signature);
+		httpWebRequest.Headers[HeaderNames.HeaderKey08] = string.Format(Messages.StringTable.GetString81(), requestContainer.Credentials().AccessKeyId, signature);
 		httpWebRequest.KeepAlive = this.IsKeepAliveEnabled();
 	}
 
@@ -1447,19 +1447,19 @@ public abstract class S3ClientBase : RequestClient
 	/// A request created by this class is keyed by its context's value. Any other request falls
 	/// back to the base key.
 	/// </summary>
-	protected override string GetResourceKey(ClientRequest request)
+	protected override string GetRequestKey(ClientRequest request)
 	{
 		if (request == null)
 		{
 			throw new ArgumentNullException(Messages.StringTable.GetString82());
 		}
 
-		if (request.GetContext() is RequestContext)
+		if (request.Tag is RequestContext)
 		{
-			return ((RequestContext)request.GetContext()).ContentType();
+			return ((RequestContext)request.Tag).ContentType();
 		}
 
-		return base.GetResourceKey(request);
+		return base.GetRequestKey(request);
 	}
 
 	protected virtual string GetRequestString(RequestStyle style, string method, string bucketName, string objectKey, string queryString, CaseInsensitiveDictionary headers)
@@ -1478,7 +1478,7 @@ public abstract class S3ClientBase : RequestClient
 	/// </summary>
 	protected virtual string BuildResourceString(string bucketName, string objectKey, string queryString, RequestStyle style)
 	{
-		return ServiceURI.AbsolutePath.TrimStart(new char[] { '/' })
+		return BaseUri.AbsolutePath.TrimStart(new char[] { '/' })
 			   + BuildCanonicalResource(bucketName, objectKey, queryString, RequestStyle.Path);
 	}
 
@@ -1501,7 +1501,7 @@ public abstract class S3ClientBase : RequestClient
 		// When the timestamp header is Date itself, the public header indexer cannot be used,
 		// because HttpWebRequest rejects it as a restricted header. A non-public header method is
 		// called through reflection instead, and it will throw if that member cannot be found.
-		if (string.Compare(GetAuthHeaderName(), HeaderKeys.DateHeaderName, true) == 0)
+		if (string.Compare(GetAuthHeaderName(), HeaderNames.HeaderKey19, true) == 0)
 		{
 			Type type = httpWebRequest.Headers.GetType();
 			MethodInfo methodInfo = type.GetMethod(Messages.StringTable.GetString83(), BindingFlags.NonPublic | BindingFlags.Instance);
@@ -1549,7 +1549,7 @@ public abstract class S3ClientBase : RequestClient
 			// The service time is read from the Date header of a bare HEAD on the endpoint
 			// authority. An error response still carries a Date header, so a WebException with a
 			// response also counts as success.
-			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(Messages.StringTable.GetString37() + ServiceURI.Authority);
+			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(Messages.StringTable.GetString37() + BaseUri.Authority);
 			// Using a per-thread connection group keeps this probe from sharing a pooled
 			// connection with requests that are in flight on other threads.
 			req.ConnectionGroupName = Thread.CurrentThread.ManagedThreadId.ToString();
@@ -1576,7 +1576,7 @@ public abstract class S3ClientBase : RequestClient
 		}
 		catch (Exception)
 		{
-			LogFacade.WarnFormat5(Messages.StringTable.GetString85(), ServiceURI);
+			LogFacade.WarnFormat5(Messages.StringTable.GetString85(), BaseUri);
 		}
 		return ret;
 	}
@@ -1714,7 +1714,7 @@ public abstract class S3ClientBase : RequestClient
 			// Content-Length is taken from the full serialized size.
 			writer.Position = 0;
 			CaseInsensitiveDictionary addHeaders = new CaseInsensitiveDictionary(false);
-			addHeaders[HeaderKeys.ContentLengthHeaderName] = writer.Length.ToString();
+			addHeaders[HeaderNames.HeaderKey13] = writer.Length.ToString();
 
 			response = ExecuteRequest(
 						   style,
@@ -1775,7 +1775,7 @@ public abstract class S3ClientBase : RequestClient
 		// The MD5 header is computed by reading the stream to the end, and the stream is then
 		// rewound. The content must be seekable. In this method the header collection is not
 		// passed to ExecuteRequest.
-		additionalData[HeaderKeys.ContentMd5HeaderName] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(content));
+		additionalData[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(content));
 		content.Position = 0;
 
 		return ExecuteRequest(style, FormatValidator.AllowedVerb5, bucketName, objectKey, uploadArgs, content, cancellation);
@@ -1851,8 +1851,8 @@ public abstract class S3ClientBase : RequestClient
 
 			CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(false);
 
-			additionalHeaders[HeaderKeys.ContentLengthHeaderName] = writer.Length.ToString();
-			additionalHeaders[HeaderKeys.ContentMd5HeaderName] = data;
+			additionalHeaders[HeaderNames.HeaderKey13] = writer.Length.ToString();
+			additionalHeaders[HeaderNames.HeaderKey16] = data;
 
 			ApiResponse rv =
 				ExecuteRequest(
@@ -1871,7 +1871,7 @@ public abstract class S3ClientBase : RequestClient
 		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(false);
 		// The MD5 read consumes the stream, so it is rewound to position 0 before sending. The
 		// stream must be seekable.
-		additionalHeaders[HeaderKeys.ContentMd5HeaderName] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(content));
+		additionalHeaders[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(content));
 		content.Position = 0;
 		return ExecuteRequest(RequestStyle.VHost, FormatValidator.AllowedVerb3, bucketName, null, ParameterNames.BucketConfigParam, additionalHeaders, content, true, cancellation);
 	}

@@ -437,7 +437,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 					string mapKey = ChunkManagerHelper.GetMapKey(objectKey);
 					new ChunkManagerHelper(client, client.ChunkSettings).LoadManifest(bucketName, mapKey, null);
 					metadata = metadata ?? CreateStorageClient(GetStorage()).GetObjectMetadata(bucketName, mapKey, null, GetSseCustomerKey());
-					metadata[HeaderKeys.ObjectSize] = Convert.ToString(GetLength());
+					metadata[HeaderKeys.FileSizeHeader] = Convert.ToString(GetLength());
 				}
 				else
 				{
@@ -1201,7 +1201,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		base.ApplyDefaultHeaders(link);
 		values = new CaseInsensitiveDictionary(false);
 		values.AddHeader(S3Constants.SignatureHeaders.SigningHeader14, GetStorageClass().ToString());
-		values.AddHeader(HeaderKeys.ContentType, MimeTypes.GetMimeType(objectKey));
+		values.AddHeader(HeaderNames.HeaderKey18, MimeTypes.GetMimeType(objectKey));
 		AclPermission permission = AclPermission.Private;
 		if (GetSettings().IsAclSupported)
 		{
@@ -1281,7 +1281,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		HttpFileHeader httpFileHeader = new HttpFileHeader(S3Constants.SignatureHeaders.SigningHeader14, newStorageClass.ToString(), false);
 		// The collection is copied so the cached headers are not modified before the save
 		// succeeds.
-		HeaderCollection hc = new HeaderSet(Headers);
+		HeaderSet hc = new HeaderSet(Headers);
 		hc[S3Constants.SignatureHeaders.SigningHeader14] = httpFileHeader;
 		SaveHeaders(hc, token);
 		SetStorageClass(newStorageClass);

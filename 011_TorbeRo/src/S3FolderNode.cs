@@ -157,7 +157,7 @@ public class S3FolderNode : StorageNode
         {
             if (string.IsNullOrEmpty(bucketName))
             {
-                AccountDetails list = null;
+                BucketListing list = null;
                 // After either account flag is set, listing is not tried again, but shared buckets
                 // are still added.
                 if (!ahs.NotSignedUp && !ahs.ListBucketsAccessDenied)

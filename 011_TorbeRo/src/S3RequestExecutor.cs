@@ -1,10 +1,11 @@
 using App.Strings;
+using TorbeRo.S3Client.Core;
 
 /// <summary>
 /// Executes S3 REST calls: builds each request, signs it with SigV4, sends it, and parses the XML
 /// replies.
 /// </summary>
-internal class S3RequestExecutor : RequestClientBase
+internal class S3RequestExecutor : DefaultHttpClient
 {
     #region Fields 
 
@@ -56,12 +57,12 @@ internal class S3RequestExecutor : RequestClientBase
     /// The retry count and the delay between attempts come from the general options, and are read
     /// each time a policy is made.
     /// </summary>
-    protected override IRetryPolicy CreateRetryPolicy()
+    protected override RetryPolicy CreateRetryPolicy()
     {
-        return new RangeTaskBase(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
+        return new ExtendedRetryPolicy(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
     }
 
-    protected override System.DateTime GetRequestDate(IRequest request)
+    protected override System.DateTime GetRequestTime(RequestBase request)
     {
         System.DateTime dateTime;
         // The service time is fetched only when the option is on. If the lookup fails, the local
@@ -82,7 +83,7 @@ internal class S3RequestExecutor : RequestClientBase
         try
         {
             // Send bucket HEAD request
-            System.Net.HttpWebRequest httpWebRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(this.UriStart + request.Hostname);
+            System.Net.HttpWebRequest httpWebRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(this.UriStart + request.Host);
             // The connection group is keyed to the managed thread id, which keeps this probe on
             // connections owned by the calling thread.
             httpWebRequest.ConnectionGroupName = System.Convert.ToString(System.Threading.Thread.CurrentThread.ManagedThreadId);
@@ -108,7 +109,7 @@ internal class S3RequestExecutor : RequestClientBase
         }
         catch
         {
-            LogFacade.WarnFormat5(StringTable.GetString85(), request.Hostname);
+            LogFacade.WarnFormat5(StringTable.GetString85(), request.Host);
         }
 
         return result;
@@ -160,13 +161,13 @@ internal class S3RequestExecutor : RequestClientBase
     /// Sends one request through the base executor with its retry policy, and converts service
     /// error replies into the specific exception types that callers catch by type.
     /// </summary>
-    private GlacierResponse SendRequest(S3Request request)
+    private HttpResponseWrapper SendRequest(S3Request request)
     {
         // A request without headers gets an empty set before sending, so that the signing and send
         // steps never see null headers.
-        if (((IRequest)request).GetHeaders() == null)
+        if (((RequestBase)request).GetHeaders() == null)
         {
-            ((IRequest)request).SetHeaders(new CaseInsensitiveDictionary(false));
+            ((RequestBase)request).SetHeaders(new CaseInsensitiveDictionary(false));
         }
 
         // There are two nested handlers. The inner one turns a service error body into an
@@ -176,7 +177,7 @@ internal class S3RequestExecutor : RequestClientBase
         {
             try
             {
-                return ((IRequestBase)this).Execute((IRequest)request);
+                return ((HttpClientBase)this).Execute((RequestBase)request);
             }
             catch (TorbeRo.Base.HttpUtil.Light.LightWebException ex)
             {
@@ -358,14 +359,14 @@ internal class S3RequestExecutor : RequestClientBase
     /// Writes the signing date into the outgoing web request, using the header name the signing
     /// code expects.
     /// </summary>
-    protected override void SetRequestHeader(System.Net.WebRequest request, string value)
+    protected override void SetRestrictedHeader(System.Net.WebRequest request, string value)
     {
         // Both operands of this comparison are constants, so every call takes the same branch.
         // When it matches, the date header is written through a non-public method of the header
         // collection, found by reflection, because the framework blocks setting some restricted
         // headers through the indexer. That method name comes from the string table, and Invoke
         // throws if it is not found.
-        if (string.Compare(S3Constants.SignatureHeaders.SigningHeader02, HeaderKeys.DateHeaderName, System.StringComparison.OrdinalIgnoreCase) == 0)
+        if (string.Compare(S3Constants.SignatureHeaders.SigningHeader02, HeaderNames.HeaderKey19, System.StringComparison.OrdinalIgnoreCase) == 0)
         {
             System.Type type = request.Headers.GetType();
             System.Reflection.MethodInfo method = type.GetMethod(StringTable.GetString83(), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
@@ -386,7 +387,7 @@ internal class S3RequestExecutor : RequestClientBase
     /// sign, signature, Authorization header. Each step feeds the next one, so their order cannot
     /// change.
     /// </summary>
-    protected override void AuthorizeRequest(System.Net.WebRequest request, IRequest requestInfo)
+    protected override void AuthorizeRequest(System.Net.WebRequest request, RequestBase requestInfo)
     {
         TemporaryCredentials credentials = (TemporaryCredentials)this.GetClientContext().GetServiceProvider().GetCredentials(requestInfo.Endpoint);
         // When SGSettings is present, the temporary credentials' session token is added as a
@@ -399,19 +400,19 @@ internal class S3RequestExecutor : RequestClientBase
         S3Request iSRequestS = (S3Request)requestInfo;
         // The sorted headers are taken from the web request as it stands now. Any header set after
         // this point is not signed, so the token header above must be added before this line.
-        RequestHeaders sortedHeaders = SigV4Signer.CreateSortedHeaders(request.Headers, ((System.Net.HttpWebRequest)request).Host);
+        CaseInsensitiveDictionary sortedHeaders = SigV4Signer.CreateSortedHeaders(request.Headers, ((System.Net.HttpWebRequest)request).Host);
         // The body hash is read from the request's own header table under the same key that every
         // upload method fills. A request that never set it passes whatever the table returns for a
         // missing key.
-        string canonicalRequest = SigV4Signer.BuildCanonicalRequest(sortedHeaders, iSRequestS.PathSegments, ((IRequest)iSRequestS).GetMethod(), iSRequestS.Path, ((System.Net.HttpWebRequest)request).Host, requestInfo.GetHeaders()[StringTable.GetString649()], true);
-        string stringToSign = SigV4Signer.BuildStringToSignPrefix(((IRequest)iSRequestS).GetDate(), iSRequestS.ResourcePath, canonicalRequest, StringTable.GetString650());
-        string signature = SigV4Signer.ComputeSignature(credentials.SecretAccessKey, stringToSign, ((IRequest)iSRequestS).GetDate(), iSRequestS.ResourcePath, StringTable.GetString650());
-        string authorization = SigV4Signer.BuildAuthorizationHeader(sortedHeaders, signature, credentials.AccessKeyId, ((IRequest)iSRequestS).GetDate(), iSRequestS.ResourcePath, StringTable.GetString650());
+        string canonicalRequest = SigV4Signer.BuildCanonicalRequest(sortedHeaders, iSRequestS.PathSegments, ((RequestBase)iSRequestS).GetMethod(), iSRequestS.Path, ((System.Net.HttpWebRequest)request).Host, requestInfo.GetHeaders()[StringTable.GetString649()], true);
+        string stringToSign = SigV4Signer.BuildStringToSignPrefix(((RequestBase)iSRequestS).GetDate(), iSRequestS.ResourcePath, canonicalRequest, StringTable.GetString650());
+        string signature = SigV4Signer.ComputeSignature(credentials.SecretAccessKey, stringToSign, ((RequestBase)iSRequestS).GetDate(), iSRequestS.ResourcePath, StringTable.GetString650());
+        string authorization = SigV4Signer.BuildAuthorizationHeader(sortedHeaders, signature, credentials.AccessKeyId, ((RequestBase)iSRequestS).GetDate(), iSRequestS.ResourcePath, StringTable.GetString650());
 
         // The canonical request and string to sign are kept on the request. The 403 path in
         // SendRequest logs the canonical request when the service reports a signature mismatch.
         iSRequestS.Credentials = new AuthorizationParts(canonicalRequest, stringToSign, signature, authorization);
-        request.Headers[HeaderKeys.AuthorizationHeaderName] = authorization;
+        request.Headers[HeaderNames.HeaderKey08] = authorization;
     }
 
     protected virtual KeyBase ToBucketLocation(string locationConstraint)
@@ -556,7 +557,7 @@ internal class S3RequestExecutor : RequestClientBase
 			delimiter
 		});
         TorbeRo.S3Client.Data.InternalListBucketResult result;
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             using (System.IO.Stream responseStream = response.GetResponseStream())
             {
@@ -586,17 +587,17 @@ internal class S3RequestExecutor : RequestClientBase
         return System.Xml.XmlReader.Create(stream, xmlReaderSettings);
     }
 
-    internal AccountDetails ListBuckets()
+    internal BucketListing ListBuckets()
     {
         LogFacade.Info3(StringTable.GetString657());
 
         S3Request iSRequestS = this.CreateRequest((CancelToken)null);
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             using (System.Xml.XmlReader reader = S3RequestExecutor.CreateXmlReader(response.GetResponseStream()))
             {
-                return AccountDetails.Parse(reader);
+                return BucketListing.Parse(reader);
             }
         }
     }
@@ -611,15 +612,15 @@ internal class S3RequestExecutor : RequestClientBase
         // request goes to the default endpoint. The bucket's own region is not known yet at this
         // point.
         S3Request iSRequestS = this.CreateRequest(bucketName, null, cancelToken, bucketName);
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb1);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb1);
         LogFacade.InfoFormat5(StringTable.GetString658(), bucketName);
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((IRequest)iSRequestS).SetRequestStyle(default(TorbeRo.Base.HttpUtil.RequestStyle));
+        ((RequestBase)iSRequestS).SetRequestStyle(default(TorbeRo.Base.HttpUtil.RequestStyle));
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.LocationParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             using (System.Xml.XmlReader reader = S3RequestExecutor.CreateXmlReader(response.GetResponseStream()))
             {
@@ -634,12 +635,12 @@ internal class S3RequestExecutor : RequestClientBase
         // before any request is made.
         LogFacade.InfoFormat3(StringTable.GetString659(), bucketName, key, content.Length);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState, key);
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref headers, false);
-        ((IRequest)iSRequestS).SetHeaders(headers);
-        ((IRequest)iSRequestS).SetBody(content);
+        ((RequestBase)iSRequestS).SetHeaders(headers);
+        ((RequestBase)iSRequestS).SetBody(content);
 
-        ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
+        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -662,15 +663,15 @@ internal class S3RequestExecutor : RequestClientBase
             text = ByteFormatter.ToQueryString(query);
         }
         ((IParameterized)iSRequestS).Query = text;
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb4);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb4);
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             return CaseInsensitiveDictionary.FromCollection(response.GetResponse().Headers);
         }
     }
 
-    public AccessControlList GetAccessControl(S3SignedClient client, string bucketName, string key, CancelToken cancelToken)
+    public PrincipalGroups GetAccessControl(S3SignedClient client, string bucketName, string key, CancelToken cancelToken)
     {
         LogFacade.InfoFormat4(StringTable.GetString661(), bucketName, key);
 
@@ -681,11 +682,11 @@ internal class S3RequestExecutor : RequestClientBase
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ObjectKeyParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             using (System.Xml.XmlReader reader = S3RequestExecutor.CreateXmlReader(response.GetResponseStream()))
             {
-                AccessControlList accessControlList = StorageClient.ParseAcl(reader, new System.Converter<string, string>(StorageClient.MapAclGrant));
+                PrincipalGroups accessControlList = StorageClient.ParseAcl(reader, new System.Converter<string, string>(StorageClient.MapAclGrant));
                 client.ApplyAcl(accessControlList);
                 return accessControlList;
             }
@@ -696,7 +697,7 @@ internal class S3RequestExecutor : RequestClientBase
     {
         LogFacade.InfoFormat4(StringTable.GetString662(), bucketName, key);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref headers, false);
         if (headers == null)
         {
@@ -709,16 +710,16 @@ internal class S3RequestExecutor : RequestClientBase
         // The content type is always taken from the key's extension and overrides any value the
         // caller passed. The caller's headers are copied first, so the caller's object is not
         // changed.
-        headers.SetValue(HeaderKeys.ContentTypeHeaderName, MimeTypeMap.GetMimeType(key));
+        headers.SetValue(HeaderNames.HeaderKey18, MimeTypeMap.GetMimeType(key));
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.MultipartParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
         // The initiate request has no body, so the fixed empty payload hash is signed.
         headers[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
-        ((IRequest)iSRequestS).SetHeaders(headers);
+        ((RequestBase)iSRequestS).SetHeaders(headers);
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             return TorbeRo.Base.HttpUtil.XmlResponseParser<TorbeRo.S3Client.Data.InitiateMultipartUploadResult>.Parse(response.GetResponseStream(), StringTable.GetString54(), null);
         }
@@ -740,10 +741,10 @@ internal class S3RequestExecutor : RequestClientBase
 			partSize
 		});
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref headers, false);
-        ((IRequest)iSRequestS).SetHeaders(headers);
-        ((IRequest)iSRequestS).SetBody(content);
+        ((RequestBase)iSRequestS).SetHeaders(headers);
+        ((RequestBase)iSRequestS).SetBody(content);
 
         QueryBuilder queryBuilder = new QueryBuilder(true, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
@@ -752,8 +753,8 @@ internal class S3RequestExecutor : RequestClientBase
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString113(), System.Convert.ToString(partNumber));
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString89(), uploadId);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             return CaseInsensitiveDictionary.FromCollection(response.GetResponse().Headers);
         }
@@ -770,7 +771,7 @@ internal class S3RequestExecutor : RequestClientBase
 
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState, key);
 
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
         QueryBuilder queryBuilder = new QueryBuilder(true, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString89(), uploadId);
@@ -787,11 +788,11 @@ internal class S3RequestExecutor : RequestClientBase
             // Position is reset after serialization, because the serializer leaves the stream at
             // its end and both the length header and the body need the whole content.
             stream.Position = 0L;
-            ((IRequest)iSRequestS).GetHeaders()[HeaderKeys.ContentLengthHeaderName] = System.Convert.ToString(stream.Length);
-            ((IRequest)iSRequestS).SetBody(stream);
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
+            ((RequestBase)iSRequestS).SetBody(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
-            using (GlacierResponse response = this.SendRequest(iSRequestS))
+            using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
             {
                 return TorbeRo.Base.HttpUtil.XmlResponseParser<TorbeRo.S3Client.Data.CompleteMultipartUploadResult>.Parse(response.GetResponseStream(), StringTable.GetString54(), null);
             }
@@ -817,7 +818,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             return TorbeRo.Base.HttpUtil.XmlResponseParser<TorbeRo.S3Client.Data.ListPartsResult>.Parse(response.GetResponseStream(), StringTable.GetString54(), null);
         }
@@ -833,7 +834,7 @@ internal class S3RequestExecutor : RequestClientBase
 			mfaSerial
 		});
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.QueryParam, versionId);
@@ -845,8 +846,8 @@ internal class S3RequestExecutor : RequestClientBase
         {
             CaseInsensitiveDictionary mfaHeaders = new CaseInsensitiveDictionary(false);
             mfaHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(StringTable.GetString44(), mfaSerial, mfaToken);
-            ((IRequest)iSRequestS).SetHeaders(mfaHeaders);
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
+            ((RequestBase)iSRequestS).SetHeaders(mfaHeaders);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
         }
 
         using (this.SendRequest(iSRequestS))
@@ -858,7 +859,7 @@ internal class S3RequestExecutor : RequestClientBase
     {
         LogFacade.InfoFormat3(StringTable.GetString666(), bucketName, objects.Count, mfaSerial);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState);
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.XmlBodyParam);
@@ -868,8 +869,8 @@ internal class S3RequestExecutor : RequestClientBase
         {
             CaseInsensitiveDictionary mfaHeaders = new CaseInsensitiveDictionary(false);
             mfaHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(StringTable.GetString44(), mfaSerial, mfaToken);
-            ((IRequest)iSRequestS).SetHeaders(mfaHeaders);
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
+            ((RequestBase)iSRequestS).SetHeaders(mfaHeaders);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
         }
 
         TorbeRo.S3Client.Data.MultiDeleteRequest multiDeleteRequest = new TorbeRo.S3Client.Data.MultiDeleteRequest();
@@ -889,13 +890,13 @@ internal class S3RequestExecutor : RequestClientBase
                 // The stream is rewound twice: once before the MD5 and once before the SHA-256.
                 // Each hash reads to the end.
                 memoryStream.Position = 0L;
-                ((IRequest)iSRequestS).GetHeaders()[HeaderKeys.ContentLengthHeaderName] = System.Convert.ToString(memoryStream.Length);
-                ((IRequest)iSRequestS).GetHeaders()[HeaderKeys.ContentMd5HeaderName] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(memoryStream));
+                ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(memoryStream.Length);
+                ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(memoryStream));
                 memoryStream.Position = 0L;
-                ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(memoryStream);
+                ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(memoryStream);
 
-                ((IRequest)iSRequestS).SetBody(memoryStream);
-                using (GlacierResponse response = this.SendRequest(iSRequestS))
+                ((RequestBase)iSRequestS).SetBody(memoryStream);
+                using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
                 {
                     return TorbeRo.Base.HttpUtil.XmlResponseParser<TorbeRo.S3Client.Data.MultiDeleteResult>.Parse(response.GetResponseStream(), StringTable.GetString54(), null);
                 }
@@ -925,22 +926,22 @@ internal class S3RequestExecutor : RequestClientBase
 
         // Starting from null lets AddEncryptionHeaders create the headers only when a customer key
         // is given. Without a key the request keeps its default headers.
-        RequestHeaders encryptionHeaders = null;
+        CaseInsensitiveDictionary encryptionHeaders = null;
         S3ClientBase.AddEncryptionHeaders(sseKey, ref encryptionHeaders, false);
         if (encryptionHeaders != null)
         {
-            ((IRequest)iSRequestS).SetHeaders(encryptionHeaders);
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
+            ((RequestBase)iSRequestS).SetHeaders(encryptionHeaders);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
         }
 
         // The range header is set on whatever header set is current, so it must follow the
         // encryption headers, which replace that set.
         if (range != null)
         {
-            ((IRequest)iSRequestS).GetHeaders()[HeaderKeys.RangeHeaderName] = range.ToHeaderValue();
+            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey36] = range.ToHeaderValue();
         }
 
-        GlacierResponse response = this.SendRequest(iSRequestS);
+        HttpResponseWrapper response = this.SendRequest(iSRequestS);
         try
         {
             responseHeaders = CaseInsensitiveDictionary.FromCollection(response.GetResponse().Headers);
@@ -967,7 +968,7 @@ internal class S3RequestExecutor : RequestClientBase
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString46());
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             using (System.Xml.XmlReader reader = S3RequestExecutor.CreateXmlReader(response.GetResponseStream()))
             {
@@ -980,7 +981,7 @@ internal class S3RequestExecutor : RequestClientBase
     {
         LogFacade.InfoFormat5(StringTable.GetString669(), bucketName);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1010,11 +1011,11 @@ internal class S3RequestExecutor : RequestClientBase
         // No endpoint is passed, because the bucket does not exist yet and has no region to look
         // up.
         S3Request iSRequestS = this.CreateRequest(bucketName, null, cancelToken);
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         if (text != null)
         {
-            ((IRequest)iSRequestS).SetBody(ByteFormatter.ToStream(text));
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(((IRequest)iSRequestS).GetBody());
+            ((RequestBase)iSRequestS).SetBody(ByteFormatter.ToStream(text));
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(((RequestBase)iSRequestS).GetBody());
         }
 
         using (this.SendRequest(iSRequestS))
@@ -1044,7 +1045,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             TorbeRo.S3Client.Data.ListVersionsResultParser listVersionsResultParser = new TorbeRo.S3Client.Data.ListVersionsResultParser();
             return listVersionsResultParser.Parse(response.GetResponseStream());
@@ -1059,10 +1060,10 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ObjectKeyParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
-        ((IRequest)iSRequestS).SetBody(content);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetBody(content);
 
-        ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
+        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1081,7 +1082,7 @@ internal class S3RequestExecutor : RequestClientBase
 		});
         // The caller's headers are copied, so the source and directive headers never change the
         // caller's object.
-        RequestHeaders copyHeaders = new CaseInsensitiveDictionary(headers ?? new CaseInsensitiveDictionary(false), false);
+        CaseInsensitiveDictionary copyHeaders = new CaseInsensitiveDictionary(headers ?? new CaseInsensitiveDictionary(false), false);
         copyHeaders[S3Constants.SignatureHeaders.SigningHeader04] = StringTable.GetString4() + ByteFormatter.UrlEncode(sourceBucketName) + StringTable.GetString4() + ByteFormatter.UrlEncode(sourceKey);
         copyHeaders[S3Constants.SignatureHeaders.SigningHeader05] = metadataDirective.ToString().ToUpper();
         if (!string.IsNullOrEmpty(sourceVersionId))
@@ -1096,10 +1097,10 @@ internal class S3RequestExecutor : RequestClientBase
         S3ClientBase.AddEncryptionHeaders(sourceSseKey, ref copyHeaders, true);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref copyHeaders, false);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState, key);
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
-        ((IRequest)iSRequestS).SetHeaders(copyHeaders);
-        ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetHeaders(copyHeaders);
+        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             using (System.Xml.XmlReader reader = S3RequestExecutor.CreateXmlReader(response.GetResponseStream()))
             {
@@ -1124,7 +1125,7 @@ internal class S3RequestExecutor : RequestClientBase
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.GetMethod);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             using (System.Xml.XmlReader xmlReader = S3RequestExecutor.CreateXmlReader(response.GetResponseStream()))
             {
@@ -1141,7 +1142,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.GetMethod);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         TorbeRo.S3Client.Data.BucketVersioningInfo bucketVersioningInfo = new TorbeRo.S3Client.Data.BucketVersioningInfo(enabled, mfaDelete);
         using (System.IO.Stream stream = bucketVersioningInfo.ToXmlStream())
         {
@@ -1151,11 +1152,11 @@ internal class S3RequestExecutor : RequestClientBase
             {
                 CaseInsensitiveDictionary mfaHeaders = new CaseInsensitiveDictionary(false);
                 mfaHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(StringTable.GetString44(), mfaSerial, mfaToken);
-                ((IRequest)iSRequestS).SetHeaders(mfaHeaders);
+                ((RequestBase)iSRequestS).SetHeaders(mfaHeaders);
             }
-            ((IRequest)iSRequestS).SetBody(stream);
+            ((RequestBase)iSRequestS).SetBody(stream);
 
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1171,7 +1172,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.LifecycleParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        GlacierResponse response = null;
+        HttpResponseWrapper response = null;
         TorbeRo.S3Client.Data.LifecycleConfiguration result;
         try
         {
@@ -1237,18 +1238,18 @@ internal class S3RequestExecutor : RequestClientBase
             string value = System.Convert.ToBase64String(ByteFormatter.ComputeMd5(stream));
             stream.Position = 0L;
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-            headers[HeaderKeys.ContentLengthHeaderName] = System.Convert.ToString(stream.Length);
-            headers[HeaderKeys.ContentMd5HeaderName] = value;
+            headers[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
+            headers[HeaderNames.HeaderKey16] = value;
             QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
             S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
             iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
             S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.LifecycleParam);
             ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-            ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
-            ((IRequest)iSRequestS).SetBody(stream);
-            ((IRequest)iSRequestS).SetHeaders(headers);
+            ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+            ((RequestBase)iSRequestS).SetBody(stream);
+            ((RequestBase)iSRequestS).SetHeaders(headers);
 
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1275,7 +1276,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             return TorbeRo.Base.HttpUtil.XmlResponseParser<TorbeRo.S3Client.Data.ListMultipartUploadsResult>.Parse(response.GetResponseStream(), StringTable.GetString54(), null);
         }
@@ -1289,7 +1290,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString89(), uploadId);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
 
         try
         {
@@ -1326,13 +1327,13 @@ internal class S3RequestExecutor : RequestClientBase
 
             iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
             ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-            ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
-            ((IRequest)iSRequestS).GetHeaders()[HeaderKeys.ContentMd5HeaderName] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(memoryStream));
-            ((IRequest)iSRequestS).SetBody(memoryStream);
+            ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
+            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(memoryStream));
+            ((RequestBase)iSRequestS).SetBody(memoryStream);
             // The body was set before this rewind; the MD5 read moved the stream to its end, so it
             // is rewound before it is hashed and sent.
             memoryStream.Position = 0L;
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(memoryStream);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(memoryStream);
 
             try
             {
@@ -1356,7 +1357,7 @@ internal class S3RequestExecutor : RequestClientBase
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.DeleteParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             using (System.Xml.XmlReader reader = S3RequestExecutor.CreateXmlReader(response.GetResponseStream()))
             {
@@ -1373,11 +1374,11 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ContentTypeParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         string value = isPublic ? StringTable.GetString47() : StringTable.GetString48();
         string text = string.Format(StringTable.GetString49(), value);
-        ((IRequest)iSRequestS).SetBody(ByteFormatter.ToStream(text));
-        ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(((IRequest)iSRequestS).GetBody());
+        ((RequestBase)iSRequestS).SetBody(ByteFormatter.ToStream(text));
+        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(((RequestBase)iSRequestS).GetBody());
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1395,7 +1396,7 @@ internal class S3RequestExecutor : RequestClientBase
 
         try
         {
-            using (GlacierResponse response = this.SendRequest(iSRequestS))
+            using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
             {
                 return response.ReadResponseText();
             }
@@ -1412,7 +1413,7 @@ internal class S3RequestExecutor : RequestClientBase
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ServiceParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
@@ -1421,9 +1422,9 @@ internal class S3RequestExecutor : RequestClientBase
         System.IO.Stream stream = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(policy));
         try
         {
-            ((IRequest)iSRequestS).GetHeaders()[HeaderKeys.ContentLengthHeaderName] = System.Convert.ToString(stream.Length);
-            ((IRequest)iSRequestS).SetBody(stream);
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
+            ((RequestBase)iSRequestS).SetBody(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1447,7 +1448,7 @@ internal class S3RequestExecutor : RequestClientBase
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ServiceParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1466,7 +1467,7 @@ internal class S3RequestExecutor : RequestClientBase
 
         try
         {
-            using (GlacierResponse response = this.SendRequest(iSRequestS))
+            using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
             {
                 return Tagging.Deserialize(response.GetResponseStream());
             }
@@ -1483,7 +1484,7 @@ internal class S3RequestExecutor : RequestClientBase
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsRulesParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
@@ -1498,12 +1499,12 @@ internal class S3RequestExecutor : RequestClientBase
 
         using (System.IO.Stream stream = ByteFormatter.ToStream(stringBuilder.ToString()))
         {
-            ((IRequest)iSRequestS).SetBody(stream);
-            ((IRequest)iSRequestS).GetHeaders()[HeaderKeys.ContentMd5HeaderName] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(stream));
+            ((RequestBase)iSRequestS).SetBody(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(stream));
             // The MD5 read moved the stream to its end, so it is rewound before the SHA-256 and
             // the send.
             stream.Position = 0L;
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1520,7 +1521,7 @@ internal class S3RequestExecutor : RequestClientBase
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.TaggingParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
-        using (GlacierResponse response = this.SendRequest(iSRequestS))
+        using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             using (System.Xml.XmlReader reader = S3RequestExecutor.CreateXmlReader(response.GetResponseStream()))
             {
@@ -1535,15 +1536,15 @@ internal class S3RequestExecutor : RequestClientBase
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.TaggingParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
 
         using (System.IO.Stream stream = TorbeRo.S3Client.Data.RRSNotificationParser.GetStream(notification))
         {
-            ((IRequest)iSRequestS).GetHeaders()[HeaderKeys.ContentLengthHeaderName] = System.Convert.ToString(stream.Length);
-            ((IRequest)iSRequestS).SetBody(stream);
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
+            ((RequestBase)iSRequestS).SetBody(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1564,7 +1565,7 @@ internal class S3RequestExecutor : RequestClientBase
         TorbeRo.S3Client.Data.WebsiteConfiguration result;
         try
         {
-            using (GlacierResponse response = this.SendRequest(iSRequestS))
+            using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
             {
                 TorbeRo.S3Client.Data.WebsiteConfiguration websiteConfiguration = (TorbeRo.S3Client.Data.WebsiteConfiguration)xmlSerializer.Deserialize(response.GetResponseStream());
                 result = websiteConfiguration;
@@ -1587,7 +1588,7 @@ internal class S3RequestExecutor : RequestClientBase
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
         System.Xml.Serialization.XmlSerializer xmlSerializer = new System.Xml.Serialization.XmlSerializer(typeof(TorbeRo.S3Client.Data.WebsiteConfiguration), StringTable.GetString54());
@@ -1595,9 +1596,9 @@ internal class S3RequestExecutor : RequestClientBase
         {
             xmlSerializer.Serialize(stream, configuration);
             stream.Position = 0L;
-            ((IRequest)iSRequestS).GetHeaders()[HeaderKeys.ContentLengthHeaderName] = System.Convert.ToString(stream.Length);
-            ((IRequest)iSRequestS).SetBody(stream);
-            ((IRequest)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
+            ((RequestBase)iSRequestS).SetBody(stream);
+            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1613,7 +1614,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsRulesParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1628,7 +1629,7 @@ internal class S3RequestExecutor : RequestClientBase
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsParam);
         ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((IRequest)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1689,7 +1690,7 @@ internal class S3RequestExecutor : RequestClientBase
         // CreateSortedHeaders adds for the host goes into the signed header set; the two values
         // above travel as query parameters instead.
         webHeaderCollection.Clear();
-        CaseInsensitiveDictionary sortedHeaders = SigV4Signer.CreateSortedHeaders(webHeaderCollection, iSRequestS.Hostname);
+        CaseInsensitiveDictionary sortedHeaders = SigV4Signer.CreateSortedHeaders(webHeaderCollection, iSRequestS.Host);
 
         stringBuilder.Clear();
         stringBuilder.Append(StringTable.GetString702());
@@ -1700,7 +1701,7 @@ internal class S3RequestExecutor : RequestClientBase
         // The payload passed here is a fixed string table value rather than a body hash, because a
         // presigned link carries no body at signing time. PathSegments here holds every parameter
         // added so far, except the signature.
-        string canonicalRequest = SigV4Signer.BuildCanonicalRequest(sortedHeaders, iSRequestS.PathSegments, ((IRequest)iSRequestS).GetMethod(), iSRequestS.Path, iSRequestS.Hostname, StringTable.GetString704(), true);
+        string canonicalRequest = SigV4Signer.BuildCanonicalRequest(sortedHeaders, iSRequestS.PathSegments, ((RequestBase)iSRequestS).GetMethod(), iSRequestS.Path, iSRequestS.Host, StringTable.GetString704(), true);
         // The link is signed with startDate, not the current time. The credential scope date built
         // above uses the same startDate, so the two always agree.
         string stringToSign = SigV4Signer.BuildStringToSignPrefix(startDate, iSRequestS.ResourcePath, canonicalRequest, StringTable.GetString650());
@@ -1711,7 +1712,7 @@ internal class S3RequestExecutor : RequestClientBase
         // The link is built from the scheme and host prefix plus the bucket host, then the request
         // path and the final query string. The query has been rebuilt after the signature
         // parameter was added, so that parameter is included in the link.
-        System.Uri result = new System.Uri(new System.Uri(this.UriStart + iSRequestS.Hostname), iSRequestS.Path + ((IParameterized)iSRequestS).Query);
+        System.Uri result = new System.Uri(new System.Uri(this.UriStart + iSRequestS.Host), iSRequestS.Path + ((IParameterized)iSRequestS).Query);
 
         return result.AbsoluteUri;
     }

@@ -76,9 +76,9 @@ internal class S3SignedClient : StorageClient
         cp);
   }
 
-  public override AccountDetails GetAccountDetails()
+  public override BucketListing GetAccountDetails()
   {
-    AccountDetails details = executor.ListBuckets();
+    BucketListing details = executor.ListBuckets();
     AddAclPrincipal(details.A());
     return details;
   }
@@ -144,7 +144,7 @@ internal class S3SignedClient : StorageClient
     // A null argument becomes an empty set, so the header writes below never hit null.
     headers = headers ?? new CaseInsensitiveDictionary(false);
     headers = new CaseInsensitiveDictionary(headers, false);
-    headers.A(HeaderKeys.nF, bC.A(key));
+    headers.A(HeaderNames.HeaderKey18, bC.A(key));
     // A canned-ACL header whose value maps to default(lL) is rejected. The error is logged with
     // bucket, key and length and thrown before any request.
     if (headers.ContainsKey(S3Constants.SignatureHeaders.SigningHeader03) && CannedAclMapper.ParseCannedAcl(headers[S3Constants.SignatureHeaders.SigningHeader03]) == default(lL))
@@ -163,11 +163,11 @@ internal class S3SignedClient : StorageClient
     {
       string md5 = ComputeContentMd5(streamFactory);
       if (md5 != null)
-        headers[HeaderKeys.nE] = md5;
+        headers[HeaderNames.HeaderKey16] = md5;
     }
     // The content length always comes from the length argument and replaces any value the caller
     // set.
-    headers[HeaderKeys.nc] = Convert.ToString(length);
+    headers[HeaderNames.HeaderKey13] = Convert.ToString(length);
     this.executor.PutObject(bucketName, key, encryptionKey, headers, streamFactory(), flag, state);
   }
 
@@ -196,7 +196,7 @@ internal class S3SignedClient : StorageClient
     return true;
   }
 
-  protected override AccessControlList ReadAclCore(string bucketName, string key)
+  protected override PrincipalGroups ReadAclCore(string bucketName, string key)
   {
     return this.executor.GetAccessControl(this, bucketName, key, (CancelToken)null);
   }
@@ -215,7 +215,7 @@ internal class S3SignedClient : StorageClient
 
   /// <summary>
   /// A non-null headers argument is modified in place: length and MD5 are set on it and one header
-  /// is removed. The reply must contain the HeaderKeys.nG header. Without it, all response headers
+  /// is removed. The reply must contain the HeaderNames.HeaderKey20 header. Without it, all response headers
   /// are logged and the call throws.
   /// </summary>
   public override CaseInsensitiveDictionary UploadPart(
@@ -237,12 +237,12 @@ internal class S3SignedClient : StorageClient
     {
       string md5 = ComputeContentMd5(streamFactory);
       if (md5 != null)
-        headers[HeaderKeys.nE] = md5;
+        headers[HeaderNames.HeaderKey16] = md5;
     }
-    headers[HeaderKeys.nc] = Convert.ToString(length);
+    headers[HeaderNames.HeaderKey13] = Convert.ToString(length);
     headers.Remove(StringTable.GetString857());
     CaseInsensitiveDictionary responseHeaders = this.executor.UploadPart(bucketName, key, encryptionKey, uploadId, partNumber, length, streamFactory(), headers, (CancelToken)state);
-    if (!((Dictionary<string, string>)responseHeaders).ContainsKey(HeaderKeys.nG))
+    if (!((Dictionary<string, string>)responseHeaders).ContainsKey(HeaderNames.HeaderKey20))
     {
       StringBuilder stringBuilder = new StringBuilder();
       stringBuilder.AppendLine(StringTable.GetString858());
@@ -350,7 +350,7 @@ internal class S3SignedClient : StorageClient
   /// request body. Example: with UTF-8 the preamble is 3 bytes, so sending starts at position 3; an
   /// encoding without a preamble starts at 0.
   /// </summary>
-  protected override void SetAclCore(string bucketName, string key, AccessControlList acl)
+  protected override void SetAclCore(string bucketName, string key, PrincipalGroups acl)
   {
     XmlWriter writer;
     using (Stream stream = this.A(bucketName, key, acl, out writer))
@@ -381,13 +381,13 @@ internal class S3SignedClient : StorageClient
     if (!string.IsNullOrEmpty(versionId) && string.Compare(sourceBucket, destinationBucket, StringComparison.InvariantCulture) == 0 && (string.Compare(sourceKey, destinationKey, StringComparison.InvariantCulture) == 0 && headers == null))
     {
       headers = this.executor.HeadObject(sourceBucket, sourceKey, versionId, sourceEncryptionKey, (CancelToken) state);
-      headers.Remove(HeaderKeys.nB);
-      headers.Remove(HeaderKeys.nu);
-      headers.Remove(HeaderKeys.nc);
-      headers.Remove(HeaderKeys.nG);
-      headers.Remove(HeaderKeys.nf);
-      headers.Remove(HeaderKeys.nL);
-      headers.Remove(HeaderKeys.ns);
+      headers.Remove(HeaderNames.HeaderKey30);
+      headers.Remove(HeaderNames.HeaderKey05);
+      headers.Remove(HeaderNames.HeaderKey13);
+      headers.Remove(HeaderNames.HeaderKey20);
+      headers.Remove(HeaderNames.HeaderKey19);
+      headers.Remove(HeaderNames.HeaderKey40);
+      headers.Remove(HeaderNames.HeaderKey10);
       headers.Remove(S3Constants.SignatureHeaders.SigningHeader31);
       headers.Remove(S3Constants.SignatureHeaders.SigningHeader07);
       headers.Remove(S3Constants.SignatureHeaders.SigningHeader08);

@@ -6,6 +6,7 @@ using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
 using TorbeRo.S3Client.Properties;
 using App.Strings;
+using TorbeRo.S3Client.Core;
 
 /// <summary>
 /// Account context for S3-style storage. Holds provider tables and the shared-group provider.

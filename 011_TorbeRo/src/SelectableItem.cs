@@ -10,18 +10,18 @@ public class SelectableItem : S3ClientBase
     {
     }
 
-    protected override bool UsesVirtualHostedStyle
+    protected override bool UsesVirtualHostedStyle()
     {
-        get { return false; }
+        return false;
     }
 
-    public override bool SupportsRetry
+    public override bool SupportsRetry()
     {
-        get { return true; }
+        return true;
     }
 
-    public override bool SupportsPathStyle
+    public override bool SupportsPathStyle()
     {
-        get { return true; }
+        return true;
     }
 }

@@ -177,7 +177,7 @@ public static class SigV4Signer
             var value = headers[key];
             result.Add(key, value);
         }
-        result.Add(HeaderKeys.HostHeaderName, host);
+        result.Add(HeaderNames.HeaderKey24, host);
 
         var sorted = new CaseInsensitiveDictionary(false);
         foreach (var key in ByteFormatter.Sort<String>(result.Keys, comparison))

@@ -17,7 +17,7 @@ internal class SignedRequestProperties : IParameterized
   {
   }
 
-  public override string ProviderName
+  public override string Verb
   {
     get
     {

@@ -150,7 +150,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             LogFacade.Info3(StringTable.GetString716());
             ApiResponse response = SendRequest(null, null, (client, style) => client.GetServiceRequestNs());
             LogFacade.InfoFormat5(StringTable.GetString717(), response.GetStatus().GetCode());
-            string date = response.GetHeaders()[HeaderKeys.Date];
+            string date = response.GetHeaders()[HeaderNames.HeaderKey19];
             // A missing Date header makes the parse throw. The parsed value is converted to UTC.
             return DateTime.Parse(date).ToUniversalTime();
         }
@@ -215,7 +215,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return ServiceClient.BuildSignedUrl(bucket, key, default(DateTime?), policy, urlType);
     }
 
-    public virtual AccountDetails GetAccountDetails()
+    public virtual BucketListing GetAccountDetails()
     {
         LogFacade.InfoFormat2(StringTable.GetString718(), new object[0]);
         ApiResponse response = SendRequest(null, null, (client, style) => client.GetServiceRequest());
@@ -224,10 +224,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             using (XmlReader reader = response.GetContentReader())
             {
-                AccountDetails details;
+                BucketListing details;
                 try
                 {
-                    details = AccountDetails.Parse(reader);
+                    details = BucketListing.Parse(reader);
                 }
                 catch
                 {
@@ -338,7 +338,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             // The length is measured from the UTF-8 bytes, not from text.Length.
-            headers[HeaderKeys.ContentLength] = content.Length.ToString();
+            headers[HeaderNames.HeaderKey13] = content.Length.ToString();
             response = SendRequest(bucket, null, (client, style) => client.PutObjectWithStream(style, bucket, headers, content, token));
         }
         LogFacade.InfoFormat4(StringTable.GetString735(), bucket, response.GetStatus().GetCode());
@@ -793,14 +793,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // The wrapper gets the Content-Length, or -1 when that header is missing.
         if (range != null || ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
         {
-            long length = headers.ContainsKey(HeaderKeys.ContentLength) ? Convert.ToInt64(headers[HeaderKeys.ContentLength]) : -1L;
+            long length = headers.ContainsKey(HeaderNames.HeaderKey13) ? Convert.ToInt64(headers[HeaderNames.HeaderKey13]) : -1L;
             result = new DecompressingStream(result, length);
         }
         else
         {
             // A gzip Content-Encoding returns at once, so manifest headers are not consulted for
             // such objects.
-            if (decompressGzip && rangeStream.ResponseHeaders().ContainsKey(HeaderKeys.ContentEncoding) && rangeStream.ResponseHeaders()[HeaderKeys.ContentEncoding] == StringTable.GetString204())
+            if (decompressGzip && rangeStream.ResponseHeaders().ContainsKey(HeaderNames.HeaderKey11) && rangeStream.ResponseHeaders()[HeaderNames.HeaderKey11] == StringTable.GetString204())
             {
                 return new DecompressionStream(result);
             }
@@ -915,7 +915,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         headers = new CaseInsensitiveDictionary(headers, false);
         // The content type always comes from the key's extension and replaces any value the caller
         // supplied.
-        headers.SetHeader(HeaderKeys.ContentType, MimeTypeMap.GetContentType(key));
+        headers.SetHeader(HeaderNames.HeaderKey18, MimeTypeMap.GetContentType(key));
         Exception error = null;
         // A canned ACL that maps to 0 is unrecognised. It is rejected before any request is made.
         if (headers.ContainsKey(SignatureHeaders.SigningHeader03) && (int)CannedAclMapper.ParseCannedAcl(headers[SignatureHeaders.SigningHeader03]) == 0)
@@ -952,11 +952,11 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 string md5 = ComputeContentMd5(streamFactory);
                 if (md5 != null)
                 {
-                    headers[HeaderKeys.ContentMd5] = md5;
+                    headers[HeaderNames.HeaderKey16] = md5;
                 }
             }
             // The length header uses the caller's length, not the stream's actual length.
-            headers[HeaderKeys.ContentLength] = length.ToString();
+            headers[HeaderNames.HeaderKey13] = length.ToString();
             if (checkFirst)
             {
                 // The body goes directly to the client and style found by the check, bypassing
@@ -1148,13 +1148,13 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             headers = metadata.GetHeaders();
             // Headers that describe the stored response, not the object, are removed so they are
             // not sent as metadata on the copy request.
-            headers.Remove(HeaderKeys.LastModified);
-            headers.Remove(HeaderKeys.AcceptRanges);
-            headers.Remove(HeaderKeys.ContentLength);
-            headers.Remove(HeaderKeys.ETag);
-            headers.Remove(HeaderKeys.Date);
-            headers.Remove(HeaderKeys.Server);
-            headers.Remove(HeaderKeys.Connection);
+            headers.Remove(HeaderNames.HeaderKey30);
+            headers.Remove(HeaderNames.HeaderKey05);
+            headers.Remove(HeaderNames.HeaderKey13);
+            headers.Remove(HeaderNames.HeaderKey20);
+            headers.Remove(HeaderNames.HeaderKey19);
+            headers.Remove(HeaderNames.HeaderKey40);
+            headers.Remove(HeaderNames.HeaderKey10);
             headers.Remove(SignatureHeaders.SigningHeader31);
             headers.Remove(SignatureHeaders.SigningHeader07);
             headers.Remove(SignatureHeaders.SigningHeader08);
@@ -1163,7 +1163,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
         headers = headers ?? new CaseInsensitiveDictionary(false);
         // The copy is routed by the destination bucket, since that is where the PUT lands.
-        ServiceResponse response = SendRequest(destinationBucket, destinationKey, (client, style) => client.CopyObject(style, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, headers, token));
+        ApiResponse response = SendRequest(destinationBucket, destinationKey, (client, style) => client.CopyObject(style, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, headers, token));
         LogFacade.InfoFormat2(StringTable.GetString771(), new object[] { bucket, key, destinationBucket, destinationKey, response.GetStatus().GetCode() });
         if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
@@ -1203,7 +1203,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             // A new handler is built for each target host from the base client and the current URI
             // scheme. The clock skew is copied so signatures computed for the other host use the
             // same time offset.
-            S3ClientBase hostClient = new S3Handler((S3Handler)(object)ServiceClient, new Uri(((RequestClient)ServiceClient).GetBaseUri().Scheme + StringTable.GetString3() + host + StringTable.GetString4()));
+            S3ClientBase hostClient = new S3Handler((S3Handler)(object)ServiceClient, new Uri(((RequestClient)ServiceClient).BaseUri.Scheme + StringTable.GetString3() + host + StringTable.GetString4()));
             hostClient.SetClockSkew(ServiceClient.GetClockSkew());
             // Requests sent to a specific host always use style 1, whatever style this client was
             // configured with.
@@ -1235,7 +1235,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // to repeat; that is why callers rewind their streams inside it.
         if (response != null && response.GetStatus().Equals(HttpStatusInfo.TemporaryRedirect))
         {
-            string redirectHost = new Uri(response.GetHeaders()[HeaderKeys.Location]).Host;
+            string redirectHost = new Uri(response.GetHeaders()[HeaderNames.HeaderKey31]).Host;
             LogFacade.InfoFormat5(StringTable.GetString776(), redirectHost);
             sendToHost(redirectHost);
         }
@@ -1455,7 +1455,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return new ClientLibException(message, response.GetError());
     }
 
-    internal void ApplyAcl(AccessControlList acl)
+    internal void ApplyAcl(PrincipalGroups acl)
     {
         AddAclPrincipal(acl.GetOwner());
         foreach (ACLPrincipal principal in acl.GetPrincipals())
@@ -1596,12 +1596,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
     }
 
-    public AccessControlList GetBucketAcl(string bucket)
+    public PrincipalGroups GetBucketAcl(string bucket)
     {
         return ReadBucketAcl(bucket, (string)null, (string)null);
     }
 
-    public AccessControlList ReadBucketAcl(string bucket, string key, string versionId)
+    public PrincipalGroups ReadBucketAcl(string bucket, string key, string versionId)
     {
         // Clients whose SupportsRetry is false get null instead of an ACL.
         if (!ServiceClient.SupportsRetry())
@@ -1627,7 +1627,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return ReadAclCore(bucket, aclKey);
     }
 
-    protected virtual AccessControlList ReadAclCore(string bucket, string key)
+    protected virtual PrincipalGroups ReadAclCore(string bucket, string key)
     {
         LogFacade.InfoFormat4(StringTable.GetString800(), bucket, key);
         ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithQuery(style, bucket, key));
@@ -1636,7 +1636,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             using (XmlReader reader = response.GetContentReader())
             {
-                AccessControlList acl = ParseAcl(reader, MapAclGrant);
+                PrincipalGroups acl = ParseAcl(reader, MapAclGrant);
                 ApplyAcl(acl);
                 return acl;
             }
@@ -1646,12 +1646,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public void SetBucketAcl(string bucket, AccessControlList acl)
+    public void SetBucketAcl(string bucket, PrincipalGroups acl)
     {
         SetObjectAcl(bucket, (string)null, (string)null, acl);
     }
 
-    public void SetObjectAcl(string bucket, string key, string versionId, AccessControlList acl)
+    public void SetObjectAcl(string bucket, string key, string versionId, PrincipalGroups acl)
     {
         if (!chunkHelper.IsChunkedObject(bucket, key, false))
         {
@@ -1682,7 +1682,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     /// set the position and dispose the stream. On failure the stream is closed here before
     /// rethrowing.
     /// </summary>
-    protected Stream CreateAclStream(string bucket, string key, AccessControlList acl, out XmlWriter writer)
+    protected Stream CreateAclStream(string bucket, string key, PrincipalGroups acl, out XmlWriter writer)
     {
         MemoryStream stream = new MemoryStream();
         try
@@ -1746,7 +1746,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return stream;
     }
 
-    protected virtual void SetAclCore(string bucket, string key, AccessControlList acl)
+    protected virtual void SetAclCore(string bucket, string key, PrincipalGroups acl)
     {
         XmlWriter writer;
         Stream content = CreateAclStream(bucket, key, acl, out writer);
@@ -1789,16 +1789,16 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return new ReadOnlyList<ACLPrincipal>(principals);
     }
 
-    public AccessControlList CreateOwnerAcl()
+    public PrincipalGroups CreateOwnerAcl()
     {
-        AccessControlList acl = new AccessControlList(false, Owner, MapAclGrant);
+        PrincipalGroups acl = new PrincipalGroups(false, Owner, MapAclGrant);
         return acl;
     }
 
     public static string MapAclGrant(string permission)
     {
         // The lookup table is rebuilt on every call, with case-insensitive keys.
-        RequestHeaders names = new CaseInsensitiveDictionary(true);
+        CaseInsensitiveDictionary names = new CaseInsensitiveDictionary(true);
         names.Add(AclConstants.AclPermissionNames.ReadPermission, StringTable.GetString821());
         names.Add(AclConstants.AclPermissionNames.WritePermission, StringTable.GetString822());
         names.Add(AclConstants.AclPermissionNames.ReadAcpPermission, StringTable.GetString823());
@@ -1809,9 +1809,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return names[permission];
     }
 
-    public static AccessControlList ParseAcl(XmlReader reader, Converter<string, string> localize)
+    public static PrincipalGroups ParseAcl(XmlReader reader, Converter<string, string> localize)
     {
-        AccessControlList acl = null;
+        PrincipalGroups acl = null;
         ACLPrincipal current = null;
         string permission = null;
         ACLPrincipal aclOwner;
@@ -1824,7 +1824,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 if (reader.Name == StringTable.GetString804())
                 {
                     aclOwner = ACLPrincipal.Parse(reader, StringTable.GetString804());
-                    acl = new AccessControlList(false, aclOwner, localize);
+                    acl = new PrincipalGroups(false, aclOwner, localize);
                 }
                 if (reader.Name == StringTable.GetString809())
                 {
@@ -1882,7 +1882,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 CreateBucketInRegion(config.GetTargetBucket(), region);
             }
             ACLPrincipal logDelivery = AclConstants.PredefinedPrincipals.LogDelivery;
-            AccessControlList targetAcl = GetBucketAcl(config.GetTargetBucket());
+            PrincipalGroups targetAcl = GetBucketAcl(config.GetTargetBucket());
             bool changed = false;
             ReadOnlyList<string> granted = targetAcl.GetPermissions(logDelivery);
             Action<string> grant = permission =>
@@ -2113,7 +2113,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             // Content-Length is taken from the whole stream before any attempt.
-            headers[HeaderKeys.ContentLength] = content.Length.ToString();
+            headers[HeaderNames.HeaderKey13] = content.Length.ToString();
             response = SendRequest(bucket, null, (client, style) =>
             {
                 // The content is rewound before each attempt, when the stream can seek.
@@ -2142,7 +2142,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // The headers are copied, so setting the content type does not change the caller's
         // collection.
         headers = headers == null ? new CaseInsensitiveDictionary(false) : new CaseInsensitiveDictionary(headers, false);
-        headers.SetHeader(HeaderKeys.ContentType, MimeTypeMap.GetContentType(key));
+        headers.SetHeader(HeaderNames.HeaderKey18, MimeTypeMap.GetContentType(key));
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendAclRequest(style, bucket, key, sseKey, headers, token));
         LogRequestSent(operation);
         if (response.GetStatus() != HttpStatusInfo.OK)
@@ -2194,10 +2194,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 string md5 = ComputeContentMd5(streamFactory);
                 if (md5 != null)
                 {
-                    headers[HeaderKeys.ContentMd5] = md5;
+                    headers[HeaderNames.HeaderKey16] = md5;
                 }
             }
-            headers[HeaderKeys.ContentLength] = length.ToString();
+            headers[HeaderNames.HeaderKey13] = length.ToString();
             // This header is removed so it is not sent with the part.
             headers.Remove(StringTable.GetString857());
             if (checkFirst)
@@ -2221,7 +2221,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 // A 200 without an ETag is treated as failure, because the part could not be
                 // listed when completing the upload. The body is logged only when Content-Length
                 // is between 1 and 65535 bytes.
-                if (!response.GetHeaders().ContainsKey(HeaderKeys.ETag))
+                if (!response.GetHeaders().ContainsKey(HeaderNames.HeaderKey20))
                 {
                     LogRequestFailed(operation, details, response, (Exception)null);
                     StringBuilder builder = new StringBuilder();
@@ -2231,9 +2231,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                         builder.AppendFormat(StringTable.GetString859(), pair.Key, pair.Value);
                     }
                     LogFacade.Error3(builder);
-                    if (response.GetHeaders().ContainsKey(HeaderKeys.ContentLength))
+                    if (response.GetHeaders().ContainsKey(HeaderNames.HeaderKey13))
                     {
-                        string text = response.GetHeaders()[HeaderKeys.ContentLength];
+                        string text = response.GetHeaders()[HeaderNames.HeaderKey13];
                         ulong size = 0ul;
                         if (ulong.TryParse(text, out size) && size > 0ul && size < 65536ul)
                         {
@@ -2258,10 +2258,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         LogRequestStart(operation, details);
         headers = headers ?? new CaseInsensitiveDictionary(false);
         // The caller's header collection is changed in place here; it is not copied.
-        headers.Remove(HeaderKeys.ContentLength);
+        headers.Remove(HeaderNames.HeaderKey13);
         headers.Remove(StringTable.GetString857());
         // The part copy is routed by the destination bucket and always uses the Copy directive.
-        ServiceResponse response = SendRequest(destinationBucket, destinationKey, (client, style) => client.CopyObjectPart(style, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, uploadId, partNumber, firstByte, length, MetadataDirective.Copy, headers, token));
+        ApiResponse response = SendRequest(destinationBucket, destinationKey, (client, style) => client.CopyObjectPart(style, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, uploadId, partNumber, firstByte, length, MetadataDirective.Copy, headers, token));
         CopyPartResult result;
         if (response.GetStatus().Equals(HttpStatusInfo.OK))
         {
@@ -2475,7 +2475,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 serializer.Serialize(content, configuration);
                 content.Position = 0L;
                 CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-                headers[HeaderKeys.ContentLength] = content.Length.ToString();
+                headers[HeaderNames.HeaderKey13] = content.Length.ToString();
                 CancellationState cancelState;
                 // A token that is already a cancellation state is passed through. Otherwise an
                 // adapter forwards its cancellation to the token.
@@ -2601,7 +2601,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             {
                 // This call goes straight to the client with style 1, so SendRequest's path-style
                 // fallback and redirect handling do not apply.
-                ServiceResponse response = ServiceClient.PutObjectWithKey((RequestStyle)1, bucket, key, versionId, content, token);
+                ApiResponse response = ServiceClient.PutObjectWithKey((RequestStyle)1, bucket, key, versionId, content, token);
                 // 202 counts as success as well as 200.
                 if (response.GetStatus() != HttpStatusInfo.OK && response.GetStatus() != HttpStatusInfo.Accepted)
                 {

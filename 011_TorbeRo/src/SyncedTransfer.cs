@@ -44,7 +44,7 @@ public class SyncedTransfer : SyncCommandBase, MetadataProvider, MetadataTarget
 			return;
 		}
 		// The ACL is read before the copy and applied after it, since the target must exist first.
-		DataSettings permissionTask = CopyPermissionHelper.BuildPermissionTask(this);
+		ICloudObject permissionTask = CopyPermissionHelper.BuildPermissionTask(this);
 		CopyPermissionHelper.ApplyKeepHeaders(this);
 		base.Execute();
 		if (permissionTask != null)

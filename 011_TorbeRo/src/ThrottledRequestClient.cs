@@ -15,5 +15,5 @@ public class ThrottledRequestClient : S3ClientBase
     /// The limits are read from the options only once, when the class is first used. Later changes
     /// to the options do not affect this throttler.
     /// </summary>
-    private static RequestThrottler _sharedThrottler = new RequestThrottler(AdvancedOptions.Instance.RequestThrottlerNumRequests, AdvancedOptions.Instance.RequestThrottlerTimeFrameWidth);
+    private static RequestThrottle _sharedThrottler = new RequestThrottle(AdvancedOptions.Instance.RequestThrottlerNumRequests, AdvancedOptions.Instance.RequestThrottlerTimeFrameWidth);
 }

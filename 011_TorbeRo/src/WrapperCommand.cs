@@ -8,7 +8,7 @@ public class WrapperCommand : CopyCommandBase
 	protected override void Execute()
 	{
 		// The source ACL is read before the copy, and the permission task runs after it.
-		DataSettings permissionTask = CopyPermissionHelper.BuildPermissionTask(this);
+		ICloudObject permissionTask = CopyPermissionHelper.BuildPermissionTask(this);
 		CopyPermissionHelper.ApplyKeepHeaders(this);
 		base.Execute();
 		if (permissionTask != null)

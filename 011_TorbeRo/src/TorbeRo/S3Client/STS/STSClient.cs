@@ -13,7 +13,7 @@ namespace TorbeRo.S3Client.STS
 	/// client for Amazon STS web service
 	/// </summary>
     [Obfuscation]
-    public class STSClient : RequestClientBase
+    public class STSClient : DefaultHttpClient
     {
         private string m_accessKey;
         private string m_secretKey;
@@ -30,7 +30,7 @@ namespace TorbeRo.S3Client.STS
         /// Sends the request and turns parsed service error replies into status-specific
         /// exceptions; failures without a parsable error body are rethrown unchanged.
         /// </summary>
-        private GlacierResponse Do(SignedRequestProperties webRequestProps)
+        private HttpResponseWrapper Do(SignedRequestProperties webRequestProps)
         {
             // A fresh empty set is used when none was given, so the base call still has a set of
             // allowed error statuses to read.
@@ -151,7 +151,7 @@ namespace TorbeRo.S3Client.STS
                 var headerValue = request.Headers[headerKey as string];
                 requestHeadersToSign.Add(headerKey as string, headerValue);
             }
-            requestHeadersToSign.Add(HeaderKeys.HostHeaderName, host);
+            requestHeadersToSign.Add(HeaderNames.HeaderKey24, host);
             var headersToSign = new CaseInsensitiveDictionary(false);
             foreach (var headerName in ByteFormatter.Sort(requestHeadersToSign.Keys, byOrdinalCompare))
                 headersToSign.Add(headerName, requestHeadersToSign[headerName]);
@@ -164,7 +164,7 @@ namespace TorbeRo.S3Client.STS
         /// The canonical request, string-to-sign and signature are kept on the request properties
         /// so a signature mismatch can be logged later.
         /// </summary>
-        protected override void AuthorizeRequest(WebRequest request, IRequest webRequestProps)
+        protected override void AuthorizeRequest(WebRequest request, RequestBase webRequestProps)
         {
             SignedRequestProperties props = (SignedRequestProperties)webRequestProps;
             CaseInsensitiveDictionary headersToSign = GetRequestHeadersToSign(request, webRequestProps.GetDomain());
@@ -182,7 +182,7 @@ namespace TorbeRo.S3Client.STS
             string authorizationHeader = SigV4Signer.BuildAuthorizationHeader(headersToSign, signature, m_accessKey, props.RequestProperties().DateTime(), props.Region(), "sts");
             props.SetRequestSigningInfo(new AuthorizationParts(canonicalRequest, stringToSign, signature, authorizationHeader));
 
-            request.Headers[HeaderKeys.AuthorizationHeaderName] = authorizationHeader;
+            request.Headers[HeaderNames.HeaderKey08] = authorizationHeader;
         }
 
 
