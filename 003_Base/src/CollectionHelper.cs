@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.Text;
 using System.Web;
 using System.Xml;
@@ -113,11 +115,32 @@ public static class CollectionHelper
 
     public static void CopyStream(Stream source, Stream target, CancellationState state)
     {
+        Copy(source, target, () => state != null && state.IsRunning);
+    }
+
+    /// <summary>
+    /// The same copy for a caller that holds the token as ICancelable: it ends once Cancelled.
+    /// </summary>
+    public static void A(Stream source, Stream target, TorbeRo.Base.StreamImpl.ICancelable cancelable, bool compress)
+    {
+        if (!compress)
+        {
+            Copy(source, target, () => cancelable != null && cancelable.Cancelled);
+            return;
+        }
+        using (GZipStream zip = new GZipStream(target, System.IO.Compression.CompressionMode.Compress, true))
+        {
+            Copy(source, zip, () => cancelable != null && cancelable.Cancelled);
+        }
+    }
+
+    private static void Copy(Stream source, Stream target, Func<bool> stopped)
+    {
         byte[] buffer = new byte[CopyBufferSize];
         int count;
         while ((count = source.Read(buffer, 0, buffer.Length)) > 0)
         {
-            if (state != null && state.IsRunning)
+            if (stopped())
             {
                 throw new OperationCanceledException();
             }
@@ -257,6 +280,163 @@ public static class CollectionHelper
             return url;
         }
         return url + (url.IndexOf('?') < 0 ? "?" : "&") + ToFormData(query);
+    }
+
+    /// <summary>
+    /// "name=value&amp;name2=value2" in the dictionary's order, the values URL-encoded.
+    /// </summary>
+    public static string A(CaseInsensitiveDictionary query)
+    {
+        StringBuilder text = new StringBuilder();
+        foreach (KeyValuePair<string, string> pair in query)
+        {
+            if (text.Length > 0)
+            {
+                text.Append('&');
+            }
+            text.Append(pair.Key).Append('=').Append(HttpUtility.UrlEncode(pair.Value ?? string.Empty));
+        }
+        return text.ToString();
+    }
+
+    /// <summary>
+    /// The pairs of a query string such as "a=1&amp;b=2", decoded.
+    /// </summary>
+    public static NameValueCollection J(string query)
+    {
+        return HttpUtility.ParseQueryString(query ?? string.Empty);
+    }
+
+    /// <summary>
+    /// The text URL-encoded for a query value.
+    /// </summary>
+    public static string I(string text)
+    {
+        return HttpUtility.UrlEncode(text);
+    }
+
+    /// <summary>
+    /// The text escaped for a path part (a bucket or a key in a copy source).
+    /// </summary>
+    public static string K(string text)
+    {
+        return Uri.EscapeDataString(text);
+    }
+
+    /// <summary>
+    /// True when the text is a valid DNS host name.
+    /// </summary>
+    public static bool G(string host)
+    {
+        return Uri.CheckHostName(host) == UriHostNameType.Dns;
+    }
+
+    /// <summary>
+    /// An XML character reference for the character, "&amp;#N;".
+    /// </summary>
+    public static string A(char c)
+    {
+        return "&#" + ((int)c).ToString(CultureInfo.InvariantCulture) + ";";
+    }
+
+    public static string A(DateTime time)
+    {
+        return ToHttpDate(time);
+    }
+
+    /// <summary>
+    /// The time in UTC as ISO 8601 to the second, "yyyy-MM-ddTHH:mm:ssZ".
+    /// </summary>
+    public static string C(DateTime time)
+    {
+        return time.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// The time in UTC as ISO 8601 with milliseconds, "yyyy-MM-ddTHH:mm:ss.fffZ".
+    /// </summary>
+    public static string b(DateTime time)
+    {
+        return time.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Lower-case hexadecimal text, two digits a byte.
+    /// </summary>
+    public static string B(byte[] bytes)
+    {
+        return A(bytes, false);
+    }
+
+    public static string c(byte[] bytes)
+    {
+        return Convert.ToBase64String(bytes);
+    }
+
+    public static string D(byte[] bytes)
+    {
+        return Convert.ToBase64String(bytes);
+    }
+
+    /// <summary>
+    /// HMAC-SHA256 of the encoded data, keyed with the Base64 key.
+    /// </summary>
+    public static byte[] A(Encoding encoding, string base64Key, string data)
+    {
+        using (HMACSHA256 hmac = new HMACSHA256(Convert.FromBase64String(base64Key)))
+        {
+            return hmac.ComputeHash(encoding.GetBytes(data));
+        }
+    }
+
+    /// <summary>
+    /// HMAC-SHA1 of the encoded data, keyed with the encoded secret.
+    /// </summary>
+    public static byte[] a(Encoding encoding, string secret, string data)
+    {
+        using (HMACSHA1 hmac = new HMACSHA1(encoding.GetBytes(secret)))
+        {
+            return hmac.ComputeHash(encoding.GetBytes(data));
+        }
+    }
+
+    /// <summary>
+    /// MD5 of the stream from its position to its end; the stream is left at its end.
+    /// </summary>
+    public static byte[] ComputeMd5(Stream stream)
+    {
+        using (MD5 md5 = MD5.Create())
+        {
+            return md5.ComputeHash(stream);
+        }
+    }
+
+    public static byte[] a(Stream stream)
+    {
+        return ComputeMd5(stream);
+    }
+
+    /// <summary>
+    /// MD5 of a stream read once to its end, without seeking.
+    /// </summary>
+    public static byte[] GetMD5BytesUnseekable(Stream stream)
+    {
+        return ComputeMd5(stream);
+    }
+
+    /// <summary>
+    /// A sorted copy of the items.
+    /// </summary>
+    public static List<T> Sort<T>(IEnumerable<T> items, Comparison<T> comparison)
+    {
+        List<T> result = new List<T>(items);
+        result.Sort(comparison);
+        return result;
+    }
+
+    public static TextReader ToReader(string text)
+    {
+        return new StringReader(text ?? string.Empty);
     }
 
     /// <summary>

@@ -16,6 +16,13 @@ public class CompressionStream : Stream
 
     private GZipStream zip;
 
+    /// <summary>
+    /// A gzip stream over inner: writes are compressed, reads are decompressed.
+    /// </summary>
+    public CompressionStream(Stream inner) : this(inner, CompressionMode.On, false)
+    {
+    }
+
     public CompressionStream(Stream inner, CompressionMode mode) : this(inner, mode, false)
     {
     }
@@ -85,6 +92,30 @@ public class CompressionStream : Stream
     public override void SetLength(long value)
     {
         this.inner.SetLength(value);
+    }
+
+    /// <summary>
+    /// Ends the compressed data: the gzip end is written to the inner stream, which stays open, so
+    /// its length is final (an empty input still gives a complete gzip stream).
+    /// </summary>
+    public void Complete()
+    {
+        if (this.mode == CompressionMode.Off)
+        {
+            return;
+        }
+        if (this.zip == null)
+        {
+            this.zip = new GZipStream(this.inner, System.IO.Compression.CompressionMode.Compress, true);
+        }
+        this.zip.Dispose();
+        this.zip = null;
+        this.inner.Flush();
+    }
+
+    public void A()
+    {
+        Complete();
     }
 
     /// <summary>

@@ -762,7 +762,7 @@ public class CommandDefinition
 /// Wraps one SQLite command. On failure it logs the SQL text, the parameter values and the SQLite
 /// error code, then rethrows the original exception.
 /// </summary>
-public class CommandExecutor : IDisposable
+internal class CommandExecutor : IDisposable
 {
     private SQLiteCommand _sqlCommand;
     public CommandExecutor(SQLiteCommand cmd)

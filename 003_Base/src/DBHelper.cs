@@ -79,7 +79,7 @@ public class SqliteDatabase2 : IDisposable
         return m_connection.BeginTransaction();
     }
 
-    public CommandExecutor CreateCommand(String strQuery, params object[] cmdParameters)
+    internal CommandExecutor CreateCommand(String strQuery, params object[] cmdParameters)
     {
         CommandExecutor helper = new CommandExecutor(CreateCommand(m_connection, strQuery, cmdParameters));
         return helper;

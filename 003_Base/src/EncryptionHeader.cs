@@ -1,6 +1,6 @@
 using TorbeRo.Base.Encryption;
 
-public class EncryptionHeader
+internal class EncryptionHeader
 {
     private EncryptionAlgorithm m_algorithm;
     private byte[] m_key;

@@ -9,6 +9,7 @@ using TorbeRo.Base.Data;
 public class PrincipalGroups
 {
     private readonly Dictionary<string, List<ACLPrincipal>> groups;
+    private readonly List<ACLPrincipal> withoutPermission = new List<ACLPrincipal>();
     private readonly System.Converter<string, string> converter;
     private readonly bool isEnabled;
     private ACLPrincipal owner;
@@ -50,7 +51,26 @@ public class PrincipalGroups
                     }
                 }
             }
+            foreach (var principal in withoutPermission)
+            {
+                if (!lst.Contains(principal))
+                {
+                    lst.Add(principal);
+                }
+            }
             return new ReadOnlyList<ACLPrincipal>(lst);
+        }
+    }
+
+    /// <summary>
+    /// Adds the principal with no permission, unless it is already known; it shows in
+    /// AllPrincipals and belongs to no group.
+    /// </summary>
+    public void A(ACLPrincipal principal)
+    {
+        if (!AllPrincipals.Contains(principal))
+        {
+            withoutPermission.Add(principal);
         }
     }
 
@@ -103,6 +123,17 @@ public class PrincipalGroups
         if (groups[acl].Contains(principal))
         {
             groups[acl].Remove(principal);
+        }
+    }
+
+    /// <summary>
+    /// Takes the principal out of every group it sits in.
+    /// </summary>
+    public void RemoveFromGroups(ACLPrincipal principal)
+    {
+        foreach (List<ACLPrincipal> group in groups.Values)
+        {
+            group.RemoveAll(p => p.Equals(principal));
         }
     }
 

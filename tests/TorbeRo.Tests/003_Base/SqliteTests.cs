@@ -6,32 +6,33 @@ namespace TorbeRo.Tests.Base
 {
     public class SqliteTests
     {
+        private class ItemDatabase : SqliteDatabase
+        {
+            public ItemDatabase(string path)
+            {
+                Open(path);
+            }
+
+            protected override CommandDefinition[] GetInitialCommands()
+            {
+                return new[] { new CommandDefinition("CREATE TABLE item (name TEXT, size INTEGER)") };
+            }
+        }
+
         [Fact]
         public void ParametersAreStoredAndReadBack()
         {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db");
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "items.db");
             try
             {
-                using (var db = new SqliteDatabase2(path, new ThreadLock()))
-                {
-                    db.Open2();
-                    using (var create = db.CreateCommand("CREATE TABLE item (name TEXT, size INTEGER)"))
-                    {
-                        create.ExecuteNonQuery2();
-                    }
-                    using (var insert = db.CreateCommand("INSERT INTO item (name, size) VALUES (?, ?)", "it's", 42L))
-                    {
-                        insert.ExecuteNonQuery2();
-                    }
-                    using (var query = db.CreateCommand("SELECT size FROM item WHERE name = ?", "it's"))
-                    {
-                        Assert.Equal(42L, Convert.ToInt64(query.ExecuteScalar2()));
-                    }
-                }
+                var db = new ItemDatabase(path);
+                db.ExecuteNonQuery("INSERT INTO item (name, size) VALUES (?, ?)", "it's", 42L);
+                Assert.Equal(42L, Convert.ToInt64(db.ExecuteScalar("SELECT size FROM item WHERE name = ?", "it's")));
             }
             finally
             {
-                File.Delete(path);
+                SqliteDatabase.ClearPools();
+                Directory.Delete(Path.GetDirectoryName(path), true);
             }
         }
     }

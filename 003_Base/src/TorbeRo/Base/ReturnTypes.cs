@@ -113,7 +113,8 @@ namespace TorbeRo.Base
         QNAP,
         S3Chinese,
         GlacierChinese,
-        DDN
+        DDN,
+        CloudIt
     }
 
     #endregion

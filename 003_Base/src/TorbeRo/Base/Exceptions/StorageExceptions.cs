@@ -265,6 +265,10 @@ namespace TorbeRo.Base.Exceptions
     /// </summary>
     public class Status403Exception : Exception
     {
+        public Status403Exception()
+        {
+        }
+
         public Status403Exception(string message) : base(message)
         {
         }
