@@ -16,11 +16,11 @@ using TorbeRo.GoogleClient;
 using TorbeRo.GoogleClient.IO;
 using TorbeRo.GoogleClient.Security;
 
-public class CopyMoveTaskFactory : FileOperationBase
+public class CopyMoveTaskFactory : CommandExecutor
 {
     #region -- Singleton --
     private static object syncRoot = new object();
-    private static volatile FileOperationBase instance;
+    private static volatile CommandExecutor instance;
 
     /// <summary>
     /// Lazily creates the shared factory with double-checked locking; the volatile field keeps a
@@ -50,7 +50,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     {
     }
 
-    protected override FileTask CreateEntryTask(CloudNode entry)
+    protected override ICloudObject CreateExternalBucketCommand(CloudNode entry)
     {
         return new SharedRemoveCommand(entry);
     }
@@ -59,7 +59,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     /// Builds the task list for one job; every task shares hasCmdEvent so they can wait on the same
     /// registration signal.
     /// </summary>
-    protected override void ProcessJob(CopyMoveJob job)
+    protected override void ProcessListing(IQueueCommand job)
     {
         ManualResetEvent destinationReady = null;
         ManualResetEvent hasCmdEvent = new ManualResetEvent(false);
@@ -114,7 +114,7 @@ public class CopyMoveTaskFactory : FileOperationBase
         }
     }
 
-    public override FileTask CreateTaskFor(CloudNode entry, StorageFolder target, lD options, CommandType commandType, object parameter)
+    public override ICloudObject BuildCommand(CloudNode entry, StorageFolder target, OperationParams options, CommandType commandType, object parameter)
     {
         FileTask task = null;
         switch (commandType)
@@ -170,7 +170,7 @@ public class CopyMoveTaskFactory : FileOperationBase
         return task;
     }
 
-    protected override void PrepareJob(CopyMoveJob job)
+    protected override void ProcessCreateFolder(IQueueCommand job)
     {
         List<FileTask> list = new List<FileTask>();
         list.Add(new kS(job.eW(), A(FM()), (string)job.eY()));
@@ -198,7 +198,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     /// Split tasks wait on destinationReady, which ProcessJob sets only after the whole job is
     /// queued.
     /// </summary>
-    protected override List<FileTask> CreateSplitTasks(CopyMoveJob job, CloudNode source, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
+    protected override List<ICloudObject> CreateVirtualFolderCommands(IQueueCommand job, CloudNode source, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
     {
         List<FileTask> list = new List<FileTask>();
         list.Add(new kS(source.fF(), A(FM()), source.Cq()));
@@ -253,19 +253,19 @@ public class CopyMoveTaskFactory : FileOperationBase
     /// Returns an empty list, never null, when there are no permissions, the entry is not a folder,
     /// or it has no bucket.
     /// </summary>
-    protected override Nb FilterPermissions(Nb permissions, StorageFolder entry)
+    protected override UploadRuleCollection BuildFilterSet(UploadRuleCollection permissions, StorageFolder entry)
     {
         if (permissions == null || !(entry is GoogleFolder))
         {
-            return new Nb();
+            return new UploadRuleCollection();
         }
         BucketClient bucket = (BucketClient)((GoogleFolder)entry).GetDetails();
         if (bucket == null)
         {
-            return new Nb();
+            return new UploadRuleCollection();
         }
-        Nb result = new Nb();
-        foreach (NB current in permissions.a(((GoogleFolder)entry).fd()))
+        UploadRuleCollection result = new UploadRuleCollection();
+        foreach (UploadRule current in permissions.a(((GoogleFolder)entry).fd()))
         {
             // None keeps the rule, All keeps it only if it lists this bucket, and Deny keeps it
             // only if it does not list this bucket.
@@ -294,7 +294,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     /// <summary>
     /// Failures are logged and yield null, so a failed clone does not abort the copy.
     /// </summary>
-    protected override object CloneWithHeaders(CloudNode entry)
+    protected override object CloneAcl(CloudNode entry)
     {
         try
         {
@@ -314,7 +314,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     /// <summary>
     /// A folder whose name equals the path separator string is refused as a copy source.
     /// </summary>
-    protected override bool AllowsCopy(StorageFolder entry)
+    protected override bool CanWriteTo(StorageFolder entry)
     {
         if ((entry as GoogleFolder) != null && ((StorageFolder)entry).fc() == Strings.StringTable.DecodedText1())
         {

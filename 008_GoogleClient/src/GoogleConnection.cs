@@ -209,7 +209,7 @@ public class GoogleConnection : IStorageClient
 			ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
 
 		EncryptionSettings encryption = storageQuerySettings == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings :
-			((UploadOptions)storageQuerySettings).a();
+			((CommandBase)storageQuerySettings).Reset();
 
 		if (encryption == null)
 		{
@@ -224,7 +224,7 @@ public class GoogleConnection : IStorageClient
 		}
 
 		bool useCompression = storageQuerySettings == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseCompression :
-				 ((UploadOptions)storageQuerySettings).B();
+				 ((CommandBase)storageQuerySettings).GetUseCompression();
 		return new GoogleConnection(google, requestStyle, chunkSettings, encryption, useCompression, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5);
 	}
 

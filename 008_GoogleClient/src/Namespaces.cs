@@ -1,4 +1,21 @@
-// Namespaces that files of this part import and that hold no type yet.
+// Namespaces that files of this part import and that hold no type they use (empty declarations,
+// as 005 does for its own imports).
 namespace TorbeRo.GoogleClient.Security
+{
+}
+
+namespace TorbeRo.Client.Encryption.Google
+{
+}
+
+namespace TorbeRo.Client.Attributes
+{
+}
+
+namespace TorbeRo.Base.BinaryUtils
+{
+}
+
+namespace TorbeRo.Base.Logger
 {
 }
