@@ -1,3 +1,5 @@
+using ClientErrorBase = TorbeRo.Base.Exceptions.ClientLibException;
+
 /// <summary>
 /// Raised for client errors, with a message only.
 /// </summary>

@@ -7,6 +7,17 @@ using App.Text;
 using TorbeRo.Client.Options;
 using TorbeRo.Base;
 using TorbeRo.Base.Exceptions;
+using AuthProvider = IItemResolver;
+using AuthRequest = ClientRequest;
+using AuthResponse = ApiResponse;
+using ClientBase = RequestClient;
+using ClientOptions = RequestOptions;
+using CryptoContext = ChunkRange;
+using DateHeader = CaseInsensitiveDictionary;
+using IObjectLocator = IUploadContent;
+using IStreamingStorage = IStreamFactory;
+using ListingOptions = CancelToken;
+using StreamOptions = TransferMode;
 
 /// <summary>
 /// Storage client that sends every request through SendRequest, which picks the endpoint per call
@@ -47,7 +58,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     /// </summary>
     private static ClientOptions CreateClientOptions()
     {
-        return new DefaultClientOptions(AppServices.GetInstance().GetSharedSettings().GeneralOptions.ComputeUserHash(), AppServices.GetInstance().GetSharedSettings().GeneralOptions.GetMachineId());
+        return new ExponentialBackoff(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
     }
 
     /// <summary>
@@ -62,18 +73,18 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         if (rangeConstraint != null)
         {
             properties = new DateHeader(false);
-            properties[ApiHeaders.Range] = rangeConstraint.ToString();
+            properties[HeaderNames.HeaderKey36] = rangeConstraint.ToHeaderValue();
         }
 
-        var result = SendRequest(AuthOperations.Get, getObjectinfo.Bucket, getObjectinfo.PathWithoutBucket(), properties, null, null, context, false);
+        var result = SendRequest(FormatValidator.AllowedVerb1, getObjectinfo.Bucket, getObjectinfo.PathWithoutBucket(), properties, null, null, context, false);
         // With a range the expected status is 206, without one it is 200.
-        if (result.Status == (rangeConstraint == null ? ResponseCodes.Status200 : ResponseCodes.Status206))
+        if (result.Status == (rangeConstraint == null ? HttpStatusInfo.Ok : HttpStatusInfo.PartialContent))
         {
-            return ReadResponseStream(result, hint, progress);
+            return OpenStream(result, hint, progress);
         }
         // A 200 answer to a ranged request means the server ignored the range and sent the whole
         // object, so it is rejected rather than returned as if it were the requested slice.
-        if ( rangeConstraint != null && result.Status == ResponseCodes.Status200 )
+        if ( rangeConstraint != null && result.Status == HttpStatusInfo.Ok )
         {
             throw new ClientLibException( StringTable.GetString48() );
         }
@@ -113,7 +124,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         // truncation.
         var queryLimit = limit == -1 ? StringTable.GetString51() : limit.ToString();
         var responseString = string.Format(StringTable.GetString50(), marker, queryLimit);
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         try
         {
@@ -122,11 +133,11 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
             query.Add(StringTable.GetString53(), (long)limit, false);
             query.Add(StringTable.GetString54(), StringTable.GetString55());
 
-            var result = SendRequest(AuthOperations.Get, null, null, null, null, query.Build(), context, true);
-            if (result.Status == ResponseCodes.Status200)
+            var result = SendRequest(FormatValidator.AllowedVerb1, null, null, null, null, query.Build(), context, true);
+            if (result.Status == HttpStatusInfo.Ok)
             {
-                FlowTrace(tsStart);
-                using (var stream = result.OpenResponseStream())
+                LogNotice(tsStart);
+                using (var stream = result.GetStream())
                 {
                     var list = AccountListing.Deserialize(stream);
                     // Backblaze B2 returns names URL-encoded in listings, so they are decoded
@@ -135,7 +146,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
                     {
                         foreach (var node in list.Containers)
                         {
-                            node.Name = ResponseStreams.UrlDecode(node.Name);
+                            node.Name = CollectionHelper.UrlDecode(node.Name);
                         }
                     }
 
@@ -150,15 +161,15 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
                         // The next page starts after the last returned name.
                         list.marker = list.Containers[list.Containers.Count - 1].Name;
                     }
-                    FlowCompleted(tsStart);
+                    LogEvent(tsStart);
 
                     return list;
                 }
             }
             // 204 means the account has no containers, so an empty listing is returned.
-            if (result.Status == ResponseCodes.Status204)
+            if (result.Status == HttpStatusInfo.NoContent)
             {
-                FlowCompleted(tsStart);
+                LogEvent(tsStart);
                 return new AccountListing();
             }
 
@@ -169,12 +180,12 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
             }
 
             var ex = CreateErrorFromResponse(result);
-            FlowCompleted(tsStart, responseString, result, ex);
+            LogError(tsStart, responseString, result, ex);
             throw ex;
         }
         catch (Exception ex)
         {
-            TraceWriter.TraceError(string.Format(StringTable.GetString56(), tsStart), ex);
+            Logger.Error(string.Format(StringTable.GetString56(), tsStart), ex);
             throw;
         }
     }
@@ -190,10 +201,10 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString57();
         var responseString = string.Empty;
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
-        var result = SendRequest(AuthOperations.Head, null, null, null, null, null, context, true);
-        if (result.Status == ResponseCodes.Status204 || result.Status == ResponseCodes.Status200)
+        var result = SendRequest(FormatValidator.AllowedVerb4, null, null, null, null, null, context, true);
+        if (result.Status == HttpStatusInfo.NoContent || result.Status == HttpStatusInfo.Ok)
         {
             if (header != null)
             {
@@ -201,11 +212,11 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
                 // its previous contents.
                 header.Clear();
             }
-            FlowTrace(tsStart);
+            LogNotice(tsStart);
 
             var accountResult = new UploadOptions();
 
-            foreach (var node in result.ResponseHeaders)
+            foreach (var node in result.Headers)
             {
                 if (header != null)
                 {
@@ -233,13 +244,13 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
                     accountResult.SetHeader(name, node.Value);
                 }
             }
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
 
             return accountResult;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -252,12 +263,12 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString58();
         var responseString = string.Empty;
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         // With nothing to set, no request is sent and only a warning is traced.
         if (metadata == null || metadata.Count == 0)
         {
-            TraceWriter.TraceWarning(StringTable.GetString59());
+            Logger.Warn(StringTable.GetString59());
             return;
         }
 
@@ -267,16 +278,16 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
             properties[ClientConstants.HeaderKeys.MetadataPrefix + node.Key] = node.Value;
         }
 
-        var result = SendRequest(AuthOperations.Post, null, null, properties, null, null, context, true);
+        var result = SendRequest(FormatValidator.AllowedVerb5, null, null, properties, null, null, context, true);
         // Any 2xx status counts as success.
-        if (result.Status.Code >= 200 && result.Status.Code <= 299)
+        if (result.Status.StatusCode >= 200 && result.Status.StatusCode <= 299)
         {
-            FlowFinished(tsStart);
+            LogDetail(tsStart);
             return;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -289,11 +300,11 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString60();
         var responseString = string.Empty;
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         if (keys == null || keys.Count == 0)
         {
-            TraceWriter.TraceWarning(StringTable.GetString61());
+            Logger.Warn(StringTable.GetString61());
             return;
         }
 
@@ -304,15 +315,15 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
             properties[ClientConstants.HeaderKeys.MetadataPrefix + key] = null;
         }
 
-        var result = SendRequest(AuthOperations.Post, null, null, properties, null, null, context, true);
-        if (result.Status.Code >= 200 && result.Status.Code <= 299)
+        var result = SendRequest(FormatValidator.AllowedVerb5, null, null, properties, null, null, context, true);
+        if (result.Status.StatusCode >= 200 && result.Status.StatusCode <= 299)
         {
-            FlowFinished(tsStart);
+            LogDetail(tsStart);
             return;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -337,34 +348,34 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         var tsStart = StringTable.GetString63();
         var responseString = string.Format(StringTable.GetString64(), bucket, prefix, marker,
             limit == -1 ? StringTable.GetString51() : limit.ToString(), endMarker, delimiter);
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         var query = new RequestBuilder(true);
         // For Backblaze B2 the marker, prefix and end marker are URL-encoded here, matching the
         // decoding of names in the response.
-        query.Add(StringTable.GetString52(), marker != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? ResponseStreams.UrlEncode(marker) : marker);
-        query.Add(StringTable.GetString65(), prefix != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? ResponseStreams.UrlEncode(prefix) : prefix);
+        query.Add(StringTable.GetString52(), marker != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? CollectionHelper.K(marker) : marker);
+        query.Add(StringTable.GetString65(), prefix != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? CollectionHelper.K(prefix) : prefix);
         query.Add(StringTable.GetString53(), (long)limit, false);
-        query.Add(StringTable.GetString66(), endMarker != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? ResponseStreams.UrlEncode(endMarker) : endMarker);
+        query.Add(StringTable.GetString66(), endMarker != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? CollectionHelper.K(endMarker) : endMarker);
         query.Add(StringTable.GetString67(), delimiter);
         query.Add(StringTable.GetString54(), StringTable.GetString55());
 
-        var result = SendRequest(AuthOperations.Get, bucket, null, null, null, query.Build(), context, true);
-        if (result.Status == ResponseCodes.Status200)
+        var result = SendRequest(FormatValidator.AllowedVerb1, bucket, null, null, null, query.Build(), context, true);
+        if (result.Status == HttpStatusInfo.Ok)
         {
-            FlowTrace(tsStart);
-            using (var stream = result.OpenResponseStream())
+            LogNotice(tsStart);
+            using (var stream = result.GetStream())
             {
                 var res = ContainerListing.Deserialize(stream);
                 if (((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2)
                 {
                     foreach (var node in res.Objects)
                     {
-                        node.Name = ResponseStreams.UrlDecode(node.Name);
+                        node.Name = CollectionHelper.UrlDecode(node.Name);
                     }
                     foreach (var node in res.Subdirs)
                     {
-                        node.Name = ResponseStreams.UrlDecode(node.Name);
+                        node.Name = CollectionHelper.UrlDecode(node.Name);
                     }
                 }
                 // Same rule as the account listing: objects plus subdirectories reaching the limit
@@ -380,15 +391,15 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
                     res.IsLoaded = true;
                 }
 
-                FlowCompleted(tsStart);
+                LogEvent(tsStart);
                 return res;
             }
         }
 
         // 204 means an empty container.
-        if (result.Status == ResponseCodes.Status204)
+        if (result.Status == HttpStatusInfo.NoContent)
         {
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
             return new ContainerListing();
         }
 
@@ -398,7 +409,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -410,7 +421,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString68();
         var responseString = string.Format( StringTable.GetString69(), bucket, metadata == null ? StringTable.GetString70() : metadata.Count.ToString() );
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         var userMetadata = new DateHeader(false);
         if (metadata != null)
@@ -422,16 +433,16 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         }
 
         // The body is empty, so the length header is sent explicitly.
-        userMetadata[ApiHeaders.ContentLength] = StringTable.GetString71();
-        var result = SendRequest(AuthOperations.Put, bucket, null, userMetadata, null, null, context, true);
-        if (result.Status == ResponseCodes.Status201)
+        userMetadata[HeaderNames.HeaderKey13] = StringTable.GetString71();
+        var result = SendRequest(FormatValidator.AllowedVerb3, bucket, null, userMetadata, null, null, context, true);
+        if (result.Status == HttpStatusInfo.Created)
         {
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
             return;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -439,18 +450,18 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString72();
         var responseString = string.Format(StringTable.GetString73(), bucket);
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
-        var result = SendRequest(AuthOperations.Delete, bucket, null, null, null, null, context, true);
+        var result = SendRequest(FormatValidator.AllowedVerb2, bucket, null, null, null, null, context, true);
         // Only 204 counts as deleted; a 404 is raised as an error, unlike MoveObject.
-        if (result.Status == ResponseCodes.Status204)
+        if (result.Status == HttpStatusInfo.NoContent)
         {
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
             return;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -467,16 +478,16 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
 
         var tsStart = StringTable.GetString74();
         var responseString = string.Format(StringTable.GetString75(), bucket, returnNullIfNotFound);
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
-        var result = SendRequest(AuthOperations.Head, bucket, null, null, null, null, context, true);
-        if (result.Status == ResponseCodes.Status204 || result.Status == ResponseCodes.Status200)
+        var result = SendRequest(FormatValidator.AllowedVerb4, bucket, null, null, null, null, context, true);
+        if (result.Status == HttpStatusInfo.NoContent || result.Status == HttpStatusInfo.Ok)
         {
-            FlowTrace(tsStart);
+            LogNotice(tsStart);
 
             var buckResult = new ObjectMetadata();
 
-            foreach (var node in result.ResponseHeaders)
+            foreach (var node in result.Headers)
             {
                 if (header != null)
                 {
@@ -497,17 +508,17 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
                     buckResult.SetMetadata(name, node.Value);
                 }
             }
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
             return buckResult;
         }
-        if (returnNullIfNotFound && result.Status == ResponseCodes.Status404)
+        if (returnNullIfNotFound && result.Status == HttpStatusInfo.NotFound)
         {
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
             return null;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -519,7 +530,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString76();
         var responseString = string.Format(StringTable.GetString73(), bucket);
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         var userMetadata = new DateHeader(false);
         if (metadata != null)
@@ -530,16 +541,16 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
             }
         }
 
-        userMetadata[ApiHeaders.ContentLength] = StringTable.GetString71();
-        var result = SendRequest(AuthOperations.Put, bucket, null, userMetadata, null, null, context, true);
-        if (result.Status == ResponseCodes.Status202)
+        userMetadata[HeaderNames.HeaderKey13] = StringTable.GetString71();
+        var result = SendRequest(FormatValidator.AllowedVerb3, bucket, null, userMetadata, null, null, context, true);
+        if (result.Status == HttpStatusInfo.Accepted)
         {
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
             return;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -552,18 +563,18 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString77();
         var responseString = string.Format(StringTable.GetString78(), bucket, path);
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
-        var result = SendRequest(AuthOperations.Get, bucket, path, headers, null, null, context, false);
-        properties = result.ResponseHeaders;
-        if (result.Status == ResponseCodes.Status200)
+        var result = SendRequest(FormatValidator.AllowedVerb1, bucket, path, headers, null, null, context, false);
+        properties = result.Headers;
+        if (result.Status == HttpStatusInfo.Ok)
         {
-            FlowCompleted(tsStart);
-            return result.OpenResponseStream();
+            LogEvent(tsStart);
+            return result.GetStream();
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -584,7 +595,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
 
         var tsStart = StringTable.GetString80();
         var responseString = string.Format(StringTable.GetString78(), bucket, remoteName);
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         var userMetadata = contentType == null ? new DateHeader(false) : new DateHeader(contentType, false);
         if (metadata != null)
@@ -595,17 +606,17 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
             }
         }
         // Any content type passed in is overwritten with the folder type.
-        userMetadata[ApiHeaders.ContentType] = StringTable.GetString11();
+        userMetadata[HeaderNames.HeaderKey18] = StringTable.GetString11();
 
-        var result = SendRequest(AuthOperations.Put, bucket, remoteName, userMetadata, null, null, context, true);
-        if (result.Status == ResponseCodes.Status201)
+        var result = SendRequest(FormatValidator.AllowedVerb3, bucket, remoteName, userMetadata, null, null, context, true);
+        if (result.Status == HttpStatusInfo.Created)
         {
-            FlowCompleted(tsStart);
-            return result.ResponseHeaders;
+            LogEvent(tsStart);
+            return result.Headers;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -628,11 +639,11 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         // A single PUT may not exceed MaxSingleUploadSize; larger objects are rejected before any
         // request is sent.
         if (length > ClientConstants.MaxSingleUploadSize)
-            throw new TorbeRo.Client.FileSizeExceedLimitException(5L);
+            throw new FileSizeExceedLimitException(5L);
 
         var tsStart = StringTable.GetString82();
         var responseString = string.Format( StringTable.GetString83(), bucket, remoteName, length == -1 ? StringTable.GetString51() : length.ToString());
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         var userMetadata = contentType == null ? new DateHeader(false) : new DateHeader(contentType, false);
         if (metadata != null)
@@ -650,30 +661,30 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
 
         if (length >= 0) // -1 is not a valid header value for length
         {
-            userMetadata[ApiHeaders.ContentLength] = length.ToString();
+            userMetadata[HeaderNames.HeaderKey13] = length.ToString();
         }
         // The content type always comes from the remote file name, overriding any passed in.
-        userMetadata.Set(ApiHeaders.ContentType, PathEncoder.GetContentType(remoteName));
+        userMetadata[HeaderNames.HeaderKey18] = MimeLookup.FindContentType(remoteName);
 
         string checksum;
         // A checksum is computed only when the stream can seek (so it can be read and then sent),
         // the setting is on, and the caller has not already supplied one.
-        if (AppServices.GetInstance().GetSharedSettings().GeneralOptions.UseUploadChecksum() && str.CanSeek && !userMetadata.ContainsKey(ApiHeaders.Checksum))
+        if (ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5 && str.CanSeek && !userMetadata.ContainsKey(HeaderNames.HeaderKey20))
         {
-            checksum = ResponseStreams.ComputeChecksum(str);
-            userMetadata.Add(ApiHeaders.Checksum, checksum);
+            checksum = CollectionHelper.ComputeChecksum(str);
+            userMetadata.Add(HeaderNames.HeaderKey20, checksum);
         }
 
-        var result = SendRequest(AuthOperations.Put, bucket, remoteName, userMetadata, str, null, context, true);
-        if (result.Status == ResponseCodes.Status201 || result.Status == ResponseCodes.Status202)
+        var result = SendRequest(FormatValidator.AllowedVerb3, bucket, remoteName, userMetadata, str, null, context, true);
+        if (result.Status == HttpStatusInfo.Created || result.Status == HttpStatusInfo.Accepted)
         {
-            FlowCompleted(tsStart);
-            return result.ResponseHeaders;
+            LogEvent(tsStart);
+            return result.Headers;
         }
 
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -700,7 +711,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         byte[] buf = Encoding.UTF8.GetBytes(text);
         foreach (byte n in buf)
         {
-            if (!ResponseStreams.IsUrlSafeChar(n) || IsNoEscape(n))
+            if (!CollectionHelper.IsUrlSafeChar(n) || IsNoEscape(n))
                 return false;
         }
         return true;
@@ -719,7 +730,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString86();
         var responseString = string.Format(StringTable.GetString87(), bucket, remoteName, target);
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         var userMetadata = contentType == null ? new DateHeader(false) : new DateHeader(contentType, false);
         if (metadata != null)
@@ -731,18 +742,18 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         }
         // A link is an empty object whose location header points to the target path without its
         // leading separator.
-        userMetadata[ApiHeaders.ContentLength] = StringTable.GetString71();
+        userMetadata[HeaderNames.HeaderKey13] = StringTable.GetString71();
         userMetadata[ClientConstants.HeaderKeys.ContentLocationHeader] = BuildTargetPath(bucket, target).Substring(1);
 
-        var result = SendRequest(AuthOperations.Put, bucket, remoteName, userMetadata, null, null, context, true);
-        if (result.Status == ResponseCodes.Status201)
+        var result = SendRequest(FormatValidator.AllowedVerb3, bucket, remoteName, userMetadata, null, null, context, true);
+        if (result.Status == HttpStatusInfo.Created)
         {
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
             return;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -754,7 +765,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString88();
         var responseString = string.Format(StringTable.GetString89(), sourceBucket, sourceName, destinationBucket, destinationName);
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         var userMetadata = contentType == null ? new DateHeader(false) : new DateHeader(contentType, false);
         if (metadata != null)
@@ -767,15 +778,15 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
 
         userMetadata[StringTable.GetString90()] = BuildObjectPath(destinationBucket, destinationName);
 
-        var result = SendRequest(AuthOperations.Copy, sourceBucket, sourceName, userMetadata, null, null, context, true);
-        if (result.Status == ResponseCodes.Status201)
+        var result = SendRequest(FormatValidator.AllowedVerb6, sourceBucket, sourceName, userMetadata, null, null, context, true);
+        if (result.Status == HttpStatusInfo.Created)
         {
-            FlowCompleted(tsStart);
-            return result.ResponseHeaders;
+            LogEvent(tsStart);
+            return result.Headers;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -787,17 +798,17 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var responseString = string.Format( StringTable.GetString92(), bucket, remoteName);
         var tsStart = StringTable.GetString93();
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
-        var result = SendRequest(AuthOperations.Delete, bucket, remoteName, null, null, null, context, true);
-        if (result.Status == ResponseCodes.Status204 || result.Status == ResponseCodes.Status404)
+        var result = SendRequest(FormatValidator.AllowedVerb2, bucket, remoteName, null, null, null, context, true);
+        if (result.Status == HttpStatusInfo.NoContent || result.Status == HttpStatusInfo.NotFound)
         {
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
             return;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -826,7 +837,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     /// </summary>
     public void RemoveWithTransparency(string bucket, string remoteName, ListingOptions context, bool deleteSegments)
     {
-        if (deleteSegments && AppServices.GetInstance().GetSharedSettings().AdvancedOptions.ChunkTransparency)
+        if (deleteSegments && ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency)
         {
             RemoveFolderRecursiveInternal(bucket, remoteName, context);
         }
@@ -849,22 +860,22 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString94();
         var responseString = string.Format( StringTable.GetString95(), bucket, remoteName, returnNullIfNotFound);
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
-        var result = SendRequest(AuthOperations.Head, bucket, remoteName, null, null, null, context, true);
-        if (result.Status == ResponseCodes.Status200)
+        var result = SendRequest(FormatValidator.AllowedVerb4, bucket, remoteName, null, null, null, context, true);
+        if (result.Status == HttpStatusInfo.Ok)
         {
-            FlowCompleted(tsStart);
-            return result.ResponseHeaders;
+            LogEvent(tsStart);
+            return result.Headers;
         }
-        if (returnNullIfNotFound && result.Status == ResponseCodes.Status404)
+        if (returnNullIfNotFound && result.Status == HttpStatusInfo.NotFound)
         {
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
             return null;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -879,18 +890,18 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
     {
         var tsStart = StringTable.GetString96();
         var responseString = string.Format(StringTable.GetString97(), bucket, path, metadata == null ? StringTable.GetString70() : metadata.Count.ToString());
-        FlowTrace(tsStart, responseString);
+        LogInfo(tsStart, responseString);
 
         // The headers are posted as given, with no prefix added; success is 202.
-        var result = SendRequest(AuthOperations.Post, bucket, path, metadata, null, null, context, true);
-        if (result.Status == ResponseCodes.Status202)
+        var result = SendRequest(FormatValidator.AllowedVerb5, bucket, path, metadata, null, null, context, true);
+        if (result.Status == HttpStatusInfo.Accepted)
         {
-            FlowCompleted(tsStart);
+            LogEvent(tsStart);
             return;
         }
 
         var ex = CreateErrorFromResponse(result);
-        FlowCompleted(tsStart, responseString, result, ex);
+        LogError(tsStart, responseString, result, ex);
         throw ex;
     }
 
@@ -910,7 +921,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         var relPath = relPathBase + (!string.IsNullOrEmpty(query) ? StringTable.GetString98() + query : string.Empty);
 
         var request = AuthRequest.Create(method, relPath, userMetadata, str, context, CreateClientOptions());
-        request.SetKeepAlive(keepAlive);
+        request.BufferResponse = keepAlive;
 
         string strUrl;
         if (CliProxyAuthenticate())
@@ -919,22 +930,22 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         }
         else
         {
-            var credentials = (EndpointBase)c_provider.GetCredentials(context);
+            var credentials = (EndpointBase)c_provider.Resolve(context);
             var endpoint = credentials.Endpoints(c_endpointName);
             // When internal URLs are chosen but none is set, the public URL is used.
             strUrl = c_client.Settings.UseInternalUrls ? endpoint.InternalURL ?? endpoint.PublicURL : endpoint.PublicURL;
         }
 
-        var result = InvokeApi(request, (new Uri(strUrl)), null);
-        if (!CliProxyAuthenticate() && result.Status == ResponseCodes.Status403)
+        var result = Execute(request, (new Uri(strUrl)), null);
+        if (!CliProxyAuthenticate() && result.Status == HttpStatusInfo.Forbidden)
         {
-            var credentials = (EndpointBase)c_provider.RefreshCredentials(context);
+            var credentials = (EndpointBase)c_provider.ResolveOrDefault(context);
             var endpoint = credentials.Endpoints(c_endpointName);
             strUrl = c_client.Settings.UseInternalUrls ? endpoint.InternalURL ?? endpoint.PublicURL : endpoint.PublicURL;
-            result = InvokeApi(request, (new Uri(strUrl)), null);
+            result = Execute(request, (new Uri(strUrl)), null);
         }
 
-        if (result.Status == ResponseCodes.Cancelled)
+        if (result.Status == HttpStatusInfo.Cancelled)
         {
             throw new OperationCanceledException(StringTable.GetString99());
         }
@@ -964,7 +975,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         }
 
         //Is required in case bucket or/and object name has funny symbols (not the url-safe ones).
-        string path = ResponseStreams.UrlEncode(pathBuilder.ToString());
+        string path = CollectionHelper.K(pathBuilder.ToString());
 
         return path;
     }
@@ -984,7 +995,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
                 result.Append((char) n);
                 continue;
             }
-            result.Append(StringTable.GetString103()).Append(ResponseStreams.ToHex(n));
+            result.Append(StringTable.GetString103()).Append(CollectionHelper.A(new[] { n }, true));
         }
         return result.ToString();
     }
@@ -1020,13 +1031,13 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         return pathBuilder.ToString();
     }
 
-    public override void ApplyAuthorization(HttpWebRequest webRequest, AuthRequest req)
+    public override void ConfigureRequest(HttpWebRequest webRequest, AuthRequest req)
     {
         if (!CliProxyAuthenticate())
         {
             // The credentials are read without an operation context for every request.
-            var credentials = c_provider.GetCredentials(null);
-            var authToken = credentials.Authenticate();
+            var credentials = c_provider.Resolve(null);
+            var authToken = credentials.Token;
             webRequest.Headers[ClientConstants.HeaderKeys.AuthorizationHeader] = authToken;
         }
     }
@@ -1040,38 +1051,38 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
 
         // The body is read once and then traced with the status and headers before any exception
         // is chosen.
-        var xml = result.ReadResponseXmlToEnd();
+        var xml = result.GetText();
 
         if (result.Status != null)
         {
-            TraceWriter.TraceError(StringTable.GetString104(), result.Status);
+            Logger.Error(StringTable.GetString104(), result.Status);
         }
 
-        foreach (var node in result.ResponseHeaders)
+        foreach (var node in result.Headers)
         {
-            TraceWriter.TraceError(StringTable.GetString105(), node.Key, node.Value);
+            Logger.Error(StringTable.GetString105(), node.Key, node.Value);
         }
 
         if (!string.IsNullOrEmpty(xml))
         {
-            TraceWriter.TraceError(xml);
+            Logger.Error(xml);
         }
 
         // 401, 403 and 404 are thrown here rather than returned, so callers that expect to throw
         // the returned error never see these codes that way.
         if (result.Status != null)
         {
-            if (result.Status.Code == 401)
+            if (result.Status.StatusCode == 401)
             {
-                throw new UnauthorizedException(result.ReadResponseXmlToEnd());
+                throw new UnauthorizedException(result.GetText());
             }
-            if (result.Status.Code == 403)
+            if (result.Status.StatusCode == 403)
             {
-                throw new Status403Exception(result.ReadResponseXmlToEnd());
+                throw new Status403Exception(result.GetText());
             }
-            if (result.Status.Code == 404)
+            if (result.Status.StatusCode == 404)
             {
-                throw new Status404Exception(result.ReadResponseXmlToEnd());
+                throw new Status404Exception(result.GetText());
             }
         }
 
@@ -1079,18 +1090,18 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         {
             // Without a body the message falls back to the status text; this dereferences Status
             // even when it is null.
-            return new ClientLibException(result.Status.ToString(), result.Request);
+            return new ClientLibException(result.Status.ToString(), result.Error);
         }
 
-        return new ClientLibException(xml, result.Request);
+        return new ClientLibException(xml, result.Error);
     }
 
-    public void UploadFromSource(IObjectLocator locator, DateHeader contentType, Fn<Stream> source, bool overwrite, long length, ListingOptions context)
+    public void OpenWrite(IObjectLocator locator, DateHeader contentType, StreamProvider<Stream> source, bool overwrite, long length, ListingOptions context)
     {
         var location = (ObjectLocation)locator;
         // With chunk transparency on, old segments under the object's path are deleted before the
         // new upload.
-        if (AppServices.GetInstance().GetSharedSettings().AdvancedOptions.ChunkTransparency)
+        if (ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency)
         {
             RemoveFolderRecursiveInternal(location.Bucket, location.PathWithoutBucket(), context);
         }
@@ -1099,12 +1110,12 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         UploadFromStream(location.Bucket, location.PathWithoutBucket(), source.Invoke(), length, contentType, metadata, context);
     }
 
-    public Stream OpenDownload(IObjectLocator objectInfo, string hint, CryptoContext rangeConstraint, ListingOptions context, StreamOptions progress)
+    public Stream OpenRead(IObjectLocator objectInfo, string hint, CryptoContext rangeConstraint, ListingOptions context, StreamOptions progress)
     {
         return OpenObjectSequentialInternal(objectInfo, hint, rangeConstraint, context, progress);
     }
 
-    public Stream ReadResponseStream(AuthResponse result, string hint, StreamOptions progress)
+    public Stream OpenStream(AuthResponse result, string hint, StreamOptions progress)
     {
         return c_helper.ReadResponseStream(result, hint, progress);
     }
@@ -1153,10 +1164,10 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         }
         // The decoded path is what gets signed, so the encoded and plain forms of a name give the
         // same signature.
-        var decodedCommand      = ResponseStreams.UrlDecode(command);
+        var decodedCommand      = CollectionHelper.UrlDecode(command);
         var hmacText            = string.Format(StringTable.GetString116(), method, secondsSinceUnixEpoch, decodedCommand);
-        var hmacBytes           = ResponseStreams.ComputeHmac( Encoding.UTF8, key, hmacText );
-        var hmacTextEncoded     = ResponseStreams.ToHex(hmacBytes, true);
+        var hmacBytes           = CollectionHelper.a( Encoding.UTF8, key, hmacText );
+        var hmacTextEncoded     = CollectionHelper.A(hmacBytes, true);
 
         var destinationUrl = new StringBuilder();
         destinationUrl.AppendFormat(StringTable.GetString117(), splitPath[0], command, hmacTextEncoded, secondsSinceUnixEpoch);

@@ -1,5 +1,6 @@
 using App.Text;
 using TorbeRo.Client.Options;
+using JsonWriter = JsonBuilder;
 
 /// <summary>
 /// Token provider whose request body is a nested JSON object: an outer wrapper holding a
@@ -23,14 +24,14 @@ internal class OpenStackAuthBuilder : OpenStackTokenProvider
                 json.WriteName(StringTable.GetString139());
                 using (json.BeginObject())
                 {
-                    json.Add(StringTable.GetString28(), tenantName);
-                    json.Add(StringTable.GetString29(), username);
+                    json.WriteProperty(StringTable.GetString28(), tenantName);
+                    json.WriteProperty(StringTable.GetString29(), username);
                 }
                 // The tenant field is left out entirely when no tenant is given; the tenant type
                 // picks which of two field names carries it.
                 if (!string.IsNullOrEmpty(tenant))
                 {
-                    json.Add(tenantType == OpenStackSettings.TenantTypes.ID ? StringTable.GetString40() : StringTable.GetString39(), tenant);
+                    json.WriteProperty(tenantType == OpenStackSettings.TenantTypes.ID ? StringTable.GetString40() : StringTable.GetString39(), tenant);
                 }
             }
         }

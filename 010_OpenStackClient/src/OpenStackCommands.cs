@@ -1,8 +1,18 @@
+extern alias client;
 using System;
 using System.Collections.Generic;
 using App.Text;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.IO;
+using Command2 = ICloudObject;
+using CommandContext = OperationParams;
+using CommandFactoryBase = CommandExecutor;
+using CommandList = UserResponseHandler;
+using CommandMessage = IQueueCommand;
+using HeaderCommandBase = client::SaveHeadersCommand;
+using HeaderSource = SourceHolder;
+using StorageEntry = CloudNode;
+using StorageItem = StorageFolder;
 
 /// <summary>
 /// Command that waits on an ObjectTarget; any other entry type is rejected at construction so
@@ -21,12 +31,12 @@ public class ConnectionCommand : CommandBase
 
     protected override void Execute()
     {
-        ((ObjectTarget)GetItem()).WaitFor();
+        ((ObjectTarget)location).WaitFor();
     }
 
-    public override CommandType GetCommandType()
+    public override CommandType CommandKind()
     {
-        return CommandType.WaitFor;
+        return CommandType.Wait;
     }
 }
 
@@ -43,8 +53,8 @@ internal class SaveHeadersCommand : HeaderCommandBase
     protected override void Execute()
     {
         // Prepare runs before the headers are read, so GetHeaders sees the prepared state.
-        Prepare();
-        ((IWebItem)target).SaveHeaders(GetHeaders(), (HeaderWriter)this);
+        Run();
+        ((IWebItem)location).SaveHeaders(Headers(), this);
     }
 }
 
@@ -68,12 +78,12 @@ public class SetFlagCommand : CommandBase
 
     protected override void Execute()
     {
-        ((ObjectTarget)GetItem()).SetPublicState(isPublic);
+        ((ObjectTarget)location).SetPublicState(isPublic);
     }
 
-    public override CommandType GetCommandType()
+    public override CommandType CommandKind()
     {
-        return CommandType.SetPublicState;
+        return CommandType.SetPublicSettings;
     }
 }
 
@@ -108,7 +118,7 @@ public class CommandFactory : CommandFactoryBase
     {
     }
 
-    protected override CommandList CreateCommandList()
+    protected override CommandList CreateResponse()
     {
         return new CommandList();
     }
@@ -117,16 +127,16 @@ public class CommandFactory : CommandFactoryBase
     /// SetPublicState is built here directly and never gets SetArgument; every other type goes
     /// through the base factory and then receives args.
     /// </summary>
-    public override Command2 CreateCommandWithArgs(StorageEntry entry, StorageItem parent, CommandContext context, CommandType type, object args)
+    public override Command2 BuildCommand(StorageEntry entry, StorageItem parent, CommandContext context, CommandType type, object args)
     {
         Command2 command = null;
-        if (type == CommandType.SetPublicState)
+        if (type == CommandType.SetPublicSettings)
         {
             // args must be a boxed bool for this type, or the cast throws.
             return new SetFlagCommand(entry, (bool)args);
         }
-        command = base.CreateCommandWithArgs(entry, parent, context, type, args);
-        command.SetArgument(args);
+        command = base.BuildCommand(entry, parent, context, type, args);
+        command.SetTag(args);
         return command;
     }
 
@@ -134,22 +144,30 @@ public class CommandFactory : CommandFactoryBase
     /// SaveHeaders on an ObjectTarget runs as a single SaveHeadersCommand whose argument must be a
     /// HeaderSource; everything else uses the base dispatch.
     /// </summary>
-    public override void DispatchCommand(CommandMessage message)
+    public override void ProcessCommand(CommandMessage message)
     {
-        if (message.GetCommandType() == CommandType.SaveHeaders)
+        if (message.CommandKind() == CommandType.SaveHeaders)
         {
             // Only the first item is checked and used; GetItems must return at least one item.
-            if (message.GetItems()[0] is ObjectTarget)
+            if (message.Items()[0] is ObjectTarget)
             {
                 List<Command2> commands = new List<Command2>();
-                Command2 command = new SaveHeadersCommand((ObjectTarget)message.GetItems()[0], (HeaderSource)message.GetArgument());
+                Command2 command = new SaveHeadersCommand((ObjectTarget)message.Items()[0], (HeaderSource)message.Tag());
                 commands.Add(command);
-                RunCommands(commands, message);
+                DispatchCommands(commands, message);
                 return;
             }
-            base.DispatchCommand(message);
+            base.ProcessCommand(message);
             return;
         }
-        base.DispatchCommand(message);
+        base.ProcessCommand(message);
+    }
+
+    /// <summary>
+    /// Containers of other accounts cannot be added to an OpenStack account.
+    /// </summary>
+    protected override Command2 CreateExternalBucketCommand(StorageEntry item)
+    {
+        throw new NotSupportedException();
     }
 }

@@ -4,6 +4,14 @@ using TorbeRo.Base;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.Base.StreamImpl;
 using TorbeRo.Client.Options;
+using AuthProvider = IItemResolver;
+using AuthRequest = ClientRequest;
+using AuthResponse = ApiResponse;
+using ClientBase = RequestClient;
+using ClientOptions = RequestOptions;
+using DateHeader = CaseInsensitiveDictionary;
+using JsonWriter = JsonBuilder;
+using ListingOptions = CancelToken;
 
 internal class OpenStackTokenProvider : ClientBase, AuthProvider
 {
@@ -20,11 +28,11 @@ internal class OpenStackTokenProvider : ClientBase, AuthProvider
 
     protected static Fn<ClientOptions> GetClientOptionsFactory()
     {
-        return () => new DefaultClientOptions(AppServices.Instance.OpenStackOptions.GeneralOptions.FlushJson, AppServices.Instance.OpenStackOptions.GeneralOptions.FlushCrashJson);
+        return () => new ExponentialBackoff(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
     }
 
     public OpenStackTokenProvider(string client, string userName, string tenant, OpenStackSettings.TenantTypes tenantType, string apiKey, OpenStackSettings.AuthTypes authType)
-        : base(null)
+        : base((Uri)null)
     {
         if (string.IsNullOrEmpty(userName))
             throw new ArgumentException(StringTable.GetString27(), StringTable.GetString28());
@@ -53,7 +61,7 @@ internal class OpenStackTokenProvider : ClientBase, AuthProvider
         }
         // The suffix is added only for V2, and only when the address ends with one of the two
         // checked endings.
-        if (authType == OpenStackSettings.AuthTypes.V2)
+        if (authType == OpenStackSettings.AuthTypes.KeyStone)
         {
             if (formattedUrl.EndsWith(StringTable.GetString32()))
                 formattedUrl = formattedUrl + StringTable.GetString33();
@@ -62,28 +70,28 @@ internal class OpenStackTokenProvider : ClientBase, AuthProvider
         }
 
         // An address that is still malformed after prefixing makes the Uri constructor throw here.
-        SetBaseUri(new Uri(formattedUrl));
+        BaseUri = new Uri(formattedUrl);
     }
 
-    public AuthToken GetToken(ICancelable cancelable)
+    public AuthToken Resolve(ListingOptions cancelable)
     {
         // One lock serialises sign-in, so concurrent callers share a single cached token instead
         // of each sending a request.
         lock (_authLocker)
         {
             if (_cachedSession == null)
-                _cachedSession = V3Auth(cancelable as ListingOptions);
+                _cachedSession = V3Auth(cancelable);
             return _cachedSession;
         }
     }
 
-    public AuthToken RefreshToken(ICancelable cancelable)
+    public AuthToken ResolveOrDefault(ListingOptions cancelable)
     {
         lock (_authLocker)
         {
             // Unlike GetToken, this always signs in again and replaces the cached token, even when
             // one exists.
-            _cachedSession = V3Auth(cancelable as ListingOptions);
+            _cachedSession = V3Auth(cancelable);
             return _cachedSession;
         }
     }
@@ -92,7 +100,7 @@ internal class OpenStackTokenProvider : ClientBase, AuthProvider
     {
         // Only the V1 type uses header credentials; every other auth type sends the JSON identity
         // body.
-        if (_authType == OpenStackSettings.AuthTypes.V1)
+        if (_authType == OpenStackSettings.AuthTypes.Standard)
             return V2Auth(RequestAuthResponse(cancelable));
         else
             return GetV3SessionForCachedKeystone(cancelable);
@@ -101,22 +109,22 @@ internal class OpenStackTokenProvider : ClientBase, AuthProvider
     protected virtual string BuildRequestBody()
     {
         var jssb = new JsonWriter();
-        using (jssb.JsonObject())
+        using (jssb.BeginObject())
         {
-            jssb.PropertyName(StringTable.GetString36());
-            using (jssb.JsonObject())
+            jssb.WriteName(StringTable.GetString36());
+            using (jssb.BeginObject())
             {
-                jssb.PropertyName(StringTable.GetString37());
-                using (jssb.JsonObject())
+                jssb.WriteName(StringTable.GetString37());
+                using (jssb.BeginObject())
                 {
-                    jssb.Pair(StringTable.GetString28(), tenantName);
-                    jssb.Pair(StringTable.GetString38(), username);
+                    jssb.WriteProperty(StringTable.GetString28(), tenantName);
+                    jssb.WriteProperty(StringTable.GetString38(), username);
                 }
                 // The tenant pair is written only when a tenant is given; the Domain type selects
                 // a different key for it.
                 if (!string.IsNullOrEmpty(Tenant))
                 {
-                    jssb.Pair(tenantType == OpenStackSettings.TenantTypes.Domain ? StringTable.GetString40() : StringTable.GetString39(), Tenant);
+                    jssb.WriteProperty(tenantType == OpenStackSettings.TenantTypes.ID ? StringTable.GetString40() : StringTable.GetString39(), Tenant);
                 }
             }
         }
@@ -126,22 +134,22 @@ internal class OpenStackTokenProvider : ClientBase, AuthProvider
     private AuthToken GetV3SessionForCachedKeystone(ListingOptions cancelable)
     {
         var headers = new DateHeader(false);
-        headers[ApiHeaders.ContentType] = StringTable.GetString41();
-        headers[ApiHeaders.Accept] = StringTable.GetString42();
+        headers[HeaderNames.HeaderKey18] = StringTable.GetString41();
+        headers[HeaderNames.HeaderKey01] = StringTable.GetString42();
         string v3AuthString = BuildRequestBody();
         AuthResponse res;
         // The body stream is disposed once the request is sent; the response is read afterwards.
-        using (var dataToSend = ResponseStreams.GenerateStreamFromString(v3AuthString))
+        using (var dataToSend = CollectionHelper.ToStream(v3AuthString))
         {
-            var sendRequest = AuthRequest.Generate(AuthOperations.Post, null, headers, dataToSend, cancelable, GetClientOptionsFactory().Invoke());
-            res = base.SendRequest(sendRequest, GetStandardRequestAuth(), null);
+            var sendRequest = AuthRequest.Create(FormatValidator.AllowedVerb5, null, headers, dataToSend, cancelable, GetClientOptionsFactory().Invoke());
+            res = base.Execute(sendRequest, BaseUri, null);
         }
         AuthToken ses;
         // Statuses 200, 201 and 203 count as success; any other status becomes an error built from
         // the response.
-        if (res.HttpStatus == ResponseCodes.HttpOK || res.HttpStatus == ResponseCodes.Created || res.HttpStatus == ResponseCodes.NonAuthorativeInformation)
+        if (res.Status == HttpStatusInfo.Ok || res.Status == HttpStatusInfo.Created || res.Status == HttpStatusInfo.NonAuthoritativeInformation)
         {
-            using (var dataStream = res.Data)
+            using (var dataStream = res.GetStream())
             {
                 var tokenResult = TenantList.Parse(dataStream);
                 var openstackEp = tokenResult.Catalog.Find(e => e.Type == StringTable.GetString46());
@@ -149,12 +157,12 @@ internal class OpenStackTokenProvider : ClientBase, AuthProvider
                 // entry or its endpoints can be diagnosed.
                 if (openstackEp == null || openstackEp.Endpoints == null)
                 {
-                    CrashReportHelper.WriteLogJson(res.RawContent);
+                    CrashReportHelper.WriteLogJson(res.GetText());
                     throw new ClientLibException(ClientLibErrorInfo.GetUnableToFindEndpoint());
                 }
                 // The token carries its expiry time and the endpoints of the matched catalog
                 // entry.
-                ses = new EndpointBase(tokenResult.Token.ExpiresAt, openstackEp.Endpoints);
+                ses = new EndpointBase(tokenResult.Token.Id, tokenResult.Token.ExpiresAt, openstackEp.Endpoints);
             }
         }
         else
@@ -171,16 +179,16 @@ internal class OpenStackTokenProvider : ClientBase, AuthProvider
             throw new ArgumentNullException(StringTable.GetString43());
 
         // Statuses 200, 201 and 203 count as success, as in the JSON path.
-        if (res.HttpStatus != ResponseCodes.HttpOK && res.HttpStatus != ResponseCodes.Created && res.HttpStatus != ResponseCodes.NonAuthorativeInformation)
+        if (res.Status != HttpStatusInfo.Ok && res.Status != HttpStatusInfo.Created && res.Status != HttpStatusInfo.NonAuthoritativeInformation)
             throw CloudStorageClient.CreateErrorFromResponse(res);
         // Both headers must be present; either one missing fails the sign-in, even on a success
         // status.
-        if (!res.ResponseHeaders.ContainsKey(ClientConstants.HeaderKeys.AuthorizationHeader))
+        if (!res.Headers.ContainsKey(ClientConstants.HeaderKeys.AuthorizationHeader))
             throw new ClientLibException(StringTable.GetString44());
-        if (!res.ResponseHeaders.ContainsKey(ClientConstants.HeaderKeys.RangeHeader))
+        if (!res.Headers.ContainsKey(ClientConstants.HeaderKeys.RangeHeader))
             throw new ClientLibException(StringTable.GetString45());
 
-        AuthToken session = new EndpointBase(res.ResponseHeaders[ClientConstants.HeaderKeys.AuthorizationHeader], res.ResponseHeaders[ClientConstants.HeaderKeys.RangeHeader]);
+        AuthToken session = new EndpointBase(res.Headers[ClientConstants.HeaderKeys.AuthorizationHeader], res.Headers[ClientConstants.HeaderKeys.RangeHeader]);
         return session;
     }
 
@@ -189,8 +197,8 @@ internal class OpenStackTokenProvider : ClientBase, AuthProvider
         var headers = new DateHeader(false);
         headers[ClientConstants.HeaderKeys.AccessKeyHeader] = tenantName;
         headers[ClientConstants.HeaderKeys.ChunkSizeHeader] = username;
-        var directRequest = AuthRequest.Generate(AuthOperations.Get, null, headers, null, cancelable, GetClientOptionsFactory().Invoke());
-        var directResponse = base.SendRequest(directRequest, GetStandardRequestAuth(), null);
+        var directRequest = AuthRequest.Create(FormatValidator.AllowedVerb1, null, headers, null, cancelable, GetClientOptionsFactory().Invoke());
+        var directResponse = base.Execute(directRequest, BaseUri, null);
         return directResponse;
     }
 }

@@ -1,3 +1,6 @@
+using ProviderInstance = NameMatcher;
+using SettingsKeysBase = NameMatcher;
+
 public class ProviderFactory : ProviderFactoryBase
 {
     protected override ProviderInstance GetProviderInstance()
@@ -37,22 +40,22 @@ internal class ProviderKeys : SettingsKeysBase
     {
     }
 
-    public override string GetAuthKey()
+    public override string ContentType()
     {
         return ClientConstants.HeaderKeys.ClientInfoHeader;
     }
 
-    public override string GetUserKey()
+    public override string ContentEncoding()
     {
         return ClientConstants.HeaderKeys.ServerInfoHeader;
     }
 
-    public override string GetTenantKey()
+    public override string CacheControl()
     {
         return ClientConstants.HeaderKeys.SignatureHeader;
     }
 
-    public override string GetRegionKey()
+    public override string ETag()
     {
         return ClientConstants.HeaderKeys.ExpiresHeader;
     }
@@ -60,7 +63,7 @@ internal class ProviderKeys : SettingsKeysBase
     /// <summary>
     /// This provider has no optional key.
     /// </summary>
-    public override string GetOptionalKey()
+    public override string LastModified()
     {
         return null;
     }

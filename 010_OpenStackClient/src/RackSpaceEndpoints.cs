@@ -1,5 +1,6 @@
 using App.Text;
 using TorbeRo.Client.Options;
+using AuthProvider = IItemResolver;
 
 public class RackSpaceEndpoints : CloudProvider
 {

@@ -5,12 +5,18 @@ using System.Linq;
 using App.Text;
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
+using CommandFactoryBase = CommandExecutor;
+using ListingOptions = CancelToken;
+using ProviderReference = StorageProviderBase;
+using StorageEntry = CloudNode;
+using StorageFile = IOFile;
+using StorageItem = StorageFolder;
 
 /// <summary>
 /// Folder that caches its listed files and subfolders by name; the cache loads on first use and
 /// ClearCache drops it so the next call lists again.
 /// </summary>
-public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
+public abstract partial class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
 {
     private CloudProvider provider;
     private bool? hasItems;
@@ -53,7 +59,7 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
                 folders = new Dictionary<string, StorageItem>();
             }
             // Keyed by name, so a later folder with the same name replaces the earlier one.
-            folders[folder.GetName()] = folder;
+            folders[folder.Name] = folder;
         }
     }
 
@@ -94,7 +100,7 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
             {
                 files = new Dictionary<string, StorageFile>();
             }
-            files[file.GetFileName()] = file;
+            files[file.Name] = file;
         }
     }
 
@@ -142,7 +148,7 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
         {
             folders = new Dictionary<string, StorageItem>();
         }
-        SetModified(false);
+        SetPopulated(true);
     }
 
     protected bool? GetDirectoryCache()
@@ -158,26 +164,26 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
     /// <summary>
     /// Computed once and cached; a value given to the constructor skips the computation.
     /// </summary>
-    public override bool IsDirectory()
-    {
+    public override bool IsDirectory
+    { get {
         if (!GetDirectoryCache().HasValue)
         {
             SetDirectoryCache(ComputeIsDirectory());
         }
         return GetDirectoryCache().Value;
-    }
+    } }
 
     protected CloudProvider GetProvider()
     {
         return provider;
     }
 
-    public override ProviderReference GetProviderReference()
+    public override ProviderReference GetChildren()
     {
         return GetProvider();
     }
 
-    public override StorageEntry[] GetAllItems(ListingOptions options)
+    public override StorageEntry[] GetItems(ListingOptions options)
     {
         lock (syncRoot)
         {
@@ -202,7 +208,7 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
         }
     }
 
-    public override StorageItem[] GetFolders(string mask, SearchOption option)
+    public override StorageItem[] SearchFolders(string mask, SearchOption option)
     {
         lock (syncRoot)
         {
@@ -220,7 +226,7 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
         }
     }
 
-    public override StorageFile[] GetFiles(string mask, SearchOption option)
+    public override StorageFile[] SearchFiles(string mask, SearchOption option)
     {
         lock (syncRoot)
         {
@@ -230,7 +236,7 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
             }
             // A null or empty mask returns every file; otherwise the display name must match.
             return files
-                .Where(pair => string.IsNullOrEmpty(mask) || NameMatcher.IsMatch(pair.Value.GetDisplayName(), mask))
+                .Where(pair => string.IsNullOrEmpty(mask) || PathHelper.A(pair.Value.Name, mask))
                 .Select(pair => pair.Value)
                 .ToArray();
         }
@@ -242,7 +248,7 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
         ClearFiles();
     }
 
-    public override StorageEntry[] GetChildItems(string path, ListingOptions options)
+    public override StorageEntry[] GetItemsMatching(string path, ListingOptions options)
     {
         lock (syncRoot)
         {
@@ -266,7 +272,7 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
         }
     }
 
-    public override List<StorageEntry> GetItemList(ListingOptions options)
+    public override List<StorageEntry> CollectItems(ListingOptions options)
     {
         lock (syncRoot)
         {
@@ -287,19 +293,19 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
         }
     }
 
-    protected override void OnReset()
+    protected override void LoadAcl()
     {
     }
 
     public override string ToString()
     {
-        return GetName();
+        return Name;
     }
 
     /// <summary>
     /// Lists straight from the provider and bypasses the cache.
     /// </summary>
-    public override IEnumerable<StorageEntry> EnumerateChildren(ListingOptions options)
+    public override IEnumerable<StorageEntry> IterateItems(ListingOptions options)
     {
         return ListChildren(options, true);
     }
@@ -307,8 +313,8 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
     /// <summary>
     /// Once a value is stored it is never reset here, not even by ClearCache.
     /// </summary>
-    public override bool HasItems()
-    {
+    public override bool HasChildren
+    { get {
         lock (syncRoot)
         {
             if (!hasItems.HasValue)
@@ -325,9 +331,9 @@ public abstract class RemoteFolder : StorageItem, IWebItemUrlSource, IWebItem
             }
             return hasItems.Value;
         }
-    }
+    } }
 
-    public override CommandFactoryBase GetCommandFactory()
+    public override CommandFactoryBase GetItemState()
     {
         return CommandFactory.GetInstance();
     }

@@ -2,6 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using App.Text;
 using TorbeRo.Client.Options;
+using ListingOptions = CancelToken;
+using StorageEntry = CloudNode;
+using StorageFile = IOFile;
+using StorageItem = StorageFolder;
 
 public abstract class RemoteListing : RemoteFolder
 {
@@ -46,7 +50,7 @@ public abstract class RemoteListing : RemoteFolder
         string continuationToken = null;
         string marker = null;
         var filter = GetFilter();
-        var delimiter = this.fd().DefaultPathDelimiter.ToString();
+        var delimiter = this.Settings.DefaultPathDelimiter.ToString();
         StorageFile chunkGroup = null;
         string chunkPrefix = null;
 
@@ -74,17 +78,17 @@ public abstract class RemoteListing : RemoteFolder
                 var isChunkPart = false;
                 // Parts only run together while they directly follow their main file; any other
                 // item ends the current group, so later parts are not summed.
-                if (AppServices.A().a().AdvancedOptions.ChunkTransparency) {
-                    if (TA.a(currentItem.Name)) {
+                if (ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency) {
+                    if (ChunkNaming.IsChunkName(currentItem.Name)) {
                         isChunkPart = true;
                     }
 
                     if (chunkGroup != null) {
-                        var baseName = mW.B(currentItem.Name, ((Settings)this.GetProvider().A()).DefaultPathDelimiter);
-                        if (TA.B(currentItem.Name) && baseName.StartsWith(chunkPrefix)) {
+                        var baseName = PathHelper.B(currentItem.Name, ((Settings)this.GetProvider().GetSettings()).DefaultPathDelimiter);
+                        if (ChunkNaming.IsAnyChunkName(currentItem.Name) && baseName.StartsWith(chunkPrefix)) {
                             // Checked addition throws on overflow instead of wrapping the total
                             // size.
-                            chunkGroup.A(checked(chunkGroup.CS() + currentItem.Bytes));
+                            chunkGroup.SetBaseSize(checked(chunkGroup.GetBaseSize() + currentItem.Bytes));
                         } else {
                             chunkGroup = null;
                         }
@@ -98,9 +102,9 @@ public abstract class RemoteListing : RemoteFolder
 
                 var chunkEntry = new ObjectLocation(this.GetProvider(), this, ClearFolders(), GetPattern(), currentItem, true);
                 // Only a non-part file starts a new group whose parts are added to its size.
-                if (!TA.a(currentItem.Name)) {
+                if (!ChunkNaming.IsChunkName(currentItem.Name)) {
                     chunkGroup = chunkEntry;
-                    chunkPrefix = mW.B(currentItem.Name, ((Settings)GetProvider().A()).DefaultPathDelimiter);
+                    chunkPrefix = PathHelper.B(currentItem.Name, ((Settings)GetProvider().GetSettings()).DefaultPathDelimiter);
                 }
                 seenEntries.Add(currentItem.Name, chunkEntry);
 
@@ -111,15 +115,15 @@ public abstract class RemoteListing : RemoteFolder
             // is skipped.
             foreach (var currentFolder in listing.Subdirs) {
                 var fileEntry = new TransferState(GetProvider(), this, ClearFolders(), GetPattern(), currentFolder.Name, isFlat ? true : (bool?)null);
-                if (seenEntries.ContainsKey(fileEntry.fc())) {
+                if (seenEntries.ContainsKey(fileEntry.Key)) {
                     continue;
                 }
 
-                seenEntries.Add(fileEntry.fc(), fileEntry);
+                seenEntries.Add(fileEntry.Key, fileEntry);
                 yield return fileEntry;
             }
 
-            ((StorageItem)this).A(new ms(seenEntries.Values.ToArray(), !listing.IsLoaded, true));
+            RaisePortion(new ListingPortion(seenEntries.Values.ToArray(), !listing.IsLoaded, true));
 
             continuationToken = listing.lastItemHash;
             // Loop ends when the page reports no more data; otherwise the next request continues

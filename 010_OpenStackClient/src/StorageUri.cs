@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using App.Text;
 using TorbeRo.Client.Options;
+using StorageUrlBase = DelimitedPath;
 
 internal class StorageUri : StorageUrlBase
 {
@@ -45,8 +46,8 @@ internal class StorageUri : StorageUrlBase
         // container, with no region.
         if (splits.Length == 1)
         {
-            var end = GetUntilPath(str, PathCharacter);
-            var p = GetAfterPath(str, PathCharacter);
+            var end = ExtractRoot(str, Separator);
+            var p = ExtractRemainder(str, Separator);
 
             return new StorageUri(null, end, p, null);
         }
@@ -59,7 +60,7 @@ internal class StorageUri : StorageUrlBase
             throw new ArgumentException(string.Format(StringTable.GetString160(), str));
 
         string region = splits[0].Substring(1);
-        string[] imageSplits = splits[1].Split(new char[] { PathCharacter }, 2);
+        string[] imageSplits = splits[1].Split(new char[] { Separator }, 2);
 
         if (imageSplits.Length == 1)
         {
@@ -83,7 +84,7 @@ internal class StorageUri : StorageUrlBase
     /// Rebuilds the text form as prefix, then region and separator, then data center and path
     /// separator, then container, each left out when null.
     /// </summary>
-    public override string BuildUrl()
+    public override string ToPathString()
     {
         var sb = new StringBuilder(StringTable.GetString101());
 
@@ -92,14 +93,14 @@ internal class StorageUri : StorageUrlBase
             sb.Append(GetRegion()).Append(GetSeparator());
         }
 
-        if (DataCenter != null)
+        if (GetRoot() != null)
         {
-            sb.Append(DataCenter).Append(PathSeparatorString);
+            sb.Append(GetRoot()).Append(Separator);
         }
 
-        if (Container != null)
+        if (GetRemainder() != null)
         {
-            sb.Append(Container);
+            sb.Append(GetRemainder());
         }
 
         return sb.ToString();
@@ -107,7 +108,7 @@ internal class StorageUri : StorageUrlBase
 
     public override bool IsEmpty()
     {
-        return region == null && DataCenter == null && Container == null;
+        return region == null && GetRoot() == null && GetRemainder() == null;
     }
 
     public string GetRegion()
