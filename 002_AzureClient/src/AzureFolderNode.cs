@@ -7,6 +7,12 @@ using TorbeRo.Client.IO.Capacity;
 using TorbeRo.Client.Options;
 using System;
 using System.Collections.Generic;
+using CancellationToken = CancelToken;
+using ChildLoadResult = NodeChangedEventArgs;
+using iC = NodeFilter;
+using IBlobEntry = ObjectEntry;
+using IPropertiesInfo = StorageNode;
+using TransferInfo = UsageSample;
 
 /// <summary>
 /// Tree node for the capacity view: root (no container), container (empty prefix) or folder
@@ -27,83 +33,79 @@ class AzureFolderNode : IPropertiesInfo
         : base(settings)
     {
         containerName = bucketName;
-        Bro = prefix;
-        base.A(label);
+        SetPath(prefix);
+        Name = label;
         // A null bucket marks the root; otherwise an empty prefix means the container itself.
-        base.A(bucketName == null ? NodeState.Root : string.IsNullOrEmpty(prefix) ? NodeState.Container : NodeState.Folder);
+        SetKind(bucketName == null ? NodeState.Root : string.IsNullOrEmpty(prefix) ? NodeState.Container : NodeState.Folder);
     }
 
     #endregion
 
     #region Overriden properties
 
-    public override bool IsFinished
+    public override bool IsCompleted()
     {
         // The root has nothing to list of its own, so it counts as finished from the start.
-        get { return base.A() || BrS || string.IsNullOrEmpty(containerName); }
+        return IsBusy() || Completed || string.IsNullOrEmpty(containerName);
     }
 
-    public override TransferInfo GetInfo
+    public override TransferInfo GetSnapshot()
     {
-        get
+        if (null == cachedInfo && ParentNode != null)
         {
-            if (null == cachedInfo && BrR != null)
-            {
-                cachedInfo = BrR.GetInfo;
-            }
-            return cachedInfo;
+            cachedInfo = ParentNode.GetSnapshot();
         }
+        return cachedInfo;
     }
 
-    protected override Dictionary<string, IPropertiesInfo> ChildMap
+    protected override Dictionary<string, IPropertiesInfo> GetChildren()
     {
-        get
         {
-            if (null == Brs)
+            if (null == Children)
             {
-                Brs = new Dictionary<string, IPropertiesInfo>();
+                Children = new Dictionary<string, IPropertiesInfo>();
                 if (!string.IsNullOrEmpty(containerName)) 
                 {
                     // Case of container with files.
                     GetOrAddChild(string.Empty, null);
                 }
             }
-            return Brs;
+            return Children;
         }
     }
 
-    public override string FullName
+    public override string GetDisplayName()
     {
-        get { return containerName + Localization.ServiceNames.g() + base.e(); }
+        return containerName + Localization.ServiceNames.g() + base.GetName();
     }
 
     #endregion
 
     private BlobStorageClient CloudProvider()
     {
-        return ClientFactory.CreateClient(BrO);
+        return ClientFactory.CreateClient(Config);
     }
 
-    public override IPropertiesInfo[] ListChildren(iC parentCloudPath, CancellationToken progressCallback)
+    public override IPropertiesInfo[] QueryChildren(iC parentCloudPath, CancellationToken progressCallback)
     {
         LoadChildren(progressCallback);
 
-        IPropertiesInfo[] items = new IPropertiesInfo[ChildMap.Count];
-        ChildMap.Values.CopyTo(items, 0);
+        IPropertiesInfo[] items = new IPropertiesInfo[GetChildren().Count];
+        GetChildren().Values.CopyTo(items, 0);
         return items;
     }
 
-    public override IPropertiesInfo[] SnapshotChildren()
+    public override IPropertiesInfo[] GetAllChildren()
     {
         IPropertiesInfo[] items;
         // Pending entries are merged and children reset under the same lock as the copy, so the
         // snapshot matches the merged state.
-        lock (Brq)
+        lock (recordsLock)
         {
             ProcessPendingItems();
             ResetChildren();
-            items = new IPropertiesInfo[ChildMap.Count];
-            ChildMap.Values.CopyTo(items, 0);
+            items = new IPropertiesInfo[GetChildren().Count];
+            GetChildren().Values.CopyTo(items, 0);
         }
         return items;
     }
@@ -111,13 +113,13 @@ class AzureFolderNode : IPropertiesInfo
     protected void LoadChildren(CancellationToken progressCallback)
     {
         Logger.A(Localization.ServiceNames.aq());
-        Logger.A(Localization.ServiceNames.aR(), containerName, Bro);
+        Logger.A(Localization.ServiceNames.aR(), containerName, GetPath());
 
         // Children are listed only once; later calls return at once.
-        if (BrS)
+        if (Completed)
             return;
 
-        base.a(true);
+        SetBusy(true);
         BlobStorageClient client = CloudProvider();
 
         lock (this)
@@ -127,11 +129,11 @@ class AzureFolderNode : IPropertiesInfo
                 AccessControlList containers = null;
                 // These flags stay set after a sign-up or 403 failure, so other nodes sharing the
                 // settings skip the container listing.
-                if (!BrO.NotSignedUp && !BrO.ListBucketsAccessDenied)
+                if (!Config.NotSignedUp && !Config.ListBucketsAccessDenied)
                 {
                     try
                     {
-                        containers = client.H();
+                        containers = client.FetchOwnership();
                         foreach (ContainerInfo container in containers.Entries)
                         {
                             GetOrAddChild(container.GetName(), null, container.GetName(), NodeState.Container);
@@ -139,23 +141,23 @@ class AzureFolderNode : IPropertiesInfo
                     }
                     catch (NotSignedUpException ex)
                     {
-                        base.a(false);
-                        BrO.NotSignedUp = true;
+                        SetBusy(false);
+                        Config.NotSignedUp = true;
                         Logger.B(Localization.ServiceNames.ar(), ex);
                     }
                     catch (Status403Exception ex)
                     {
                         // do not bother trying other branches of the tree
-                        base.a(false);
-                        BrO.ListBucketsAccessDenied = true;
+                        SetBusy(false);
+                        Config.ListBucketsAccessDenied = true;
                         Logger.B(Localization.ServiceNames.ar(), ex);
                     }
                     catch (Exception ex)
                     {
-                        base.a(false);
+                        SetBusy(false);
                         string message = Localization.ServiceNames.aS();
                         if (null != containers)
-                            message += string.Format(Localization.ServiceNames.@as(), IPropertiesInfo.A(containers.Entries));
+                            message += string.Format(Localization.ServiceNames.@as(), LinesToText(containers.Entries));
                         ContentPreviewException contentPreviewException = new ContentPreviewException(ex.Message, ex, message);
                         Logger.b(Localization.ServiceNames.ar(), ex);
                         Logger.b(message);
@@ -163,14 +165,14 @@ class AzureFolderNode : IPropertiesInfo
                     }
                 }
 
-                AzureSettings azureSettings = (AzureSettings)BrO;
+                AzureSettings azureSettings = (AzureSettings)Config;
                 try
                 {
                     foreach (string sharedName in azureSettings.SharedToMe)
                     {
                         // Shared names already returned by the container listing are skipped so
                         // each container appears once.
-                        if (!string.IsNullOrEmpty(sharedName) && !ChildMap.ContainsKey(sharedName))
+                        if (!string.IsNullOrEmpty(sharedName) && !GetChildren().ContainsKey(sharedName))
                         {
                             GetOrAddChild(sharedName, null, sharedName, NodeState.SharedContainer);
                         }
@@ -178,9 +180,9 @@ class AzureFolderNode : IPropertiesInfo
                 }
                 catch (Exception ex)
                 {
-                    base.a(false);
+                    SetBusy(false);
                     string message = Localization.ServiceNames.aT();
-                    message += string.Format(Localization.ServiceNames.at(), IPropertiesInfo.A(azureSettings.SharedToMe));
+                    message += string.Format(Localization.ServiceNames.at(), LinesToText(azureSettings.SharedToMe));
                     ContentPreviewException contentPreviewException = new ContentPreviewException(ex.Message, ex, message);
                     Logger.b(Localization.ServiceNames.ar(), ex);
                     Logger.b(message);
@@ -189,7 +191,7 @@ class AzureFolderNode : IPropertiesInfo
             }
             else
             {
-                string prefix = Bro ?? string.Empty;
+                string prefix = GetPath() ?? string.Empty;
                 // Makes sure the prefix passed to the listing ends in the separator.
                 if (prefix.EndsWith(Localization.ServiceNames.aU()))
                     prefix += Localization.ServiceNames.g();
@@ -200,7 +202,7 @@ class AzureFolderNode : IPropertiesInfo
                     {
                         // When pending entries were queued, they are merged instead of starting a
                         // new listing.
-                        if (base.A())
+                        if (IsBusy())
                         {
                             ProcessPendingItems();
                         }
@@ -209,20 +211,20 @@ class AzureFolderNode : IPropertiesInfo
                             string marker = null;
                             Fn<ReadOnlyList<string>, IEnumerable<BlobProperties>, List<BlobProperties>, ListOptions, bool, bool> handler =
                                 new Fn<ReadOnlyList<string>, IEnumerable<BlobProperties>, List<BlobProperties>, ListOptions, bool, bool>(HandleListing);
-                            client.A(containerName, prefix, marker, handler, new ListOptions(null, SearchType.Recursive), progressCallback);
-                            cachedInfo = new TransferInfo(base.c(), base.E());
+                            client.GetBlobList(containerName, prefix, marker, handler, new ListOptions(null, SearchType.Recursive), progressCallback);
+                            cachedInfo = new TransferInfo(GetTotalSize(), GetItemCount());
                         }
                     }
                     catch (CapacityLimitException)
                     {
                         // Marked loaded before rethrowing so a capacity limit does not trigger a
                         // repeat listing.
-                        BrS = true;
+                        Completed = true;
                         throw;
                     }
                     catch (Exception ex)
                     {
-                        Logger.b(Localization.ServiceNames.aR(), containerName, Bro);
+                        Logger.b(Localization.ServiceNames.aR(), containerName, GetPath());
                         Logger.b(Localization.ServiceNames.au(), ex);
                         throw;
                     }
@@ -231,39 +233,39 @@ class AzureFolderNode : IPropertiesInfo
                 {
                     // Runs on success and failure alike so the busy flag is always cleared and
                     // children are reset.
-                    base.a(false);
+                    SetBusy(false);
                     ResetChildren();
                 }
             }
         }
 
-        BrS = true;
+        Completed = true;
         // An empty result is still published so listeners see the load as complete.
-        if (ChildMap.Count == 0)
-            base.A(new ChildLoadResult(new IPropertiesInfo[0], true));
+        if (GetChildren().Count == 0)
+            RaiseChanged(new ChildLoadResult(new IPropertiesInfo[0], true));
     }
 
     private void ProcessPendingItems()
     {
-        lock (Brq)
+        lock (recordsLock)
         {
             // Entries are cleared only after all are inserted, under the lock, so none are lost or
             // inserted twice.
-            foreach (IBlobEntry entry in base.g())
+            foreach (IBlobEntry entry in GetRecords())
             {
                 InsertItem(entry);
             }
-            base.g().Clear();
+            GetRecords().Clear();
         }
     }
 
     private void ResetChildren()
     {
-        lock (Brq)
+        lock (recordsLock)
         {
-            foreach (AzureFolderNode child in ChildMap.Values)
+            foreach (AzureFolderNode child in GetChildren().Values)
             {
-                child.A(true);
+                child.SetRefreshed(true);
             }
         }
     }
@@ -283,14 +285,14 @@ class AzureFolderNode : IPropertiesInfo
                 {
                     // Listing is recursive and may return names outside this prefix; those are
                     // ignored, as is the blob equal to the prefix itself.
-                    if (string.IsNullOrEmpty(Bro) || fileInfo.A().StartsWith(Bro))
+                    if (string.IsNullOrEmpty(GetPath()) || fileInfo.GetKey().StartsWith(GetPath()))
                     {
-                        if (Bro == fileInfo.A())
+                        if (GetPath() == fileInfo.GetKey())
                             continue;
 
-                        BrP += fileInfo.B();
-                        BrQ++;
-                        base.A(fileInfo.a());
+                        LocalSize += fileInfo.GetSize();
+                        ItemCount++;
+                        TouchLastUpdated(fileInfo.GetLastModified());
 
                         InsertItem(fileInfo);
                     }
@@ -305,18 +307,18 @@ class AzureFolderNode : IPropertiesInfo
                 string message = String.Format(Localization.ServiceNames.aV(), errorFileName);
                 ContentPreviewException contentPreviewException = new ContentPreviewException(ex.Message, ex, message);
 
-                Logger.b(Localization.ServiceNames.aR(), containerName, Bro);
+                Logger.b(Localization.ServiceNames.aR(), containerName, GetPath());
                 Logger.b(Localization.ServiceNames.av(), ex);
                 Logger.b(message);
                 throw contentPreviewException;
             }
         }
 
-        IPropertiesInfo[] items = new IPropertiesInfo[ChildMap.Count];
-        ChildMap.Values.CopyTo(items, 0);
+        IPropertiesInfo[] items = new IPropertiesInfo[GetChildren().Count];
+        GetChildren().Values.CopyTo(items, 0);
         ChildLoadResult result = new ChildLoadResult(items, ignoreSooner, fileInfoList == null ? 0 : fileInfoList.Count);
-        base.A(result);
-        return result.b();
+        RaiseChanged(result);
+        return result.IsHandled();
     }
 
     /// <summary>
@@ -325,17 +327,17 @@ class AzureFolderNode : IPropertiesInfo
     /// </summary>
     protected void InsertItem(IBlobEntry az)
     {
-        string prefix = Bro ?? string.Empty;
+        string prefix = GetPath() ?? string.Empty;
         int prefixLength = prefix.Length;
         // The name is assumed to start with this node's prefix; a shorter name would make
         // Substring throw.
-        string fileName = (az.A() ?? string.Empty).Substring(prefixLength);
+        string fileName = (az.GetKey() ?? string.Empty).Substring(prefixLength);
         int index = fileName.IndexOf('/');
 
         if (index < 0)
         {
             IPropertiesInfo ci = GetOrAddChild(string.Empty, null);
-            ci.A(az);
+            ci.AddRecord(az);
             return;
         }
 
@@ -348,7 +350,7 @@ class AzureFolderNode : IPropertiesInfo
 
         string itemKey = fileName.Substring(0, index);
         IPropertiesInfo item = GetOrAddChild(itemKey, prefix + itemKey + '/');
-        item.A(az);
+        item.AddRecord(az);
     }
 
     protected IPropertiesInfo GetOrAddChild(string key, string prefix)
@@ -368,33 +370,33 @@ class AzureFolderNode : IPropertiesInfo
     protected IPropertiesInfo GetOrAddChild(string key, string prefix, string container, NodeState tstype)
     {
         key = key ?? string.Empty;
-        if (!ChildMap.ContainsKey(key))
+        if (!GetChildren().ContainsKey(key))
         {
             string ci = string.IsNullOrEmpty(key) ? Resources.strAllFiles : key;
-            var ci2 = new AzureFolderNode(BrO, container, prefix ?? string.Empty, ci);
-            ci2.A(tstype);
-            ci2.A(this);
-            ChildMap.Add(key, ci2);
+            var ci2 = new AzureFolderNode(Config, container, prefix ?? string.Empty, ci);
+            ci2.SetKind(tstype);
+            ci2.SetParent(this);
+            GetChildren().Add(key, ci2);
         }
-        return ChildMap[key];
+        return GetChildren()[key];
     }
 
-    protected override IPropertiesInfo GetParent()
+    protected override IPropertiesInfo CreateParent()
     {
-        if (string.IsNullOrEmpty(Bro) && string.IsNullOrEmpty(containerName)) return null;
+        if (string.IsNullOrEmpty(GetPath()) && string.IsNullOrEmpty(containerName)) return null;
 
-        if (string.IsNullOrEmpty(Bro))
+        if (string.IsNullOrEmpty(GetPath()))
         {
-            var ci = new AzureFolderNode(base.F(), null, null, Resources.strCapacityItemRoot);
-            ci.a(this);
+            var ci = new AzureFolderNode(base.GetConfig(), null, null, Resources.strCapacityItemRoot);
+            ci.AddChild(this);
             return ci;
         }
 
         // "x/y/z/" splits to three segments; the parent gets prefix "x/y/" and label "y". With
         // fewer than two segments the parent is the container.
-        string[] tmpS2 = Bro.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-        if (tmpS2.Length < 2) return new AzureFolderNode(base.F(), containerName, null, containerName);
+        string[] tmpS2 = GetPath().Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+        if (tmpS2.Length < 2) return new AzureFolderNode(base.GetConfig(), containerName, null, containerName);
         string parentPrefix = string.Join(Localization.ServiceNames.g(), tmpS2, 0, tmpS2.Length - 1) + Localization.ServiceNames.g();
-        return new AzureFolderNode(base.F(), containerName, parentPrefix, tmpS2[tmpS2.Length - 2]);
+        return new AzureFolderNode(base.GetConfig(), containerName, parentPrefix, tmpS2[tmpS2.Length - 2]);
     }
 }

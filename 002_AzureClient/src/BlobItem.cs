@@ -13,11 +13,25 @@ using TorbeRo.Client.Command;
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
 
+using TorbeRo.AzureClient.Command;
+using TorbeRo.Client.Security;
+
 using Settings = TorbeRo.Client.Options.Settings;
+using CancellationToken = CancelToken;
+using ETagValue = ChunkRange;
+using HeaderCollection = CaseInsensitiveDictionary;
+using IEntry = CloudNode;
+using IFileInfo = IOFile;
+using IOperationContext = ResumableRangeTracker;
+using IOTargetObject = StorageFolder;
+using IRequest = StorageProviderBase;
+using IY = IUploader;
+using ic = IRangeStreamSource;
+using jS = CommandObserver;
 
 /// <summary>
 /// A single blob inside a container. Headers and existence are fetched lazily and cached under
-/// _sync until aT clears them.
+/// _sync until Flush clears them.
 /// </summary>
 public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
 {
@@ -31,12 +45,12 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
     private bool? mExists = null;
 
     /// <summary>
-    /// Reading CheckExists fills mHeaders as a side effect. The returned value itself is not needed
+    /// Reading IsDirectory fills mHeaders as a side effect. The returned value itself is not needed
     /// here.
     /// </summary>
     private void Init()
     {
-        bool exists = this.CheckExists;
+        bool exists = this.IsDirectory;
     }
 
     private String Container
@@ -57,9 +71,9 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         // and a path ending in "/" gives an empty name.
         String[] parts = absolutePath.Split('/');
 
-        base.A(ObjectType.AzureBlob);
+        AssignKind(ObjectType.File);
 
-        this.BRj = parts[parts.Length - 1];
+        this.path = parts[parts.Length - 1];
         this.mContainer = container;
         this.mAbsolutePath = absolutePath;
         this.mOptions = options;
@@ -82,17 +96,17 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
             }
             else
             {
-                return this.Ed();
+                return this.Path;
             }
         }
     }
 
-    public override string DisplayPath
+    public override string Key
     {
         get { return this.mAbsolutePath; }
     }
 
-    public override DateTime @as
+    public override DateTime ModifiedTime
     {
         get
         {
@@ -108,15 +122,15 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
                 {
                 }
             }
-            return base.@as;
+            return base.ModifiedTime;
         }
     }
 
     /// <summary>
-    /// Clearing both fields forces the next Headers or CheckExists access to query the service
+    /// Clearing both fields forces the next Headers or IsDirectory access to query the service
     /// again.
     /// </summary>
-    public override void aT()
+    public override void Flush()
     {
         lock (_sync)
         {
@@ -125,18 +139,18 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         }
     }
 
-    public override void ApplyAcl(IOperationContext sync)
+    public override void RemoveWith(IOperationContext sync)
     {
-        BlobStorageClient client = ClientFactory.CreateClientWithContext(this.Ee(), sync);
-        client.a(this.mContainer, this.mAbsolutePath);
+        BlobStorageClient client = ClientFactory.CreateClientWithContext(this.Settings, sync);
+        client.RemovePermissionsOnContration(this.mContainer, this.mAbsolutePath);
     }
 
     protected BlobStorageClient CreateAzureClient()
     {
-        return ClientFactory.CreateClient(this.Ee());
+        return ClientFactory.CreateClient(this.Settings);
     }
 
-    public override bool CheckExists
+    public override bool IsDirectory
     {
         get
         {
@@ -149,14 +163,14 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
                     HeaderCollection headers = null;
                     bool exists = false;
                     // Any exception during the lookup is recorded as "does not exist" with empty
-                    // headers. That result stays cached until aT runs.
+                    // headers. That result stays cached until Flush runs.
                     try
                     {
                         this.Load();
 
                         BlobStorageClient azure = this.CreateAzureClient();
 
-                        exists = azure.A(this.mContainer, this.mAbsolutePath, out headers);
+                        exists = azure.GetMetaData(this.mContainer, this.mAbsolutePath, out headers);
                     }
                     catch (Exception)
                     {
@@ -177,7 +191,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         }
     }
 
-    public override Stream at(CancellationToken state)
+    public override Stream OpenStream(CancellationToken state)
     {
         return this.GetFileStream(null, state);
     }
@@ -188,31 +202,31 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         // Ranged reads and the raw-download option both return the stored bytes without
         // decompression or decryption. Otherwise the stream is decoded with the global password
         // and capped at ET().
-        if (range != null || AppContext.A().a().AdvancedOptions.DoNotDecompressDecrypt)
+        if (range != null || ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
         {
-            return azure.ay(this.mContainer, this.mAbsolutePath, range, state);
+            return azure.OpenRawRead(this.mContainer, this.mAbsolutePath, range, state);
         }
-        return new LengthLimitedStream(azure.A(this.mContainer, this.mAbsolutePath, (ETagValue)null, false, AppContext.A().a().AdvancedOptions.DecryptionPassword, state), ET());
+        return new LengthLimitedStream(azure.GetReadStream(this.mContainer, this.mAbsolutePath, (ETagValue)null, false, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword, state), GetBaseSize());
     }
 
     /// <summary>
     /// Headers are copied first, then the listed names are removed before the set is sent with a
     /// copy or an upload.
     /// </summary>
-    private void CollectHeaders(HeaderCollection headers, IHeaderCollection t)
+    private void CollectHeaders(HeaderCollection headers, HeaderSet t)
     {
         foreach (var kv in t)
         {
             headers.Add(kv.Value.Name, kv.Value.Value);
         }
 
-        headers.Remove(HeaderNames.aYR);
-        headers.Remove(HeaderNames.ayk);
-        headers.Remove(HeaderNames.aYs);
-        headers.Remove(HeaderNames.aYW);
-        headers.Remove(HeaderNames.aYv);
-        headers.Remove(HeaderNames.ayB);
-        headers.Remove(HeaderNames.ayi);
+        headers.Remove(HeaderNames.HeaderKey10);
+        headers.Remove(HeaderNames.HeaderKey49);
+        headers.Remove(HeaderNames.HeaderKey13);
+        headers.Remove(HeaderNames.HeaderKey20);
+        headers.Remove(HeaderNames.HeaderKey19);
+        headers.Remove(HeaderNames.HeaderKey30);
+        headers.Remove(HeaderNames.HeaderKey45);
 
         headers.Remove(StorageConstants.ResponseHeaderNames.CopySourceHeader);
         headers.Remove(StorageConstants.ResponseHeaderNames.CacheControlHeader);
@@ -236,10 +250,10 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
             {
                 return tmpParent;
             }
-            parent = parent.EG();
+            parent = parent.Parent;
         }
 
-        AzureFileSystemProvider provider = (AzureFileSystemProvider)this.CreateClient();
+        AzureFileSystemProvider provider = (AzureFileSystemProvider)this.GetChildren();
         return (ContainerRoot)provider.CreateFileItem(this.mContainer);
     }
 
@@ -247,24 +261,24 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
     /// <summary>
     /// Cloud destinations get a copy done on the server. Any other destination uses the base copy.
     /// </summary>
-    public override IEntry aU(IOTargetObject dest, string newName, IOperationContext state)
+    public override IEntry OpenWith(IOTargetObject dest, string newName, IOperationContext state)
     {
         if (dest is CloudItem)
         {
             string n = newName ?? this.Name;
-            var destFile = (BlobItem)dest.CreateFileReference(n);
-            var gState = (gJ)state;
+            var destFile = (BlobItem)dest.GetFile(n);
+            var gState = (CommandBase)state;
 
             // The overwrite prompt applies only when one is configured and the target already
             // exists. A skip answer returns null and nothing is copied.
-            if (gState.D() != null && destFile.CheckExists)
+            if (gState.GetStrategy() != null && destFile.IsDirectory)
             {
-                if (!state.A())
+                if (!state.Run())
                 {
-                    IEntry.A((gi)state, gState.D());
+                    IEntry.ResolveOverwrite((ICloudObject)state, gState.GetStrategy());
                 }
 
-                if (UserResponse.Skip == gState.D().A() || UserResponse.SkipAll == gState.D().A())
+                if (UserResponse.No == gState.GetStrategy().Response() || UserResponse.AllNo == gState.GetStrategy().Response())
                 {
                     return null;
                 }
@@ -276,10 +290,10 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
                 this.CollectHeaders(headers, gState.Headers);
             }
 
-            BlobStorageClient azure = ClientFactory.CreateClientWithContext(((IEntry)dest).Ee(), state);
+            BlobStorageClient azure = ClientFactory.CreateClientWithContext(((IEntry)dest).Settings, state);
 
             ContainerRoot srcContainer = GetInernalParent();
-            UrlType urlType = ((AzureSettings)this.Ee()).UseSSL ? UrlType.Https : UrlType.Http;
+            UrlType urlType = ((AzureSettings)this.Settings).UseSSL ? UrlType.Security : UrlType.Normal;
             string source;
 
             // A container with no public access gets a source link that expires in seven days.
@@ -297,12 +311,12 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
             {
                 // Starting the copy does not mean it has finished, so the destination is polled
                 // before success is reported.
-                azure.A(source, ((CloudItem)dest).Bucket, destFile.DisplayPath, (string)null, headers, (CancellationToken)state);
+                azure.CopyBlob(source, ((CloudItem)dest).Bucket, destFile.Key, (string)null, headers, (CancellationToken)state);
                 destFile.WaitForCopy(state);
-                var res = state as gl;
+                var res = state as ICloudObject;
                 if (res != null)
                 {
-                    res.A(Eu());
+                    res.SetPosition(GetBaseSize());
                 }
 
                 return dest;
@@ -312,42 +326,42 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
                 // Fallback to a manual copy. Non-system headers that are not default-named and not
                 // aYr are carried in the state so the copied blob keeps them.
                 if (gState.Headers == null)
-                    gState.Headers = new IHeaderCollection();
+                    gState.SetHeaders(new HeaderSet());
 
                 foreach (var header in Headers)
                 {
-                    if (!DefaultNameProvider.Instance.EC(header.Key) &&
+                    if (!DefaultNameProvider.Instance.Contains(header.Key) &&
                         !header.Value.System &&
-                        header.Key != HeaderNames.aYr)
+                        header.Key != HeaderNames.HeaderKey11)
                     {
                         gState.Headers[header.Key] = header.Value;
                     }
                 }
 
                 {
-                    var comParam1 = gState.CommandParameters.A() as CommandBase;
+                    var comParam1 = gState.Tag as BlobCommand;
                     if (comParam1 != null)
                     {
                         // The blob type is handed to the command. An unknown type becomes the enum
                         // default.
-                        comParam1.A(this.GetBlobType.GetValueOrDefault());
+                        comParam1.BlobType = this.GetBlobType.GetValueOrDefault();
                     }
 
-                    var comParam2 = gState.CommandParameters.A() as DefaultCommand;
+                    var comParam2 = gState.Tag as DefaultCommand;
                     if (comParam2 != null)
                     {
-                        comParam2.A(this.GetBlobType.GetValueOrDefault());
+                        comParam2.BlobType = this.GetBlobType.GetValueOrDefault();
                     }
                 }
 
 
                 Logger.a(Localization.ServiceNames.BT(), destFile);
-                return base.aU(dest, newName, state);
+                return base.OpenWith(dest, newName, state);
             }
         }
         else
         {
-            return base.aU(dest, newName, state);
+            return base.OpenWith(dest, newName, state);
         }
     }
 
@@ -364,7 +378,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
             object signal = new object();
             if (state != null)
             {
-                ((CancellationToken)state).Di(new EventHandler(delegate
+                ((CancellationToken)state).AddCancelledHandler(new EventHandler(delegate
                 {
                     lock (signal)
                     {
@@ -389,7 +403,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
 
                     // The cached headers are dropped so that each pass reads fresh values from the
                     // service.
-                    this.aT();
+                    this.Flush();
                     // A missing status header ends the wait as a success, with only a log entry.
                     if (!Headers.ContainsKey(StorageConstants.ResponseHeaderNames.ContentMd5Header))
                     {
@@ -426,7 +440,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
                     }
 
                     estimator.RecordProgress(copied, total);
-                    Logger.a(Localization.ServiceNames.Bv(), estimator.TimeUntilNextAttempt(), estimator.PendingCount());
+                    Logger.a(Localization.ServiceNames.Bv(), estimator.TimeUntilNextAttempt(), estimator.PendingCount);
                 }
 
                 // BW counts as success. Bw produces the aborted message and any other status the
@@ -450,55 +464,55 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         }
     }
 
-    public override void Rename(string newName, IOperationContext sync)
+    public override void DeleteWith(string newName, IOperationContext sync)
     {
         // Without a parent, a folder item is built from the container and the parent path.
-        IOTargetObject parent = (IOTargetObject)this.EG();
+        IOTargetObject parent = (IOTargetObject)this.Parent;
         if (parent == null)
         {
-            parent = new CloudItem(this.Ee(), this.Container, PathUtil.A(this.DisplayPath));
+            parent = new CloudItem(this.Settings, this.Container, PathUtil.GetParent(this.Key));
         }
-        this.MoveItem(parent, newName, sync);
+        this.TransferWith(parent, newName, sync);
         // The path and name change only after MoveItem returns, so a throwing move leaves both
         // unchanged.
-        this.mAbsolutePath = PathUtil.A(this.mAbsolutePath) + Localization.ServiceNames.g() + newName;
-        this.BRj = newName;
+        this.mAbsolutePath = PathUtil.GetParent(this.mAbsolutePath) + Localization.ServiceNames.g() + newName;
+        this.path = newName;
     }
 
-    protected override void ClearParent()
+    protected override void LoadAcl()
     {
         this.Load();
-        BRk = null;
+        acl = null;
     }
 
-    public override Dictionary<string, string> Properties
+    public override Dictionary<string, string> Metadata
     {
         get
         {
-            // Built once and not refreshed by aT. Add throws if a header already uses the account
+            // Built once and not refreshed by Flush. Add throws if a header already uses the account
             // or container key.
-            if (BRM == null)
+            if (metadata == null)
             {
-                BRM = new Dictionary<string, string>();
+                metadata = new Dictionary<string, string>();
                 foreach (var kv in Headers)
                 {
-                    BRM.Add(kv.Key, kv.Value.Value);
+                    metadata.Add(kv.Key, kv.Value.Value);
                 }
-                BRM.Add(Localization.ServiceNames.BL(), ((AzureSettings)this.Ee()).Account);
-                BRM.Add(Localization.ServiceNames.Bk(), this.mContainer);
+                metadata.Add(Localization.ServiceNames.BL(), ((AzureSettings)this.Settings).Account);
+                metadata.Add(Localization.ServiceNames.Bk(), this.mContainer);
             }
-            return BRM;
+            return metadata;
         }
     }
 
-    public override bool au()
+    public override bool CanDownloadInParallel()
     {
         return false;
     }
 
     public override string ToString()
     {
-        return this.DisplayPath;
+        return this.Key;
     }
 
     /// <summary>
@@ -511,7 +525,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
     [Obfuscation]
     public string GetUrl(UrlType urlType, string cname, DateTime? expireDate)
     {
-        return ClientFactory.BuildUrl(this.Ee(), this.mContainer, this.mAbsolutePath, cname, urlType, expireDate);
+        return ClientFactory.BuildUrl(this.Settings, this.mContainer, this.mAbsolutePath, cname, urlType, expireDate);
     }
 
     [Obfuscation]
@@ -520,14 +534,14 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         // With only bittorrent set, the method returns an empty string.
         if (!bittorrent && !chilpIt)
         {
-            if (ObjectType.AzureFolder == base.b())
+            if (ObjectType.Folder == base.Kind)
             {
 
                 return GetSignedUrl(urlType, cname);
             }
             else
             {
-                return ClientFactory.BuildUrl(this.Ee(), this.mContainer, this.mAbsolutePath, cname, urlType, expireDate);
+                return ClientFactory.BuildUrl(this.Settings, this.mContainer, this.mAbsolutePath, cname, urlType, expireDate);
             }
         }
         else if (chilpIt)
@@ -536,8 +550,8 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
                 (System.Net.WebProxy)System.Net.WebRequest.DefaultWebProxy);
 
             string res = this.GetUrl(urlType, cname, expireDate);
-            res = proxy.A(res, ProxyHelper.jn.Chilp);
-            if (urlType == UrlType.Https && res.StartsWith(Localization.ServiceNames.BM()))
+            res = proxy.ShortenUrl(res, ProxyHelper.UrlShortener.ChilpIt);
+            if (urlType == UrlType.Security && res.StartsWith(Localization.ServiceNames.BM()))
             {
                 res = res.Insert(4, Localization.ServiceNames.Bm());
             }
@@ -556,7 +570,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
     /// <param name="cname">CNAME is used to specify the CDN (Content Delivery Network)</param>
     public string GetSignedUrl(UrlType urlType, string cname)
     {
-        return  ClientFactory.BuildUrl(this.Ee(), this.mContainer, this.mAbsolutePath, cname, urlType, null);
+        return  ClientFactory.BuildUrl(this.Settings, this.mContainer, this.mAbsolutePath, cname, urlType, null);
     }
 
 
@@ -566,9 +580,9 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
 
         // Finds the nearest ancestor of container type. The fallback container is created once
         // under the lock and then reused.
-        while (parent != null && (parent.b() != ObjectType.AzureContainer && parent.b() != ObjectType.AzureContainerItem))
+        while (parent != null && (parent.Kind != ObjectType.Bucket && parent.Kind != ObjectType.ExternalBucket))
         {
-            parent = parent.EG();
+            parent = parent.Parent;
         }
 
         if (parent == null)
@@ -577,28 +591,28 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
             {
                 if (this.mParentContainer == null)
                 {
-                    this.mParentContainer = new ContainerRoot(this.Ee(), this.mContainer);
+                    this.mParentContainer = new ContainerRoot(this.Settings, this.mContainer);
                 }
             }
             parent = this.mParentContainer;
         }
 
-        var account = this.Ee() as AzureSettings;
+        var account = this.Settings as AzureSettings;
         // Containers listed as shared to this account are retyped as AzureContainerItem.
         if (account != null && account.SharedToMe.Contains(parent.Name))
         {
-            parent.a(ObjectType.AzureContainerItem);
+            parent.SetKind(ObjectType.ExternalBucket);
         }
 
         return parent as CloudItem;
     }
 
-    private static IHeaderCollection CreateFrom(Dictionary<string, string> httpHeaders)
+    private static HeaderSet CreateFrom(Dictionary<string, string> httpHeaders)
     {
-        var res = new IHeaderCollection();
+        var res = new HeaderSet();
         foreach (KeyValuePair<string, string> kv in httpHeaders)
         {
-            var hfHeader = new HttpFileHeader(kv.Key, kv.Value, AppContext.A().a().HttpHeaders.a(kv.Key));
+            var hfHeader = new HttpFileHeader(kv.Key, kv.Value, ClientEnvironment.Instance().GetGlobalOptions().HttpHeaders.a(kv.Key));
             res.Add(hfHeader.Name, hfHeader);
         }
 
@@ -606,7 +620,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
     }
 
     [Obfuscation]
-    public override IHeaderCollection Headers
+    public override HeaderSet Headers
     {
         get
         {
@@ -648,7 +662,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
     /// last-modified, before the headers are written.
     /// </summary>
     [Obfuscation]
-    public void SaveHeaders(IHeaderCollection headers, IOperationContext sync)
+    public void SaveHeaders(HeaderSet headers, IOperationContext sync)
     {
         BlobStorageClient azure = this.CreateAzureClient();
         var tmpHeaders = new HeaderCollection(false);
@@ -657,13 +671,13 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
             tmpHeaders.Add(kv.Key, kv.Value.Value);
         }
 
-        tmpHeaders.Remove(HeaderNames.aYR);
-        tmpHeaders.Remove(HeaderNames.ayk);
-        tmpHeaders.Remove(HeaderNames.aYs);
-        tmpHeaders.Remove(HeaderNames.aYW);
-        tmpHeaders.Remove(HeaderNames.aYv);
-        tmpHeaders.Remove(HeaderNames.ayB);
-        tmpHeaders.Remove(HeaderNames.ayi);
+        tmpHeaders.Remove(HeaderNames.HeaderKey10);
+        tmpHeaders.Remove(HeaderNames.HeaderKey49);
+        tmpHeaders.Remove(HeaderNames.HeaderKey13);
+        tmpHeaders.Remove(HeaderNames.HeaderKey20);
+        tmpHeaders.Remove(HeaderNames.HeaderKey19);
+        tmpHeaders.Remove(HeaderNames.HeaderKey30);
+        tmpHeaders.Remove(HeaderNames.HeaderKey45);
         tmpHeaders.Remove(StorageConstants.ResponseHeaderNames.CopySourceHeader);
         tmpHeaders.Remove(StorageConstants.ResponseHeaderNames.CacheControlHeader);
         tmpHeaders.Remove(StorageConstants.ResponseHeaderNames.CacheControlValue);
@@ -675,53 +689,69 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         tmpHeaders.Remove(StorageConstants.ResponseHeaderNames.CopyIdHeader);
         tmpHeaders.Remove(StorageConstants.ResponseHeaderNames.LastModifiedHeader);
 
-        azure.B(this.mContainer, this.mAbsolutePath, tmpHeaders);
+        azure.SetBlobPropertiesAndMetaData(this.mContainer, this.mAbsolutePath, tmpHeaders);
     }
 
-    public override string RelativePath
+    public override string FullPath
     {
         get
         {
-            return this.mContainer + Localization.ServiceNames.g() + this.DisplayPath;
+            return this.mContainer + Localization.ServiceNames.g() + this.Key;
         }
     }
 
-    public override IP aV
+    public override IHeaderCollection GetHeaderMap()
     {
-        get { return DefaultNameProvider.Instance; }
-    }
-
-    public override IRequest CreateClient()
-    {
-        return new AzureFileSystemProvider(this.Ee());
+        return DefaultNameProvider.Instance;
     }
 
     /// <summary>
-    /// sync, when given, must be a gJ. A page blob chosen by the command uses the chunked path with
+    /// The header names an upload into this blob understands: the same map GetHeaderMap gives.
+    /// </summary>
+    public IHeaderCollection UploadOptions()
+    {
+        return GetHeaderMap();
+    }
+
+    /// <summary>
+    /// The commands a blob offers are the ones its folder offers.
+    /// </summary>
+    public override CommandExecutor GetItemState()
+    {
+        return CommandFactory.CreateSyncArgs();
+    }
+
+    public override IRequest GetChildren()
+    {
+        return new AzureFileSystemProvider(this.Settings);
+    }
+
+    /// <summary>
+    /// sync, when given, must be a CommandBase. A page blob chosen by the command uses the chunked path with
     /// the configured parallel setting. Everything else goes through the single-block path, which
     /// always runs in parallel.
     /// </summary>
-    public void UploadContent(Stream stream, long length, IOperationContext sync, jS target)
+    public void Upload(Stream stream, long length, IOperationContext sync, jS target)
     {
-        if (sync != null && ((gJ)sync).Headers != null)
+        if (sync != null && ((CommandBase)sync).Headers != null)
         {
             var headers = new HeaderCollection(false);
-            this.CollectHeaders(headers, ((gJ)sync).Headers);
-            base.A(headers, target);
+            this.CollectHeaders(headers, ((CommandBase)sync).Headers);
+            base.AddHeaders(headers, target);
         }
-        base.A(target);
+        base.RemoveSystemHeaders(target);
 
-        EncryptionSettings encryptionSettings = sync == null ? AppContext.A().a().AdvancedOptions.EncryptionSettings : ((gJ)sync).a();
-        bool useCompression = sync == null ? AppContext.A().a().AdvancedOptions.UseCompression : ((gJ)sync).B();
+        EncryptionSettings encryptionSettings = sync == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings : ((CommandBase)sync).Reset();
+        bool useCompression = sync == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseCompression : ((CommandBase)sync).GetUseCompression();
 
         bool pageBlob = false;
-        var jobState = sync as gJ;
+        var jobState = sync as CommandBase;
         if (jobState != null)
         {
-            var command = jobState.CommandParameters.A() as CommandBase;
+            var command = jobState.Tag as BlobCommand;
             if (command != null)
             {
-                pageBlob = command.A() == BlobType.PageBlob;
+                pageBlob = command.BlobType == BlobType.PageBlob;
             }
         }
 
@@ -736,8 +766,8 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
     protected void UploadChunked(Stream stream, long length, CancellationToken token, EncryptionSettings encryptionSettings, bool useCompression, jS target)
     {
         BlobStorageClient azure = this.CreateAzureClient();
-        ec upload = new ec(this, (CloudItem)this.EG(), this.Container, this.mAbsolutePath, length, azure, target, useCompression, encryptionSettings, token);
-        this.RunChunkUpload(upload, stream, length, TorbeRo.AzureClient.Options.AzureOptions.Instance.UseParallelUpload, token, encryptionSettings, useCompression);
+        PageBlobUpload upload = new PageBlobUpload(this, (CloudItem)this.Parent, this.Container, this.mAbsolutePath, length, azure, target, useCompression, encryptionSettings, token);
+        this.RunChunkUpload(upload, stream, length, AdvancedOptions.Instance.UseParallelUpload, token, encryptionSettings, useCompression);
     }
 
     protected void RunChunkUpload(IChunkUpload upload, Stream stream, long length, bool parallel, CancellationToken token, EncryptionSettings encryptionSettings, bool useCompression)
@@ -748,23 +778,23 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         byte[] key = null;
         if (properties != null)
         {
-            key = properties.n();
+            key = properties.Key;
         }
 
-        using (gG chunks = new gG(stream, length, TorbeRo.AzureClient.Options.AzureOptions.Instance.ChunkSize, encryptionSettings, useCompression, key, 0L))
+        using (EncryptedChunkWriter chunks = new EncryptedChunkWriter(stream, length, AdvancedOptions.Instance.ChunkSize, encryptionSettings, useCompression, key, 0L))
         {
-            gc uploader = new gc(chunks, parallel, true, upload);
-            uploader.A(new EventHandler<ProgressSnapshot>(delegate(object sender, ProgressSnapshot e)
+            ChunkUploader uploader = new ChunkUploader(chunks, parallel, true, upload);
+            uploader.Progress += new EventHandler<ProgressEventArgs>(delegate(object sender, ProgressEventArgs e)
             {
                 if (token != null)
                 {
-                    token.Dj(new ProgressSnapshot(e.A(), e.a()));
+                    token.ApplyRange(new ProgressEventArgs(e.A(), e.a()));
                 }
-            }));
+            });
 
             try
             {
-                uploader.A(length, token);
+                uploader.Start(length, token);
                 // A cancelled parallel upload can return without throwing, so cancellation is
                 // checked explicitly afterwards.
                 if (parallel && token != null && token.Cancelled)
@@ -778,7 +808,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
                 // unchanged.
                 if (token != null && token.Cancelled)
                 {
-                    this.ApplyAcl(token as IOperationContext);
+                    this.RemoveWith(token as IOperationContext);
                 }
                 throw;
             }
@@ -788,10 +818,10 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
     protected void UploadSingleBlock(Stream stream, long length, CancellationToken token, EncryptionSettings encryptionSettings, bool useCompression, jS target)
     {
         var headers = new HeaderCollection(false);
-        headers.A(StorageConstants.ResponseHeaderNames.EtagHeader, EH.A(this.mAbsolutePath));
-        target.A(headers);
+        headers.Add(StorageConstants.ResponseHeaderNames.EtagHeader, MimeLookup.FindContentType(this.mAbsolutePath));
+        base.AddHeaders(headers, target);
         BlobStorageClient azure = this.CreateAzureClient();
-        IChunkUpload upload = new b(this, (CloudItem)this.EG(), this.Container, this.mAbsolutePath, length, azure, target, useCompression, encryptionSettings, token);
+        IChunkUpload upload = new BlockBlobUpload(this, (CloudItem)this.Parent, this.Container, this.mAbsolutePath, length, azure, target, useCompression, encryptionSettings, token);
         this.RunChunkUpload(upload, stream, length, true, token, encryptionSettings, useCompression);
     }
 
@@ -806,10 +836,10 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         }
         else
         {
-            range = ETagValue.a(offset, length);
+            range = ETagValue.Create(offset, length);
         }
         BlobStorageClient azure = this.CreateAzureClient();
-        return azure.ay(this.mContainer, this.mAbsolutePath, range, token);
+        return azure.OpenRawRead(this.mContainer, this.mAbsolutePath, range, token);
     }
 
     public BlobType? GetBlobType
@@ -822,9 +852,9 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
             {
                 return (BlobType)Enum.Parse(typeof(BlobType), this.mOptions[StorageConstants.Snapshot.BlobSnapshot]);
             }
-            if (this.Properties.ContainsKey(StorageConstants.ResponseHeaderNames.LastModifiedHeader))
+            if (this.Metadata.ContainsKey(StorageConstants.ResponseHeaderNames.LastModifiedHeader))
             {
-                return (BlobType)Enum.Parse(typeof(BlobType), this.Properties[StorageConstants.ResponseHeaderNames.LastModifiedHeader]);
+                return (BlobType)Enum.Parse(typeof(BlobType), this.Metadata[StorageConstants.ResponseHeaderNames.LastModifiedHeader]);
             }
             return null;
         }

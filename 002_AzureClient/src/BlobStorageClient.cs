@@ -21,6 +21,7 @@ using CancellationToken = CancelToken;
 using DecompressMode = TransferMode;
 using ETagValue = ChunkRange;
 using HeaderCollection = CaseInsensitiveDictionary;
+using IBlobEntry = ObjectEntry;
 using IStorageItem = ChunkEntry;
 using StorageResponse = ApiResponse;
 using StorageStatus = HttpStatusInfo;
@@ -46,7 +47,7 @@ public class BlobStorageClient : IBlobStorage {
   /// Orders entries by key using the string's culture-aware CompareTo.
   /// </summary>
   private static int CompareEntries(IBlobEntry t, IBlobEntry v) {
-    return t.Key.CompareTo( v.Key );
+    return t.GetKey().CompareTo( v.GetKey() );
   }
   #endregion
 
@@ -271,7 +272,7 @@ public class BlobStorageClient : IBlobStorage {
     BlobListing result = GetBlobListInternal(container, prefix, delimiter, fn, o, token);
     // Every owner seen in a listing is recorded in the shared access list.
     foreach (IBlobEntry cesi in result.Blobs) {
-      AddToAccessList(cesi.Owner);
+      AddToAccessList(cesi.GetOwner());
     }
     return result;
   }
@@ -880,7 +881,7 @@ public class BlobStorageClient : IBlobStorage {
       // keeps the listing moving forward.
       if (result.IsTruncated && marker == null) {
         if (res.Count > 0)
-          marker = ((IBlobEntry) result.Items[result.Items.Count - 1]).Key;
+          marker = ((IBlobEntry) result.Items[result.Items.Count - 1]).GetKey();
         else if (delimitedList.Count > 0) {
           marker = delimitedList[delimitedList.Count - 1];
         }
@@ -927,7 +928,7 @@ public class BlobStorageClient : IBlobStorage {
       try {
         using (XmlReader reader = XmlReader.Create(XmlValueReader.ToReader(body))) {
           ListContainersResult result = ListContainersResult.Parse(reader);
-          Logger.Info( ServiceNames.ListBlobsDone(), container, prefix, result.Items.Count > 0 ? ((IBlobEntry)result.Items[result.Items.Count - 1]).Key : result.Values.Count > 0 ? result.Values[result.Values.Count - 1] : ServiceNames.NullText(), result.Items.Count, result.Values.Count, result.IsTruncated );
+          Logger.Info( ServiceNames.ListBlobsDone(), container, prefix, result.Items.Count > 0 ? ((IBlobEntry)result.Items[result.Items.Count - 1]).GetKey() : result.Values.Count > 0 ? result.Values[result.Values.Count - 1] : ServiceNames.NullText(), result.Items.Count, result.Values.Count, result.IsTruncated );
           return result;
         }
       } catch (OutOfMemoryException) {

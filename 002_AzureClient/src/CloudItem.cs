@@ -12,7 +12,18 @@ using TorbeRo.Base.Exceptions;
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.Security;
+using TorbeRo.Client;
 using ServiceNames = Localization.ServiceNames;
+using CancellationToken = CancelToken;
+using HeaderCollection = CaseInsensitiveDictionary;
+using IBlobEntry = ObjectEntry;
+using IEntry = CloudNode;
+using IFileInfo = IOFile;
+using IOperationContext = ResumableRangeTracker;
+using IOTargetObject = StorageFolder;
+using IPropertiesInfo = StorageNode;
+using IRequest = StorageProviderBase;
+using IRequestPolicy = CommandExecutor;
 
 /// <summary>
 /// Folder, container or service root in blob storage. Children is the cache of listed entries keyed
@@ -52,7 +63,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
 
     private AzureClientAcl AzureAcl
     {
-        get { return (AzureClientAcl)accessControlList; }
+        get { return (AzureClientAcl)base.acl; }
     }
 
     /// <summary>
@@ -184,7 +195,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                         foreach (BlobProperties marker in markers)
                         {
                             IBlobEntry markerEntry = marker;
-                            if (folderKey.Equals(markerEntry.Name + ServiceNames.Delimiter()))
+                            if (folderKey.Equals(markerEntry.GetKey() + ServiceNames.Delimiter()))
                             {
                                 hasMarker = true;
                                 break;
@@ -198,7 +209,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                         // folder from containing itself.
                         if (folder.Prefix != Prefix)
                         {
-                            folder.Parent = this;
+                            folder.parent = this;
                             current = folderKey;
                             // Pages can repeat a prefix, so an existing key is kept instead of
                             // calling Add, which would throw on a duplicate.
@@ -224,41 +235,41 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
             current = string.Empty;
             try
             {
-                // Any blob under this prefix proves the folder exists. That lets CheckExists skip
+                // Any blob under this prefix proves the folder exists. That lets IsDirectory skip
                 // its request later.
                 foreach (BlobProperties blob in blobs)
                 {
                     IBlobEntry entry = blob;
-                    current = entry.Name;
+                    current = entry.GetKey();
                     Exists = true;
                     SetLoaded(ServiceNames.ExistsFlag(), true);
-                    TotalSize += entry.Size;
-                    if (!Children.ContainsKey(entry.Name))
+                    TotalSize += entry.GetSize();
+                    if (!Children.ContainsKey(entry.GetKey()))
                     {
                         IEntry item;
                         // A blob name ending in the delimiter is a folder-marker object, not a
                         // file.
-                        if (entry.Name.EndsWith(ServiceNames.Delimiter()))
+                        if (entry.GetKey().EndsWith(ServiceNames.Delimiter()))
                         {
-                            item = new CloudItem(this.Settings, container, entry.Name);
+                            item = new CloudItem(this.Settings, container, entry.GetKey());
                         }
                         else
                         {
-                            item = new BlobItem(this.Settings, this, container, entry.Name, entry.Size, entry.LastModified, (Dictionary<string, string>)blob.BuildMetadata());
+                            item = new BlobItem(this.Settings, this, container, entry.GetKey(), entry.GetSize(), entry.GetLastModified(), (Dictionary<string, string>)blob.BuildMetadata());
                         }
                         CloudItem folder = item as CloudItem;
                         // The marker for this folder itself (same prefix) is not added as a child.
                         if (folder == null || folder.Prefix != Prefix)
                         {
-                            item.Parent = this;
+                            item.parent = this;
                             if (folder != null)
                             {
-                                folder.TotalSize = entry.Size;
+                                folder.TotalSize = entry.GetSize();
                             }
-                            item.LastModified = entry.LastModified;
+                            item.modifiedTime = entry.GetLastModified();
                             if (folder != null)
                             {
-                                folder.IsFolder = entry.Name.EndsWith(ServiceNames.Delimiter());
+                                folder.IsFolder = entry.GetKey().EndsWith(ServiceNames.Delimiter());
                             }
                             if (folder != null && folder.IsFolder)
                             {
@@ -268,8 +279,8 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                             {
                                 FileCount++;
                             }
-                            current = entry.Name;
-                            Children.Add(entry.Name, item);
+                            current = entry.GetKey();
+                            Children.Add(entry.GetKey(), item);
                         }
                     }
                 }
@@ -295,7 +306,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         if (!ReloadPending)
         {
             ListingResult result = new ListingResult(items, completed, false);
-            base.SetListingResult(result);
+            SetListingResult(result);
             return result.IsComplete;
         }
         needsRefresh = false;
@@ -325,31 +336,31 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                 foreach (BlobProperties blob in blobs)
                 {
                     IBlobEntry entry = blob;
-                    current = entry.Name;
-                    if (string.IsNullOrEmpty(Prefix) || entry.Name.StartsWith(Prefix))
+                    current = entry.GetKey();
+                    if (string.IsNullOrEmpty(Prefix) || entry.GetKey().StartsWith(Prefix))
                     {
                         // A blob named exactly as this prefix is this folder's own marker. It only
                         // proves existence.
-                        if (ownKey == entry.Name)
+                        if (ownKey == entry.GetKey())
                         {
                             Exists = true;
                             SetLoaded(ServiceNames.ExistsFlag(), true);
                         }
                         else
                         {
-                            TotalSize += entry.Size;
+                            TotalSize += entry.GetSize();
                             int index;
                             CloudItem parent = this;
                             // For example, with prefix "a/" and blob "a/b/c.txt", rest is
                             // "b/c.txt". The loop adds folder "a/b/" and then file "c.txt" inside
                             // it.
-                            string rest = entry.Name.Substring(ownLength);
+                            string rest = entry.GetKey().Substring(ownLength);
                             do
                             {
                                 index = rest.IndexOf('/');
                                 if (index < 0)
                                 {
-                                    BlobItem file = parent.AddFile(blob, entry.Name);
+                                    BlobItem file = parent.AddFile(blob, entry.GetKey());
                                     // Null means the file was already added from an earlier page.
                                     // It is then not counted again.
                                     if (file == null)
@@ -357,14 +368,14 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                                         break;
                                     }
                                     fileCount++;
-                                    fileSize += file.Size;
+                                    fileSize += file.GetBaseSize();
                                     break;
                                 }
                                 // A trailing delimiter means this blob is a folder marker for the
                                 // last segment.
                                 if (index + 1 == rest.Length)
                                 {
-                                    CloudItem folder = (CloudItem)parent.GetOrAddFolder(blob, entry.Name);
+                                    CloudItem folder = (CloudItem)parent.GetOrAddFolder(blob, entry.GetKey());
                                     folder.Exists = true;
                                     folder.SetLoaded(ServiceNames.ChildrenFlag(), true);
                                     break;
@@ -404,7 +415,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         ListingResult result = new ListingResult(options.Apply(items), completed, fileCount, fileSize, false);
         result.Marker = options.Marker;
         result.Limit = options.Limit;
-        base.SetListingResult(result);
+        SetListingResult(result);
         return result.IsComplete;
     }
 
@@ -429,9 +440,9 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         }
         IBlobEntry entry = blob;
         CloudItem folder = new CloudItem(this.Settings, container, key);
-        ((IEntry)folder).Type = entry.Name == key ? ObjectType.FolderObject : ObjectType.Folder;
-        folder.Parent = this;
-        folder.LastModified = entry.LastModified;
+        folder.SetKind(entry.GetKey() == key ? ObjectType.Folder : ObjectType.VirtualFolder);
+        folder.parent = this;
+        folder.modifiedTime = entry.GetLastModified();
         Children.Add(key, folder);
         FolderCount++;
         return folder;
@@ -448,7 +459,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
             return null;
         }
         IBlobEntry entry = blob;
-        BlobItem file = new BlobItem(this.Settings, this, container, key, entry.Size, entry.LastModified, (Dictionary<string, string>)blob.BuildMetadata());
+        BlobItem file = new BlobItem(this.Settings, this, container, key, entry.GetSize(), entry.GetLastModified(), (Dictionary<string, string>)blob.BuildMetadata());
         Children.Add(key, file);
         FileCount++;
         return file;
@@ -487,14 +498,14 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     /// </summary>
     public CloudItem(Settings options, string container, string key)
     {
-        base.Settings = options;
+        ApplySettings(options);
         this.container = container;
-        base.Type = ObjectType.Folder;
+        SetKind(ObjectType.VirtualFolder);
 
         if (string.IsNullOrEmpty(container))
         {
             name = TorbeRo.AzureClient.Properties.Resources.strRoot;
-            base.Type = ObjectType.Service;
+            SetKind(ObjectType.VirtualRoot);
             return;
         }
         Prefix = key;
@@ -517,12 +528,12 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         else
         {
             name = container;
-            base.Type = ObjectType.Container;
+            SetKind(ObjectType.Bucket);
         }
     }
     #endregion
 
-    public override void EnsureExists(IOperationContext sync)
+    public override void RefreshCore(IOperationContext sync)
     {
         if (this.container == null)
         {
@@ -571,7 +582,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     /// Loads children on first use. When the item is read-only it returns an empty set instead of
     /// reading the cache.
     /// </summary>
-    public override IOTargetObject[] ListItems(string pattern, SearchOption searchOption)
+    public override IOTargetObject[] SearchFolders(string pattern, SearchOption searchOption)
     {
         IOTargetObject[] foundArray = null;
         lock (this)
@@ -644,9 +655,9 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     {
         List<BlobItem> containers = new List<BlobItem>();
 
-        string keyAsBlob = this.DisplayPath + key;
+        string keyAsBlob = this.Key + key;
         HeaderCollection info;
-        bool result = GetClient().TryGetContainerProperties(
+        bool result = GetClient().GetMetaData(
                 container,
                 keyAsBlob,
                 out info
@@ -658,8 +669,8 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         }
         // Missing headers fall back to length 0 and DateTime.MinValue. Present values that fail to
         // parse throw.
-        long blobLength = !info.ContainsKey(HeaderNames.ContentLength) ? 0 : long.Parse(info[HeaderNames.ContentLength]);
-        DateTime blobTime = !info.ContainsKey(HeaderNames.LastModified) ? DateTime.MinValue : DateTime.Parse(info[HeaderNames.LastModified]);
+        long blobLength = !info.ContainsKey(HeaderNames.HeaderKey13) ? 0 : long.Parse(info[HeaderNames.HeaderKey13]);
+        DateTime blobTime = !info.ContainsKey(HeaderNames.HeaderKey30) ? DateTime.MinValue : DateTime.Parse(info[HeaderNames.HeaderKey30]);
 
         BlobItem item = new BlobItem(
             this.Settings,
@@ -675,7 +686,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         return containers;
     }
 
-    public override IFileInfo[] ListFiles(string pattern, SearchOption searchOption)
+    public override IFileInfo[] SearchFiles(string pattern, SearchOption searchOption)
     {
         IFileInfo[] foundArray = null;
         lock (this)
@@ -720,7 +731,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                 CloudItem tempWt = Children[key] as CloudItem;
                 if (tempWt != null && !tempWt.IsFolder && tempWt.Prefix != null)
                 {
-                    BlobItem file = new BlobItem(this.Settings, this, tempWt.Bucket, tempWt.Prefix, tempWt.TotalSize, tempWt.LastModified, null);
+                    BlobItem file = new BlobItem(this.Settings, this, tempWt.Bucket, tempWt.Prefix, tempWt.TotalSize, tempWt.ModifiedTime, null);
                     predicate(file);
                 }
             }
@@ -730,7 +741,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         return files;
     }
 
-    public override IEntry[] ListAllItems(CancellationToken sync)
+    public override IEntry[] GetItems(CancellationToken sync)
     {
         return GetAllItems(null, sync);
     }
@@ -753,11 +764,11 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         {
             ReloadPending = false;
             IsRefreshing = false;
-            base.SetListingResult(new ListingResult(new IEntry[0], true, false));
+            SetListingResult(new ListingResult(new IEntry[0], true, false));
             return new IEntry[0];
         }
 
-        IOTargetObject[] dirs = base.GetFolders(pattern);
+        IOTargetObject[] dirs = base.GetSubFolders(pattern);
         IFileInfo[] files = base.GetFiles(pattern);
         IEntry[] tree = new IEntry[dirs.Length + files.Length];
         dirs.CopyTo(tree, 0);
@@ -769,9 +780,9 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     /// After the move it lists what is left under the old prefix. More than one blob means content
     /// remains, so the cleanup step is skipped.
     /// </summary>
-    public override void MoveItem(IOTargetObject target, string newName, IOperationContext sync)
+    public override void TransferWith(IOTargetObject target, string newName, IOperationContext sync)
     {
-        this.MoveObject(target, newName, sync);
+        this.OpenWith(target, newName, sync);
         BlobStorageClient account = ClientFactory.CreateClientWithContext(this.Settings, sync);
 
         string localKey;
@@ -785,7 +796,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
             localKey = Prefix;
         }
 
-        ReadOnlyList<BlobProperties, string> result = account.ListBlobs(container, localKey, null, (CancellationToken)sync);
+        ReadOnlyList<BlobProperties, string> result = account.GetBlobList(container, localKey, null, (CancellationToken)sync);
         if (1 < ((ReadOnlyList<BlobProperties>)result).Count)
         {
             return;
@@ -794,16 +805,16 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         // The cleanup step runs only when the context is missing or not cancelled.
         if (sync == null || ((CancellationToken)sync).Cancelled == false)
         {
-            ApplyAcl(sync);
+            RemoveWith(sync);
         }
     }
 
-    public override void ApplyAcl(IOperationContext sync)
+    public override void RemoveWith(IOperationContext sync)
     {
         BlobStorageClient account = ClientFactory.CreateClientWithContext(this.Settings, sync);
         if (string.IsNullOrEmpty(Prefix))
         {
-            account.RemoveContainer(container, Prefix);
+            account.RemovePermissionsOnContration(container, Prefix);
         }
     }
 
@@ -812,7 +823,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         return String.Format(ServiceNames.ItemFormat(), container, Prefix);
     }
 
-    public override void Invalidate()
+    public override void ClearCache()
     {
         ClearChilds(true);
     }
@@ -857,7 +868,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
 
         if (resetAcl)
         {
-            accessControlList = null;
+            base.acl = null;
         }
 
         ClearLoaded();
@@ -880,16 +891,16 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     /// parent path and ends with the delimiter. For example, "x/old/" renamed to "new" gives
     /// "x/new/".
     /// </summary>
-    public override void Rename(string newName, IOperationContext sync)
+    public override void DeleteWith(string newName, IOperationContext sync)
     {
         IOTargetObject parent = (IOTargetObject)this.Parent;
         if (parent == null)
         {
-            parent = new CloudItem(this.Settings, Bucket, PathUtil.GetParent(DisplayPath.TrimEnd(new char[] { '/' })) + ServiceNames.Delimiter());
+            parent = new CloudItem(this.Settings, Bucket, PathUtil.GetParent(Key.TrimEnd(new char[] { '/' })) + ServiceNames.Delimiter());
         }
-        MoveItem(parent, newName, sync);
+        TransferWith(parent, newName, sync);
         name = newName;
-        displayName = newName;
+        path = newName;
 
         string parentPath = PathUtil.GetParent(Prefix.TrimEnd(new char[] { '/' }));
         if (string.IsNullOrEmpty(parentPath))
@@ -900,7 +911,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         Prefix = parentPath + ServiceNames.Delimiter() + newName + ServiceNames.Delimiter();
     }
 
-    public override string DisplayPath
+    public override string Key
     {
         get
         {
@@ -908,16 +919,16 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         }
     }
 
-    protected override void ClearParent()
+    protected override void LoadAcl()
     {
-        accessControlList = null;
+        base.acl = null;
     }
 
     /// <summary>
     /// Asks the service at most once per cache lifetime. The flag is set even when the call throws,
     /// so a failure is not retried until the cache is cleared.
     /// </summary>
-    public override bool CheckExists
+    public override bool IsDirectory
     {
         get
         {
@@ -927,7 +938,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                 HeaderCollection headers = null;
                 try
                 {
-                    Exists = client.TryGetContainerProperties(container, Prefix, out headers);
+                    Exists = client.GetMetaData(container, Prefix, out headers);
                 }
                 finally
                 {
@@ -938,7 +949,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         }
     }
 
-    public override bool NeedsRefresh
+    public bool NeedsRefresh
     {
         get { return needsRefresh; }
     }
@@ -948,13 +959,13 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     /// its access list from the nearest ancestor that returns one. An error is raised again only
     /// once the walk reaches the service root.
     /// </summary>
-    public override CloudClientACL GetAcl()
+    public override CloudClientACL GetAccessControl()
     {
-        if (base.Type == ObjectType.FolderObject && !CheckExists)
+        if (base.Kind == ObjectType.Folder && !IsDirectory)
         {
-            base.Type = ObjectType.Folder;
+            SetKind(ObjectType.VirtualFolder);
         }
-        if (base.Type == ObjectType.Folder)
+        if (base.Kind == ObjectType.VirtualFolder)
         {
             if (acl != null)
             {
@@ -970,14 +981,14 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                 }
                 try
                 {
-                    acl = FakeCloudClientACL.Clone(((IEntry)current).AccessControlList);
+                    acl = FakeCloudClientACL.Clone(((IEntry)current).Acl);
                 }
                 catch (Exception ex)
                 {
                     error = ex;
                 }
                 current = current.Parent as CloudItem;
-                if (current != null && ((IEntry)current).Type == ObjectType.Service && error != null)
+                if (current != null && ((IEntry)current).Kind == ObjectType.VirtualRoot && error != null)
                 {
                     throw error;
                 }
@@ -1012,33 +1023,33 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
             }
             return acl;
         }
-        return base.AccessControlList;
+        return base.Acl;
     }
 
     /// <summary>
     /// Counts every blob under the prefix. Names ending in the delimiter count as folders. A
     /// cancelled run leaves the statistics null so the next call lists again.
     /// </summary>
-    public override Dictionary<string, string> GetStatistics(CancellationToken sync)
+    public override Dictionary<string, string> GetProperties(CancellationToken sync)
     {
-        if (statistics == null)
+        if (properties == null)
         {
             BlobStorageClient client = GetClient();
             string key = Prefix;
-            ReadOnlyList<BlobProperties, string> blobs = client.ListBlobs(container, key, null, sync);
+            ReadOnlyList<BlobProperties, string> blobs = client.GetBlobList(container, key, null, sync);
             TotalSize = 0L;
             FileCount = 0;
             FolderCount = 0;
             if (sync != null && sync.Cancelled)
             {
-                statistics = null;
-                return statistics;
+                properties = null;
+                return properties;
             }
             foreach (BlobProperties blob in (ReadOnlyList<BlobProperties>)blobs)
             {
                 IBlobEntry entry = blob;
-                TotalSize += entry.Size;
-                if (entry.Name.EndsWith(ServiceNames.Delimiter()))
+                TotalSize += entry.GetSize();
+                if (entry.GetKey().EndsWith(ServiceNames.Delimiter()))
                 {
                     FolderCount++;
                 }
@@ -1047,42 +1058,42 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                     FileCount++;
                 }
             }
-            statistics = new Dictionary<string, string>();
-            statistics.Add(ServiceNames.FolderCountKey(), Convert.ToString(FolderCount));
-            statistics.Add(ServiceNames.FileCountKey(), Convert.ToString(FileCount));
-            statistics.Add(ServiceNames.TotalSizeKey(), Convert.ToString(TotalSize));
+            properties = new Dictionary<string, string>();
+            properties.Add(ServiceNames.FolderCountKey(), Convert.ToString(FolderCount));
+            properties.Add(ServiceNames.FileCountKey(), Convert.ToString(FileCount));
+            properties.Add(ServiceNames.TotalSizeKey(), Convert.ToString(TotalSize));
         }
-        return statistics;
+        return properties;
     }
 
-    public override Dictionary<string, string> Properties
+    public override Dictionary<string, string> Metadata
     {
         get
         {
-            if (properties == null)
+            if (metadata == null)
             {
                 BlobStorageClient client = GetClient();
                 string key = Prefix;
-                properties = new Dictionary<string, string>();
-                properties.Add(ServiceNames.ContainerKey(), container);
-                if (CheckExists)
+                metadata = new Dictionary<string, string>();
+                metadata.Add(ServiceNames.ContainerKey(), container);
+                if (IsDirectory)
                 {
                     HeaderCollection headers = client.GetBlobProperties(container, key);
                     foreach (string header in headers.Keys)
                     {
-                        properties.Add(header, headers[header]);
+                        metadata.Add(header, headers[header]);
                     }
                     // Without an access list the owner entries are skipped. The partial dictionary
                     // is still cached.
-                    if (base.AccessControlList == null)
+                    if (base.Acl == null)
                     {
-                        return properties;
+                        return metadata;
                     }
-                    properties.Add(ServiceNames.OwnerNameKey(), AzureAcl.GetOwnerPrincipal().Name);
-                    properties.Add(ServiceNames.OwnerIdKey(), AzureAcl.GetOwnerPrincipal().ID);
+                    metadata.Add(ServiceNames.OwnerNameKey(), AzureAcl.GetOwnerPrincipal().Name);
+                    metadata.Add(ServiceNames.OwnerIdKey(), AzureAcl.GetOwnerPrincipal().ID);
                 }
             }
-            return properties;
+            return metadata;
         }
     }
 
@@ -1102,7 +1113,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     {
         if (!bittorrent && !chilpIt)
         {
-            if (ObjectType.Folder == base.Type)
+            if (ObjectType.VirtualFolder == base.Kind)
             {
                 // Folder links are lowercased, and object links come from the client factory.
                 return BuildUrl(urlType, cname).ToLower();
@@ -1114,7 +1125,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
             ProxyHelper proxy = new ProxyHelper((WebProxy)WebRequest.DefaultWebProxy);
             string url = GetUrl(urlType, cname, expireDate);
             url = proxy.ShortenUrl(url, ProxyHelper.UrlShortener.ChilpIt);
-            if (UrlType.Https == urlType && url.StartsWith(ServiceNames.HttpScheme()))
+            if (UrlType.Security == urlType && url.StartsWith(ServiceNames.HttpScheme()))
             {
                 url = url.Insert(4, ServiceNames.SecureSuffix());
             }
@@ -1140,7 +1151,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         {
             string first;
             string second;
-            if (urlType == UrlType.Http)
+            if (urlType == UrlType.Normal)
             {
                 format = ServiceNames.HttpUrlFormat() + StorageConstants.DefaultVersion + ServiceNames.HostSuffix();
             }
@@ -1148,7 +1159,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
             {
                 format = ServiceNames.HttpsUrlFormat() + StorageConstants.DefaultVersion + ServiceNames.HostSuffix();
             }
-            if (base.Type == ObjectType.Container || base.Type == ObjectType.Bucket)
+            if (base.Kind == ObjectType.Bucket)
             {
                 first = this.Name;
                 second = string.Empty;
@@ -1156,11 +1167,11 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
             else
             {
                 first = container;
-                second = this.DisplayPath;
+                second = this.Key;
             }
             return string.Format(format, first, second);
         }
-        if (urlType == UrlType.Http)
+        if (urlType == UrlType.Normal)
         {
             format = ServiceNames.HttpCnameFormat();
         }
@@ -1168,7 +1179,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         {
             format = ServiceNames.HttpsCnameFormat();
         }
-        return string.Format(format, cname, base.Type == ObjectType.Container || base.Type == ObjectType.Bucket ? string.Empty : this.DisplayPath);
+        return string.Format(format, cname, base.Kind == ObjectType.Bucket ? string.Empty : this.Key);
     }
 
     /// <summary>
@@ -1178,7 +1189,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     public CloudItem Load()
     {
         IEntry current = this;
-        while (current != null && current.Type != ObjectType.Container && current.Type != ObjectType.Bucket)
+        while (current != null && current.Kind != ObjectType.Bucket)
         {
             current = current.Parent;
         }
@@ -1193,28 +1204,28 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         return current as CloudItem;
     }
 
-    public override IEntry[] RefreshItems(string pattern, CancellationToken sync)
+    public override IEntry[] GetItemsMatching(string pattern, CancellationToken sync)
     {
         lock (this)
         {
             ClearChilds(false);
             GetItemsInfo(true, pattern, sync);
         }
-        return base.GetLoadedItems();
+        return GetLoadedItems();
     }
 
     /// <summary>
     /// Streams blobs page by page, up to 1000 per request, until the service reports no more pages.
     /// Items have no parent set, and cancellation is checked before each item.
     /// </summary>
-    public override IEnumerable<IEntry> EnumerateItems(CancellationToken sync)
+    public override IEnumerable<IEntry> IterateItems(CancellationToken sync)
     {
         BlobStorageClient client = GetClient();
         string continuation = null;
         ListContainersResult page;
         do
         {
-            page = client.ListPage(container, FullPath, continuation, 1000, null, sync);
+            page = client.GetStorageBlobList(container, ListingPath, continuation, 1000, null, sync);
             foreach (BlobProperties blob in page.Items)
             {
                 if (sync != null && sync.Cancelled)
@@ -1222,20 +1233,20 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                     yield break;
                 }
                 IBlobEntry entry = blob;
-                yield return new BlobItem(this.Settings, null, container, entry.Name, entry.Size, entry.LastModified, (Dictionary<string, string>)blob.BuildMetadata());
+                yield return new BlobItem(this.Settings, null, container, entry.GetKey(), entry.GetSize(), entry.GetLastModified(), (Dictionary<string, string>)blob.BuildMetadata());
             }
             continuation = page.NextMarker;
         } while (page.IsTruncated);
     }
 
-    protected virtual string FullPath
+    protected virtual string ListingPath
     {
-        get { return this.DisplayPath; }
+        get { return this.Key; }
     }
 
-    public override IFileInfo CreateFileReference(string fileName)
+    public override IFileInfo GetFile(string fileName)
     {
-        BlobItem file = new BlobItem(this.Settings, this, container, string.Format(ServiceNames.FileKeyFormat(), this.DisplayPath, fileName), 0L, DateTime.MinValue, null);
+        BlobItem file = new BlobItem(this.Settings, this, container, string.Format(ServiceNames.FileKeyFormat(), this.Key, fileName), 0L, DateTime.MinValue, null);
         return file;
     }
 
@@ -1244,7 +1255,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     /// that, all components are appended to this prefix. Keys always end with the configured
     /// delimiter.
     /// </summary>
-    public override IOTargetObject Combine(string[] pathComponents)
+    public override IOTargetObject FromPathParts(string[] pathComponents)
     {
         if (pathComponents == null)
         {
@@ -1272,16 +1283,16 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         }
         else
         {
-            string tempFileName = this.DisplayPath + String.Join(delimiter, pathComponents) + delimiter;
+            string tempFileName = this.Key + String.Join(delimiter, pathComponents) + delimiter;
             itemr = new CloudItem(this.Settings, this.container, tempFileName);
         }
         return itemr;
     }
 
-    public override IOTargetObject GetChildItem(string childName, bool load)
+    public override IOTargetObject GetChild(string childName, bool load)
     {
         CloudItem item = ResolveChild(Prefix + childName + ServiceNames.Delimiter());
-        item.Parent = this;
+        item.parent = this;
         return item;
     }
 
@@ -1320,10 +1331,10 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     /// A missing item whose path has a wildcard fails straight away. Otherwise a folder made only
     /// by a prefix, with no marker blob, is still accepted when blobs exist under it.
     /// </summary>
-    public override IOTargetObject GetExistingItem(string path, bool create)
+    public override IOTargetObject ResolvePath(string path, bool create)
     {
-        IOTargetObject item = base.GetExistingItem(path, create);
-        if (!create && ((IEntry)item).Parent != null && !((IEntry)item).CheckExists)
+        IOTargetObject item = base.ResolvePath(path, create);
+        if (!create && ((IEntry)item).Parent != null && !((IEntry)item).IsDirectory)
         {
             if (path.Contains(ServiceNames.Wildcard()))
             {
@@ -1331,7 +1342,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
             }
             BlobStorageClient client = GetClient();
             CloudItem found = (CloudItem)item;
-            if (!client.FolderExists(found.container, found.Prefix))
+            if (!client.LockListAvailable(found.container, found.Prefix))
             {
                 throw new Exception(string.Format(ServiceNames.ItemNotFound(), path));
             }
@@ -1343,7 +1354,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
     /// Gives "container/prefix" without the leading slash or the trailing delimiter. The service
     /// root gives an empty string.
     /// </summary>
-    public override string RelativePath
+    public override string FullPath
     {
         get
         {
@@ -1360,12 +1371,12 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         }
     }
 
-    public override IPropertiesInfo CreateInfo()
+    public override IPropertiesInfo GetLock()
     {
         return new AzureFolderNode(this.Settings, container, Prefix, this.Name);
     }
 
-    public override IRequest CreateClient()
+    public override IRequest GetChildren()
     {
         return new AzureFileSystemProvider(this.Settings);
     }
@@ -1393,7 +1404,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                             throw new NotSupportedException();
                         }
                         BlobStorageClient client = GetClient();
-                        ListContainersResult page = client.ListPage(container, Prefix, null, 1, null, null);
+                        ListContainersResult page = client.GetStorageBlobList(container, Prefix, null, 1, null, null);
                         hasChildren = page.Items.Count > 0;
                     }
                 }
@@ -1402,8 +1413,123 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         }
     }
 
-    public override IRequestPolicy GetPolicy()
+    public override IRequestPolicy GetItemState()
     {
-        return PolicyFactory.Create();
+        return CommandFactory.CreateSyncArgs();
     }
+
+    #region Listing
+    private ListingResult listing;
+    private bool loaded;
+    private bool needsRefresh;
+    private bool isReadonly;
+
+    /// <summary>
+    /// Set when the service refused the listing; such a folder shows no children.
+    /// </summary>
+    protected bool IsReadonly
+    {
+        get { return isReadonly; }
+    }
+
+    /// <summary>
+    /// Publishes a listing state: later GetLoadedItems calls return its items, and listeners of the
+    /// folder hear that it changed.
+    /// </summary>
+    protected void SetListingResult(ListingResult result)
+    {
+        listing = result;
+        RaiseChanged(result.IsComplete);
+    }
+
+    /// <summary>
+    /// The items of the last published listing; none before the first listing.
+    /// </summary>
+    protected IEntry[] GetLoadedItems()
+    {
+        return listing == null ? new IEntry[0] : listing.Items;
+    }
+
+    /// <summary>
+    /// Loads Children from the service. The service root lists the account's containers; a
+    /// container or folder lists one level below its prefix, page by page through LoadChildren.
+    /// A refresh with a pattern lists everything below the prefix through LoadFiltered instead,
+    /// which publishes only the items that match. A refused listing marks the folder read-only.
+    /// </summary>
+    private void GetItemsInfo(bool refresh, string pattern, CancellationToken token)
+    {
+        IsRefreshing = true;
+        try
+        {
+            EnsureChildren();
+            BlobStorageClient client = GetClient();
+            if (container == null)
+            {
+                List<IEntry> items = new List<IEntry>();
+                foreach (ContainerInfo info in client.FetchOwnership().Entries)
+                {
+                    if (Children.ContainsKey(info.GetName()))
+                    {
+                        continue;
+                    }
+                    ContainerRoot root = new ContainerRoot(this.Settings, info.GetName());
+                    root.parent = this;
+                    root.modifiedTime = info.GetLastModified();
+                    Children.Add(info.GetName(), root);
+                    items.Add(root);
+                }
+                SetListingResult(new ListingResult(items.ToArray(), true, false));
+            }
+            else if (refresh && !string.IsNullOrEmpty(pattern))
+            {
+                client.GetBlobList(container, Prefix ?? string.Empty, null, LoadFiltered, new ListOptions(pattern, SearchType.Recursive), token);
+            }
+            else
+            {
+                client.GetBlobList(container, Prefix ?? string.Empty, this.Settings.DefaultPathDelimiter.ToString(), LoadChildren, token);
+            }
+            loaded = true;
+            needsRefresh = false;
+        }
+        catch (Status403Exception)
+        {
+            isReadonly = true;
+        }
+        finally
+        {
+            IsRefreshing = false;
+        }
+    }
+
+    /// <summary>
+    /// Deletes the folder with everything below it.
+    /// </summary>
+    public override void SetAutoRefresh(bool recursive)
+    {
+        RemoveWith(null);
+    }
+    #endregion
+
+    #region IWebItem Members
+    /// <summary>
+    /// A folder carries no headers of its own.
+    /// </summary>
+    public HeaderSet Headers
+    {
+        get { return new HeaderSet(); }
+    }
+
+    /// <summary>
+    /// Folders carry no headers, so there is nothing to save.
+    /// </summary>
+    public void SaveHeaders(HeaderSet headers, IOperationContext sync)
+    {
+        throw new NotSupportedException(ServiceNames.FolderHeadersNotSupported());
+    }
+
+    public void HandleDateModifyHeader(ref HeaderCollection headers, DateTime dateModify)
+    {
+        PathUtil.A(ref headers, dateModify, CustomModifyDateHeaderName);
+    }
+    #endregion
 }

@@ -1,6 +1,8 @@
 using TorbeRo.Client.IO;
 
 using Settings = TorbeRo.Client.Options.Settings;
+using CancellationToken = CancelToken;
+using IOperationContext = ResumableRangeTracker;
 
 /// <summary>
 /// Container-level item. The container's access options are read from the service once and cached.
@@ -18,8 +20,8 @@ public class ContainerRoot : CloudItem
 
     public ContainerRoot(Settings settings, string container) : base(settings, container, null)
     {
-        BRj = container;
-        base.A(ObjectType.AzureContainer);
+        path = container;
+        SetKind(ObjectType.Bucket);
     }
 
     public new bool Children
@@ -28,10 +30,10 @@ public class ContainerRoot : CloudItem
         set { this.mIgnoreCase = value; }
     }
 
-    public override void ApplyAcl(IOperationContext sync)
+    public override void RemoveWith(IOperationContext sync)
     {
-        BlobStorageClient client = ClientFactory.CreateClientWithContext(this.Ee(), sync);
-        client.C(this.BRj);
+        BlobStorageClient client = ClientFactory.CreateClientWithContext(this.Settings, sync);
+        client.DeleteContainer(this.path);
     }
 
     public new ContainerAccessOptions GetClient
@@ -43,7 +45,7 @@ public class ContainerRoot : CloudItem
             if (this.mContainerBlob == null)
             {
                 BlobStorageClient azure = base.GetClient();
-                this.mContainerBlob = azure.a(this.BRj, (CancellationToken)null);
+                this.mContainerBlob = azure.GetContainerAccess(this.path, (CancellationToken)null);
             }
             return this.mContainerBlob;
 
@@ -58,15 +60,15 @@ public class ContainerRoot : CloudItem
     public void SetContainer(ContainerAccessOptions options, CancellationToken token)
     {
         BlobStorageClient client = base.GetClient();
-        client.A(this.BRj, options, token);
+        client.SetContainerAccess(this.path, options, token);
         this.mContainerBlob = options;
     }
 
 
     /// <summary>
-    /// FullPath is always null for a container root.
+    /// ListingPath is always null for a container root.
     /// </summary>
-    protected override string FullPath
+    protected override string ListingPath
     {
         get { return null; }
     }

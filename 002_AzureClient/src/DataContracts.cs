@@ -14,6 +14,7 @@ using TorbeRo.Base.Exceptions;
 using TorbeRo.Client.Options;
 using CancellationToken = CancelToken;
 using HeaderCollection = CaseInsensitiveDictionary;
+using IBlobEntry = ObjectEntry;
 using XmlValueReader = CollectionHelper;
 
 public class BlobProperties : IBlobEntry
@@ -125,7 +126,7 @@ public class BlobProperties : IBlobEntry
             {
                 if (r.Name == Localization.ServiceNames.BlobName)
                 {
-                    temp.Name = XmlValueReader.ReadValue(r);
+                    temp.Key = XmlValueReader.ReadValue(r);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobLastModified)
                 {
@@ -136,7 +137,7 @@ public class BlobProperties : IBlobEntry
                 }
                 else if (r.Name == Localization.ServiceNames.BlobETag)
                 {
-                    temp.Etag = XmlValueReader.ReadValue(r);
+                    temp.ETag = XmlValueReader.ReadValue(r);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobSize)
                 {
@@ -201,8 +202,8 @@ public class BlobProperties : IBlobEntry
                 }
                 else if (r.Name == Localization.ServiceNames.BlobETag)
                 {
-                    Etag = XmlValueReader.ReadValue(r);
-                    m_Properties.Add(r.Name, Etag);
+                    ETag = XmlValueReader.ReadValue(r);
+                    m_Properties.Add(r.Name, ETag);
                 }
                 else if (r.Name == Localization.ServiceNames.BlobPropertiesContentLength)
                 {
@@ -328,7 +329,7 @@ public class BlobListing
 
     public BlobListing(IEnumerable<BlobProperties> l, IEnumerable<string> p)
     {
-        list = new ReadOnlyList<BlobProperties, string>(l, blob => blob.Name);
+        list = new ReadOnlyList<BlobProperties, string>(l, blob => blob.GetKey());
         pref = new ReadOnlyList<string>(p);
     }
 

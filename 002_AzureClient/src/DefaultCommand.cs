@@ -1,7 +1,7 @@
 /// <summary>
-/// Adds nothing to CommandBase, so it behaves exactly as the base command does.
+/// Adds nothing to BlobCommand, so it behaves exactly as the base command does.
 /// </summary>
-public class DefaultCommand : CommandBase
+public class DefaultCommand : TorbeRo.AzureClient.Command.BlobCommand
 {
     public DefaultCommand()
     {

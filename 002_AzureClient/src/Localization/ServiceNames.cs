@@ -272,6 +272,7 @@ namespace Localization
         public static string FileLoadFailed() { return "ServiceNames.FileLoadFailed"; }
         public static string FilteredLoadFailed() { return "ServiceNames.FilteredLoadFailed"; }
         public static string FolderCountKey() { return "ServiceNames.FolderCountKey"; }
+        public static string FolderHeadersNotSupported() { return "ServiceNames.FolderHeadersNotSupported"; }
         public static string FolderListDetails() { return "ServiceNames.FolderListDetails"; }
         public static string FolderLoadFailed() { return "ServiceNames.FolderLoadFailed"; }
         public static string FolderSuffix() { return "ServiceNames.FolderSuffix"; }

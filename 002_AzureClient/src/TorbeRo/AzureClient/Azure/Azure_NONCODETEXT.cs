@@ -1,4 +1,4 @@
-internal interface IBlobProperties : hX {
+internal interface IBlobProperties : IEncryptionKey {
     TorbeRo.AzureClient.Azure.ChunkManifest Mode { get; set; }
     System.Nullable<System.DateTime> Timestamp { get; set; }
     bool IsReady();
