@@ -40,9 +40,8 @@ public static class AccessTypeConverter
             return none;
         }
         string message = string.Format(Localization.ServiceNames.Es(), s);
-        // Every position check below tests the index of 'r', not the index of the letter being
-        // handled. A string with no 'r' therefore never throws, whatever order its other letters
-        // are in.
+        // Each letter may stand no later than its place in the order read, write, delete, list:
+        // "rwdl" and "rl" pass, "wr" and "ldw" throw.
         int index = s.IndexOf('r');
         if (index != -1)
         {
@@ -52,7 +51,8 @@ public static class AccessTypeConverter
             }
             none |= AccessType.Read;
         }
-        if (s.IndexOf('w') != -1)
+        index = s.IndexOf('w');
+        if (index != -1)
         {
             if (index > 1)
             {
@@ -60,7 +60,8 @@ public static class AccessTypeConverter
             }
             none |= AccessType.Write;
         }
-        if (s.IndexOf('d') != -1)
+        index = s.IndexOf('d');
+        if (index != -1)
         {
             if (index > 2)
             {
@@ -68,7 +69,8 @@ public static class AccessTypeConverter
             }
             none |= AccessType.Delete;
         }
-        if (s.IndexOf('l') != -1)
+        index = s.IndexOf('l');
+        if (index != -1)
         {
             if (index > 3)
             {
