@@ -316,11 +316,12 @@ public static class CollectionHelper
     }
 
     /// <summary>
-    /// The text escaped for a path part (a bucket or a key in a copy source).
+    /// The text escaped for a URL path: every byte but the unreserved characters is %-escaped,
+    /// and '/' stays, so a path keeps its segments.
     /// </summary>
     public static string K(string text)
     {
-        return Uri.EscapeDataString(text);
+        return Uri.EscapeDataString(text).Replace("%2F", "/");
     }
 
     /// <summary>
@@ -422,6 +423,35 @@ public static class CollectionHelper
     public static byte[] GetMD5BytesUnseekable(Stream stream)
     {
         return ComputeMd5(stream);
+    }
+
+    /// <summary>
+    /// Lower-case hexadecimal MD5 of the stream from its position to its end; the stream is put back
+    /// at that position.
+    /// </summary>
+    public static string ComputeChecksum(Stream stream)
+    {
+        long position = stream.Position;
+        byte[] hash = ComputeMd5(stream);
+        stream.Position = position;
+        return A(hash, false);
+    }
+
+    /// <summary>
+    /// Percent-decodes the text.
+    /// </summary>
+    public static string UrlDecode(string text)
+    {
+        return Uri.UnescapeDataString(text);
+    }
+
+    /// <summary>
+    /// True for the unreserved URL characters A-Z, a-z, 0-9, '-', '_', '.' and '~'.
+    /// </summary>
+    public static bool IsUrlSafeChar(byte b)
+    {
+        return (b >= 'A' && b <= 'Z') || (b >= 'a' && b <= 'z') || (b >= '0' && b <= '9')
+            || b == '-' || b == '_' || b == '.' || b == '~';
     }
 
     /// <summary>

@@ -114,7 +114,8 @@ namespace TorbeRo.Base
         S3Chinese,
         GlacierChinese,
         DDN,
-        CloudIt
+        CloudIt,
+        BackblazeB2
     }
 
     #endregion
