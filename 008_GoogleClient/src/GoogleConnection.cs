@@ -884,7 +884,7 @@ public class GoogleConnection : IStorageClient
 		// Decompression
 		if (map.CompressionInfo != null)
 		{
-			decompressed = new CompressingStream(decrypted);
+			decompressed = new CompressionStream(decrypted);
 		}
 		else
 		{

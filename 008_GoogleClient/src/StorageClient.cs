@@ -62,7 +62,7 @@ public class StorageClient : RequestClient
 		{
 			// A new settings object is built on each call from the current general options, so
 			// changes to those options apply to later requests.
-			return () => new DefaultRetryOptions(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
+			return () => new ExponentialBackoff(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
 		}
 	}
 
