@@ -24,15 +24,15 @@ public static class AclPrincipalFactory
         {
             if (match.Success && match.Value.Length.Equals(name.Length))
             {
-                result = new IdPrincipal(name, name);
+                result = new ACLPrincipal(name, name, false);
             }
             else if (name.Contains(Resources2.StringTable.GetString306()))
             {
-                result = new GroupPrincipal(name, name);
+                result = new SecurityGroup(name, name);
             }
             else
             {
-                result = new UserPrincipal(name, Resources2.StringTable.GetString259());
+                result = new ACLPrincipal(name, Resources2.StringTable.GetString259(), false);
             }
         }
         else

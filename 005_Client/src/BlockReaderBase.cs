@@ -89,11 +89,11 @@ public abstract class BlockReaderBase {
 							try {
 								Stream stream = inflater;
 								if (header.Algorithm != default(EncryptionAlgorithm)) {
-									cipherStream = new CipherStream(stream, header.Algorithm, key, null);
+									cipherStream = new DecryptingStream(stream, header.Algorithm, key, null);
 									stream = cipherStream;
 								}
 								if (header.IsCompressed) {
-									checkStream = new CompressStream(stream);
+									checkStream = new GZipInputStream(stream);
 									stream = checkStream;
 								}
 

@@ -71,8 +71,8 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
 
     public override void Refresh()
     {
-        if (!Parent().IsDirectory())
-            ((CachedFolder)Parent()).Refresh();
+        if (!Parent.IsDirectory)
+            ((CachedFolder)Parent).Refresh();
         base.Refresh();
     }
 
@@ -84,8 +84,8 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
     public override StorageFolder CreateFolder(String e, ResumableRangeTracker f)
     {
         FtpFileClient g = ((FtpStorageProvider)GetChildren()).GetSettings();
-        String h = PathHelper2.CombinePaths(FullPath(), e);
-        g.DeleteFile(h, f);
+        String h = PathHelper2.CombinePaths(FullPath, e);
+        g.CreateDirectory(h, f);
 
         CachedFolder i = CreateChild(connection, PathHelper2.CombinePaths(remotePath, e));
         i.parent = this;
@@ -157,7 +157,7 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
 
         return
             Remove2().Where(
-                A_0 => (A_0.Value is CachedFile) && (String.IsNullOrEmpty(e) || PathHelper.A(A_0.Value.Name(), e)))
+                A_0 => (A_0.Value is CachedFile) && (String.IsNullOrEmpty(e) || PathHelper.A(A_0.Value.Name, e)))
                 .Select(A_1 => (IOFile)A_1.Value)
                 .ToArray();
     }
@@ -223,7 +223,7 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
     public override void DeleteWith(String e, ResumableRangeTracker f)
     {
         FtpFileClient g = ((FtpStorageProvider)GetChildren()).GetSettings();
-        String h = PathHelper2.CombinePaths(Parent().FullPath(), e);
+        String h = PathHelper2.CombinePaths(Parent.FullPath, e);
         g.RenameFile(remotePath, h, (CancelToken)f);
         remotePath = h;
         path = e;
@@ -262,11 +262,11 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
             SetChildren(new Dictionary<String, CloudNode>());
         }
         // A duplicate key is ignored, and the first entry kept.
-        if (Remove2().ContainsKey(e.Permissions()))
+        if (Remove2().ContainsKey(e.Permissions))
             return;
         CloudNode f = ItemFactory.Create(connection, this, e);
-        Remove2().Add(e.Permissions(), f);
-        if (e.IsDirectory())
+        Remove2().Add(e.Permissions, f);
+        if (e.IsDirectory)
             fileCount++;
         else
             folderCount++;
@@ -322,7 +322,7 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
 
         // The parts are joined and combined with this folder's key; null or empty input throws
         // first.
-        String f = PathHelper2.CombinePaths(Key(), string.Join(Resources2.StringTable.GetString15(), e));
+        String f = PathHelper2.CombinePaths(Key, string.Join(Resources2.StringTable.GetString15(), e));
 
         CachedFolder g = CreateChild(connection, f);
         return g;
@@ -364,7 +364,7 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
 
     public override CommandExecutor GetItemState()
     {
-        return CommandFactory.CreateSyncArgs();
+        return CommandFactory.CreateSyncArgs;
     }
 
     /// <summary>
@@ -400,7 +400,7 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
 
     public override string[] SplitPath()
     {
-        String g = FullPath();
+        String g = FullPath;
         // Both slash kinds are trimmed and split on, so "/a/b/" gives ["a","b"].
         String h = g.Trim("/\\".ToCharArray());
         return h.Split("/\\".ToCharArray());
@@ -417,7 +417,7 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
 
     public override String ToString()
     {
-        return FullPath();
+        return FullPath;
     }
 }
 
@@ -466,9 +466,9 @@ public class SubFolder : CachedFolder
     /// </summary>
     public override bool IsDirectory
     { get {
-        foreach (StorageFolder f in ((StorageFolder)Parent()).GetSubFolders())
+        foreach (StorageFolder f in ((StorageFolder)Parent).GetSubFolders())
         {
-            if (f.Path() == Path())
+            if (f.Path == Path)
                 return true;
         }
         return false;

@@ -1,19 +1,25 @@
 using System;
 using System.IO;
 using System.Security.Cryptography;
+using ICSharpCode.SharpZipLib.GZip;
 
 /// <summary>
-/// A write-through stream that computes the MD5 of everything written on to the inner stream;
-/// Finish (or CompleteFileOperation) ends the hash and flushes the inner stream.
+/// The compressing write stream of an upload: everything written is gzip-compressed on to the
+/// inner stream (the format the readers' GZip streams and the "compressed" headers expect), and
+/// the MD5 of the plain data is kept. Finish (or CompleteFileOperation) writes the gzip trailer,
+/// ends the hash and flushes the inner stream, which stays open.
 /// </summary>
 public class ChecksumStream : StreamWrapper
 {
     private readonly MD5 hash = MD5.Create();
+    private readonly GZipOutputStream zip;
     private byte[] checksum;
 
     public ChecksumStream(Stream inner)
         : base(inner)
     {
+        zip = new GZipOutputStream(inner);
+        zip.IsStreamOwner = false;
     }
 
     public override bool CanRead
@@ -33,13 +39,14 @@ public class ChecksumStream : StreamWrapper
             throw new InvalidOperationException();
         }
         hash.TransformBlock(buffer, offset, count, null, 0);
-        InnerStream.Write(buffer, offset, count);
+        zip.Write(buffer, offset, count);
     }
 
     public void Finish()
     {
         if (checksum == null)
         {
+            zip.Finish();
             hash.TransformFinalBlock(new byte[0], 0, 0);
             checksum = hash.Hash;
         }
@@ -52,7 +59,7 @@ public class ChecksumStream : StreamWrapper
     }
 
     /// <summary>
-    /// The MD5 of the data written; null before Finish.
+    /// The MD5 of the plain data written; null before Finish.
     /// </summary>
     public byte[] GetChecksum()
     {

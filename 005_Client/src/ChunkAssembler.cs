@@ -1,3 +1,4 @@
+using ICSharpCode.SharpZipLib.GZip;
 #region Using Directives
 
 using System;
@@ -198,7 +199,7 @@ public class ChunkAssembler
         // Assemble take no lock, so they must run after all adds finish.
         lock (chunks)
         {
-            chunks.Add(chunk.GetUploadInfo().A(), chunk);                
+            chunks.Add(chunk.GetUploadInfo().GetOwner(), chunk);                
         }
     }
 
@@ -219,7 +220,7 @@ public class ChunkAssembler
         // Checks that the chunk numbers form exactly 1..Count before anything on disk is touched.
         for (int i = 1; i <= chunks.Count; ++i)
         {
-            if (chunks[i].GetUploadInfo().A()!=i) throw new InvalidOperationException(Resources2.StringTable.GetString51());
+            if (chunks[i].GetUploadInfo().GetOwner()!=i) throw new InvalidOperationException(Resources2.StringTable.GetString51());
         }
 
         LocalFile restoredContext = (LocalFile)_destinationSG.GetFile(_context.Path);
@@ -269,12 +270,12 @@ public class ChunkAssembler
                         if (_context.IsEncrypted())
                         {
                             EncryptionParameters encryptionSettings = _fs.Context();
-                            byte[] genPass = CryptoHelper.A(_backupsetPassword, encryptionSettings.B());
-                            stream = new CipherStream(stream, encryptionSettings.A(), genPass, encryptionSettings.a());
+                            byte[] genPass = CryptoHelper.DeriveKey(_backupsetPassword, encryptionSettings.GetKeySize());
+                            stream = new DecryptingStream(stream, encryptionSettings.GetAlgorithm(), genPass, encryptionSettings.GetIv());
                         }
                         if (_context.IsCompressed())
                         {
-                            stream = new CompressStream(stream);
+                            stream = new GZipInputStream(stream);
                         }
                     }
                     else if(_context.IsEncrypted())
@@ -284,7 +285,7 @@ public class ChunkAssembler
                     }
                     else if(_context.IsCompressed())
                     {
-                        stream = new CompressStream(stream);
+                        stream = new GZipInputStream(stream);
                     }
 
                     restoredFs = new LocalFileStream(restoredContext.FullPath, FileMode.Append, FileAccess.Write);

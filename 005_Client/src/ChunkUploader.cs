@@ -309,7 +309,7 @@ public class ChunkUploader
             {
                 Logger.InfoFormat(Resources2.StringTable.GetString37(), m_upload.GetObjectName());
                 m_queue = JobQueue.GetInstance().CreateEmptyItem(true, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ShowParallelUploadQueue);
-                m_queue.AddItemStatusChangedHandler(OnQueueItemStatusChanged);
+                m_queue.AddItemCompletedHandler(OnQueueItemStatusChanged);
                 m_queue.AddCancelRequestedHandler(OnQueueCancelRequested);
                 m_queue.AddItemPositionChangedHandler(OnQueueBatchChanged);
                 m_queue.AddEmptiedHandler(OnQueueEmptied);
@@ -522,12 +522,12 @@ public class ChunkUploader
 
     private void OnSingleObjectProgress(object sender, ProgressEventArgs e)
     {
-        RaiseProgress(e.Bytes);
+        RaiseProgress(e.A());
     }
 
     private void OnChunkProgress(object sender, ProgressEventArgs e)
     {
-        RaiseProgress(m_uploadedBytes + e.Bytes);
+        RaiseProgress(m_uploadedBytes + e.A());
     }
 
     private void OnParallelChunkProgress(object sender, ProgressEventArgs e)
@@ -537,7 +537,7 @@ public class ChunkUploader
         {
             return;
         }
-        long index = command.Context.GetOwner().Index;
+        long index = command.Run().GetOwner().Index;
         long uploaded;
         bool notify = false;
         lock (m_progressLock)
@@ -546,13 +546,13 @@ public class ChunkUploader
             {
                 // Progress events carry cumulative bytes per chunk, so only the change since the
                 // last report is added.
-                m_uploadedBytes += e.Bytes - m_chunkProgress[index];
-                m_chunkProgress[index] = e.Bytes;
+                m_uploadedBytes += e.A() - m_chunkProgress[index];
+                m_chunkProgress[index] = e.A();
             }
             else
             {
-                m_chunkProgress[index] = e.Bytes;
-                m_uploadedBytes += e.Bytes;
+                m_chunkProgress[index] = e.A();
+                m_uploadedBytes += e.A();
             }
             uploaded = m_uploadedBytes;
             if (m_totalSize == 0)

@@ -298,7 +298,7 @@ public class ChunkedFileStream : Stream
 
                     // Cancelling the transfer reaches the range tracker through the relay.
                     if (dataTransfer != null)
-                        dataTransfer.TransferProgress += new EventHandler(relay.HandleCancel);
+                        dataTransfer.AddCancelledHandler(new EventHandler(relay.HandleCancel));
 
                     if (doPartialStreaming)
                     {

@@ -14,7 +14,7 @@ public class CopyCommand : CommandBase, IQueueItemSerializer {
   /// </summary>
   public CopyCommand(CloudNode source, StorageFolder destination, OperationParams parameters)
     : base(source, destination) {
-    SetStatus(parameters ?? destination.GetItemState().CreateDefaults());
+    SetStatus(parameters ?? destination.GetItemState().CreateDefaultArgs());
     SetExecutionContext(new RetryTimer(this));
 
     IOFile file = Settings as IOFile;

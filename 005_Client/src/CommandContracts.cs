@@ -165,3 +165,11 @@ public interface IItemResolver {
 internal interface IRetryable {
 	bool CanRetry { get; }
 }
+
+/// <summary>
+/// The tag of an ACL request that builds the access lists before the items' ACLs are saved
+/// (GenerateAclCommand runs it first).
+/// </summary>
+public interface CommandRunner {
+	void GenerateACL();
+}

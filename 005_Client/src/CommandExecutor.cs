@@ -13,6 +13,7 @@ using TorbeRo.Base.HttpUtil;
 
 using TorbeRo.Client;
 using TorbeRo.Client.Command;
+using TorbeRo.Client.Command.Execute;
 using TorbeRo.Client.Compare;
 using TorbeRo.Client.IO;
 
@@ -258,7 +259,7 @@ public abstract class CommandExecutor {
     }
 
     /// <summary>
-    /// Queues one TransferCommand per non-virtual-folder child. Each command is held by startEvent,
+    /// Queues one SaveAclCommand per non-virtual-folder child. Each command is held by startEvent,
     /// so none of them starts until the caller sets that event. Children are listed lazily with the
     /// token, so listing can be cancelled in the middle.
     /// </summary>
@@ -270,7 +271,7 @@ public abstract class CommandExecutor {
 
             // A command is built for every child, virtual folders included, but only commands for
             // children that are not virtual folders are dispatched.
-            var copyCmd = new TransferCommand(child, null);
+            var copyCmd = new SaveAclCommand(child, null);
             copyCmd.SetTag(tag);
             copyCmd.SetWaitEvent(startEvent);
             if (child.Kind != ObjectType.VirtualFolder)
@@ -310,7 +311,7 @@ public abstract class CommandExecutor {
             else
             {
 
-                var copyObj = new TransferCommand(file, null);
+                var copyObj = new SaveAclCommand(file, null);
                 copyObj.SetWaitEvent(mreAfterFolders);
                 folders.Add(copyObj);
             }
@@ -1552,9 +1553,9 @@ public abstract class CommandExecutor {
                         if (command.Headers == null)
                             command.SetHeaders(new HeaderSet());
 
-                        command.Headers.SetKeepHeaders(((HttpHeadersRules)rule).Id);
+                        command.Headers.KeepType = ((HttpHeadersRules)rule).KeepHeaders;
 
-                        foreach (HttpFileHeader hd in ((HttpHeadersRules)rule).Label)
+                        foreach (HttpFileHeader hd in ((HttpHeadersRules)rule).Headers)
                         {
                             if(!command.Headers.ContainsKey(hd.Name))
                                 command.Headers.Add(hd.Name, hd);
@@ -1937,7 +1938,7 @@ public abstract class CommandExecutor {
     {
         if (CopyCommandFactory.CanUseParallelDownload(source))
         {
-            return new ParallelDownloadCommand((IOFile)source, (LocalFolder)destination, fileData);
+            return new ParallelDownload((IOFile)source, (LocalFolder)destination, fileData);
         }
 
         return new CopyCommand(source, destination, fileData);

@@ -126,8 +126,8 @@ public class CommandFactory : CommandExecutor
     protected override void ProcessRename(IQueueCommand queueCommand)
     {
         // Only the first queued item is renamed; any others are ignored.
-        CloudNode sourceItem = (CloudNode) queueCommand.Items[0];
-        var destinationItemFt = new CopySettings(queueCommand.Path);
+        CloudNode sourceItem = (CloudNode) queueCommand.Items()[0];
+        var destinationItemFt = new CopySettings(queueCommand.Path());
         var commandExecutor = new RenameCommand(sourceItem, (StorageFolder) sourceItem.Parent, destinationItemFt);
 
         var commands = new List<ICloudObject> { commandExecutor };
@@ -149,9 +149,9 @@ public class CommandFactory : CommandExecutor
             return;
         }
 
-        foreach (CloudNode item in queueCommand.Items)
+        foreach (CloudNode item in queueCommand.Items())
         {
-            var commands = new List<ICloudObject> {new ApplyToItemCommand(item, queueCommand.Target, new ActiveOperationHolder())};
+            var commands = new List<ICloudObject> {new ApplyToItemCommand(item, queueCommand.Target(), new ActiveOperationHolder())};
             DispatchCommands(commands, queueCommand);
         }
     }
@@ -190,7 +190,7 @@ public class CommandFactory : CommandExecutor
     {
         var commands = new List<ICloudObject>
                            {
-                               new ApplyPolicyTask((CachedFolder) queueCommand.Policy, (DataHolder) this.CreateEncryptedArgs(this.GetCipher()), (string) queueCommand.Tag)
+                               new ApplyPolicyTask((CachedFolder) queueCommand.Policy(), (DataHolder) this.CreateEncryptedArgs(this.GetCipher()), (string) queueCommand.Tag())
                            };
         DispatchCommands(commands, queueCommand);
     }

@@ -66,11 +66,11 @@ public class CommandQueueManager
     {
         this._process_command_progress -= handler;
     }
-    public void AddFinishedHandler(EventHandler<StateChangedEventArgs> handler)
+    public void AddStateChangedHandler(EventHandler<StateChangedEventArgs> handler)
     {
         this._stop += handler;
     }
-    public void RemoveFinishedHandler(EventHandler<StateChangedEventArgs> handler)
+    public void RemoveStateChangedHandler(EventHandler<StateChangedEventArgs> handler)
     {
         this._stop -= handler;
     }
@@ -227,7 +227,7 @@ public class CommandQueueManager
         if (QueueItemStatus.Success == queueItemStatus)
         {
             flag = false;
-            if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.F() && checked(this._processed_file_number - this._current_file_number) >= ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.d())
+            if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.RefreshAfterFiles && checked(this._processed_file_number - this._current_file_number) >= ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.RefreshFileCount)
             {
                 this.OnItemsChanged(new ItemEventArgs(queue_item.Command));
                 this._current_file_number = this._processed_file_number;
@@ -236,9 +236,9 @@ public class CommandQueueManager
             try
             {
                 num1 = queue_item.Command.Offset();
-                if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.f())
+                if (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.RefreshAfterBytes)
                 {
-                    if (checked(this._processed_file_bytes + num1) >= ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.e())
+                    if (checked(this._processed_file_bytes + num1) >= ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.RefreshByteCount)
                     {
                         this._processed_file_bytes = 0L;
                         if (!flag)
@@ -600,18 +600,18 @@ public class CommandQueueManager
 
             try
             {
-                if (CommandType.Execute == item.Command.CommandKind)
+                if (CommandType.Execute == item.Command.CommandKind())
                 {
                     item.Command.AddFailedListener(new EventHandler(JobQueue.GetInstance().HandleUploadRequested));
                 }
                 // When the preceding item was a transfer-type command, a following transfer
                 // command has its owner substituted before running.
-                if (previous != null && Base64Helper.A((object)previous.Command.CommandKind, new object[] { CommandType.Move, CommandType.Copy, CommandType.Upload, CommandType.Rename, CommandType.SyncCopy, CommandType.Restore }))
+                if (previous != null && Base64Helper.A((object)previous.Command.CommandKind(), new object[] { CommandType.Move, CommandType.Copy, CommandType.Upload, CommandType.Rename, CommandType.SyncCopy, CommandType.Restore }))
                 {
-                    var transfer = item.Command as TransferCommand;
+                    var transfer = item.Command as SaveAclCommand;
                     if (transfer != null)
                     {
-                        transfer.Settings.a().SubstituteOwner();
+                        transfer.Settings.Acl.SubstituteOwner();
                     }
                 }
 
@@ -697,7 +697,7 @@ public class CommandQueueManager
                 {
                     this.CheckCompletion(item);
                 }
-                else if (Logger.A())
+                else if (Logger.InfoEnabled)
                 {
                     Logger.A((object)StringTable.GetString144());
                 }
@@ -777,9 +777,9 @@ public class CommandQueueManager
         }
         else
         {
-            item.AddStarted(new EventHandler(this.OnItemStarted));
-            item.AddStatusChanged(new DataHandler(this.OnItemStatusChanged));
-            item.AddFinished(new EventHandler(this.OnItemFinished));
+            item.Started += new EventHandler(this.OnItemStarted);
+            item.StatusChanged += new DataHandler(this.OnItemStatusChanged);
+            item.Finished += new EventHandler(this.OnItemFinished);
             this.OnItemStarted(item, EventArgs.Empty);
             try
             {
@@ -790,15 +790,15 @@ public class CommandQueueManager
                     bool flag1 = true;
                     lock (this._queue)
                     {
-                        if (!item.Command.IsEnabled || this._queue.HasRoomForMore || this.Paused)
+                        if (!item.Command.IsEnabled() || this._queue.HasRoomForMore || this.Paused)
                         {
                             this._queue.Enqueue(item);
                             // Negative TotalBytes means an unknown size and is left out of the
                             // total; RemoveItem and the cancel path subtract only under the same
                             // rule.
-                            if (item.Command.TotalBytes >= 0L)
+                            if (item.Command.TotalBytes() >= 0L)
                             {
-                                this._total_bytes = checked(this._total_bytes + item.Command.TotalBytes);
+                                this._total_bytes = checked(this._total_bytes + item.Command.TotalBytes());
                             }
                             flag1 = false;
                         }
@@ -813,8 +813,8 @@ public class CommandQueueManager
                 IWorkItem worker = item.Command.Worker;
                 if (worker != null)
                 {
-                    item.AddIdled(new EventHandler(this.OnItemIdled));
-                    item.AddInterrupted(new EventHandler(this.OnItemInterrupted));
+                    item.Idled += new EventHandler(this.OnItemIdled);
+                    item.Interrupted += new EventHandler(this.OnItemInterrupted);
                     if (worker.Paused())
                     {
                         item.Status = QueueItemStatus.RunningIdly;
@@ -1021,7 +1021,7 @@ public class CommandQueueManager
                 bool wasSuspended = false;
 
                 var backup = item.Command.Worker;
-                if (backup != null && backup.Paused)
+                if (backup != null && backup.Paused())
                 {
                     item.Status = QueueItemStatus.RunningIdly;
                     backup.Execute();
@@ -1071,7 +1071,7 @@ public class CommandQueueManager
     public static string BuildKey(ICloudObject command)
     {
         var id = string.Empty;
-        switch (command.CommandKind)
+        switch (command.CommandKind())
         {
             case CommandType.Copy:
             case CommandType.Move:
@@ -1085,7 +1085,7 @@ public class CommandQueueManager
                 id = command.Etag();
                 if (command.IsLocked)
                 {
-                    id += '/' + command.ContentType;
+                    id += '/' + command.ContentType();
                 }
                 break;
             }
@@ -1101,7 +1101,7 @@ public class CommandQueueManager
                     id = command.Etag();
                     if (command.IsLocked)
                     {
-                        id += '/' + command.ContentType;
+                        id += '/' + command.ContentType();
                     }
                 }
                 break;

@@ -57,8 +57,8 @@ public class CompareCommand : CommandBase {
             }
 
             if (this.m_data != null) {
-                // An uncompared listing is skipped unless subfolders are included.
-                if (!this.m_data.Listing.IsCompared() && !compareArg.Settings().IncludeSubfolders) {
+                // An item below the top folder is skipped unless subfolders are included.
+                if (!this.m_data.Listing.IsEmpty() && !compareArg.Settings().IncludeSubfolders) {
                     return;
                 }
 
@@ -68,7 +68,7 @@ public class CompareCommand : CommandBase {
                 else {
                     // When both sides exist, a quick sync compares the states directly, and
                     // otherwise an unset result starts as Equals before the rules adjust it.
-                    if (this.m_data.Left.Target != null && this.m_data.Right.Target != null) {
+                    if (this.m_data.Left.Target() != null && this.m_data.Right.Target() != null) {
                         if (compareArg.Settings().QuickSync) {
                             this.m_data.Comparison = CompareHelper.CompareStates(this.m_data.Left, this.m_data.Right);
                         }
@@ -80,15 +80,15 @@ public class CompareCommand : CommandBase {
                             this.m_data = CompareHelper.ApplyCompareRules(this.m_data, compareArg.Settings());
                         }
                     }
-                    else if (this.m_data.Left.Target == null) {
+                    else if (this.m_data.Left.Target() == null) {
                         this.m_data.Comparison = CompareHelper.GetCompareAction(this.m_data, compareArg.Settings(), true);
                     }
-                    else if (this.m_data.Right.Target == null) {
+                    else if (this.m_data.Right.Target() == null) {
                         this.m_data.Comparison = CompareHelper.GetCompareAction(this.m_data, compareArg.Settings(), false);
                     }
                 }
 
-                compareArg.ProgressSink(this.m_data);
+                compareArg.ProgressSink()(this.m_data);
             }
             else {
                 Dictionary<string, IOFile> dirLeft;
@@ -127,7 +127,7 @@ public class CompareCommand : CommandBase {
                                     result = CompareHelper.CreateEqualItem(compareData, compareDataRight, compareArg.Settings(), path);
                                 }
 
-                                compareArg.ProgressSink(result);
+                                compareArg.ProgressSink()(result);
                                 compareArg.RemoveEntry(relativePath);
                                 // Counts 2 because both the left and the right item are done.
                                 compareArg.AddProcessed(2);
@@ -139,7 +139,7 @@ public class CompareCommand : CommandBase {
                                 ComparisonSession result = new ComparisonSession(compareData, compareDataRight, CompareAction.None, path);
                                 result.Comparison = CompareHelper.GetCompareAction(result, compareArg.Settings(), true);
                                 
-                                compareArg.ProgressSink(result);
+                                compareArg.ProgressSink()(result);
                                 compareArg.IncrementProcessed();
                             }
                         }
@@ -157,7 +157,7 @@ public class CompareCommand : CommandBase {
                             ComparisonSession result = new ComparisonSession(compareData, compareDataRight, CompareAction.None, path1);
                             result.Comparison = CompareHelper.GetCompareAction(result, compareArg.Settings(), false);
                             
-                            compareArg.ProgressSink(result);
+                            compareArg.ProgressSink()(result);
                             compareArg.IncrementProcessed();
                         }
                     }

@@ -26,7 +26,7 @@ public static class CompareHelper
                 }
                 else
                 {
-                    result = (c.DeleteOnTarget ? CompareAction.DeleteInTarget : CompareAction.None);
+                    result = (c.DeleteOnTarget ? CompareAction.Delete : CompareAction.None);
                 }
                 break;
             case CompareDirection.LeftToRight:
@@ -36,17 +36,17 @@ public static class CompareHelper
                 }
                 else
                 {
-                    result = (c.DeleteOnTarget ? CompareAction.DeleteInTarget : CompareAction.None);
+                    result = (c.DeleteOnTarget ? CompareAction.Delete : CompareAction.None);
                 }
                 break;
             case CompareDirection.Bidirection:
                 if (d)
                 {
-                    result = (c.DeleteOnTarget ? CompareAction.DeleteInTarget : CompareAction.RightToLeft);
+                    result = (c.DeleteOnTarget ? CompareAction.Delete : CompareAction.RightToLeft);
                 }
                 else
                 {
-                    result = (c.DeleteOnTarget ? CompareAction.DeleteInTarget : CompareAction.LeftToRight);
+                    result = (c.DeleteOnTarget ? CompareAction.Delete : CompareAction.LeftToRight);
                 }
                 break;
         }

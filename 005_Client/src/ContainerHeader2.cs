@@ -1,3 +1,4 @@
+using ICSharpCode.SharpZipLib.GZip;
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -34,7 +35,7 @@ public class ContainerHeader2 : IEncryptionSettings, IRetryable, IVersionInfo
         // OpenContentStream skip encryption.
         private set
         {
-            _encryptionInfo.Algorithm = value;
+            _encryptionInfo.SetAlgorithm(value);
             if (value == EncryptionAlgorithm.None)
                 _header &= ~(ContainerHeaderFlags.DataEncrypted);
             else
@@ -198,7 +199,7 @@ public class ContainerHeader2 : IEncryptionSettings, IRetryable, IVersionInfo
 
             // OpenContentStream accepts only the value 1 here.
             Rounds = 1;
-            KeySize = encSettings.KeyAdvanced.Rounds;
+            KeySize = encSettings.KeyAdvanced.GetIterationCount();
             Salt = encodedSaltedHashedKey;
         }
     }
@@ -310,13 +311,13 @@ public class ContainerHeader2 : IEncryptionSettings, IRetryable, IVersionInfo
 
             // The key is derived from the stored BlockSize, Salt and KeySize exactly as the
             // constructor set them.
-            var key = CryptoHelper.GenerateKey(plainTextPassword, (int)BlockSize, Salt, KeySize);
+            var key = CryptoHelper.DeriveKey(plainTextPassword, (int)BlockSize, Salt, KeySize);
 
-            retStream = new CipherStream(retStream, this.Algorithm, key, null);
+            retStream = new DecryptingStream(retStream, this.Algorithm, key, null);
         }
 
         if ((_header & ContainerHeaderFlags.DataCompressed) != 0)
-            retStream = new CompressStream(retStream);
+            retStream = new GZipInputStream(retStream);
 
         return retStream;
     }

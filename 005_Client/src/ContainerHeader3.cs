@@ -285,8 +285,8 @@ public class ContainerHeader3
             _EncryptionAlgorithm = (Byte)(settings.Algorithm);
             KeySize = checked((UInt16)settings.KeySize);
             KeyFormat = _HashVersionHmacSha512;
-            KeyIterations = settings.KeyAdvanced.Iterations;
-            Salt = settings.KeyAdvanced.Salt;
+            KeyIterations = settings.KeyAdvanced.GetIterationCount();
+            Salt = settings.KeyAdvanced.GetSalt();
         }
         IsCompressed = compression;
     }

@@ -182,7 +182,7 @@ public class ContainerStream : Stream, IContainerStream {
     m_inputStream = outputStream;
     if (EncryptionSettings.IsEncryptionUsed(encryption))
     {
-      CryptoKey key;
+      DerivedKey key;
       if (keySalt == null)
         key = encryption.KeyAdvanced;
       else
@@ -190,7 +190,7 @@ public class ContainerStream : Stream, IContainerStream {
 
       // Key header data is captured before the container header is built, because the header
       // stores it.
-      SetHeaderData(key.GetKeyHeader());
+      SetHeaderData(key.GetSalt());
       m_encryptionStream = new EncryptingStream(m_newInputStream, encryption.Algorithm, key.GetKey(), iv, false, true);
       m_newInputStream = m_encryptionStream;
     }
@@ -434,7 +434,7 @@ public class ContainerStream : Stream, IContainerStream {
   /// Returns the header size as stored in the container
   /// </summary>
   public long GetDataLength() {
-    return m_containerHeader.HeaderSize;
+    return m_containerHeader.HeaderSize();
   }
 
   /// <summary>
@@ -476,7 +476,7 @@ public class ContainerStream : Stream, IContainerStream {
   /// <param name="dataFile"></param>
   /// <returns></returns>
   public static Stream OpenDecrypted(Stream readStream, out ContainerStream dataFile) {
-    string pass = ClientEnvironment.Instance.GetGlobalOptions().AdvancedOptions.DecryptionPassword;
+    string pass = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword;
     byte[] key;
     // dataFile is null when the stream is not a container.
     Stream decryptedStream = dataFile = OpenReadWithHeader( readStream, pass, out key );
@@ -510,7 +510,7 @@ public class ContainerStream : Stream, IContainerStream {
       m_bufferedStream.CompleteFileOperation();
 
     if (m_encryptionStream != null)
-      m_encryptionStream.CompleteOperation();
+      m_encryptionStream.FinishEncryption();
 
     m_isCleanedUp = true;
   }

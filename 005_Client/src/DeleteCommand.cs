@@ -30,7 +30,7 @@ public class DeleteCommand : CommandBase {
             // The owner is notified before the refresh.
             if (fh.GetOwner() != null)
             {
-                fh.GetOwner().a();
+                fh.GetOwner().WaitForZero();
             }
 
             this.location.Refresh(fh.GetSecondaryFlag(), this);
@@ -40,7 +40,7 @@ public class DeleteCommand : CommandBase {
             // The secondary counter is notified even when the refresh throws.
             if (fh.GetSecondaryCounter() != null)
                 {
-                    fh.GetSecondaryCounter().B();
+                    fh.GetSecondaryCounter().Decrement();
                 }
         }
     }

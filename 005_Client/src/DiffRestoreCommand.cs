@@ -26,7 +26,7 @@ public class DiffRestoreCommand : CommandBase {
             {
                 SetSequence(Interlocked.Increment(ref sequenceCounter));
                 SetEntry(fp);
-                SetDueTime(fp.NextRun());
+                SetDueTime(fp.NextRun);
             }
 
             public IScheduleEntry GetEntry()
@@ -97,8 +97,8 @@ public class DiffRestoreCommand : CommandBase {
             // timers.
             base.SetExecutionContext(new TimerTask(this));
             // Paused is cleared after the task is attached.
-            this.Worker().SetPaused(false);
-            ((ITimedWorkItem)this.Worker()).AddTimestampListener(new System.EventHandler<CountChangedEventArgs>(this.OnIntervalRequested));
+            this.Worker.SetPaused(false);
+            ((ITimedWorkItem)this.Worker).AddTimestampListener(new System.EventHandler<CountChangedEventArgs>(this.OnIntervalRequested));
 
             this.AddCancelledHandler(new System.EventHandler(this.OnStopped));
 
@@ -125,7 +125,7 @@ public class DiffRestoreCommand : CommandBase {
         }
 
         public FileListInfo Run() {
-            return (FileListInfo) Status();
+            return (FileListInfo) Status;
         }
 
         protected void SetTarget(FileListInfo fi) {
@@ -150,14 +150,13 @@ public class DiffRestoreCommand : CommandBase {
         /// opening the backup reported that preparation is needed.
         /// </summary>
         protected void Reset() {
-            StorageProviderBase ex = Settings().GetChildren();
+            StorageProviderBase ex = Settings.GetChildren();
             IOFile fileSystemObject = ex.ResolveItem(Run().path, true);
 
             // add self
             Schedule((IScheduleEntry) fileSystemObject);
             // add all children
             foreach (string text in Run().fileNames) {
-                FileListInfo.ToString();
                 StorageBlockReader.ResolveItems(ex, text, out IOFile gn, out IOFile gn2);
                 Schedule((IScheduleEntry) gn);
                 Schedule((IScheduleEntry) gn2);
@@ -198,12 +197,12 @@ public class DiffRestoreCommand : CommandBase {
                         // because changing a key in place would break the list ordering.
                         timers.Remove(eBVar);
                         IScheduleEntry fileProcessing = eBVar.GetEntry();
-                        eBVar.SetDueTime(fileProcessing.NextRun());
+                        eBVar.SetDueTime(fileProcessing.NextRun);
                         timers.Add(eBVar, value);
-                        value.Change(eBVar.GetEntry().Priority(), -1);
-                        System.TimeSpan timeSpan = TimeSpan.FromMilliseconds((double)eBVar.GetEntry().Priority());
+                        value.Change(eBVar.GetEntry().Priority, -1);
+                        System.TimeSpan timeSpan = TimeSpan.FromMilliseconds((double)eBVar.GetEntry().Priority);
 
-                        Logger.a(Resources2.StringTable.GetString87(), eBVar.GetEntry().NextRun()
+                        Logger.a(Resources2.StringTable.GetString87(), eBVar.GetEntry().NextRun
                             .ToLocalTime(), timeSpan, eBVar.GetEntry());
                     }
                 }
@@ -218,13 +217,13 @@ public class DiffRestoreCommand : CommandBase {
                 if(canDispose) {
                     // time to stop
                     GetUseCompression();
-                    ((TaskBase)this.Worker()).Stop();
+                    ((TaskBase)this.Worker).Stop();
                     Logger.a(Resources2.StringTable.GetString80(), this);
                 }
             } catch(System.Exception e) {
                 SetLastError(e);
                 GetUseCompression();
-                ((TaskBase)this.Worker()).Stop();
+                ((TaskBase)this.Worker).Stop();
                 string message = string.Format(Resources2.StringTable.GetString82(), this);
                 Logger.b(message, e);
             }
@@ -238,7 +237,7 @@ public class DiffRestoreCommand : CommandBase {
                 throw new System.Exception(string.Format(Resources2.StringTable.GetString88(), AttemptCount));
             }
 
-            StorageProviderBase ex = Settings().GetChildren();
+            StorageProviderBase ex = Settings.GetChildren();
             IOFile fileSystemObject = ex.ResolveItem(Run().path, true);
 
             string text;
@@ -250,8 +249,8 @@ public class DiffRestoreCommand : CommandBase {
                 text = Run().GetOwner();
             }
 
-            IOFile fileSystemObject2 = Policy().GetFile(text);
-            NativeFile alphaFileInfo = new NativeFile(fileSystemObject2.Key() + Resources2.StringTable.GetString89());
+            IOFile fileSystemObject2 = Policy.GetFile(text);
+            NativeFile alphaFileInfo = new NativeFile(fileSystemObject2.Key + Resources2.StringTable.GetString89());
             IFileSystemEntry alphaFileEntry = alphaFileInfo;
             // Temporary companion file, deleted automatically when closed.
             using (LocalFileStream fileStream = FileOperations.A(alphaFileEntry.c() + Resources2.StringTable.GetString90(), 65536, System.IO.FileOptions.DeleteOnClose)) {
@@ -277,7 +276,7 @@ public class DiffRestoreCommand : CommandBase {
                             Reset();
                             // The task is restarted to poll the sources scheduled by Reset; this
                             // attempt returns without writing.
-                            this.Worker().Execute();
+                            this.Worker.Execute();
                             return;
                         }
                         using (inputStream) {
@@ -298,7 +297,7 @@ public class DiffRestoreCommand : CommandBase {
                             // the current offset, which grows after each file.
                             EventHandler<ProgressEventArgs> handlerFileProcessedBytes = handler ?? (handler = (sender, e) => ApplyPosition(checked(offset + e.A())));
 
-                            headerWriter.A(handlerFileProcessedBytes);
+                            headerWriter.ProgressChanged += handlerFileProcessedBytes;
                             headerWriter.HeaderRead += new EventHandler<HeaderEventArgs>(this.OnHeaderRead);
                             // Each block is written at its own absolute offset, overwriting older
                             // data.
@@ -316,13 +315,13 @@ public class DiffRestoreCommand : CommandBase {
                     }
 
                     alphaFileEntry.A(alphaFileEntry.a() & ~System.IO.FileAttributes.Hidden);
-                    IFileSystemEntry fpCopyFilePathInfo = new NativeFile(fileSystemObject2.Key());
+                    IFileSystemEntry fpCopyFilePathInfo = new NativeFile(fileSystemObject2.Key);
                     // An existing target is deleted before the working file is moved onto its
                     // name.
                     if (fpCopyFilePathInfo.ak()) {
                         fpCopyFilePathInfo.aK();
                     }
-                    alphaFileInfo.a(fileSystemObject2.Key());
+                    alphaFileInfo.a(fileSystemObject2.Key);
                 } catch {
                     GetUseCompression();
                     // On failure, polling stops and the partial working file is deleted.
@@ -338,10 +337,10 @@ public class DiffRestoreCommand : CommandBase {
         }
 
         protected void OnHeaderRead(object obj, HeaderEventArgs fileSuccessArguments) {
-            Logger.a(Resources2.StringTable.GetString94(), fileSuccessArguments.Header().B());
+            Logger.a(Resources2.StringTable.GetString94(), fileSuccessArguments.Header.Trailer);
             // Header numbers out of order abort the restore.
-            if (fileSuccessArguments.Header().B() != this.RestoredCount) {
-                throw new System.Exception(string.Format(Resources2.StringTable.GetString95(), fileSuccessArguments.Header().B(), this.RestoredCount));
+            if (fileSuccessArguments.Header.Trailer != this.RestoredCount) {
+                throw new System.Exception(string.Format(Resources2.StringTable.GetString95(), fileSuccessArguments.Header.Trailer, this.RestoredCount));
             }
         }
 
@@ -350,8 +349,8 @@ public class DiffRestoreCommand : CommandBase {
             if (this.outputStream == null) {
                 throw new System.Exception(Resources2.StringTable.GetString96());
             }
-            outputStream.Seek(fb.Offset(), System.IO.SeekOrigin.Begin);
-            outputStream.Write(fb.Data(), 0, fb.Data().Length);
+            outputStream.Seek(fb.Offset, System.IO.SeekOrigin.Begin);
+            outputStream.Write(fb.Data, 0, fb.Data.Length);
         }
 
         public override CommandType CommandKind() {
@@ -368,7 +367,7 @@ public class DiffRestoreCommand : CommandBase {
                     return null;
                 }
 
-                return timers.Keys[timers.Count - 1].GetEntry().NextRun();
+                return timers.Keys[timers.Count - 1].GetEntry().NextRun;
             }
         }
 

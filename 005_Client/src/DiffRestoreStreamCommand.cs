@@ -29,7 +29,7 @@ public class DiffRestoreStreamCommand : DiffRestoreCommand {
                 throw new System.Exception(string.Format(Resources2.StringTable.GetString88(), AttemptCount));
             }
 
-            StorageProviderBase ex = Settings().GetChildren();
+            StorageProviderBase ex = Settings.GetChildren();
             IOFile fileSystemObject = ex.ResolveItem(Run().path, true);
             try {
                 using (Stream outputStream = Run().GetOwner()) {
@@ -42,7 +42,7 @@ public class DiffRestoreStreamCommand : DiffRestoreCommand {
                 } catch(TorbeRo.Base.Exceptions.PreparingRequiredException) {
                     Logger.a(Resources2.StringTable.GetString91(), fileSystemObject);
                     Reset();
-                    this.Worker().Execute();
+                    this.Worker.Execute();
                     return;
                 }
 
@@ -97,11 +97,11 @@ public class DiffRestoreStreamCommand : DiffRestoreCommand {
                                 Logger.b(Resources2.StringTable.GetString97(), outputStream.Position, currentPosition);
                             }
 
-                            outputStream.Write(block.Data(), 0, block.Data().Length);
+                            outputStream.Write(block.Data, 0, block.Data.Length);
 
                             // hash
-                            if(Logger.A()) {
-                                byte[] hashedBytes = System.Security.Cryptography.MD5.Create().ComputeHash(block.Data(), 0, block.Data().Length);
+                            if(Logger.InfoEnabled) {
+                                byte[] hashedBytes = System.Security.Cryptography.MD5.Create().ComputeHash(block.Data, 0, block.Data.Length);
                                 long newHashedValueLeft = System.BitConverter.ToInt64(hashedBytes, 0);
                                 long newHashedValueRight = System.BitConverter.ToInt64(hashedBytes, 8);
                                 Logger.A(Resources2.StringTable.GetString98(), j, currentPosition, newHashedValueLeft, newHashedValueRight);

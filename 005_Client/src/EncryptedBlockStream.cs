@@ -57,10 +57,10 @@ public class EncryptedBlockStream : Stream
 
         header = new ContainerHeader3(settings, compressed);
         header.fileSize = checked((ulong)stream.Length);
-        header.Trailer(checked((uint)trailer));
-        header.EntriesPerBlock(checked((ushort)entriesPerBlock));
-        header.BlockSize(checked((uint)blockSize));
-        header.HasCrc(hasCrc);
+        header.Trailer = checked((uint)trailer);
+        header.EntriesPerBlock = checked((ushort)entriesPerBlock);
+        header.BlockSize = checked((uint)blockSize);
+        header.HasCrc = hasCrc;
 
         // E.g. 10 indexes and 4 entries per segment give 3 segments holding 4, 4 and 2 entries.
         int blockCount = checked((int)Math.Ceiling((double)blockIndexes.Length / (double)header.EntriesPerBlock));

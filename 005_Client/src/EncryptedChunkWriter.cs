@@ -206,19 +206,19 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
             MakeChunkStream(_tempStream, _fileLength);
 
             ChecksumStream _checksumStream = null;
-            CryptoStream _encryptionStream = null;
+            EncryptingStream _encryptionStream = null;
             try
             {
                 if (_encSettings.UseEncryption)
                 {                
-                    _encryptionStream = new CryptoStream(_tempStream, 
+                    _encryptionStream = new EncryptingStream(_tempStream, 
                         _encSettings.Algorithm, _encSettings.Key, _encPass, null);
 
                     // Only on a fresh start is the generated pass kept, so later resumes can reuse
                     // it.
                     if (_encPass == null)
                     {
-                        _encPass = _encryptionStream.B();
+                        _encPass = _encryptionStream.GetIv();
                     }
 
                     outputStream = _encryptionStream;
@@ -262,11 +262,11 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
                     {
                         if (_compress)
                         {
-                            if (_checksumStream != null) _checksumStream.A();
+                            if (_checksumStream != null) _checksumStream.Finish();
                         }
                         if (_encSettings.UseEncryption)
                         {
-                            if (_encryptionStream != null) _encryptionStream.C();
+                            if (_encryptionStream != null) _encryptionStream.FinishEncryption();
                         }
                     }
 
@@ -327,11 +327,11 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
                     {
                         if (_compress)
                         {
-                            if (_checksumStream != null) _checksumStream.A();
+                            if (_checksumStream != null) _checksumStream.Finish();
                         }
                         if (_encSettings.UseEncryption)
                         {
-                            if (_encryptionStream != null) _encryptionStream.C();
+                            if (_encryptionStream != null) _encryptionStream.FinishEncryption();
                         }
                     }
 

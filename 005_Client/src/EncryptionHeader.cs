@@ -30,6 +30,10 @@ internal class EncryptionHeader : IEncryptionSettings {
     get { return (EncryptionAlgorithm)m_algorithm; }
   }
 
+  public void SetAlgorithm(EncryptionAlgorithm value) {
+    m_algorithm = checked((byte)value);
+  }
+
   public CipherMode Mode {
     get { return (CipherMode)m_mode; }
   }

@@ -67,7 +67,7 @@ internal class FtpFileClient : HttpClientBase
                 }
                 this.encodingDetected = true;
             }
-            using (Stream responseStream = response.ResponseStream)
+            using (Stream responseStream = response.ContentStream)
             {
                 var sr = new StreamReader(responseStream, this.encoding, false);
                 try
@@ -79,7 +79,7 @@ internal class FtpFileClient : HttpClientBase
                         // dropped.
                         if (string.IsNullOrEmpty(line = sr.ReadLine())) break;
 
-                        if (optionParameter != null && optionParameter.IsAborted)
+                        if (optionParameter != null && optionParameter.IsCancelled())
                         {
                             // Abort is checked after each line is read, so a pending read still
                             // completes first.
@@ -237,17 +237,17 @@ internal class FtpFileClient : HttpClientBase
 
         var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = ftpPath, CancelToken = optionParameter, Method = StringTable.GetString291() };
 
-        ResponseHandle lightResponse = this.Send(request);
+        HttpResponseWrapper lightResponse = this.Send(request);
         try
         {
             // Here the response stream is passed to the wrapper; only a failure while building it
             // closes the stream.
-            var dataRangeStream = new BoundedStream2(lightResponse.ResponseStream, position);
+            var dataRangeStream = new BoundedStream2(lightResponse.ContentStream, position);
             return dataRangeStream;
         }
         catch
         {
-            lightResponse.ResponseStream.Close();
+            lightResponse.ContentStream.Close();
             throw;
         }
     }
@@ -280,7 +280,7 @@ internal class FtpFileClient : HttpClientBase
         var request = new NamedSource(((FtpSettings) ((StorageProviderBase) this.provider).GetSettings()).GetConnectionHost()) { Path = path, CancelToken = optionParameter, Method = StringTable.GetString292() };
 
         var result = string.Empty;
-        ResponseHandle lightResponse = this.Send(request);
+        HttpResponseWrapper lightResponse = this.Send(request);
         try
         {
             var response = (FtpWebResponse)lightResponse.Response;
@@ -295,7 +295,7 @@ internal class FtpFileClient : HttpClientBase
         catch
         {
             // On success the response is not closed here, and it is not returned to the caller.
-            lightResponse.ResponseStream.Close();
+            lightResponse.ContentStream.Close();
             throw;
         }
 
@@ -360,7 +360,7 @@ internal class FtpFileClient : HttpClientBase
         var uri = new Uri(tempPath);
         var ftpRequest = (FtpWebRequest)WebRequest.Create(uri);
         ftpRequest.Method = request.Method;
-        request.Options = this.GetOptions(request);
+        request.Options = this.CreateRetryPolicy();
         ftpRequest.UseBinary = true;
         var connectSettings = (FtpSettings) ((StorageProviderBase) this.provider).GetSettings();
         ftpRequest.UsePassive = connectSettings.UsePassive;
@@ -373,7 +373,7 @@ internal class FtpFileClient : HttpClientBase
             ftpRequest.RenameTo = (string)request.GetTag();
         }
 
-        var ftpData = this.GetCredentials(optionParameter.CancelToken);
+        var ftpData = this.GetCredentials(optionParameter.CancelToken as CancelToken);
 
         //Set autentication data
         if (!string.IsNullOrEmpty(ftpData.Token))
@@ -392,14 +392,14 @@ internal class FtpFileClient : HttpClientBase
     /// <param name="request">The request.</param>
     /// <exception cref="T:TorbeRo.Client.FtpClient.FtpLightWebException"></exception>
     /// <exception cref="T:System.Exception"></exception>
-    private ResponseHandle Send(NamedSource request)
+    private HttpResponseWrapper Send(NamedSource request)
     {
-        ResponseHandle lightResponse;
+        HttpResponseWrapper lightResponse;
 
         //Get web response
         try
         {
-            lightResponse = GetResponse(request);
+            lightResponse = base.Send(request);
         }
         catch (LightWebException ex)
         {

@@ -123,7 +123,7 @@ public abstract class IOFile : CloudNode
 	/// <summary>
 	/// Throws exception if file isn't encrypted
 	/// </summary>
-	protected internal void Acl()
+	protected internal void EnsureEncrypted()
 	{
 		if (!IsEncrypted())
 		{
@@ -309,7 +309,7 @@ public abstract class IOFile : CloudNode
 	/// <summary>
 	/// Extension name.
 	/// </summary>
-	public string Kind()
+	public string Extension()
 	{
 		// A name without a dot gives an empty string. A trailing dot also gives an empty string,
 		// because of the empty last part.

@@ -111,7 +111,7 @@ public abstract class ItemCache {
   protected StorageFolder ResolvePath(StorageFolder dir, string[] parts) {
     // Walks parts from the root. Each prefix is looked up, and only missing ones are fetched, each
     // starting from the previous folder.
-    StorageFolder d = dir.GetChildren().Acl;
+    StorageFolder d = dir.GetChildren().GetRootFolder();
     string[] d_parts = dir.SplitPath();
     Logger.Trace(StringTable.GetString309(), (object)string.Join(StringTable.GetString310(), parts));
     for (int i = 0; i < parts.Length; i++) {

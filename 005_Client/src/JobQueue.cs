@@ -132,7 +132,7 @@ public class JobQueue
 
     private void commandExecutor_Execute(object mSender, ExecutionEventArgs mE)
     {
-        if (mE.GetCommand().Condition != null) {
+        if (mE.GetCommand().Condition() != null) {
             Logger.Info(string.Format(StringTable.GetString172(), mE.GetItems().Count));
             // Above 100 items the list is enqueued in groups of 100, e.g. 250 items become batches
             // of 100, 100 and 50, and the queue is not woken on this path.
@@ -494,7 +494,7 @@ public class JobQueue
         QueueEntryEventArgs entryArgs = new QueueEntryEventArgs(queue);
         // Marks the entry as already handled for EntryAdded subscribers.
         entryArgs.SetIsHandled(true);
-        CommandEventArgs command = new CommandEventArgs((List<CloudNode>)null, mItems[0].CommandKind, (StorageFolder)null, (StorageFolder)null, mParameters);
+        CommandEventArgs command = new CommandEventArgs((List<CloudNode>)null, mItems[0].CommandKind(), (StorageFolder)null, (StorageFolder)null, mParameters);
         queue.AddTask(command);
         foreach (ICloudObject item in mItems) {
             item.SetQueue(command);

@@ -26,6 +26,12 @@ public static class Logger
         }
     }
 
+    /// <summary>
+    /// True when informational lines are written.
+    /// </summary>
+    public static bool InfoEnabled { get { return Log.IsInfoEnabled; } }
+
+    public static void Trace(object message) { Log.Debug(message); }
     public static void Trace(string format, params object[] args) { if (Log.IsDebugEnabled) Log.Debug(Format(format, args)); }
     public static void Debug(object message) { Log.Debug(message); }
     public static void Debug(string format, params object[] args) { if (Log.IsDebugEnabled) Log.Debug(Format(format, args)); }
@@ -38,6 +44,7 @@ public static class Logger
     public static void Warn(string message, Exception ex) { Log.Warn(message, ex); }
     public static void Warn(object message, Exception ex) { Log.Warn(message, ex); }
     public static void Warning(string format, params object[] args) { Warn(format, args); }
+    public static void Warning(object message) { Warn(message); }
     public static void Error(object message) { Log.Error(message); }
     public static void Error(string format, params object[] args) { Log.Error(Format(format, args)); }
     public static void Error(string message, Exception ex) { Log.Error(message, ex); }

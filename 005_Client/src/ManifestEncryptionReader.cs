@@ -12,7 +12,7 @@ public class ManifestEncryptionReader : IContextProvider
 
     public EncryptionParameters Context()
     {
-        CloudClientACL acl = _file.Acl();
+        _file.EnsureEncrypted();
         // This cast throws InvalidCastException unless Headers is a Dictionary.
         var headers = (Dictionary<string, HttpFileHeader>)_file.Headers;
         ChunkManifest manifest;
@@ -22,7 +22,7 @@ public class ManifestEncryptionReader : IContextProvider
             manifest = ChunkManifest.CreateFromHeaders(headers[_file.GetHeaderMap().ETag()].Value);
         else
             manifest = ChunkManifest.CreateFromHeaders(headers[_file.GetHeaderMap().LastModified()].Value);
-        return new EncryptionParameters(manifest.EncryptionInfo.Algo, manifest.EncryptionInfo.IV, manifest.EncryptionInfo.KeySize);
+        return new EncryptionParameters(manifest.EncryptionInfo.Algo, manifest.EncryptionInfo.KeySize, manifest.EncryptionInfo.IV, null);
     }
 
     public ManifestEncryptionReader(IOFile file)

@@ -32,8 +32,8 @@ public class MoveCommand : CommandBase
 
     {
 
-        // The header ACL is applied before the transfer and the footer ACL is always reset
-        // afterwards, even when the transfer throws.
+        // The move waits for the header counter before the transfer, and the provider counter is
+        // always released afterwards, even when the transfer throws.
         ActiveOperationHolder holder = (ActiveOperationHolder)Status;
 
         try
@@ -45,7 +45,7 @@ public class MoveCommand : CommandBase
 
             {
 
-                holder.Header().Acl();
+                holder.Header().WaitForZero();
 
             }
 
@@ -61,12 +61,12 @@ public class MoveCommand : CommandBase
 
         {
 
-            if (holder.Footer() != null)
+            if (holder.Provider() != null)
             {
 
-                Logger.Write(Resources2.StringTable.GetString126(), Settings, holder.Footer());
+                Logger.Write(Resources2.StringTable.GetString126(), Settings, holder.Provider());
 
-                holder.Footer().ResetAcl();
+                holder.Provider().Decrement();
 
             }
 
@@ -76,7 +76,7 @@ public class MoveCommand : CommandBase
 
 
     /// <summary>
-    /// Removal is wrapped in the same header and footer ACL handling as Execute.
+    /// Removal is wrapped in the same counter handling as Execute.
     /// </summary>
     protected void Run()
 
@@ -92,7 +92,7 @@ public class MoveCommand : CommandBase
 
             {
 
-                holder.Header().Acl();
+                holder.Header().WaitForZero();
 
             }
 
@@ -104,11 +104,11 @@ public class MoveCommand : CommandBase
 
         {
 
-            if (holder.Footer() != null)
+            if (holder.Provider() != null)
 
             {
 
-                holder.Footer().ResetAcl();
+                holder.Provider().Decrement();
 
             }
 

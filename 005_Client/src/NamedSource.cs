@@ -26,12 +26,43 @@ class NamedSource: RequestBase {
   /// <summary>
   /// Path to file
   /// </summary>
-  public override string GetName() { return m_path; }
+  public string GetName() { return m_path; }
 
   /// <summary>
   /// Return label
   /// </summary>
-  public override string GetLabel() { return StringTable.GetString312(); }
+  public string GetLabel() { return StringTable.GetString312(); }
+
+  /// <summary>
+  /// The label counts the request in the request statistics.
+  /// </summary>
+  public override string Verb { get { return GetLabel(); } }
+
+  /// <summary>
+  /// Path of the item on the server, after the host.
+  /// </summary>
+  public string Path { get; set; }
+
+  /// <summary>
+  /// The FTP method of the request.
+  /// </summary>
+  public string Method {
+    get { return HttpMethod; }
+    set { HttpMethod = value; }
+  }
+
+  /// <summary>
+  /// Data to upload.
+  /// </summary>
+  public System.IO.Stream Content {
+    get { return Body; }
+    set { Body = value; }
+  }
+
+  /// <summary>
+  /// The retry policy the request is sent with.
+  /// </summary>
+  public RetryPolicy Options { get; set; }
 
   /// <summary>
   /// Store e.g.: res

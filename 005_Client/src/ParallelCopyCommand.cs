@@ -11,17 +11,17 @@ public abstract class ParallelCopyCommand : CopyCommand {
 
   protected ParallelCopyCommand(IOFile source, LocalFolder destination, OperationParams parameters)
     : base(source, destination, parameters) {
-    AddStateChangedListener(new EventHandler(PulseWaiter));
+    AddCancelledHandler(new EventHandler(PulseWaiter));
   }
 
   /// <summary>
-  /// Creates a hidden queue item that accepts no work; its cancel-requested event serves as the
+  /// Creates a hidden queue item that accepts no work; its item-completed event serves as the
   /// per-item completion signal.
   /// </summary>
   protected new void Run() {
     waiter = JobQueue.GetInstance().CreateEmptyItem(true, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ShowParallelUploadQueue);
-    waiter.AcceptsWork(false);
-    waiter.AddCancelRequestedHandler(new EventHandler<ItemStatusEventArgs>(HandleItemCompleted));
+    waiter.AcceptsWork = false;
+    waiter.AddItemCompletedHandler(new EventHandler<ItemStatusEventArgs>(HandleItemCompleted));
   }
 
   protected new void Reset() {
@@ -48,6 +48,14 @@ public abstract class ParallelCopyCommand : CopyCommand {
       pendingCount--;
       Monitor.Pulse(waiter);
     }
+  }
+
+  /// <summary>
+  /// Reports the bytes done so far and tells whether the copy was cancelled.
+  /// </summary>
+  protected bool CheckUserRequestAndRaiseProgress() {
+    ApplyPosition(Interlocked.Read(ref bytesDone));
+    return IsCancelled();
   }
 
   private void HandleItemCompleted(object sender, ItemStatusEventArgs e) {

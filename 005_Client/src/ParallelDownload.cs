@@ -19,7 +19,7 @@ public class ParallelDownload : ParallelCopyCommand
         if (progressCancelled)
             return;
 
-        progress = new ChunkAssembler(GetUseCompression(), (LocalFolder)AData, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword, this);
+        progress = new ChunkAssembler(GetUseCompression(), (LocalFolder)Policy, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword, this);
 
         var fileSize = GetUseCompression().GetBaseSize();
         int threadCount;
@@ -32,7 +32,7 @@ public class ParallelDownload : ParallelCopyCommand
         else
             threadCount = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ThreadCount;
 
-        Logger.Info(Localization.StringTable.GetString69(), fSPathElem, threadCount);
+        Logger.Info(Localization.StringTable.GetString69(), GetUseCompression(), threadCount);
 
         var chunkSize = (long)Math.Ceiling((double)fileSize / threadCount);
 
@@ -53,9 +53,9 @@ public class ParallelDownload : ParallelCopyCommand
                     var size = i != threadCount - 1 ? chunkSize : fileSize - (threadCount - 1) * chunkSize;
                     // Part numbers start at 1, while offsets start at 0.
                     var chunkIndex = new IndexedItem(i + 1, ChunkRange.Create(i * chunkSize, size));
-                    worker.chunkTransfer = new DownloadChunkCommand(GetUseCompression(), (LocalFolder)targetFolder, chunkIndex, this);
-                    Progress += worker.OnChunkFinished;
-                    progress.AddChunk(new UploadStatus(fSPathElem.GetAbsolutePath(), chunkIndex));
+                    worker.chunkTransfer = new DownloadChunkCommand(GetUseCompression(), (LocalFolder)Policy, chunkIndex, this);
+                    AddCancelledHandler(worker.OnChunkFinished);
+                    progress.AddChunk(new UploadStatus(GetUseCompression().FullPath, chunkIndex));
                     singleDownloaderProcessor = waiter;
                     List<QueueItem> messagesGroup = new List<QueueItem>();
                     messagesGroup.Add(new QueueItem(worker.chunkTransfer, false));
@@ -68,7 +68,7 @@ public class ParallelDownload : ParallelCopyCommand
                     // Monitor.Wait needs the lock held. It releases the lock while waiting, and
                     // each wake-up rechecks for errors and cancellation.
                     System.Threading.Monitor.Wait(waiter);
-                    if (threadsException.Count > 0)
+                    if (errors.Count > 0)
                         break;
 
                     if (CheckUserRequestAndRaiseProgress())
@@ -76,10 +76,10 @@ public class ParallelDownload : ParallelCopyCommand
                 }
 
                 // The first recorded part error cancels the queued parts and is rethrown.
-                if (threadsException.Count > 0)
+                if (errors.Count > 0)
                 {
                     waiter.Cancel();
-                    throw threadsException[0];
+                    throw errors[0];
                 }
             }
             if (CheckUserRequestAndRaiseProgress())
@@ -96,8 +96,8 @@ public class ParallelDownload : ParallelCopyCommand
 
     protected override void Execute()
     {
-        var entry = AccessInfo as IScheduleEntry;
-        if (entry != null && singleFileDownload == 1 && !entry.Matches(this))
+        var entry = Settings as IScheduleEntry;
+        if (entry != null && AttemptCount == 1 && !entry.Matches(this))
             throw new PreparingRequiredException();
 
         base.Run();
@@ -121,7 +121,7 @@ public class ParallelDownload : ParallelCopyCommand
 
         public void OnChunkFinished(object sender, EventArgs e)
         {
-            chunkTransfer.Signal();
+            ((ICloudObject)chunkTransfer).Pause();
         }
     }
 }

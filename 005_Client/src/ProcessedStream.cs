@@ -1,3 +1,4 @@
+using ICSharpCode.SharpZipLib.GZip;
 using System;
 using System.IO;
 
@@ -43,20 +44,20 @@ public class ProcessedStream : MetadataStream
         transferMode = mode;
 
         // -1 means the metadata held no stored size.
-        StoredLength = Metadata.ContainsKey(attributeHeader.ContentType) ?
-            Convert.ToInt64(Metadata[attributeHeader.ContentType]) : -1L;
+        StoredLength = Metadata.ContainsKey(attributeHeader.ContentType()) ?
+            Convert.ToInt64(Metadata[attributeHeader.ContentType()]) : -1L;
 
         // retrieve metadata
         string header = null;
         // The ETag header wins over LastModified; LastModified is only looked up when the
         // attribute header names one.
-        if (Metadata.ContainsKey(attributeHeader.ETag))
+        if (Metadata.ContainsKey(attributeHeader.ETag()))
         {
             header = attributeHeader.ETag();
         }
-        else if (attributeHeader.LastModified != null)
+        else if (attributeHeader.LastModified() != null)
         {
-            if (Metadata.ContainsKey(attributeHeader.LastModified))
+            if (Metadata.ContainsKey(attributeHeader.LastModified()))
             {
                 header = attributeHeader.LastModified();
             }
@@ -69,13 +70,13 @@ public class ProcessedStream : MetadataStream
         {
             em = EncodingHeader.Parse(Metadata[header]);
         }
-        else if (Metadata.ContainsAny(new string[] { HeaderKeys.Compression }) && (mode == TransferMode.Secondary || mode == TransferMode.Primary))
+        else if (Metadata.ContainsKey(HeaderKeys.Compression) && (mode == TransferMode.Secondary || mode == TransferMode.Primary))
         {
-            em = EncodingHeader.Build(Metadata[HeaderKeys.Compression], StoredLength, SourceLength);
+            em = EncodingHeader.Build(Metadata[HeaderKeys.Compression], StoredLength, base.StoredLength);
         }
         else
         {
-            em = EncodingHeader.CreatePlain(SourceLength);
+            em = EncodingHeader.CreatePlain(base.StoredLength);
         }
 
         IsCompressed = em.IsCompressed;
@@ -83,21 +84,24 @@ public class ProcessedStream : MetadataStream
 
         // Order matters: decryption wraps the raw stream first and decompression wraps that, so
         // data is decrypted before it is inflated.
-        Stream current = Stream;
+        Stream current = innerStream;
         if (IsEncrypted)
         {
-            byte[] key = CryptoHelper.DeriveKey(password, em.Encryption.Salt);
-            current = new CipherStream(current, em.Encryption.Algorithm, key, em.Encryption.IV);
+            // An encoding header without a salt was written with the fixed-salt key.
+            byte[] key = em.Encryption.Salt == null
+                ? CryptoHelper.DeriveKey(password, em.Encryption.KeySize)
+                : CryptoHelper.DeriveKey(password, em.Encryption.KeySize, em.Encryption.Salt, 1000);
+            current = new DecryptingStream(current, em.Encryption.Algorithm, key, em.Encryption.IV);
         }
         if (IsCompressed)
         {
-            current = new CompressStream(current);
+            current = new GZipInputStream(current);
         }
-        Stream = current;
+        innerStream = current;
 
         // OriginalLength comes from the source, and StoredLength is replaced by the header's value
         // only for encoded data.
-        OriginalLength = SourceLength;
+        OriginalLength = base.StoredLength;
         if (IsCompressed || IsEncrypted)
             StoredLength = em.StoredLength;
     }

@@ -170,7 +170,7 @@ public class QueueItem
                     {
                         // While the worker is still active the item stays Running and percent is
                         // left unchanged, so completion is signalled later through Idled.
-                        if (Command.Worker != null && Command.Worker.IsActive)
+                        if (Command.Worker != null && Command.Worker.IsActive())
                         {
                             return;
                         }
@@ -215,7 +215,7 @@ public class QueueItem
             IWorkItem provider = Command.Worker;
             // A paused worker is continued in place; otherwise the command is reset and the item
             // queued again as Awaiting.
-            if (provider != null && provider.Paused)
+            if (provider != null && provider.Paused())
             {
                 Status = QueueItemStatus.RunningIdly;
                 provider.Execute();
@@ -285,10 +285,9 @@ public class QueueItem
 
     void ResultProgress(object o, ProgressEventArgs e)
     {
-        _bytes = e.ElapsedTicks;
-        // Percent comes straight from ExistFilesCount with no scaling, so its range is whatever
-        // the progress source reports.
-        _percent = e.ExistFilesCount;
+        _bytes = e.A();
+        // Percent of the total the command reports; 0 while the total is unknown.
+        _percent = e.a() > 0 ? (int)(e.A() * 100 / e.a()) : 0;
         OnStarted(EventArgs.Empty);
     }
 

@@ -78,7 +78,7 @@ internal class QueueItemCollection : List<QueueItem> {
   }
 
   private static bool IsActive(QueueItemStatus status, QueueItem item) {
-    return status != QueueItemStatus.Fail && status != QueueItemStatus.NA && item.Command.IsEnabled;
+    return status != QueueItemStatus.Fail && status != QueueItemStatus.NA && item.Command.IsEnabled();
   }
 
   /// <summary>
@@ -136,8 +136,8 @@ internal class QueueItemCollection : List<QueueItem> {
   /// </summary>
   public void ChangeStatus(QueueItemStatus oldStatus, QueueItemStatus newStatus, QueueItem item) {
     lock (syncRoot) {
-      UpdateCounter(oldStatus, -1, item.Command.CommandKind == CommandType.Wait);
-      UpdateCounter(newStatus, 1, item.Command.CommandKind == CommandType.Wait);
+      UpdateCounter(oldStatus, -1, item.Command.CommandKind() == CommandType.Wait);
+      UpdateCounter(newStatus, 1, item.Command.CommandKind() == CommandType.Wait);
 
       bool wasActive = IsActive(oldStatus, item);
       bool isActive = IsActive(newStatus, item);
@@ -167,7 +167,7 @@ internal class QueueItemCollection : List<QueueItem> {
   public void Enqueue(QueueItem item) {
     lock (syncRoot) {
       Add(item);
-      UpdateCounter(item.Status, 1, item.Command.CommandKind == CommandType.Wait);
+      UpdateCounter(item.Status, 1, item.Command.CommandKind() == CommandType.Wait);
       if (IsActive(item.Status, item)) {
         activeCount++;
       }
@@ -182,7 +182,7 @@ internal class QueueItemCollection : List<QueueItem> {
         if (IsActive(item.Status, item)) {
           activeCount--;
         }
-        UpdateCounter(item.Status, -1, item.Command.CommandKind == CommandType.Wait);
+        UpdateCounter(item.Status, -1, item.Command.CommandKind() == CommandType.Wait);
         ClampActiveCount();
         changed.Set();
       }
@@ -200,7 +200,7 @@ internal class QueueItemCollection : List<QueueItem> {
       if (wasActive) {
         activeCount--;
       }
-      UpdateCounter(item.Status, -1, item.Command.CommandKind == CommandType.Wait);
+      UpdateCounter(item.Status, -1, item.Command.CommandKind() == CommandType.Wait);
       RemoveAt(index);
       ClampActiveCount();
       if (wasActive) {

@@ -34,7 +34,7 @@ internal class QueueItemGroup
 
         {
 
-            items[items.Count - 1].Parent(item);
+            items[items.Count - 1].Parent = item;
 
         }
 

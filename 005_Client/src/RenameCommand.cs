@@ -21,7 +21,7 @@ public class RenameCommand: CommandBase
             IHeaderProvider headerProvider = settings as IHeaderProvider;
             if (headerProvider != null && headerProvider.Header() != null)
             {
-                headerProvider.Header().Reset();
+                headerProvider.Header().WaitForZero();
             }
             location.DeleteWith(((CopySettings)Status).Path(), this);
         }

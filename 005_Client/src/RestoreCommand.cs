@@ -6,7 +6,7 @@ using TorbeRo.Client.Command;
 public class RestoreCommand : CommandBase {
     public RestoreCommand(CloudNode client, StorageFolder parent, OperationParams args)
         : base(client, parent) {
-        this.SetStatus(args ?? parent.GetItemState().GetOperationParams());
+        this.SetStatus(args ?? parent.GetItemState().CreateDefaultArgs());
     }
 
     protected override void Execute() {

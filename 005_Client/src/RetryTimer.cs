@@ -126,7 +126,7 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
     public RetryTimer(CommandBase b)
     {
         SetCommand(b);
-        Command().AddStoppedListener(new EventHandler(OnCommandStopped));
+        Command().AddCancelledHandler(new EventHandler(OnCommandStopped));
         IOFile file = Command().Settings as IOFile;
         if (file != null)
         {

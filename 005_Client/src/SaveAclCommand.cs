@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 
 using TorbeRo.Client.Command;
+using TorbeRo.Client.Data;
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Security;
 
@@ -51,10 +52,9 @@ public class SaveAclCommand : CommandBase
 	/// </summary>
 	/// <param name="source">The source.</param>
 	/// <param name="destination">The destination.</param>
-	public SaveAclCommand(FileSystemItem source, DestinationItem destination)
+	public SaveAclCommand(CloudNode source, StorageFolder destination)
 		: base(source, destination)
 	{
-		CommandType = CommandType.SaveACL;
 	}
 
 	/// <summary>
@@ -64,7 +64,11 @@ public class SaveAclCommand : CommandBase
 	public SaveAclCommand(object parameters)
 		: base(parameters)
 	{
-		CommandType = CommandType.SaveACL;
+	}
+
+	public override CommandType CommandKind()
+	{
+		return CommandType.SaveACL;
 	}
 
 	/// <summary>
@@ -75,9 +79,9 @@ public class SaveAclCommand : CommandBase
 		// Blocks before any work, even when the file system turns out not to support ACLs.
 		WaitForSignal();
 
-		if (!Source.GetFileSystem().IsAclSupported)
+		if (!Settings.GetChildren().GetSettings().IsAclSupported)
 		{
-			ClientLog.Debug(
+			Logger.Debug(
 			  TorbeRo.Client.Properties.Resources.strFileSystemDoesntSupportAcl);
 
 			// This early return does not signal the completion event.
@@ -86,14 +90,14 @@ public class SaveAclCommand : CommandBase
 
 		try
 		{
-			if (this.Parameters is FileSystemItem)
+			if (this.Tag is CloudNode)
 			{
-				FileSystemItem parent = (FileSystemItem)this.Parameters;
+				CloudNode parent = (CloudNode)this.Tag;
 				// Walks up to the nearest ancestor that has its own ACL. Reaching the top without
 				// one leaves null.
-				while (!parent.HasOwnAcl())
+				while (parent.Kind == ObjectType.VirtualFolder)
 				{
-					parent = parent.GetParent();
+					parent = parent.Parent;
 					if (parent == null)
 					{
 						break;
@@ -106,36 +110,36 @@ public class SaveAclCommand : CommandBase
 				}
 
 				// The source takes the ACL of that ancestor.
-				CloudClientACL.Replace(Source.GetAcl(), parent.GetAcl());
+				CloudClientACL.Replace(Settings.Acl, parent.Acl);
 			}
-			else if (this.Parameters is HeaderContainer)
+			else if (this.Tag is AclContext)
 			{
-				CloudClientACL.Replace(Source.GetAcl(), ((HeaderContainer)this.Parameters).GetAcl());
+				CloudClientACL.Replace(Settings.Acl, ((AclContext)this.Tag).GetAcl());
 			}
-			else if (this.Parameters is CloudClientACL)
+			else if (this.Tag is CloudClientACL)
 			{
-				CloudClientACL.Replace(Source.GetAcl(), (CloudClientACL)this.Parameters);
+				CloudClientACL.Replace(Settings.Acl, (CloudClientACL)this.Tag);
 			}
-			else if (this.Parameters is AclDescriptor)
+			else if (this.Tag is gp)
 			{
-				CloudClientACL.Replace(Source.GetAcl(), (AclDescriptor)this.Parameters);
+				CloudClientACL.Replace(Settings.Acl, (gp)this.Tag);
 			}
-			// Saved for every Parameters type. An unmatched type saves the ACL unchanged.
-			Source.GetAcl().Save();
+			// Saved for every Tag type. An unmatched type saves the ACL unchanged.
+			Settings.Acl.Save();
 			// After its ACL is saved, a virtual folder becomes a real folder and is committed.
-			if (Source.GetObjectType() == ObjectType.VirtualFolder)
+			if (Settings.Kind == ObjectType.VirtualFolder)
 			{
-				Source.SetObjectType(ObjectType.Folder);
-				((DestinationItem)Source).Commit();
+				Settings.SetKind(ObjectType.Folder);
+				((StorageFolder)Settings).Refresh();
 			}
 			SignalCompletion();
 		}
 		catch (System.Exception)
 		{
-			// Completion is signalled on failure too, so waiters are released. Refresh reloads the
-			// item's state before the rethrow.
+			// Completion is signalled on failure too, so waiters are released. The item's ACL is
+			// reloaded on its next read.
 			SignalCompletion();
-			Source.Refresh();
+			Settings.ResetAcl();
 
 			throw;
 		}

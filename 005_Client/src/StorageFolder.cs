@@ -187,7 +187,7 @@ public abstract class StorageFolder : CloudNode
         return null;
     }
 
-    public new bool Kind()
+    public bool IsPopulated()
     {
         return populated;
     }

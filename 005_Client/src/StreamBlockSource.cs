@@ -34,7 +34,7 @@ class StreamBlockSource : BlockLookup
     if (_EOF)
       return null;
     int length;
-    while ((length = StreamReader2.ReadBlock(_Data, _Buffer, _BufferLength)) > 0)
+    while ((length = Base64Helper.ReadFully(_Data, _Buffer, 0, _BufferLength)) > 0)
     {
       long prevPosition = _CurrentPosition;
       _CurrentPosition = checked(_CurrentPosition + length);

@@ -6,7 +6,7 @@ using TorbeRo.Client.Command;
 public class SyncCopyCommand : CommandBase {
     public SyncCopyCommand(CloudNode client, StorageFolder parent, OperationParams args)
         : base(client, parent) {
-        this.SetStatus(args ?? parent.GetItemState().GetOperationParams());
+        this.SetStatus(args ?? parent.GetItemState().CreateDefaultArgs());
     }
 
     protected override void Execute() {
@@ -16,8 +16,8 @@ public class SyncCopyCommand : CommandBase {
         finally {
             // Decrements in finally so that a waiter on the counter is released even when the copy
             // fails.
-            if (((CopySettings)this.Status).GetCounter() != null) {
-                ((CopySettings)this.Status).GetCounter().Decrement();
+            if (((CopySettings)this.Status).Provider() != null) {
+                ((CopySettings)this.Status).Provider().Decrement();
             }
         }
     }

@@ -8,11 +8,11 @@ public class UploadCommand : CommandBase {
         : base(client, parent) {
         // With no arguments, the parent's operation parameters are used, so a null parent then
         // throws.
-        this.SetStatus(args ?? parent.GetItemState().GetOperationParams());
+        this.SetStatus(args ?? parent.GetItemState().CreateDefaultArgs());
     }
 
     protected override void Execute() {
-        this.location.OpenWith(this.target, ((CopySettings)this.Status).GetTargetPath(), this);
+        this.location.OpenWith(this.target, ((CopySettings)this.Status).Path(), this);
     }
 
 

@@ -70,6 +70,14 @@ namespace TorbeRo.Client.Command {
 		StreamUpload = 52,
 		StreamDownload = 53,
 		DedupRestore = 54,
-		IdlyRunnableTest = 55
+		IdlyRunnableTest = 55,
+
+		/// <summary>
+		/// The mounted drive's operations: look a path up or check a folder is empty; list a folder;
+		/// delete a file.
+		/// </summary>
+		COMMAND_RegisteredReadyMountedFlag = 56,
+		COMMAND_QueryableDriveListFlag = 57,
+		COMMAND_QueryableDriveObjectFlag = 58
 	}
 }

@@ -195,6 +195,16 @@ namespace TorbeRo.Client.Options
 		public int RequestThrottlerNumRequests { get; set; }
 
 		public int RequestThrottlerTimeFrameWidth { get; set; }
+
+		/// <summary>
+		/// Show the queue that a parallel upload's chunks run in.
+		/// </summary>
+		public bool ShowParallelUploadQueue { get; set; }
+
+		/// <summary>
+		/// Set a multipart upload's ETag to the content's MD5 once the upload completes.
+		/// </summary>
+		public bool FixETagAfterMultipartUpload { get; set; }
 	}
 
 	[Serializable]
@@ -203,6 +213,12 @@ namespace TorbeRo.Client.Options
 		public CopyMoveOptions()
 		{
 			OverwriteAction = OverwriteAction.AskEveryTime;
+			FastMode = true;
+			DownloadUploadFallback = true;
+			KeepMetadataHeaders = true;
+			KeepHttpHeadersOnCopy = true;
+			RefreshFileCount = 100;
+			RefreshByteCount = 100L * 1024 * 1024;
 		}
 
 		public OverwriteAction OverwriteAction { get; set; }
@@ -211,5 +227,72 @@ namespace TorbeRo.Client.Options
 		{
 			return OverwriteAction;
 		}
+
+		/// <summary>
+		/// Copy inside the storage by the server's own copy where it can.
+		/// </summary>
+		public bool FastMode { get; set; }
+
+		/// <summary>
+		/// When the server's copy fails, copy by download and upload.
+		/// </summary>
+		public bool DownloadUploadFallback { get; set; }
+
+		/// <summary>
+		/// Keep the source's metadata headers on the copy.
+		/// </summary>
+		public bool KeepMetadataHeaders { get; set; }
+
+		/// <summary>
+		/// Keep the source's HTTP headers on the copy.
+		/// </summary>
+		public bool KeepHttpHeadersOnCopy { get; set; }
+
+		/// <summary>
+		/// Give the copy the source's access list.
+		/// </summary>
+		public bool CopyAcl { get; set; }
+
+		/// <summary>
+		/// Keep the access list an overwritten target had.
+		/// </summary>
+		public bool KeepTargetAcl { get; set; }
+
+		/// <summary>
+		/// Copy access lists in the background after the files.
+		/// </summary>
+		public bool BackgroundCopy { get; set; }
+
+		public PermissionsInheritance PermissionsInheritance { get; set; }
+
+		/// <summary>
+		/// Refresh the views after every RefreshFileCount copied files.
+		/// </summary>
+		public bool RefreshAfterFiles { get; set; }
+
+		public int RefreshFileCount { get; set; }
+
+		/// <summary>
+		/// Refresh the views after every RefreshByteCount copied bytes.
+		/// </summary>
+		public bool RefreshAfterBytes { get; set; }
+
+		public long RefreshByteCount { get; set; }
+
+		public bool UseFastMode() { return FastMode; }
+
+		public bool FallbackToDownloadUpload() { return DownloadUploadFallback; }
+
+		public bool KeepHeaders() { return KeepMetadataHeaders; }
+
+		public bool KeepHttpHeaders() { return KeepHttpHeadersOnCopy; }
+
+		public bool CopySourceAcl() { return CopyAcl; }
+
+		public bool KeepDestinationAcl() { return KeepTargetAcl; }
+
+		public bool IsBackgroundCopyEnabled() { return BackgroundCopy; }
+
+		public PermissionsInheritance GetPermissionsInheritance() { return PermissionsInheritance; }
 	}
 }

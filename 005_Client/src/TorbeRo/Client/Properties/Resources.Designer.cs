@@ -264,5 +264,17 @@ namespace TorbeRo.Client.Properties {
                 return ResourceManager.GetString("strYouAreOwner", resourceCulture);
             }
         }
+        
+        internal static string strFileSystemDoesntSupportAcl {
+            get {
+                return ResourceManager.GetString("strFileSystemDoesntSupportAcl", resourceCulture);
+            }
+        }
+        
+        internal static string AclcannotBeSetOnItemOutsideOfStorage {
+            get {
+                return ResourceManager.GetString("AclcannotBeSetOnItemOutsideOfStorage", resourceCulture);
+            }
+        }
     }
 }
