@@ -3,7 +3,7 @@ using App.Strings;
 
 public class AclPolicyCommand : AclCommandBase
 {
-	public AclPolicyCommand(CloudNode item, StorageFolder parent, OperationParams parameters)
+	public AclPolicyCommand(CloudNode item, IParentItem parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 	}
@@ -14,13 +14,13 @@ public class AclPolicyCommand : AclCommandBase
 		VersionedKey versionedKey = new VersionedKey(GetTargetItem().GetKey());
 		if (versionedKey.HasVersion())
 		{
-			((IOFile)GetTargetItem()).SetVersion(versionedKey.GetVersion());
+			((ArchiveObject)GetTargetItem()).SetVersion(versionedKey.GetVersion());
 		}
 		ICloudObject aclTask = null;
 		if (GetParentItem() is CloudFolder)
 		{
 			CloudNode target = GetParentItem();
-			if (GetTargetItem() is IOFile)
+			if (GetTargetItem() is ArchiveObject)
 			{
 				// A renamed target uses the new name; otherwise the source's short name is kept.
 				string name = ((CopySettings)GetParams()).GetTargetName() ?? GetTargetItem().GetShortName();

@@ -122,7 +122,7 @@ public class ArchiveDownloadTask : DownloadTaskBase
                     // Cancelling this task also cancels each part source.
                     base.aN((sender, args) =>
                     {
-                        ((CancellationState)part).ap();
+                        ((CancelToken)part).ap();
                     });
                     
                     this.acV.A(new ChunkRequest(this.ach.CT(), n));

@@ -34,7 +34,7 @@ public class ArchiveStreamSource : ArchiveStreamBase
     /// The part must not be null. The prepare callback and the signal handler are wired here, so
     /// every instance takes part in the retry and wake-up cycle.
     /// </summary>
-    public ArchiveStreamSource(IOFile c, ClientOptions d, ArchivePart e, DownloadTaskBase f) : base(c, d, e, f)
+    public ArchiveStreamSource(ArchiveObject c, ClientOptions d, ArchivePart e, DownloadTaskBase f) : base(c, d, e, f)
     {
         if (e == null)
         {

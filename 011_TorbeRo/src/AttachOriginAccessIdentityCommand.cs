@@ -9,7 +9,7 @@ public class AttachOriginAccessIdentityCommand : CommandBase
     /// execution.
     /// </summary>
     public AttachOriginAccessIdentityCommand(CloudNode item, EncryptionRequest request)
-        : base(item, (StorageFolder)null)
+        : base(item, (IParentItem)null)
     {
         if (request == null)
             throw new ArgumentNullException(StringTable.GetString424());

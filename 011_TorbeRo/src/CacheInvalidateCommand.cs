@@ -55,7 +55,7 @@ public class CacheInvalidateCommand : CommandBase
 				{
 					continue;
 				}
-				IOFile obj = task.GetParentItem().GetChild(task.GetTargetItem().GetName());
+				ArchiveObject obj = task.GetParentItem().GetChild(task.GetTargetItem().GetName());
 				foreach (KeyValuePair<string, RuleResult> distribution in bucket.GetDistributions())
 				{
 					string distributionId = distribution.Value.GetId();

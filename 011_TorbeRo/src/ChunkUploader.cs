@@ -185,7 +185,7 @@ internal class ChunkUploader : IChunkUpload
     /// <param name="data">upload request</param>
     /// <param name="chunk">chunk to upload</param>
     /// <param name="state">cancellation state</param>
-    public void UploadChunk(UploadRequest data, ChunkDescriptor chunk, CancellationState state)
+    public void UploadChunk(UploadRequest data, ChunkDescriptor chunk, CancelToken state)
     {
         ChunkPayload payload = (ChunkPayload)chunk;
         // The tree hash is computed even for a chunk that gets skipped. FinalizeUpload needs the
@@ -258,7 +258,7 @@ internal class ChunkUploader : IChunkUpload
     /// <param name="data">upload request</param>
     /// <param name="chunk">whole object data</param>
     /// <param name="state">cancellation state</param>
-    public void UploadSingleObject(UploadRequest data, ChunkDescriptor chunk, CancellationState state)
+    public void UploadSingleObject(UploadRequest data, ChunkDescriptor chunk, CancelToken state)
     {
         // The whole object goes up in one request. No part hashes or byte counter are recorded
         // here, so FinalizeUpload is not used for this path.

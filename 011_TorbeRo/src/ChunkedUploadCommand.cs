@@ -25,7 +25,7 @@ public class ChunkedUploadCommand : UploadCommandBase
 		m_TotalBytes = totalBytes;
 	}
 
-	public ChunkedUploadCommand(CloudNode item, StorageFolder parent, EncryptionOptions options)
+	public ChunkedUploadCommand(CloudNode item, IParentItem parent, EncryptionOptions options)
 		: base(item, parent, options)
 	{
 	}
@@ -50,13 +50,13 @@ public class ChunkedUploadCommand : UploadCommandBase
 			// Parts listed as completed are skipped, so an interrupted upload resumes where it
 			// stopped.
 			planner.SetRestoredIndexes(options.GetCompletedParts());
-			planner.SetTotalLength(((IOFile)GetTargetItem()).GetLength());
+			planner.SetTotalLength(((ArchiveObject)GetTargetItem()).GetLength());
 			// The part count cap means a large object may need parts bigger than the preferred
 			// size.
 			planner.SetPartCount(GetParentItem().GetSettings().MaxUploadPartCount);
 			UploadRequest request = new UploadRequest(planner, useParallelUpload, false, uploader);
 			request.AddProgress(new EventHandler<ProgressEventArgs>(Request_Progress));
-			request.Start(((IOFile)GetTargetItem()).GetLength(), this);
+			request.Start(((ArchiveObject)GetTargetItem()).GetLength(), this);
 		}
 	}
 
@@ -84,9 +84,9 @@ public class ChunkedUploadCommand : UploadCommandBase
 				((Dictionary<string, string>)headers).Add(header.Value.Name, header.Value.Value);
 			}
 		}
-		HeaderHelper.AddHeader(ref headers, ((IOFile)GetTargetItem()).GetHeaderValue(), S3Constants.SignatureHeaders.SigningHeader34);
+		HeaderHelper.AddHeader(ref headers, ((ArchiveObject)GetTargetItem()).GetHeaderValue(), S3Constants.SignatureHeaders.SigningHeader34);
 		StorageClient client = S3ClientFactory.CreateClient((S3Storage)GetParentItem().GetStorage());
-		PartUploader uploader = new PartUploader(bucketName, key, null, CopyPermissionHelper.GetTargetAcl(this), (IOFile)GetTargetItem(), CopyPermissionHelper.GetSourceAcl(this), client, headers, null, this);
+		PartUploader uploader = new PartUploader(bucketName, key, null, CopyPermissionHelper.GetTargetAcl(this), (ArchiveObject)GetTargetItem(), CopyPermissionHelper.GetSourceAcl(this), client, headers, null, this);
 		return uploader;
 	}
 
@@ -104,7 +104,7 @@ public class ChunkedUploadCommand : UploadCommandBase
 
 	public override long GetDataSize()
 	{
-		return ((IOFile)GetTargetItem()).GetLength();
+		return ((ArchiveObject)GetTargetItem()).GetLength();
 	}
 
 	private void Request_Progress(object sender, ProgressEventArgs e)

@@ -20,7 +20,7 @@ using TorbeRo.S3Client.Properties;
 using TorbeRo.S3Client.S3;
 
 /// <summary> S3 folder</summary>
-public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetadataStorage
+public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadataStorage
 {
   protected int FolderCount;
   protected int FileCount;
@@ -214,7 +214,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     return builder.ToString();
   }
 
-  protected virtual bool MergeListing(ReadOnlyList<string> prefixes, List<ObjectEntry> objects, List<ObjectEntry> markers, RequestOptions options, bool isComplete)
+  protected virtual bool MergeListing(ReadOnlyList<string> prefixes, List<ObjectEntry> objects, List<ObjectEntry> markers, TransferOptions options, bool isComplete)
   {
     LogFacade.DebugFormat4(StringTable.GetString1475(), prefixes.Count, markers.Count);
     LogFacade.DebugFormat4(StringTable.GetString852(), BucketName, Prefix);
@@ -488,7 +488,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     return true;
   }
 
-  protected bool MergeListingFlat(ReadOnlyList<string> prefixes, List<ObjectEntry> objects, List<ObjectEntry> markers, RequestOptions options, bool isComplete)
+  protected bool MergeListingFlat(ReadOnlyList<string> prefixes, List<ObjectEntry> objects, List<ObjectEntry> markers, TransferOptions options, bool isComplete)
   {
     LogFacade.DebugFormat4(StringTable.GetString1483(), prefixes.Count, markers.Count);
     LogFacade.DebugFormat4(StringTable.GetString852(), BucketName, Prefix);
@@ -877,7 +877,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     }
     // A folder is an empty object whose key ends with the delimiter. Any trailing slashes are
     // collapsed to one, and the signing header from the command is copied onto the request.
-    client.PutObjectFromBytes(BucketName, Prefix.TrimEnd(new char[] { '/' }) + StringTable.GetString4(), null, headers, new byte[0], (CancellationState)token);
+    client.PutObjectFromBytes(BucketName, Prefix.TrimEnd(new char[] { '/' }) + StringTable.GetString4(), null, headers, new byte[0], (CancelToken)token);
   }
 
   public void CreateDirectory(BucketLocation location, CancelToken token)
@@ -888,15 +888,15 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
       return;
     }
     StorageClient client = GetS3Client();
-    client.PutObjectFromBytes(BucketName, StringTable.GetString4(), null, new CaseInsensitiveDictionary(false), new byte[0], (CancellationState)token);
+    client.PutObjectFromBytes(BucketName, StringTable.GetString4(), null, new CaseInsensitiveDictionary(false), new byte[0], (CancelToken)token);
   }
 
-  public override StorageFolder CreateDirectory(string name, CancelToken token)
+  public override IParentItem CreateDirectory(string name, CancelToken token)
   {
     return CreateFolderAt(name, BucketLocation.US, token);
   }
 
-  public StorageFolder CreateFolderAt(string name, BucketLocation location, CancelToken token)
+  public IParentItem CreateFolderAt(string name, BucketLocation location, CancelToken token)
   {
     if (BucketName == null)
       return CreateBucket(name, location, token);
@@ -910,7 +910,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     {
       headers[S3Constants.SignatureHeaders.SigningHeader16] = ServerSideEncryption.AES256.ToString();
     }
-    client.PutObjectFromBytes(BucketName, key, null, headers, new byte[0], (CancellationState)token);
+    client.PutObjectFromBytes(BucketName, key, null, headers, new byte[0], (CancelToken)token);
     CloudFolder folder = new CloudFolder(GetSession(), BucketName, key);
     return folder;
   }
@@ -918,7 +918,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
   /// <summary>
   /// Creates a bucket with specified name and data center.
   /// </summary>
-  private StorageFolder CreateBucket(string bucketName, BucketLocation dataCenter, CancelToken token)
+  private IParentItem CreateBucket(string bucketName, BucketLocation dataCenter, CancelToken token)
   {
     StorageClient client = S3ClientFactory.CreateClient(GetSession());
     // Surrounding slashes are stripped from the bucket name; a location with no match stays
@@ -974,7 +974,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     }
   }
 
-  public override StorageFolder[] GetFolders(string pattern, SearchOption option)
+  public override IParentItem[] GetFolders(string pattern, SearchOption option)
   {
     lock (this)
     {
@@ -982,21 +982,21 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
       {
         Init(false, false, null, null);
         if (base.NotFound)
-          return new StorageFolder[0];
+          return new IParentItem[0];
       }
       return FindFolders(pattern, option);
     }
   }
 
-  private StorageFolder[] FindFolders(string pattern, SearchOption option)
+  private IParentItem[] FindFolders(string pattern, SearchOption option)
   {
-    List<StorageFolder> folders = new List<StorageFolder>();
+    List<IParentItem> folders = new List<IParentItem>();
     foreach (string key in Entries.Keys)
     {
-      if (Entries[key] is StorageFolder)
+      if (Entries[key] is IParentItem)
       {
         if (string.IsNullOrEmpty(pattern) || PathUtil.MatchesPattern(Entries[key].Name, pattern))
-          folders.Add((StorageFolder)Entries[key]);
+          folders.Add((IParentItem)Entries[key]);
       }
     }
     return folders.ToArray();
@@ -1090,7 +1090,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     return files;
   }
 
-  public override IOFile[] GetFiles(string pattern, SearchOption option)
+  public override ArchiveObject[] GetFiles(string pattern, SearchOption option)
   {
     lock (this)
     {
@@ -1098,21 +1098,21 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
       {
         Init(false, false, null, null);
         if (base.NotFound)
-          return new IOFile[0];
+          return new ArchiveObject[0];
       }
       return SearchItems(pattern, option);
     }
   }
 
-  protected virtual IOFile[] SearchItems(string pattern, SearchOption option)
+  protected virtual ArchiveObject[] SearchItems(string pattern, SearchOption option)
   {
     return Entries
-      .Where(pair => pair.Value is IOFile && (string.IsNullOrEmpty(pattern) || PathUtil.MatchesPattern(pair.Value.Name, pattern)))
-      .Select(pair => (IOFile)pair.Value)
+      .Where(pair => pair.Value is ArchiveObject && (string.IsNullOrEmpty(pattern) || PathUtil.MatchesPattern(pair.Value.Name, pattern)))
+      .Select(pair => (ArchiveObject)pair.Value)
       .ToArray();
   }
 
-  public override CloudNode[] GetItems(CancellationState state)
+  public override CloudNode[] GetItems(CancelToken state)
   {
     bool external;
     CloudFolder bucket = GetPermission();
@@ -1123,7 +1123,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     return GetItemsCore(null, external, state);
   }
 
-  private CloudNode[] GetItemsCore(string pattern, bool external, CancellationState state)
+  private CloudNode[] GetItemsCore(string pattern, bool external, CancelToken state)
   {
     lock (this)
     {
@@ -1142,8 +1142,8 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
       OnItemsChanged(new ItemsChangedArgs(new CloudNode[0], true, false));
       return new CloudNode[0];
     }
-    StorageFolder[] folders = base.GetFolders(pattern);
-    IOFile[] files = base.GetFiles(pattern);
+    IParentItem[] folders = base.GetFolders(pattern);
+    ArchiveObject[] files = base.GetFiles(pattern);
     CloudNode[] items = new CloudNode[folders.Length + files.Length];
     folders.CopyTo(items, 0);
     files.CopyTo(items, folders.Length);
@@ -1250,7 +1250,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
 
   public override void Rename(string name, CancelToken token)
   {
-    StorageFolder parent = (StorageFolder)GetParentFolder();
+    IParentItem parent = (IParentItem)GetParentFolder();
     if (parent == null)
     {
       parent = new CloudFolder(GetSession(), GetBucketName(), PathUtil.GetParentPath(ObjectKey.TrimEnd(new char[] { '/' })) + StringTable.GetString4());
@@ -1404,7 +1404,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     }
   }
 
-  public virtual CloudNode[] GetChildren(CancellationState state)
+  public virtual CloudNode[] GetChildren(CancelToken state)
   {
     if (_versions != null)
     {
@@ -1414,7 +1414,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
       }
     }
     StorageClient client = GetS3Client();
-    RequestOptions options = new RequestOptions(Prefix, SearchType.Versions);
+    TransferOptions options = new TransferOptions(Prefix, SearchType.Versions);
     client.ListAllObjectVersions(BucketName, Prefix, StringTable.GetString4(), new ItemFilterHandler(OnVersionsListed), options, state);
     return null;
   }
@@ -1449,7 +1449,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     }
   }
 
-  private bool OnVersionsListed(ReadOnlyList<string> prefixes, List<ObjectEntry> objects, List<ObjectEntry> versions, RequestOptions options, bool isComplete)
+  private bool OnVersionsListed(ReadOnlyList<string> prefixes, List<ObjectEntry> objects, List<ObjectEntry> versions, TransferOptions options, bool isComplete)
   {
     versions.Sort(CompareObjects);
     // Versions are published only when someone is subscribed; otherwise the callback only reports
@@ -1590,7 +1590,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
   /// </summary>
   /// <param name="state">cancellation state</param>
   /// <returns>folder props</returns>
-  public override Dictionary<string, string> GetFolderSummary(CancellationState state)
+  public override Dictionary<string, string> GetFolderSummary(CancelToken state)
   {
     if (_folderSummary == null)
     {
@@ -1737,7 +1737,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     _transferMode = TransferMode.None;
   }
 
-  public override CloudNode[] Reload(string pattern, CancellationState state)
+  public override CloudNode[] Reload(string pattern, CancelToken state)
   {
     lock (this)
     {
@@ -1747,7 +1747,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     return base.GetCachedItems();
   }
 
-  public List<CloudNode> ListChildren(CancellationState state)
+  public List<CloudNode> ListChildren(CancelToken state)
   {
     List<CloudNode> items = new List<CloudNode>();
     StorageClient client = GetS3Client();
@@ -1771,7 +1771,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     return items;
   }
 
-  public override IOFile CreateFile(string name)
+  public override ArchiveObject CreateFile(string name)
   {
     S3FileItem file = new S3FileItem(GetSession(), this, BucketName, string.Format(StringTable.GetString431(), ObjectKey, name), 0L, DateTime.MinValue);
     if (ObjectType.ExternalBucket == file.GetPermission().ObjectType)
@@ -1779,7 +1779,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     return file;
   }
 
-  public override StorageFolder GetFolder(string[] parts)
+  public override IParentItem GetFolder(string[] parts)
   {
     if (parts == null)
       throw new ArgumentNullException(StringTable.GetString916());
@@ -1807,7 +1807,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     return folder;
   }
 
-  public override StorageFolder GetSubFolder(string name, bool quick)
+  public override IParentItem GetSubFolder(string name, bool quick)
   {
     CloudFolder folder = FindOrCreateFolder(Prefix + name + StringTable.GetString4(), quick);
     folder._parent = this;
@@ -1938,9 +1938,9 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
     return folder;
   }
 
-  public override StorageFolder GetFolder(string path, bool quick)
+  public override IParentItem GetFolder(string path, bool quick)
   {
-    StorageFolder folder = base.GetFolder(path, quick);
+    IParentItem folder = base.GetFolder(path, quick);
     if (!quick && folder.GetParentFolder() != null && !folder.CheckExists)
     {
       // A path containing the special token is reported as missing at once. Otherwise the folder
@@ -1985,7 +1985,7 @@ public partial class CloudFolder : StorageFolder, IStorageItem, IWebItem, IMetad
   /// <summary>
   /// Lists the folder page by page and hands each page to the consumer, grouping chunks of one file together
   /// </summary>
-  public override void ListIncremental(CancellationState state, IListingConsumer consumer)
+  public override void ListIncremental(CancelToken state, IListingConsumer consumer)
   {
     // The busy flag is cleared at the start and again in the finally block, so a listing that
     // fails never leaves the folder marked busy.

@@ -70,8 +70,8 @@ public class CloudFrontApi
         List<DistributionSummary> result = null;
         GetLogger().Info(StringTable.GetString299());
         ApiResponse response = client.ListDistributions();
-        GetLogger().InfoFormat(StringTable.GetString300(), response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString300(), response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             throw error;
@@ -92,8 +92,8 @@ public class CloudFrontApi
         Dictionary<string, DistributionSummary> result = null;
         GetLogger().Info(StringTable.GetString299());
         ApiResponse response = client.ListDistributions();
-        GetLogger().InfoFormat(StringTable.GetString300(), response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString300(), response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             throw error;
@@ -110,8 +110,8 @@ public class CloudFrontApi
         Distribution distribution = null;
         GetLogger().InfoFormat(StringTable.GetString301(), id);
         ApiResponse response = client.GetDistribution(id);
-        GetLogger().InfoFormat(StringTable.GetString302(), id, response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString302(), id, response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString303(), error);
@@ -123,7 +123,7 @@ public class CloudFrontApi
         }
         // The ETag from the reply headers is stored on the settings so that a later update or
         // delete can send it back.
-        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
+        distribution.GetSettings().SetETag(response.Headers[HeaderNames.HeaderKey20]);
         return distribution;
     }
 
@@ -132,8 +132,8 @@ public class CloudFrontApi
         DistributionInfo info = null;
         GetLogger().InfoFormat(StringTable.GetString304(), id);
         ApiResponse response = client.GetDistributionSummary(id);
-        GetLogger().InfoFormat(StringTable.GetString305(), id, response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString305(), id, response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString306(), error);
@@ -189,9 +189,9 @@ public class CloudFrontApi
             }),
             comment,
             enabled,
-            response.GetStatus().GetCode()
+            response.Status.StatusCode
         });
-        if (HttpStatusInfo.Created != response.GetStatus())
+        if (HttpStatusInfo.Created != response.Status)
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString310(), error);
@@ -201,7 +201,7 @@ public class CloudFrontApi
         {
             distribution = Distribution.Parse(reader);
         }
-        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
+        distribution.GetSettings().SetETag(response.Headers[HeaderNames.HeaderKey20]);
         return distribution;
     }
 
@@ -214,8 +214,8 @@ public class CloudFrontApi
         DistributionInfo info = null;
         GetLogger().InfoFormat(StringTable.GetString311(), distribution.GetId(), distribution.ToString());
         ApiResponse response = client.UpdateDistribution(distribution);
-        GetLogger().InfoFormat(StringTable.GetString312(), distribution.GetId(), response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString312(), distribution.GetId(), response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString313(), error);
@@ -225,7 +225,7 @@ public class CloudFrontApi
         {
             info = DistributionInfo.Parse(reader);
         }
-        info.SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
+        info.SetETag(response.Headers[HeaderNames.HeaderKey20]);
         return info;
     }
 
@@ -241,15 +241,15 @@ public class CloudFrontApi
         response = client.DeleteDistribution(distribution, token);
         // The token is cast through object to CancellationState. That cast throws if the token is
         // not one.
-        if (response == null && token != null && ((CancellationState)(object)token).IsCancelled())
+        if (response == null && token != null && ((CancelToken)(object)token).IsCancelled())
         {
             GetLogger().WarnFormat(StringTable.GetString315(), distribution.GetId(), distribution.ToString());
             return;
         }
-        GetLogger().InfoFormat(StringTable.GetString316(), distribution.GetId(), response.GetStatus().GetCode());
+        GetLogger().InfoFormat(StringTable.GetString316(), distribution.GetId(), response.Status.StatusCode);
         // Only NoContent counts as a successful delete. On failure, only the error code, element
         // 0, becomes the exception message.
-        if (HttpStatusInfo.NoContent != response.GetStatus())
+        if (HttpStatusInfo.NoContent != response.Status)
         {
             Exception error = new DistributionDeleteException(ReadErrorDetails(response)[0]);
             GetLogger().Error(StringTable.GetString317(), error);
@@ -263,8 +263,8 @@ public class CloudFrontApi
         Dictionary<string, ListEntry> result = null;
         GetLogger().Info(StringTable.GetString318());
         ApiResponse response = client.ListStreamingDistributions();
-        GetLogger().InfoFormat(StringTable.GetString319(), response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString319(), response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             throw error;
@@ -280,8 +280,8 @@ public class CloudFrontApi
     {
         GetLogger().Info(StringTable.GetString320());
         ApiResponse response = client.ListDistributionTags();
-        GetLogger().InfoFormat(StringTable.GetString321(), response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString321(), response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             throw error;
@@ -296,8 +296,8 @@ public class CloudFrontApi
         RuleResult distribution = null;
         GetLogger().InfoFormat(StringTable.GetString322(), id);
         ApiResponse response = client.GetStreamingDistribution(id);
-        GetLogger().InfoFormat(StringTable.GetString323(), id, response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString323(), id, response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString324(), error);
@@ -307,7 +307,7 @@ public class CloudFrontApi
         {
             distribution = RuleResult.Parse(reader);
         }
-        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
+        distribution.GetSettings().SetETag(response.Headers[HeaderNames.HeaderKey20]);
         return distribution;
     }
 
@@ -316,8 +316,8 @@ public class CloudFrontApi
         Distribution2 result = null;
         GetLogger().InfoFormat(StringTable.GetString325(), id);
         ApiResponse response = client.GetKeyGroup(id);
-        GetLogger().InfoFormat(StringTable.GetString326(), id, response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString326(), id, response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString327(), error);
@@ -325,7 +325,7 @@ public class CloudFrontApi
         }
         result = Distribution2.Deserialize(response.GetStream());
         // The ETag is stored as the config's version and not through SetETag.
-        result.Config.SetVersion(response.GetHeaders()[HeaderNames.HeaderKey20]);
+        result.Config.SetVersion(response.Headers[HeaderNames.HeaderKey20]);
         return result;
     }
 
@@ -334,8 +334,8 @@ public class CloudFrontApi
         CachePolicyResult result = null;
         GetLogger().InfoFormat(StringTable.GetString328(), id);
         ApiResponse response = client.GetCachePolicy(id);
-        GetLogger().InfoFormat(StringTable.GetString329(), id, response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString329(), id, response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString330(), error);
@@ -413,9 +413,9 @@ public class CloudFrontApi
             enabled,
             isS3Origin,
             defaultRootObject,
-            response.GetStatus().GetCode()
+            response.Status.StatusCode
         });
-        if (HttpStatusInfo.Created != response.GetStatus())
+        if (HttpStatusInfo.Created != response.Status)
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString333(), error);
@@ -425,7 +425,7 @@ public class CloudFrontApi
         {
             distribution = RuleResult.Parse(reader);
         }
-        distribution.GetSettings().SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
+        distribution.GetSettings().SetETag(response.Headers[HeaderNames.HeaderKey20]);
         return distribution;
     }
 
@@ -436,14 +436,14 @@ public class CloudFrontApi
     public void UpdateCachePolicy(DistributionConfigBase config)
     {
         ApiResponse response = client.UpdateCachePolicy(config);
-        if (HttpStatusInfo.Created != response.GetStatus())
+        if (HttpStatusInfo.Created != response.Status)
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString334(), error);
             throw error;
         }
-        config.SetVersion(response.GetHeaders()[HeaderNames.HeaderKey20]);
-        GetLogger().InfoFormat(StringTable.GetString335(), response.GetStatus().GetCode());
+        config.SetVersion(response.Headers[HeaderNames.HeaderKey20]);
+        GetLogger().InfoFormat(StringTable.GetString335(), response.Status.StatusCode);
     }
 
     /// <summary>
@@ -454,8 +454,8 @@ public class CloudFrontApi
         CachePolicyResult result = null;
         GetLogger().InfoFormat(StringTable.GetString336(), distribution.GetId(), distribution.ToString());
         ApiResponse response = client.GetStreamingDistributionConfig(distribution);
-        GetLogger().InfoFormat(StringTable.GetString337(), distribution.GetId(), response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString337(), distribution.GetId(), response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString338(), error);
@@ -465,7 +465,7 @@ public class CloudFrontApi
         {
             result = CachePolicyResult.Parse(reader);
         }
-        result.SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
+        result.SetETag(response.Headers[HeaderNames.HeaderKey20]);
         return result;
     }
 
@@ -476,14 +476,14 @@ public class CloudFrontApi
     {
         GetLogger().InfoFormat(StringTable.GetString339(), summary.Id, summary.ToString());
         ApiResponse response = client.UpdateOriginAccessRequest(summary);
-        GetLogger().InfoFormat(StringTable.GetString340(), summary.Id, response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString340(), summary.Id, response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString338(), error);
             throw error;
         }
-        summary.Config.SetVersion(response.GetHeaders()[HeaderNames.HeaderKey20]);
+        summary.Config.SetVersion(response.Headers[HeaderNames.HeaderKey20]);
     }
 
     /// <summary>
@@ -495,13 +495,13 @@ public class CloudFrontApi
         ApiResponse response = null;
         GetLogger().InfoFormat(StringTable.GetString341(), distribution.GetId(), distribution.ToString());
         response = client.DeleteStreamingDistribution(distribution, token);
-        if (response == null && token != null && ((CancellationState)(object)token).IsCancelled())
+        if (response == null && token != null && ((CancelToken)(object)token).IsCancelled())
         {
             GetLogger().InfoFormat(StringTable.GetString342(), distribution.GetId(), distribution.ToString());
             return;
         }
-        GetLogger().InfoFormat(StringTable.GetString343(), distribution.GetId(), response.GetStatus().GetCode());
-        if (HttpStatusInfo.NoContent != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString343(), distribution.GetId(), response.Status.StatusCode);
+        if (HttpStatusInfo.NoContent != response.Status)
         {
             Exception error = new DistributionDeleteException(ReadErrorDetails(response)[0]);
             GetLogger().Error(StringTable.GetString344(), error);
@@ -514,8 +514,8 @@ public class CloudFrontApi
         Dictionary<string, OriginAccessIdentity2> result = null;
         GetLogger().Info(StringTable.GetString345());
         ApiResponse response = client.ListOriginAccessIdentities();
-        GetLogger().InfoFormat(StringTable.GetString346(), response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString346(), response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString347(), error);
@@ -539,8 +539,8 @@ public class CloudFrontApi
             throw new ArgumentNullException(StringTable.GetString151());
         }
         ApiResponse response = client.GetOriginAccessIdentity(id);
-        GetLogger().InfoFormat(StringTable.GetString349(), id, response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString349(), id, response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString350(), error);
@@ -550,7 +550,7 @@ public class CloudFrontApi
         {
             identity = OriginAccessIdentity.Parse(reader);
         }
-        identity.Config.SetETag(response.GetHeaders()[HeaderNames.HeaderKey20]);
+        identity.Config.SetETag(response.Headers[HeaderNames.HeaderKey20]);
         return identity;
     }
 
@@ -559,8 +559,8 @@ public class CloudFrontApi
         OriginAccessIdentityConfig config = null;
         GetLogger().InfoFormat(StringTable.GetString351(), id);
         ApiResponse response = client.GetInvalidation(id);
-        GetLogger().InfoFormat(StringTable.GetString352(), id, response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString352(), id, response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionReadException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString353(), error);
@@ -581,8 +581,8 @@ public class CloudFrontApi
         OriginAccessIdentity identity = null;
         GetLogger().InfoFormat(StringTable.GetString354(), comment);
         ApiResponse response = client.GetOriginAccessIdentityConfig(comment);
-        GetLogger().InfoFormat(StringTable.GetString355(), comment, response.GetStatus().GetCode());
-        if (HttpStatusInfo.Created != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString355(), comment, response.Status.StatusCode);
+        if (HttpStatusInfo.Created != response.Status)
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString356(), error);
@@ -603,8 +603,8 @@ public class CloudFrontApi
         OriginAccessIdentityConfig config = null;
         GetLogger().InfoFormat(StringTable.GetString357(), identity.Id, identity.ToString());
         ApiResponse response = client.CreateOriginAccessIdentity(identity);
-        GetLogger().InfoFormat(StringTable.GetString358(), identity.Id, response.GetStatus().GetCode());
-        if (HttpStatusInfo.Ok != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString358(), identity.Id, response.Status.StatusCode);
+        if (HttpStatusInfo.Ok != response.Status)
         {
             Exception error = DistributionChangeException.CreateFromErrors(ReadErrorDetails(response));
             GetLogger().Error(StringTable.GetString359(), error);
@@ -622,8 +622,8 @@ public class CloudFrontApi
         ApiResponse response = null;
         GetLogger().InfoFormat(StringTable.GetString360(), identity.Id, identity.ToString());
         response = client.DeleteOriginAccessIdentity(identity);
-        GetLogger().InfoFormat(StringTable.GetString361(), identity.Id, response.GetStatus().GetCode());
-        if (HttpStatusInfo.NoContent != response.GetStatus())
+        GetLogger().InfoFormat(StringTable.GetString361(), identity.Id, response.Status.StatusCode);
+        if (HttpStatusInfo.NoContent != response.Status)
         {
             Exception error = new DistributionDeleteException(ReadErrorDetails(response)[0]);
             GetLogger().Error(StringTable.GetString362(), error);
@@ -643,8 +643,8 @@ public class CloudFrontApi
             (batch.paths.Count > 1) ? batch.paths[batch.paths.Count - 1] : StringTable.GetString364()
         });
         response = client.CreateInvalidation(distributionId, batch);
-        GetLogger().InfoFormat(StringTable.GetString365(), distributionId, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpStatusInfo.Created)
+        GetLogger().InfoFormat(StringTable.GetString365(), distributionId, response.Status.StatusCode);
+        if (response.Status == HttpStatusInfo.Created)
         {
             Invalidation result;
             using (XmlReader reader = response.GetXmlReader())
@@ -666,8 +666,8 @@ public class CloudFrontApi
         ApiResponse response = null;
         GetLogger().InfoFormat(StringTable.GetString367(), distributionId, invalidationId);
         response = client.GetInvalidationForDistribution(distributionId, invalidationId);
-        GetLogger().InfoFormat(StringTable.GetString368(), distributionId, invalidationId, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpStatusInfo.Ok)
+        GetLogger().InfoFormat(StringTable.GetString368(), distributionId, invalidationId, response.Status.StatusCode);
+        if (response.Status == HttpStatusInfo.Ok)
         {
             Invalidation result;
             using (XmlReader reader = response.GetXmlReader())
@@ -690,8 +690,8 @@ public class CloudFrontApi
     {
         GetLogger().InfoFormat(StringTable.GetString370(), distributionId, marker, maxItems);
         ApiResponse response = client.CreateKeyGroup(distributionId, marker, maxItems);
-        GetLogger().InfoFormat(StringTable.GetString371(), distributionId, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpStatusInfo.Ok)
+        GetLogger().InfoFormat(StringTable.GetString371(), distributionId, response.Status.StatusCode);
+        if (response.Status == HttpStatusInfo.Ok)
         {
             InvalidationList result;
             using (XmlReader reader = response.GetXmlReader())
@@ -712,7 +712,7 @@ public class CloudFrontApi
     /// request fails with an error status, GetResponse throws WebException before the status check
     /// is reached.
     /// </summary>
-    public Stream OpenDownloadStream(string baseUrl, string key, CancellationState progress)
+    public Stream OpenDownloadStream(string baseUrl, string key, CancelToken progress)
     {
         GetLogger().DebugFormat(StringTable.GetString374(), baseUrl, key);
         string path = S3ClientBase.BuildCanonicalUri(string.Empty, key, null, TorbeRo.Base.HttpUtil.RequestStyle.Path, true, true);
@@ -740,7 +740,7 @@ public class CloudFrontApi
     /// Works like OpenDownloadStream but uses the url exactly as given. Disposing the returned
     /// stream is left to the caller.
     /// </summary>
-    public Stream OpenUrlStream(string url, CancellationState progress)
+    public Stream OpenUrlStream(string url, CancelToken progress)
     {
         GetLogger().DebugFormat(StringTable.GetString377(), url);
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(url));

@@ -21,7 +21,7 @@ public class CloudFrontClient : RequestClient
     /// built from the configured attempt count and the interval between attempts.
     /// </summary>
     private static CBL.Base.Fn<RequestOptions> DefaultRetryPolicy = ()
-        => new ExponentialRetryPolicy(
+        => new ExponentialBackoff(
             ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts,
             ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts
             );
@@ -153,7 +153,7 @@ public class CloudFrontClient : RequestClient
     /// </summary>
     private ApiResponse NewRequest(RequestOptions policy, string method, string path, CaseInsensitiveDictionary headers, CBL.Base.Fn<Stream> streamGetter, bool canRecreateStream, Action<long> progressCallback, Action<long> rateLimiterCallback, bool seekable, string pathPrefix)
     {
-        CancellationState cancellation = null;
+        CancelToken cancellation = null;
         headers = headers ?? new CaseInsensitiveDictionary(false);
         // The date header is local time shifted by timeCorrection. A correction learned from an
         // earlier skew error therefore also applies to every later request on this client.
@@ -186,12 +186,12 @@ public class CloudFrontClient : RequestClient
         // Forbidden and ServiceUnavailable are both retried after the policy delay. A request with
         // a body is retried only if its stream can be recreated, because the first attempt has
         // already consumed it.
-        if (ByteFormatter.IsOneOf(response.StatusCode, new object[] { HttpStatusInfo.Forbidden, HttpStatusInfo.ServiceUnavailable }) && policy.ShouldRetry())
+        if (ByteFormatter.IsOneOf(response.Status, new object[] { HttpStatusInfo.Forbidden, HttpStatusInfo.ServiceUnavailable }) && policy.CanRetry)
         {
             if (stream == null || canRecreateStream)
             {
                 System.Threading.Thread.Sleep((int)policy.Delay.TotalMilliseconds);
-                policy.IncrementCounter();
+                policy.Reset();
 
                 // Retries reuse the same headers object. The date and signature are overwritten at
                 // the top, so each attempt is signed with a new time.
@@ -201,11 +201,11 @@ public class CloudFrontClient : RequestClient
 
         // On a clock-skew error there is no sleep. Instead, the server time found in the response
         // body is used to compute a new correction, and the request is sent again at once.
-        if (response.StatusCode.Equals(HttpStatusInfo.RequestTimeTooSkewed) && policy.ShouldRetry())
+        if (response.Status.Equals(HttpStatusInfo.Forbidden) && policy.CanRetry)
         {
             if (stream == null || canRecreateStream)
             {
-                string answer = response.GetResponseContentString();
+                string answer = response.GetText();
 
                 Match m = Regex.Match(answer, StringTable.GetString69(), RegexOptions.Singleline);
                 // If the server time cannot be found in the body, no correction is made and the
@@ -218,7 +218,7 @@ public class CloudFrontClient : RequestClient
                     // request.
                     this.timeCorrection = DateTime.Parse(serverStrTime) - DateTime.Now;
 
-                    policy.IncrementCounter();
+                    policy.Reset();
 
                     return this.NewRequest(policy, method, path, headers, streamGetter, canRecreateStream, progressCallback, rateLimiterCallback, seekable, pathPrefix);
                 }
@@ -340,7 +340,7 @@ public class CloudFrontClient : RequestClient
     public ApiResponse DeleteDistribution(Distribution dist, CancelToken context)
     {
         ApiResponse response = null;
-        if (context != null && context.IsAbortFlagSet())
+        if (context != null && context.IsCancelled())
             return null;
 
         // Disabling is sent only if the local copy says the distribution is active. The local copy
@@ -359,7 +359,7 @@ public class CloudFrontClient : RequestClient
 
         while (DistributionStatus.InProgress == fetchedDist.Status())
         {
-            if (context != null && context.IsAbortFlagSet())
+            if (context != null && context.IsCancelled())
                 return null;
 
             if (delay > maxDelay)
@@ -369,16 +369,16 @@ public class CloudFrontClient : RequestClient
             // is noticed before the next request is sent.
             System.Threading.Thread.Sleep(delay);
 
-            if (context != null && context.IsAbortFlagSet())
+            if (context != null && context.IsCancelled())
                 return null;
 
             response = this.GetDistribution(dist.Id());
             // A NoResult answer keeps polling without doubling the delay. Any other status that is
             // not OK ends polling, and the stale InProgress state then leads to the exception
             // below.
-            if (HttpStatusInfo.NoResult != response.StatusCode)
+            if (HttpStatusInfo.NoResult != response.Status)
             {
-                if (HttpStatusInfo.OK != response.StatusCode)
+                if (HttpStatusInfo.Ok != response.Status)
                     break;
 
                 fetchedDist = ParseDistribution(response);
@@ -393,7 +393,7 @@ public class CloudFrontClient : RequestClient
             // outdated after the disable update.
             dist.Config().SetKeyInternal(response.Headers[HeaderNames.HeaderKey20]);
 
-            if (context != null && context.IsAbortFlagSet())
+            if (context != null && context.IsCancelled())
                 return null;
 
             LogFacade.WarnFormat4(StringTable.GetString279(), dist.Id(), dist.ToString());
@@ -563,7 +563,7 @@ public class CloudFrontClient : RequestClient
     public ApiResponse DeleteStreamingDistribution(RuleResult dist, CancelToken context)
     {
         ApiResponse response = null;
-        if (context != null && context.IsAbortFlagSet())
+        if (context != null && context.IsCancelled())
             return null;
 
         if (dist.Config().IsActive2())
@@ -579,7 +579,7 @@ public class CloudFrontClient : RequestClient
 
         while (DistributionStatus.InProgress == fetchedDist.Status())
         {
-            if (context != null && context.IsAbortFlagSet())
+            if (context != null && context.IsCancelled())
                 return null;
 
             if (delay > maxDelay)
@@ -587,13 +587,13 @@ public class CloudFrontClient : RequestClient
 
             System.Threading.Thread.Sleep(delay);
 
-            if (context != null && context.IsAbortFlagSet())
+            if (context != null && context.IsCancelled())
                 return null;
 
             response = this.GetStreamingDistribution(dist.Id());
-            if (HttpStatusInfo.NoResult != response.StatusCode)
+            if (HttpStatusInfo.NoResult != response.Status)
             {
-                if (HttpStatusInfo.OK != response.StatusCode)
+                if (HttpStatusInfo.Ok != response.Status)
                     break;
 
                 fetchedDist = ParseStreamingDistribution(response);
@@ -607,7 +607,7 @@ public class CloudFrontClient : RequestClient
             // The ETag from the last successful poll becomes the If-Match value of the delete.
             dist.Config().SetKeyInternal(response.Headers[HeaderNames.HeaderKey20]);
 
-            if (context != null && context.IsAbortFlagSet())
+            if (context != null && context.IsCancelled())
                 return null;
 
             LogFacade.WarnFormat4(StringTable.GetString284(), dist.Id(), dist.ToString());

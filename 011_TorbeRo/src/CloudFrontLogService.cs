@@ -184,7 +184,7 @@ public class LogImportTask : FileSystemTask
         }
     }
 
-    protected bool ProcessLogEntries(ReadOnlyList<string> prefixes, List<ObjectEntry> folders, List<ObjectEntry> objects, RequestOptions options, bool isListingComplete)
+    protected bool ProcessLogEntries(ReadOnlyList<string> prefixes, List<ObjectEntry> folders, List<ObjectEntry> objects, TransferOptions options, bool isListingComplete)
     {
         if (IsCancelled)
         {

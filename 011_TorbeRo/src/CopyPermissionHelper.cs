@@ -58,7 +58,7 @@ internal static class CopyPermissionHelper
 			CloudNode destination = source.GetDestination();
 
 			string destKey;
-			if (source.GetSource() is IOFile)
+			if (source.GetSource() is ArchiveObject)
 			{
 				//Calculate destination object key from destination bucket and file name;
 				destKey = string.IsNullOrEmpty(format.GetFileName()) ? source.GetSource().GetName() : format.GetFileName();
@@ -134,8 +134,8 @@ internal static class CopyPermissionHelper
 			if (setInheritanceLogically)
 			{
 				//Get source aborle or parent aborle
-				StorageFolder sourceAborleHolder = format.GetSourceFolder();
-				if (source.GetSource() is IOFile && ((CloudNode)source.GetDestination()).CheckExists())
+				IParentItem sourceAborleHolder = format.GetSourceFolder();
+				if (source.GetSource() is ArchiveObject && ((CloudNode)source.GetDestination()).CheckExists())
 				{
 					sourceAborleHolder = source.GetDestination();
 				}
@@ -221,7 +221,7 @@ internal static class CopyPermissionHelper
 		//Get headers from existing object.
 		if (keepHeadersType != KeepHeadersType.New)
 		{
-			if (command.GetDestination() is CloudFolder && command.GetSource() is IOFile)
+			if (command.GetDestination() is CloudFolder && command.GetSource() is ArchiveObject)
 			{
 				var format = (command.GetFormat() as CopySettings) ?? ((CloudNode)command.GetDestination()).GetWorker().CreateDefaultResult();
 
@@ -237,7 +237,7 @@ internal static class CopyPermissionHelper
 
 				if (format.GetExistState() == ExistState.File)
 				{
-					command.SetTransferLink(new TransferLink(destFile));
+					command.SetTransferLink(new CommandObserver(destFile));
 
 					if (keepHeadersType == KeepHeadersType.KeepAndUpdate || keepHeadersType == KeepHeadersType.KeepIfNotExist)
 					{

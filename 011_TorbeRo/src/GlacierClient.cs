@@ -1,3 +1,4 @@
+extern alias TorbeRoBase;
 using System;
 using System.IO;
 using System.Net;
@@ -106,7 +107,7 @@ public partial class GlacierClient : DefaultHttpClient
         return haveDate;
     }
 
-    protected override RetryPolicy CreateRetryPolicy()
+    protected override TorbeRoBase::RetryPolicy CreateRetryPolicy()
     {
         // The retry count and the delay between attempts are read from configuration each time a
         // policy is created.

@@ -45,7 +45,7 @@ public abstract class GlacierClientSettings : StorageProviderBase {
     tierTypeDictionary = value;
   }
 
-  protected override StorageFolder CreateRoot() {
+  protected override IParentItem CreateRoot() {
     return new GlacierRootEntry(this);
   }
 
@@ -81,7 +81,7 @@ public abstract class GlacierClientSettings : StorageProviderBase {
     return result;
   }
 
-  public override IOFile FindEntry(string path, bool create) {
+  public override ArchiveObject FindEntry(string path, bool create) {
     int num = path.LastIndexOf(base.GetSettings().DefaultPathDelimiter);
 
     if (num <= 0) {

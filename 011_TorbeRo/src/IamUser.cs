@@ -907,7 +907,7 @@ public class IamUser : IamEntity, IIamGroup
 	private void CheckCancel(CancelToken request)
 	{
 		// A null token never cancels.
-		if (request != null && request.IsCanceled())
+		if (request != null && request.IsCancelled())
 		{
 			throw new OperationCanceledException();
 		}

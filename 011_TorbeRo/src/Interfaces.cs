@@ -9,7 +9,7 @@ using TorbeRo.Client.Options;
 /// <summary>
 /// Item filter callback
 /// </summary>
-public delegate bool ItemFilterHandler(ReadOnlyList<string> names, List<ObjectEntry> sourceItems, List<ObjectEntry> resultItems, RequestOptions options, bool recursive);
+public delegate bool ItemFilterHandler(ReadOnlyList<string> names, List<ObjectEntry> sourceItems, List<ObjectEntry> resultItems, TransferOptions options, bool recursive);
 
 /// <summary>
 /// Request context
@@ -68,7 +68,7 @@ public interface IStorageItem : IWebItem
     /// <summary>
     /// The cancellation state passed in lets a caller stop a listing that is still running.
     /// </summary>
-    CloudNode[] GetChildren(CancellationState state);
+    CloudNode[] GetChildren(CancelToken state);
     string Path { get; }
     /// <summary>
     /// Size is an int, so it cannot hold a value above int.MaxValue.

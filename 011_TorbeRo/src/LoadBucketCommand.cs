@@ -5,7 +5,7 @@ using TorbeRo.Client.Command;
 public class LoadBucketCommand : CommandBase
 {
     public LoadBucketCommand(CloudNode item)
-        : base(item, (StorageFolder)null)
+        : base(item, (IParentItem)null)
     {
         // Only buckets can be loaded; the check runs at construction.
         if (!(item is BucketItem))

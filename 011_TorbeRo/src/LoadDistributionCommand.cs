@@ -2,7 +2,7 @@ using TorbeRo.Client.Command;
 
 public class LoadDistributionCommand : CommandBase
 {
-    public LoadDistributionCommand(CloudNode item, StorageFolder parent)
+    public LoadDistributionCommand(CloudNode item, IParentItem parent)
         : base(item, parent)
     {
     }

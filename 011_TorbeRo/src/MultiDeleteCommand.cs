@@ -71,7 +71,7 @@ public class MultiDeleteCommand : CommandBase
 					if (versioning.MfaEnabled)
 					{
 						MfaTokenResult tokenResult = new MfaTokenResult();
-						CloudNode.RequestUserInput(this, tokenResult);
+						CloudNode.ResolveOverwrite(this, tokenResult);
 						mfaToken = tokenResult.GetToken();
 					}
 				}

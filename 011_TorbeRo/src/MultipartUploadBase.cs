@@ -18,8 +18,8 @@ public abstract class MultipartUploadBase : IChunkUpload
     protected Dictionary<uint, UploadPartDetailed> UploadedParts;
 
     protected abstract bool ShouldReusePart(ChunkDescriptor chunk, UploadPartDetailed existingPart);
-    protected abstract string CopyPart(ChunkDescriptor chunk, CancellationState cancellation);
-    protected abstract void ProcessSingleObject(ChunkDescriptor chunk, CancellationState cancellation);
+    protected abstract string CopyPart(ChunkDescriptor chunk, CancelToken cancellation);
+    protected abstract void ProcessSingleObject(ChunkDescriptor chunk, CancelToken cancellation);
 
     public string UploadId { get; protected set; }
 
@@ -116,7 +116,7 @@ public abstract class MultipartUploadBase : IChunkUpload
         }
     }
 
-    public void UploadChunk(UploadRequest request, ChunkDescriptor chunk, CancellationState cancellation)
+    public void UploadChunk(UploadRequest request, ChunkDescriptor chunk, CancelToken cancellation)
     {
         UploadPart uploadPart = null;
 
@@ -192,7 +192,7 @@ public abstract class MultipartUploadBase : IChunkUpload
         }
     }
 
-    public void UploadSingleObject(UploadRequest request, ChunkDescriptor chunk, CancellationState cancellation)
+    public void UploadSingleObject(UploadRequest request, ChunkDescriptor chunk, CancelToken cancellation)
     {
         PrepareRequest(request, ref UploadOptions);
         ProcessSingleObject(chunk, cancellation);

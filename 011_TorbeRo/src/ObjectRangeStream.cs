@@ -14,7 +14,7 @@ public class ObjectRangeStream : ReadStreamBase
     private SseCustomerKey headersToReturn;
     private StorageClient storageClient;
     private bool requires2;
-    private CancellationState execTask;
+    private CancelToken execTask;
     private CaseInsensitiveDictionary responseHeaders;
 
     /// <summary>
@@ -30,7 +30,7 @@ public class ObjectRangeStream : ReadStreamBase
 
 
     public ObjectRangeStream(int bufferSize, StorageClient s3Service, string bucketName, string key, string version, SseCustomerKey headersToReturn,
-                            ByteRange byteRange, bool requires2, CancellationState execTask)
+                            ByteRange byteRange, bool requires2, CancelToken execTask)
         : base(
             bufferSize,
             ReadStreamBase.A(byteRange),
@@ -72,7 +72,7 @@ public class ObjectRangeStream : ReadStreamBase
         // Keeps the headers of the most recent request so that callers can read them.
         this.ResponseHeaders = headers;
 
-        if (response.A() == 200)
+        if (response.StatusCode == 200)
         {
             // On a full 200 response, Zj is taken from the header only if it is still -1. A value
             // that is already set is left alone.
@@ -81,7 +81,7 @@ public class ObjectRangeStream : ReadStreamBase
                 Zj = Convert.ToInt64(this.ResponseHeaders[HeaderNames.HeaderKey13]);
             }
         }
-        else if (response.A() == 206)
+        else if (response.StatusCode == 206)
         {
             if (this.ResponseHeaders.ContainsKey(HeaderNames.HeaderKey13))
             {

@@ -65,14 +65,14 @@ public class ObjectUploader : MultipartUploadBase
         }
     }
 
-    protected override string CopyPart(ChunkDescriptor descriptor, CancellationState cancellation)
+    protected override string CopyPart(ChunkDescriptor descriptor, CancelToken cancellation)
     {
         ChunkPayload payload = GetPayload(descriptor);
         CaseInsensitiveDictionary headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.PartNumber, descriptor.Length, () => payload.GetStream(), GetDefaultConfig(), cancellation);
         return headers[HeaderNames.HeaderKey20];
     }
 
-    protected override void ProcessSingleObject(ChunkDescriptor descriptor, CancellationState cancellation)
+    protected override void ProcessSingleObject(ChunkDescriptor descriptor, CancelToken cancellation)
     {
         ChunkPayload payload = GetPayload(descriptor);
         UploadClient.PutObjectData(Bucket, Key, StorageLocation, UploadOptions, () => payload.GetStream(), false, payload.Length, cancellation);

@@ -10,10 +10,10 @@ using TorbeRo.S3Client.Data;
 public class PartUploader : MultipartUploadBase
 {
     private string sourceVersionId;
-    private IOFile sourceObject;
+    private ArchiveObject sourceObject;
     private SseCustomerKey sourceEncryption;
 
-    public PartUploader(string bucket, string key, string sourceVersionId, SseCustomerKey encryption, IOFile sourceObject, SseCustomerKey sourceEncryption, StorageClient client, CaseInsensitiveDictionary headers, string uploadId, ICloudObject settings)
+    public PartUploader(string bucket, string key, string sourceVersionId, SseCustomerKey encryption, ArchiveObject sourceObject, SseCustomerKey sourceEncryption, StorageClient client, CaseInsensitiveDictionary headers, string uploadId, ICloudObject settings)
         : base(bucket, key, encryption, sourceObject.GetSize(), client, headers, uploadId, settings)
     {
         this.sourceVersionId = sourceVersionId;
@@ -28,7 +28,7 @@ public class PartUploader : MultipartUploadBase
         return false;
     }
 
-    protected override string CopyPart(ChunkDescriptor descriptor, CancellationState cancellation)
+    protected override string CopyPart(ChunkDescriptor descriptor, CancelToken cancellation)
     {
         Segment segment = (Segment)descriptor;
         string etag = null;

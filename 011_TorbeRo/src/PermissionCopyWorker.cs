@@ -335,7 +335,7 @@ public class PermissionCopyWorker : CommandExecutor
 
 	private void StartChunkedUpload(IQueueCommand context)
 	{
-		ChunkedUploadCommand command = new ChunkedUploadCommand((IOFile)context.GetItems()[0], context.GetTarget(), (EncryptionOptions)context.GetArgument());
+		ChunkedUploadCommand command = new ChunkedUploadCommand((ArchiveObject)context.GetItems()[0], context.GetTarget(), (EncryptionOptions)context.GetArgument());
 
 		base.EnqueueCommands(new List<ICloudObject>() { command }, context);
 	}
@@ -344,7 +344,7 @@ public class PermissionCopyWorker : CommandExecutor
 	/// <summary>
 	/// Maps each command type to its operation object; unknown types go to the base class.
 	/// </summary>
-	public override ICloudObject CreateOperation(CloudNode item, StorageFolder parent, OperationParams parameters, CommandType commandType, object argument)
+	public override ICloudObject CreateOperation(CloudNode item, IParentItem parent, OperationParams parameters, CommandType commandType, object argument)
 	{
 		ICloudObject operation = null;
 		switch (commandType)
@@ -448,7 +448,7 @@ public class PermissionCopyWorker : CommandExecutor
 	/// Reports empty only for a cloud folder whose permission object is a root bucket; every other
 	/// folder reports not empty.
 	/// </summary>
-	protected override bool IsFolderEmpty(StorageFolder folder)
+	protected override bool IsFolderEmpty(IParentItem folder)
 	{
 		if (folder != null && folder is CloudFolder)
 		{
@@ -490,14 +490,14 @@ public class PermissionCopyWorker : CommandExecutor
 		{
 			CloudNode item = command.GetItems()[i] as CloudNode;
 
-			if (item is StorageFolder)
+			if (item is IParentItem)
 			{
 				ManualResetEvent doneEvent1 = new ManualResetEvent(false);
 				try
 				{
 					var token = base.CreateWaiter((CloudNode)command.GetItems()[i], doneEvent1, command);
 
-					foreach (CloudNode item1 in ((StorageFolder)command.GetItems()[i]).GetChildItems(token))
+					foreach (CloudNode item1 in ((IParentItem)command.GetItems()[i]).GetChildItems(token))
 					{
 						if (item1 is S3FileItem)
 						{
@@ -539,14 +539,14 @@ public class PermissionCopyWorker : CommandExecutor
 		{
 			CloudNode item = command.GetItems()[i] as CloudNode;
 
-			if (item is StorageFolder)
+			if (item is IParentItem)
 			{
 				ManualResetEvent doneEvent1 = new ManualResetEvent(false);
 				try
 				{
 					var token = base.CreateWaiter((CloudNode)command.GetItems()[i], doneEvent1, command);
 
-					foreach (CloudNode item1 in ((StorageFolder)command.GetItems()[i]).GetChildItems(token))
+					foreach (CloudNode item1 in ((IParentItem)command.GetItems()[i]).GetChildItems(token))
 					{
 						var kitem1 = item1 as S3FileItem;
 
@@ -578,7 +578,7 @@ public class PermissionCopyWorker : CommandExecutor
 	/// Returns an empty list, never null, when there are no permissions or no bucket is found.
 	/// Scope decides inclusion: Selected and NotSelected match on the bucket's full name.
 	/// </summary>
-	protected override UploadRuleCollection FilterPermissions(UploadRuleCollection permissions, StorageFolder parent)
+	protected override UploadRuleCollection FilterPermissions(UploadRuleCollection permissions, IParentItem parent)
 	{
 		if (permissions == null || !(parent is CloudFolder))
 		{
@@ -681,8 +681,8 @@ public class PermissionCopyWorker : CommandExecutor
 	protected override List<ICloudObject> CreateCopyTasks(IQueueCommand command, CloudNode folder, ManualResetEvent mainDone, ManualResetEvent subTaskDone)
 	{
 		var cmdList = new List<ICloudObject>();
-		var ruleMap = FilterPermissions(command.GetPermissions(), (StorageFolder)folder.GetParent());
-		var updateRules = new PermissionSetTask((StorageFolder)folder.GetParent(), CreatePermissionOptions(GetDefaultPermissions()), folder.GetFullName());
+		var ruleMap = FilterPermissions(command.GetPermissions(), (IParentItem)folder.GetParent());
+		var updateRules = new PermissionSetTask((IParentItem)folder.GetParent(), CreatePermissionOptions(GetDefaultPermissions()), folder.GetFullName());
 		base.AssignPermissionRules(ruleMap, updateRules);
 		cmdList.Add(updateRules);
 		var updateAcl = new PermissionTask(folder, null);
@@ -756,7 +756,7 @@ public class PermissionCopyWorker : CommandExecutor
 
 		foreach (CloudNode item in argument.GetItems())
 		{
-			var gb = item as StorageFolder;
+			var gb = item as IParentItem;
 			if (gb != null)
 			{
 				// For a root location, each folder starts a fresh batch; otherwise paths carry on
@@ -866,7 +866,7 @@ public class PermissionCopyWorker : CommandExecutor
 		return null;
 	}
 
-	protected override List<CloudNode> GetChildren(StorageFolder folder, CancellationState attributes)
+	protected override List<CloudNode> GetChildren(IParentItem folder, CancelToken attributes)
 	{
 		var attrs = attributes as CommandBase;
 		if (attrs != null && attrs.GetCommandType() == CommandType.GetOriginalMarker
@@ -880,7 +880,7 @@ public class PermissionCopyWorker : CommandExecutor
 	/// <summary>
 	/// Folders whose name equals the same suffix used for ACL folder keys are skipped.
 	/// </summary>
-	protected override bool ShouldProcess(StorageFolder folder)
+	protected override bool ShouldProcess(IParentItem folder)
 	{
 		if (folder is CloudFolder && ((CloudNode)folder).GetName() == StringTable.GetString4())
 		{
@@ -903,7 +903,7 @@ public class PermissionCopyWorker : CommandExecutor
 		return result;
 	}
 
-	public override CopySettings CreateNamedResultWith(string name, StorageFolder parent)
+	public override CopySettings CreateNamedResultWith(string name, IParentItem parent)
 	{
 		var result = base.CreateNamedResultWith(name, parent);
 		result.SetObjectInfo(new ObjectInfo());

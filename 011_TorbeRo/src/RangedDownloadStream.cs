@@ -55,7 +55,7 @@ internal class RangedDownloadStream : ReadStreamBase
 
         // The token is checked after the download call returns, so a cancel during the request is
         // only seen here, and the opened stream is then dropped without being disposed.
-        if (cancelToken != null && cancelToken.aP())
+        if (cancelToken != null && cancelToken.IsCancelled())
             throw new System.OperationCanceledException();
 
         LogFacade.InfoFormat2(StringTable.GetString1069(), new object[] { storageKey, key, fingerPrint, range });

@@ -2,7 +2,7 @@ using TorbeRo.Client.Command;
 
 public class RefreshDistributionCommand : CommandBase
 {
-    public RefreshDistributionCommand(CloudNode item, StorageFolder parent)
+    public RefreshDistributionCommand(CloudNode item, IParentItem parent)
         : base(item, parent)
     {
     }

@@ -6,7 +6,7 @@ using TorbeRo.Client.Options;
 /// </summary>
 public class RemoveSharedCommand : CommandBase
 {
-	public RemoveSharedCommand(CloudNode item, StorageFolder parent)
+	public RemoveSharedCommand(CloudNode item, IParentItem parent)
 		: base(item, parent)
 	{
 	}

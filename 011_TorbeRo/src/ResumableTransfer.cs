@@ -11,7 +11,7 @@ public class ResumableTransfer : TransferCommandBase, MetadataProvider, Metadata
 	private byte[] m_Digest;
 	private byte[] m_Salt;
 
-	public ResumableTransfer(CloudNode item, StorageFolder parent, OperationParams parameters)
+	public ResumableTransfer(CloudNode item, IParentItem parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 		if (parameters != null)
@@ -41,7 +41,7 @@ public class ResumableTransfer : TransferCommandBase, MetadataProvider, Metadata
 	protected override void Execute()
 	{
 		// A read-only container target is skipped without any error.
-		if (targetItem is StorageFolder && ((StorageFolder)targetItem).IsReadOnly())
+		if (targetItem is IParentItem && ((IParentItem)targetItem).IsReadOnly())
 		{
 			return;
 		}
@@ -77,7 +77,7 @@ public class ResumableTransfer : TransferCommandBase, MetadataProvider, Metadata
 				base.Execute();
 				return;
 			}
-			group.AddObject((IOFile)GetTargetItem(), this);
+			group.AddObject((ArchiveObject)GetTargetItem(), this);
 		}
 	}
 

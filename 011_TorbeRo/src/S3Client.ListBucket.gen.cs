@@ -31,19 +31,19 @@ public class ObjectReader : StorageClient
         }
 
         ApiResponse response = ((S3Requester)Client).SendRequest(RequestStyle.Path, bucketName, objectKey, rootPath);
-        LogFacade.InfoFormat3(StringTable.GetString755(), bucketName, objectKey, response.GetStatus().ToFriendlyString());
+        LogFacade.InfoFormat3(StringTable.GetString755(), bucketName, objectKey, response.Status.ToString());
 
         // Only 200 counts as found; its headers are handed back as they are.
-        if (response.GetStatus().Equals(HttpStatusInfo.Ok))
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
-            headers = response.GetHeaders();
+            headers = response.Headers;
             return true;
         }
 
         // Forbidden and not found both mean no object here, so the caller gets false and empty
         // headers rather than an exception.
-        if (response.GetStatus().Equals(HttpStatusInfo.Forbidden) ||
-            response.GetStatus() == HttpStatusInfo.NotFound)
+        if (response.Status.Equals(HttpStatusInfo.Forbidden) ||
+            response.Status == HttpStatusInfo.NotFound)
         {
             headers = new CaseInsensitiveDictionary(false);
             return false;
@@ -76,12 +76,12 @@ public class ObjectReader : StorageClient
         }
 
         ApiResponse response = ((S3Requester)Client).SendRequest(RequestStyle.Path, bucketName, objectKey, rootPath);
-        LogFacade.InfoFormat3(StringTable.GetString758(), bucketName, objectKey, response.GetStatus().ToFriendlyString());
+        LogFacade.InfoFormat3(StringTable.GetString758(), bucketName, objectKey, response.Status.ToString());
 
-        if (response.GetStatus().Equals(HttpStatusInfo.Ok))
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
             // Copies the reply headers into a new RequestHeaders instead of returning them as is.
-            return new CaseInsensitiveDictionary(response.GetHeaders(), false);
+            return new CaseInsensitiveDictionary(response.Headers, false);
         }
 
         //something went wrong

@@ -540,18 +540,18 @@ public abstract class S3ClientBase : RequestClient
 		return SendRequestWithEncryption(style, bucketName, null, null);
 	}
 
-	public ApiResponse SendRequestWithOptions(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse SendRequestWithOptions(RequestStyle style, string bucketName, CancelToken cancellation)
 	{
 		return SendRequestWithHeaders(style, bucketName, null, cancellation);
 	}
 
-	public ApiResponse SendRequestWithHeaders(RequestStyle style, string bucketName, CaseInsensitiveDictionary queryArgs, CancellationState cancellation)
+	public ApiResponse SendRequestWithHeaders(RequestStyle style, string bucketName, CaseInsensitiveDictionary queryArgs, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, Messages.StringTable.GetString45(), bucketName, null,
 			queryArgs == null || queryArgs.Count == 0 ? null : ByteFormatter.ToQueryString(queryArgs), cancellation);
 	}
 
-	public ApiResponse SendRequestWithHeadersNs(RequestStyle style, string bucketName, CaseInsensitiveDictionary queryArgs, CancellationState cancellation)
+	public ApiResponse SendRequestWithHeadersNs(RequestStyle style, string bucketName, CaseInsensitiveDictionary queryArgs, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, Messages.StringTable.GetString45(), bucketName, null, ByteFormatter.ToQueryString(queryArgs), cancellation);
 	}
@@ -598,17 +598,17 @@ public abstract class S3ClientBase : RequestClient
 		return ExecuteRequest(style, FormatValidator.AllowedVerb2, bucketName, null, null, null);
 	}
 
-	public ApiResponse PutObjectWithStream(RequestStyle style, string bucketName, CaseInsensitiveDictionary additionalHeaders, Stream content, CancellationState cancellation)
+	public ApiResponse PutObjectWithStream(RequestStyle style, string bucketName, CaseInsensitiveDictionary additionalHeaders, Stream content, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, null, Messages.StringTable.GetString51(), additionalHeaders, () => content, true, true, cancellation);
 	}
 
-	public ApiResponse SendCreateRequest(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse SendCreateRequest(RequestStyle style, string bucketName, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, FormatValidator.AllowedVerb2, bucketName, null, Messages.StringTable.GetString51(), cancellation);
 	}
 
-	public ApiResponse SendRemoveRequest(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse SendRemoveRequest(RequestStyle style, string bucketName, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.ServiceParam, null, null, true, cancellation);
 	}
@@ -660,7 +660,7 @@ public abstract class S3ClientBase : RequestClient
 	/// <param name="quiet">Flag</param>
 	/// <param name="cancellation">Cancellation state.</param>
 	/// <returns>S3 service response.</returns>
-	public ApiResponse DeleteObjects(RequestStyle style, string bucketName, IList<MultiDeleteObject> objects, string mfaSerialNumber, string mfaCode, bool quiet, CancellationState cancellation)
+	public ApiResponse DeleteObjects(RequestStyle style, string bucketName, IList<MultiDeleteObject> objects, string mfaSerialNumber, string mfaCode, bool quiet, CancelToken cancellation)
 	{
 		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(false);
 		additionalHeaders[HeaderNames.HeaderKey18] = Messages.StringTable.GetString52();
@@ -700,7 +700,7 @@ public abstract class S3ClientBase : RequestClient
 	}
 
 	public ApiResponse SendObjectRequest(RequestStyle style, string bucketName, string objectKey, string versionId,
-		SseCustomerKey encryptionKey, ByteRange range, bool bufferResponse, CancellationState cancellation)
+		SseCustomerKey encryptionKey, ByteRange range, bool bufferResponse, CancelToken cancellation)
 	{
 		string queryString = null;
 		if (!string.IsNullOrEmpty(versionId))
@@ -720,7 +720,7 @@ public abstract class S3ClientBase : RequestClient
 	}
 
 	public ApiResponse SendStreamRequest(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey,
-		CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn, bool bufferResponse, CancellationState cancellation)
+		CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn, bool bufferResponse, CancelToken cancellation)
 	{
 		AddEncryptionHeaders(encryptionKey, ref additionalHeaders, false);
 		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, objectKey, null, additionalHeaders,
@@ -745,7 +745,7 @@ public abstract class S3ClientBase : RequestClient
 	public ApiResponse CopyObject(RequestStyle style,
 		string srcBucketName, string srcObjectKey, string srcVersionId, SseCustomerKey srcEncryptionKey,
 		string dstBucketName, string dstObjectKey, SseCustomerKey dstEncryptionKey,
-		MetadataDirective metadataDirective, CaseInsensitiveDictionary metadata, CancellationState cancellation)
+		MetadataDirective metadataDirective, CaseInsensitiveDictionary metadata, CancelToken cancellation)
 	{
 
 		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(metadata ?? new CaseInsensitiveDictionary(false), false);
@@ -870,7 +870,7 @@ public abstract class S3ClientBase : RequestClient
 		return SendGetRequest(RequestStyle.Path, bucketName);
 	}
 
-	public void ReadObjectAsync(string bucketName, string objectName, SseCustomerKey encryptionKey, Action<ApiResponse> originalCallback, CancellationState cancellation)
+	public void ReadObjectAsync(string bucketName, string objectName, SseCustomerKey encryptionKey, Action<ApiResponse> originalCallback, CancelToken cancellation)
 	{
 		TimeSpan timeSpan = TimeSpan.FromMinutes(30);
 		// This replaces ServiceURI on the client itself, so every later request from this instance
@@ -888,25 +888,25 @@ public abstract class S3ClientBase : RequestClient
 	}
 
 	private ApiResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
-			string queryString, CancellationState cancellation)
+			string queryString, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, method, bucketName, objectKey, queryString, (Stream)null, cancellation);
 	}
 
 	private ApiResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
-			string queryString, Stream content, CancellationState cancellation)
+			string queryString, Stream content, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, method, bucketName, objectKey, queryString, null, content, true, cancellation);
 	}
 
 	private ApiResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
-			string queryString, CaseInsensitiveDictionary additionalHeaders, Stream content, bool bufferResponse, CancellationState cancellation)
+			string queryString, CaseInsensitiveDictionary additionalHeaders, Stream content, bool bufferResponse, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, method, bucketName, objectKey, queryString, additionalHeaders, () => content, false, bufferResponse, cancellation);
 	}
 
 	private ApiResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
-			string queryString, CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn, bool forceSkewFix, bool bufferResponse, CancellationState cancellation)
+			string queryString, CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn, bool forceSkewFix, bool bufferResponse, CancelToken cancellation)
 	{
 		return ExecuteRequest(ClientFactory.Invoke(), style, method, bucketName, objectKey, queryString, additionalHeaders, dataStreamFn, forceSkewFix, bufferResponse, cancellation);
 	}
@@ -919,7 +919,7 @@ public abstract class S3ClientBase : RequestClient
 	public ApiResponse ExecuteRequest(
 		RequestOptions retryPolicyWrapper, RequestStyle style, string method, string bucketName, string objectKey,
 		string queryString, CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn,
-		bool forceSkewFix, bool bufferResponse, CancellationState cancellation)
+		bool forceSkewFix, bool bufferResponse, CancelToken cancellation)
 	{
 		if (((S3SettingsBase)((StorageProviderBase)Account).GetSettings()).SignatureVersion == 4)
 		{
@@ -1054,11 +1054,11 @@ public abstract class S3ClientBase : RequestClient
 		// stream may already have been consumed. The offset is the server time parsed from the
 		// error XML minus local time. FormatDate applies it to every later request. Reset gives
 		// the retried call a fresh retry budget.
-		if (response != null && response.Status.Equals(HttpStatusInfo.RequestTimeTooSkewed) && retryPolicyWrapper.FixRequestTimeTooSkewed())
+		if (response != null && response.Status.Equals(HttpStatusInfo.Forbidden) && retryPolicyWrapper.CanRetry)
 		{
 			if (dataStream == null || forceSkewFix)
 			{
-				string xmlError = response.XmlError;
+				string xmlError = response.GetText();
 				Match match = Regex.Match(xmlError, Messages.StringTable.GetString69(), RegexOptions.Singleline);
 				if (match.Success)
 				{
@@ -1320,12 +1320,12 @@ public abstract class S3ClientBase : RequestClient
 		return sb.ToString();
 	}
 
-	public ApiResponse GetBucketTagging(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse GetBucketTagging(RequestStyle style, string bucketName, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.TaggingParam, cancellation);
 	}
 
-	public ApiResponse PutBucketTagging(RequestStyle style, string bucketName, CaseInsensitiveDictionary additionalHeaders, Stream content, CancellationState cancellation)
+	public ApiResponse PutBucketTagging(RequestStyle style, string bucketName, CaseInsensitiveDictionary additionalHeaders, Stream content, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, null, ParameterNames.TaggingParam, additionalHeaders, () => content, true, true, cancellation);
 	}
@@ -1516,7 +1516,7 @@ public abstract class S3ClientBase : RequestClient
 	/// With federated credentials, temporary credentials come from the account's provider.
 	/// Otherwise the key and secret are wrapped as they are.
 	/// </summary>
-	protected TemporaryCredentials CreateCredentials(CancellationState cancellation)
+	protected TemporaryCredentials CreateCredentials(CancelToken cancellation)
 	{
 		if (ReuseBucketContainer())
 		{
@@ -1582,7 +1582,7 @@ public abstract class S3ClientBase : RequestClient
 	}
 
 	public ApiResponse SendAclRequest(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey,
-		CaseInsensitiveDictionary additionalHeaders, CancellationState cancellation)
+		CaseInsensitiveDictionary additionalHeaders, CancelToken cancellation)
 	{
 		AddEncryptionHeaders(encryptionKey, ref additionalHeaders, false);
 		return ExecuteRequest(style, FormatValidator.AllowedVerb5, bucketName, objectKey, ParameterNames.MultipartParam, additionalHeaders, null, true, cancellation);
@@ -1592,7 +1592,7 @@ public abstract class S3ClientBase : RequestClient
 		string srcBucketName, string srcObjectKey, string srcVersionId, SseCustomerKey srcEncryptionKey,
 		string dstBucketName, string dstObjectKey, SseCustomerKey dstEncryptionKey,
 		string uploadId, long partNumber, long startPos, long length,
-		MetadataDirective metadataDirective, CaseInsensitiveDictionary metadata, CancellationState cancellation)
+		MetadataDirective metadataDirective, CaseInsensitiveDictionary metadata, CancelToken cancellation)
 	{
 		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(metadata ?? new CaseInsensitiveDictionary(false), false);
 		AddEncryptionHeaders(srcEncryptionKey, ref additionalHeaders, true);
@@ -1637,7 +1637,7 @@ public abstract class S3ClientBase : RequestClient
 	public ApiResponse PutObjectPart(RequestStyle style,
 		string bucketName, string objectKey, SseCustomerKey encryptionKey,
 		string uploadId, long partNumber, long offset,
-		CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn, CancellationState cancellation)
+		CaseInsensitiveDictionary additionalHeaders, Fn<Stream> dataStreamFn, CancelToken cancellation)
 	{
 		if (String.IsNullOrEmpty(uploadId))
 		{
@@ -1650,7 +1650,7 @@ public abstract class S3ClientBase : RequestClient
 	}
 
 	public ApiResponse SetBucketWebsite(RequestStyle style, string bucketName, string objectKey, string uploadId,
-		long maxParts, string partNumberMarker, CancellationState cancellation)
+		long maxParts, string partNumberMarker, CancelToken cancellation)
 	{
 		if (string.IsNullOrEmpty(uploadId))
 		{
@@ -1666,7 +1666,7 @@ public abstract class S3ClientBase : RequestClient
 	}
 
 	public ApiResponse SetBucketPolicy(RequestStyle style, string bucketName, string objectKey, SseCustomerKey encryptionKey,
-		string uploadId, string marker, CancellationState cancellation)
+		string uploadId, string marker, CancelToken cancellation)
 	{
 		if (string.IsNullOrEmpty(uploadId))
 		{
@@ -1681,7 +1681,7 @@ public abstract class S3ClientBase : RequestClient
 		return ExecuteRequest(style, FormatValidator.AllowedVerb4, bucketName, objectKey, queryArgs.Build(), additionalHeaders, null, true, cancellation);
 	}
 
-	public ApiResponse SetObjectAcl(RequestStyle style, string bucketName, string objectKey, string uploadId, CancellationState cancellation)
+	public ApiResponse SetObjectAcl(RequestStyle style, string bucketName, string objectKey, string uploadId, CancelToken cancellation)
 	{
 		if (string.IsNullOrEmpty(uploadId))
 		{
@@ -1695,7 +1695,7 @@ public abstract class S3ClientBase : RequestClient
 	/// Completes a multipart upload from the given parts.
 	/// </summary>
 	public ApiResponse CompleteMultipartUpload(RequestStyle style, string bucketName,
-		string objectKey, string uploadId, List<UploadPart> parts, CancellationState cancellation)
+		string objectKey, string uploadId, List<UploadPart> parts, CancelToken cancellation)
 	{
 		if (string.IsNullOrEmpty(uploadId))
 		{
@@ -1728,7 +1728,7 @@ public abstract class S3ClientBase : RequestClient
 	}
 
 	public ApiResponse ListParts(RequestStyle style, string bucketName, long maxUploads, string keyMarker,
-		string uploadIdMarker, CancellationState cancellation)
+		string uploadIdMarker, CancelToken cancellation)
 	{
 		QueryBuilder queryArgs = new QueryBuilder(true);
 		queryArgs.Add(Messages.StringTable.GetString92(), maxUploads, false);
@@ -1739,23 +1739,23 @@ public abstract class S3ClientBase : RequestClient
 			ParameterNames.MultipartParam + Messages.StringTable.GetString42() + queryArgs.Build(), cancellation);
 	}
 
-	public ApiResponse GetBucketCors(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse GetBucketCors(RequestStyle style, string bucketName, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.CorsParam, cancellation);
 	}
 
-	public ApiResponse SetBucketCors(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse SetBucketCors(RequestStyle style, string bucketName, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, FormatValidator.AllowedVerb2, bucketName, null, ParameterNames.CorsParam, cancellation);
 	}
 
-	public ApiResponse PutObjectStream(RequestStyle style, string bucketName, Stream content, CancellationState cancellation)
+	public ApiResponse PutObjectStream(RequestStyle style, string bucketName, Stream content, CancelToken cancellation)
 	{
 		return ExecuteRequest(style, FormatValidator.AllowedVerb3, bucketName, null, ParameterNames.CorsParam, null, content, true, cancellation);
 	}
 
 	public ApiResponse PutObjectWithKey(RequestStyle style,
-		string bucketName, string objectKey, string queryValue, Stream content, CancellationState cancellation)
+		string bucketName, string objectKey, string queryValue, Stream content, CancelToken cancellation)
 	{
 		if (bucketName == null)
 		{
@@ -1781,7 +1781,7 @@ public abstract class S3ClientBase : RequestClient
 		return ExecuteRequest(style, FormatValidator.AllowedVerb5, bucketName, objectKey, uploadArgs, content, cancellation);
 	}
 
-	public ApiResponse DeleteBucketTagging(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse DeleteBucketTagging(RequestStyle style, string bucketName, CancelToken cancellation)
 	{
 		if (bucketName == null)
 		{
@@ -1790,7 +1790,7 @@ public abstract class S3ClientBase : RequestClient
 		return ExecuteRequest(style, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.LifecycleParam, cancellation);
 	}
 
-	public ApiResponse DeleteBucketPolicy(RequestStyle style, string bucketName, CancellationState cancellation)
+	public ApiResponse DeleteBucketPolicy(RequestStyle style, string bucketName, CancelToken cancellation)
 	{
 		if (bucketName == null)
 		{
@@ -1807,7 +1807,7 @@ public abstract class S3ClientBase : RequestClient
 	/// <param name="policy">Lifecycle configuration</param>
 	/// <param name="cancellation">Cancellation state.</param>
 	/// <returns>S3 service response.</returns>
-	public ApiResponse SetBucketLifecycle(RequestStyle style, string bucketName, LifecycleConfiguration policy, CancellationState cancellation)
+	public ApiResponse SetBucketLifecycle(RequestStyle style, string bucketName, LifecycleConfiguration policy, CancelToken cancellation)
 	{
 		if (bucketName == null)
 		{
@@ -1861,12 +1861,12 @@ public abstract class S3ClientBase : RequestClient
 		}
 	}
 
-	internal ApiResponse GetBucketInfo(string bucketName, CancellationState cancellation)
+	internal ApiResponse GetBucketInfo(string bucketName, CancelToken cancellation)
 	{
 		return ExecuteRequest(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucketName, null, ParameterNames.BucketConfigParam, null, null, true, cancellation);
 	}
 
-	internal ApiResponse PutBucketPayload(string bucketName, Stream content, CancellationState cancellation)
+	internal ApiResponse PutBucketPayload(string bucketName, Stream content, CancelToken cancellation)
 	{
 		CaseInsensitiveDictionary additionalHeaders = new CaseInsensitiveDictionary(false);
 		// The MD5 read consumes the stream, so it is rewound to position 0 before sending. The
@@ -1876,7 +1876,7 @@ public abstract class S3ClientBase : RequestClient
 		return ExecuteRequest(RequestStyle.VHost, FormatValidator.AllowedVerb3, bucketName, null, ParameterNames.BucketConfigParam, additionalHeaders, content, true, cancellation);
 	}
 
-	internal ApiResponse GetBucketStatus(string bucketName, CancellationState cancellation)
+	internal ApiResponse GetBucketStatus(string bucketName, CancelToken cancellation)
 	{
 		return ExecuteRequest(RequestStyle.VHost, FormatValidator.AllowedVerb2, bucketName, null, ParameterNames.BucketConfigParam, null, null, true, cancellation);
 	}
@@ -1914,7 +1914,7 @@ public abstract class S3ClientBase : RequestClient
 
 	private static RequestOptions _GetRetryPolicy()
 	{
-		return new ExponentialRetryPolicy(
+		return new ExponentialBackoff(
 			ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts,
 			ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
 	}

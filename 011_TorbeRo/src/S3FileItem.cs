@@ -22,7 +22,7 @@ using TorbeRo.S3Client.Exceptions;
 using TorbeRo.S3Client.Properties;
 using TorbeRo.S3Client.S3;
 
-public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBase, IItemSink, IDownloadable
+public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, FileInfoBase, IItemSink, IDownloadable
 {
 	private string bucketName;
 	private string objectKey;
@@ -145,7 +145,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		return bucketName;
 	}
 
-	internal S3FileItem(S3Storage bucket, StorageFolder parent, string container, string key, long size, DateTime lastModified, string title, string fileName, string requestId, int itemId, bool isPublic, bool ignoreRestore)
+	internal S3FileItem(S3Storage bucket, IParentItem parent, string container, string key, long size, DateTime lastModified, string title, string fileName, string requestId, int itemId, bool isPublic, bool ignoreRestore)
 		: this(bucket, parent, container, key, size, lastModified, title)
 	{
 		displayName = fileName;
@@ -155,14 +155,14 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		isPlaceholder = ignoreRestore;
 	}
 
-	internal S3FileItem(S3Storage bucket, StorageFolder parent, string container, string key, long size, DateTime lastModified)
+	internal S3FileItem(S3Storage bucket, IParentItem parent, string container, string key, long size, DateTime lastModified)
 		: this(bucket, parent, container, key, size, lastModified, (string)null)
 	{
 	}
 
 	private object syncRoot = new object();
 
-	internal S3FileItem(S3Storage bucket, StorageFolder parent, string container, string key, long size, DateTime lastModified, string title)
+	internal S3FileItem(S3Storage bucket, IParentItem parent, string container, string key, long size, DateTime lastModified, string title)
 		: base(((StorageProviderBase)bucket).GetContext(), parent, size, lastModified)
 	{
 		// The name is the last key segment; a key ending in the separator gives an empty name.
@@ -177,9 +177,9 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		SetStorage(bucket);
 	}
 
-	public override ITextSource GetTextProvider()
+	public override ITextProvider GetTextProvider()
 	{
-		return ResourceTextProvider.Instance();
+		return ResourceTextProvider.Instance;
 	}
 
 	public override DateTime GetCustomModifyDate()
@@ -278,7 +278,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		DownloadHandle handle = new DownloadHandle();
 		if (token != null)
 		{
-			((CancellationState)token).AddCancelHandler((sender, e) => handle.Cancel());
+			((CancelToken)token).AddCancelledHandler((sender, e) => handle.Cancel());
 		}
 		EnsureExistence();
 		if (GetIsChunked() == true)
@@ -332,7 +332,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 				if (versioning.MfaEnabled && (object)token is CommandBase)
 				{
 					MfaPrompt prompt = new MfaPrompt();
-					CloudNode.AskUser((ICloudObject)(object)token, (UserResponseHandler)prompt);
+					CloudNode.ResolveOverwrite((ICloudObject)(object)token, (UserResponseHandler)prompt);
 					mfaCode = prompt.GetCode();
 				}
 			}
@@ -498,7 +498,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		};
 	}
 
-	public virtual Stream OpenRead(long position, long length, CancellationState state)
+	public virtual Stream OpenRead(long position, long length, CancelToken state)
 	{
 		ByteRange range;
 		// A position of -1, or 0 with length -1, means the whole object.
@@ -521,7 +521,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 			if (state != null)
 			{
 				raiser = new EventRaiser();
-				state.AddCancelHandler((sender, e) => raiser.Cancel());
+				state.AddCancelledHandler((sender, e) => raiser.Cancel());
 			}
 			StorageClient client = CreateStorageClient(GetStorage());
 			string mapKey = ChunkManagerHelper.GetMapKey(objectKey);
@@ -532,17 +532,17 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		throw new FileNotFoundException(String.Format(StringTable.GetString1331(), GetKey()));
 	}
 
-	public override Stream OpenReadStream(CancellationState state)
+	public override Stream OpenReadStream(CancelToken state)
 	{
 		return OpenObjectStream(null, false, state);
 	}
 
-	public override Stream OpenDecodedStream(CancellationState state)
+	public override Stream OpenDecodedStream(CancelToken state)
 	{
 		return OpenObjectStream(null, true, state);
 	}
 
-	private Stream OpenObjectStream(ByteRange range, bool requirePreparing, CancellationState state)
+	private Stream OpenObjectStream(ByteRange range, bool requirePreparing, CancelToken state)
 	{
 		try
 		{
@@ -565,7 +565,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		}
 	}
 
-	private Stream OpenObjectStream(ByteRange range, CancellationState state)
+	private Stream OpenObjectStream(ByteRange range, CancelToken state)
 	{
 		StorageClient client = CreateStorageClient(GetStorage());
 		// Ranged reads and the no-decode option return raw bytes with no decompression, and never
@@ -620,7 +620,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 	/// Chooses single, chunked or multipart upload after checking the size limit and building
 	/// headers. The storage class, SSE and custom headers are applied first.
 	/// </summary>
-	public void Upload(Stream sourceStream, long length, CancelToken token, TransferLink link)
+	public void Upload(Stream sourceStream, long length, CancelToken token, CommandObserver link)
 	{
 		OnBeforeUpload();
 		CheckSizeLimit(length);
@@ -693,7 +693,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 	/// Server-side copy is used only between folders of the same settings type and in fast mode.
 	/// All other cases use the base download-then-upload copy.
 	/// </summary>
-	public override CloudNode CopyTo(StorageFolder destFolder, string newName, CancelToken token)
+	public override CloudNode CopyTo(IParentItem destFolder, string newName, CancelToken token)
 	{
 		CloudNode result = null;
 		if (destFolder is CloudFolder && ((CloudNode)destFolder).GetSettings().GetType() == GetSettings().GetType())
@@ -709,7 +709,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 				{
 					if (!token.IsUnattended())
 					{
-						CloudNode.AskUser((ICloudObject)(object)token, command.GetOverwriteQuestion());
+						CloudNode.ResolveOverwrite((ICloudObject)(object)token, command.GetOverwriteQuestion());
 					}
 					if (UserResponse.Skip == command.GetOverwriteQuestion().GetResponse() || UserResponse.SkipAll == command.GetOverwriteQuestion().GetResponse())
 					{
@@ -802,7 +802,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 			CopyMultipart(source, dest, destFile, headers, token);
 		}
 		// A cancelled copy returns null and adds nothing to the transfer counter.
-		if (token != null && ((CancellationState)token).IsCancelled())
+		if (token != null && ((CancelToken)token).IsCancelled())
 		{
 			return null;
 		}
@@ -858,7 +858,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		{
 			if (token != null)
 			{
-				((CancellationState)token).ReportProgress(e);
+				((CancelToken)token).ReportProgress(e);
 			}
 		});
 		request.Execute(GetLength(), token);
@@ -971,7 +971,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 	/// </summary>
 	public override void Rename(string value, CancelToken token)
 	{
-		StorageFolder parent = (StorageFolder)GetParent();
+		IParentItem parent = (IParentItem)GetParent();
 		if (parent == null)
 		{
 			parent = new CloudFolder((S3Storage)GetAccount(), GetBucketName(), PathHelper.GetParentPath(GetKey()));
@@ -1175,7 +1175,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 	{
 		StorageClient client = CreateStorageClient(GetStorage());
 		CaseInsensitiveDictionary values;
-		TransferLink link = new TransferLink(this);
+		CommandObserver link = new CommandObserver(this);
 		values = new CaseInsensitiveDictionary(false);
 		// All current non-system headers are removed first, then the new set is added. A header
 		// absent from the new set is dropped.
@@ -1339,7 +1339,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		return isPublic;
 	}
 
-	public CloudNode[] GetChildren(CancellationState state)
+	public CloudNode[] GetChildren(CancelToken state)
 	{
 		CloudNode[] result;
 		if (versions != null)
@@ -1386,7 +1386,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		return itemsChanged != null;
 	}
 
-	private bool OnVersionsPage(ReadOnlyList<string> prefixes, List<ObjectEntry> folders, List<ObjectEntry> objects, RequestOptions options, bool cancel)
+	private bool OnVersionsPage(ReadOnlyList<string> prefixes, List<ObjectEntry> folders, List<ObjectEntry> objects, TransferOptions options, bool cancel)
 	{
 		// Sorts by key, then by last-modified, so versions of one key are ordered oldest first.
 		objects.Sort((left, right) =>
@@ -1410,7 +1410,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 				{
 					'/'
 				});
-				S3FileItem version = new S3FileItem(GetStorage(), (StorageFolder)parentItem, bucketName, item.GetKey(), item.GetSize(), item.GetLastModified(), item.GetETag(), parts[parts.Length - 1], entry.GetVersionId(), position, entry.IsLatest(), entry.IsDeleteMarker());
+				S3FileItem version = new S3FileItem(GetStorage(), (IParentItem)parentItem, bucketName, item.GetKey(), item.GetSize(), item.GetLastModified(), item.GetETag(), parts[parts.Length - 1], entry.GetVersionId(), position, entry.IsLatest(), entry.IsDeleteMarker());
 				items[position - 1] = version;
 				position++;
 			}
@@ -1519,7 +1519,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		sseCustomerKey = value;
 	}
 
-	protected void UploadSingle(Stream inputStream, long inputStreamSize, CancellationState state, EncryptionSettings encSettings, bool useCompression, TransferLink link)
+	protected void UploadSingle(Stream inputStream, long inputStreamSize, CancelToken state, EncryptionSettings encSettings, bool useCompression, CommandObserver link)
 	{
 		CopyPermissionHelper.GetSourceAcl((object)state as ICloudObject);
 		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)state as ICloudObject);
@@ -1550,7 +1550,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 						EventRaiser raiser = new EventRaiser();
 						if (state != null)
 						{
-							state.AddCancelHandler((sender, e) => raiser.Cancel());
+							state.AddCancelledHandler((sender, e) => raiser.Cancel());
 						}
 						ByteFormatter.CopyStream(inputStream, compressionPipeline, raiser, false);
 						// The compressor is completed before the encryptor is finished so its last
@@ -1587,8 +1587,8 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 						}
 						if (state != null && !state.IsCancelled())
 						{
-							ProgressEventArgs progress = ProgressEventArgs.FromPercent(100);
-							state.ReportProgress(progress);
+							ProgressEventArgs progress = ProgressEventArgs.Create(100);
+							state.ApplyRange(progress);
 						}
 					}
 				}
@@ -1629,12 +1629,12 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		SetSseCustomerKey(targetKey);
 	}
 
-	protected bool UploadMultipart(Stream inputStream, long inputStreamSize, CancellationState state, EncryptionSettings encSettings, bool useCompression, TransferLink link)
+	protected bool UploadMultipart(Stream inputStream, long inputStreamSize, CancelToken state, EncryptionSettings encSettings, bool useCompression, CommandObserver link)
 	{
 		return UploadMultipart(inputStream, inputStreamSize, state, encSettings, useCompression, 0L, link);
 	}
 
-	protected bool UploadMultipart(Stream inputStream, long inputStreamSize, CancellationState state, EncryptionSettings encSettings, bool useCompression, long offset, TransferLink link)
+	protected bool UploadMultipart(Stream inputStream, long inputStreamSize, CancelToken state, EncryptionSettings encSettings, bool useCompression, long offset, CommandObserver link)
 	{
 		// The part count is computed from the full size and key, independent of any resume offset.
 		long numberOfParts = S3Storage.CalculateMultipartSize(inputStreamSize, objectKey);
@@ -1695,7 +1695,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 	{
 	}
 
-	private void UploadChunked(Stream inputStream, long inputStreamSize, CancellationState state, EncryptionSettings encSettings, bool useCompression, TransferLink link)
+	private void UploadChunked(Stream inputStream, long inputStreamSize, CancelToken state, EncryptionSettings encSettings, bool useCompression, CommandObserver link)
 	{
 		CopyPermissionHelper.GetSourceAcl((object)state as ICloudObject);
 		SseCustomerKey targetKey = CopyPermissionHelper.GetTargetAcl((object)state as ICloudObject);
@@ -1742,7 +1742,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 			if (state != null)
 			{
 				// This runs for every chunk, so a new cancel handler is registered each time.
-				state.AddCancelHandler((s, a) => chunkRaiser.Cancel());
+				state.AddCancelledHandler((s, a) => chunkRaiser.Cancel());
 			}
 			if (singleObject)
 			{
@@ -1811,7 +1811,7 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 				if (state != null)
 				{
 					mapRaiser = new EventRaiser();
-					state.AddCancelHandler((s, a) => mapRaiser.Cancel());
+					state.AddCancelledHandler((s, a) => mapRaiser.Cancel());
 				}
 				using (MemoryStream mapStream = chunkManifest.GetMapStream())
 				{
@@ -1840,8 +1840,8 @@ public class S3FileItem : IOFile, IStorageItem, IWebItem, IFileItem, FileInfoBas
 		// The 100% progress report is suppressed when the operation was cancelled.
 		if (state != null && !state.IsCancelled())
 		{
-			ProgressEventArgs progress = ProgressEventArgs.FromPercent(100);
-			state.ReportProgress(progress);
+			ProgressEventArgs progress = ProgressEventArgs.Create(100);
+			state.ApplyRange(progress);
 		}
 		SetSseCustomerKey(targetKey);
 		// On cancel, every key written so far is deleted. Individual delete failures are only

@@ -80,7 +80,7 @@ public class S3FolderNode : StorageNode
         }
     }
 
-    public override StorageNode[] LoadChildren(StateKey filter, CancellationState op)
+    public override StorageNode[] LoadChildren(StateKey filter, CancelToken op)
     {
         cachedState = filter;
         LoadContents((ListingKey) filter, op);
@@ -145,7 +145,7 @@ public class S3FolderNode : StorageNode
         }
     }
 
-    protected void LoadContents(ListingKey filter, CancellationState op)
+    protected void LoadContents(ListingKey filter, CancelToken op)
     {
         LogFacade.Debug3(StringTable.mH());
         LogFacade.DebugFormat4(StringTable.GetString852(), bucketName, ahT);
@@ -244,11 +244,11 @@ public class S3FolderNode : StorageNode
                         bool useVersioning = filter.IsFlagged && ((S3SettingsBase)base.F()).IsVersioningSupported;
                         if(useVersioning)
                         {
-                            cli.ListAllObjectVersions(bucketName, prefix, null, AddItems, new RequestOptions(null, SearchType.AllWithinBucket), op);
+                            cli.ListAllObjectVersions(bucketName, prefix, null, AddItems, new TransferOptions(null, SearchType.AllWithinBucket), op);
                         }
                         else
                         {
-                            cli.ListAllObjectsWithFilter(bucketName, prefix, null, AddItems, new RequestOptions(null, SearchType.AllWithinBucket), op);
+                            cli.ListAllObjectsWithFilter(bucketName, prefix, null, AddItems, new TransferOptions(null, SearchType.AllWithinBucket), op);
                         }
                         // The summary is rebuilt only after a full listing.
                         cachedSummary = new StorageSummary(base.d(), base.E());
@@ -311,7 +311,7 @@ public class S3FolderNode : StorageNode
     }
 
 
-    protected bool AddItems(ReadOnlyList<string> roots, List<ObjectEntry> objects, List<ObjectEntry> versions, RequestOptions oper, bool isList)
+    protected bool AddItems(ReadOnlyList<string> roots, List<ObjectEntry> objects, List<ObjectEntry> versions, TransferOptions oper, bool isList)
     {
         lock (this)
         {

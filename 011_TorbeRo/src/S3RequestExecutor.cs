@@ -1,3 +1,4 @@
+extern alias TorbeRoBase;
 using App.Strings;
 using TorbeRo.S3Client.Core;
 
@@ -57,7 +58,7 @@ internal class S3RequestExecutor : DefaultHttpClient
     /// The retry count and the delay between attempts come from the general options, and are read
     /// each time a policy is made.
     /// </summary>
-    protected override RetryPolicy CreateRetryPolicy()
+    protected override TorbeRoBase::RetryPolicy CreateRetryPolicy()
     {
         return new ExtendedRetryPolicy(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
     }
@@ -389,7 +390,7 @@ internal class S3RequestExecutor : DefaultHttpClient
     /// </summary>
     protected override void AuthorizeRequest(System.Net.WebRequest request, RequestBase requestInfo)
     {
-        TemporaryCredentials credentials = (TemporaryCredentials)this.GetClientContext().GetServiceProvider().GetCredentials(requestInfo.Endpoint);
+        TemporaryCredentials credentials = (TemporaryCredentials)this.GetClientContext().GetServiceProvider().GetCredentials(((S3Request)requestInfo).Endpoint);
         // When SGSettings is present, the temporary credentials' session token is added as a
         // header before signing, so that it is covered by the signature.
         if (((TorbeRo.Client.Options.Settings)this.GetClientContext().GetSettings()).SGSettings != null)
@@ -532,7 +533,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         }
     }
 
-    internal TorbeRo.S3Client.Data.InternalListBucketResult ListObjects(string bucketName, string prefix, string marker, int maxKeys, string delimiter, CancellationState cancelState)
+    internal TorbeRo.S3Client.Data.InternalListBucketResult ListObjects(string bucketName, string prefix, string marker, int maxKeys, string delimiter, CancelToken cancelState)
     {
         QueryBuilder queryBuilder = new QueryBuilder(true, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState);
@@ -629,7 +630,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         }
     }
 
-    public void PutObject(string bucketName, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, System.IO.Stream content, bool option, CancellationState cancelState)
+    public void PutObject(string bucketName, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, System.IO.Stream content, bool option, CancelToken cancelState)
     {
         // content.Length is read for logging, so a stream that does not support Length throws
         // before any request is made.
@@ -760,7 +761,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         }
     }
 
-    public TorbeRo.S3Client.Data.CompleteMultipartUploadResult CompleteMultipartUpload(string bucketName, string key, string uploadId, System.Collections.Generic.List<TorbeRo.S3Client.Data.UploadPart> parts, CancellationState cancelState)
+    public TorbeRo.S3Client.Data.CompleteMultipartUploadResult CompleteMultipartUpload(string bucketName, string key, string uploadId, System.Collections.Generic.List<TorbeRo.S3Client.Data.UploadPart> parts, CancelToken cancelState)
     {
         // An empty upload id is refused before any request is sent, because without it the POST
         // would not address the multipart upload.
@@ -799,7 +800,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         }
     }
 
-    public TorbeRo.S3Client.Data.ListPartsResult ListParts(string bucketName, string key, string uploadId, long maxParts, string partNumberMarker, CancellationState cancelState)
+    public TorbeRo.S3Client.Data.ListPartsResult ListParts(string bucketName, string key, string uploadId, long maxParts, string partNumberMarker, CancelToken cancelState)
     {
         LogFacade.InfoFormat2(StringTable.GetString664(), new object[]
 		{
@@ -855,7 +856,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         }
     }
 
-    public TorbeRo.S3Client.Data.MultiDeleteResult DeleteObjects(string bucketName, System.Collections.Generic.IList<TorbeRo.S3Client.Data.MultiDeleteObject> objects, string mfaSerial, string mfaToken, bool quiet, CancellationState cancelState)
+    public TorbeRo.S3Client.Data.MultiDeleteResult DeleteObjects(string bucketName, System.Collections.Generic.IList<TorbeRo.S3Client.Data.MultiDeleteObject> objects, string mfaSerial, string mfaToken, bool quiet, CancelToken cancelState)
     {
         LogFacade.InfoFormat3(StringTable.GetString666(), bucketName, objects.Count, mfaSerial);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState);
@@ -908,7 +909,7 @@ internal class S3RequestExecutor : DefaultHttpClient
     /// Returns the open response stream, and the caller owns it and must close it. On an exception
     /// after the send, the stream is closed here before rethrowing.
     /// </summary>
-    internal System.IO.Stream GetObject(string bucketName, string key, string versionId, SseCustomerKey sseKey, ByteRange range, out CaseInsensitiveDictionary responseHeaders, out HttpStatusInfo status, CancellationState cancelState)
+    internal System.IO.Stream GetObject(string bucketName, string key, string versionId, SseCustomerKey sseKey, ByteRange range, out CaseInsensitiveDictionary responseHeaders, out HttpStatusInfo status, CancelToken cancelState)
     {
         LogFacade.InfoFormat2(StringTable.GetString667(), new object[]
 		{
@@ -1023,7 +1024,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         }
     }
 
-    internal TorbeRo.S3Client.Data.InternalListVersionsResult ListVersions(string bucketName, string prefix, string keyMarker, string versionIdMarker, int maxKeys, string delimiter, CancellationState cancelState)
+    internal TorbeRo.S3Client.Data.InternalListVersionsResult ListVersions(string bucketName, string prefix, string keyMarker, string versionIdMarker, int maxKeys, string delimiter, CancelToken cancelState)
     {
         LogFacade.InfoFormat2(StringTable.GetString671(), new object[]
 		{
@@ -1070,7 +1071,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         }
     }
 
-    public CopyResult CopyObject(string sourceBucketName, string sourceKey, string sourceVersionId, SseCustomerKey sourceSseKey, string bucketName, string key, SseCustomerKey sseKey, TorbeRo.S3Client.S3.MetadataDirective metadataDirective, CaseInsensitiveDictionary headers, CancellationState cancelState)
+    public CopyResult CopyObject(string sourceBucketName, string sourceKey, string sourceVersionId, SseCustomerKey sourceSseKey, string bucketName, string key, SseCustomerKey sseKey, TorbeRo.S3Client.S3.MetadataDirective metadataDirective, CaseInsensitiveDictionary headers, CancelToken cancelState)
     {
         LogFacade.InfoFormat2(StringTable.GetString674(), new object[]
 		{

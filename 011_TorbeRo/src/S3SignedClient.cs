@@ -64,7 +64,7 @@ internal class S3SignedClient : StorageClient
     string marker,
     int maxKeys,
     string delimiter,
-    CancellationState cp)
+    CancelToken cp)
   {
     return
       executor.ListObjects(
@@ -134,7 +134,7 @@ internal class S3SignedClient : StorageClient
     Fn<Stream> streamFactory,
     bool flag,
     long length,
-    CancellationState state)
+    CancelToken state)
   {
     LogFacade.InfoFormat3(
       StringTable.GetString766(),
@@ -206,7 +206,7 @@ internal class S3SignedClient : StorageClient
     string key,
     SseCustomerKey encryptionKey,
     CaseInsensitiveDictionary headers,
-    CancellationState state)
+    CancelToken state)
   {
     InitiateMultipartUploadResult multipartUploadResult = this.executor.InitiateMultipartUpload(bucketName, key, encryptionKey, headers, (CancelToken)state);
     LogFacade.InfoFormat5(StringTable.GetString906(), (object) multipartUploadResult.UploadId);
@@ -227,7 +227,7 @@ internal class S3SignedClient : StorageClient
     long length,
     Fn<Stream> streamFactory,
     CaseInsensitiveDictionary headers,
-    CancellationState state)
+    CancelToken state)
   {
     // The existence check runs before any header work. A HEAD failure other than 400, 403 or 404
     // therefore ends the call with the caller's headers untouched.
@@ -259,7 +259,7 @@ internal class S3SignedClient : StorageClient
     string key,
     string uploadId,
     List<TorbeRo.S3Client.Data.UploadPart> parts,
-    CancellationState state)
+    CancelToken state)
   {
     return this.executor.CompleteMultipartUpload(bucketName, key, uploadId, parts, state);
   }
@@ -270,7 +270,7 @@ internal class S3SignedClient : StorageClient
     string uploadId,
     long partNumberMarker,
     string encodingType,
-    CancellationState state)
+    CancelToken state)
   {
     return this.executor.ListParts(bucketName, key, uploadId, partNumberMarker, encodingType, state);
   }
@@ -299,7 +299,7 @@ internal class S3SignedClient : StorageClient
     string mfaSerial,
     string mfaToken,
     bool quiet,
-    CancellationState state)
+    CancelToken state)
   {
     return this.executor.DeleteObjects(bucketName, objects, mfaSerial, mfaToken, quiet, state);
   }
@@ -313,7 +313,7 @@ internal class S3SignedClient : StorageClient
     bool flag,
     out CaseInsensitiveDictionary headers,
     out HttpStatusInfo response,
-    CancellationState state)
+    CancelToken state)
   {
     return this.executor.GetObject(bucketName, key, versionId, encryptionKey, range, out headers, out response, state);
   }
@@ -340,7 +340,7 @@ internal class S3SignedClient : StorageClient
     string versionIdMarker,
     int maxKeys,
     string delimiter,
-    CancellationState state)
+    CancelToken state)
   {
     return executor.ListVersions(bucketName, prefix, keyMarker, versionIdMarker, maxKeys, delimiter, state);
   }
@@ -376,7 +376,7 @@ internal class S3SignedClient : StorageClient
     SseCustomerKey destinationEncryptionKey,
     MetadataDirective directive,
     CaseInsensitiveDictionary headers,
-    CancellationState state)
+    CancelToken state)
   {
     if (!string.IsNullOrEmpty(versionId) && string.Compare(sourceBucket, destinationBucket, StringComparison.InvariantCulture) == 0 && (string.Compare(sourceKey, destinationKey, StringComparison.InvariantCulture) == 0 && headers == null))
     {
@@ -409,12 +409,12 @@ internal class S3SignedClient : StorageClient
     executor.SetBucketVersioning(bucketName, versioningEnabled, mfaDeleteEnabled, mfaSerial, mfaToken, (CancelToken)null);
   }
 
-  public override LifecycleConfiguration GetLifecycle(string bucketName, CancellationState state)
+  public override LifecycleConfiguration GetLifecycle(string bucketName, CancelToken state)
   {
     return executor.GetLifecycleConfiguration(bucketName, state);
   }
 
-  public override void SetLifecycle(string bucketName, LifecycleConfiguration configuration, CancellationState state)
+  public override void SetLifecycle(string bucketName, LifecycleConfiguration configuration, CancelToken state)
   {
     executor.SetLifecycleConfiguration(bucketName, configuration, (CancelToken)state);
   }
@@ -425,12 +425,12 @@ internal class S3SignedClient : StorageClient
     long maxUploads,
     string keyMarker,
     string uploadIdMarker,
-    CancellationState state)
+    CancelToken state)
   {
     return executor.ListMultipartUploads(bucketName, maxUploads, keyMarker, uploadIdMarker, (CancelToken)state);
   }
 
-  public override void AbortMultipartUpload(string bucketName, string key, string uploadId, CancellationState state)
+  public override void AbortMultipartUpload(string bucketName, string key, string uploadId, CancelToken state)
   {
     executor.AbortMultipartUpload(bucketName, key, uploadId, (CancelToken)state);
   }
@@ -445,7 +445,7 @@ internal class S3SignedClient : StorageClient
     string versionId,
     int days,
     long length,
-    CancellationState state)
+    CancelToken state)
   {
     if (ServiceClient.A())
     {
@@ -478,37 +478,37 @@ internal class S3SignedClient : StorageClient
     return DatacenterMapper.ParseDatacenter(provider.B());
   }
 
-  public override string GetBucketPolicy(string bucketName, CancellationState state)
+  public override string GetBucketPolicy(string bucketName, CancelToken state)
   {
     return executor.GetBucketPolicy(bucketName, state);
   }
 
-  public override void PutObjectText(string bucketName, string text, CancellationState state)
+  public override void PutObjectText(string bucketName, string text, CancelToken state)
   {
     executor.PutBucketPolicyText(bucketName, text, (CancelToken)state);
   }
 
-  public override void DeleteBucketPolicy(string bucketName, CancellationState state)
+  public override void DeleteBucketPolicy(string bucketName, CancelToken state)
   {
     executor.DeleteBucketPolicy(bucketName, state);
   }
 
-  public override Tagging GetTagging(string bucketName, CancellationState state)
+  public override Tagging GetTagging(string bucketName, CancelToken state)
   {
     return executor.GetBucketCors(bucketName, state);
   }
 
-  public override void SetTagging(string bucketName, Tagging tagging, CancellationState state)
+  public override void SetTagging(string bucketName, Tagging tagging, CancelToken state)
   {
     executor.SetBucketCors(bucketName, tagging, (CancelToken)state);
   }
 
-  public override RRSNotification GetRrsNotification(string bucketName, CancellationState state)
+  public override RRSNotification GetRrsNotification(string bucketName, CancelToken state)
   {
     return executor.GetRrsNotification(bucketName, state);
   }
 
-  public override void SetRrsNotification(string bucketName, RRSNotification notification, CancellationState state)
+  public override void SetRrsNotification(string bucketName, RRSNotification notification, CancelToken state)
   {
     executor.SetRrsNotification(bucketName, notification, (CancelToken)state);
   }
@@ -523,7 +523,7 @@ internal class S3SignedClient : StorageClient
     executor.SetWebsiteConfiguration(bucketName, configuration, token);
   }
 
-  public override void DeleteTagging(string bucketName, CancellationState state)
+  public override void DeleteTagging(string bucketName, CancelToken state)
   {
     executor.DeleteBucketCors(bucketName, state);
   }

@@ -31,7 +31,7 @@ public class S3Storage : StorageProviderBase
     {
         return (S3SettingsBase)m_settings;
     }
-    protected override StorageFolder CreateRootFolder()
+    protected override IParentItem CreateRootFolder()
     {
         return new CloudFolder(this, m_settings);
     }
@@ -111,7 +111,7 @@ public class S3Storage : StorageProviderBase
             exception = new Exception(string.Format(Resources.strAlreadyAdded, driveId));
             return false;
         }
-        foreach (StorageFolder item in this.Root.MyDrives)
+        foreach (IParentItem item in this.Root.MyDrives)
         {
             if (((CloudNode)item).ID().Equals(driveId, StringComparison.CurrentCultureIgnoreCase))
             {
@@ -123,9 +123,9 @@ public class S3Storage : StorageProviderBase
     }
 
 
-    public StorageFolder CreateFolder(string driveId)
+    public IParentItem CreateFolder(string driveId)
     {
-        StorageFolder drive = new BucketItem(this, driveId);
+        IParentItem drive = new BucketItem(this, driveId);
         ((CloudNode)drive).Item = CreateRootFolder();
         return drive;
     }
@@ -142,7 +142,7 @@ public class S3Storage : StorageProviderBase
         return client.CreateLogUploader(bucket, key, target);
     }
 
-    public override IOFile GetFileNode(string path, bool reload)
+    public override ArchiveObject GetFileNode(string path, bool reload)
     {
         // idx <= 0 rejects a path with no delimiter or with the delimiter first. For example,
         // "bucket/dir/a.txt" splits into folder "bucket/dir" and file "a.txt".
@@ -157,7 +157,7 @@ public class S3Storage : StorageProviderBase
         return file;
     }
 
-    public override IOFile GetFirstFileNode(string path)
+    public override ArchiveObject GetFirstFileNode(string path)
     {
         int idx = path.LastIndexOf(base.Settings.DefaultPathDelimiter);
         if (idx <= 0)

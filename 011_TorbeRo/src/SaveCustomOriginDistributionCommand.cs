@@ -4,7 +4,7 @@ public class SaveCustomOriginDistributionCommand : CommandBase
 {
     readonly CommandType m_commandType;
 
-    public SaveCustomOriginDistributionCommand(CloudNode item, StorageFolder parent, CommandType commandType)
+    public SaveCustomOriginDistributionCommand(CloudNode item, IParentItem parent, CommandType commandType)
         : base(item, parent)
     {
         m_commandType = commandType;

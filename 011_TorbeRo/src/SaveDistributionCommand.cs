@@ -7,7 +7,7 @@ using TorbeRo.Client.Command;
 public class SaveDistributionCommand : CommandBase
 {
     public SaveDistributionCommand(CloudNode item, object obj)
-        : base(item, (StorageFolder)null)
+        : base(item, (IParentItem)null)
     {
         Data = obj;
     }

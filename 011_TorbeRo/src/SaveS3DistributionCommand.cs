@@ -4,7 +4,7 @@ public class SaveS3DistributionCommand : CommandBase
 {
     readonly CommandType m_commandType;
 
-    public SaveS3DistributionCommand(CloudNode item, StorageFolder parent, CommandType commandType)
+    public SaveS3DistributionCommand(CloudNode item, IParentItem parent, CommandType commandType)
         : base(item, parent)
     {
         m_commandType = commandType;

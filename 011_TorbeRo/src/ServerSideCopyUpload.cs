@@ -29,7 +29,7 @@ internal class ServerSideCopyUpload : MultipartUploadBase
         return false;
     }
 
-    protected override string CopyPart(ChunkDescriptor chunk, CancellationState cancellation)
+    protected override string CopyPart(ChunkDescriptor chunk, CancelToken cancellation)
     {
         // Copies chunk.Length bytes of the source, starting at chunk.Offset. The part number is
         // the chunk number.
@@ -41,7 +41,7 @@ internal class ServerSideCopyUpload : MultipartUploadBase
     /// <summary>
     /// This class offers no single-object upload, so callers must go through the chunked path.
     /// </summary>
-    protected override void ProcessSingleObject(ChunkDescriptor chunk, CancellationState cancellation)
+    protected override void ProcessSingleObject(ChunkDescriptor chunk, CancelToken cancellation)
     {
         throw new NotSupportedException();
     }

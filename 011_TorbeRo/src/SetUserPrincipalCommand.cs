@@ -4,7 +4,7 @@ using TorbeRo.S3Client.Properties;
 public class SetUserPrincipalCommand : CommandBase
 {
     public SetUserPrincipalCommand(CloudNode item, object obj)
-        : base(item, (StorageFolder)null)
+        : base(item, (IParentItem)null)
     {
         Data = obj;
     }

@@ -72,4 +72,19 @@ internal class SignedRequestProperties : IParameterized
       endpoint = value;
     }
   }
+
+  private CaseInsensitiveDictionary allowedErrorStatuses;
+
+  /// <summary>
+  /// The error statuses the caller handles itself; null until set.
+  /// </summary>
+  public CaseInsensitiveDictionary AllowErrorStatuses()
+  {
+    return allowedErrorStatuses;
+  }
+
+  public void SetAllowedErrorStatuses(CaseInsensitiveDictionary statuses)
+  {
+    allowedErrorStatuses = statuses;
+  }
 }

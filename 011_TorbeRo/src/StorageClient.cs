@@ -112,26 +112,26 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat5(StringTable.GetString710(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetObjectContent(bucket));
-        LogFacade.InfoFormat4(StringTable.GetString711(), bucket, response.GetStatus().GetCode());
+        LogFacade.InfoFormat4(StringTable.GetString711(), bucket, response.Status.StatusCode);
         // Only a 404 counts as missing. Every other status, errors included, returns false.
-        return response.GetStatus() == HttpStatusInfo.NotFound;
+        return response.Status == HttpStatusInfo.NotFound;
     }
 
     public bool ValidateBucketAccess(string bucket)
     {
         LogFacade.InfoFormat5(StringTable.GetString712(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetObjectByKey(bucket));
-        LogFacade.InfoFormat4(StringTable.GetString713(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat4(StringTable.GetString713(), bucket, response.Status.StatusCode);
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
             return true;
         }
         // A 403 gets its own exception type so callers can tell missing permission apart from
         // other failures.
-        if (response.GetStatus().Equals(HttpStatusInfo.Forbidden))
+        if (response.Status.Equals(HttpStatusInfo.Forbidden))
         {
-            LogFacade.Debug3(StringTable.GetString714() + HttpStatusInfo.Forbidden.GetName());
-            throw new Status403Exception(HttpStatusInfo.Forbidden.GetName());
+            LogFacade.Debug3(StringTable.GetString714() + HttpStatusInfo.Forbidden.Description);
+            throw new Status403Exception(HttpStatusInfo.Forbidden.Description);
         }
         Exception error = BuildException(response);
         LogFacade.Error2(string.Format(StringTable.GetString715(), bucket), error);
@@ -149,8 +149,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             LogFacade.Info3(StringTable.GetString716());
             ApiResponse response = SendRequest(null, null, (client, style) => client.GetServiceRequestNs());
-            LogFacade.InfoFormat5(StringTable.GetString717(), response.GetStatus().GetCode());
-            string date = response.GetHeaders()[HeaderNames.HeaderKey19];
+            LogFacade.InfoFormat5(StringTable.GetString717(), response.Status.StatusCode);
+            string date = response.Headers[HeaderNames.HeaderKey19];
             // A missing Date header makes the parse throw. The parsed value is converted to UTC.
             return DateTime.Parse(date).ToUniversalTime();
         }
@@ -219,10 +219,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat2(StringTable.GetString718(), new object[0]);
         ApiResponse response = SendRequest(null, null, (client, style) => client.GetServiceRequest());
-        LogFacade.InfoFormat5(StringTable.GetString719(), response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat5(StringTable.GetString719(), response.Status.StatusCode);
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
-            using (XmlReader reader = response.GetContentReader())
+            using (XmlReader reader = response.GetXmlReader())
             {
                 BucketListing details;
                 try
@@ -232,7 +232,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 catch
                 {
                     LogFacade.Error3(StringTable.GetString720());
-                    LogFacade.Error3(response.GetContent());
+                    LogFacade.Error3(response.GetText());
                     throw;
                 }
                 // The account owner joins the known principal list every time details are read.
@@ -249,10 +249,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat5(StringTable.GetString722(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketLocation(style, bucket));
-        LogFacade.InfoFormat4(StringTable.GetString723(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat4(StringTable.GetString723(), bucket, response.Status.StatusCode);
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
-            using (XmlReader reader = response.GetContentReader())
+            using (XmlReader reader = response.GetXmlReader())
             {
                 return S3DataBucket.ParseRequestPay(reader);
             }
@@ -266,11 +266,11 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat5(StringTable.GetString725(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SetAclPolicy(style, bucket, requesterPays));
-        LogFacade.InfoFormat4(StringTable.GetString726(), bucket, response.GetStatus().GetCode());
+        LogFacade.InfoFormat4(StringTable.GetString726(), bucket, response.Status.StatusCode);
         Exception error = null;
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
-            CaseInsensitiveDictionary headers = response.GetHeaders();
+            CaseInsensitiveDictionary headers = response.Headers;
             // When asking for requester-pays, a reply header that is present but holds another
             // value means the setting did not take, so a 200 is still treated as failure. If the
             // header is absent, the 200 is accepted.
@@ -305,8 +305,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             throw error;
         }
         ApiResponse response = SendRequest(bucketName, null, (client, style) => client.SendBucketRequestForDatacenter(bucketName, datacenter));
-        LogFacade.InfoFormat3(StringTable.GetString729(), bucketName, datacenter, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat3(StringTable.GetString729(), bucketName, datacenter, response.Status.StatusCode);
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
             return;
         }
@@ -319,9 +319,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat5(StringTable.GetString731(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketTags(style, bucket));
-        LogFacade.InfoFormat4(StringTable.GetString732(), bucket, response.GetStatus().GetCode());
+        LogFacade.InfoFormat4(StringTable.GetString732(), bucket, response.Status.StatusCode);
         // Only 204 counts as success.
-        if (response.GetStatus().Equals(HttpStatusInfo.NoContent))
+        if (response.Status.Equals(HttpStatusInfo.NoContent))
         {
             return;
         }
@@ -330,7 +330,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public virtual void PutObjectText(string bucket, string text, CancellationState token)
+    public virtual void PutObjectText(string bucket, string text, CancelToken token)
     {
         ApiResponse response;
         LogFacade.InfoFormat4(StringTable.GetString734(), bucket, text.Length);
@@ -341,9 +341,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             headers[HeaderNames.HeaderKey13] = content.Length.ToString();
             response = SendRequest(bucket, null, (client, style) => client.PutObjectWithStream(style, bucket, headers, content, token));
         }
-        LogFacade.InfoFormat4(StringTable.GetString735(), bucket, response.GetStatus().GetCode());
+        LogFacade.InfoFormat4(StringTable.GetString735(), bucket, response.Status.StatusCode);
         // Only 204 counts as success.
-        if (response.GetStatus() == HttpStatusInfo.NoContent)
+        if (response.Status == HttpStatusInfo.NoContent)
         {
             return;
         }
@@ -352,12 +352,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public virtual void DeleteBucketPolicy(string bucket, CancellationState token)
+    public virtual void DeleteBucketPolicy(string bucket, CancelToken token)
     {
         LogFacade.InfoFormat5(StringTable.GetString737(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendCreateRequest(style, bucket, token));
-        LogFacade.InfoFormat4(StringTable.GetString738(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpStatusInfo.NoContent)
+        LogFacade.InfoFormat4(StringTable.GetString738(), bucket, response.Status.StatusCode);
+        if (response.Status == HttpStatusInfo.NoContent)
         {
             return;
         }
@@ -366,17 +366,17 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public virtual string GetBucketPolicy(string bucket, CancellationState token)
+    public virtual string GetBucketPolicy(string bucket, CancelToken token)
     {
         LogFacade.InfoFormat5(StringTable.GetString740(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendRemoveRequest(style, bucket, token));
-        LogFacade.InfoFormat4(StringTable.GetString741(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpStatusInfo.OK)
+        LogFacade.InfoFormat4(StringTable.GetString741(), bucket, response.Status.StatusCode);
+        if (response.Status == HttpStatusInfo.Ok)
         {
-            return response.GetContent();
+            return response.GetText();
         }
         // A 404 gives an empty string instead of an error.
-        if (response.GetStatus() == HttpStatusInfo.NotFound)
+        if (response.Status == HttpStatusInfo.NotFound)
         {
             return string.Empty;
         }
@@ -385,28 +385,28 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, CancellationState token)
+    public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, CancelToken token)
     {
         return ListObjects(bucket, string.Empty, (ItemFilterHandler)null, token);
     }
 
-    public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, ItemFilterHandler filter, CancellationState token)
+    public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, ItemFilterHandler filter, CancelToken token)
     {
         return ListObjects(bucket, (string)null, filter, token);
     }
 
-    public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, string prefix, ItemFilterHandler filter, CancellationState token)
+    public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, string prefix, ItemFilterHandler filter, CancelToken token)
     {
         return ListAllObjects(bucket, prefix, (string)null, filter, token).GetItems();
     }
 
-    public ObjectListing ListAllObjects(string bucket, string prefix, string delimiter, ItemFilterHandler filter, CancellationState token)
+    public ObjectListing ListAllObjects(string bucket, string prefix, string delimiter, ItemFilterHandler filter, CancelToken token)
     {
         // This is the default options for plain listings.
-        return ListAllObjectsWithFilter(bucket, prefix, delimiter, filter, new RequestOptions(StringTable.GetString743(), (SearchType)1), token);
+        return ListAllObjectsWithFilter(bucket, prefix, delimiter, filter, new TransferOptions(StringTable.GetString743(), (SearchType)1), token);
     }
 
-    public ObjectListing ListAllObjectsWithFilter(string bucket, string prefix, string delimiter, ItemFilterHandler filter, RequestOptions options, CancellationState token)
+    public ObjectListing ListAllObjectsWithFilter(string bucket, string prefix, string delimiter, ItemFilterHandler filter, TransferOptions options, CancelToken token)
     {
         ObjectListing result = CollectObjects(bucket, prefix, delimiter, filter, options, token);
         foreach (ObjectEntry item in result.GetItems())
@@ -417,7 +417,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return result;
     }
 
-    public ObjectVersionListing ListAllObjectVersions(string bucket, string prefix, string delimiter, ItemFilterHandler filter, RequestOptions options, CancellationState token)
+    public ObjectVersionListing ListAllObjectVersions(string bucket, string prefix, string delimiter, ItemFilterHandler filter, TransferOptions options, CancelToken token)
     {
         ObjectVersionListing result = CollectObjectVersions(bucket, prefix, delimiter, filter, options, token);
         foreach (ObjectEntry item in result.GetItems())
@@ -427,7 +427,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return result;
     }
 
-    public ObjectVersionListing CollectObjectVersions(string bucket, string prefix, string delimiter, ItemFilterHandler filter, RequestOptions options, CancellationState token)
+    public ObjectVersionListing CollectObjectVersions(string bucket, string prefix, string delimiter, ItemFilterHandler filter, TransferOptions options, CancelToken token)
     {
         List<ObjectEntry> objects = new List<ObjectEntry>();
         List<ObjectEntry> page = new List<ObjectEntry>();
@@ -506,7 +506,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return new ObjectVersionListing(items, prefixes);
     }
 
-    public virtual InternalListVersionsResult ListVersionsPage(string bucket, string prefix, string keyMarker, string versionIdMarker, int maxKeys, string delimiter, CancellationState token)
+    public virtual InternalListVersionsResult ListVersionsPage(string bucket, string prefix, string keyMarker, string versionIdMarker, int maxKeys, string delimiter, CancelToken token)
     {
         CaseInsensitiveDictionary parameters = new CaseInsensitiveDictionary(true);
         // This parameter is always added, with a null value, whatever the other arguments are.
@@ -541,10 +541,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             response = new ApiResponse(HttpStatusInfo.NoContent, new CaseInsensitiveDictionary(false), new MemoryStream());
         }
-        LogFacade.InfoFormat2(StringTable.GetString745(), new object[] { bucket, prefix, keyMarker, maxKeys, delimiter, response.GetStatus().GetCode() });
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat2(StringTable.GetString745(), new object[] { bucket, prefix, keyMarker, maxKeys, delimiter, response.Status.StatusCode });
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
-            using (Stream content = response.GetContentStream())
+            using (Stream content = response.GetStream())
             {
                 ListVersionsResultParser parser = CreateVersionsParser();
                 return parser.Parse(content);
@@ -600,8 +600,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat4(StringTable.GetString747(), bucket, key);
         ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithPolicy(style, bucket, key, versionId, mfaSerial, mfaToken));
-        LogFacade.InfoFormat3(StringTable.GetString748(), bucket, key, response.GetStatus().GetCode());
-        if (IsSuccessStatus(response.GetStatus()))
+        LogFacade.InfoFormat3(StringTable.GetString748(), bucket, key, response.Status.StatusCode);
+        if (IsSuccessStatus(response.Status))
         {
             return;
         }
@@ -610,13 +610,13 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public virtual MultiDeleteResult DeleteMultipleObjects(string bucket, IList<MultiDeleteObject> objects, string mfaSerial, string mfaToken, bool quiet, CancellationState token)
+    public virtual MultiDeleteResult DeleteMultipleObjects(string bucket, IList<MultiDeleteObject> objects, string mfaSerial, string mfaToken, bool quiet, CancelToken token)
     {
         string operation = StringTable.GetString750();
         string details = string.Format(StringTable.GetString751(), new object[] { bucket, objects.Count, mfaSerial, mfaToken });
         LogRequestStart(operation, details);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.DeleteObjects(style, bucket, objects, mfaSerial, mfaToken, quiet, token));
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
             LogFacade.InfoFormat5(StringTable.GetString752(), operation);
             MultiDeleteResult result;
@@ -670,16 +670,16 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat4(StringTable.GetString754(), bucket, key);
         ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithSigning(style, bucket, key, versionId, null));
-        LogFacade.InfoFormat3(StringTable.GetString755(), bucket, key, response.GetStatus().GetCode());
+        LogFacade.InfoFormat3(StringTable.GetString755(), bucket, key, response.Status.StatusCode);
         // A 400 counts as present and returns the headers. The SSE key is not passed here, so for
         // objects that need a customer key, 400 is still taken as found.
-        if (response.GetStatus().Equals(HttpStatusInfo.OK) || response.GetStatus() == HttpStatusInfo.BadRequest)
+        if (response.Status.Equals(HttpStatusInfo.Ok) || response.Status == HttpStatusInfo.BadRequest)
         {
-            headers = response.GetHeaders();
+            headers = response.Headers;
             return true;
         }
         // A 404 returns false with an empty header set. Any other status throws.
-        if (response.GetStatus().Equals(HttpStatusInfo.NotFound))
+        if (response.Status.Equals(HttpStatusInfo.NotFound))
         {
             headers = new CaseInsensitiveDictionary(false);
             return false;
@@ -698,22 +698,22 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat4(StringTable.GetString757(), bucket, key);
         ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithSigning(style, bucket, key, versionId, sseKey));
-        LogFacade.InfoFormat3(StringTable.GetString758(), bucket, key, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat3(StringTable.GetString758(), bucket, key, response.Status.StatusCode);
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
-            return new CaseInsensitiveDictionary(response.GetHeaders(), false);
+            return new CaseInsensitiveDictionary(response.Headers, false);
         }
         Exception error = BuildException(response);
         LogFacade.Error2(string.Format(StringTable.GetString759(), bucket, key), error);
         throw error;
     }
 
-    public Stream GetObjectStream(string bucket, string key, string versionId, SseCustomerKey sseKey, bool strict, string password, CancellationState token)
+    public Stream GetObjectStream(string bucket, string key, string versionId, SseCustomerKey sseKey, bool strict, string password, CancelToken token)
     {
         return GetObjectStreamRange(bucket, key, versionId, sseKey, (ByteRange)null, strict, password, token);
     }
 
-    public Stream GetObjectStreamRange(string bucket, string key, string versionId, SseCustomerKey sseKey, ByteRange range, bool strict, string password, CancellationState token)
+    public Stream GetObjectStreamRange(string bucket, string key, string versionId, SseCustomerKey sseKey, ByteRange range, bool strict, string password, CancelToken token)
     {
         // When already cancelled this returns null rather than a stream, so callers must test for
         // null.
@@ -733,7 +733,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         string chunkPrefix = chunkHelper.GetChunkPrefix(key);
         // The manifest is loaded without the caller's token, so cancellation cannot stop this
         // read.
-        ChunkManifest manifest = chunkHelper.LoadManifest(bucket, chunkPrefix, (CancellationState)null);
+        ChunkManifest manifest = chunkHelper.LoadManifest(bucket, chunkPrefix, (CancelToken)null);
         ChunkedDownloadStream chunkStream = new ChunkedDownloadStream(this, bucket, key, manifest, (CancelToken)token);
         Stream result;
         Stream decrypted;
@@ -765,23 +765,23 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return result;
     }
 
-    internal virtual Stream GetObjectStreamWithMetadata(string bucket, string key, string versionId, SseCustomerKey sseKey, ByteRange range, bool strict, out CaseInsensitiveDictionary headers, out HttpStatusInfo status, CancellationState token)
+    internal virtual Stream GetObjectStreamWithMetadata(string bucket, string key, string versionId, SseCustomerKey sseKey, ByteRange range, bool strict, out CaseInsensitiveDictionary headers, out HttpStatusInfo status, CancelToken token)
     {
         ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendObjectRequest(style, bucket, key, versionId, sseKey, range, strict, token));
         // 206 is accepted alongside 200 because a range may be requested. The caller receives the
         // status so it can tell which one came back.
-        if (ByteFormatter.IsOneOf(response.GetStatus(), new object[] { HttpStatusInfo.OK, HttpStatusInfo.PartialContent }))
+        if (ByteFormatter.IsOneOf(response.Status, new object[] { HttpStatusInfo.Ok, HttpStatusInfo.PartialContent }))
         {
-            headers = response.GetHeaders();
-            status = response.GetStatus();
-            return response.GetContentStream();
+            headers = response.Headers;
+            status = response.Status;
+            return response.GetStream();
         }
         Exception error = BuildException(response);
         LogFacade.Error2(string.Format(StringTable.GetString762(), bucket, key), error);
         throw error;
     }
 
-    private Stream OpenReadStream(string bucket, string key, string versionId, SseCustomerKey sseKey, ByteRange range, string password, bool strict, CancellationState token)
+    private Stream OpenReadStream(string bucket, string key, string versionId, SseCustomerKey sseKey, ByteRange range, string password, bool strict, CancelToken token)
     {
         LogFacade.InfoFormat2(StringTable.GetString763(), new object[] { bucket, key, strict, range == null ? StringTable.GetString364() : range.ToString() });
         ObjectRangeStream rangeStream = new ObjectRangeStream(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, this, bucket, key, versionId, sseKey, range, strict, token);
@@ -847,29 +847,29 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return result;
     }
 
-    public void PutObjectFromString(string bucket, string key, SseCustomerKey sseKey, string text, CancellationState token)
+    public void PutObjectFromString(string bucket, string key, SseCustomerKey sseKey, string text, CancelToken token)
     {
         PutObjectFromBytes(bucket, key, sseKey, new CaseInsensitiveDictionary(false), Encoding.UTF8.GetBytes(text), token);
     }
 
-    public void PutObjectFromBytes(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, byte[] data, CancellationState token)
+    public void PutObjectFromBytes(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, byte[] data, CancelToken token)
     {
         UploadObject(bucket, key, sseKey, headers, () => new MemoryStream(data), true, (long)data.Length, token);
     }
 
-    public void PutObjectFromFile(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, string path, CancellationState token)
+    public void PutObjectFromFile(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, string path, CancelToken token)
     {
         LogFacade.InfoFormat3(StringTable.GetString764(), bucket, key, path);
         UploadObject(bucket, key, sseKey, headers, () => FileStreamFactory.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), true, new FileEntry(path).GetLength(), token);
         LogFacade.InfoFormat3(StringTable.GetString765(), bucket, key, path);
     }
 
-    private void UploadObject(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
+    private void UploadObject(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancelToken token)
     {
         UploadObjectCore(bucket, key, sseKey, headers, streamFactory, flag, length, token);
     }
 
-    private void UploadObjectCore(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
+    private void UploadObjectCore(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancelToken token)
     {
         // A cancelled token skips the upload without an error.
         if (token != null && token.IsCancelled())
@@ -906,7 +906,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return false;
     }
 
-    internal virtual void PutObjectData(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
+    internal virtual void PutObjectData(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancelToken token)
     {
         LogFacade.InfoFormat3(StringTable.GetString766(), bucket, key, length);
         headers = headers ?? new CaseInsensitiveDictionary(false);
@@ -943,7 +943,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // The upload continues after a check that returned 200, 404, 403 or 400, or when no check
         // was made. Any other status from the check is turned into an exception without sending
         // the body.
-        if (response == null || response.GetStatus() == HttpStatusInfo.OK || response.GetStatus() == HttpStatusInfo.NotFound || response.GetStatus() == HttpStatusInfo.Forbidden || response.GetStatus() == HttpStatusInfo.BadRequest)
+        if (response == null || response.Status == HttpStatusInfo.Ok || response.Status == HttpStatusInfo.NotFound || response.Status == HttpStatusInfo.Forbidden || response.Status == HttpStatusInfo.BadRequest)
         {
             // Content-MD5 is sent only in verbose mode. It is left out when the hash cannot be
             // computed, for example for a non-seekable stream.
@@ -977,9 +977,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                     return client.SendStreamRequest(usedStyle, bucket, key, sseKey, headers, streamFactory, flag, token);
                 });
             }
-            if (response.GetStatus().Equals(HttpStatusInfo.OK))
+            if (response.Status.Equals(HttpStatusInfo.Ok))
             {
-                LogFacade.InfoFormat3(StringTable.GetString768(), bucket, key, response.GetStatus().GetCode());
+                LogFacade.InfoFormat3(StringTable.GetString768(), bucket, key, response.Status.StatusCode);
                 return;
             }
         }
@@ -1022,7 +1022,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return null;
     }
 
-    public void PutObjectDirect(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancellationState token)
+    public void PutObjectDirect(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, Fn<Stream> streamFactory, bool flag, long length, CancelToken token)
     {
         PutObjectData(bucket, key, sseKey, headers, streamFactory, flag, length, token);
     }
@@ -1056,7 +1056,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
     }
 
-    public CopyResult CopyObject(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string cannedAcl, CaseInsensitiveDictionary headers, CancellationState token)
+    public CopyResult CopyObject(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string cannedAcl, CaseInsensitiveDictionary headers, CancelToken token)
     {
         CaseInsensitiveDictionary copyHeaders;
         MetadataDirective directive;
@@ -1064,7 +1064,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return CopyObjectInternal(bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, copyHeaders, token);
     }
 
-    public CopyResult CopyObjectFrom(StorageClient source, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string cannedAcl, CaseInsensitiveDictionary headers, CancellationState token)
+    public CopyResult CopyObjectFrom(StorageClient source, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string cannedAcl, CaseInsensitiveDictionary headers, CancelToken token)
     {
         CaseInsensitiveDictionary copyHeaders;
         MetadataDirective directive;
@@ -1079,10 +1079,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
 
     public CopyResult CopyObjectReplacingMetadata(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, CaseInsensitiveDictionary headers)
     {
-        return CopyObjectInternal(bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, MetadataDirective.Replace, headers, (CancellationState)null);
+        return CopyObjectInternal(bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, MetadataDirective.Replace, headers, (CancelToken)null);
     }
 
-    private CopyResult CopyObjectInternal(StorageClient source, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancellationState token)
+    private CopyResult CopyObjectInternal(StorageClient source, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancelToken token)
     {
         // The chunk check runs against the source client, so layout detection uses the source
         // account's view.
@@ -1090,13 +1090,13 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return CopyObjectInternal(chunked, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, headers, token);
     }
 
-    private CopyResult CopyObjectInternal(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancellationState token)
+    private CopyResult CopyObjectInternal(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancelToken token)
     {
         bool chunked = chunkHelper.IsChunkedObject(bucket, key);
         return CopyObjectInternal(chunked, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, headers, token);
     }
 
-    private CopyResult CopyObjectInternal(bool chunked, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancellationState token)
+    private CopyResult CopyObjectInternal(bool chunked, string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancelToken token)
     {
         if (!chunked)
         {
@@ -1129,7 +1129,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return result;
     }
 
-    protected virtual CopyResult CopyObjectCore(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancellationState token)
+    protected virtual CopyResult CopyObjectCore(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, MetadataDirective directive, CaseInsensitiveDictionary headers, CancelToken token)
     {
         LogFacade.InfoFormat2(StringTable.GetString769(), new object[] { bucket, key, destinationBucket, destinationKey });
         // This covers copying an older version onto its own key with no caller headers. That
@@ -1140,12 +1140,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             ApiResponse metadata = SendRequest(bucket, key, (client, style) => client.SendRequestWithSigning(style, bucket, key, versionId, sseKey));
             // A null or non-200 metadata reply aborts the copy. BuildException also handles the
             // null case.
-            if (metadata == null || metadata.GetStatus() != HttpStatusInfo.OK)
+            if (metadata == null || metadata.Status != HttpStatusInfo.Ok)
             {
                 LogFacade.InfoFormat3(StringTable.GetString770(), bucket, key, versionId);
                 throw BuildException(metadata);
             }
-            headers = metadata.GetHeaders();
+            headers = metadata.Headers;
             // Headers that describe the stored response, not the object, are removed so they are
             // not sent as metadata on the copy request.
             headers.Remove(HeaderNames.HeaderKey30);
@@ -1164,11 +1164,11 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         headers = headers ?? new CaseInsensitiveDictionary(false);
         // The copy is routed by the destination bucket, since that is where the PUT lands.
         ApiResponse response = SendRequest(destinationBucket, destinationKey, (client, style) => client.CopyObject(style, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, headers, token));
-        LogFacade.InfoFormat2(StringTable.GetString771(), new object[] { bucket, key, destinationBucket, destinationKey, response.GetStatus().GetCode() });
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat2(StringTable.GetString771(), new object[] { bucket, key, destinationBucket, destinationKey, response.Status.StatusCode });
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
             InternalCopyObjectResult result;
-            using (XmlReader reader = response.GetContentReader())
+            using (XmlReader reader = response.GetXmlReader())
             {
                 try
                 {
@@ -1177,7 +1177,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 catch (Exception ex)
                 {
                     LogFacade.Error2(StringTable.GetString772(), ex);
-                    LogFacade.Error3(response.GetContent());
+                    LogFacade.Error3(response.GetText());
                     throw;
                 }
             }
@@ -1221,7 +1221,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // A null response means the path-style attempt was skipped, and a 301 means the service
         // wants the bucket host. Either way the request is sent again to "bucket + suffix". The
         // log line is written only for the 301 case.
-        if (response == null || response.GetStatus().Equals(HttpStatusInfo.MovedPermanently))
+        if (response == null || response.Status.Equals(HttpStatusInfo.MovedPermanently))
         {
             if (response != null)
             {
@@ -1233,9 +1233,9 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // header. If that host answers with another redirect, the redirect is returned to the
         // caller as is. The request lambda can therefore run up to three times, so it must be safe
         // to repeat; that is why callers rewind their streams inside it.
-        if (response != null && response.GetStatus().Equals(HttpStatusInfo.TemporaryRedirect))
+        if (response != null && response.Status.Equals(HttpStatusInfo.TemporaryRedirect))
         {
-            string redirectHost = new Uri(response.GetHeaders()[HeaderNames.HeaderKey31]).Host;
+            string redirectHost = new Uri(response.Headers[HeaderNames.HeaderKey31]).Host;
             LogFacade.InfoFormat5(StringTable.GetString776(), redirectHost);
             sendToHost(redirectHost);
         }
@@ -1252,12 +1252,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         // Statuses whose text starts with a certain prefix are never token errors, so null is
         // returned without reading the body.
-        if (response.GetStatus().ToString().StartsWith(StringTable.GetString777()))
+        if (response.Status.ToString().StartsWith(StringTable.GetString777()))
         {
             return null;
         }
         // An unparseable body, or any code other than the two token codes, also returns null.
-        ErrorResponse2 error = ErrorResponse2.Parse(response.GetContent());
+        ErrorResponse2 error = ErrorResponse2.Parse(response.GetText());
         if (error == null)
         {
             return null;
@@ -1280,10 +1280,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             return new ClientLibException(StringTable.GetString778());
         }
-        string content = response.GetContent();
-        HttpStatusInfo status = response.GetStatus();
+        string content = response.GetText();
+        HttpStatusInfo status = response.Status;
         LogFacade.ErrorFormat5(StringTable.GetString779(), status);
-        foreach (KeyValuePair<string, string> header in response.GetHeaders())
+        foreach (KeyValuePair<string, string> header in response.Headers)
         {
             LogFacade.ErrorFormat4(StringTable.GetString780(), header.Key, header.Value);
         }
@@ -1292,45 +1292,45 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             LogFacade.Error3(content);
         }
         // These three statuses map straight to their own exceptions, before any body parsing.
-        switch (status.GetCode())
+        switch (status.StatusCode)
         {
             case 407:
-                return new Status407Exception(HttpStatusInfo.ProxyAuthenticationRequired.GetName(), response.GetError());
+                return new Status407Exception(HttpStatusInfo.ProxyAuthenticationRequired.Description, response.Error);
             case 502:
-                return new Status502Exception(HttpStatusInfo.BadGateway.GetName(), response.GetError());
+                return new Status502Exception(HttpStatusInfo.BadGateway.Description, response.Error);
             case 412:
-                return new Status412Exception(status.GetName(), response.GetError());
+                return new Status412Exception(status.Description, response.Error);
         }
-        if (response.GetStatus() == HttpStatusInfo.Canceled)
+        if (response.Status == HttpStatusInfo.Cancelled)
         {
-            return new OperationCanceledException(response.GetStatus().ToString(), response.GetError());
+            return new OperationCanceledException(response.Status.ToString(), response.Error);
         }
         // For transport failures, the body, if any, is used as the message.
-        if (response.GetStatus() == HttpStatusInfo.ConnectFailure || response.GetStatus() == HttpStatusInfo.ReceiveFailure || response.GetStatus() == HttpStatusInfo.SendFailure)
+        if (response.Status == HttpStatusInfo.Unreachable || response.Status == HttpStatusInfo.Aborted || response.Status == HttpStatusInfo.ConnectionLost)
         {
             if (string.IsNullOrEmpty(content))
             {
-                return new ClientLibException(response.GetStatus().ToString(), response.GetError());
+                return new ClientLibException(response.Status.ToString(), response.Error);
             }
-            return new ClientLibException(content, response.GetError());
+            return new ClientLibException(content, response.Error);
         }
         // With no body, only 403 and 400 get specific types; the rest fall back to the status
         // text.
         if (string.IsNullOrEmpty(content))
         {
-            if (response.GetStatus() == HttpStatusInfo.Forbidden)
+            if (response.Status == HttpStatusInfo.Forbidden)
             {
                 return new Status403Exception(StringTable.GetString781());
             }
-            if (response.GetStatus() == HttpStatusInfo.BadRequest)
+            if (response.Status == HttpStatusInfo.BadRequest)
             {
-                return new BadRequestException(HttpStatusInfo.BadRequest.GetName(), response.GetError());
+                return new BadRequestException(HttpStatusInfo.BadRequest.Description, response.Error);
             }
-            return new ClientLibException(response.GetStatus().ToString(), response.GetError());
+            return new ClientLibException(response.Status.ToString(), response.Error);
         }
         string message = string.Empty;
         CaseInsensitiveDictionary values = new CaseInsensitiveDictionary(true);
-        using (XmlReader reader = response.GetContentReader())
+        using (XmlReader reader = response.GetXmlReader())
         {
             // The status is stored under its own key before the body elements are read. A body
             // element with the same name overwrites it.
@@ -1362,13 +1362,13 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 LogFacade.Warn3(StringTable.GetString787());
                 if (string.IsNullOrEmpty(message))
                 {
-                    if (response.GetError() != null)
+                    if (response.Error != null)
                     {
-                        message = response.GetError().Message;
+                        message = response.Error.Message;
                     }
                     else
                     {
-                        message = response.GetStatus().ToString();
+                        message = response.Status.ToString();
                     }
                 }
             }
@@ -1431,7 +1431,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             }
             if (code == StringTable.GetString645())
             {
-                return new RequestTimeoutException(message, response.GetError());
+                return new RequestTimeoutException(message, response.Error);
             }
         }
         if (status == HttpStatusInfo.Forbidden)
@@ -1444,15 +1444,15 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
         if (status == HttpStatusInfo.BadRequest)
         {
-            return new BadRequestException(message, response.GetError());
+            return new BadRequestException(message, response.Error);
         }
         // An unmapped status is logged with its message before a generic exception is returned.
-        LogFacade.WarnFormat4(StringTable.GetString789(), status.GetCode(), message);
+        LogFacade.WarnFormat4(StringTable.GetString789(), status.StatusCode, message);
         if (string.IsNullOrEmpty(message))
         {
-            message = response.GetStatus().ToString();
+            message = response.Status.ToString();
         }
-        return new ClientLibException(message, response.GetError());
+        return new ClientLibException(message, response.Error);
     }
 
     internal void ApplyAcl(PrincipalGroups acl)
@@ -1472,7 +1472,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
     }
 
-    internal ObjectListing CollectObjects(string bucket, string prefix, string delimiter, ItemFilterHandler filter, RequestOptions options, CancellationState token)
+    internal ObjectListing CollectObjects(string bucket, string prefix, string delimiter, ItemFilterHandler filter, TransferOptions options, CancelToken token)
     {
         List<ObjectEntry> objects = new List<ObjectEntry>();
         List<string> prefixes = new List<string>();
@@ -1509,7 +1509,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return new ObjectListing(objects, prefixes);
     }
 
-    internal virtual InternalListBucketResult ListBucketPage(string bucket, string prefix, string marker, int maxKeys, string delimiter, CancellationState token)
+    internal virtual InternalListBucketResult ListBucketPage(string bucket, string prefix, string marker, int maxKeys, string delimiter, CancelToken token)
     {
         CaseInsensitiveDictionary parameters = new CaseInsensitiveDictionary(true);
         if (prefix != null)
@@ -1530,11 +1530,11 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
         LogFacade.InfoFormat2(StringTable.GetString791(), new object[] { bucket, prefix, marker, maxKeys, delimiter });
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendRequestWithHeaders(style, bucket, parameters, token));
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
             try
             {
-                using (Stream content = response.GetContentStream())
+                using (Stream content = response.GetStream())
                 using (XmlTextReader reader = new XmlTextReader(content))
                 {
                     // With the resolver cleared, the reader does not fetch external DTDs or
@@ -1542,14 +1542,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                     reader.XmlResolver = null;
                     ListBucketResultParser parser = CreateBucketListParser();
                     InternalListBucketResult result = parser.Parse(reader);
-                    LogFacade.InfoFormat3(StringTable.GetString792(), result.Objects.Count, result.CommonPrefixes.Count, response.GetStatus().GetCode());
+                    LogFacade.InfoFormat3(StringTable.GetString792(), result.Objects.Count, result.CommonPrefixes.Count, response.Status.StatusCode);
                     return result;
                 }
             }
             catch (Exception ex)
             {
                 LogFacade.Error2(StringTable.GetString793(), ex);
-                LogFacade.Error3(response.GetContent());
+                LogFacade.Error3(response.GetText());
                 throw;
             }
         }
@@ -1568,17 +1568,17 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat5(StringTable.GetString795(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketRequest(bucket));
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
             BucketVersioningInfo info = null;
-            using (XmlReader reader = response.GetContentReader())
+            using (XmlReader reader = response.GetXmlReader())
             {
                 info = BucketVersioningInfo.FromXmlReader(reader);
             }
-            LogFacade.InfoFormat2(StringTable.GetString796(), new object[] { bucket, response.GetStatus().GetCode(), info.Status, info.MfaEnabled });
+            LogFacade.InfoFormat2(StringTable.GetString796(), new object[] { bucket, response.Status.StatusCode, info.Status, info.MfaEnabled });
             return info;
         }
-        LogFacade.InfoFormat4(StringTable.GetString797(), bucket, response.GetStatus().GetCode());
+        LogFacade.InfoFormat4(StringTable.GetString797(), bucket, response.Status.StatusCode);
         Exception error = BuildException(response);
         throw error;
     }
@@ -1588,8 +1588,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         LogFacade.InfoFormat3(StringTable.GetString798(), bucket, enabled, mfaDelete);
         BucketVersioningInfo info = new BucketVersioningInfo(enabled, mfaDelete);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SetBucketVersioning(bucket, info, mfaSerial, mfaToken));
-        LogFacade.InfoFormat4(StringTable.GetString799(), bucket, response.GetStatus().GetCode());
-        if (!response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat4(StringTable.GetString799(), bucket, response.Status.StatusCode);
+        if (!response.Status.Equals(HttpStatusInfo.Ok))
         {
             Exception error = BuildException(response);
             throw error;
@@ -1631,10 +1631,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat4(StringTable.GetString800(), bucket, key);
         ApiResponse response = SendRequest(bucket, key, (client, style) => client.SendRequestWithQuery(style, bucket, key));
-        LogFacade.InfoFormat3(StringTable.GetString801(), bucket, key, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat3(StringTable.GetString801(), bucket, key, response.Status.StatusCode);
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
-            using (XmlReader reader = response.GetContentReader())
+            using (XmlReader reader = response.GetXmlReader())
             {
                 PrincipalGroups acl = ParseAcl(reader, MapAclGrant);
                 ApplyAcl(acl);
@@ -1766,8 +1766,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 }
                 return client.SendUploadRequestWithKey(style, bucket, key, content);
             });
-            LogFacade.InfoFormat3(StringTable.GetString819(), bucket, key, response.GetStatus().GetCode());
-            if (response.GetStatus().Equals(HttpStatusInfo.OK))
+            LogFacade.InfoFormat3(StringTable.GetString819(), bucket, key, response.Status.StatusCode);
+            if (response.Status.Equals(HttpStatusInfo.Ok))
             {
                 return;
             }
@@ -1942,8 +1942,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 content.Position = (long)writer.Settings.Encoding.GetPreamble().Length;
                 return client.SendPutRequest(style, bucket, content);
             });
-            LogFacade.InfoFormat3(StringTable.GetString835(), bucket, granteeEmail, response.GetStatus().GetCode());
-            if (response.GetStatus().Equals(HttpStatusInfo.OK))
+            LogFacade.InfoFormat3(StringTable.GetString835(), bucket, granteeEmail, response.Status.StatusCode);
+            if (response.Status.Equals(HttpStatusInfo.Ok))
             {
                 return;
             }
@@ -1975,12 +1975,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return new LogImportTask(this, bucket1, bucket2, filename);
     }
 
-    public IEnumerable<LogRecord> GetLogRecords(string bucket, string prefix, DateTime? from, DateTime? to, CancellationState token)
+    public IEnumerable<LogRecord> GetLogRecords(string bucket, string prefix, DateTime? from, DateTime? to, CancelToken token)
     {
         return ParseLogRecords(bucket, ListLogKeys(bucket, prefix, from, to, token), token);
     }
 
-    public IEnumerable<LogRecord> ParseLogRecords(string bucket, IEnumerable<string> keys, CancellationState token)
+    public IEnumerable<LogRecord> ParseLogRecords(string bucket, IEnumerable<string> keys, CancelToken token)
     {
         foreach (string key in keys)
         {
@@ -2040,10 +2040,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat5(StringTable.GetString837(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendDeleteRequest(style, bucket));
-        LogFacade.InfoFormat4(StringTable.GetString838(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat4(StringTable.GetString838(), bucket, response.Status.StatusCode);
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
-            using (XmlReader reader = response.GetContentReader())
+            using (XmlReader reader = response.GetXmlReader())
             {
                 return LoggingConfig.Parse(reader);
             }
@@ -2057,10 +2057,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     {
         LogFacade.InfoFormat5(StringTable.GetString840(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendRequest(style, bucket));
-        LogFacade.InfoFormat4(StringTable.GetString841(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat4(StringTable.GetString841(), bucket, response.Status.StatusCode);
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
-            using (XmlReader reader = response.GetContentReader())
+            using (XmlReader reader = response.GetXmlReader())
             {
                 // The location text is mapped to a datacenter. An unknown value gives whatever the
                 // mapper returns.
@@ -2088,14 +2088,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw exception;
     }
 
-    public virtual RRSNotification GetRrsNotification(string bucket, CancellationState token)
+    public virtual RRSNotification GetRrsNotification(string bucket, CancelToken token)
     {
         LogFacade.InfoFormat5(StringTable.GetString845(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetNotificationConfig(style, bucket, token));
-        LogFacade.InfoFormat4(StringTable.GetString846(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        LogFacade.InfoFormat4(StringTable.GetString846(), bucket, response.Status.StatusCode);
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
-            using (XmlReader reader = response.GetContentReader())
+            using (XmlReader reader = response.GetXmlReader())
             {
                 return RRSNotificationParser.Parse(reader);
             }
@@ -2105,7 +2105,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public virtual void SetRrsNotification(string bucket, RRSNotification notification, CancellationState token)
+    public virtual void SetRrsNotification(string bucket, RRSNotification notification, CancelToken token)
     {
         ApiResponse response;
         LogFacade.InfoFormat4(StringTable.GetString848(), bucket, notification.ToString());
@@ -2124,8 +2124,8 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 return client.PutNotificationConfig(style, bucket, headers, content, token);
             });
         }
-        LogFacade.InfoFormat4(StringTable.GetString849(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpStatusInfo.OK)
+        LogFacade.InfoFormat4(StringTable.GetString849(), bucket, response.Status.StatusCode);
+        if (response.Status == HttpStatusInfo.Ok)
         {
             return;
         }
@@ -2134,7 +2134,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public virtual InitiateMultipartUploadResult InitiateMultipartUpload(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, CancellationState token)
+    public virtual InitiateMultipartUploadResult InitiateMultipartUpload(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, CancelToken token)
     {
         string operation = StringTable.GetString851();
         string details = string.Format(StringTable.GetString852(), bucket, key);
@@ -2145,7 +2145,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         headers.SetHeader(HeaderNames.HeaderKey18, MimeTypeMap.GetContentType(key));
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendAclRequest(style, bucket, key, sseKey, headers, token));
         LogRequestSent(operation);
-        if (response.GetStatus() != HttpStatusInfo.OK)
+        if (response.Status != HttpStatusInfo.Ok)
         {
             Exception error = BuildException(response);
             LogRequestFailed(operation, details, response, error);
@@ -2161,12 +2161,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         catch (Exception ex)
         {
             LogFacade.Error2(StringTable.GetString854(), ex);
-            LogFacade.Error3(response.GetContent());
+            LogFacade.Error3(response.GetText());
             throw;
         }
     }
 
-    public virtual CaseInsensitiveDictionary UploadPart(string bucket, string key, SseCustomerKey sseKey, string uploadId, long partNumber, long length, Fn<Stream> streamFactory, CaseInsensitiveDictionary headers, CancellationState token)
+    public virtual CaseInsensitiveDictionary UploadPart(string bucket, string key, SseCustomerKey sseKey, string uploadId, long partNumber, long length, Fn<Stream> streamFactory, CaseInsensitiveDictionary headers, CancelToken token)
     {
         string operation = StringTable.GetString855();
         string details = string.Format(StringTable.GetString856(), new object[] { bucket, key, uploadId, partNumber, ByteFormatter.FormatSize(length), length });
@@ -2185,7 +2185,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             });
         }
         // Unlike whole-object uploads, a 403 from the check stops a part upload with an exception.
-        if (response == null || response.GetStatus() == HttpStatusInfo.OK || response.GetStatus() == HttpStatusInfo.NotFound || response.GetStatus() == HttpStatusInfo.BadRequest)
+        if (response == null || response.Status == HttpStatusInfo.Ok || response.Status == HttpStatusInfo.NotFound || response.Status == HttpStatusInfo.BadRequest)
         {
             // When headers are given, the caller's collection is changed in place.
             headers = headers ?? new CaseInsensitiveDictionary(false);
@@ -2216,34 +2216,34 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                     return client.PutObjectPart(usedStyle, bucket, key, sseKey, uploadId, partNumber, length, headers, streamFactory, token);
                 });
             }
-            if (response.GetStatus().Equals(HttpStatusInfo.OK))
+            if (response.Status.Equals(HttpStatusInfo.Ok))
             {
                 // A 200 without an ETag is treated as failure, because the part could not be
                 // listed when completing the upload. The body is logged only when Content-Length
                 // is between 1 and 65535 bytes.
-                if (!response.GetHeaders().ContainsKey(HeaderNames.HeaderKey20))
+                if (!response.Headers.ContainsKey(HeaderNames.HeaderKey20))
                 {
                     LogRequestFailed(operation, details, response, (Exception)null);
                     StringBuilder builder = new StringBuilder();
                     builder.AppendLine(StringTable.GetString858());
-                    foreach (KeyValuePair<string, string> pair in response.GetHeaders())
+                    foreach (KeyValuePair<string, string> pair in response.Headers)
                     {
                         builder.AppendFormat(StringTable.GetString859(), pair.Key, pair.Value);
                     }
                     LogFacade.Error3(builder);
-                    if (response.GetHeaders().ContainsKey(HeaderNames.HeaderKey13))
+                    if (response.Headers.ContainsKey(HeaderNames.HeaderKey13))
                     {
-                        string text = response.GetHeaders()[HeaderNames.HeaderKey13];
+                        string text = response.Headers[HeaderNames.HeaderKey13];
                         ulong size = 0ul;
                         if (ulong.TryParse(text, out size) && size > 0ul && size < 65536ul)
                         {
-                            LogFacade.Error3(response.GetContent());
+                            LogFacade.Error3(response.GetText());
                         }
                     }
                     throw new Exception(StringTable.GetString860());
                 }
                 LogRequestSent(operation);
-                return response.GetHeaders();
+                return response.Headers;
             }
         }
         Exception error = BuildException(response);
@@ -2251,7 +2251,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public CopyPartResult UploadPartCopy(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string uploadId, long partNumber, long firstByte, long length, CaseInsensitiveDictionary headers, CancellationState token)
+    public CopyPartResult UploadPartCopy(string bucket, string key, string versionId, SseCustomerKey sseKey, string destinationBucket, string destinationKey, SseCustomerKey destinationSseKey, string uploadId, long partNumber, long firstByte, long length, CaseInsensitiveDictionary headers, CancelToken token)
     {
         string operation = StringTable.GetString861();
         string details = string.Format(StringTable.GetString862(), new object[] { bucket, key, uploadId, partNumber, ByteFormatter.FormatSize(length), length, firstByte });
@@ -2263,7 +2263,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // The part copy is routed by the destination bucket and always uses the Copy directive.
         ApiResponse response = SendRequest(destinationBucket, destinationKey, (client, style) => client.CopyObjectPart(style, bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, uploadId, partNumber, firstByte, length, MetadataDirective.Copy, headers, token));
         CopyPartResult result;
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
             LogRequestSent(operation);
             try
@@ -2273,7 +2273,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             catch (Exception ex)
             {
                 LogFacade.Error2(StringTable.GetString863(), ex);
-                LogFacade.Error3(response.GetContent());
+                LogFacade.Error3(response.GetText());
                 throw;
             }
         }
@@ -2286,14 +2286,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return result;
     }
 
-    public virtual ListPartsResult ListParts(string bucket, string key, string uploadId, long maxParts, string partNumberMarker, CancellationState token)
+    public virtual ListPartsResult ListParts(string bucket, string key, string uploadId, long maxParts, string partNumberMarker, CancelToken token)
     {
         string operation = StringTable.GetString864();
         string details = string.Format(StringTable.GetString865(), new object[] { bucket, key, uploadId, maxParts, partNumberMarker });
         LogRequestStart(operation, details);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SetBucketWebsite(style, bucket, key, uploadId, maxParts, partNumberMarker, token));
         LogRequestSent(operation);
-        if (response.GetStatus() != HttpStatusInfo.OK)
+        if (response.Status != HttpStatusInfo.Ok)
         {
             Exception error = BuildException(response);
             LogRequestFailed(operation, details, response, error);
@@ -2306,12 +2306,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         catch (Exception ex)
         {
             LogFacade.Error2(StringTable.GetString866(), ex);
-            LogFacade.Error3(response.GetContent());
+            LogFacade.Error3(response.GetText());
             throw;
         }
     }
 
-    public List<UploadPartDetailed> ListAllParts(string bucket, string key, string uploadId, CancellationState token)
+    public List<UploadPartDetailed> ListAllParts(string bucket, string key, string uploadId, CancelToken token)
     {
         List<UploadPartDetailed> parts = new List<UploadPartDetailed>();
         long marker = 0L;
@@ -2328,7 +2328,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return parts;
     }
 
-    public virtual void AbortMultipartUpload(string bucket, string key, string uploadId, CancellationState token)
+    public virtual void AbortMultipartUpload(string bucket, string key, string uploadId, CancelToken token)
     {
         string operation = StringTable.GetString867();
         string details = string.Format(StringTable.GetString868(), bucket, key, uploadId);
@@ -2336,11 +2336,11 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SetObjectAcl(style, bucket, key, uploadId, token));
         LogRequestSent(operation);
         // Only 204 counts as a successful abort.
-        if (response.GetStatus() != HttpStatusInfo.NoContent)
+        if (response.Status != HttpStatusInfo.NoContent)
         {
             // A 404 means the upload no longer exists. It is logged as a warning and the abort
             // counts as done.
-            if (response.GetStatus() == HttpStatusInfo.NotFound)
+            if (response.Status == HttpStatusInfo.NotFound)
             {
                 LogFacade.WarnFormat4(StringTable.GetString869(), operation, uploadId);
                 return;
@@ -2351,14 +2351,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
     }
 
-    public virtual CompleteMultipartUploadResult CompleteMultipartUpload(string bucket, string key, string uploadId, List<UploadPart> parts, CancellationState token)
+    public virtual CompleteMultipartUploadResult CompleteMultipartUpload(string bucket, string key, string uploadId, List<UploadPart> parts, CancelToken token)
     {
         string operation = StringTable.GetString870();
         string details = string.Format(StringTable.GetString871(), new object[] { bucket, key, uploadId, parts.Count });
         LogRequestStart(operation, details);
         ApiResponse response = SendRequest(bucket, key, (client, style) => client.CompleteMultipartUpload(style, bucket, key, uploadId, parts, token));
         CompleteMultipartUploadResult result;
-        if (response.GetStatus().Equals(HttpStatusInfo.OK))
+        if (response.Status.Equals(HttpStatusInfo.Ok))
         {
             LogFacade.InfoFormat5(StringTable.GetString752(), operation);
             try
@@ -2383,14 +2383,14 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return result;
     }
 
-    public virtual ListMultipartUploadsResult ListMultipartUploads(RequestStyle listStyle, string bucket, long maxUploads, string keyMarker, string uploadIdMarker, CancellationState token)
+    public virtual ListMultipartUploadsResult ListMultipartUploads(RequestStyle listStyle, string bucket, long maxUploads, string keyMarker, string uploadIdMarker, CancelToken token)
     {
         string operation = StringTable.GetString873();
         string details = string.Format(StringTable.GetString874(), new object[] { bucket, maxUploads, keyMarker, uploadIdMarker });
         LogRequestStart(operation, details);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.ListParts(style, bucket, maxUploads, keyMarker, uploadIdMarker, token));
         LogRequestSent(operation);
-        if (response.GetStatus() != HttpStatusInfo.OK)
+        if (response.Status != HttpStatusInfo.Ok)
         {
             Exception error = BuildException(response);
             LogRequestFailed(operation, details, response, error);
@@ -2405,7 +2405,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         catch (Exception ex)
         {
             LogFacade.Error2(StringTable.GetString875(), ex);
-            LogFacade.Error3(response.GetContent());
+            LogFacade.Error3(response.GetText());
             throw;
         }
     }
@@ -2418,12 +2418,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             // A new state is made for each attempt, and its cancel handler cancels the caller's
             // token.
             EventRaiser raiser = new EventRaiser();
-            ((CancellationState)raiser).AddCancelHandler((sender, e) => token.Cancel());
-            return client.SetBucketCors(style, bucket, (CancellationState)raiser);
+            ((CancelToken)raiser).AddCancelHandler((sender, e) => token.Cancel());
+            return client.SetBucketCors(style, bucket, (CancelToken)raiser);
         });
-        LogFacade.InfoFormat4(StringTable.GetString877(), bucket, response.GetStatus().GetCode());
+        LogFacade.InfoFormat4(StringTable.GetString877(), bucket, response.Status.StatusCode);
         // Only 204 counts as success.
-        if (response.GetStatus() != HttpStatusInfo.NoContent)
+        if (response.Status != HttpStatusInfo.NoContent)
         {
             Exception error = BuildException(response);
             LogFacade.Error2(string.Format(StringTable.GetString878(), bucket), error);
@@ -2437,25 +2437,25 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         ApiResponse response = SendRequest(bucket, null, (client, style) =>
         {
             EventRaiser raiser = new EventRaiser();
-            ((CancellationState)raiser).AddCancelHandler((sender, e) => token.Cancel());
-            return client.GetBucketCors(style, bucket, (CancellationState)raiser);
+            ((CancelToken)raiser).AddCancelHandler((sender, e) => token.Cancel());
+            return client.GetBucketCors(style, bucket, (CancelToken)raiser);
         });
-        LogFacade.InfoFormat4(StringTable.GetString880(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus() == HttpStatusInfo.OK)
+        LogFacade.InfoFormat4(StringTable.GetString880(), bucket, response.Status.StatusCode);
+        if (response.Status == HttpStatusInfo.Ok)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(WebsiteConfiguration), StringTable.GetString54());
             try
             {
-                return (WebsiteConfiguration)serializer.Deserialize(response.GetContentStream());
+                return (WebsiteConfiguration)serializer.Deserialize(response.GetStream());
             }
             catch (XmlException ex)
             {
-                LogFacade.Error2(string.Format(StringTable.GetString881(), bucket, response.GetContent()), ex);
+                LogFacade.Error2(string.Format(StringTable.GetString881(), bucket, response.GetText()), ex);
                 throw;
             }
         }
         // A 404 means no website is configured and returns null.
-        if (response.GetStatus() == HttpStatusInfo.NotFound)
+        if (response.Status == HttpStatusInfo.NotFound)
         {
             return null;
         }
@@ -2476,23 +2476,23 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 content.Position = 0L;
                 CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
                 headers[HeaderNames.HeaderKey13] = content.Length.ToString();
-                CancellationState cancelState;
+                CancelToken cancelState;
                 // A token that is already a cancellation state is passed through. Otherwise an
                 // adapter forwards its cancellation to the token.
                 if (token is CancelToken)
                 {
-                    cancelState = (CancellationState)(object)token;
+                    cancelState = (CancelToken)(object)token;
                 }
                 else
                 {
                     cancelState = new EventRaiser();
-                    cancelState.AddCancelHandler((sender, e) => token.Cancel());
+                    cancelState.AddCancelledHandler((sender, e) => token.Cancel());
                 }
                 return client.PutObjectStream(style, bucket, content, cancelState);
             }
         });
-        LogFacade.InfoFormat4(StringTable.GetString884(), bucket, response.GetStatus().GetCode());
-        if (response.GetStatus() != HttpStatusInfo.OK)
+        LogFacade.InfoFormat4(StringTable.GetString884(), bucket, response.Status.StatusCode);
+        if (response.Status != HttpStatusInfo.Ok)
         {
             Exception error = BuildException(response);
             LogFacade.Error2(string.Format(StringTable.GetString885(), bucket), error);
@@ -2500,17 +2500,17 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
     }
 
-    public void DeleteBucketCors(string bucket, CancellationState token)
+    public void DeleteBucketCors(string bucket, CancelToken token)
     {
         string operation = StringTable.GetString886();
         string details = string.Format(StringTable.GetString887(), bucket);
         LogRequestStart(operation, details);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.DeleteBucketPolicy(style, bucket, token));
         LogRequestSent(operation);
-        if (response.GetStatus() != HttpStatusInfo.NoContent)
+        if (response.Status != HttpStatusInfo.NoContent)
         {
             // A 404 is logged as a warning and treated as already deleted.
-            if (response.GetStatus() == HttpStatusInfo.NotFound)
+            if (response.Status == HttpStatusInfo.NotFound)
             {
                 LogFacade.WarnFormat4(StringTable.GetString888(), operation, bucket);
                 return;
@@ -2521,13 +2521,13 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
     }
 
-    public virtual void SetLifecycle(string bucket, LifecycleConfiguration lifecycle, CancellationState token)
+    public virtual void SetLifecycle(string bucket, LifecycleConfiguration lifecycle, CancelToken token)
     {
         string operation = StringTable.GetString889();
         string details = string.Format(StringTable.GetString887(), bucket);
         LogRequestStart(operation, details);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SetBucketLifecycle(style, bucket, lifecycle, token));
-        if (response.GetStatus() == HttpStatusInfo.OK)
+        if (response.Status == HttpStatusInfo.Ok)
         {
             LogRequestSent(operation);
             return;
@@ -2537,32 +2537,32 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public virtual LifecycleConfiguration GetLifecycle(string bucket, CancellationState token)
+    public virtual LifecycleConfiguration GetLifecycle(string bucket, CancelToken token)
     {
         string operation = StringTable.GetString890();
         string details = string.Format(StringTable.GetString887(), bucket);
         LogRequestStart(operation, details);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.DeleteBucketTagging(style, bucket, token));
-        if (response.GetStatus() == HttpStatusInfo.OK)
+        if (response.Status == HttpStatusInfo.Ok)
         {
             LogRequestSent(operation);
             try
             {
-                LifecycleConfiguration lifecycle = LifecycleConfiguration.Load(response.GetContentStream());
+                LifecycleConfiguration lifecycle = LifecycleConfiguration.Load(response.GetStream());
                 LogRequestParsed(operation);
                 return lifecycle;
             }
             catch (Exception ex)
             {
                 LogFacade.Error2(StringTable.GetString891(), ex);
-                LogFacade.Error3(response.GetContent());
+                LogFacade.Error3(response.GetText());
                 throw;
             }
         }
         // A 404 with one specific error code means no configuration exists, and an empty
         // configuration is returned. Any other 404, or an unreadable body, falls through to an
         // exception.
-        if (response.GetStatus() == HttpStatusInfo.NotFound)
+        if (response.Status == HttpStatusInfo.NotFound)
         {
             try
             {
@@ -2582,7 +2582,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public virtual void RestoreObject(string bucket, string key, string versionId, int days, long requestTimeout, CancellationState token)
+    public virtual void RestoreObject(string bucket, string key, string versionId, int days, long requestTimeout, CancelToken token)
     {
         // When the gateway is enabled, the restore goes through the gateway service and no storage
         // request is sent here.
@@ -2603,7 +2603,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                 // fallback and redirect handling do not apply.
                 ApiResponse response = ServiceClient.PutObjectWithKey((RequestStyle)1, bucket, key, versionId, content, token);
                 // 202 counts as success as well as 200.
-                if (response.GetStatus() != HttpStatusInfo.OK && response.GetStatus() != HttpStatusInfo.Accepted)
+                if (response.Status != HttpStatusInfo.Ok && response.Status != HttpStatusInfo.Accepted)
                 {
                     Exception error = BuildException(response);
                     LogRequestFailed(StringTable.GetString895(), details, response, error);
@@ -2635,10 +2635,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
 
     private static void LogRequestFailed(string operation, string details, ApiResponse response, Exception error)
     {
-        LogFacade.Error2(string.Format(StringTable.GetString899(), operation, response.GetStatus(), details), error);
+        LogFacade.Error2(string.Format(StringTable.GetString899(), operation, response.Status, details), error);
     }
 
-    public Stream OpenObject(string bucket, string key, CloudNode item, CancellationState token)
+    public Stream OpenObject(string bucket, string key, CloudNode item, CancelToken token)
     {
         SseCustomerKey sseKey = null;
         // The item's path is used as the key and the key argument is ignored. No password is
@@ -2646,7 +2646,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return OpenReadStream(bucket, item.GetPath(), (string)null, sseKey, (ByteRange)null, (string)null, false, token);
     }
 
-    public Stream OpenObjectSpan(string bucket, string key, CloudNode item, CancellationState token, long first, long last)
+    public Stream OpenObjectSpan(string bucket, string key, CloudNode item, CancelToken token, long first, long last)
     {
         SseCustomerKey sseKey = null;
         // first and last are passed to ByteRange.Create. A range skips decoding in OpenReadStream.
@@ -2654,7 +2654,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return OpenReadStream(bucket, item.GetPath(), (string)null, sseKey, range, (string)null, false, token);
     }
 
-    public Stream OpenObjectStream(string bucket, string key, CancellationState token)
+    public Stream OpenObjectStream(string bucket, string key, CancelToken token)
     {
         SseCustomerKey sseKey = null;
         return OpenReadStream(bucket, key, (string)null, sseKey, (ByteRange)null, (string)null, false, token);
@@ -2668,25 +2668,25 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return TryGetObjectMetadataCore(bucket, key, null, out headers, sseKey);
     }
 
-    public Stream OpenObjectRange(string bucket, string key, ByteRange range, CancellationState token)
+    public Stream OpenObjectRange(string bucket, string key, ByteRange range, CancelToken token)
     {
         SseCustomerKey sseKey = null;
         return OpenReadStream(bucket, key, (string)null, sseKey, range, (string)null, false, token);
     }
 
-    public virtual Tagging GetTagging(string bucket, CancellationState token)
+    public virtual Tagging GetTagging(string bucket, CancelToken token)
     {
         LogFacade.InfoFormat5(StringTable.GetString900(), bucket);
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.GetBucketInfo(bucket, token));
-        if (response.GetStatus() == HttpStatusInfo.OK)
+        if (response.Status == HttpStatusInfo.Ok)
         {
-            using (Stream content = response.GetContentStream())
+            using (Stream content = response.GetStream())
             {
                 return Tagging.Deserialize(content);
             }
         }
         // A 404 means no tags and returns an empty Tagging.
-        if (response.GetStatus() == HttpStatusInfo.NotFound)
+        if (response.Status == HttpStatusInfo.NotFound)
         {
             return new Tagging();
         }
@@ -2695,7 +2695,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         throw error;
     }
 
-    public virtual void SetTagging(string bucket, Tagging tagging, CancellationState token)
+    public virtual void SetTagging(string bucket, Tagging tagging, CancelToken token)
     {
         LogFacade.InfoFormat5(StringTable.GetString902(), bucket);
         StringBuilder builder = new StringBuilder();
@@ -2711,7 +2711,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             ApiResponse response = ServiceClient.PutBucketPayload(bucket, content, token);
             // Both 200 and 204 count as success.
-            if (!ByteFormatter.IsOneOf(response.GetStatus(), new object[] { HttpStatusInfo.OK, HttpStatusInfo.NoContent }))
+            if (!ByteFormatter.IsOneOf(response.Status, new object[] { HttpStatusInfo.Ok, HttpStatusInfo.NoContent }))
             {
                 Exception error = BuildException(response);
                 LogFacade.Error2(StringTable.GetString903(), error);
@@ -2720,12 +2720,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         }
     }
 
-    public virtual void DeleteTagging(string bucket, CancellationState token)
+    public virtual void DeleteTagging(string bucket, CancelToken token)
     {
         LogFacade.InfoFormat5(StringTable.GetString904(), bucket);
         ApiResponse response = ServiceClient.GetBucketStatus(bucket, token);
         // Only 204 counts as success.
-        if (response.GetStatus() != HttpStatusInfo.NoContent)
+        if (response.Status != HttpStatusInfo.NoContent)
         {
             Exception error = BuildException(response);
             LogFacade.Error2(StringTable.GetString905(), error);

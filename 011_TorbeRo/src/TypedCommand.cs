@@ -7,7 +7,7 @@ public class TypedCommand : CommandBase
 {
 	private readonly CommandType m_CommandType;
 
-	public TypedCommand(CloudNode item, StorageFolder parent, CommandType commandType)
+	public TypedCommand(CloudNode item, IParentItem parent, CommandType commandType)
 		: base(item, parent)
 	{
 		m_CommandType = commandType;

@@ -43,7 +43,7 @@ namespace TorbeRo.S3Client.STS
             {
                 try
                 {
-                    var webResponse = DoWebOperationBase(webRequestProps);
+                    var webResponse = Send(webRequestProps);
                     return webResponse;
                 }
                 catch (LightWebException lightWebException)
@@ -128,7 +128,7 @@ namespace TorbeRo.S3Client.STS
         {
             CaseInsensitiveDictionary headersToSign = new CaseInsensitiveDictionary(false);
             string canonicalRequest;
-            canonicalRequest = SigV4Signer.BuildCanonicalRequest(headersToSign, props.Query(),
+            canonicalRequest = SigV4Signer.BuildCanonicalRequest(headersToSign, props.Folders,
                                                                        props.RequestProperties().Resource(),
                                                                        props.RequestProperties().Method(), props.RequestProperties().GetDomain(),
                                                                        EMPTY_PAYLOAD_SHA256Base16Hash, false);
@@ -174,7 +174,7 @@ namespace TorbeRo.S3Client.STS
             // uses.
             string emptyPayload = EMPTY_PAYLOAD_SHA256Base16Hash;
             canonicalRequest = SigV4Signer.BuildCanonicalRequest(headersToSign,
-                                                                       props.Query(), props.RequestProperties().Resource(), webRequestProps.Method(),
+                                                                       props.Folders, props.RequestProperties().Resource(), webRequestProps.Method(),
                                                                        webRequestProps.GetDomain(), emptyPayload, false);
 
             string stringToSign = SigV4Signer.BuildStringToSignPrefix(props.RequestProperties().DateTime(), props.Region(), canonicalRequest, "sts");
@@ -205,7 +205,7 @@ namespace TorbeRo.S3Client.STS
             // step, so they all agree.
             DateTime dateTime = DateTime.UtcNow;
             var webRequestProps = new SignedRequestProperties();
-            webRequestProps.SetQuery(new List<string>());
+            webRequestProps.Folders = new List<string>();
             webRequestProps.SetRegion("us-east-1");
 
             webRequestProps.RequestProperties().SetDateTime(dateTime);
@@ -215,24 +215,24 @@ namespace TorbeRo.S3Client.STS
             var parameters = new QueryBuilder(true);
             parameters.SetEscapeTwice(ByteFormatter.IdentityText);
             
-            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Query(), "Version", "2011-06-15");
-            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Query(), "Action", "GetFederationToken");
-            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Query(), "Name", userName);
+            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Folders, "Version", "2011-06-15");
+            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Folders, "Action", "GetFederationToken");
+            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Folders, "Name", userName);
             // The Policy parameter is sent only when a non-empty policy is given.
             if (!string.IsNullOrEmpty(policy))
             {
-                SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Query(), "Policy", policy);
+                SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Folders, "Policy", policy);
             }
-            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Query(), "DurationSeconds", Convert.ToString(durationSeconds));
-            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Query(), "AWSAccessKeyID", m_accessKey);
-            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Query(), "SignatureVersion", "4");
-            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Query(), "TimeStamp", ByteFormatter.ToAwsDateTime(dateTime));
+            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Folders, "DurationSeconds", Convert.ToString(durationSeconds));
+            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Folders, "AWSAccessKeyID", m_accessKey);
+            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Folders, "SignatureVersion", "4");
+            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Folders, "TimeStamp", ByteFormatter.ToAwsDateTime(dateTime));
 
             // The signature is computed over the parameters added so far and must come after all
             // of them; any parameter added afterwards would not be covered.
-            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Query(), "Signature", CreateSignature(webRequestProps));
+            SigV4Signer.AddAuthorizedHeader(parameters, webRequestProps.Folders, "Signature", CreateSignature(webRequestProps));
             // The query list is sorted only after signing, in ordinal order.
-            webRequestProps.Query().Sort((lhs, rhs) => string.CompareOrdinal(lhs, rhs));
+            webRequestProps.Folders.Sort((lhs, rhs) => string.CompareOrdinal(lhs, rhs));
             webRequestProps.SetPostData(parameters.Content);
 
             using (var response = Do(webRequestProps))

@@ -21,7 +21,7 @@ namespace TorbeRo.S3Client.Glacier.Command
                 // A size of zero or less leaves the record's size unchanged.
                 if (Size > 0)
                 {
-                    ((IOFile) obj).A(Size);
+                    ((ArchiveObject) obj).A(Size);
                 }
                 // The job id is applied even when it is null or empty.
                 obj.c(JobID);
