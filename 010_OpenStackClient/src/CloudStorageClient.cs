@@ -17,6 +17,7 @@ using DateHeader = CaseInsensitiveDictionary;
 using IObjectLocator = IUploadContent;
 using IStreamingStorage = IStreamFactory;
 using ListingOptions = CancelToken;
+using ResponseStreams = CollectionHelper;
 using StreamOptions = TransferMode;
 
 /// <summary>
@@ -146,7 +147,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
                     {
                         foreach (var node in list.Containers)
                         {
-                            node.Name = CollectionHelper.UrlDecode(node.Name);
+                            node.Name = ResponseStreams.UrlDecode(node.Name);
                         }
                     }
 
@@ -371,11 +372,11 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
                 {
                     foreach (var node in res.Objects)
                     {
-                        node.Name = CollectionHelper.UrlDecode(node.Name);
+                        node.Name = ResponseStreams.UrlDecode(node.Name);
                     }
                     foreach (var node in res.Subdirs)
                     {
-                        node.Name = CollectionHelper.UrlDecode(node.Name);
+                        node.Name = ResponseStreams.UrlDecode(node.Name);
                     }
                 }
                 // Same rule as the account listing: objects plus subdirectories reaching the limit
@@ -671,7 +672,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         // the setting is on, and the caller has not already supplied one.
         if (ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5 && str.CanSeek && !userMetadata.ContainsKey(HeaderNames.HeaderKey20))
         {
-            checksum = CollectionHelper.ComputeChecksum(str);
+            checksum = ResponseStreams.ComputeChecksum(str);
             userMetadata.Add(HeaderNames.HeaderKey20, checksum);
         }
 
@@ -711,7 +712,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         byte[] buf = Encoding.UTF8.GetBytes(text);
         foreach (byte n in buf)
         {
-            if (!CollectionHelper.IsUrlSafeChar(n) || IsNoEscape(n))
+            if (!ResponseStreams.IsUrlSafeChar(n) || IsNoEscape(n))
                 return false;
         }
         return true;
@@ -1164,7 +1165,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         }
         // The decoded path is what gets signed, so the encoded and plain forms of a name give the
         // same signature.
-        var decodedCommand      = CollectionHelper.UrlDecode(command);
+        var decodedCommand      = ResponseStreams.UrlDecode(command);
         var hmacText            = string.Format(StringTable.GetString116(), method, secondsSinceUnixEpoch, decodedCommand);
         var hmacBytes           = CollectionHelper.a( Encoding.UTF8, key, hmacText );
         var hmacTextEncoded     = CollectionHelper.A(hmacBytes, true);

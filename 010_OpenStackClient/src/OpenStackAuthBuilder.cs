@@ -29,9 +29,9 @@ internal class OpenStackAuthBuilder : OpenStackTokenProvider
                 }
                 // The tenant field is left out entirely when no tenant is given; the tenant type
                 // picks which of two field names carries it.
-                if (!string.IsNullOrEmpty(tenant))
+                if (!string.IsNullOrEmpty(Tenant))
                 {
-                    json.WriteProperty(tenantType == OpenStackSettings.TenantTypes.ID ? StringTable.GetString40() : StringTable.GetString39(), tenant);
+                    json.WriteProperty(tenantType == OpenStackSettings.TenantTypes.ID ? StringTable.GetString40() : StringTable.GetString39(), Tenant);
                 }
             }
         }

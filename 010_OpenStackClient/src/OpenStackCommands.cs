@@ -54,7 +54,7 @@ internal class SaveHeadersCommand : HeaderCommandBase
     {
         // Prepare runs before the headers are read, so GetHeaders sees the prepared state.
         Run();
-        ((IWebItem)location).SaveHeaders(Headers(), this);
+        ((IWebItem)location).SaveHeaders(Headers, this);
     }
 }
 
