@@ -17,7 +17,7 @@ public class ChainedCommand : FolderTransferCommand
             ((IOFile)Source).ApplyPath(parser.Result);
         }
 
-        FileTask cmd = null;
+        CommandBase cmd = null;
         if (Destination is GoogleFolder)
         {
             CloudNode target = Destination;

@@ -264,7 +264,7 @@ public class ChunkedFileNode : StorageFile
                         // Progress starts at the bytes already stored, so a resumed upload does
                         // not report from zero.
                         lForceAppend += nTotalSize;
-                        var reporter = oCancel as FileTask;
+                        var reporter = oCancel as CommandBase;
                         if (reporter != null)
                             reporter.el(lForceAppend);
                         ht encryptionStream = null;
@@ -439,8 +439,8 @@ public class ChunkedFileNode : StorageFile
 
                                         lForceAppend += lAppendToChunkFileSize;
 
-                                        if (oCancel is FileTask)
-                                            ((FileTask)oCancel).el(lForceAppend);
+                                        if (oCancel is CommandBase)
+                                            ((CommandBase)oCancel).el(lForceAppend);
 
                                         if (useCompression)
                                         {

@@ -14,7 +14,7 @@ public class ConditionalCommand : ItemCommand
             SkipItem();
             return;
         }
-        FileTask cmd = CopyMoveHelper.CreateTask(this);
+        CommandBase cmd = CopyMoveHelper.CreateTask(this);
         CopyMoveHelper.PreserveHeaders(this);
         base.Execute();
         if (cmd != null)

@@ -2,7 +2,7 @@ using TorbeRo.Client.Security;
 
 internal static class CopyMoveHelper
 {
-    public static FileTask CreateTask(UploadOptions options)
+    public static CommandBase CreateTask(UploadOptions options)
     {
         return CreateTask(options, false);
     }
@@ -10,9 +10,9 @@ internal static class CopyMoveHelper
     /// <summary>
     /// Returns the task that applies an ACL to the copy target, or null when no ACL needs setting.
     /// </summary>
-    public static FileTask CreateTask(UploadOptions options, bool keepSourceAcl)
+    public static CommandBase CreateTask(UploadOptions options, bool keepSourceAcl)
     {
-        FileTask task = null;
+        CommandBase task = null;
         // Falls back to the factory's default exist options when the caller passed none.
         le existOptions = (options.ef() as le) ?? CopyMoveTaskFactory.GetInstance().DS();
         if (options.ec() as GoogleFolder != null)

@@ -63,7 +63,7 @@ public class CopyMoveTaskFactory : CommandExecutor
     {
         ManualResetEvent destinationReady = null;
         ManualResetEvent hasCmdEvent = new ManualResetEvent(false);
-        List<FileTask> list = new List<FileTask>();
+        List<CommandBase> list = new List<CommandBase>();
         list.Add(new Li(job.eY(), hasCmdEvent));
         foreach (CloudNode sourceItem in job.eU())
         {
@@ -116,7 +116,7 @@ public class CopyMoveTaskFactory : CommandExecutor
 
     public override ICloudObject BuildCommand(CloudNode entry, StorageFolder target, OperationParams options, CommandType commandType, object parameter)
     {
-        FileTask task = null;
+        CommandBase task = null;
         switch (commandType)
         {
             case CommandType.Upload:
@@ -172,7 +172,7 @@ public class CopyMoveTaskFactory : CommandExecutor
 
     protected override void ProcessCreateFolder(IQueueCommand job)
     {
-        List<FileTask> list = new List<FileTask>();
+        List<CommandBase> list = new List<CommandBase>();
         list.Add(new kS(job.eW(), A(FM()), (string)job.eY()));
         // Inherited permissions are only collected when the copy/move options ask for some
         // inheritance mode.
@@ -181,7 +181,7 @@ public class CopyMoveTaskFactory : CommandExecutor
         {
             string text = job.eW().CR() + job.eY() + Strings.StringTable.DecodedText1();
             var folder = new GoogleFolder(job.eW().fd(), ((CloudNode)((GoogleFolder)job.eW()).D()).fc(), text);
-            FileTask aclTask = new ItemTask(folder);
+            CommandBase aclTask = new ItemTask(folder);
             // The ACL task is added only when an inheritable ACL was found somewhere up the folder
             // chain.
             CloudClientACL acl = GetInheritedAcl(job.eW() as GoogleFolder);
@@ -200,7 +200,7 @@ public class CopyMoveTaskFactory : CommandExecutor
     /// </summary>
     protected override List<ICloudObject> CreateVirtualFolderCommands(IQueueCommand job, CloudNode source, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
     {
-        List<FileTask> list = new List<FileTask>();
+        List<CommandBase> list = new List<CommandBase>();
         list.Add(new kS(source.fF(), A(FM()), source.Cq()));
         ItemTask aclTask = new ItemTask(source);
         aclTask.eF(((GoogleFolder)source).df());
@@ -210,9 +210,9 @@ public class CopyMoveTaskFactory : CommandExecutor
         return list;
     }
 
-    private List<FileTask> CreateBucketTasks(CloudNode entry, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
+    private List<CommandBase> CreateBucketTasks(CloudNode entry, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
     {
-        List<FileTask> list = new List<FileTask>();
+        List<CommandBase> list = new List<CommandBase>();
         if (entry is BucketClient)
         {
             ItemTask aclTask = new ItemTask(entry);

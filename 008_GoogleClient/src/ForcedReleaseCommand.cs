@@ -8,7 +8,7 @@ public class ForcedReleaseCommand : CopyCommand
     /// </summary>
     protected override void Execute()
     {
-        FileTask cmd = CopyMoveHelper.CreateTask(this, true);
+        CommandBase cmd = CopyMoveHelper.CreateTask(this, true);
         CopyMoveHelper.PreserveHeaders(this);
         base.Execute();
         if (cmd != null)

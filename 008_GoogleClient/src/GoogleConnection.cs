@@ -983,7 +983,7 @@ public class GoogleConnection : IStorageClient
 		// taken once, before the upload starts.
 		PutObject(bucketName, objectKey, metaData,
 				  () => FileOperations.A(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite),
-				  true, new iG(filePath).G(), cancelable);
+				  true, new NativeFile(filePath).G(), cancelable);
 
 		Logger.InfoFormat(StringTable.DecodedText194(), bucketName, objectKey, filePath);
 	}
@@ -1111,11 +1111,11 @@ public class GoogleConnection : IStorageClient
 
 						UploadSingleObject(bucketName, objectKey, metaData, () => dataStream, retrieveMetaData, compressedLength, cancelable);
 
-						// FileTask progress gets the compressed length, which is the size of the
+						// CommandBase progress gets the compressed length, which is the size of the
 						// body uploaded.
-						if (cancelable is FileTask)
+						if (cancelable is CommandBase)
 						{
-							((FileTask)cancelable).el(compressedLength);
+							((CommandBase)cancelable).SetPosition(compressedLength);
 						}
 					}
 					else
@@ -1133,9 +1133,9 @@ public class GoogleConnection : IStorageClient
 
 						UploadSingleObject(bucketName, objectKey, metaData, () => dataStream, retrieveMetaData, compressedLength, cancelable);
 
-						if (cancelable is FileTask)
+						if (cancelable is CommandBase)
 						{
-							((FileTask)cancelable).el(compressedLength);
+							((CommandBase)cancelable).SetPosition(compressedLength);
 						}
 					}
 				}
@@ -1394,9 +1394,9 @@ public class GoogleConnection : IStorageClient
 
 									resTotal = resTotal + reslen;
 
-									if (cancelable is FileTask)
+									if (cancelable is CommandBase)
 									{
-										((FileTask)cancelable).el(resTotal);
+										((CommandBase)cancelable).SetPosition(resTotal);
 									}
 
 									// After every chunk the map is uploaded again, listing all

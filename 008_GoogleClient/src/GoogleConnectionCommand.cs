@@ -22,7 +22,7 @@ public class RetryCommand : UploadCommand
             {
                 if (!State.IsRestarted)
                 {
-                    FileTask cmd = CopyMoveHelper.CreateTask(this);
+                    CommandBase cmd = CopyMoveHelper.CreateTask(this);
                     CopyMoveHelper.PreserveHeaders(this);
                     base.Execute();
                     if (cmd != null)
@@ -65,7 +65,7 @@ public class RetryCommand : UploadCommand
         }
     }
 
-    public override FileTask ResolveNext()
+    public override CommandBase ResolveNext()
     {
         if (Source is FolderSource)
         {

@@ -9,7 +9,7 @@ public class ReleasingCommand : MoveCommand
     /// </summary>
     protected override void Execute()
     {
-        FileTask cmd = CopyMoveHelper.CreateTask(this);
+        CommandBase cmd = CopyMoveHelper.CreateTask(this);
         base.Execute();
         if (cmd != null)
         {

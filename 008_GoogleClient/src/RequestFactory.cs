@@ -33,7 +33,7 @@ public class RequestFactory
 
         // A name that is valid for DNS becomes part of the host. Any other name goes into the
         // path, so it never has to be a valid host label.
-        if (googleRequest.IsValidBucketName(bucket, BucketNaming.ValidDNS) &&
+        if (googleRequest.IsBucketNameValid(bucket, BucketNaming.ValidDNS) &&
             !bucket.EndsWith(StringTable.DecodedText110()))
         {
             url = googleRequest.CreatePresignedUrl(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucket, key, timeSpan);
@@ -64,13 +64,13 @@ public class RequestFactory
 
 		switch (urlType)
 		{
-			case UrlType.Http:
+			case UrlType.Normal:
 				scheme = Uri.UriSchemeHttp;
 				break;
-			case UrlType.Https:
+			case UrlType.Security:
 				scheme = Uri.UriSchemeHttps;
 				break;
-			case UrlType.Cname:
+			case UrlType.Rtmp:
 				scheme = StringTable.DecodedText111();
 				break;
 			default:

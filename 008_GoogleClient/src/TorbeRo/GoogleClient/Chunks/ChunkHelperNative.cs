@@ -89,7 +89,7 @@ namespace TorbeRo.GoogleClient.Chunks
             ChunkManifestNative map = null;
             CheckMapName (mapName);
 
-            using (var mapStream = Connection.GetObject (bucket, mapName, streamSync)) {
+            using (var mapStream = storage.OpenWriteStream (bucket, mapName, streamSync)) {
 
                 XmlSerializer s = new XmlSerializer (typeof(ChunkManifestNative));
                 map = (ChunkManifestNative) s.Deserialize (mapStream);
@@ -102,7 +102,7 @@ namespace TorbeRo.GoogleClient.Chunks
         {
             ChunkManifestNative map = null;
         
-            using (var mapStream = Connection.GetObject (bucket, mapName, streamSync)) {
+            using (var mapStream = storage.OpenWriteStream (bucket, mapName, streamSync)) {
                 XmlSerializer s = new XmlSerializer (typeof(ChunkManifestNative));
                 map = (ChunkManifestNative) s.Deserialize (mapStream);
             }
@@ -130,7 +130,7 @@ namespace TorbeRo.GoogleClient.Chunks
             // Listing starts at the key itself and stops once the next marker moves past it, so
             // only uploads for this key are scanned.
             do {
-                listMultipartUploadsResponse = connection.ListMultipartUploading (RequestStyle.VHost, 
+                listMultipartUploadsResponse = connection.ListMultipartUploads (RequestStyle.VHost, 
 				                                                               bucket, 
 				                                                               500, 
 				                                                               keyMarker, 
@@ -167,7 +167,7 @@ namespace TorbeRo.GoogleClient.Chunks
                 // NextPartNumberMarker.
                 long partNumber = 0;
                 do {
-                    listPartsResult = connection.ListMultipartParts (bucket, 
+                    listPartsResult = connection.ListParts (bucket, 
                                                                   key, 
                                                                   existingUploadId, 
                                                                   1000, 

@@ -40,7 +40,7 @@ namespace TorbeRo.GoogleClient.Chunks
         private GoogleConnection m_Connection;
         private ChunkManifestNative m_mapX;
         private CaseInsensitiveDictionary m_Headers;
-        private FileTask m_OuterCommand;
+        private CommandBase m_OuterCommand;
 
         public string UploadId
         {
@@ -67,7 +67,7 @@ namespace TorbeRo.GoogleClient.Chunks
 
         public GoogleMultipartUpload(
             string bucket, string key, long fileLength, 
-            GoogleConnection connection, CaseInsensitiveDictionary headers, ChunkManifestNative mapx, FileTask cmd)
+            GoogleConnection connection, CaseInsensitiveDictionary headers, ChunkManifestNative mapx, CommandBase cmd)
         {
             BucketName = bucket;
             KeyName = key;
