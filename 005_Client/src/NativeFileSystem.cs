@@ -157,6 +157,14 @@ public class NativeFile : IFileSystemEntry
         get { return info.Length; }
     }
 
+    /// <summary>
+    /// The file's length in bytes.
+    /// </summary>
+    public long G()
+    {
+        return Length;
+    }
+
     public FileAttributes FileAttributes
     {
         get { return info.Attributes; }
@@ -245,6 +253,27 @@ public static class FileOperations
     public static void A(string path, string openPath, DateTime time)
     {
         File.SetLastWriteTime(path, time);
+    }
+
+    /// <summary>
+    /// Opens the file at path.
+    /// </summary>
+    public static Stream A(string path, FileMode mode, FileAccess access, FileShare share)
+    {
+        return new LocalFileStream(path, mode, access, share, 4096, FileOptions.None);
+    }
+
+    /// <summary>
+    /// Creates the file at path (replacing one that is there) for writing.
+    /// </summary>
+    public static Stream a(string path)
+    {
+        return new LocalFileStream(path, FileMode.Create, FileAccess.Write);
+    }
+
+    public static bool C(string path)
+    {
+        return File.Exists(path);
     }
 
     public static void B(string from, string to)
@@ -383,5 +412,22 @@ public static class PathHelper
         string trimmed = (path ?? string.Empty).TrimEnd(delimiter);
         int index = trimmed.LastIndexOf(delimiter);
         return index < 0 ? trimmed : trimmed.Substring(index + 1);
+    }
+
+    /// <summary>
+    /// Writes the date, in the form the modification-date header carries it, as the value of
+    /// headerName, creating the collection when there is none; a null headerName writes nothing.
+    /// </summary>
+    public static void A(ref CaseInsensitiveDictionary headers, DateTime date, string headerName)
+    {
+        if (headerName == null)
+        {
+            return;
+        }
+        if (headers == null)
+        {
+            headers = new CaseInsensitiveDictionary(false);
+        }
+        headers[headerName] = date.ToUniversalTime().ToString("o", System.Globalization.CultureInfo.InvariantCulture);
     }
 }

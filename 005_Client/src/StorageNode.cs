@@ -9,8 +9,8 @@ using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
 
 /// <summary>
-/// A node in a storage tree: LocalSize counts its own items, ChildSize counts non-local
-/// TrackedItems, and ItemCount counts every item added.
+/// A node in a storage tree: LocalSize counts the size of its own listing entries, ChildSize the
+/// size its subclasses count from elsewhere, and ItemCount counts every entry added.
 /// </summary>
 public abstract class StorageNode {
     protected Settings Config;
@@ -22,12 +22,13 @@ public abstract class StorageNode {
     protected bool resetPending;
     protected bool Completed;
     protected Dictionary<string, StorageNode> Children;
-    protected List<IOFile> Records;
+    protected List<ObjectEntry> Records;
     private ResultHandler changedHandlers;
     private bool busy;
     private bool selected;
     private string path;
     private ResultKind status;
+    private NodeState kind;
     private DateTime? lastUpdated;
     private bool refreshed;
 
@@ -59,6 +60,14 @@ public abstract class StorageNode {
 
     protected void SetPath(string value) {
         path = value;
+    }
+
+    public NodeState GetKind() {
+        return kind;
+    }
+
+    protected void SetKind(NodeState value) {
+        kind = value;
     }
 
     public ResultKind GetStatus() {
@@ -140,8 +149,8 @@ public abstract class StorageNode {
         return Children ?? (Children = new Dictionary<string, StorageNode>());
     }
 
-    protected List<IOFile> GetRecords() {
-        return Records ?? (Records = new List<IOFile>());
+    protected List<ObjectEntry> GetRecords() {
+        return Records ?? (Records = new List<ObjectEntry>());
     }
 
     /// <summary>
@@ -249,7 +258,7 @@ public abstract class StorageNode {
     /// <summary>
     /// Size, count and list are updated under recordsLock so they stay consistent with each other.
     /// </summary>
-    public void AddRecord(IOFile item) {
+    public void AddRecord(ObjectEntry item) {
         lock (recordsLock) {
             AccumulateSize(item);
             ItemCount++;
@@ -257,14 +266,7 @@ public abstract class StorageNode {
         }
     }
 
-    protected void AccumulateSize(IOFile item) {
-        // Only a TrackedItem that reports itself non-local counts toward ChildSize; every other
-        // item counts as local.
-        var external = item is TrackedItem && !((TrackedItem)item).IsLocal();
-        if (external) {
-            ChildSize += item.GetSize();
-            return;
-        }
+    protected void AccumulateSize(ObjectEntry item) {
         LocalSize += item.GetSize();
     }
 
@@ -317,6 +319,18 @@ public abstract class StorageNode {
         return builder.ToString();
     }
 
+}
+
+/// <summary>
+/// What a storage node stands for: the account's root, a container (bucket), a folder, a container
+/// shared by another account, or the files of a folder.
+/// </summary>
+public enum NodeState {
+    Root,
+    Container,
+    Folder,
+    SharedContainer,
+    Files
 }
 
 /// <summary>

@@ -35,7 +35,10 @@ public interface IStreamFactory {
 	/// </summary>
 	void OpenWrite(IUploadContent content, CaseInsensitiveDictionary headers, StreamProvider<Stream> provider, bool overwrite, long length, CancelToken sync);
 	Stream OpenRead(IUploadContent content, string key, ChunkRange range, CancelToken sync, TransferMode mode);
-	Stream OpenStream(ChunkEntry item, string key, TransferMode mode);
+	/// <summary>
+	/// The body of a download's response, decoded as the transfer mode says.
+	/// </summary>
+	Stream OpenStream(ApiResponse item, string key, TransferMode mode);
 }
 
 public interface IRangeStreamSource {

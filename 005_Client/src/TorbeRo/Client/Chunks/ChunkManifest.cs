@@ -25,6 +25,10 @@ namespace TorbeRo.Client.Chunks
         public string Key { get; set; }
         public long Size { get; set; }
         public bool Completed { get; set; }
+        /// <summary>
+        /// The storage's id of the multipart upload the chunks are sent in; empty when none.
+        /// </summary>
+        public string UploadId { get; set; }
         public ChunkCompressionInfo CompressionInfo { get; set; }
         public ChunkEncryptionInfo EncryptionInfo { get; set; }
         public virtual List<ChunkNode> Chunks { get; set; }

@@ -17,6 +17,26 @@ namespace TorbeRo.Client.Options
 		private AdvancedOptions m_advanced = AdvancedOptions.Instance;
 		private CopyMoveOptions m_copyMove = new CopyMoveOptions();
 		private string m_pathToConfig;
+		private readonly ProxyConfig m_proxy = new ProxyConfig();
+		private readonly HttpHeaderRegistry m_httpHeaders = new HttpHeaderRegistry();
+
+		/// <summary>
+		/// The proxy the clients' requests go through (kept with the accounts, not here).
+		/// </summary>
+		[XmlIgnore]
+		public ProxyConfig Proxy
+		{
+			get { return m_proxy; }
+		}
+
+		/// <summary>
+		/// The names of the HTTP (system) headers.
+		/// </summary>
+		[XmlIgnore]
+		public HttpHeaderRegistry HttpHeaders
+		{
+			get { return m_httpHeaders; }
+		}
 
 		public GeneralOptions GeneralOptions
 		{

@@ -179,6 +179,13 @@ namespace TorbeRo.Client.Options
             }
         }
 
+        /// <summary>
+        /// Address of the service; empty for the service's own host. Points the account at another
+        /// server (e.g. a local stand-in).
+        /// </summary>
+        [XmlElement("ServiceUrl")]
+        public string ServiceUrl { get; set; }
+
         private StringCollection m_sharedToMe;
 
         [XmlElement("ExternalBuckets")]
@@ -207,6 +214,7 @@ namespace TorbeRo.Client.Options
             this.ApplicationKey = onion.ApplicationKey;
             this.UseSSL = onion.UseSSL;
             this.RequestStyle = onion.RequestStyle;
+            this.ServiceUrl = onion.ServiceUrl;
             // This assignment is replaced just below by a copy, so the clone never shares the
             // source's collection.
             this.SharedToMe = onion.SharedToMe;

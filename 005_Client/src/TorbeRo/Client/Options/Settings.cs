@@ -23,6 +23,7 @@ namespace TorbeRo.Client.Options
 	[XmlInclude(typeof(MezeoSettings)), XmlInclude(typeof(GreenQloudSettings)), XmlInclude(typeof(CloudianSettings))]
 	[XmlInclude(typeof(ConstantSettings)), XmlInclude(typeof(EasyStorageSettings)), XmlInclude(typeof(DreamObjectsSettings))]
 	[XmlInclude(typeof(ArubaSettings))]
+	[XmlInclude(typeof(AmazonGlacierSettings)), XmlInclude(typeof(AmazonGlacierChineseSettings)), XmlInclude(typeof(LeoNovusSettings))]
 	public abstract class Settings : ISettings, ICloneable
 	{
 		private const int KeyBits = 256;
@@ -46,6 +47,19 @@ namespace TorbeRo.Client.Options
 		/// Security gateway credentials; null when the account talks to the storage directly.
 		/// </summary>
 		public SGSettings SGSettings { get; set; }
+
+		/// <summary>
+		/// Set at run time when the storage answered that the account is not signed up for the
+		/// service, so the other nodes skip listing its containers. Not saved.
+		/// </summary>
+		[XmlIgnore]
+		public bool NotSignedUp { get; set; }
+
+		/// <summary>
+		/// Set at run time when listing the containers was refused (403). Not saved.
+		/// </summary>
+		[XmlIgnore]
+		public bool ListBucketsAccessDenied { get; set; }
 
 		[XmlIgnore]
 		public abstract CloudType CloudType { get; }
