@@ -437,7 +437,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// Throws when no outer command was given; part may be null for a chunk that is not yet in
         /// the manifest.
         /// </summary>
-        public CommandBase GenerateUploadChunkCommand(ChunkUploader sender, ChunkSegment chunk)
+        public ChunkUploadCommand GenerateUploadChunkCommand(ChunkUploader sender, ChunkSegment chunk)
         {
             if (m_OuterCommand == null) { 
                 throw new ArgumentException ("Outer execution command is not specified"); 
@@ -446,7 +446,7 @@ namespace TorbeRo.GoogleClient.Chunks
             UploadPartDetailed part = m_mapX.GetPart((int)chunk.ChunkNumber);
             UploadPartTask details = new UploadPartTask(chunk, this, sender, BucketName, KeyName, UploadId, null, part);
             ChunkUploadCommand innerCommand =
-                new ChunkUploadCommand(m_OuterCommand.Source, m_OuterCommand.Destination, details);
+                new GoogleChunkUploadCommand(m_OuterCommand.Source, m_OuterCommand.Destination, details);
             return innerCommand;
         }
 
