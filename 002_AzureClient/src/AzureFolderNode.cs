@@ -12,6 +12,7 @@ using ChildLoadResult = NodeChangedEventArgs;
 using iC = NodeFilter;
 using IBlobEntry = ObjectEntry;
 using IPropertiesInfo = StorageNode;
+using ListOptions = TransferOptions;
 using TransferInfo = UsageSample;
 
 /// <summary>

@@ -28,6 +28,8 @@ using IRequest = StorageProviderBase;
 using IY = IUploader;
 using ic = IRangeStreamSource;
 using jS = CommandObserver;
+using PathUtil = PathHelper;
+using ProxyHelper = TorbeRo.ShortUrl.Api.ShortUrlHelper;
 
 /// <summary>
 /// A single blob inside a container. Headers and existence are fetched lazily and cached under
@@ -470,12 +472,12 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         IOTargetObject parent = (IOTargetObject)this.Parent;
         if (parent == null)
         {
-            parent = new CloudItem(this.Settings, this.Container, PathUtil.GetParent(this.Key));
+            parent = new CloudItem(this.Settings, this.Container, PathUtil.GetParentPath(this.Key, '/'));
         }
         this.TransferWith(parent, newName, sync);
         // The path and name change only after MoveItem returns, so a throwing move leaves both
         // unchanged.
-        this.mAbsolutePath = PathUtil.GetParent(this.mAbsolutePath) + Localization.ServiceNames.g() + newName;
+        this.mAbsolutePath = PathUtil.GetParentPath(this.mAbsolutePath, '/') + Localization.ServiceNames.g() + newName;
         this.path = newName;
     }
 
@@ -550,7 +552,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
                 (System.Net.WebProxy)System.Net.WebRequest.DefaultWebProxy);
 
             string res = this.GetUrl(urlType, cname, expireDate);
-            res = proxy.ShortenUrl(res, ProxyHelper.UrlShortener.ChilpIt);
+            res = proxy.GetShortUrl(res, ProxyHelper.ShortenUrlSite.ChilpIt);
             if (urlType == UrlType.Security && res.StartsWith(Localization.ServiceNames.BM()))
             {
                 res = res.Insert(4, Localization.ServiceNames.Bm());
@@ -612,7 +614,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         var res = new HeaderSet();
         foreach (KeyValuePair<string, string> kv in httpHeaders)
         {
-            var hfHeader = new HttpFileHeader(kv.Key, kv.Value, ClientEnvironment.Instance().GetGlobalOptions().HttpHeaders.a(kv.Key));
+            var hfHeader = new HttpFileHeader(kv.Key, kv.Value, ClientEnvironment.Instance().GetGlobalOptions().HttpHeaders.IsSystemHeader(kv.Key));
             res.Add(hfHeader.Name, hfHeader);
         }
 
@@ -718,7 +720,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
     /// </summary>
     public override CommandExecutor GetItemState()
     {
-        return CommandFactory.CreateSyncArgs();
+        return CommandFactory.CreateSyncArgs;
     }
 
     public override IRequest GetChildren()

@@ -23,6 +23,7 @@ using ETagValue = ChunkRange;
 using HeaderCollection = CaseInsensitiveDictionary;
 using IBlobEntry = ObjectEntry;
 using IStorageItem = ChunkEntry;
+using ListOptions = TransferOptions;
 using StorageResponse = ApiResponse;
 using StorageStatus = HttpStatusInfo;
 using XmlValueReader = CollectionHelper;

@@ -24,6 +24,9 @@ using IOTargetObject = StorageFolder;
 using IPropertiesInfo = StorageNode;
 using IRequest = StorageProviderBase;
 using IRequestPolicy = CommandExecutor;
+using ListOptions = TransferOptions;
+using PathUtil = PathHelper;
+using ProxyHelper = TorbeRo.ShortUrl.Api.ShortUrlHelper;
 
 /// <summary>
 /// Folder, container or service root in blob storage. Children is the cache of listed entries keyed
@@ -614,7 +617,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                 containerInsideList.IsFolder)
             {
                 if ((string.IsNullOrEmpty(pattern)) ||
-                    (PathUtil.Match(containerInsideList.Name, pattern)))
+                    (PathUtil.A(containerInsideList.Name, pattern)))
                 {
                     itemlist.Add(containerInsideList);
                 }
@@ -713,7 +716,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         List<BlobItem> origArray = new List<BlobItem>();
         Action<BlobItem> predicate = delegate(BlobItem file)
         {
-            if (string.IsNullOrEmpty(searchPattern) || PathUtil.Match(((IEntry)file).Name, searchPattern))
+            if (string.IsNullOrEmpty(searchPattern) || PathUtil.A(((IEntry)file).Name, searchPattern))
             {
                 origArray.Add(file);
             }
@@ -896,13 +899,13 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         IOTargetObject parent = (IOTargetObject)this.Parent;
         if (parent == null)
         {
-            parent = new CloudItem(this.Settings, Bucket, PathUtil.GetParent(Key.TrimEnd(new char[] { '/' })) + ServiceNames.Delimiter());
+            parent = new CloudItem(this.Settings, Bucket, PathUtil.GetParentPath(Key.TrimEnd(new char[] { '/' }), '/') + ServiceNames.Delimiter());
         }
         TransferWith(parent, newName, sync);
         name = newName;
         path = newName;
 
-        string parentPath = PathUtil.GetParent(Prefix.TrimEnd(new char[] { '/' }));
+        string parentPath = PathUtil.GetParentPath(Prefix.TrimEnd(new char[] { '/' }), '/');
         if (string.IsNullOrEmpty(parentPath))
         {
             Prefix = newName + ServiceNames.Delimiter();
@@ -1124,7 +1127,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         {
             ProxyHelper proxy = new ProxyHelper((WebProxy)WebRequest.DefaultWebProxy);
             string url = GetUrl(urlType, cname, expireDate);
-            url = proxy.ShortenUrl(url, ProxyHelper.UrlShortener.ChilpIt);
+            url = proxy.GetShortUrl(url, ProxyHelper.ShortenUrlSite.ChilpIt);
             if (UrlType.Security == urlType && url.StartsWith(ServiceNames.HttpScheme()))
             {
                 url = url.Insert(4, ServiceNames.SecureSuffix());
@@ -1415,7 +1418,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
 
     public override IRequestPolicy GetItemState()
     {
-        return CommandFactory.CreateSyncArgs();
+        return CommandFactory.CreateSyncArgs;
     }
 
     #region Listing
