@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests check the reply-to-exception mapping (BlobStorageClient.ToException) directly.
+[assembly: InternalsVisibleTo("TorbeRo.Tests")]
