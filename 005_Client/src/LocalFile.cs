@@ -95,6 +95,15 @@ public class LocalFile : IOFile, IUploader
         get { return path; }
     }
 
+    /// <summary>
+    /// The file's name within its folder (what a copy names its target by); Key and FullPath give
+    /// the whole local path.
+    /// </summary>
+    public override string Path
+    {
+        get { return Name; }
+    }
+
     public override string FullPath
     {
         get { return path; }

@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Text;
+using TorbeRo.Client.Options;
+using Xunit;
+
+namespace TorbeRo.Tests.Client
+{
+    public class ItemModelTests
+    {
+        [Fact]
+        public void CopyCommandCopiesALocalFileThenRenameAndDeleteWork()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "t005-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "src"));
+            Directory.CreateDirectory(Path.Combine(root, "dst"));
+            try
+            {
+                File.WriteAllText(Path.Combine(root, "src", "a.txt"), "hello");
+                StorageFolder src = new LocalFolder(PhysicalFileSettings.Default, Path.Combine(root, "src"));
+                StorageFolder dst = new LocalFolder(PhysicalFileSettings.Default, Path.Combine(root, "dst"));
+
+                // CommandBase.Cancel() runs the command.
+                new CopyCommand(src.GetFile("a.txt"), dst, null).Cancel();
+                Assert.Equal("hello", File.ReadAllText(Path.Combine(root, "dst", "a.txt")));
+                Assert.True(File.Exists(Path.Combine(root, "src", "a.txt")));
+
+                dst.GetFile("a.txt").DeleteWith("b.txt", null);
+                Assert.True(dst.GetFile("b.txt").IsDirectory);
+                dst.GetFile("b.txt").RemoveWith(null);
+                Assert.False(File.Exists(Path.Combine(root, "dst", "b.txt")));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        private class Names : NameMatcher
+        {
+            public override string ContentType() { return "x-size"; }
+            public override string ContentEncoding() { return "x-original-size"; }
+            public override string CacheControl() { return "x-modified"; }
+            public override string ETag() { return "x-manifest"; }
+            public override string LastModified() { return "x-manifest-legacy"; }
+        }
+
+        [Fact]
+        public void CompressedUploadReadsBackAndALimitedStreamStopsAtItsLength()
+        {
+            byte[] data = Encoding.UTF8.GetBytes(new string('x', 10000));
+            MemoryStream stored = new MemoryStream();
+            ChecksumStream zip = new ChecksumStream(stored);
+            zip.Write(data, 0, data.Length);
+            zip.Finish();
+            Assert.True(stored.Length < data.Length);
+
+            stored.Position = 0;
+            CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+            headers[HeaderKeys.Compression] = Resources2.StringTable.GetString3();
+            ProcessedStream decoded = new ProcessedStream(stored, headers, new Names(), TransferMode.Primary);
+            Assert.True(decoded.IsCompressed);
+            Assert.Equal(10000, new StreamReader(decoded).ReadToEnd().Length);
+
+            // A response body does not tell its position: the limit is counted.
+            Stream body = new BufferedStream(new NonSeekable(new MemoryStream(data)));
+            LengthLimitedStream limited = new LengthLimitedStream(body, 100);
+            Assert.Equal(100, new StreamReader(limited).ReadToEnd().Length);
+        }
+
+        private class NonSeekable : StreamWrapper
+        {
+            public NonSeekable(Stream inner) : base(inner) { }
+            public override bool CanSeek { get { return false; } }
+            public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        }
+    }
+}
