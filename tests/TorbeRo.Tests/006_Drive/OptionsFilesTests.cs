@@ -57,6 +57,32 @@ namespace TorbeRo.Tests.Drive
         }
 
         [Fact]
+        public void AccountsFileKeepsAccountsAndProxy()
+        {
+            string file = Path.Combine(folder, "accounts.xml");
+            var accounts = new Accounts();
+            var account = new TorbeRo.Client.Options.S3Settings();
+            account.Name = "Backup bucket";
+            accounts.SettingsCollection.Add(account);
+            accounts.ProxySettings.UseDefault = false;
+            accounts.ProxySettings.Address = "proxy.local";
+            accounts.ProxySettings.Port = 3128;
+            accounts.ProxySettings.Password = "secret";
+
+            Accounts.Save(accounts, file);
+            Accounts loaded = Accounts.Load(file);
+
+            var loadedAccount = Assert.IsType<TorbeRo.Client.Options.S3Settings>(loaded.SettingsCollection.Single());
+            Assert.Equal(account.ID, loadedAccount.ID);
+            Assert.Equal("Backup bucket", loadedAccount.Name);
+            Assert.False(loaded.ProxySettings.UseDefault);
+            Assert.Equal("proxy.local", loaded.ProxySettings.Address);
+            Assert.Equal(3128, loaded.ProxySettings.Port);
+            Assert.Equal("secret", loaded.ProxySettings.Password);
+            Assert.DoesNotContain("secret", File.ReadAllText(file));
+        }
+
+        [Fact]
         public void UnreadableFileIsSetAsideAndDefaultsAreRead()
         {
             Directory.CreateDirectory(folder);
