@@ -61,7 +61,7 @@ public interface IItem
 public interface IFolder : IItem
 {
     /// <summary>
-    /// The items right below the folder.
+    /// The items right below the folder; each is an IFolder or an IDataHandle.
     /// </summary>
     IEnumerable<IItem> GetItems(CancelToken token);
 }
