@@ -3,6 +3,8 @@ using TorbeRo.Base.Data;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.Security;
 using TorbeRo.NirvanixClient.Nirvanix;
+using DM = PrincipalGroups;
+using PrincipalFactory = AclPrincipalFactory;
 using ResourceStrings = ResourceText.ResourceStrings;
 
 /// <summary>
@@ -11,7 +13,7 @@ using ResourceStrings = ResourceText.ResourceStrings;
 /// </summary>
 public class BucketAcl : CloudClientACL
 {
-    private PrincipalGroups _nirvanixAcl;
+    private DM _nirvanixAcl;
     private Settings settings;
     private string _bucket;
     private string _key;
@@ -109,7 +111,7 @@ public class BucketAcl : CloudClientACL
     {
         if (!Exists(name))
         {
-            var principal = AclPrincipalFactory.CreatePrincipal(name, false);
+            var principal = PrincipalFactory.CreatePrincipal(name, false);
 
             _nirvanixAcl.AddToGroup(new ACLPrincipal(null, name, false), ResourceStrings.dC());
 
@@ -239,7 +241,7 @@ public class BucketAcl : CloudClientACL
 
         var alowDeny = _nirvanixAcl.IsEnabled;
         var owner = _nirvanixAcl.Owner;
-        _nirvanixAcl = new PrincipalGroups(alowDeny, owner, StorageClient.ParseNameCallBack);
+        _nirvanixAcl = new DM(alowDeny, owner, StorageClient.ParseNameCallBack);
 
         // Walks backwards so removing by index does not shift principals not yet visited.
         for (var i = _nirvanixAcl.AllPrincipals.Count - 1; i >= 0; i--)

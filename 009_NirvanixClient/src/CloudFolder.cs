@@ -15,9 +15,18 @@ using TorbeRo.Base.Exceptions;
 using TorbeRo.NirvanixClient.Nirvanix;
 using TorbeRo.ShortUrl.Api;
 using TorbeRo.NirvanixClient.Properties;
-using TorbeRo.Client.Security;
+using CommandSession = CloudNode;
+using CommandRequest = StorageFolder;
+using ItemReference = IOFile;
+using ProgressSink = ResumableRangeTracker;
+using HeaderCollection = HeaderSet;
+using IPathProvider = StorageProviderBase;
+using CommandFactoryBase = CommandExecutor;
+using ListingResponse = BucketListing;
+using FolderEntry = BucketInfo;
+using TraceLog = Logger;
 
-public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
+public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 
 	private const string TraceSeparator = "/***************************** portion  trace content *****************************/";
 
@@ -44,14 +53,14 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	protected bool NeedsRefresh;
 	private CloudFolder rootFolder;
 	private Dictionary<string, bool> loadFlags;
-	private Dictionary<string, CloudNode> children;
+	private Dictionary<string, CommandSession> children;
 	private bool isBusy;
 
-	internal Dictionary<string, CloudNode> GetChildren2() {
+	internal Dictionary<string, CommandSession> GetChildren2() {
 		return children;
 	}
 
-	internal void SetChildren(Dictionary<string, CloudNode> j) {
+	internal void SetChildren(Dictionary<string, CommandSession> j) {
 		children = j;
 	}
 
@@ -107,7 +116,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		return ClientFactory.CreateClient(Settings);
 	}
 
-	private string DumpKeys(Dictionary<string, CloudNode> j) {
+	private string DumpKeys(Dictionary<string, CommandSession> j) {
 		StringBuilder o = new StringBuilder();
 
 		if (j == null) {
@@ -167,8 +176,8 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	/// <param name="o"></param>
 	/// <returns>a flag which determines for how long to keep the loop</returns>
 	protected virtual bool MergeChildNames(ReadOnlyList<string> j, List<ObjectEntry> o, bool p) {
-		Logger.A(ResourceText.ResourceStrings.DC(), j.Count, o.Count);
-		Logger.A(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
+		TraceLog.A(ResourceText.ResourceStrings.DC(), j.Count, o.Count);
+		TraceLog.A(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
 		string q = string.Empty;
 		lock (this) {
 			try {
@@ -178,7 +187,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 					// the separator exists, so one folder does not show up twice.
 					if (r.EndsWith(ResourceText.ResourceStrings.DD())) {
 						foreach (ObjectEntry t in o) {
-							if (r.Equals(t.A() + ResourceText.ResourceStrings.A())) {
+							if (r.Equals(t.GetKey() + ResourceText.ResourceStrings.A())) {
 								s = true;
 								break;
 							}
@@ -210,8 +219,8 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 				w += string.Format(ResourceText.ResourceStrings.DE(), DumpLines(j));
 				w += string.Format(ResourceText.ResourceStrings.De(), DumpKeys(GetChildren2()));
 				Exception x = new ContentPreviewException(v.Message, v, w);
-				Logger.b(ResourceText.ResourceStrings.DF(), v);
-				Logger.b(w);
+				TraceLog.b(ResourceText.ResourceStrings.DF(), v);
+				TraceLog.b(w);
 				throw x;
 			}
 
@@ -239,7 +248,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 							bool ad = false;
 							// Besides the key check, a folder is also rejected when another child
 							// folder already has the same entryName.
-							foreach (KeyValuePair<string, CloudNode> ae in GetChildren2()) {
+							foreach (KeyValuePair<string, CommandSession> ae in GetChildren2()) {
 								CloudFolder af = ae.Value as CloudFolder;
 								if (af != null && af.entryName == ac.entryName) {
 									ad = true;
@@ -266,8 +275,8 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 				ai += string.Format(ResourceText.ResourceStrings.De(), DumpKeys(GetChildren2()));
 				Exception aj = new ContentPreviewException(ah.Message, ah, ai);
 
-				Logger.b(ResourceText.ResourceStrings.DF(), ah);
-				Logger.b(ai);
+				TraceLog.b(ResourceText.ResourceStrings.DF(), ah);
+				TraceLog.b(ai);
 				throw aj;
 			}
 		}
@@ -275,7 +284,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		EnsureChildren();
 
 		{
-			CloudNode[] ak = new CloudNode[GetChildren2().Count];
+			CommandSession[] ak = new CommandSession[GetChildren2().Count];
 			GetChildren2().Values.CopyTo(ak, 0);
 			{
 				// When a reset came in while this listing ran, the merged children are thrown away
@@ -287,7 +296,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 					return al.b();
 				} else {
 					this.populated = false;
-					SetChildren((Dictionary<string, CloudNode>)null);
+					SetChildren((Dictionary<string, CommandSession>)null);
 
 					return true;
 				}
@@ -301,8 +310,8 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	/// <param name="j"></param>
 	/// <param name="o"></param>
 	protected virtual bool MergePathTree(ReadOnlyList<string> j, List<ObjectEntry> o, bool p) {
-		Logger.A(ResourceText.ResourceStrings.DH(), j.Count, o.Count);
-		Logger.A(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
+		TraceLog.A(ResourceText.ResourceStrings.DH(), j.Count, o.Count);
+		TraceLog.A(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
 
 		string r = string.Empty;
 		lock (this) {
@@ -356,7 +365,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 								break;
 							}
 							// found folder path
-							CloudNode z = w.AddFolderEntry(u, w.FolderPrefix() + x.Substring(0, v + 1));
+							CommandSession z = w.AddFolderEntry(u, w.FolderPrefix() + x.Substring(0, v + 1));
 							w = (CloudFolder)z;
 							w.SetLoadFlag(ResourceText.ResourceStrings.DI(), true);
 
@@ -372,9 +381,9 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 				ab += string.Format(ResourceText.ResourceStrings.De(), DumpKeys(GetChildren2()));
 				Exception ac = new ContentPreviewException(aa.Message, aa, ab);
 
-				Logger.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
-				Logger.b(ResourceText.ResourceStrings.Di(), aa);
-				Logger.b(ab);
+				TraceLog.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
+				TraceLog.b(ResourceText.ResourceStrings.Di(), aa);
+				TraceLog.b(ab);
 				throw ac;
 			}
 		}
@@ -383,11 +392,11 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 
 		{
 
-			CloudNode[] ad = SelectFolders(null, SearchOption.AllDirectories);
+			CommandSession[] ad = SelectFolders(null, SearchOption.AllDirectories);
 			{
-				IOFile[] ae = this.FilterFiles(null, SearchOption.AllDirectories);
+				ItemReference[] ae = this.FilterFiles(null, SearchOption.AllDirectories);
 				{
-					CloudNode[] af = new CloudNode[ad.Length + ae.Length];
+					CommandSession[] af = new CommandSession[ad.Length + ae.Length];
 					ad.CopyTo(af, 0);
 					ae.CopyTo(af, ad.Length);
 
@@ -404,7 +413,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 
 	private void EnsureChildren() {
 		if (GetChildren2() == null) {
-			SetChildren(new Dictionary<string, CloudNode>());
+			SetChildren(new Dictionary<string, CommandSession>());
 		}
 	}
 
@@ -412,7 +421,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	/// Returns the existing child for key o if present, so repeated keys across pages reuse one
 	/// node and count it once.
 	/// </summary>
-	private CloudNode AddFolderEntry(ObjectEntry j, string o) {
+	private CommandSession AddFolderEntry(ObjectEntry j, string o) {
 		EnsureChildren();
 
 		if (GetChildren2().ContainsKey(o)) {
@@ -450,8 +459,8 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	/// listing of a folder without callback, so result is available as soon as function return it
 	/// </summary>
 	public virtual void LoadChildren(bool j) {
-		Logger.A(ResourceText.ResourceStrings.DJ());
-		Logger.A(ResourceText.ResourceStrings.Dj(), bucketName, FolderPath, j);
+		TraceLog.A(ResourceText.ResourceStrings.DJ());
+		TraceLog.A(ResourceText.ResourceStrings.Dj(), bucketName, FolderPath, j);
 
 		SetIsBusy(true);
 		this.populated = false;
@@ -459,18 +468,18 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		if (GetChildren2() != null) {
 			return;  // it have been modified not in query
 		}
-		SetChildren(new Dictionary<string, CloudNode>());
+		SetChildren(new Dictionary<string, CommandSession>());
 		StorageClient jz = GetApiClient();
 		// The root node lists own buckets first and then the names shared to this account; a
 		// shared name that matches an own bucket or is empty is skipped.
 		if (bucketName == null) {
 			lock (this) {
 				string aa = string.Empty;
-				BucketListing dt = null;
+				ListingResponse dt = null;
 				try {
 					dt = jz.g();
 
-					foreach (BucketInfo dq in dt.Buckets) {
+					foreach (FolderEntry dq in dt.Buckets) {
 						CloudFolder jp = new CloudFolder(Settings, dq.GetBucketName(), null);
 						jp.parent = this;
 						jp.TotalSize = 0;
@@ -493,9 +502,9 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 						ac = ac + string.Format(ResourceText.ResourceStrings.Dk(), DumpLines((System.Collections.IEnumerable)dt.Buckets));
 					ac = ac + string.Format(ResourceText.ResourceStrings.DL(), DumpKeys(GetChildren2()));
 					TorbeRo.Base.Exceptions.ContentPreviewException ad = new TorbeRo.Base.Exceptions.ContentPreviewException(ab.Message, ab, ac);
-					Logger.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
-					Logger.b(ResourceText.ResourceStrings.Dl(), ab);
-					Logger.b(ac);
+					TraceLog.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
+					TraceLog.b(ResourceText.ResourceStrings.Dl(), ab);
+					TraceLog.b(ac);
 					throw ad;
 				}
 				aa = string.Empty;
@@ -522,9 +531,9 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 					ai += string.Format(ResourceText.ResourceStrings.DN(), DumpLines(ae.SharedToMe));
 					ai += string.Format(ResourceText.ResourceStrings.De(), DumpKeys(GetChildren2()));
 					TorbeRo.Base.Exceptions.ContentPreviewException aj = new TorbeRo.Base.Exceptions.ContentPreviewException(ah.Message, ah, ai);
-					Logger.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
-					Logger.b(ResourceText.ResourceStrings.Dl(), ah);
-					Logger.b(ai);
+					TraceLog.b(ResourceText.ResourceStrings.Dc(), bucketName, FolderPath);
+					TraceLog.b(ResourceText.ResourceStrings.Dl(), ah);
+					TraceLog.b(ai);
 					throw aj;
 				}
 
@@ -551,8 +560,8 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 					}
 				} catch (Exception ao) {
 					this.SetIsBusy(false);
-					Logger.b(ResourceText.ResourceStrings.Dn(), bucketName, FolderPath, am);
-					Logger.b(ResourceText.ResourceStrings.DO(), ao);
+					TraceLog.b(ResourceText.ResourceStrings.Dn(), bucketName, FolderPath, am);
+					TraceLog.b(ResourceText.ResourceStrings.DO(), ao);
 					throw;
 				}
 				IsListed = false;
@@ -565,7 +574,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		// finished.
 		if (GetChildren2() != null && GetChildren2().Count == 0)
 		{
-			RaisePortion(new ItemCollection(new CloudNode[0], true));
+			RaisePortion(new ItemCollection(new CommandSession[0], true));
 		}
 		SetIsBusy(false);
 	}
@@ -620,7 +629,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 
 	protected bool IsVirtualNode;
 
-	public override void RefreshCore(ResumableRangeTracker j) {
+	public override void RefreshCore(ProgressSink j) {
 		if (bucketName == null) {
 			CreateBucket(this.FolderPath, BucketLocation.US, j);
 		} else {
@@ -628,7 +637,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		}
 	}
 
-	public void CreateFolderIn(BucketLocation j, ResumableRangeTracker o) {
+	public void CreateFolderIn(BucketLocation j, ProgressSink o) {
 		if (bucketName == null) {
 			this.CreateBucket(this.FolderPath, j, o);
 		}
@@ -637,11 +646,11 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		}
 	}
 
-	public override StorageFolder CreateFolder(string j, ResumableRangeTracker o) {
+	public override CommandRequest CreateFolder(string j, ProgressSink o) {
 		return CreateFolderAt(j, BucketLocation.US, o);
 	}
 
-	public StorageFolder CreateFolderAt(string j, BucketLocation o, ResumableRangeTracker p) {
+	public CommandRequest CreateFolderAt(string j, BucketLocation o, ProgressSink p) {
 		if (bucketName == null) {
 			return this.CreateBucket(j, o, p);
 		} else {
@@ -651,7 +660,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		}
 	}
 
-	private StorageFolder CreateBucket(string j, BucketLocation o, ResumableRangeTracker p) {
+	private CommandRequest CreateBucket(string j, BucketLocation o, ProgressSink p) {
 		StorageClient q = this.GetApiClient();
 		string r = j.Trim('/');
 		// Only EU and US create a bucket; any other location creates nothing, yet a new root-level
@@ -671,13 +680,13 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		throw new NotSupportedException();
 	}
 
-	public override StorageFolder[] SearchFolders(string j, SearchOption o) {
-		StorageFolder[] p = null;
+	public override CommandRequest[] SearchFolders(string j, SearchOption o) {
+		CommandRequest[] p = null;
 		lock (this) {
 			if (GetChildren2() == null) {
 				LoadChildren(false);
 				if (HasPortionHandlers)
-					return new StorageFolder[0];
+					return new CommandRequest[0];
 			}
 			p = SelectFolders(j, o);
 		}
@@ -688,7 +697,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	/// Only virtual folder nodes count as folders here; others are reported as files by
 	/// FilterFiles.
 	/// </summary>
-	private StorageFolder[] SelectFolders(string j, SearchOption o) {
+	private CommandRequest[] SelectFolders(string j, SearchOption o) {
 		List<CloudFolder> p = new List<CloudFolder>();
 		foreach (string q in GetChildren2().Keys)
 		{
@@ -705,13 +714,13 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		return s;
 	}
 
-	public override IOFile[] SearchFiles(string j, SearchOption o) {
-		IOFile[] p = null;
+	public override ItemReference[] SearchFiles(string j, SearchOption o) {
+		ItemReference[] p = null;
 		lock (this) {
 			if (GetChildren2() == null) {
 				LoadChildren(false);
 				if (HasPortionHandlers) {
-					return new IOFile[0];
+					return new ItemReference[0];
 				}
 			}
 			p = FilterFiles(j, o);
@@ -719,7 +728,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		return p;
 	}
 
-	protected virtual IOFile[] FilterFiles(string j, SearchOption o)
+	protected virtual ItemReference[] FilterFiles(string j, SearchOption o)
 	{
 		List<NirvanixFile> p = new List<NirvanixFile>();
 		foreach (string q in GetChildren2().Keys)
@@ -748,7 +757,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		return t;
 	}
 
-	public override CloudNode[] GetItems(CancelToken j) {
+	public override CommandSession[] GetItems(CancelToken j) {
 		lock (this) {
 			if (GetChildren2() == null) {
 				LoadChildren(false);
@@ -760,19 +769,19 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		if (NeedsRefresh) {
 			NeedsRefresh = false;
 			SetIsBusy(false);
-			RaisePortion(new ItemCollection(new CloudNode[0], true));
-			return new CloudNode[0];
+			RaisePortion(new ItemCollection(new CommandSession[0], true));
+			return new CommandSession[0];
 		}
 
-		StorageFolder[] o = GetSubFolders((string)null);
-		IOFile[] p = GetFiles((string)null);
-		CloudNode[] q = new CloudNode[o.Length + p.Length];
+		CommandRequest[] o = GetSubFolders((string)null);
+		ItemReference[] p = GetFiles((string)null);
+		CommandSession[] q = new CommandSession[o.Length + p.Length];
 		o.CopyTo(q, 0);
 		p.CopyTo(q, o.Length);
 		return q;
 	}
 
-	public override void TransferWith(StorageFolder j, string o, ResumableRangeTracker p) {
+	public override void TransferWith(CommandRequest j, string o, ProgressSink p) {
 		OpenWith(j, o, p);
 		StorageClient q = this.GetApiClient();
 		string r = string.IsNullOrEmpty(FolderPath) ? FolderPath : FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A();
@@ -789,7 +798,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		}
 	}
 
-	public override void RemoveWith(ResumableRangeTracker j) {
+	public override void RemoveWith(ProgressSink j) {
 		StorageClient q = this.GetApiClient();
 		if (string.IsNullOrEmpty(FolderPath)) {
 			q.a(bucketName, FolderPath);
@@ -835,7 +844,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		this.populated = false;
 		if (GetChildren2() != null) {
 			GetChildren2().Clear();
-			SetChildren((Dictionary<string, CloudNode>)null);
+			SetChildren((Dictionary<string, CommandSession>)null);
 		}
 		if (j) {
 			acl = null;
@@ -855,8 +864,8 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	/// <summary>
 	/// When no parent is known, a parent node is built from the full path without its last segment.
 	/// </summary>
-	public override void DeleteWith(string j, ResumableRangeTracker o) {
-		StorageFolder p = (StorageFolder)this.Parent;
+	public override void DeleteWith(string j, ProgressSink o) {
+		CommandRequest p = (CommandRequest)this.Parent;
 		if (p == null) {
 			TorbeRo.Client.Options.Settings ae = Settings;
 			string af = GetBucketName();
@@ -983,7 +992,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	/// a full reset.
 	/// </summary>
 	public ShareState ItemInfo() {
-		if (ObjectType.Bucket != ((CloudNode)this).Kind) {
+		if (ObjectType.Bucket != Kind) {
 			return null;
 		}
 
@@ -1002,7 +1011,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		// With neither flag set a file gets a lower-case link and a folder a link from the client
 		// factory; q appends a suffix, r shortens the plain link through TinyURL.
 		if (!q && !r) {
-			if (ObjectType.File == ((CloudNode)this).Kind) {
+			if (ObjectType.File == Kind) {
 				return BuildUrl(j, o).ToLower();
 			}
 
@@ -1041,7 +1050,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 
 			string u1;
 			string v1;
-			if (((CloudNode)this).Kind == ObjectType.Bucket || ((CloudNode)this).Kind == ObjectType.ExternalBucket) {
+			if (Kind == ObjectType.Bucket || Kind == ObjectType.ExternalBucket) {
 				u1 = Name;
 				v1 = string.Empty;
 			} else {
@@ -1061,7 +1070,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 				break;
 		}
 
-		return string.Format(p, o, (((CloudNode)this).Kind == ObjectType.Bucket || ((CloudNode)this).Kind == ObjectType.ExternalBucket) ? string.Empty : FullPath);
+		return string.Format(p, o, (Kind == ObjectType.Bucket || Kind == ObjectType.ExternalBucket) ? string.Empty : FullPath);
 	}
 
 	/// <summary>
@@ -1069,7 +1078,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	/// once and cached.
 	/// </summary>
 	public CloudFolder GetBucketFolder() {
-		CloudNode o = this;
+		CommandSession o = this;
 		while (null != o && ObjectType.Bucket != o.Kind && ObjectType.ExternalBucket != o.Kind) {
 			o = o.Parent;
 		}
@@ -1082,7 +1091,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		return o as CloudFolder;
 	}
 
-	public override CloudNode[] GetItemsMatching(string j, CancelToken o) {
+	public override CommandSession[] GetItemsMatching(string j, CancelToken o) {
 		lock (this) {
 			Invalidate(false);
 			LoadChildren(true);
@@ -1090,7 +1099,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		return GetAllItems();
 	}
 
-	public override IOFile GetFile(string j) {
+	public override ItemReference GetFile(string j) {
 		NirvanixFile aw = new NirvanixFile(Settings, this, bucketName, string.Format(ResourceText.ResourceStrings.Dw(), FolderPath, j), 0, DateTime.MinValue, null);
 		return aw;
 	}
@@ -1099,7 +1108,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	/// At the account root one segment names a shared root; with more, the first is the bucket and
 	/// the rest the path, so ["b","x","y"] with delimiter d gives bucket b and path "x" d "y" d.
 	/// </summary>
-	public override StorageFolder FromPathParts(string[] j) {
+	public override CommandRequest FromPathParts(string[] j) {
 		if (j == null)
 			throw new ArgumentNullException(ResourceText.ResourceStrings.DX());
 		if (j.Length == 0)
@@ -1124,7 +1133,7 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		return o;
 	}
 
-	public override StorageFolder GetChild(string j, bool o) {
+	public override CommandRequest GetChild(string j, bool o) {
 		CloudFolder ax = FindChild(FolderPath + j + ResourceText.ResourceStrings.A());
 		// it is called only for copying, moving, renaming. Usually of file, but it can be
 		// a folder during creation folders
@@ -1157,8 +1166,8 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 		return ax;
 	}
 
-	public override StorageFolder ResolvePath(string j, bool o) {
-		StorageFolder op = base.ResolvePath(j, o);
+	public override CommandRequest ResolvePath(string j, bool o) {
+		CommandRequest op = base.ResolvePath(j, o);
 		if (!o && op.Parent != null && !op.IsDirectory)
 			throw new Exception(string.Format(ResourceText.ResourceStrings.Dx(), j));
 		return op;
@@ -1179,12 +1188,12 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 
 	#region IWebItem Members
 
-	public HeaderSet Headers
+	public HeaderCollection Headers
 	{
 		get { throw new NotSupportedException(); }
 	}
 
-	public void SaveHeaders(HeaderSet headers, ResumableRangeTracker callback)
+	public void SaveHeaders(HeaderCollection headers, ProgressSink callback)
 	{
 		throw new NotSupportedException();
 	}
@@ -1200,11 +1209,17 @@ public class CloudFolder : StorageFolder, IWebFolder, IWebItem {
 	}
 
 	#endregion
-	public override StorageProviderBase GetChildren() {
+	/// <summary>
+	/// The kind of connection this folder was reached through; a read-only one takes no commands
+	/// that write (CommandFactory.CanWriteTo).
+	/// </summary>
+	public string ConnectionType { get; set; }
+
+	public override IPathProvider GetChildren() {
 		return new NirvanixFolderProvider(Settings);
 	}
 
-	public override CommandExecutor GetItemState() {
+	public override CommandFactoryBase GetItemState() {
 		return CommandFactory.Instance;
 	}
 }

@@ -1,14 +1,20 @@
 using System.ComponentModel;
 using TorbeRo.Client.Command;
+using CommandFactoryBase = CommandExecutor;
+using BaseCommand = ICloudObject;
+using CommandSession = CloudNode;
+using CommandRequest = StorageFolder;
+using CommandContext = OperationParams;
+using ServiceState = UserResponseHandler;
 
 /// <summary>
 /// Process-wide factory that builds UnshareCommand itself and hands every other command type to the
 /// base factory.
 /// </summary>
-public class CommandFactory: CommandExecutor
+public class CommandFactory: CommandFactoryBase
 {
     public CancelEventHandler CancelRequested;
-    private static volatile CommandExecutor m_Instance;
+    private static volatile CommandFactoryBase m_Instance;
     /// <summary>
     /// Double-checked lazy creation: the volatile field and the second null test under m_Sync make
     /// sure that threads racing on first access all get one instance.
@@ -33,16 +39,16 @@ public class CommandFactory: CommandExecutor
 
     }
 
-    #region Overrides of CommandExecutor
-    protected override ICloudObject CreateExternalBucketCommand(CloudNode session)
+    #region Overrides of CommandFactoryBase
+    protected override BaseCommand CreateExternalBucketCommand(CommandSession session)
     {
         var command = new UnshareCommand(session);
         return command;
     }
 
-    public override ICloudObject BuildCommand(CloudNode session, StorageFolder request, OperationParams context, CommandType type, object state)
+    public override BaseCommand BuildCommand(CommandSession session, CommandRequest request, CommandContext context, CommandType type, object state)
     {
-        ICloudObject command = null;
+        BaseCommand command = null;
         switch (type)
         {
 
@@ -62,15 +68,15 @@ public class CommandFactory: CommandExecutor
         return command;
     }
 
-    protected override UserResponseHandler CreateResponse()
+    protected override ServiceState CreateResponse()
     {
-        return new UserResponseHandler();
+        return new ServiceState();
     }
     /// <summary>
     /// Refuses only a CloudFolder whose connection type equals the read-only marker; every other
     /// request, including a non-folder one, is accepted.
     /// </summary>
-    protected override bool CanWriteTo(StorageFolder request)
+    protected override bool CanWriteTo(CommandRequest request)
     {
         if (request is CloudFolder && ((CloudFolder)request).ConnectionType == ResourceText.ResourceStrings.ReadOnlyConnectionType)
             return false;

@@ -13,11 +13,24 @@ using TorbeRo.Client.Options;
 using TorbeRo.NirvanixClient.Properties;
 using TorbeRo.ShortUrl.Api;
 using TorbeRo.NirvanixClient.Nirvanix;
+using CommandSession = CloudNode;
+using CommandRequest = StorageFolder;
+using ItemReference = IOFile;
+using ProgressSink = ResumableRangeTracker;
+using HeaderCollection = HeaderSet;
+using IPathProvider = StorageProviderBase;
+using CommandFactoryBase = CommandExecutor;
+using Fr = ProgressEventArgs;
+using fS = LengthLimitedStream;
+using GU = ICloudObject;
+using ga = CopyCommand;
+using GM = ChunkNaming;
+using EE = HttpHeaderRegistry;
 
 /// <summary>
 /// A stored file addressed by bucket and full key; its name is the last segment of the key.
 /// </summary>
-public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
+public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
 {
     private string strBucket;
     private string pathValue;
@@ -56,12 +69,12 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
         return ClientFactory.CreateClient(Settings);
     }
 
-    internal NirvanixFile(Settings settings, StorageFolder parent, string bucket, string pathValue, long size, DateTime lastModified)
+    internal NirvanixFile(Settings settings, CommandRequest parent, string bucket, string pathValue, long size, DateTime lastModified)
         : this(settings, parent, bucket, pathValue, size, lastModified, null)
     {
     }
 
-    internal NirvanixFile(Settings settings, StorageFolder parent, string bucket, string pathValue, long size, DateTime lastModified, ACLPrincipal acl)
+    internal NirvanixFile(Settings settings, CommandRequest parent, string bucket, string pathValue, long size, DateTime lastModified, ACLPrincipal acl)
         : base(settings, parent, size, lastModified)
     {
         // Splitting on '/' means a key ending in '/' yields an empty name.
@@ -123,7 +136,7 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
         fileHttpHeaders = null;
     }
 
-    public override void RemoveWith(ResumableRangeTracker callback)
+    public override void RemoveWith(ProgressSink callback)
     {
         StorageClient client = CreateService();
         client.a(strBucket, pathValue);
@@ -166,10 +179,10 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
 
         // The stream is wrapped with GetSize(), which for chunked files is the manifest size
         // rather than the stored length.
-        return new LengthLimitedStream(stream, GetSize());
+        return new fS(stream, GetSize());
     }
 
-    private void CopyHeaders(CaseInsensitiveDictionary destHeaders, HeaderSet sourceHeaders)
+    private void CopyHeaders(CaseInsensitiveDictionary destHeaders, HeaderCollection sourceHeaders)
     {
         // Headers marked System are left out of the request.
         foreach (KeyValuePair<string, HttpFileHeader> header in sourceHeaders)
@@ -181,7 +194,7 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
         }
     }
 
-    public override void WriteSmartStream(Stream source, long length, DateTime lastModified, ResumableRangeTracker callback)
+    public override void WriteSmartStream(Stream source, long length, DateTime lastModified, ProgressSink callback)
     {
         StorageClient client = CreateService();
         // Progress is reported against source.Length, so the source must be a seekable stream with
@@ -189,13 +202,13 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
         Action<long> progressNow = progress => {
             if (callback != null)
             {
-                ((CancelToken)callback).ApplyRange(new ProgressEventArgs(progress, source.Length));
+                ((CancelToken)callback).ApplyRange(new Fr(progress, source.Length));
             }
         };
         CaseInsensitiveDictionary initialHeaders = null;
         // When the checksum option is on, the checksum of the whole stream is sent as a header;
-        // wrapped LengthLimitedStream streams are skipped.
-        if (ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5 && !(source is LengthLimitedStream))
+        // wrapped fS streams are skipped.
+        if (ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5 && !(source is fS))
         {
             initialHeaders = new CaseInsensitiveDictionary(false);
             initialHeaders.Add(Do.UM, Convert.ToBase64String(XmlReaderHelper.a(source)));
@@ -229,15 +242,15 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
         client.A(destinationBucket, pathValue, initialHeaders, progressNow, source, length, (CancelToken)callback);
     }
 
-    public override CloudNode OpenWith(StorageFolder destination, string newDestinationFolder, ResumableRangeTracker callback)
+    public override CommandSession OpenWith(CommandRequest destination, string newDestinationFolder, ProgressSink callback)
     {
         if (destination is CloudFolder)
         {
             string targetName = newDestinationFolder ?? Path;
-            IOFile target = destination.GetFile(targetName);
+            ItemReference target = destination.GetFile(targetName);
             // A server-side copy is used only when both ends share the same credential; otherwise
             // the base copy streams the data.
-            if (((NirvanixSettings)Settings).CompareNirvanixCredential((NirvanixSettings)((CloudNode)destination).Settings))
+            if (((NirvanixSettings)Settings).CompareNirvanixCredential((NirvanixSettings)((CommandSession)destination).Settings))
             {
                 CommandBase command = (CommandBase)callback;
                 // If the target already exists the user is asked once, and No or Cancel stops
@@ -246,10 +259,10 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
                 {
                     if (!callback.Run())
                     {
-                        CloudNode.ResolveOverwrite((ICloudObject)callback, command.GetStrategy());
+                        CommandSession.ResolveOverwrite((GU)callback, command.GetStrategy());
                     }
 
-                    if (UserResponse.No == command.GetStrategy().Response || UserResponse.Cancel == command.GetStrategy().Response)
+                    if (UserResponse.No == command.GetStrategy().Response() || UserResponse.Cancel == command.GetStrategy().Response())
                     {
                         return null;
                     }
@@ -264,8 +277,8 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
 
                 StorageClient client = CreateService();
                 client.A(strBucket, pathValue, ((CloudFolder)destination).GetBucketName(), target.Name, null, destHeaders);
-                // Only copy commands get a progress update, with the full size at once.
-                CopyCommand progressCommand = callback as CopyCommand;
+                // Only commands of type ga get a progress update, with the full size at once.
+                ga progressCommand = callback as ga;
                 if (progressCommand != null)
                 {
                     progressCommand.SetKnownSize(GetBaseSize());
@@ -282,9 +295,9 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
         return base.OpenWith(destination, newDestinationFolder, callback);
     }
 
-    public override void DeleteWith(string newName, ResumableRangeTracker callback)
+    public override void DeleteWith(string newName, ProgressSink callback)
     {
-        StorageFolder parent = (StorageFolder)Parent;
+        CommandRequest parent = (CommandRequest)Parent;
         if (parent == null)
         {
             parent = new CloudFolder(Settings, destinationBucket, PathHelper.GetParentPath(Name, Settings.DefaultPathDelimiter));
@@ -350,7 +363,7 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
         // expiresTime.
         if (!isGenerateDownloadLink && !isGenerateShortUrl)
         {
-            if (ObjectType.Bucket == ((CloudNode)this).Kind)
+            if (ObjectType.Bucket == Kind)
             {
                 return GetBasicUrl(urlType, bucketBaseUrl);
             }
@@ -394,7 +407,7 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
     /// </summary>
     public CloudFolder GetBucketFolder()
     {
-        CloudNode folder = this;
+        CommandSession folder = this;
         for (; null != folder; folder = folder.Parent)
         {
             if (ObjectType.VirtualRoot == folder.Kind || ObjectType.ExternalBucket == folder.Kind)
@@ -423,12 +436,12 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
         return folder as CloudFolder;
     }
 
-    private static HeaderSet ToHeaderSet(Dictionary<string, string> dictionary)
+    private static HeaderCollection ToHeaderCollection(Dictionary<string, string> dictionary)
     {
-        HeaderSet result = new HeaderSet();
+        HeaderCollection result = new HeaderCollection();
         foreach (KeyValuePair<string, string> item in dictionary)
         {
-            HttpHeaderRegistry httpHeaders = ClientEnvironment.Instance().GetGlobalOptions().HttpHeaders;
+            EE httpHeaders = ClientEnvironment.Instance().GetGlobalOptions().HttpHeaders;
             // Whether each header counts as system is decided by the global header list.
             HttpFileHeader header = new HttpFileHeader(item.Key, item.Value, httpHeaders.IsSystemHeader(item.Key));
 
@@ -438,7 +451,7 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
         return result;
     }
 
-    public override HeaderSet Headers
+    public override HeaderCollection Headers
     {
         get
         {
@@ -448,11 +461,11 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
                 init();
             }
 
-            return ToHeaderSet(fileHttpHeaders);
+            return ToHeaderCollection(fileHttpHeaders);
         }
     }
 
-    public void SaveHeaders(HeaderSet headers, ResumableRangeTracker callback)
+    public void SaveHeaders(HeaderCollection headers, ProgressSink callback)
     {
         StorageClient client = CreateService();
         CaseInsensitiveDictionary destHeaders = new CaseInsensitiveDictionary(false);
@@ -488,23 +501,23 @@ public sealed class NirvanixFile : IOFile, IWebFolder, IWebItem
             // used.
             StorageClient ncrClient = ClientFactory.CreateClient(Settings);
             ChunkSettings chSettings = new ChunkSettings(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSizeKB, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
-            ChunkNaming mgr = new ChunkNaming(ncrClient, chSettings);
+            GM mgr = new GM(ncrClient, chSettings);
             if (!mgr.IsChunked(destinationBucket, pathValue))
             {
                 return GetBaseSize();
             }
 
-            ChunkManifest manifest = mgr.LoadManifest(destinationBucket, ChunkNaming.ToChunkMapName(pathValue), null);
+            ChunkManifest manifest = mgr.LoadManifest(destinationBucket, GM.ToChunkMapName(pathValue), null);
             return manifest.Size;
         }
     }
 
-    public override StorageProviderBase GetChildren()
+    public override IPathProvider GetChildren()
     {
         return new NirvanixFolderProvider(Settings);
     }
 
-    public override CommandExecutor GetItemState()
+    public override CommandFactoryBase GetItemState()
     {
         return CommandFactory.Instance;
     }

@@ -1,12 +1,15 @@
 using System;
 using TorbeRo.Client.Options;
 using ResourceStrings = ResourceText.ResourceStrings;
+using IPathProvider = StorageProviderBase;
+using CommandRequest = StorageFolder;
+using ItemReference = IOFile;
 
-public class NirvanixFolderProvider : StorageProviderBase
+public class NirvanixFolderProvider : IPathProvider
 {
     public NirvanixFolderProvider(Settings options) { settings = (NirvanixSettings)options; }
 
-    protected override StorageFolder CreateRootFolder()
+    protected override CommandRequest CreateRootFolder()
     {
         return new CloudFolder(settings);
     }
@@ -15,7 +18,7 @@ public class NirvanixFolderProvider : StorageProviderBase
     /// Needs at least one slash after the first character; "a/b.txt" splits into parent "a", while
     /// "/b.txt" or a path with no slash throws.
     /// </summary>
-    public override IOFile ResolveItem(string path, bool isPublic)
+    public override ItemReference ResolveItem(string path, bool isPublic)
     {
         var parentPos = path.LastIndexOf('/');
 
@@ -29,17 +32,17 @@ public class NirvanixFolderProvider : StorageProviderBase
         // Takes everything from the first slash, so for "a/b/c.txt" the file is looked up as
         // "b/c.txt" inside the folder resolved for "a/b".
         var relativePath = path.Substring(path.IndexOf('/'));
-        var retFile = (NirvanixFile)((StorageFolder)api).GetFile(relativePath.TrimStart('/'));
+        var retFile = (NirvanixFile)((CommandRequest)api).GetFile(relativePath.TrimStart('/'));
 
         return retFile;
     }
 
-    public override IOFile FindItem(string objectPath)
+    public override ItemReference FindItem(string objectPath)
     {
         return ResolveItem(objectPath, false);
     }
 
-    public override StorageFolder GetFolderByPath(string containerPath)
+    public override CommandRequest GetFolderByPath(string containerPath)
     {
         return OpenPath(containerPath, false);
     }

@@ -1,6 +1,7 @@
 using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
 using TorbeRo.NirvanixClient.Nirvanix;
+using ProgressSink = ResumableRangeTracker;
 
 /// <summary>
 /// A folder that stands for a share root; its name is the full path it was built with.
@@ -19,7 +20,7 @@ public class ShareRootFolder : CloudFolder
         SetKind(ObjectType.VirtualRoot);
     }
 
-    public override void RemoveWith(ResumableRangeTracker callback)
+    public override void RemoveWith(ProgressSink callback)
     {
         // Deleting goes through a fresh client built from this folder's settings, passing only the
         // root name.

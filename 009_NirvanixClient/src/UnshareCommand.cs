@@ -1,5 +1,7 @@
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Options;
+using CommandSession = CloudNode;
+using CommandRequest = StorageFolder;
 
 /// <summary>
 /// Command that drops the current path from the settings' list of folders shared with the user; it
@@ -7,7 +9,7 @@ using TorbeRo.Client.Options;
 /// </summary>
 public class UnshareCommand: CommandBase
 {
-    public UnshareCommand(CloudNode session, StorageFolder request)
+    public UnshareCommand(CommandSession session, CommandRequest request)
         : base(session, request)
     {
     }

@@ -9,6 +9,7 @@ using TorbeRo.Base.Collections;
 using TorbeRo.Base.Data;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.Base.HttpUtil;
+using TorbeRo.Client.Options;
 using TorbeRo.NirvanixClient.Nirvanix;
 using Xunit;
 
@@ -86,6 +87,24 @@ namespace TorbeRo.Tests.NirvanixClient
 
             m_client.C("eu-box");
             Assert.DoesNotContain("eu-box", m_client.g().Buckets.Select(b => b.GetBucketName()));
+        }
+
+        [Fact]
+        public void AccountBrowsedThroughItsProviderListsReadsAndDeletesFiles()
+        {
+            m_client.A("browse", Datacenter.US);
+            Upload("browse", "doc.txt", "browsed", null);
+            NirvanixSettings settings = new NirvanixSettings { ApplicationKey = "key", UserName = "ann", Password = "secret", UseSSL = false, ServiceUrl = m_server.Url };
+
+            StorageFolder root = new NirvanixFolderProvider(settings).GetRootFolder();
+            StorageFolder bucket = (StorageFolder)root.GetItems(null).Single(item => item.Name == "browse");
+            IOFile file = (IOFile)Assert.Single(bucket.GetItems(null));
+            Assert.Equal("doc.txt", file.Path);
+            Assert.Equal("browsed", Read(file.OpenStream(null)));
+
+            file.RemoveWith(null);
+            CaseInsensitiveDictionary headers;
+            Assert.False(m_client.A("browse", "doc.txt", out headers));
         }
 
         [Fact]
