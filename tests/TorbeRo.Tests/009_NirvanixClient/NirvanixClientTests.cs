@@ -11,6 +11,7 @@ using TorbeRo.Base.Exceptions;
 using TorbeRo.Base.HttpUtil;
 using TorbeRo.Client.Options;
 using TorbeRo.NirvanixClient.Nirvanix;
+using NirvanixStorageClient = TorbeRo.NirvanixClient.Nirvanix.StorageClient;
 using Xunit;
 
 namespace TorbeRo.Tests.NirvanixClient
@@ -40,11 +41,11 @@ namespace TorbeRo.Tests.NirvanixClient
 
         public string Url { get; private set; }
 
-        public StorageClient Connect(string password)
+        public NirvanixStorageClient Connect(string password)
         {
             jm connection = new jm("key", "ann", password, false, false, null);
             connection.ServiceUrl = Url;
-            return new StorageClient(connection, RequestStyle.Path, null, null, false);
+            return new NirvanixStorageClient(connection, RequestStyle.Path, null, null, false);
         }
 
         public void Dispose()
@@ -58,7 +59,7 @@ namespace TorbeRo.Tests.NirvanixClient
     {
         private static readonly string Folder = ResourceText.ResourceStrings.A();
         private readonly NirvanixServerFixture m_server;
-        private readonly StorageClient m_client;
+        private readonly NirvanixStorageClient m_client;
 
         public NirvanixClientTests(NirvanixServerFixture server)
         {
