@@ -160,7 +160,7 @@ internal class OpenStackTokenProvider : ClientBase, AuthProvider
                     CrashReportHelper.WriteLogJson(res.GetText());
                     throw new ClientLibException(ClientLibErrorInfo.GetUnableToFindEndpoint());
                 }
-                // The token carries its expiry time and the endpoints of the matched catalog
+                // The session carries the token, its expiry time and the endpoints of the matched catalog
                 // entry.
                 ses = new EndpointBase(tokenResult.Token.Id, tokenResult.Token.ExpiresAt, openstackEp.Endpoints);
             }

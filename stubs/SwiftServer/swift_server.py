@@ -4,23 +4,22 @@
 
 Written from what the client (CloudStorageClient, OpenStackTokenProvider, OpenStackAuthBuilder)
 sends and reads; it keeps one account's containers and objects in memory:
-- sign-in, header form (v1.0): user and key headers in, token and storage URL headers out;
-- sign-in, Keystone v2.0: a JSON body with password or API-key credentials (and a tenant) in, the
-  token and a service catalog with the storage endpoint out; the catalog entry's type is the one
-  the client looks for;
-- account: container list (marker, end_marker, prefix, limit), HEAD (usage headers), POST (metadata);
-- container: PUT (create: 201, exists: 202), HEAD, DELETE (204; 409 when not empty), GET (object
-  list with prefix, delimiter (subdir entries), marker, end_marker, limit), POST (metadata);
+- sign-in, header form: user and key headers in, token and storage URL headers out;
+- sign-in, Keystone v2.0: a JSON body with the credentials (password or API key) and a tenant in,
+  the token and a service catalog out; the storage entry has the type the client looks for;
+- account: container list (marker, end marker, prefix, limit), HEAD (usage headers), POST (metadata);
+- container: PUT (created: 201, exists: 202), HEAD, DELETE (204; 409 when not empty), GET (object
+  list with prefix, delimiter (subdir entries), marker, end marker, limit), POST (metadata);
 - object: PUT (with a checksum check), GET (whole, or a byte range: 206), HEAD, DELETE, COPY (to the
   destination header's container/name), POST (metadata).
 A stale token is answered 403 (the client signs in again on 403); a missing one 401.
 
-The client names its verbs, header names, query names, path separators and XML names through
-hidden-string tables whose accessors return placeholders ("StringTable.GetString101" for the path
-separator, "Messages.AllowedVerb1" for a verb ...). The server reads both the plain HTTP/Swift forms
-and the client's placeholder forms listed below, and answers in the form the request used.
+The client names its verbs, header names, query names, path and query separators and XML names
+through hidden-string tables whose accessors return placeholders ("StringTable.GetString101",
+"Messages.AllowedVerb1" ...). The server reads and writes exactly those names, by the role each
+one has in the client's code (NAMES below); the verbs follow 003's request classes.
 
-usage: swift_server.py [--port N] [--user U] [--key K] [--tenant T]
+usage: swift_server.py [--port N] [--user U] [--key K] [--tenant T] [--containers a,b,...]
 Prints "PORT <n>" once it listens (port 0 picks a free one). GET /_admin/revoke drops every
 token (for tests of the client's sign-in again).
 """
@@ -39,33 +38,19 @@ S = "StringTable.GetString"
 # Verbs by 003's request classes (FormatValidator.AllowedVerbN); COPY is the client's sixth verb.
 VERBS = {"Messages.AllowedVerb1": "GET", "Messages.AllowedVerb2": "DELETE", "Messages.AllowedVerb3": "PUT",
          "Messages.AllowedVerb4": "HEAD", "Messages.AllowedVerb5": "POST", "Messages.AllowedVerb6": "COPY"}
-PLACEHOLDER = {
+NAMES = {
     "auth_user": S + "119", "auth_key": S + "120", "auth_token": S + "121", "storage_url": S + "122",
-    "account_meta": S + "123", "account_objects": S + "124", "account_bytes": S + "125",
-    "account_containers": S + "126", "container_meta": S + "128", "container_objects": S + "129",
-    "container_bytes": S + "130", "object_meta": S + "132", "destination": S + "90",
-    "range": "Messages.HeaderKey36", "etag": "Messages.TagETag",
+    "account_meta": S + "123", "account_count_1": S + "124", "account_count_2": S + "125",
+    "account_count_3": S + "126", "container_meta": S + "128", "container_count": S + "129",
+    "container_size": S + "130", "object_meta": S + "132", "destination": S + "90",
+    "range": "Messages.HeaderKey36", "checksum": "Messages.TagETag",
     "sep": S + "101", "qsep": S + "98",
     "marker": S + "52", "limit": S + "53", "format": S + "54", "prefix": S + "65",
     "end_marker": S + "66", "delimiter": S + "67",
-    "account_root": S + "153", "container_root": S + "62", "object_store": S + "46",
+    "account_root": S + "153", "container_root": S + "62", "storage_type": S + "46",
     "auth": S + "36", "password_credentials": S + "37", "api_key_credentials": S + "139",
     "username": S + "28", "password": S + "38", "api_key": S + "29",
     "tenant_name": S + "39", "tenant_id": S + "40",
-}
-PLAIN = {
-    "auth_user": "X-Auth-User", "auth_key": "X-Auth-Key", "auth_token": "X-Auth-Token",
-    "storage_url": "X-Storage-Url", "account_meta": "X-Account-Meta-", "account_objects": "X-Account-Object-Count",
-    "account_bytes": "X-Account-Bytes-Used", "account_containers": "X-Account-Container-Count",
-    "container_meta": "X-Container-Meta-", "container_objects": "X-Container-Object-Count",
-    "container_bytes": "X-Container-Bytes-Used", "object_meta": "X-Object-Meta-", "destination": "Destination",
-    "range": "Range", "etag": "ETag", "sep": "/", "qsep": "?",
-    "marker": "marker", "limit": "limit", "format": "format", "prefix": "prefix",
-    "end_marker": "end_marker", "delimiter": "delimiter",
-    "account_root": "account", "container_root": "container", "object_store": "object-store",
-    "auth": "auth", "password_credentials": "passwordCredentials", "api_key_credentials": "RAX-KSKEY:apiKeyCredentials",
-    "username": "username", "password": "password", "api_key": "apiKey",
-    "tenant_name": "tenantName", "tenant_id": "tenantId",
 }
 DEFAULT_LIMIT = 10000
 
@@ -107,24 +92,19 @@ class Handler(BaseHTTPRequestHandler):
 
     # --- plumbing ---------------------------------------------------------------------------
     def header(self, name):
-        for names in (PLACEHOLDER, PLAIN):
-            value = self.headers.get(names[name])
-            if value is not None:
-                return value
-        return None
+        return self.headers.get(NAMES[name])
 
     def prefixed(self, name):
         """The headers that start with the placeholder or plain prefix `name`, by the rest of their name."""
         out = {}
+        p = NAMES[name]
         for k, v in self.headers.items():
-            for names in (PLACEHOLDER, PLAIN):
-                p = names[name]
-                if k.lower().startswith(p.lower()) and len(k) > len(p):
-                    out[k[len(p):]] = v
+            if k.lower().startswith(p.lower()) and len(k) > len(p):
+                out[k[len(p):]] = v
         return out
 
     def name(self, key):
-        return (PLACEHOLDER if self.placeholders else PLAIN)[key]
+        return NAMES[key]
 
     def send(self, status, body=b"", headers=None, content_type="text/plain; charset=utf-8"):
         self.send_response(status)
@@ -154,20 +134,18 @@ class Handler(BaseHTTPRequestHandler):
         return self.rfile.read(int(length)) if length and length.isdigit() else b""
 
     def split_path(self, text):
-        """Container and object name of a path "<sep>container[<sep>object]" in either form."""
-        for names in (PLACEHOLDER, PLAIN):
-            sep = names["sep"]
-            if text.startswith(sep):
-                parts = text[len(sep):].split(sep, 1)
-                container = unquote(parts[0]) or None
-                obj = unquote(parts[1]) if len(parts) > 1 and parts[1] else None
-                return container, obj
-        return None, None
+        """Container and object name of a path "<sep>container[<sep>object]"."""
+        sep = NAMES["sep"]
+        if not text.startswith(sep):
+            return None, None
+        parts = text[len(sep):].split(sep, 1)
+        container = unquote(parts[0]) or None
+        obj = unquote(parts[1]) if len(parts) > 1 and parts[1] else None
+        return container, obj
 
     # --- dispatch ---------------------------------------------------------------------------
     def dispatch(self):
         self.verb = VERBS.get(self.command, self.command)
-        self.placeholders = self.command in VERBS
         raw = self.path
         body = self.read_body() if self.verb in ("PUT", "POST") else b""
         with self.store.lock:
@@ -185,13 +163,9 @@ class Handler(BaseHTTPRequestHandler):
             if token not in self.store.tokens:
                 return self.send(403, b"stale token")
             rest = raw[len(account):]
-            query = ""
-            for names in (PLACEHOLDER, PLAIN):
-                if names["qsep"] in rest:
-                    rest, query = rest.split(names["qsep"], 1)
-                    break
+            rest, _, query = rest.partition(NAMES["qsep"])
             self.query = self.parse_query(query)
-            if rest in ("", "/"):
+            if rest == "":
                 return self.account_op(body)
             container, obj = self.split_path(rest)
             if container is None:
@@ -207,12 +181,8 @@ class Handler(BaseHTTPRequestHandler):
                 continue
             k, _, v = pair.partition("=")
             values[unquote(k)] = unquote(v)
-        out = {}
-        for key in ("marker", "limit", "format", "prefix", "end_marker", "delimiter"):
-            for names in (PLACEHOLDER, PLAIN):
-                if names[key] in values:
-                    out[key] = values[names[key]]
-        return out
+        return {key: values[NAMES[key]] for key in ("marker", "limit", "format", "prefix", "end_marker", "delimiter")
+                if NAMES[key] in values}
 
     # --- sign-in ------------------------------------------------------------------------------
     def storage_url(self):
@@ -233,7 +203,7 @@ class Handler(BaseHTTPRequestHandler):
             request = json.loads(body.decode("utf-8"))
         except ValueError:
             return self.send(400, b"bad json")
-        names = PLACEHOLDER if PLACEHOLDER["auth"] in request else PLAIN
+        names = NAMES
         auth = request.get(names["auth"], {})
         creds = auth.get(names["password_credentials"]) or auth.get(names["api_key_credentials"]) or {}
         secret = creds.get(names["password"], creds.get(names["api_key"]))
@@ -247,7 +217,7 @@ class Handler(BaseHTTPRequestHandler):
                       "tenant": {"id": st.tenant, "name": st.tenant}},
             "serviceCatalog": [
                 {"type": "identity", "name": "keystone", "endpoints": [{"region": "RegionOne", "publicURL": "http://127.0.0.1:%d/v2.0" % self.port}]},
-                {"type": names["object_store"], "name": "swift", "endpoints": [
+                {"type": names["storage_type"], "name": "swift", "endpoints": [
                     {"region": "RegionOne", "publicURL": self.storage_url(), "internalURL": self.storage_url()}]},
             ]}}
         return self.send(200, json.dumps(answer).encode(), content_type="application/json")
@@ -258,8 +228,8 @@ class Handler(BaseHTTPRequestHandler):
         if self.verb == "HEAD":
             objects = sum(len(c["objects"]) for c in st.containers.values())
             used = sum(len(o["data"]) for c in st.containers.values() for o in c["objects"].values())
-            headers = {self.name("account_objects"): str(objects), self.name("account_bytes"): str(used),
-                       self.name("account_containers"): str(len(st.containers))}
+            headers = {self.name("account_count_1"): str(objects), self.name("account_count_2"): str(used),
+                       self.name("account_count_3"): str(len(st.containers))}
             for k, v in st.account_meta.items():
                 headers[self.name("account_meta") + k] = v
             return self.send(204, headers=headers, content_type=None)
@@ -316,8 +286,8 @@ class Handler(BaseHTTPRequestHandler):
                     c["meta"].pop(k, None)
             return self.send(204, content_type=None)
         if self.verb == "HEAD":
-            headers = {self.name("container_objects"): str(len(c["objects"])),
-                       self.name("container_bytes"): str(sum(len(o["data"]) for o in c["objects"].values()))}
+            headers = {self.name("container_count"): str(len(c["objects"])),
+                       self.name("container_size"): str(sum(len(o["data"]) for o in c["objects"].values()))}
             for k, v in c["meta"].items():
                 headers[self.name("container_meta") + k] = v
             return self.send(204, headers=headers, content_type=None)
@@ -380,7 +350,7 @@ class Handler(BaseHTTPRequestHandler):
             return self.send(404, b"no such container")
         if self.verb == "PUT":
             etag = hashlib.md5(body).hexdigest()
-            check = self.header("etag")
+            check = self.header("checksum")
             if check and check.strip('"').lower() != etag:
                 return self.send(422, b"checksum mismatch")
             c["objects"][oname] = {"data": body, "etag": etag, "modified": time.time(),
@@ -431,8 +401,11 @@ def main():
     parser.add_argument("--user", default="tester")
     parser.add_argument("--key", default="testing")
     parser.add_argument("--tenant", default="test")
+    parser.add_argument("--containers", default="", help="containers that exist from the start")
     args = parser.parse_args()
     Handler.store = Store(args.user, args.key, args.tenant)
+    for name in filter(None, args.containers.split(",")):
+        Handler.store.containers[name] = {"meta": {}, "objects": {}}
     server = ThreadingHTTPServer(("127.0.0.1", args.port), Handler)
     server.daemon_threads = True
     Handler.port = server.server_address[1]

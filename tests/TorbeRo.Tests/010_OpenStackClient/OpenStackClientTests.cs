@@ -12,10 +12,10 @@ using Xunit;
 namespace TorbeRo.Tests.OpenStackClient
 {
     /// <summary>
-    /// Starts stubs/SwiftServer on a free port of 127.0.0.1 for the tests of the class, and stops it
-    /// after them. The sign-in puts the hidden "https://" text (a placeholder, "StringTable.GetString30")
-    /// before an address that has no scheme, so the account's address is given as "://host:port/..."
-    /// and that placeholder scheme is carried over plain HTTP to the local server.
+    /// Starts stubs/SwiftServer on a free port of 127.0.0.1 (with the tests' containers) for the tests
+    /// of the class, and stops it after them. The sign-in puts a hidden scheme text (its placeholder,
+    /// "StringTable.GetString30") before an address given without one, so the account's address is
+    /// "://127.0.0.1:port/..." and that placeholder scheme is carried over HTTP to the local server.
     /// </summary>
     public sealed class SwiftServerFixture : IDisposable
     {
@@ -26,7 +26,7 @@ namespace TorbeRo.Tests.OpenStackClient
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(dir, "stubs", "SwiftServer")))
                 dir = Path.GetDirectoryName(dir);
-            ProcessStartInfo start = new ProcessStartInfo("python3", "\"" + Path.Combine(dir, "stubs", "SwiftServer", "swift_server.py") + "\" --port 0 --user tester --key testing --tenant test")
+            ProcessStartInfo start = new ProcessStartInfo("python3", "\"" + Path.Combine(dir, "stubs", "SwiftServer", "swift_server.py") + "\" --port 0 --user tester --key testing --tenant test --containers list-a,list-b,keystone,objects,tree,browse,moves,renew")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -51,23 +51,11 @@ namespace TorbeRo.Tests.OpenStackClient
         }
 
         /// <summary>
-        /// Sends one plain Swift request (for what the client cannot send with placeholder strings,
-        /// such as creating a container, and for the server's own test hook).
+        /// Makes the server forget every token it gave (its test hook).
         /// </summary>
-        public void Plain(string method, string path)
+        public void RevokeTokens()
         {
-            HttpWebRequest signIn = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + Port + "/auth/v1.0");
-            signIn.Headers["X-Auth-User"] = "tester";
-            signIn.Headers["X-Auth-Key"] = "testing";
-            string token;
-            using (WebResponse response = signIn.GetResponse())
-                token = response.Headers["X-Auth-Token"];
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + Port + path);
-            request.Method = method;
-            request.Headers["X-Auth-Token"] = token;
-            if (method == "PUT")
-                request.ContentLength = 0;
-            request.GetResponse().Close();
+            WebRequest.Create("http://127.0.0.1:" + Port + "/_admin/revoke").GetResponse().Close();
         }
 
         public void Dispose()
@@ -110,16 +98,9 @@ namespace TorbeRo.Tests.OpenStackClient
             m_client.UploadFromStream(container, name, new MemoryStream(data), data.Length, null, null, null);
         }
 
-        private void Container(string name)
-        {
-            m_server.Plain("PUT", "/v1/AUTH_test/" + name);
-        }
-
         [Fact]
         public void ContainersAreListedPageByPage()
         {
-            Container("list-a");
-            Container("list-b");
 
             List<string> names = m_client.ListObjects(null, -1, null).Containers.Select(c => c.Name).ToList();
             Assert.Contains("list-a", names);
@@ -134,7 +115,6 @@ namespace TorbeRo.Tests.OpenStackClient
         [Fact]
         public void KeystoneAndRackspaceSignInsFindTheStorageEndpoint()
         {
-            Container("keystone");
             CloudProvider keystone = new CloudProvider(m_server.Account(OpenStackSettings.AuthTypes.KeyStone, "testing"));
             Assert.Contains("keystone", new CloudStorageClient(keystone, null).ListObjects(null, -1, null).Containers.Select(c => c.Name));
 
@@ -155,7 +135,6 @@ namespace TorbeRo.Tests.OpenStackClient
         [Fact]
         public void UploadedObjectIsReadWholeAndByRangeWithItsMetadata()
         {
-            Container("objects");
             CaseInsensitiveDictionary metadata = new CaseInsensitiveDictionary(false);
             metadata["color"] = "red";
             byte[] data = Encoding.UTF8.GetBytes("hello world");
@@ -167,12 +146,15 @@ namespace TorbeRo.Tests.OpenStackClient
             TorbeRo.Base.HttpUtil.HttpFileHeader color = Assert.Single(file.Headers.Values, h => !h.System);
             Assert.EndsWith("color", color.Name);
             Assert.Equal("red", color.Value);
+
+            IOFile written = m_account.ResolveItem("objects/dir/b.txt", false);
+            written.WriteSmartStream(new MemoryStream(Encoding.UTF8.GetBytes("second")), 6, DateTime.UtcNow, null);
+            Assert.Equal("second", Read(m_account.ResolveItem("objects/dir/b.txt", false).OpenStream(null)));
         }
 
         [Fact]
         public void ListingFollowsPrefixDelimiterAndMarker()
         {
-            Container("tree");
             Upload("tree", "top.txt", "t");
             Upload("tree", "docs/a.txt", "a");
             Upload("tree", "docs/b.txt", "b");
@@ -197,7 +179,6 @@ namespace TorbeRo.Tests.OpenStackClient
         [Fact]
         public void FolderTreeShowsContainersFoldersAndFiles()
         {
-            Container("browse");
             Upload("browse", "readme.txt", "r");
             Upload("browse", "photos/cat.jpg", "meow");
 
@@ -214,7 +195,6 @@ namespace TorbeRo.Tests.OpenStackClient
         [Fact]
         public void ObjectsAreCopiedRenamedAndDeleted()
         {
-            Container("moves");
             Upload("moves", "a.txt", "data");
 
             m_client.CopyObject("moves", "a.txt", "moves", "copy.txt", null, null, null);
@@ -234,9 +214,8 @@ namespace TorbeRo.Tests.OpenStackClient
         [Fact]
         public void StaleTokenIsRenewedAndMissingItemsAreReported()
         {
-            Container("renew");
             Upload("renew", "a.txt", "a");
-            m_server.Plain("GET", "/_admin/revoke");
+            m_server.RevokeTokens();
             Assert.Equal("a", Read(m_account.ResolveItem("renew/a.txt", false).OpenStream(null)));
 
             Assert.Throws<Status404Exception>(() => m_client.GetObjectMetadata("renew", "none.txt", null));
