@@ -149,7 +149,7 @@ public class ArchiveJobRetriever
     /// <summary>
     /// Fixed means poll again later, because the job is still pending.
     /// </summary>
-    public RetryPolicy ResolveStatus()
+    public ArchiveRetryMode ResolveStatus()
     {
         if (this.GetJob() == null)
         {
@@ -183,11 +183,11 @@ public class ArchiveJobRetriever
         
         if (((GlacierJob)this.GetJob()).IsPending())
         {
-            return RetryPolicy.Fixed;
+            return ArchiveRetryMode.Fixed;
         }
         else
         {
-            return RetryPolicy.None;
+            return ArchiveRetryMode.None;
         }
     }
     
@@ -237,7 +237,7 @@ public class ArchiveJobRetriever
     /// Only a succeeded job proceeds. Failed or other states throw. Completion runs on a task, and
     /// the loop refreshes the job while the next page is pending.
     /// </summary>
-    public RetryPolicy WaitForRetrieval()
+    public ArchiveRetryMode WaitForRetrieval()
     {
         do
         {
@@ -271,14 +271,14 @@ public class ArchiveJobRetriever
             if (this.GetJob().IsCompleted(cancelToken))
             {
                 WaitForPendingTask();
-                return RetryPolicy.Exponential;
+                return ArchiveRetryMode.Exponential;
             }
             
             this.RefreshJob();
         }
         while (((GlacierJob)this.GetJob()).IsPending());
         
-        return RetryPolicy.None;
+        return ArchiveRetryMode.None;
     }
     
     static bool IsSucceededInventory(GlacierJob c)

@@ -1,3 +1,4 @@
+using ByteRange = ChunkRange;
 using System;
 
 using App.Strings;
@@ -31,7 +32,7 @@ public class ArchiveRetrievalJob : GlacierJob
 				return false;
 			}
 
-			return Range.Start != 0L || Range.End != SizeInBytes - 1L;
+			return Range.A() != 0L || Range.a() != SizeInBytes - 1L;
 		}
 	}
 	#endregion glacier_archive_retrieval_job_constr_and_props

@@ -2,7 +2,7 @@ using System;
 using App.Strings;
 using TorbeRo.Client.Command;
 
-public class AttachOriginAccessIdentityCommand : CommandBase
+public class AttachOriginAccessIdentityCommand : S3CommandBase
 {
     /// <summary>
     /// A null request or an item that is not an IStorageItem fails at construction instead of at
@@ -41,6 +41,6 @@ public class AttachOriginAccessIdentityCommand : CommandBase
 
     public override CommandType CommandType
     {
-        get { return CommandType.SetEncryption; }
+        get { return CommandType.ChangeServerSideEncryption; }
     }
 }

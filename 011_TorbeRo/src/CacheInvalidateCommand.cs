@@ -5,7 +5,7 @@ using TorbeRo.Client.Options;
 /// <summary>
 /// Invalidates CloudFront cached objects.
 /// </summary>
-public class CacheInvalidateCommand : CommandBase
+public class CacheInvalidateCommand : S3CommandBase
 {
 	public CacheInvalidateCommand(object state)
 		: base(state)
@@ -93,6 +93,6 @@ public class CacheInvalidateCommand : CommandBase
 
 	public override CommandType GetCommandType()
 	{
-		return CommandType.InvalidateAWSCloudFrontCachedObjects;
+		return CommandType.Invalidate;
 	}
 }

@@ -99,7 +99,7 @@ public class ChunkedUploadCommand : UploadCommandBase
 
 	public override CommandType GetCommandType()
 	{
-		return CommandType.MultipartUpload;
+		return CommandType.UploadChunk;
 	}
 
 	public override long GetDataSize()

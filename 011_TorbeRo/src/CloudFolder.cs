@@ -185,9 +185,9 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     _storage = storage;
   }
 
-  private StorageClient GetS3Client()
+  internal StorageClient GetS3Client()
   {
-    return S3ClientFactory.CreateClient(GetSession(), ObjectType != ObjectType.RootFolder && GetPermission().GetExternal());
+    return S3ClientFactory.CreateClient(GetSession(), ObjectType != ObjectType.VirtualRoot && GetPermission().GetExternal());
   }
 
   private string FormatLines(Dictionary<string, CloudNode> entries)
@@ -232,7 +232,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
           {
             foreach (ObjectEntry marker in markers)
             {
-              if (prefix.Equals(marker.Key + StringTable.GetString4()))
+              if (prefix.Equals(marker.GetKey() + StringTable.GetString4()))
               {
                 isFileMarker = true;
                 break;
@@ -298,47 +298,47 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
         {
           listed = true;
           MetadataSet(StringTable.GetString1482(), true);
-          TotalSize += obj.Size;
-          string itemKey = PathUtil.GetName(obj.Key);
+          TotalSize += obj.GetSize();
+          string itemKey = PathUtil.GetName(obj.GetKey());
           // Versioned objects (ISortableItem) are processed even when their name already exists,
           // because each version is added as a child of one file entry.
           if (!Entries.ContainsKey(itemKey) || obj is ObjectVersion)
           {
-            if (obj.Key != Prefix)
+            if (obj.GetKey() != Prefix)
             {
               bool isFolder = false;
               string name;
-              string[] parts = obj.Key.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+              string[] parts = obj.GetKey().Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
               if (parts.Length == 0)
                 name = StringTable.GetString198();
               else
                 name = parts[parts.Length - 1];
-              isFolder |= obj.Key.EndsWith(StringTable.GetString4());
+              isFolder |= obj.GetKey().EndsWith(StringTable.GetString4());
               // Keys containing the folder-marker token are treated as folders only when the
               // object is empty. Any object with a non-zero size stays a file.
-              if (obj.Key.Contains(StringTable.GetString1320()))
+              if (obj.GetKey().Contains(StringTable.GetString1320()))
               {
-                if (obj.Key.EndsWith(StringTable.GetString1320()))
+                if (obj.GetKey().EndsWith(StringTable.GetString1320()))
                 {
                   // Nine characters are cut from the end of the name: the trailing marker token is
                   // stripped from a key that ends with it.
                   name = name.Substring(0, name.Length - 9);
                   isFolder = true;
                 }
-                if (obj.Key.Contains(StringTable.GetString1320()))
+                if (obj.GetKey().Contains(StringTable.GetString1320()))
                   isFolder = true;
-                if (obj.Key.EndsWith(StringTable.GetString4()))
+                if (obj.GetKey().EndsWith(StringTable.GetString4()))
                   isFolder = true;
-                if (obj.Size > 0L)
+                if (obj.GetSize() > 0L)
                   isFolder = false;
               }
               if (isFolder)
               {
-                CloudFolder folder = new CloudFolder(GetSession(), BucketName, obj.Key);
+                CloudFolder folder = new CloudFolder(GetSession(), BucketName, obj.GetKey());
                 folder._rootPath = name;
                 folder._parent = this;
-                folder._modified = obj.LastModified;
-                folder._etag = obj.ETag;
+                folder._modified = obj.GetLastModified();
+                folder._etag = obj.GetETag();
                 bool found = false;
                 foreach (KeyValuePair<string, CloudNode> pair in Entries)
                 {
@@ -359,20 +359,20 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
               {
                 FileCount++;
               }
-              current = obj.Key;
+              current = obj.GetKey();
               if (obj is ObjectVersion && !isFolder)
               {
                 ObjectVersion version = (ObjectVersion)obj;
-                if (!chunkTransparency || !ChunkManagerHelper.IsChunk(obj.Key))
+                if (!chunkTransparency || !ChunkManagerHelper.IsChunk(obj.GetKey()))
                 {
-                  S3FileItem versionFile = new S3FileItem(GetSession(), this, BucketName, obj.Key, obj.Size, obj.LastModified, obj.ETag, obj.Key, version.VersionId, 0, version.IsLatest, version.IsDeleteMarker);
+                  S3FileItem versionFile = new S3FileItem(GetSession(), this, BucketName, obj.GetKey(), obj.GetSize(), obj.GetLastModified(), obj.GetETag(), obj.GetKey(), version.VersionId, 0, version.IsLatest, version.IsDeleteMarker);
                   versionFile.displayName = name;
                   if (!chunkTransparency)
                   {
                     versionFile.SetChunked(false);
                     versionFile.SetComplete(true);
                   }
-                  S3FileItem file = GetOrAddFile(obj, obj.Key, chunkTransparency);
+                  S3FileItem file = GetOrAddFile(obj, obj.GetKey(), chunkTransparency);
                   // The latest version sets the display name, and a latest version that is a
                   // delete marker turns the file into a placeholder.
                   if (version.IsLatest && file != null)
@@ -385,7 +385,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                 }
                 else if (version.IsLatest && !version.IsDeleteMarker)
                 {
-                  string originalPath = ChunkManagerHelper.GetOriginalPath(obj.Key);
+                  string originalPath = ChunkManagerHelper.GetOriginalPath(obj.GetKey());
                   string groupKey = PathUtil.GetName(originalPath);
                   ObjectGroupItem group = null;
                   if (!ChildFolders.ContainsKey(groupKey))
@@ -393,7 +393,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                     group = GetOrAddGroup(originalPath);
                     if (group != null)
                     {
-                      if (ChunkManagerHelper.IsChunkMarker(obj.Key))
+                      if (ChunkManagerHelper.IsChunkMarker(obj.GetKey()))
                         group.SetChunked(true);
                       ChildFolders[groupKey] = group;
                     }
@@ -404,23 +404,23 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                   }
                   if (group != null)
                   {
-                    S3FileItem part = new S3FileItem(GetSession(), this, BucketName, obj.Key, obj.Size, obj.LastModified, obj.ETag);
-                    part.SetStorageClass(obj.StorageClass);
+                    S3FileItem part = new S3FileItem(GetSession(), this, BucketName, obj.GetKey(), obj.GetSize(), obj.GetLastModified(), obj.GetETag());
+                    part.SetStorageClassName(obj.GetStorageClass());
                     group.AddChild(part);
                   }
                 }
               }
               else if (!isFolder)
               {
-                if (!chunkTransparency || !ChunkManagerHelper.IsChunk(obj.Key))
+                if (!chunkTransparency || !ChunkManagerHelper.IsChunk(obj.GetKey()))
                 {
-                  S3FileItem file = GetOrAddFile(obj, obj.Key, chunkTransparency);
+                  S3FileItem file = GetOrAddFile(obj, obj.GetKey(), chunkTransparency);
                   if (file != null)
                     file.displayName = name;
                 }
                 else
                 {
-                  string originalPath = ChunkManagerHelper.GetOriginalPath(obj.Key);
+                  string originalPath = ChunkManagerHelper.GetOriginalPath(obj.GetKey());
                   string groupKey = PathUtil.GetName(originalPath);
                   ObjectGroupItem group = null;
                   if (!ChildFolders.ContainsKey(groupKey))
@@ -428,7 +428,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                     group = GetOrAddGroup(originalPath);
                     if (group != null)
                     {
-                      if (ChunkManagerHelper.IsChunkMarker(obj.Key))
+                      if (ChunkManagerHelper.IsChunkMarker(obj.GetKey()))
                         group.SetChunked(true);
                       ChildFolders[groupKey] = group;
                     }
@@ -439,8 +439,8 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                   group = ChildFolders[groupKey];
                   if (group != null)
                   {
-                    S3FileItem part = new S3FileItem(GetSession(), this, BucketName, obj.Key, obj.Size, obj.LastModified, obj.ETag);
-                    part.SetStorageClass(obj.StorageClass);
+                    S3FileItem part = new S3FileItem(GetSession(), this, BucketName, obj.GetKey(), obj.GetSize(), obj.GetLastModified(), obj.GetETag());
+                    part.SetStorageClassName(obj.GetStorageClass());
                     group.AddChild(part);
                   }
                 }
@@ -506,25 +506,25 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
         {
           // Objects outside this prefix are ignored, and the object whose key equals the prefix
           // only marks this folder as existing.
-          if (string.IsNullOrEmpty(Prefix) || obj.Key.StartsWith(Prefix))
+          if (string.IsNullOrEmpty(Prefix) || obj.GetKey().StartsWith(Prefix))
           {
-            if (prefix == obj.Key)
+            if (prefix == obj.GetKey())
             {
               listed = true;
               MetadataSet(StringTable.GetString1482(), true);
             }
             else
             {
-              TotalSize += obj.Size;
+              TotalSize += obj.GetSize();
               int slash = -1;
               CloudFolder folder = this;
               // rest is the key relative to this folder. Each pass of the do-loop descends one '/'
               // segment, creating virtual folders on the way, until the leaf file or group is
               // reached.
-              string rest = obj.Key.Substring(prefixLength);
+              string rest = obj.GetKey().Substring(prefixLength);
               if (rest == null)
               {
-                LogFacade.WarnFormat5(StringTable.GetString1484(), obj.Key);
+                LogFacade.WarnFormat5(StringTable.GetString1484(), obj.GetKey());
               }
               else
               {
@@ -544,16 +544,16 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                   }
                   if (slash < 0)
                   {
-                    if (!chunkTransparency || !ChunkManagerHelper.IsChunk(obj.Key))
+                    if (!chunkTransparency || !ChunkManagerHelper.IsChunk(obj.GetKey()))
                     {
-                      S3FileItem file = folder.GetOrAddFile(obj, obj.Key, chunkTransparency);
+                      S3FileItem file = folder.GetOrAddFile(obj, obj.GetKey(), chunkTransparency);
                       if (file == null)
                         break;
                       count++;
                       size += file.Length;
                       break;
                     }
-                    string originalPath = ChunkManagerHelper.GetOriginalPath(obj.Key);
+                    string originalPath = ChunkManagerHelper.GetOriginalPath(obj.GetKey());
                     string groupKey = PathUtil.GetName(originalPath);
                     ObjectGroupItem group;
                     if (!ChildFolders.ContainsKey(groupKey))
@@ -561,7 +561,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                       group = folder.GetOrAddGroup(originalPath);
                       if (group != null)
                       {
-                        if (ChunkManagerHelper.IsChunkMarker(obj.Key))
+                        if (ChunkManagerHelper.IsChunkMarker(obj.GetKey()))
                           group.SetChunked(true);
                         ChildFolders[groupKey] = group;
                         count++;
@@ -573,8 +573,8 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                     }
                     if (group == null)
                       break;
-                    S3FileItem part = new S3FileItem(GetSession(), this, BucketName, obj.Key, obj.Size, obj.LastModified, obj.ETag);
-                    part.SetStorageClass(obj.StorageClass);
+                    S3FileItem part = new S3FileItem(GetSession(), this, BucketName, obj.GetKey(), obj.GetSize(), obj.GetLastModified(), obj.GetETag());
+                    part.SetStorageClassName(obj.GetStorageClass());
                     group.AddChild(part);
                     size += part.Length;
                     break;
@@ -585,7 +585,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                     // object, so that folder is marked as existing.
                     if (slash + 1 == rest.Length)
                     {
-                      CloudFolder child = (CloudFolder)folder.GetOrAddFolder(obj, obj.Key);
+                      CloudFolder child = (CloudFolder)folder.GetOrAddFolder(obj, obj.GetKey());
                       child.listed = true;
                       child.MetadataSet(StringTable.GetString1485(), true);
                       break;
@@ -680,10 +680,10 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     if (Entries.ContainsKey(key))
       return Entries[key];
     CloudFolder folder = new CloudFolder(GetSession(), BucketName, path);
-    folder.ObjectType = obj.Key == path ? ObjectType.Folder : ObjectType.VirtualFolder;
+    folder.ObjectType = obj.GetKey() == path ? ObjectType.Folder : ObjectType.VirtualFolder;
     folder._parent = this;
-    folder._modified = obj.LastModified;
-    folder._etag = obj.ETag;
+    folder._modified = obj.GetLastModified();
+    folder._etag = obj.GetETag();
     Entries.Add(key, folder);
     FolderCount++;
     return folder;
@@ -708,8 +708,8 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     }
     else
     {
-      file = new S3FileItem(GetSession(), this, BucketName, path, obj.Size, obj.LastModified, obj.ETag);
-      file.SetStorageClass(obj.StorageClass);
+      file = new S3FileItem(GetSession(), this, BucketName, path, obj.GetSize(), obj.GetLastModified(), obj.GetETag());
+      file.SetStorageClassName(obj.GetStorageClass());
       file.SetComplete(true);
       Entries.Add(plainKey, file);
       FileCount++;
@@ -821,7 +821,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     if (String.IsNullOrEmpty(bucket))
     {
       _rootPath = Resources.strRoot;
-      ObjectType = ObjectType.RootFolder;
+      ObjectType = ObjectType.VirtualRoot;
       return;
     }
     if (!String.IsNullOrEmpty(prefix))
@@ -1037,12 +1037,12 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       ObjectListing listing = client.CollectObjects(BucketName, key, StringTable.GetString4(), null, null, null);
       S3FileItem file = null;
       ObjectGroupItem group = null;
-      foreach (ObjectEntry obj in (ReadOnlyList<ObjectEntry>)listing.GetObjects())
+      foreach (ObjectEntry obj in (ReadOnlyList<ObjectEntry>)listing.Objects)
       {
-        if (key == obj.Key)
+        if (key == obj.GetKey())
         {
-          file = new S3FileItem(GetSession(), this, BucketName, obj.Key, obj.Size, obj.LastModified, obj.ETag);
-          file.SetStorageClass(obj.StorageClass);
+          file = new S3FileItem(GetSession(), this, BucketName, obj.GetKey(), obj.GetSize(), obj.GetLastModified(), obj.GetETag());
+          file.SetStorageClassName(obj.GetStorageClass());
           file.SetComplete(true);
         }
         else
@@ -1050,15 +1050,15 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
           // Objects whose key starts with this name plus the chunk delimiter are parts of one
           // group. The group is returned before the plain file.
           string chunkPrefix = key + ChunkManagerHelper.ChunkDelimiter;
-          if (obj.Key.StartsWith(chunkPrefix))
+          if (obj.GetKey().StartsWith(chunkPrefix))
           {
             if (group == null)
             {
-              group = new ObjectGroupItem(GetSession(), this, BucketName, key, 0L, obj.LastModified);
+              group = new ObjectGroupItem(GetSession(), this, BucketName, key, 0L, obj.GetLastModified());
               group.SetChunked(true);
             }
-            S3FileItem part = new S3FileItem(GetSession(), this, BucketName, obj.Key, obj.Size, obj.LastModified, obj.ETag);
-            part.SetStorageClass(obj.StorageClass);
+            S3FileItem part = new S3FileItem(GetSession(), this, BucketName, obj.GetKey(), obj.GetSize(), obj.GetLastModified(), obj.GetETag());
+            part.SetStorageClassName(obj.GetStorageClass());
             part.SetChunked(false);
             part.SetComplete(true);
             group.AddChild(part);
@@ -1116,7 +1116,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   {
     bool external;
     CloudFolder bucket = GetPermission();
-    if (ObjectType == ObjectType.RootFolder)
+    if (ObjectType == ObjectType.VirtualRoot)
       external = true;
     else
       external = bucket.GetExternal();
@@ -1127,7 +1127,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   {
     lock (this)
     {
-      if (ObjectType != ObjectType.RootFolder)
+      if (ObjectType != ObjectType.VirtualRoot)
         GetPermission().SetExternal(external);
       if (Entries == null)
         Init(false, false, pattern, state);
@@ -1461,9 +1461,9 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       foreach (ObjectVersion version in versions)
       {
         ObjectEntry obj = (ObjectEntry)version;
-        if (obj.Key == Prefix)
+        if (obj.GetKey() == Prefix)
         {
-          S3FileItem file = new S3FileItem(GetSession(), this, GetBucketName(), obj.Key, obj.Size, obj.LastModified, obj.ETag, Name + StringTable.GetString4(), version.VersionId, index, version.IsLatest, version.IsDeleteMarker);
+          S3FileItem file = new S3FileItem(GetSession(), this, GetBucketName(), obj.GetKey(), obj.GetSize(), obj.GetLastModified(), obj.GetETag(), Name + StringTable.GetString4(), version.VersionId, index, version.IsLatest, version.IsDeleteMarker);
           items.Add(file);
           index++;
         }
@@ -1541,7 +1541,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
         iter = iter.GetParentFolder() as CloudFolder;
         // Errors while reading ancestor ACLs are held until the walk reaches the root, then the
         // last one is rethrown. If the walk ends with no ACL and no error, null is returned.
-        if (iter != null && iter.ObjectType == ObjectType.RootFolder && lastException != null)
+        if (iter != null && iter.ObjectType == ObjectType.VirtualRoot && lastException != null)
           throw lastException;
       }
       return this._innerACL;
@@ -1612,8 +1612,8 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       }
       foreach (ObjectEntry s3Object in (ReadOnlyList<ObjectEntry>)s3objects)
       {
-        TotalSize += s3Object.Size;
-        if (s3Object.Key.EndsWith(StringTable.GetString4()))
+        TotalSize += s3Object.GetSize();
+        if (s3Object.GetKey().EndsWith(StringTable.GetString4()))
           FolderCount++;
         else
           FileCount++;
@@ -1669,7 +1669,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       url = shortener.Shorten(url, UrlShortener.ShortenerKind.TinyUrl);
       // A TinyUrl result starting with the plain http scheme is turned into https by inserting
       // after the fourth character when HTTPS was requested.
-      if (UrlType.Https == type && url.StartsWith(StringTable.GetString37()))
+      if (UrlType.Security == type && url.StartsWith(StringTable.GetString37()))
         url = url.Insert(4, StringTable.GetString1342());
       return url;
     }
@@ -1752,19 +1752,19 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     List<CloudNode> items = new List<CloudNode>();
     StorageClient client = GetS3Client();
     ObjectVersionListing listing = client.ListAllObjectVersions(BucketName, Prefix, null, null, null, state);
-    foreach (ObjectVersion version in (ReadOnlyList<ObjectVersion>)listing.GetVersions())
+    foreach (ObjectVersion version in (ReadOnlyList<ObjectVersion>)listing.Versions)
     {
       ObjectEntry obj = (ObjectEntry)version;
-      bool isFolder = obj.Key.EndsWith(StringTable.GetString4()) || obj.Key.EndsWith(StringTable.GetString1320());
+      bool isFolder = obj.GetKey().EndsWith(StringTable.GetString4()) || obj.GetKey().EndsWith(StringTable.GetString1320());
       if (isFolder)
       {
-        CloudFolder folder = new CloudFolder(GetSession(), BucketName, obj.Key);
+        CloudFolder folder = new CloudFolder(GetSession(), BucketName, obj.GetKey());
         folder._versionId = version.VersionId;
         items.Add(folder);
       }
       else
       {
-        S3FileItem file = new S3FileItem(GetSession(), this, BucketName, obj.Key, obj.Size, obj.LastModified, obj.ETag, obj.Key, version.VersionId, 0, version.IsLatest, version.IsDeleteMarker);
+        S3FileItem file = new S3FileItem(GetSession(), this, BucketName, obj.GetKey(), obj.GetSize(), obj.GetLastModified(), obj.GetETag(), obj.GetKey(), version.VersionId, 0, version.IsLatest, version.IsDeleteMarker);
         items.Add(file);
       }
     }
@@ -2014,7 +2014,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
         if (result.IsTruncated && marker == null)
         {
           if (result.Objects.Count > 0)
-            marker = result.Objects[result.Objects.Count - 1].Key;
+            marker = result.Objects[result.Objects.Count - 1].GetKey();
           else if (result.CommonPrefixes.Count > 0)
             marker = result.CommonPrefixes[result.CommonPrefixes.Count - 1];
           else
@@ -2028,27 +2028,27 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
           int prefixLength = prefix.Length;
           foreach (ObjectEntry obj in result.Objects)
           {
-            currentKey = obj.Key;
-            if (string.IsNullOrEmpty(Prefix) || obj.Key.StartsWith(Prefix))
+            currentKey = obj.GetKey();
+            if (string.IsNullOrEmpty(Prefix) || obj.GetKey().StartsWith(Prefix))
             {
-              if (prefix == obj.Key)
+              if (prefix == obj.GetKey())
               {
                 listed = true;
                 MetadataSet(StringTable.GetString1482(), true);
               }
               else
               {
-                string rest = obj.Key.Substring(prefixLength);
+                string rest = obj.GetKey().Substring(prefixLength);
                 if (rest == null)
                 {
-                  LogFacade.WarnFormat5(StringTable.GetString1484(), obj.Key);
+                  LogFacade.WarnFormat5(StringTable.GetString1484(), obj.GetKey());
                 }
                 else if (rest.EndsWith(StringTable.GetString4()))
                 {
-                  CloudFolder folder = new CloudFolder(GetSession(), BucketName, obj.Key);
+                  CloudFolder folder = new CloudFolder(GetSession(), BucketName, obj.GetKey());
                   items.Add(folder);
                 }
-                else if (!ChunkManagerHelper.IsChunk(obj.Key))
+                else if (!ChunkManagerHelper.IsChunk(obj.GetKey()))
                 {
                   // A plain file ends any run of chunks, so the pending group is flushed into this
                   // page before the file is added.
@@ -2059,8 +2059,8 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                     groupPath = string.Empty;
                     group = null;
                   }
-                  S3FileItem file = new S3FileItem(GetSession(), this, BucketName, obj.Key, obj.Size, obj.LastModified, obj.ETag);
-                  file.SetStorageClass(obj.StorageClass);
+                  S3FileItem file = new S3FileItem(GetSession(), this, BucketName, obj.GetKey(), obj.GetSize(), obj.GetLastModified(), obj.GetETag());
+                  file.SetStorageClassName(obj.GetStorageClass());
                   file.SetComplete(true);
                   pageSize += file.Length;
                   // The file's size counts toward the page total even when the file is hidden as
@@ -2071,7 +2071,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                 }
                 else
                 {
-                  string originalPath = ChunkManagerHelper.GetOriginalPath(obj.Key);
+                  string originalPath = ChunkManagerHelper.GetOriginalPath(obj.GetKey());
                   // Chunks are grouped by ordinal comparison of their original path. Listing order
                   // keeps the chunks of one file next to each other, so a change of path means the
                   // previous group is complete.
@@ -2086,9 +2086,9 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
                     group = new ObjectGroupItem(GetSession(), this, BucketName, originalPath, 0L, DateTime.MinValue);
                   }
                   if (group == null)
-                    throw new Exception(string.Format(StringTable.GetString1501(), obj.Key, groupPath));
-                  S3FileItem part = new S3FileItem(GetSession(), this, BucketName, obj.Key, obj.Size, obj.LastModified, obj.ETag);
-                  part.SetStorageClass(obj.StorageClass);
+                    throw new Exception(string.Format(StringTable.GetString1501(), obj.GetKey(), groupPath));
+                  S3FileItem part = new S3FileItem(GetSession(), this, BucketName, obj.GetKey(), obj.GetSize(), obj.GetLastModified(), obj.GetETag());
+                  part.SetStorageClassName(obj.GetStorageClass());
                   group.AddChild(part);
                 }
               }
@@ -2143,7 +2143,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
             InternalListBucketResult result = client.ListBucketPage(BucketName, Prefix, null, 1, null, null);
             // The only object at the prefix is the folder's own placeholder, so it has no
             // children. That result is returned without caching.
-            if (result.Objects.Count == 1 && result.Objects[0].Key == Prefix)
+            if (result.Objects.Count == 1 && result.Objects[0].GetKey() == Prefix)
               return false;
             _hasChildren = result.Objects.Count > 0;
           }
@@ -2161,9 +2161,9 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   private static int CompareObjects(ObjectEntry x, ObjectEntry y)
   {
     // Equal keys order by modification time, so versions of one key sort oldest first.
-    if (x.Key == y.Key)
-      return x.LastModified.CompareTo(y.LastModified);
-    return x.Key.CompareTo(y.Key);
+    if (x.GetKey() == y.GetKey())
+      return x.GetLastModified().CompareTo(y.GetLastModified());
+    return x.GetKey().CompareTo(y.GetKey());
   }
 
   private enum KeyKind

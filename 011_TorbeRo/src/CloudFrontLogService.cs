@@ -53,9 +53,9 @@ public class LogImportTask : FileSystemTask
     /// <summary>
     /// Selects which store the factory opens for this log. Plain access logs use Ascending.
     /// </summary>
-    protected virtual SortOrder GetLogKind
+    protected virtual LogSortOrder GetLogKind
     {
-        get { return SortOrder.Ascending; }
+        get { return LogSortOrder.Ascending; }
     }
 
     /// <summary>
@@ -196,9 +196,9 @@ public class LogImportTask : FileSystemTask
             bool isNew = false;
             LogItem item;
 
-            if (ContainsItem(bucketObject.Key))
+            if (ContainsItem(bucketObject.GetKey()))
             {
-                item = GetItem(bucketObject.Key);
+                item = GetItem(bucketObject.GetKey());
                 // Skipped, missing and already downloaded items are left alone. Only pending or
                 // new items are queued.
                 if (item == null || item.IsSkipped)
@@ -212,7 +212,7 @@ public class LogImportTask : FileSystemTask
             }
             else
             {
-                item = new LogFileItem(bucketObject.Key);
+                item = new LogFileItem(bucketObject.GetKey());
                 isNew = true;
             }
 
@@ -324,9 +324,9 @@ public class StreamingLogImportTask : LogImportTask
     /// Streaming logs use the Descending kind, which opens a different store from plain access
     /// logs.
     /// </summary>
-    protected override SortOrder GetLogKind
+    protected override LogSortOrder GetLogKind
     {
-        get { return SortOrder.Descending; }
+        get { return LogSortOrder.Descending; }
     }
 
     protected override string GetFullPrefix()

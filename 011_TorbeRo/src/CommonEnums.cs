@@ -21,7 +21,7 @@ public enum ConnectionMode
 /// <summary>
 /// Sort order
 /// </summary>
-public enum SortOrder
+public enum LogSortOrder
 {
     /// <remarks/>
     Ascending = 0,
@@ -58,7 +58,7 @@ public enum ToggleState
 /// <summary>
 /// Log level
 /// </summary>
-public enum LogLevel
+public enum DateHeaderMode
 {
     /// <remarks/>
     Debug = 0,
@@ -75,7 +75,7 @@ public enum LogLevel
 /// <summary>
 /// Retry policy
 /// </summary>
-public enum RetryPolicy
+public enum ArchiveRetryMode
 {
     /// <remarks/>
     None = 0,

@@ -1,3 +1,4 @@
+using BucketLocation = BucketLocationNames;
 using TorbeRo.Client.IO;
 using System;
 using App.Strings;

@@ -47,7 +47,7 @@ public partial class DelayedCommand : CommandBase, IQueueSerializable
     }
     public override CommandType GetCommandType
     {
-        get { return CommandType.GlacierInventory; }
+        get { return CommandType.GlacierGetInventory; }
     }
     public override bool IsPersistent
     {

@@ -5,7 +5,7 @@ using App.Strings;
 /// <summary>
 /// Sets the website configuration of a bucket.
 /// </summary>
-public class DescriptorCommand : CommandBase
+public class DescriptorCommand : S3CommandBase
 {
 	public DescriptorCommand(CloudNode item, WebsiteConfigRequest request)
 		: base(item, null)
@@ -34,6 +34,6 @@ public class DescriptorCommand : CommandBase
 
 	public override CommandType GetCommandType()
 	{
-		return CommandType.SetBucketWebConfiguration;
+		return CommandType.PutWebsite;
 	}
 }

@@ -147,7 +147,7 @@ public abstract class DistributionBase
     /// Handles only the element the reader is on; the caller drives the loop and calls this once
     /// per node.
     /// </summary>
-    protected virtual void ReadXml(XmlReader reader)
+    protected internal virtual void ReadXml(XmlReader reader)
     {
         string name = reader.Name;
         if (name == null)

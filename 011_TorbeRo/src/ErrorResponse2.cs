@@ -37,6 +37,20 @@ public class ErrorResponse2
     }
   }
 
+  /// <summary>The service error code (the Code element).</summary>
+  [XmlIgnore]
+  public string ErrorCode
+  {
+    get { return this.code; }
+  }
+
+  /// <summary>The service error text (the Message element).</summary>
+  [XmlIgnore]
+  public string ErrorMessage
+  {
+    get { return this.message; }
+  }
+
   [XmlElement("RequestId")]
   public string RequestId
   {

@@ -5,7 +5,7 @@ using App.Strings;
 /// <summary>
 /// Removes the website configuration of a bucket.
 /// </summary>
-public class ForwardCommand : CommandBase
+public class ForwardCommand : S3CommandBase
 {
 	public ForwardCommand(CloudNode item)
 		: base(item, null)
@@ -23,6 +23,6 @@ public class ForwardCommand : CommandBase
 
 	public override CommandType GetCommandType()
 	{
-		return CommandType.DeleteBucketWebConfiguration;
+		return CommandType.DeleteWebsite;
 	}
 }

@@ -1,4 +1,4 @@
-extern alias TorbeRoBase;
+using ByteRange = ChunkRange;
 using System;
 using System.IO;
 using System.Net;
@@ -107,7 +107,7 @@ public partial class GlacierClient : DefaultHttpClient
         return haveDate;
     }
 
-    protected override TorbeRoBase::RetryPolicy CreateRetryPolicy()
+    protected override RetryPolicy CreateRetryPolicy()
     {
         // The retry count and the delay between attempts are read from configuration each time a
         // policy is created.

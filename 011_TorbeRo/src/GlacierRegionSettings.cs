@@ -1,3 +1,4 @@
+using BucketLocation = BucketLocationNames;
 using System.Collections.Generic;
 using App.Strings;
 using TorbeRo.Client.IO;

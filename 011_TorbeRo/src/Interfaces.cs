@@ -26,13 +26,6 @@ internal interface IRequestContext
     string Endpoint { get; }
 }
 
-/// <summary>
-/// Named object
-/// </summary>
-public interface INamed
-{
-    string Name { get; }
-}
 
 /// <summary>
 /// S3 account
@@ -58,25 +51,17 @@ public interface IStorageItem : IWebItem
     CloudFolder GetPermission();
     string GetUrl2(UrlType urlType, string host, DateTime? expires, bool secure, bool signed, PolicySettings policy);
     void Refresh();
-    bool IsShared { get; }
     /// <summary>
-    /// Parent and Owner are set-only, so an item can be given change callbacks but cannot report
-    /// which ones it holds.
+    /// Parent adds a change callback (once per target) and Owner removes it: the implementers hold
+    /// them as methods. The item's other members (IsShared, Path, Size, IsFolder, IsPublic,
+    /// IsReadOnly) stand on the implementing classes, one as a property, the other as a method.
     /// </summary>
-    ItemChangedHandler Parent { set; }
-    ItemChangedHandler Owner { set; }
+    void Parent(ItemChangedHandler handler);
+    void Owner(ItemChangedHandler handler);
     /// <summary>
     /// The cancellation state passed in lets a caller stop a listing that is still running.
     /// </summary>
     CloudNode[] GetChildren(CancelToken state);
-    string Path { get; }
-    /// <summary>
-    /// Size is an int, so it cannot hold a value above int.MaxValue.
-    /// </summary>
-    int Size { get; }
-    bool IsFolder { get; }
-    bool IsPublic { get; }
-    bool IsReadOnly { get; }
 }
 
 /// <summary>

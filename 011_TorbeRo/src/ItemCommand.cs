@@ -1,4 +1,5 @@
-public class ItemCommand : UploadCommand
+using ChunkUploadPart = ChunkUploadContext;
+public class ItemCommand : ChunkUploadCommand
 {
 	public ItemCommand(CloudNode item, IParentItem parent, ChunkUploadPart part)
 		: base(item, parent, part)
@@ -10,6 +11,6 @@ public class ItemCommand : UploadCommand
 	/// </summary>
 	public ChunkUploadPart GetItem()
 	{
-		return (ChunkUploadPart)GetArgument();
+		return Run();
 	}
 }

@@ -5,7 +5,7 @@ using App.Strings;
 /// <summary>
 /// Changes the storage class of an object.
 /// </summary>
-public class KeyedCommand : CommandBase
+public class KeyedCommand : S3CommandBase
 {
 	public KeyedCommand(CloudNode item, StorageClassHolder storageClass)
 		: base(item, null)
@@ -40,6 +40,6 @@ public class KeyedCommand : CommandBase
 
 	public override CommandType GetCommandType()
 	{
-		return CommandType.ChangeStorageClass;
+		return CommandType.SetStorageClass;
 	}
 }

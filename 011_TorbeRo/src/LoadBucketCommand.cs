@@ -2,7 +2,7 @@ using System;
 using App.Strings;
 using TorbeRo.Client.Command;
 
-public class LoadBucketCommand : CommandBase
+public class LoadBucketCommand : S3CommandBase
 {
     public LoadBucketCommand(CloudNode item)
         : base(item, (IParentItem)null)
@@ -19,6 +19,6 @@ public class LoadBucketCommand : CommandBase
 
     public override CommandType CommandType
     {
-        get { return CommandType.ListDistributions; }
+        get { return CommandType.GetPolicy; }
     }
 }

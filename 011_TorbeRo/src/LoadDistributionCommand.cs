@@ -1,6 +1,6 @@
 using TorbeRo.Client.Command;
 
-public class LoadDistributionCommand : CommandBase
+public class LoadDistributionCommand : S3CommandBase
 {
     public LoadDistributionCommand(CloudNode item, IParentItem parent)
         : base(item, parent)

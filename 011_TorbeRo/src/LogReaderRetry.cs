@@ -14,11 +14,11 @@ public class LogReaderRetry : StreamingLogImportTask {
         }
         return records;
     }
-    protected override SortOrder GetLogKind {
+    protected override LogSortOrder GetLogKind {
         get
         {
             // The records are reported as unsorted.
-            return SortOrder.Unsorted;
+            return LogSortOrder.Unsorted;
         }
     }
 }

@@ -7,7 +7,7 @@ using App.Strings;
 /// <summary>
 /// Deletes several objects of a bucket with one request.
 /// </summary>
-public class MultiDeleteCommand : CommandBase
+public class MultiDeleteCommand : S3CommandBase
 {
 	public MultiDeleteCommand(CloudNode item, MultiDeleteRequest2 request)
 		: base(item, null)
@@ -124,7 +124,7 @@ public class MultiDeleteCommand : CommandBase
 
 	public override CommandType GetCommandType()
 	{
-		return CommandType.DeleteMultipleObjects;
+		return CommandType.BatchDelete;
 	}
 
 	/// <summary>

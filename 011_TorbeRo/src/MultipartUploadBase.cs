@@ -1,3 +1,4 @@
+using EventRaiser = CancelToken;
 using System;
 using System.Collections.Generic;
 using App.Strings;

@@ -5,7 +5,7 @@ using App.Strings;
 /// <summary>
 /// Removes the policy of a bucket.
 /// </summary>
-public class NotifyCommand : CommandBase
+public class NotifyCommand : S3CommandBase
 {
 	/// <summary>
 	/// Only a bucket can carry a policy, so any other item is rejected before the command is
@@ -28,6 +28,6 @@ public class NotifyCommand : CommandBase
 
 	public override CommandType GetCommandType()
 	{
-		return CommandType.DeleteBucketPolicy;
+		return CommandType.DeletePolicy;
 	}
 }

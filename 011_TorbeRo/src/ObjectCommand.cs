@@ -3,7 +3,7 @@ using TorbeRo.Client.Command;
 /// <summary>
 /// Aborts a multipart upload.
 /// </summary>
-public class ObjectCommand : CommandBase
+public class ObjectCommand : S3CommandBase
 {
 	public ObjectCommand(ObjectRequest request)
 		: base((object)request)

@@ -1,3 +1,4 @@
+using ByteRange = ChunkRange;
 using System;
 using System.IO;
 using TorbeRo.S3Client.Properties;

@@ -33,5 +33,12 @@ public class OriginCollection
     set { oOriginList = value; }
   }
 
+  /// <summary>The origins (the same list as Origins).</summary>
+  [XmlIgnore]
+  public List<Origin> Items
+  {
+    get { return oOriginList; }
+  }
+
   #endregion
 }

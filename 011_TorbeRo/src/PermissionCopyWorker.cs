@@ -70,14 +70,14 @@ public class PermissionCopyWorker : CommandExecutor
 		if (((S3Settings)((CloudNode)command.GetLocation()).GetSettings()).CompareS3Credential((S3Settings)((CloudNode)command.GetTarget()).GetSettings()))
 			return false;
 
-		if (command.GetCommandType() != CommandType.Transfer && command.GetCommandType() != CommandType.SyncTransfer)
+		if (command.GetCommandType() != CommandType.Copy && command.GetCommandType() != CommandType.SyncCopy)
 			return false;
 
 		if (!ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.IsBackgroundCopyEnabled())
 			return false;
 
 		CloudFolder destinationParent = ((CloudFolder)command.GetLocation()).GetPermission();
-		if (destinationParent == null || destinationParent.GetObjectType() != ObjectType.RootBucket)
+		if (destinationParent == null || destinationParent.GetObjectType() != ObjectType.Bucket)
 			return false;
 
 		return destinationParent.IsSearchEnabled();
@@ -121,20 +121,20 @@ public class PermissionCopyWorker : CommandExecutor
 		CommandType commandType = context.GetCommandType();
 		switch (commandType)
 		{
-			case CommandType.UpdateSchedule:
+			case CommandType.SetStorageClass:
 				ApplyPermissions(context);
 				break;
-			case CommandType.RunSyncPc:
+			case CommandType.Invalidate:
 				ProcessPermissionBatches(context);
 				break;
-			case CommandType.SetObjectSettings:
+			case CommandType.AbortMultipartUpload:
 				ObjectCommand objectCommand = new ObjectCommand((ObjectRequest)context.GetArgument());
 				base.EnqueueCommands(new List<ICloudObject>() { objectCommand }, context);
 				break;
-			case CommandType.GetBucketWebsiteSettings:
+			case CommandType.UploadChunk:
 				StartChunkedUpload(context);
 				break;
-			case CommandType.SetBucketWebsiteSettings:
+			case CommandType.ChangeServerSideEncryption:
 				ApplyAclToItems(context);
 				break;
 			default:
@@ -152,7 +152,7 @@ public class PermissionCopyWorker : CommandExecutor
 		// handling.
 		bool useMultiDelete = context.GetItems().Count > 0
 			&& ((CloudNode)context.GetItems()[0]).GetSettings().CloudType == CloudType.AmazonS3
-			&& context.GetCommandType() != CommandType.GetOriginalMarker;
+			&& context.GetCommandType() != CommandType.DeleteVersions;
 
 		if (!useMultiDelete)
 		{
@@ -246,7 +246,7 @@ public class PermissionCopyWorker : CommandExecutor
 				{
 					base.EnqueueCommands(new List<ICloudObject>() { CreateProcessor(item) }, context);
 				}
-				else if (item.GetObjectType() == ObjectType.RootBucket)
+				else if (item.GetObjectType() == ObjectType.Bucket)
 				{
 					ManualResetEvent doneEvent = new ManualResetEvent(false);
 					try
@@ -264,7 +264,7 @@ public class PermissionCopyWorker : CommandExecutor
 							page = client.ListVersionsPage(item.GetName(), null, keyMarker, versionIdMarker, 1000, null, waiter);
 							foreach (ObjectVersion version in page.Objects)
 							{
-								batch.Add(new MultiDeleteObject(((ObjectEntry)version).GetKey(), version.GetVersionId(), true));
+								batch.Add(new MultiDeleteObject(((ObjectEntry)version).GetKey(), version.VersionId, true));
 							}
 							keyMarker = page.NextKeyMarker;
 							versionIdMarker = page.NextVersionIdMarker;
@@ -349,86 +349,86 @@ public class PermissionCopyWorker : CommandExecutor
 		ICloudObject operation = null;
 		switch (commandType)
 		{
-			case CommandType.GetUploadSyncInfo:
+			case CommandType.PutPolicy:
 				operation = new TextUploadCommand(item, (KeyHolder)parameters);
 				break;
-			case CommandType.GetBucketRegion:
+			case CommandType.DeletePolicy:
 				operation = new NotifyCommand(item);
 				break;
-			case CommandType.GetBucketLoggingInfo:
+			case CommandType.GetPolicy:
 				operation = new LoadBucketCommand(item);
 				break;
-			case CommandType.UpdateSchedule:
+			case CommandType.SetStorageClass:
 				operation = new KeyedCommand(item, (StorageClassHolder)parameters);
 				break;
-			case CommandType.SetBucketWebsiteSettings:
+			case CommandType.ChangeServerSideEncryption:
 				operation = new AttachOriginAccessIdentityCommand(item, (EncryptionRequest)parameters);
 				break;
-			case CommandType.Delete:
-			case CommandType.GetFileProcessList:
+			case CommandType.CreateDistribution2:
+			case CommandType.SetPublicSettings:
 				operation = new TypedCommand(item, null, commandType);
 				break;
-			case CommandType.Copy:
+			case CommandType.CreateStreamingDistribution:
 				operation = new SaveS3DistributionCommand(item, null, commandType);
 				break;
-			case CommandType.Move:
+			case CommandType.DeleteStreamingDistribution:
 				operation = new LoadDistributionCommand(item, null);
 				break;
-			case CommandType.RunSyncPc:
+			case CommandType.Invalidate:
 				operation = new CacheInvalidateCommand((InvalidationBatch)parameters);
 				break;
-			case CommandType.CreateFolder:
-			case CommandType.Attribute:
+			case CommandType.CreateDistribution:
+			case CommandType.EditDistribution:
 				operation = new SaveCustomOriginDistributionCommand(item, null, commandType);
 				break;
-			case CommandType.CreateVersion:
+			case CommandType.DeleteDistribution:
 				operation = new RefreshDistributionCommand(item, null);
 				break;
-			case CommandType.GetReport:
+			case CommandType.RemoveExternalBucket:
 				operation = new RemoveSharedCommand(item, null);
 				break;
-			case CommandType.SetAcl:
+			case CommandType.SaveACL:
 				operation = new PermissionTask(item, null);
 				operation.SetData(argument);
 				break;
-			case CommandType.SetPermissions:
+			case CommandType.ForceACL:
 				operation = new PermissionTask(item, null);
 				operation.SetData(argument);
 				break;
-			case CommandType.SetUserPrincipal:
+			case CommandType.ChangeLogging:
 				operation = new SetUserPrincipalCommand(item, argument);
 				break;
-			case CommandType.SaveDistribution:
+			case CommandType.ChangePrivateContentDistribution:
 				operation = new SaveDistributionCommand(item, argument);
 				break;
-			case CommandType.Transfer:
+			case CommandType.Copy:
 				operation = new ResumableTransfer(item, parent, parameters);
 				break;
-			case CommandType.SyncTransfer:
+			case CommandType.SyncCopy:
 				operation = new SyncedTransfer(item, parent, parameters);
 				break;
-			case CommandType.ApplyAclPolicy:
+			case CommandType.Upload:
 				operation = new AclPolicyCommand(item, parent, parameters);
 				break;
-			case CommandType.Conditional:
+			case CommandType.Restore:
 				operation = new ConditionalCommand(item, parent, parameters);
 				break;
-			case CommandType.Wrap:
+			case CommandType.Move:
 				operation = new WrapperCommand(item, parent, parameters);
 				break;
-			case CommandType.Prefetch:
+			case CommandType.ContinueUpload:
 				operation = new PrefetchCommand(item, parent, parameters);
 				break;
-			case CommandType.UploadPart:
+			case CommandType.UploadChunk:
 				operation = new ItemCommand(item, parent, (ChunkUploadPart)parameters);
 				break;
-			case CommandType.GetRestoreState:
+			case CommandType.PutWebsite:
 				operation = new DescriptorCommand(item, (WebsiteConfigRequest)argument);
 				break;
-			case CommandType.GetRestoreQueue:
+			case CommandType.DeleteWebsite:
 				operation = new ForwardCommand(item);
 				break;
-			case CommandType.FinishedRestoreProcess:
+			case CommandType.SimpleDiffUpload:
 				operation = new S3ChunkUploader(item, parent, (EncryptionOptions)argument);
 				break;
 
@@ -700,7 +700,7 @@ public class PermissionCopyWorker : CommandExecutor
 	protected void ProcessPermissionBatches(IQueueCommand argument)
 	{
 		var loc = (CloudFolder)argument.GetLocation();
-		bool isBucket = loc.GetObjectType() == ObjectType.Root;
+		bool isBucket = loc.GetObjectType() == ObjectType.VirtualRoot;
 		var iup = argument.GetArgument() as InvalidationBatch;
 
 		InvalidationBatch part = null;
@@ -869,7 +869,7 @@ public class PermissionCopyWorker : CommandExecutor
 	protected override List<CloudNode> GetChildren(IParentItem folder, CancelToken attributes)
 	{
 		var attrs = attributes as CommandBase;
-		if (attrs != null && attrs.GetCommandType() == CommandType.GetOriginalMarker
+		if (attrs != null && attrs.GetCommandType() == CommandType.DeleteVersions
 			&& folder is CloudFolder)
 		{
 			return ((CloudFolder)folder).ListChildren(attrs);

@@ -1,3 +1,4 @@
+using ByteRange = ChunkRange;
 using System;
 using System.IO;
 

@@ -1,6 +1,6 @@
 using TorbeRo.Client.Command;
 
-public class RefreshDistributionCommand : CommandBase
+public class RefreshDistributionCommand : S3CommandBase
 {
     public RefreshDistributionCommand(CloudNode item, IParentItem parent)
         : base(item, parent)

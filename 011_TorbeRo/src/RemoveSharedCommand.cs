@@ -4,7 +4,7 @@ using TorbeRo.Client.Options;
 /// <summary>
 /// Removes a bucket from the list of buckets shared to the current account.
 /// </summary>
-public class RemoveSharedCommand : CommandBase
+public class RemoveSharedCommand : S3CommandBase
 {
 	public RemoveSharedCommand(CloudNode item, IParentItem parent)
 		: base(item, parent)
@@ -28,6 +28,6 @@ public class RemoveSharedCommand : CommandBase
 
 	public override CommandType GetCommandType()
 	{
-		return CommandType.RemoveSharedBucket;
+		return CommandType.RemoveExternalBucket;
 	}
 }

@@ -16,7 +16,7 @@ public class RestoreCommand : CommandBase
 
     public override CommandType CommandType
     {
-        get { return CommandType.RestoreObject; }
+        get { return CommandType.GlacierSmartRestore; }
     }
 
 }

@@ -5,7 +5,7 @@ using App.Strings;
 /// <summary>
 /// Reads the website configuration of a bucket into the command result.
 /// </summary>
-public class ResultForwardCommand : CommandBase
+public class ResultForwardCommand : S3CommandBase
 {
 	public ResultForwardCommand(CloudNode item)
 		: base(item, null)
@@ -23,6 +23,6 @@ public class ResultForwardCommand : CommandBase
 
 	public override CommandType GetCommandType()
 	{
-		return CommandType.GetBucketWebConfiguration;
+		return CommandType.GetWebsite;
 	}
 }

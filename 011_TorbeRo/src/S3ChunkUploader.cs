@@ -1,3 +1,4 @@
+using ProtocolBase = ChunkedUploadCommand;
 using System;
 using System.Web;
 using App.Strings;

@@ -1,3 +1,4 @@
+using ByteRange = ChunkRange;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -242,9 +243,9 @@ public abstract class S3ClientBase : RequestClient
 		string baseUrl;
 		switch (urlType)
 		{
-			case UrlType.Streaming: baseUrl = Messages.StringTable.GetString14(); break;
-			case UrlType.Http: baseUrl = Messages.StringTable.GetString1(); break;
-			case UrlType.Https: baseUrl = Messages.StringTable.GetString2(); break;
+			case UrlType.Rtmp: baseUrl = Messages.StringTable.GetString14(); break;
+			case UrlType.Normal: baseUrl = Messages.StringTable.GetString1(); break;
+			case UrlType.Security: baseUrl = Messages.StringTable.GetString2(); break;
 			default: throw new NotSupportedException(string.Format(Messages.StringTable.GetString15(), urlType));
 		}
 		string canonicalString = baseUrl + Messages.StringTable.GetString3() + bucketName + Messages.StringTable.GetString4() + path;
@@ -272,8 +273,8 @@ public abstract class S3ClientBase : RequestClient
 
 						switch (urlType)
 						{
-							case UrlType.Streaming: resource = path; break;
-							case UrlType.Http: case UrlType.Https: resource = canonicalString; break;
+							case UrlType.Rtmp: resource = path; break;
+							case UrlType.Normal: case UrlType.Security: resource = canonicalString; break;
 							default: throw new NotSupportedException(string.Format(Messages.StringTable.GetString15(), urlType));
 						}
 

@@ -160,8 +160,8 @@ public class S3ClientFactory {
 
     string schema = String.Empty;
     switch (theUrlTypeTarget) {
-      case UrlType.Http: schema = Uri.UriSchemeHttp; break;
-      case UrlType.Https: schema = Uri.UriSchemeHttps; break;
+      case UrlType.Normal: schema = Uri.UriSchemeHttp; break;
+      case UrlType.Security: schema = Uri.UriSchemeHttps; break;
       case UrlType.S3: schema = StringTable.GetString14(); break;
       // Unknown link types fall back to http.
       default: schema = Uri.UriSchemeHttp; break;

@@ -1,3 +1,6 @@
+using ProxyUrlResolver = UrlShortener;
+using EventRaiser = CancelToken;
+using ByteRange = ChunkRange;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -306,7 +309,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		LogFacade.DebugFormat4(StringTable.GetString1327(), bucketName, objectKey);
 		ObjectListing listing = client.CollectObjects(bucketName, GetKey() + StringTable.GetString1328(), StringTable.GetString4(), null, null, handle);
 		long count = 0L;
-		foreach (ObjectEntry item in listing.GetItems())
+		foreach (ObjectEntry item in listing.Objects)
 		{
 			if (handle.IsCancelled())
 			{
@@ -383,7 +386,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		{
 			StorageClient client = CreateStorageClient(GetStorage());
 			ObjectListing listing = client.CollectObjects(bucketName, objectKey, StringTable.GetString4(), null, null, null);
-			foreach (ObjectEntry item in listing.GetItems())
+			foreach (ObjectEntry item in listing.Objects)
 			{
 				if (objectKey == item.GetKey())
 				{
@@ -586,7 +589,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				{
 					return new DecompressingStream(api.OpenDownloadStream(distributionCopySettings.ToRootUri(), objectKey, state), fileSize);
 				}
-				UrlType urlType = distributionCopySettings.UseHttps ? UrlType.Https : UrlType.Http;
+				UrlType urlType = distributionCopySettings.UseHttps ? UrlType.Security : UrlType.Normal;
 				// Signed distribution URLs expire 10 minutes after local time now.
 				string text = client.GetSignedUrl(distributionCopySettings.DistributionDnsName, objectKey, DateTime.Now.AddMinutes(10.0), ps, urlType);
 				return new DecompressingStream(api.OpenUrlStream(text, state), fileSize);
@@ -909,15 +912,15 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 	{
 		// The default mode writes no date header. Error and Fatal each pick a different header
 		// name.
-		if (Settings2.GetSettings().GetModifiedDateMode() != default(LogLevel))
+		if (Settings2.GetSettings().GetModifiedDateMode() != default(DateHeaderMode))
 		{
 			h = h ?? new CaseInsensitiveDictionary(false);
-			if (Settings2.GetSettings().GetModifiedDateMode() == LogLevel.Error)
+			if (Settings2.GetSettings().GetModifiedDateMode() == DateHeaderMode.Error)
 			{
 				h[S3Constants.SignatureHeaders.SigningHeader29] = ByteFormatter.FormatDate(dt);
 				return;
 			}
-			if (Settings2.GetSettings().GetModifiedDateMode() == LogLevel.Fatal)
+			if (Settings2.GetSettings().GetModifiedDateMode() == DateHeaderMode.Fatal)
 			{
 				h[S3Constants.SignatureHeaders.SigningHeader28] = ByteFormatter.FormatDate(dt);
 			}
@@ -1107,7 +1110,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			ProxyUrlResolver resolver = new ProxyUrlResolver((WebProxy)WebRequest.DefaultWebProxy);
 			string text = S3ClientFactory.GetPresignedUrl(GetStorage(), bucketName, objectKey, httpMethod, urlType, expiresDateTime, ps, null);
 			text = resolver.Resolve(text, ProxyUrlResolver.UrlMode.Proxy);
-			if (UrlType.Https == urlType && text.StartsWith(StringTable.GetString37()))
+			if (UrlType.Security == urlType && text.StartsWith(StringTable.GetString37()))
 			{
 				// Text is inserted after the first four characters of an HTTPS URL that matches
 				// the prefix.
@@ -1123,7 +1126,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		CloudNode item = this;
 		// Walks up to the nearest bucket or shared item. When none is found, a bucket item is
 		// built once from the bucket name and cached.
-		while (item != null && item.GetObjectType() != ObjectType.Bucket && item.GetObjectType() != ObjectType.SharedToMe)
+		while (item != null && item.GetObjectType() != ObjectType.Bucket && item.GetObjectType() != ObjectType.ExternalBucket)
 		{
 			item = item.GetParent();
 		}
@@ -1137,7 +1140,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 		if (GetSettings() is S3SettingsBase && ((S3SettingsBase)GetSettings()).SharedToMe.Contains(item.GetName()))
 		{
-			item.SetObjectType(ObjectType.SharedToMe);
+			item.SetObjectType(ObjectType.ExternalBucket);
 		}
 		return item as CloudFolder;
 	}
@@ -1410,7 +1413,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				{
 					'/'
 				});
-				S3FileItem version = new S3FileItem(GetStorage(), (IParentItem)parentItem, bucketName, item.GetKey(), item.GetSize(), item.GetLastModified(), item.GetETag(), parts[parts.Length - 1], entry.GetVersionId(), position, entry.IsLatest(), entry.IsDeleteMarker());
+				S3FileItem version = new S3FileItem(GetStorage(), (IParentItem)parentItem, bucketName, item.GetKey(), item.GetSize(), item.GetLastModified(), item.GetETag(), parts[parts.Length - 1], entry.VersionId, position, entry.IsLatest, entry.IsDeleteMarker);
 				items[position - 1] = version;
 				position++;
 			}
@@ -1450,6 +1453,63 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 	}
 
+	// The listing state CloudFolder keeps on its files: whether the object is chunked, whether its
+	// chunk set is complete, and whether the file is hidden from listings.
+	private bool isComplete;
+	private bool isHidden;
+
+	internal void SetChunked(bool value)
+	{
+		SetIsChunked(value);
+	}
+
+	internal bool? GetChunked()
+	{
+		return GetIsChunked();
+	}
+
+	internal void SetComplete(bool value)
+	{
+		isComplete = value;
+	}
+
+	internal void SetHidden(bool value)
+	{
+		isHidden = value;
+	}
+
+	internal bool IsHidden()
+	{
+		return isHidden;
+	}
+
+	/// <summary>
+	/// True while the file is neither marked complete nor known to have its chunk map: a chunk
+	/// group whose map has not been listed.
+	/// </summary>
+	internal bool IsIncomplete
+	{
+		get { return !isComplete && GetIsChunked() != true; }
+	}
+
+	/// <summary>The object's size in bytes.</summary>
+	public long Length
+	{
+		get { return GetLength(); }
+	}
+
+	/// <summary>The object's key in its bucket.</summary>
+	public string ObjectKey
+	{
+		get { return objectKey; }
+	}
+
+	/// <summary>Adds a version of this object (a chunk group overrides it to add a chunk).</summary>
+	internal virtual void AddChild(S3FileItem child)
+	{
+		AddVersion(child);
+	}
+
 	internal void AddVersion(S3FileItem fi)
 	{
 		lock (this)
@@ -1481,7 +1541,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		{
 			throw new Exception(StringTable.GetString1344());
 		}
-		string text = GetUrl2(UrlType.Cname, httpMethod, expiresDateTime, false, false, ps);
+		string text = GetUrl2(UrlType.Normal, httpMethod, expiresDateTime, false, false, ps);
 		string query;
 		if (ps != null && path.EndsWith(StringTable.GetString1345()))
 		{

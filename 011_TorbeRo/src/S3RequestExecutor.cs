@@ -1,4 +1,4 @@
-extern alias TorbeRoBase;
+using ByteRange = ChunkRange;
 using App.Strings;
 using TorbeRo.S3Client.Core;
 
@@ -58,7 +58,7 @@ internal class S3RequestExecutor : DefaultHttpClient
     /// The retry count and the delay between attempts come from the general options, and are read
     /// each time a policy is made.
     /// </summary>
-    protected override TorbeRoBase::RetryPolicy CreateRetryPolicy()
+    protected override RetryPolicy CreateRetryPolicy()
     {
         return new ExtendedRetryPolicy(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts);
     }
@@ -178,7 +178,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         {
             try
             {
-                return ((HttpClientBase)this).Execute((RequestBase)request);
+                return Send((RequestBase)request);
             }
             catch (TorbeRo.Base.HttpUtil.Light.LightWebException ex)
             {
@@ -299,7 +299,7 @@ internal class S3RequestExecutor : DefaultHttpClient
 
                 if (((System.Net.HttpWebResponse)ex.WebException.Response).StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
-                    throw new SignatureException(ex.Message, ex);
+                    throw new TorbeRo.Base.Exceptions.SignatureException(ex.Message, ex);
                 }
 
                 if (((System.Net.HttpWebResponse)ex.WebException.Response).StatusCode == System.Net.HttpStatusCode.Forbidden)
@@ -668,7 +668,7 @@ internal class S3RequestExecutor : DefaultHttpClient
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
-            return CaseInsensitiveDictionary.FromCollection(response.GetResponse().Headers);
+            return CaseInsensitiveDictionary.FromNameValueCollection(response.GetResponse().Headers);
         }
     }
 
@@ -711,7 +711,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         // The content type is always taken from the key's extension and overrides any value the
         // caller passed. The caller's headers are copied first, so the caller's object is not
         // changed.
-        headers.SetValue(HeaderNames.HeaderKey18, MimeTypeMap.GetMimeType(key));
+        headers[HeaderNames.HeaderKey18] = MimeLookup.FindContentType(key);
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.MultipartParam);
@@ -757,7 +757,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
-            return CaseInsensitiveDictionary.FromCollection(response.GetResponse().Headers);
+            return CaseInsensitiveDictionary.FromNameValueCollection(response.GetResponse().Headers);
         }
     }
 
@@ -945,7 +945,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         HttpResponseWrapper response = this.SendRequest(iSRequestS);
         try
         {
-            responseHeaders = CaseInsensitiveDictionary.FromCollection(response.GetResponse().Headers);
+            responseHeaders = CaseInsensitiveDictionary.FromNameValueCollection(response.GetResponse().Headers);
             status = new HttpStatusInfo((int)((System.Net.HttpWebResponse)response.GetResponse()).StatusCode, string.Empty);
             return response.GetResponseStream();
         }

@@ -1,3 +1,5 @@
+using BucketLocation = IndiaRegion;
+using ServiceProviderBase = CredentialProvider;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,11 +29,29 @@ public class S3Storage : StorageProviderBase
         // stays null, so GetProvidersByLocation returns null.
         FillIndianRegions();
     }
-    public S3SettingsBase GetSettings()
+    /// <summary>The account settings (005's StorageProviderBase field).</summary>
+    private Settings m_settings
+    {
+        get { return settings; }
+        set { settings = value; }
+    }
+
+    /// <summary>The folder at the path, listed anew when reload is set.</summary>
+    public StorageFolder GetFolderByPath(string path, bool reload)
+    {
+        return OpenPath(path, reload);
+    }
+
+    public override StorageFolder GetFolderByPath(string path)
+    {
+        return OpenPath(path, false);
+    }
+
+    public new S3SettingsBase GetSettings()
     {
         return (S3SettingsBase)m_settings;
     }
-    protected override IParentItem CreateRootFolder()
+    protected override StorageFolder CreateRootFolder()
     {
         return new CloudFolder(this, m_settings);
     }
@@ -45,7 +65,7 @@ public class S3Storage : StorageProviderBase
     }
     private void FillIndianRegions()
     {
-        if (m_settings.CloudType == CloudType.AwsIndia)
+        if (IsAwsIndia(m_settings.CloudType))
         {
             // The comparer from LocationResult decides key equality here, so lookups must use keys
             // it considers equal.
@@ -75,6 +95,14 @@ public class S3Storage : StorageProviderBase
             KeyBase lp = new CodedKey(ConnectionMode.Default);
             GetProvidersByLocation()[lp] = new UnsupportedBinding(lp, StringTable.GetString1609(), StringTable.GetString533());
         }
+    }
+    /// <summary>
+    /// The AWS India cloud type belongs to another version of the account list: 003's CloudType
+    /// has no AwsIndia member, so this is true only once a CloudType of that name exists.
+    /// </summary>
+    private static bool IsAwsIndia(CloudType cloudType)
+    {
+        return cloudType.ToString() == "AwsIndia" && Enum.IsDefined(typeof(CloudType), cloudType);
     }
     public Dictionary<KeyBase, Binding> GetProvidersByLocation()
     {
@@ -111,7 +139,7 @@ public class S3Storage : StorageProviderBase
             exception = new Exception(string.Format(Resources.strAlreadyAdded, driveId));
             return false;
         }
-        foreach (IParentItem item in this.Root.MyDrives)
+        foreach (IParentItem item in ((IParentItem)GetRootFolder()).GetFolders(null))
         {
             if (((CloudNode)item).ID().Equals(driveId, StringComparison.CurrentCultureIgnoreCase))
             {
@@ -126,7 +154,7 @@ public class S3Storage : StorageProviderBase
     public IParentItem CreateFolder(string driveId)
     {
         IParentItem drive = new BucketItem(this, driveId);
-        ((CloudNode)drive).Item = CreateRootFolder();
+        ((CloudNode)drive).parent = CreateRootFolder();
         return drive;
     }
 
@@ -142,11 +170,11 @@ public class S3Storage : StorageProviderBase
         return client.CreateLogUploader(bucket, key, target);
     }
 
-    public override ArchiveObject GetFileNode(string path, bool reload)
+    public override IOFile ResolveItem(string path, bool reload)
     {
         // idx <= 0 rejects a path with no delimiter or with the delimiter first. For example,
         // "bucket/dir/a.txt" splits into folder "bucket/dir" and file "a.txt".
-        int idx = path.LastIndexOf(base.Settings.DefaultPathDelimiter);
+        int idx = path.LastIndexOf(m_settings.DefaultPathDelimiter);
         if (idx <= 0)
             throw new ArgumentException(string.Format(StringTable.GetString531(), path));
         string folderPath = path.Substring(0, idx);
@@ -157,9 +185,9 @@ public class S3Storage : StorageProviderBase
         return file;
     }
 
-    public override ArchiveObject GetFirstFileNode(string path)
+    public override IOFile FindItem(string path)
     {
-        int idx = path.LastIndexOf(base.Settings.DefaultPathDelimiter);
+        int idx = path.LastIndexOf(m_settings.DefaultPathDelimiter);
         if (idx <= 0)
             throw new ArgumentException(StringTable.GetString1610());
         string folderPath = path.Substring(0, idx);

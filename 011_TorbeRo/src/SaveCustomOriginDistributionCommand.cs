@@ -1,6 +1,6 @@
 using TorbeRo.Client.Command;
 
-public class SaveCustomOriginDistributionCommand : CommandBase
+public class SaveCustomOriginDistributionCommand : S3CommandBase
 {
     readonly CommandType m_commandType;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using App.Strings;
 using TorbeRo.Client.Command;
 
-public class SaveDistributionCommand : CommandBase
+public class SaveDistributionCommand : S3CommandBase
 {
     public SaveDistributionCommand(CloudNode item, object obj)
         : base(item, (IParentItem)null)
@@ -46,6 +46,6 @@ public class SaveDistributionCommand : CommandBase
 
     public override CommandType CommandType
     {
-        get { return CommandType.UpdateDistribution; }
+        get { return CommandType.ChangePrivateContentDistribution; }
     }
 }

@@ -1,6 +1,6 @@
 using TorbeRo.Client.Command;
 
-public class SaveS3DistributionCommand : CommandBase
+public class SaveS3DistributionCommand : S3CommandBase
 {
     readonly CommandType m_commandType;
 

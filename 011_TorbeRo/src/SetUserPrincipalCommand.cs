@@ -1,7 +1,7 @@
 using TorbeRo.Client.Command;
 using TorbeRo.S3Client.Properties;
 
-public class SetUserPrincipalCommand : CommandBase
+public class SetUserPrincipalCommand : S3CommandBase
 {
     public SetUserPrincipalCommand(CloudNode item, object obj)
         : base(item, (IParentItem)null)
@@ -57,6 +57,6 @@ public class SetUserPrincipalCommand : CommandBase
 
     public override CommandType CommandType
     {
-        get { return CommandType.AddPrincipal; }
+        get { return CommandType.ChangeLogging; }
     }
 }

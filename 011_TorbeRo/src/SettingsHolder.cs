@@ -3,8 +3,8 @@ public class SettingsHolder
     public SettingsHolder()
     {
         // New holders start at Debug level until changed.
-        Mode = LogLevel.Debug;
+        Mode = DateHeaderMode.Debug;
     }
 
-    public LogLevel Mode { get; set; }
+    public DateHeaderMode Mode { get; set; }
 }

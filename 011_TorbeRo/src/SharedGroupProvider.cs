@@ -22,7 +22,8 @@ internal class SharedGroupProvider : CredentialProvider
   internal SharedGroupProvider(S3Storage con, SGSettings settings)
   {
       storage = con;
-      ((StorageProviderBase)storage).A().Changed += OnSettingsChanged;
+      // 005's Settings raise no change event; the cached credentials are renewed when they
+      // expire or after an expired-token reply (OnSettingsChanged drops them on demand).
     SgSettings = settings;
   }
 
@@ -107,6 +108,12 @@ internal class SharedGroupProvider : CredentialProvider
   /// <summary>
   /// Returns null unless the current service is the Windows-authentication one.
   /// </summary>
+  /// <summary>The gateway's home directories (GetHomeDirectories2).</summary>
+  public string[] GetSgConfigurations()
+  {
+    return GetHomeDirectories2();
+  }
+
   public string[] GetHomeDirectories2()
   {
     CorporateSTSService corporateStsService = this.GetService() as CorporateSTSService;

@@ -1,3 +1,5 @@
+using EventRaiser = CancelToken;
+using ByteRange = ChunkRange;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +24,8 @@ using TorbeRo.S3Client.Exceptions;
 using TorbeRo.S3Client.Log;
 using TorbeRo.S3Client.Properties;
 using TorbeRo.S3Client.S3;
+using BaseStorageClient = System.Object;
+using IStorageApi = IStorageClient;
 
 public partial class StorageClient : BaseStorageClient, IStorageApi
 {
@@ -168,7 +172,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             // The owner is fetched once and then cached for the life of this client.
             if (owner == null)
             {
-                owner = GetAccountDetails().GetOwner();
+                owner = GetAccountDetails().Owner;
             }
             return owner;
         }
@@ -236,7 +240,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
                     throw;
                 }
                 // The account owner joins the known principal list every time details are read.
-                AddAclPrincipal(details.GetOwner());
+                AddAclPrincipal(details.Owner);
                 return details;
             }
         }
@@ -397,7 +401,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
 
     public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, string prefix, ItemFilterHandler filter, CancelToken token)
     {
-        return ListAllObjects(bucket, prefix, (string)null, filter, token).GetItems();
+        return ListAllObjects(bucket, prefix, (string)null, filter, token).Objects;
     }
 
     public ObjectListing ListAllObjects(string bucket, string prefix, string delimiter, ItemFilterHandler filter, CancelToken token)
@@ -409,7 +413,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public ObjectListing ListAllObjectsWithFilter(string bucket, string prefix, string delimiter, ItemFilterHandler filter, TransferOptions options, CancelToken token)
     {
         ObjectListing result = CollectObjects(bucket, prefix, delimiter, filter, options, token);
-        foreach (ObjectEntry item in result.GetItems())
+        foreach (ObjectEntry item in result.Objects)
         {
             // Every owner met in a listing joins the known principal list.
             AddAclPrincipal(item.GetOwner());
@@ -420,7 +424,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public ObjectVersionListing ListAllObjectVersions(string bucket, string prefix, string delimiter, ItemFilterHandler filter, TransferOptions options, CancelToken token)
     {
         ObjectVersionListing result = CollectObjectVersions(bucket, prefix, delimiter, filter, options, token);
-        foreach (ObjectEntry item in result.GetItems())
+        foreach (ObjectEntry item in result.Versions)
         {
             AddAclPrincipal(item.GetOwner());
         }
@@ -573,7 +577,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             DeleteObjectRequest(bucket, key, versionId, mfaSerial, mfaToken);
             return;
         }
-        string chunkPrefix = chunkHelper.GetChunkPrefix(key);
+        string chunkPrefix = ChunkManagerHelper.GetChunkPrefix(key);
         List<string> chunks = chunkHelper.ListChunks(bucket, chunkPrefix);
         // Chunks are deleted before the prefix object. If a delete fails, the prefix entry is
         // still there to find what remains. The version id and MFA values apply only to
@@ -730,7 +734,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             throw new NotSupportedException(StringTable.GetString760());
         }
-        string chunkPrefix = chunkHelper.GetChunkPrefix(key);
+        string chunkPrefix = ChunkManagerHelper.GetChunkPrefix(key);
         // The manifest is loaded without the caller's token, so cancellation cannot stop this
         // read.
         ChunkManifest manifest = chunkHelper.LoadManifest(bucket, chunkPrefix, (CancelToken)null);
@@ -1102,7 +1106,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             return CopyObjectCore(bucket, key, versionId, sseKey, destinationBucket, destinationKey, destinationSseKey, directive, headers, token);
         }
-        string chunkPrefix = chunkHelper.GetChunkPrefix(key);
+        string chunkPrefix = ChunkManagerHelper.GetChunkPrefix(key);
         ChunkManifest manifest = chunkHelper.LoadManifest(bucket, chunkPrefix, token);
         CopyResult result = null;
         ChunkManifest copy = (ChunkManifest)manifest.Clone(destinationKey);
@@ -1856,7 +1860,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual void SetLoggingCore(string bucket, LoggingConfig config, string granteeEmail)
     {
         // The logged bucket must be one of the account's buckets, or nothing is changed.
-        if (!GetAccountDetails().GetBuckets().Exists(bucket))
+        if (!GetAccountDetails().Buckets[bucket] != null)
         {
             Exception missing = ClientLibException.A(Resources.strFormatBucketMustExist, new object[] { bucket });
             LogFacade.Error2(string.Format(StringTable.GetString827(), bucket, config), missing);
@@ -1867,7 +1871,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             Datacenter region = GetBucketRegion(bucket);
             // An existing target bucket must be in the same region. A missing target is created in
             // the source bucket's region.
-            if (GetAccountDetails().GetBuckets().Exists(config.GetTargetBucket()))
+            if (GetAccountDetails().Buckets[config.GetTargetBucket()] != null)
             {
                 Datacenter targetRegion = GetBucketRegion(config.GetTargetBucket());
                 if (region != targetRegion)
@@ -2636,6 +2640,32 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     private static void LogRequestFailed(string operation, string details, ApiResponse response, Exception error)
     {
         LogFacade.Error2(string.Format(StringTable.GetString899(), operation, response.Status, details), error);
+    }
+
+    // 005's chunk readers (IStorageClient) reach the objects through these.
+    Stream IStorageClient.OpenReadStream(string container, string key, ChunkEntry entry, CancelToken sync)
+    {
+        return OpenObjectStream(container, key, sync);
+    }
+
+    Stream IStorageClient.OpenReadRange(string container, string key, ChunkEntry entry, CancelToken sync, long offset, long length)
+    {
+        return OpenObjectRange(container, key, ByteRange.Create(offset, length), sync);
+    }
+
+    Stream IStorageClient.OpenWriteStream(string container, string key, CancelToken sync)
+    {
+        return OpenObjectStream(container, key, sync);
+    }
+
+    bool IStorageClient.Exists(string container, string key)
+    {
+        return ObjectExists(container, key);
+    }
+
+    Stream IStorageClient.OpenWriteWithHeaders(string container, string key, ChunkRange range, CancelToken sync)
+    {
+        return OpenObjectRange(container, key, range, sync);
     }
 
     public Stream OpenObject(string bucket, string key, CloudNode item, CancelToken token)

@@ -6,7 +6,7 @@ using App.Strings;
 /// <summary>
 /// Sends a text document (the bucket policy) to a bucket.
 /// </summary>
-public class TextUploadCommand : CommandBase
+public class TextUploadCommand : S3CommandBase
 {
 	/// <summary>
 	/// Byte count of the policy text as UTF-8, fixed when the command is built.
@@ -44,6 +44,6 @@ public class TextUploadCommand : CommandBase
 
 	public override CommandType GetCommandType()
 	{
-		return CommandType.SetBucketPolicy;
+		return CommandType.PutPolicy;
 	}
 }

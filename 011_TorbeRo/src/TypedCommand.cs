@@ -3,7 +3,7 @@ using TorbeRo.Client.Command;
 /// <summary>
 /// Sends a CloudFront configuration update.
 /// </summary>
-public class TypedCommand : CommandBase
+public class TypedCommand : S3CommandBase
 {
 	private readonly CommandType m_CommandType;
 
