@@ -20,15 +20,16 @@ public class AppPaths
         return StringTable.GetText89();
     }
 
-    public static string LogFolderPath()
+    public static string LogFolderPath
     {
         // Calling this loads the settings file if nothing has read it yet.
-        return Path.Combine(Settings().Logging.LogFolder, ProductFolder());
+        get { return Path.Combine(Settings.Logging.LogFolder, ProductFolder()); }
     }
 
     private static string m_CsUsersFolder;
-    public static string DataFolderPath()
+    public static string DataFolderPath
     {
+        get {
         // Built once and cached; later calls return the same path even if the string table would
         // now give other text.
         if (string.IsNullOrEmpty(m_CsUsersFolder))
@@ -43,6 +44,7 @@ public class AppPaths
         }
 
         return m_CsUsersFolder;
+        }
     }
 
     //drive tray icon
@@ -57,8 +59,9 @@ public class AppPaths
     }
 
     private static UISettings config;
-    public static UISettings Settings()
+    public static UISettings Settings
     {
+        get {
         // The file is read only on first use. Later edits to it are not seen, and every caller
         // shares and changes this one instance.
         if (config == null)
@@ -66,6 +69,7 @@ public class AppPaths
             config = UISettings.Load(SettingsFilePath());
         }
         return config;
+        }
     }
 
     private static string m_ConfigFilePath;

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using App.Text;
 using TorbeRo.Drive.UI.Controls.Options;
+using CommandCollection = OptionParser;
 
 // ReSharper disable CheckNamespace
 public class CommandLineHandler
@@ -24,12 +25,12 @@ public class CommandLineHandler
 	public const int DefaultExitCode = 0;
 
 	private static CommandCollection rootCommands;
-	private static CommandDefinition installDiskDriverDefinition;
-	private static CommandDefinition removeDiskDriverDefinition;
-	private static CommandDefinition stopServiceDefinition;
-	private static CommandDefinition startServiceDefinition;
-	private static CommandDefinition restartServiceDefinition;
-	private static CommandDefinition releaseLicenseDefinition;
+	private static CommandOption installDiskDriverDefinition;
+	private static CommandOption removeDiskDriverDefinition;
+	private static CommandOption stopServiceDefinition;
+	private static CommandOption startServiceDefinition;
+	private static CommandOption restartServiceDefinition;
+	private static CommandOption releaseLicenseDefinition;
 
 	/// <summary>
 	/// Builds the command table once and caches it. The definition fields below stay null until
@@ -40,28 +41,28 @@ public class CommandLineHandler
 		if (rootCommands == null)
 		{
 			rootCommands = new CommandCollection();
-			rootCommands.B(StringTable.GetText0());
+			rootCommands.Header = StringTable.GetText0();
 
-			installDiskDriverDefinition = new CommandDefinition(StringTable.GetText1(), StringTable.GetText2());
-			installDiskDriverDefinition.a().Add(StringTable.GetText3());
-			rootCommands.A(installDiskDriverDefinition);
+			installDiskDriverDefinition = new CommandOption(StringTable.GetText1(), StringTable.GetText2());
+			installDiskDriverDefinition.Aliases.Add(StringTable.GetText3());
+			rootCommands.AddOption(installDiskDriverDefinition);
 
-			removeDiskDriverDefinition = new CommandDefinition(StringTable.GetText4(), StringTable.GetText5());
-			removeDiskDriverDefinition.a().Add(StringTable.GetText6());
-			rootCommands.A(removeDiskDriverDefinition);
+			removeDiskDriverDefinition = new CommandOption(StringTable.GetText4(), StringTable.GetText5());
+			removeDiskDriverDefinition.Aliases.Add(StringTable.GetText6());
+			rootCommands.AddOption(removeDiskDriverDefinition);
 
-			stopServiceDefinition = new CommandDefinition(StringTable.GetText7(), StringTable.GetText8());
-			rootCommands.A(stopServiceDefinition);
+			stopServiceDefinition = new CommandOption(StringTable.GetText7(), StringTable.GetText8());
+			rootCommands.AddOption(stopServiceDefinition);
 
-			startServiceDefinition = new CommandDefinition(StringTable.GetText9(), StringTable.GetText10());
-			rootCommands.A(startServiceDefinition);
+			startServiceDefinition = new CommandOption(StringTable.GetText9(), StringTable.GetText10());
+			rootCommands.AddOption(startServiceDefinition);
 
-			restartServiceDefinition = new CommandDefinition(StringTable.GetText11(), StringTable.GetText12());
-			rootCommands.A(restartServiceDefinition);
+			restartServiceDefinition = new CommandOption(StringTable.GetText11(), StringTable.GetText12());
+			rootCommands.AddOption(restartServiceDefinition);
 
-			releaseLicenseDefinition = new CommandDefinition(StringTable.GetText13(), StringTable.GetText14());
-			releaseLicenseDefinition.a().Add(StringTable.GetText15());
-			rootCommands.A(releaseLicenseDefinition);
+			releaseLicenseDefinition = new CommandOption(StringTable.GetText13(), StringTable.GetText14());
+			releaseLicenseDefinition.Aliases.Add(StringTable.GetText15());
+			rootCommands.AddOption(releaseLicenseDefinition);
 		}
 
 		return rootCommands;
@@ -74,9 +75,9 @@ public class CommandLineHandler
 	/// </summary>
 	public static int Run(string[] a)
 	{
-		GetRootCommands().A(a);
+		GetRootCommands().ParseArgs(a);
 
-		if (removeDiskDriverDefinition.E())
+		if (removeDiskDriverDefinition.IsMatched)
 		{
 			try
 			{
@@ -90,7 +91,7 @@ public class CommandLineHandler
 			}
 		}
 		
-		if (installDiskDriverDefinition.E())
+		if (installDiskDriverDefinition.IsMatched)
 		{
 			try
 			{
@@ -113,7 +114,7 @@ public class CommandLineHandler
 			}
 		}
 
-		if (stopServiceDefinition.E())
+		if (stopServiceDefinition.IsMatched)
 		{
 			try
 			{
@@ -127,7 +128,7 @@ public class CommandLineHandler
 			}
 		}
 
-		if (startServiceDefinition.E())
+		if (startServiceDefinition.IsMatched)
 		{
 			try
 			{
@@ -141,7 +142,7 @@ public class CommandLineHandler
 			}
 		}
 
-		if (restartServiceDefinition.E())
+		if (restartServiceDefinition.IsMatched)
 		{
 			try
 			{
@@ -155,7 +156,7 @@ public class CommandLineHandler
 			}
 		}
 
-		if (releaseLicenseDefinition.E())
+		if (releaseLicenseDefinition.IsMatched)
 		{
 			// If this check fails, nothing is shown to the user. The error is logged and the exit
 			// code is ErrorExitCode.

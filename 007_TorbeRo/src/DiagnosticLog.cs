@@ -4,24 +4,26 @@ using System.Text;
 using App.Text;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
+using AppPaths2 = AppLogger;
+using TrialState = TrialInfo;
 
 static class DiagnosticLog
 {
-    static readonly AppPaths2 _log = AppPaths2.a(StringTable.GetText126());
+    static readonly AppPaths2 _log = AppPaths2.GetLogger(StringTable.GetText126());
 
     internal static bool CreateSupportArchive(string fileName)
     {
-        AppPaths2.d();
+        AppPaths2.FlushMemoryEvents();
 
         if (File.Exists(fileName))
             File.Delete(fileName);
 
         var files = new System.Collections.Generic.List<string>();
 
-        if (File.Exists(AppPaths2.a()))
-            files.Add(AppPaths2.a());
-        if (File.Exists(AppPaths2.a() + StringTable.GetText115()))
-            files.Add(AppPaths2.a() + StringTable.GetText115());
+        if (File.Exists(AppPaths2.LogFilePath))
+            files.Add(AppPaths2.LogFilePath);
+        if (File.Exists(AppPaths2.LogFilePath + StringTable.GetText115()))
+            files.Add(AppPaths2.LogFilePath + StringTable.GetText115());
 
         if (File.Exists(AppPaths.DataFolderPath))
             files.Add(AppPaths.DataFolderPath);
@@ -33,14 +35,14 @@ static class DiagnosticLog
         if (File.Exists(AppInfo.i()))
             files.Add(AppInfo.i());
 
-        var dir = new FileInfo(AppPaths2.a()).Directory;
+        var dir = new FileInfo(AppPaths2.LogFilePath).Directory;
 
         if (!Directory.Exists(dir.FullName))
             Directory.CreateDirectory(dir.FullName);
 
         var instlogPath = Path.Combine(dir.FullName, StringTable.GetText116());
         var instLog = new StreamWriter(instlogPath, false);
-        var buf = new StringBuilder(AppPaths2.A(false));
+        var buf = new StringBuilder(AppPaths2.GetDiagnosticInfo(false));
         buf.AppendLine();
         buf.AppendLine(StringTable.GetText117());
         buf.AppendFormat(StringTable.GetText118(), LicenseInfo.f());

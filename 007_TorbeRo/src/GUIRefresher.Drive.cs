@@ -115,7 +115,7 @@ public class OperationMonitor
     private void Worker_DoWork(object sender, DoWorkEventArgs e)
     {
         // Runs on a worker thread; the list is replaced as a whole, never changed in place.
-        operations = RemoteDriveClient.Instance.GetOperations();
+        operations = RemoteDriveClient.Instance().GetOperations();
     }
 
     /// <summary>

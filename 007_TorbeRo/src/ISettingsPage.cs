@@ -5,6 +5,7 @@ using System.Windows.Forms;
 /// Apply returns false when the page's changes cannot be saved.
 /// </summary>
 public interface ISettingsPage {
+    event System.EventHandler Changed;
     bool Apply();
     void Cancel();
     void Init();

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using App.Text;
 using TorbeRo.Drive.Options;
 using TorbeRo.Drive.UI.WebServices;
+using AppPaths2 = AppLogger;
 
 /// <summary>
 /// Sends an issue report to the support web service on a background worker. The result is reported
@@ -157,7 +158,7 @@ public class IssueReporter
                 pathToZip = PathUtils.Combine(PathUtils.GetTempFolder(), StringTable.GetText109());
 
                 // Logs are flushed before archiving so that the zip holds the latest entries.
-                AppPaths2.FlushLogs();
+                AppPaths2.FlushMemoryEvents();
 
                 DiagnosticLog.CreateSupportArchive(pathToZip);
 

@@ -9,6 +9,8 @@ using System.Security.Principal;
 using System.Threading;
 using App.Text;
 using TorbeRo.Drive.Remote;
+using DriveState = DriveStatus;
+using TrialState = TrialInfo;
 
 public class RemoteDriveClient
 {
@@ -113,9 +115,14 @@ public class RemoteDriveClient
     {
     }
 
-    public static RemoteDriveClient Instance
+    public static RemoteDriveClient Instance()
     {
-        get { return _instance ?? (_instance = new RemoteDriveClient()); }
+        return _instance ?? (_instance = new RemoteDriveClient());
+    }
+
+    public void AddDriveStatusChanged(DriveStatusChangedEvent handler)
+    {
+        DriveStatusChanged += handler;
     }
 
     public bool IsConnected
@@ -171,10 +178,8 @@ public class RemoteDriveClient
         }
     }
     
-    public List<OperationInfo> GetOperations
+    public List<OperationInfo> GetOperations()
     {
-        get
-        {
             try
             {
 				return _isConnected ? _connection.GetOperationsList() : new List<OperationInfo>();
@@ -192,13 +197,10 @@ public class RemoteDriveClient
                 DiagnosticLog.LogError((object)StringTable.GetText136(), ex);
 				return new List<OperationInfo>();
             }
-        }
     }
 
-    public TrafficDetails GetTrafficDetails
+    public TrafficDetails GetTrafficDetails()
     {
-        get
-        {
             try
             {
                 return _isConnected ? _connection.GetTrafficDetails() : new TrafficDetails();
@@ -216,7 +218,6 @@ public class RemoteDriveClient
                 DiagnosticLog.LogError((object)StringTable.GetText138(), ex);
                 return new TrafficDetails();
             }
-        }
     }
     
     public MappedDriveInfo GetDriveStatus(string drivePath)

@@ -1,4 +1,11 @@
 using TorbeRo.Client.Options;
+using CloudInstance = StorageProviderBase;
+using PhysicalFileProvider = LocalInstance;
+using S3Provider = S3Storage;
+using OpenStackProvider = CloudProvider;
+using NirvanixProvider = NirvanixFolderProvider;
+using AzureProvider = AzureFileSystemProvider;
+using GoogleProvider = GoogleStorageProvider;
 
 public class StorageProviderFactory
 {

@@ -5,6 +5,7 @@ using TorbeRo.Drive.UI.Properties;
 using App.Text;
 
 using DriverStatus = TorbeRo.CbfsInterface.Cbfs.DriverStatus;
+using DriveState = DriveStatus;
 
 
 /// <summary>
@@ -52,16 +53,16 @@ public class UiText
         // Any account type other than the two listed is shown as unknown.
         switch (type)
         {
-            case AccountType.UKbased:
+            case AccountType.UK:
                 return Resources.strUKbased;
-            case AccountType.USbased:
+            case AccountType.US:
                 return Resources.strUSbased;
         }
         return Resources.strUnknown;
     }
 
     /// <summary>
-    /// Returns the text for a logging level. Verbose, Trace, Full and any unlisted level all share
+    /// Returns the text for a logging level. Info, Trace and any unlisted level all share
     /// the same text.
     /// </summary>
     public static string GetLoggingLevelText(LoggingLevel level)
@@ -70,13 +71,12 @@ public class UiText
         {
             case LoggingLevel.Debug:
                 return Resources.strHighLevel;
-            case LoggingLevel.Normal:
+            case LoggingLevel.Warning:
                 return Resources.strDebugLevel;
-            case LoggingLevel.Verbose:
+            case LoggingLevel.Info:
             case LoggingLevel.Trace:
-            case LoggingLevel.Full:
                 return Resources.strLowLevel;
-            case LoggingLevel.NoLogging:
+            case LoggingLevel.NoLog:
                 return Resources.strNoLog;
         }
 

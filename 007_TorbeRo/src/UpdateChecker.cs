@@ -116,7 +116,7 @@ public class UpdateChecker
         {
             DialogResult result;
             bool showChangeLogAlways;
-            result = NewVersionDialog.A(_auto, out showChangeLogAlways, _prodInfo.Descriptions);
+            result = NewVersionDialog.ShowVersionDialog(_auto, out showChangeLogAlways, _prodInfo.Descriptions);
             if (result == DialogResult.Yes)
             {
                 OpenDownloadPage();

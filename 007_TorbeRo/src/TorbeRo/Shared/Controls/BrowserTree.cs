@@ -4,11 +4,15 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 using TorbeRo.Client.IO;
+using TorbeRo.Client.Security;
 using TorbeRo.Drive;
 using TorbeRo.Shared;
 
 namespace TorbeRo.Shared.Controls
 {
+    using BrowseItem = StorageFolder;
+    using CloudFolder = StorageFolder;
+
     [System.Reflection.Obfuscation]
     public partial class BrowserTree : UserControl
     {
@@ -111,12 +115,12 @@ namespace TorbeRo.Shared.Controls
         protected virtual TreeNode[] Browse(BrowseItem folder)
         {
             List<TreeNode> nodes = new List<TreeNode>();
-            BrowseItem[] items = folder.Items;
+            BrowseItem[] items = folder.GetSubFolders();
             
             // Raised as an exception so DoWork returns it and the completion handler shows it as
             // an error message instead of an empty list.
             if (ShowListBucketsAccessDeniedError && !string.IsNullOrEmpty(ListBucketsAccessDeniedErrorMessage) &&
-              folder.Connection != null && folder.Connection.ListBucketsAccessDenied)
+              folder.Settings != null && folder.Settings.ListBucketsAccessDenied)
             {
                 throw new Exception(ListBucketsAccessDeniedErrorMessage);
             }
@@ -140,23 +144,23 @@ namespace TorbeRo.Shared.Controls
 
         /// <summary>
         /// Return values are indexes into ilSmallIcons, so reordering that image list changes the
-        /// icons shown here. The Bucket case casts to BrowseItem and needs every bucket item to be
-        /// one.
+        /// icons shown here. The Bucket case reads the bucket's access list: one that is not the
+        /// default shows the public icon.
         /// </summary>
         protected virtual int GetImageIndex(CloudFolder item)
         {
-            switch (item.Type)
+            switch (item.Kind)
             {
-                case ObjectType.Container:
+                case ObjectType.ExternalBucket:
                     return 3;
-                case ObjectType.Storage:
+                case ObjectType.VirtualRoot:
                     return 4;
                 case ObjectType.Folder:
                 case ObjectType.VirtualFolder:
                     return 1;
                 case ObjectType.Bucket:
                     {
-                        if (!((BrowseItem)item).IsPublic)
+                        if (item.Acl == null || FakeCloudClientACL.Clone(item.Acl).IsDefault)
                             return 6;
                         else
                             return 7;
@@ -290,7 +294,7 @@ namespace TorbeRo.Shared.Controls
             SelectedFolder = e.Node.Tag as BrowseItem;
             if(SelectedFolder!=null)
             {
-                txtPath.Text = SelectedFolder.InternalPath;
+                txtPath.Text = SelectedFolder.FullPath;
             }
         }
 

@@ -6,6 +6,8 @@ using TorbeRo.Shared.Controls;
 
 namespace TorbeRo.Shared.Dialogs
 {
+    using AppPaths2 = AppLogger;
+
     /// <summary>
     /// Base diagnostics form. On Load it collects system info on a background worker. It checks the
     /// contact fields and lets subclasses send a report while the form is locked.
@@ -215,7 +217,7 @@ namespace TorbeRo.Shared.Dialogs
             try
             {
                 BackgroundWorker worker = (BackgroundWorker)sender;
-                string info = AppPaths2.CollectDiagnosticInfo(showRequestCounters);
+                string info = AppPaths2.GetDiagnosticInfo(showRequestCounters);
                 e.Result = info;
                 // Cancellation is checked only after collection has finished.
                 if (worker.CancellationPending)
@@ -248,8 +250,8 @@ namespace TorbeRo.Shared.Dialogs
         private void lnkShowLog_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             Cursor = Cursors.WaitCursor;
-            AppPaths2.FlushLog();
-            FileInfo logFile = new FileInfo(AppPaths2.GetLogFilePath());
+            AppPaths2.FlushMemoryEvents();
+            FileInfo logFile = new FileInfo(AppPaths2.LogFilePath);
             if (logFile.Exists)
             {
                 System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(logFile.FullName);
@@ -269,8 +271,8 @@ namespace TorbeRo.Shared.Dialogs
         private void lnkOpenInFolder_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             Cursor = Cursors.WaitCursor;
-            AppPaths2.FlushLog();
-            FileInfo logFile = new FileInfo(AppPaths2.GetLogFilePath());
+            AppPaths2.FlushMemoryEvents();
+            FileInfo logFile = new FileInfo(AppPaths2.LogFilePath);
             if (logFile.Exists && logFile.Directory != null)
             {
                 System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(logFile.Directory.FullName);
@@ -515,7 +517,7 @@ namespace TorbeRo.Shared.Dialogs
             this.blockControl.Cursor = System.Windows.Forms.Cursors.WaitCursor;
             this.blockControl.Name = "blockControl";
             this.blockControl.TabStop = false;
-            this.blockControl.SetTextAlign(System.Drawing.ContentAlignment.TopLeft);
+            this.blockControl.TextAlign = System.Drawing.ContentAlignment.TopLeft;
             // 
             // Diagnostic
             // 

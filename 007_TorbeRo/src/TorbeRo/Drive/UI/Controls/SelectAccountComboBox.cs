@@ -2,9 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Reflection;
-using TorbeRo.Amazon;
-using TorbeRo.Base.Diagnostics;
-using TorbeRo.Client.Messaging;
 using TorbeRo.Drive.UI.Utils;
 using TorbeRo.Drive.UI.Dialogs;
 using TorbeRo.Client.Options;
@@ -30,7 +27,7 @@ namespace TorbeRo.Drive.UI.Controls
         private AccountComboBoxItem m_createNewStringItem = null;
 
         /// <summary>
-        /// CloudType.None means no filter: every account is listed.
+        /// CloudType.Unknown means no filter: every account is listed.
         /// </summary>
         private CloudType m_accountType;
         /// <summary>
@@ -185,7 +182,7 @@ namespace TorbeRo.Drive.UI.Controls
             int itemCount = 0;
             foreach (TorbeRo.Client.Options.Settings accountSetting in AppInfo.GetClonedSettings().SettingsCollection)
             {
-                if (accountSetting.CloudType != m_accountType && m_accountType != CloudType.None)
+                if (accountSetting.CloudType != m_accountType && m_accountType != CloudType.Unknown)
                 {
                     continue;
                 }

@@ -9,6 +9,8 @@ using TorbeRo.Drive.UI.Properties;
 
 namespace TorbeRo.Drive.UI.Dialogs
 {
+    using TrialState = TrialInfo;
+
     [System.Reflection.Obfuscation]
     public class About : BaseBannerDialog
     {

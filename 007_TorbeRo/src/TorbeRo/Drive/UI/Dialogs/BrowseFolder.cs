@@ -6,6 +6,10 @@ using TorbeRo.Shared.Controls;
 
 namespace TorbeRo.Drive.UI.Dialogs
 {
+    using BrowseItem = StorageFolder;
+    using FolderEntry = CloudNode;
+    using CloudInstance = StorageProviderBase;
+
     [System.Reflection.Obfuscation]
     public class BrowseFolder : BaseDialog
     {
@@ -14,7 +18,7 @@ namespace TorbeRo.Drive.UI.Dialogs
         /// </summary>
         public void SetCloudInstance(CloudInstance instance, string path)
         {
-            browserTree.Fill(instance.CreateConnection(), path);
+            browserTree.Fill(instance.GetRootFolder(), path);
         }
 
         /// <summary>
@@ -23,8 +27,8 @@ namespace TorbeRo.Drive.UI.Dialogs
         /// </summary>
         public void SetCloudInstance(CloudInstance instance, BrowseItem folder)
         {
-            string path = folder == null ? string.Empty : ((CloudFolder) folder).GetPath();
-            browserTree.Fill(instance.CreateConnection(), path);
+            string path = folder == null ? string.Empty : folder.FullPath;
+            browserTree.Fill(instance.GetRootFolder(), path);
         }
 
         /// <summary>
@@ -42,8 +46,8 @@ namespace TorbeRo.Drive.UI.Dialogs
         /// </summary>
         public void SetCloudInstance(CloudInstance instance, FolderEntry folder)
         {
-            string path = (folder == null) ? string.Empty : folder.GetFullPath();
-            browserTree.Fill(instance.CreateConnection(), path);
+            string path = (folder == null) ? string.Empty : folder.FullPath;
+            browserTree.Fill(instance.GetRootFolder(), path);
         }
 
         public string SelectedPath

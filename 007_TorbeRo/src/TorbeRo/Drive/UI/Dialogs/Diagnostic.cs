@@ -8,6 +8,9 @@ using TorbeRo.Drive.Options;
 
 namespace TorbeRo.Drive.UI.Dialogs
 {
+    using RequestCounter = RequestStatistics;
+    using RequestStats = Counter;
+
     [System.Reflection.Obfuscation]
     public class Diagnostic : TorbeRo.Shared.Dialogs.Diagnostic
     {
@@ -48,7 +51,7 @@ namespace TorbeRo.Drive.UI.Dialogs
             if (showRequestCounters)
             {
                 RequestCounter.GetInstance().Reset();
-                RequestStats.Reset();
+                RequestStats.ResetAll();
             }
         }
 
@@ -103,7 +106,7 @@ namespace TorbeRo.Drive.UI.Dialogs
             }
             catch (Exception ex)
             {
-                DiagnosticLog.LogError("Error on sending error log", ex);
+                DiagnosticLog.LogError((object)"Error on sending error log", ex);
                 throw;
             }
         }

@@ -6,17 +6,15 @@ using System.ComponentModel;
 using System.Reflection;
 
 using TorbeRo.Client.Options;
-using TorbeRo.Client.Core.S3;
 using TorbeRo.Drive.UI.Controls.Options.Accounts;
 using TorbeRo.Base;
-using TorbeRo.Client.Messaging;
 using TorbeRo.Drive.Remote;
 using TorbeRo.Drive.UI.Utils;
-using TorbeRo.Drive.UI.Triggers;
-using TorbeRo.Drive.UI.Resources;
 
 namespace TorbeRo.Drive.UI.Dialogs
 {
+    using DriveState = DriveStatus;
+
     [Obfuscation]
     public class EditStorageAccount : BaseDialog
     {

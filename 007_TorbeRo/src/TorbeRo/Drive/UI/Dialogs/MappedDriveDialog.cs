@@ -15,6 +15,8 @@ using TorbeRo.Drive.UI.Controls.Options;
 
 namespace TorbeRo.Drive.UI.Dialogs
 {
+    using DriveState = DriveStatus;
+
     /// <summary>
     /// Dialog that adds a new mapped drive or edits an existing one and then offers to mount or
     /// remount it.

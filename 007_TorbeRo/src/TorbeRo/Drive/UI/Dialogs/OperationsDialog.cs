@@ -18,8 +18,8 @@ namespace TorbeRo.Drive.UI.Dialogs
 
             // The saved setting overrides the designer's default of pinned. Setting Checked to
             // false raises CheckedChanged, which writes and saves the same value.
-            btnPin.Checked = AppPaths.Settings().QueueAlwaysOnTop;
-            this.TopMost = AppPaths.Settings().QueueAlwaysOnTop;
+            btnPin.Checked = AppPaths.Settings.QueueAlwaysOnTop;
+            this.TopMost = AppPaths.Settings.QueueAlwaysOnTop;
         }
 
         private void unfinishedOps_RetrieveVirtualItem(object sender, RetrieveVirtualItemEventArgs e)
@@ -72,20 +72,20 @@ namespace TorbeRo.Drive.UI.Dialogs
 
         private void OperationsDialog_Load(object sender, EventArgs e)
         {
-            OperationMonitor.GetInstance().OperationsUpdated(this.OpsStatusChanged_Handler);
+            OperationMonitor.GetInstance().OperationsUpdated += this.OpsStatusChanged_Handler;
         }
 
         private void OperationsDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Passes the same handler that was registered in Load.
-            OperationMonitor.GetInstance().OperationsUpdated2(this.OpsStatusChanged_Handler);
+            OperationMonitor.GetInstance().OperationsUpdated -= this.OpsStatusChanged_Handler;
         }
 
         private void OpsStatusChanged_Handler(object sender, EventArgs e)
         {
             // Replaces the whole snapshot, the same as the timer path, rather than editing the
             // list that is shown.
-            this.opsStatus = OperationMonitor.GetInstance().Operations();
+            this.opsStatus = OperationMonitor.GetInstance().Operations;
             unfinishedOps.VirtualListSize = opsStatus.Count;
             unfinishedOps.Refresh();
         }
@@ -101,7 +101,7 @@ namespace TorbeRo.Drive.UI.Dialogs
         {
             this.TopMost = btnPin.Checked;
             // Saved at once, so the next dialog opens in the same pinned state.
-            AppPaths.Settings().QueueAlwaysOnTop = btnPin.Checked;
+            AppPaths.Settings.QueueAlwaysOnTop = btnPin.Checked;
             AppPaths.SaveSettings();
         }
 

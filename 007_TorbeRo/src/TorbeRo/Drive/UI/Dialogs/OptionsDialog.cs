@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
-using ActiveTools.Common;
 using TorbeRo.Drive.UI.Controls.Options;
 using TorbeRo.Base;
 
@@ -22,7 +21,7 @@ namespace TorbeRo.Drive.UI.Dialogs
 		 public bool ShowLinkToLog
 		 {
 			 // Write-only; the value is passed straight to the logging page.
-			 set { diagnosticOptions.SetShowLink(value); }
+			 set { diagnosticOptions.SetViewLogLinkVisible(value); }
 		 }
 
 		public OptionsDialog()

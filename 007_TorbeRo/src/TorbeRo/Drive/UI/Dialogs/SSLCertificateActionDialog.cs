@@ -7,6 +7,9 @@ using TorbeRo.Drive.UI.Properties;
 
 namespace TorbeRo.Drive.UI.Dialogs
 {
+    using CertificateErrorEventArgs = CertificateValidationEventArgs;
+    using CertificateProblem = CertificateError;
+
     [Obfuscation]
     public partial class SSLCertificateActionDialog : Form
     {
@@ -31,12 +34,12 @@ namespace TorbeRo.Drive.UI.Dialogs
 
                 foreach (var problem in value)
                 {
-                    if (problem == CertificateProblem.IsNotATrustedRoot)
+                    if (problem == CertificateProblem.Unknown)
                     {
                         text += Resources.strNotATrustedCertificateAuthority;
                     }
 
-                    if (problem == CertificateProblem.NameMismatch)
+                    if (problem == CertificateProblem.CertificateHostMissmatch)
                     {
                         text += string.Format(Resources.strDifferentAddressCertificate, Host);
                     }
@@ -71,19 +74,19 @@ namespace TorbeRo.Drive.UI.Dialogs
                 dlg.Text = dialogCaption;
                 // Must come before CertificateProblems, whose setter formats Host into the
                 // name-mismatch text.
-                dlg.Host = e.GetHost();
-                dlg.CertificateProblems = e.GetCertificateProblems();
+                dlg.Host = e.GetHostName();
+                dlg.CertificateProblems = e.GetErrors();
 
                 var result = dlg.ShowDialog(dialogOwner);
                 // Add-to-trusted maps to Yes and Ignore All to Ignore. Cancel or closing the
                 // window calls Answer with nothing.
                 if (result == DialogResult.OK)
                 {
-                    e.Answer(CertificateDecision.Yes);
+                    e.SetResult(ValidationAction.Accepted);
                 }
                 else if (result == DialogResult.Ignore)
                 {
-                    e.Answer(CertificateDecision.Ignore);
+                    e.SetResult(ValidationAction.SetForTheSession);
                 }
             }
         }

@@ -57,9 +57,9 @@ namespace TorbeRo.Drive.UI.Utils
                         ImportAccountSettings = (node, pss) => ImportOpenStackSettings(node, pss, typeof(OpenStackSettings))
                     });
 
-                    m_storagesResources.Add(CloudType.Rackspace, new StorageResources()
+                    m_storagesResources.Add(CloudType.RackSpace, new StorageResources()
                     {
-                        CloudType = CloudType.Rackspace,
+                        CloudType = CloudType.RackSpace,
                         SettingsType = typeof(RackSpaceSettings),
                         SettingsControlType = typeof(RackspaceOptions),
                         DisplayName = "Rackspace",
@@ -83,7 +83,7 @@ namespace TorbeRo.Drive.UI.Utils
                             }
                             catch (Exception ex)
                             {
-                                DiagnosticLog.LogError("Failed to parse Rackspace AccountType", ex);
+                                DiagnosticLog.LogError((object)"Failed to parse Rackspace AccountType", ex);
                             }
                             return settings;
                         }

@@ -8,6 +8,7 @@ using TorbeRo.Base;
 using TorbeRo.Drive.Options;
 using TorbeRo.Drive.UI.Dialogs;
 using TorbeRo.Drive.UI.Properties;
+using AppPaths2 = AppLogger;
 
 namespace TorbeRo.Drive.UI.Controls.Options
 {
@@ -43,16 +44,16 @@ namespace TorbeRo.Drive.UI.Controls.Options
             }
 
             /// <summary>
-            /// Normal, Error and Fatal count as one group, so a stored Normal or Error level
+            /// Warning, Error and Fatal count as one group, so a stored Warning or Error level
             /// selects the Fatal entry. Every other level matches only itself.
             /// </summary>
             public bool IsSameGroup(CB other)
             {
                 if (Level == other.Level) return true;
 
-                if (Level == LoggingLevel.Normal || Level == LoggingLevel.Error || Level == LoggingLevel.Fatal)
+                if (Level == LoggingLevel.Warning || Level == LoggingLevel.Error || Level == LoggingLevel.Fatal)
                 {
-                    if (other.Level == LoggingLevel.Normal ||
+                    if (other.Level == LoggingLevel.Warning ||
                         other.Level == LoggingLevel.Error ||
                         other.Level == LoggingLevel.Fatal)
                         return true;
@@ -88,7 +89,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             {
                 m_isValid = true;
 
-                // A disabled folder box means Verbose is selected, and then the folder is not
+                // A disabled folder box means Info is selected, and then the folder is not
                 // checked.
                 if (!txtLogFolder.Enabled) return true;
 
@@ -111,9 +112,9 @@ namespace TorbeRo.Drive.UI.Controls.Options
 
             var logLevelList = new List<CB>();
 
-            logLevelList.Add(new CB(LoggingLevel.Verbose));
+            logLevelList.Add(new CB(LoggingLevel.Info));
             logLevelList.Add(new CB(LoggingLevel.Fatal));
-            logLevelList.Add(new CB(LoggingLevel.Disabled));
+            logLevelList.Add(new CB(LoggingLevel.NoLog));
 
             // Debug is listed only when it is already the stored level, so it can be kept but not
             // newly picked here.
@@ -137,8 +138,8 @@ namespace TorbeRo.Drive.UI.Controls.Options
 
             // These run after the settings fields are assigned, because they read the values just
             // written to AppPaths.
-            AppPaths2.SetLogFolder(AppPaths.LogFolderPath);
-            AppPaths2.SetLogging(AppPaths.Settings.Logging.Level);
+            AppPaths2.LogFilePath = AppPaths.LogFolderPath;
+            AppPaths2.Level = AppPaths.Settings.Logging.Level;
             AppPaths.SaveSettings();
 
             // Drive settings get the new level only when they have a Logging section, and are
@@ -167,7 +168,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             var logLevel = ((CB) comboLogLevel.SelectedValue).Level;
             // Must match the check in IsValid, which skips the folder whenever these controls are
             // disabled.
-            var enabled = logLevel != LoggingLevel.Verbose;
+            var enabled = logLevel != LoggingLevel.Info;
             txtLogFolder.Enabled = enabled;
             btnBrowse.Enabled = enabled;
         }

@@ -12,6 +12,9 @@ using TorbeRo.Drive.UI.Properties;
 
 namespace TorbeRo.Drive.UI.Controls.Options
 {
+    using CertificateErrorEventArgs = CertificateValidationEventArgs;
+    using CloudInstance = StorageProviderBase;
+
     [System.Reflection.Obfuscation]
     public partial class MappedDriveOptions : BaseOptions
     {
@@ -165,7 +168,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
         /// </summary>
         private void FillAccounts()
         {
-            cmbAccounts.AccountType = CloudType.Undefined;
+            cmbAccounts.AccountType = CloudType.Unknown;
             cmbAccounts.Init();
 
             // Called directly so the drive panel's enabled state and the cleared path match the
@@ -243,7 +246,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
 
             // The handler is attached only while the browse dialog is open, so certificate prompts
             // during browsing are shown over that dialog.
-            CertificateErrorEvents.GetInstance().AddHandler(Instance_CertificateError);
+            CertificateValidator.GetInstance().AddValidationFailedHandler(Instance_CertificateError);
             m_browseFolder = new BrowseFolder();
 
             m_browseFolder.SetCloudInstance(cloudInstance, txtPath.Text.Trim());
@@ -252,7 +255,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
                 txtPath.Text = m_browseFolder.SelectedPath;
             }
 
-            CertificateErrorEvents.GetInstance().RemoveHandler(Instance_CertificateError);
+            CertificateValidator.GetInstance().RemoveValidationFailedHandler(Instance_CertificateError);
         }
 
         private void txtVolumeLabel_TextChanged(object sender, EventArgs e)

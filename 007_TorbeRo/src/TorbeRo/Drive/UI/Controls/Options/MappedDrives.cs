@@ -17,6 +17,8 @@ using System.Diagnostics;
 
 namespace TorbeRo.Drive.UI.Controls.Options
 {
+    using DriveState = DriveStatus;
+
     [System.Reflection.Obfuscation]
     public partial class MappedDrives : BaseOptions
     {
@@ -129,13 +131,13 @@ namespace TorbeRo.Drive.UI.Controls.Options
             }
             catch (System.ComponentModel.Win32Exception ex)
             {
-                DiagnosticLog.LogWarn("Failed to install virtual disk driver", ex);
+                DiagnosticLog.LogWarn((object)"Failed to install virtual disk driver", ex);
 
                 // These two Win32 error codes end the install quietly, without a message box;
                 // every other failure is shown to the user.
                 if (ex.ErrorCode == -536870333 || ex.ErrorCode == -536870329)
                 {
-                    DiagnosticLog.LogWarn("User doesn't trust to unsigned driver or add to store failed", ex);
+                    DiagnosticLog.LogWarn((object)"User doesn't trust to unsigned driver or add to store failed", ex);
                     return false;
                 }
 
@@ -144,7 +146,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             }
             catch (Exception ex)
             {
-                DiagnosticLog.LogWarn("Failed to install virtual disk driver", ex);
+                DiagnosticLog.LogWarn((object)"Failed to install virtual disk driver", ex);
 
                 MessageBox.Show(owner, ex.Message, Resources.strInstallVirtualDiskDriver, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
@@ -177,7 +179,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             }
             catch (Exception ex)
             {
-                DiagnosticLog.LogWarn("Failed to install icon for virtual disk", ex);
+                DiagnosticLog.LogWarn((object)"Failed to install icon for virtual disk", ex);
             }
             
             if (needRebootOnInstall)
@@ -258,7 +260,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             }
             catch (Exception ex)
             {
-                DiagnosticLog.LogError("Error on disk driver uninstall.", ex);
+                DiagnosticLog.LogError((object)"Error on disk driver uninstall.", ex);
                 // The error is rethrown so the caller can show it; the button handler catches it
                 // and displays the message.
                 throw;
@@ -269,9 +271,9 @@ namespace TorbeRo.Drive.UI.Controls.Options
         {
             try
             {
-                // An account that cannot be found leaves CloudType.None and a blank 16x16 image,
+                // An account that cannot be found leaves CloudType.Unknown and a blank 16x16 image,
                 // because the storage resource table is looked up only for a known type.
-                CloudType cloudType = CloudType.None;
+                CloudType cloudType = CloudType.Unknown;
                 foreach (Settings settings in AppInfo.GetAccountSettings().SettingsCollection)
                 {
                     if (settings.ID == cloudDriveSettings.AccountID)
@@ -284,7 +286,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
                 MappedDriveInfo mappedDriveInfo = RemoteDriveClient.Instance().GetDriveStatus(cloudDriveSettings.ID);
                 bool isMounted = mappedDriveInfo.DriveStatus == DriveState.Mounted;
                 Bitmap image = new System.Drawing.Bitmap(16, 16);
-                if (cloudType != CloudType.None)
+                if (cloudType != CloudType.Unknown)
                 {
                     image = isMounted ? CloudStorageHelper.StoragesResources[cloudType].Image16 : ImageUtils.ToGrayscale(CloudStorageHelper.StoragesResources[cloudType].Image16);
                 }
@@ -302,7 +304,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             }
             catch (Exception ex)
             {
-                DiagnosticLog.LogError("MappedDrives.AddToGrid error.", ex);
+                DiagnosticLog.LogError((object)"MappedDrives.AddToGrid error.", ex);
             }
         }
 
@@ -446,7 +448,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             }
             catch (Exception ex)
             {
-                DiagnosticLog.LogError("Error on driver install/uninstall", ex);
+                DiagnosticLog.LogError((object)"Error on driver install/uninstall", ex);
                 MessageBox.Show(this, ex.Message, AppInfo.GetApplicationName(), MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
@@ -490,7 +492,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             }
             catch (Exception ex)
             {
-                DiagnosticLog.LogError(string.Format("Explorer drive. Path='{0}'", drive), ex);
+                DiagnosticLog.LogError((object)string.Format("Explorer drive. Path='{0}'", drive), ex);
                 ErrorForm.ShowErrorDialog(null, "Error exploring drive.", ex);
             }
         }

@@ -8,6 +8,8 @@ namespace TorbeRo.Drive.UI.Controls.Options
     [System.Reflection.Obfuscation]
     public partial class ProxyOptions : BaseOptions
     {
+        private bool m_settingsChanged;
+
         #region Properties
 
         /// <summary>

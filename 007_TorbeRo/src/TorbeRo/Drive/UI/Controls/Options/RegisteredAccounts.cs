@@ -58,7 +58,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             }
             catch (Exception ex)
             {
-                DiagnosticLog.LogError("RegisteredAccounts.AddToGrid error.", ex);
+                DiagnosticLog.LogError((object)"RegisteredAccounts.AddToGrid error.", ex);
             }
         }
 

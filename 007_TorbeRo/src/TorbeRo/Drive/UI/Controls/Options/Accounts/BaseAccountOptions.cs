@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using TorbeRo.Base;
-using TorbeRo.Base.Attributes;
 using TorbeRo.Client;
 using TorbeRo.Client.Options;
 using TorbeRo.Drive.UI.Dialogs;
@@ -12,6 +11,11 @@ using System.Drawing;
 
 namespace TorbeRo.Drive.UI.Controls.Options.Accounts
 {
+    using CertificateErrorEventArgs = CertificateValidationEventArgs;
+    using CloudInstance = StorageProviderBase;
+    using DefaultSyncLock = CancelToken;
+    using ISyncLock = CancelToken;
+
     [System.Reflection.Obfuscation]
     public partial class BaseAccountOptions : BaseOptions
     {
@@ -108,7 +112,7 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
             m_progressForm.SetActionButtonText(Resources.strCancel);
             m_progressForm.CenterAbortButton();
 
-            CertificateErrorEvents.Instance.CertificateError += Instance_CertificateError;
+            CertificateValidator.GetInstance().AddValidationFailedHandler(Instance_CertificateError);
 
             m_worker = new BackgroundWorker();
 
@@ -121,7 +125,7 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
 
             m_progressForm.ShowDialog(this);
 
-            CertificateErrorEvents.Instance.CertificateError -= Instance_CertificateError;
+            CertificateValidator.GetInstance().RemoveValidationFailedHandler(Instance_CertificateError);
         }
 
         /// <summary>
@@ -159,7 +163,7 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
                     throw new Exception("Settings not defined.");
 
                 CloudInstance client = StorageProviderFactory.CreateProvider(settings);
-                client.ListBuckets().WaitOne(sync);
+                client.GetRootFolder().GetItems(sync);
             }
             catch(Exception ex)
             {

@@ -61,7 +61,7 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
 			chkUseSSL.Checked = opts.UseSSL;
             // Any auth type other than OAuth shows as index 0. ApplySettings saves index 0 as
             // NoAuth, so a stored Basic comes back as NoAuth.
-            if (opts.AuthType == GoogleAuthType.OAuth)
+            if (opts.AuthType == GoogleAuthType.OAuth20)
             {
                 cmbAuthType.SelectedIndex = 1;
             }
@@ -84,13 +84,13 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
             switch (cmbAuthType.SelectedIndex)
             {
                 case 0:
-                    opts.AuthType = GoogleAuthType.NoAuth;
+                    opts.AuthType = GoogleAuthType.AccessAndSecretKey;
                     break;
                 case 1:
-                    opts.AuthType = GoogleAuthType.OAuth;
+                    opts.AuthType = GoogleAuthType.OAuth20;
                     break;
                 default:
-                    opts.AuthType = GoogleAuthType.NoAuth;
+                    opts.AuthType = GoogleAuthType.AccessAndSecretKey;
                     break;
             }
 		}

@@ -66,10 +66,10 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
             txtApiKey.Text = openstackSettings.ApiKey;
             txtAuthService.Text = openstackSettings.AuthEndpoint;
 
-            chkKeystoneAuthorization.Checked = openstackSettings.AuthType == OpenStackSettings.AuthTypes.KeystoneAuthentication;
+            chkKeystoneAuthorization.Checked = openstackSettings.AuthType == OpenStackSettings.AuthTypes.KeyStone;
             // Index 0 means tenant ID and index 1 means tenant name. ApplySettings relies on the
             // same order of the two combo items.
-            cmbTenantType.SelectedIndex = openstackSettings.TenantType == OpenStackSettings.TenantTypes.TenantId
+            cmbTenantType.SelectedIndex = openstackSettings.TenantType == OpenStackSettings.TenantTypes.ID
                 ? 0
                 : 1;
             txtTenant.Text = openstackSettings.Tenant;
@@ -93,14 +93,14 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
             // tenant type keeps its previous value.
             if (chkKeystoneAuthorization.Checked)
             {
-                openstackSettings.AuthType = OpenStackSettings.AuthTypes.KeystoneAuthentication;
+                openstackSettings.AuthType = OpenStackSettings.AuthTypes.KeyStone;
                 openstackSettings.TenantType = cmbTenantType.SelectedIndex == 0
-                    ? OpenStackSettings.TenantTypes.TenantId
-                    : OpenStackSettings.TenantTypes.TenantName;
+                    ? OpenStackSettings.TenantTypes.ID
+                    : OpenStackSettings.TenantTypes.Name;
             }
             else
             {
-                openstackSettings.AuthType = OpenStackSettings.AuthTypes.AuthenticationV10;
+                openstackSettings.AuthType = OpenStackSettings.AuthTypes.Standard;
             }
 
             // The tenant is saved even with Keystone off, so it reappears if the box is checked

@@ -84,8 +84,8 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
             // value.
             this.txtAuthService.Text = rackSpaceSettings.AuthEndpoint;
 
-			this.chkKeystoneAuthorization.Checked = rackSpaceSettings.AuthType == OpenStackSettings.AuthTypes.KeystoneAuthentication;
-            this.cmbTenantType.SelectedIndex = rackSpaceSettings.TenantType == OpenStackSettings.TenantTypes.TenantId
+			this.chkKeystoneAuthorization.Checked = rackSpaceSettings.AuthType == OpenStackSettings.AuthTypes.KeyStone;
+            this.cmbTenantType.SelectedIndex = rackSpaceSettings.TenantType == OpenStackSettings.TenantTypes.ID
                 ? 0
                 : 1;
             this.txtTenant.Text = rackSpaceSettings.Tenant;
@@ -103,12 +103,12 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
 			obj.AuthEndpoint = this.txtAuthService.Text;
 			if (this.chkKeystoneAuthorization.Checked)
 			{
-				obj.AuthType = OpenStackSettings.AuthTypes.KeystoneAuthentication;
-				obj.TenantType = this.cmbTenantType.SelectedIndex == 0 ? OpenStackSettings.TenantTypes.TenantId : OpenStackSettings.TenantTypes.TenantName;
+				obj.AuthType = OpenStackSettings.AuthTypes.KeyStone;
+				obj.TenantType = this.cmbTenantType.SelectedIndex == 0 ? OpenStackSettings.TenantTypes.ID : OpenStackSettings.TenantTypes.Name;
 			}
 			else
 			{
-				obj.AuthType = OpenStackSettings.AuthTypes.AuthenticationV10;
+				obj.AuthType = OpenStackSettings.AuthTypes.Standard;
 			}
 			obj.Tenant = this.txtTenant.Text.Trim();
         }

@@ -72,25 +72,25 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
             // the Service point field.
             switch (AccountCloudType)
             {
-                case CloudType.ScalityS3:
+                case CloudType.Scality:
                     settings = new ScalitySettings {ServicePoint = "demo.scality.com"};
                     break;
-                case CloudType.DunkelCloudStorage:
+                case CloudType.Dunkel:
                     settings = new DunkelSettings {ServicePoint = "dcs.dunkel.de"};
                     break;
-                case CloudType.TiscaliStorage:
+                case CloudType.Tiscali:
                     settings = new TiscaliSettings {ServicePoint = "storage.tiscali.it"};
                     break;
-                case CloudType.HostEuropeStorage:
+                case CloudType.HostEurope:
                     settings = new HostEuropeSettings {ServicePoint = "cs.hosteurope.de"};
                     break;
-                case CloudType.SeewebStorage:
+                case CloudType.Seeweb:
                     settings = new SeewebSettings {ServicePoint = "seewebstorage.it"};
                     break;
                 case CloudType.Connectria:
                     settings = new ConnectriaSettings { ServicePoint = "rs2.connectria.com" };
                     break;
-                case CloudType.IOMesh:
+                case CloudType.Mezeo:
                     settings = new MezeoSettings { ServicePoint = "iopbam.mezeo.net" };
                     break;
                 case CloudType.Walrus:
