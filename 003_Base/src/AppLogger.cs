@@ -183,6 +183,28 @@ public class AppLogger: log4net.Core.LogImpl {
         get { return Logger.Name; }
     }
 
+    // The one-letter static forms callers use: A() / A(level) = Level, A(path) = LogFilePath,
+    // A(size) = MemoryBufferSize, a(name) = GetLogger.
+    public static TorbeRo.Base.LoggingLevel A() {
+        return Level;
+    }
+
+    public static void A(TorbeRo.Base.LoggingLevel value) {
+        Level = value;
+    }
+
+    public static void A(string logFilePath) {
+        LogFilePath = logFilePath;
+    }
+
+    public static void A(int memoryBufferSize) {
+        MemoryBufferSize = memoryBufferSize;
+    }
+
+    public static AppLogger a(string loggerName) {
+        return GetLogger(loggerName);
+    }
+
     /// <summary>
     /// Возвращает логгер с указанным именем
     /// </summary>

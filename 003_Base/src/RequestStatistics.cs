@@ -19,6 +19,23 @@ public class RequestStatistics
         get { return instance; }
     }
 
+    public static RequestStatistics GetInstance()
+    {
+        return instance;
+    }
+
+    /// <summary>
+    /// Empties the counters and starts the elapsed time again.
+    /// </summary>
+    public void Reset()
+    {
+        lock (this.counters)
+        {
+            this.counters.Clear();
+            this.uptime.Restart();
+        }
+    }
+
     public void RecordSuccess(string key)
     {
         lock (this.counters)

@@ -115,7 +115,12 @@ namespace TorbeRo.Base
         GlacierChinese,
         DDN,
         CloudIt,
-        BackblazeB2
+        BackblazeB2,
+        Dropbox,
+        OpenStackDhcs,
+        OpenStack002,
+        OpenStackV2,
+        OpenStackV3
     }
 
     #endregion
