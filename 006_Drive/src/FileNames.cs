@@ -25,6 +25,9 @@ public static class FileNames
     /// <summary>The disk driver's product id.</summary>
     public static string b() { return "FileNames.b"; }
 
+    /// <summary>The settings folder under the user's local application data.</summary>
+    public static string H() { return "FileNames.H"; }
+
     /// <summary>The remoting port and object name.</summary>
     public static string c() { return "FileNames.c"; }
 
