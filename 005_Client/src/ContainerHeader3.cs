@@ -22,7 +22,10 @@ public class ContainerHeader3
     /// </summary>
     const Int64 _HeaderFixedLength = 52;
 
-    const string _Signature = "TordaFenDiff  ";
+    /// <summary>
+    /// Sixteen characters, as the fixed header layout and Read expect.
+    /// </summary>
+    const string _Signature = "TordaFenDiff    ";
 
     /// <summary>
     /// Never assigned, so it keeps the default zero. Serialize writes it into the CRC slot when no
@@ -283,6 +286,8 @@ public class ContainerHeader3
             Mode = CipherMode.CBC;
             Padding = PaddingMode.PKCS7;
             _EncryptionAlgorithm = (Byte)(settings.Algorithm);
+            // Serialize and Read write and read the encryption fields only under this flag.
+            Flags |= ContainerHeaderFlags.DataEncrypted;
             KeySize = checked((UInt16)settings.KeySize);
             KeyFormat = _HashVersionHmacSha512;
             KeyIterations = settings.KeyAdvanced.GetIterationCount();
