@@ -7,7 +7,7 @@ using App.Strings;
 /// Shared principals and permission names. ObjectAcl recognises the predefined groups by ID, so the
 /// IDs matter, not the display names.
 /// </summary>
-public static class AclConstants
+internal static class AclConstants
 {
     public static class PredefinedPrincipals
     {

@@ -68,7 +68,7 @@ public class ArchiveDownloadTask : DownloadTaskBase
             // as parts.
             f = f.FindAll(job =>
             {
-                return DownloadSession.A(job.CompletionDate(), chunkSize, GetClient().DG());
+                return DownloadSession.A(job.CompletionDate, chunkSize, GetClient().DG());
             });
             
             Dictionary<ByteRange, ArchiveRetrievalJob> g = 
@@ -78,7 +78,7 @@ public class ArchiveDownloadTask : DownloadTaskBase
             // job wins.
             foreach (ArchiveRetrievalJob h in f)
             {
-                g[h.CompletionDate()] = h;
+                g[h.CompletionDate] = h;
             }
             
             var keys = g.Keys;
@@ -262,9 +262,9 @@ public class ArchiveDownloadTask : DownloadTaskBase
     
     static bool IsSucceededRetrieval(GlacierJob c)
     {
-        if (c.JobType() == GlacierJobTypes.ArchiveRetrieval && c.Status() == GlacierJobStatus.Succeeded)
+        if (c.JobType == GlacierJobTypes.ArchiveRetrieval && c.Status == GlacierJobStatus.Succeeded)
         {
-            return c.CompletionDate() != null;
+            return c.CompletionDate != null;
         }
         else
         {
@@ -274,6 +274,6 @@ public class ArchiveDownloadTask : DownloadTaskBase
     
     bool MatchesArchive(ArchiveRetrievalJob c)
     {
-        return c.Parent() == this.GetClient().b() && c.CompletionDate() != null;
+        return c.Parent == this.GetClient().b() && c.CompletionDate != null;
     }
 }

@@ -65,7 +65,7 @@ public class ArchiveJobRetriever
     {
         this.GetContext().cF();
         
-        var targetId = StringTable.GetString561() + this.GetJob().IsPending().C();
+        var targetId = StringTable.GetString561() + this.GetJob().IsPending.C();
         
         LogFacade.Info3(StringTable.GetString562() + targetId);
         
@@ -87,7 +87,7 @@ public class ArchiveJobRetriever
         
         var j = i.SingleOrDefault((e) => 
         {
-            return e.JobId() == targetId;
+            return e.JobId == targetId;
         });
         
         if (j != null)
@@ -98,7 +98,7 @@ public class ArchiveJobRetriever
         else
         {
             LogFacade.Info3(StringTable.GetString564());
-            this.SetJob(this.GetContext().A(Settings2.GetGlacierOptions().InventoryRetrievalItemsLimit, GetJob().IsPending().C(), this.cancelToken));
+            this.SetJob(this.GetContext().A(Settings2.GetGlacierOptions().InventoryRetrievalItemsLimit, GetJob().IsPending.C(), this.cancelToken));
         }
     }
     
@@ -168,20 +168,20 @@ public class ArchiveJobRetriever
                     
                     this.SetJob(this.FindOrStartJob(this.cancelToken));
                     
-                    LogFacade.InfoFormat5(StringTable.GetString567(), this.GetJob().Location());
+                    LogFacade.InfoFormat5(StringTable.GetString567(), this.GetJob().Location);
                 }
                 else
                 {
-                    LogFacade.InfoFormat4(StringTable.GetString568(), this.GetJob().JobId(), this.cancelToken);
+                    LogFacade.InfoFormat4(StringTable.GetString568(), this.GetJob().JobId, this.cancelToken);
                 }
             }
         }
         else
         {
-            this.SetJob((InventoryRetrievalJob)this.GetContext().a(this.GetJob().Location(), this.cancelToken));
+            this.SetJob((InventoryRetrievalJob)this.GetContext().a(this.GetJob().Location, this.cancelToken));
         }
         
-        if (((GlacierJob)this.GetJob()).IsPending())
+        if (((GlacierJob)this.GetJob()).IsPending)
         {
             return ArchiveRetryMode.Fixed;
         }
@@ -245,7 +245,7 @@ public class ArchiveJobRetriever
             
             InventoryRetrievalJob c = this.GetJob();
             
-            if (c.Status() == GlacierJobStatus.Succeeded)
+            if (c.Status == GlacierJobStatus.Succeeded)
             {
                 if (this.completed != null)
                 {
@@ -258,14 +258,14 @@ public class ArchiveJobRetriever
                     throw new NotImplementedException(StringTable.GetString569());
                 }
             }
-            else if (c.Status() == GlacierJobStatus.Failed)
+            else if (c.Status == GlacierJobStatus.Failed)
             {
-                throw new Exception(c.StatusMessage());
+                throw new Exception(c.StatusMessage);
             }
             else
             {
                 throw new InvalidOperationException(string.Format(
-                    StringTable.GetString570() + this.GetJob().Status()));
+                    StringTable.GetString570() + this.GetJob().Status));
             }
             
             if (this.GetJob().IsCompleted(cancelToken))
@@ -276,17 +276,17 @@ public class ArchiveJobRetriever
             
             this.RefreshJob();
         }
-        while (((GlacierJob)this.GetJob()).IsPending());
+        while (((GlacierJob)this.GetJob()).IsPending);
         
         return ArchiveRetryMode.None;
     }
     
     static bool IsSucceededInventory(GlacierJob c)
     {
-        if (c.JobType() == GlacierJobTypes.InventoryRetrieval &&
-            c.Status() == GlacierJobStatus.Succeeded)
+        if (c.JobType == GlacierJobTypes.InventoryRetrieval &&
+            c.Status == GlacierJobStatus.Succeeded)
         {
-            return c.CompletionDate() != null;
+            return c.CompletionDate != null;
         }
         
         return false;
@@ -297,9 +297,9 @@ public class ArchiveJobRetriever
     /// </summary>
     static bool IsRunningInventory(GlacierJob c)
     {
-        return c.JobType() == GlacierJobTypes.InventoryRetrieval &&
-            c.Status() == GlacierJobStatus.InProgress &&
-            c.IsPending() == false;
+        return c.JobType == GlacierJobTypes.InventoryRetrieval &&
+            c.Status == GlacierJobStatus.InProgress &&
+            c.IsPending == false;
     }
     
     void RaiseCompleted()

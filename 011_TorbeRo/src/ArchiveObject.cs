@@ -12,7 +12,7 @@ using TorbeRo.Client.Security;
 /// by CopyTo ...), and the node's state is reached under the names the file classes read
 /// (accessControl, propertyCache, fileSize, name, modifiedDate, parentItem).
 /// </summary>
-public abstract class ArchiveObject : IOFile
+public abstract class ArchiveObject : IOFile, IUploader
 {
     protected ArchiveObject(Settings settings, IParentItem parentFolder, long fileLength, DateTime dateOfCreation)
         : base(settings, parentFolder, fileLength, dateOfCreation)
@@ -104,6 +104,41 @@ public abstract class ArchiveObject : IOFile
     protected void RemoveHeaders(CaseInsensitiveDictionary headers, CommandObserver link)
     {
         PreserveHeaders(headers, link);
+    }
+
+    /// <summary>Adds the given headers to the upload's headers (005's PreserveHeaders).</summary>
+    protected void AddHeaders(CaseInsensitiveDictionary headers, CommandObserver link)
+    {
+        PreserveHeaders(headers, link);
+    }
+
+    /// <summary>
+    /// A file item keeps no progress of its own: an upload reports its progress to its command.
+    /// </summary>
+    protected void ReportProgress(EventArgs e)
+    {
+    }
+
+    // 005's writers (IUploader) upload through the file's own upload.
+    void IUploader.Upload(Stream stream, long length, ResumableRangeTracker tracker, CommandObserver observer)
+    {
+        UploadFrom(stream, length, tracker, observer);
+    }
+
+    IHeaderCollection IUploader.UploadOptions()
+    {
+        return GetTextProvider();
+    }
+
+    /// <summary>Writes the stream as the file's content; files that can be written override it.</summary>
+    protected virtual void UploadFrom(Stream stream, long length, CancelToken token, CommandObserver observer)
+    {
+        throw new NotSupportedException();
+    }
+
+    /// <summary>Makes the item stand for one version of the object (files with versions override it).</summary>
+    public virtual void SetVersion(string versionId)
+    {
     }
 
     protected void ApplyDefaultHeaders(CommandObserver link)

@@ -172,12 +172,12 @@ public class ArchiveStreamSource : ArchiveStreamBase
         {
             // Reloads an existing job from its location so its status is current before it is
             // checked below.
-            this.job = GetContext().C().a(this.job.Location(), this);
+            this.job = GetContext().C().a(this.job.Location, this);
         }
         
         // A pending job passes a null delay to the callback. Otherwise the callback gets a delay
         // derived from the job's creation date.
-        if (this.job.IsPending())
+        if (this.job.IsPending)
         {
             d.A(default(int?));
         }
@@ -185,7 +185,7 @@ public class ArchiveStreamSource : ArchiveStreamBase
         {
             DateTime parsed;
             
-            d.A(new int?(HashHelper.A(this.job.CreationDate(), out parsed)));
+            d.A(new int?(HashHelper.A(this.job.CreationDate, out parsed)));
         }
     }
     
@@ -216,9 +216,9 @@ public class ArchiveStreamSource : ArchiveStreamBase
     /// </summary>
     static bool IsSucceededRetrieval(GlacierJob c)
     {
-        if (c.JobType() == GlacierJobTypes.ArchiveRetrieval && c.Status() == GlacierJobStatus.Succeeded)
+        if (c.JobType == GlacierJobTypes.ArchiveRetrieval && c.Status == GlacierJobStatus.Succeeded)
         {
-            return c.CompletionDate() != null;
+            return c.CompletionDate != null;
         }
         else
         {
@@ -228,12 +228,12 @@ public class ArchiveStreamSource : ArchiveStreamBase
     
     bool MatchesArchive(ArchiveRetrievalJob c)
     {
-        return c.Parent() == GetContext().b() && c.CompletionDate() != null;
+        return c.Parent == GetContext().b() && c.CompletionDate != null;
     }
     
     bool MatchesRange(ArchiveRetrievalJob c)
     {
-        return c.CompletionDate() == this.GetPart().a();
+        return c.CompletionDate == this.GetPart().a();
     }
     
     /// <summary>
@@ -241,9 +241,9 @@ public class ArchiveStreamSource : ArchiveStreamBase
     /// </summary>
     static bool IsRunningRetrieval(GlacierJob c)
     {
-        if (c.JobType() == GlacierJobTypes.ArchiveRetrieval && c.Status() == GlacierJobStatus.InProgress)
+        if (c.JobType == GlacierJobTypes.ArchiveRetrieval && c.Status == GlacierJobStatus.InProgress)
         {
-            return c.CompletionDate() == null;
+            return c.CompletionDate == null;
         }
         else
         {
@@ -257,11 +257,11 @@ public class ArchiveStreamSource : ArchiveStreamBase
     /// </summary>
     bool MatchesRunningArchive(ArchiveRetrievalJob c)
     {
-        return c.Parent() == GetContext().b() && c.CompletionDate() != null;
+        return c.Parent == GetContext().b() && c.CompletionDate != null;
     }
     
     bool MatchesRunningRange(ArchiveRetrievalJob c)
     {
-        return c.CompletionDate() == this.GetPart().a();
+        return c.CompletionDate == this.GetPart().a();
     }
 }

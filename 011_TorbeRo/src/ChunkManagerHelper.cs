@@ -33,9 +33,9 @@ public class ChunkManagerHelper : ChunkNaming
     }
 
     /// <summary>The key of the chunk with that index.</summary>
-    public static string GetChunkKey(string key, int index)
+    public static string GetChunkKey(string key, uint index)
     {
-        return MakeChunkName(key, (uint)index);
+        return MakeChunkName(key, index);
     }
 
     /// <summary>True for a chunk, chunk map or legacy chunk key (listings hide them).</summary>

@@ -7,7 +7,7 @@ using TorbeRo.Client.Chunks;
 /// <summary>
 /// implementation of IChunkUpload, contains logic to create or resume the upload, upload particular chunk, finalize upload and create upload chunk commands
 /// </summary>
-internal class ChunkUploader : IChunkUpload
+internal class GlacierChunkUploader : IChunkUpload
 {
     private ArchiveRecord archive;
     private GlacierClient client;
@@ -92,7 +92,7 @@ internal class ChunkUploader : IChunkUpload
     /// <param name="client">client object</param>
     /// <param name="archive">archive to upload</param>
     /// <param name="command">owning command</param>
-    public ChunkUploader(GlacierClient client, ArchiveRecord archive, CommandBase command)
+    public GlacierChunkUploader(GlacierClient client, ArchiveRecord archive, CommandBase command)
     {
         this.archive = archive;
         this.client = client;

@@ -807,7 +807,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   {
     SetSession(storage);
     _transferMode = TransferMode.Upload;
-    Credentials = ((StorageProviderBase)storage).Settings;
+    Credentials = ((StorageProviderBase)storage).GetSettings();
     BucketName = bucket;
     ObjectType = ObjectType.Folder;
     Prefix = prefix;
@@ -1295,11 +1295,11 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
         {
           if (rule.IsEnabled())
             rule.ApplySettings(bucket.Credentials);
-          if (rule.HasOrigin())
+          if (rule.HasOrigin)
             AddOriginAccessPrincipal((IS3Account)rule.GetSettings());
         }
       }
-      if (bucket.StreamingRule != null && bucket.StreamingRule.HasOrigin())
+      if (bucket.StreamingRule != null && bucket.StreamingRule.HasOrigin)
         AddOriginAccessPrincipal((IS3Account)bucket.StreamingRule.GetSettings());
     }
   }
@@ -1605,7 +1605,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       FileCount = 0;
       FolderCount = 0;
 
-      if (state != null && state.IsCancelled)
+      if (state != null && state.IsCancelled())
       {
         _folderSummary = null;
         return _folderSummary;

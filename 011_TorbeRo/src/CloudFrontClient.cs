@@ -14,6 +14,18 @@ using CBL = TorbeRo;
 /// </summary>
 public class CloudFrontClient : RequestClient
 {
+    /// <summary>A link signature as it was before it was escaped for the query.</summary>
+    public static string DecodeSignature(string signature)
+    {
+        return signature == null ? null : Uri.UnescapeDataString(signature);
+    }
+
+    /// <summary>Escapes an object key for a URL path ('/' stays, other reserved bytes become %XX).</summary>
+    public static string EscapePath(string key)
+    {
+        return CollectionHelper.K(key);
+    }
+
     public static string BlankValue = StringTable.GetString269();
 
     /// <summary>

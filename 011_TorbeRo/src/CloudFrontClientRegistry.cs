@@ -1,8 +1,6 @@
 using App.Strings;
 using TorbeRo.Base;
 using TorbeRo.Base.Exceptions;
-using TorbeRo.Base.Extensions;
-using TorbeRo.Base.Logs;
 using TorbeRo.Client;
 using TorbeRo.Client.Options;
 using System;

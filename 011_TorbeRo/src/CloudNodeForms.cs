@@ -11,6 +11,7 @@ internal static class CloudNodeForms
 {
     public static string GetKey(this CloudNode node) { return node.Key; }
     public static string GetName(this CloudNode node) { return node.Name; }
+    public static string GetShortName(this CloudNode node) { return node.Name; }
     public static string GetPath(this CloudNode node) { return node.Key; }
     public static string GetFullName(this CloudNode node) { return node.FullPath; }
     public static string Cs(this CloudNode node) { return node.FullPath; }

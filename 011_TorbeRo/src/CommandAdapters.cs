@@ -20,9 +20,9 @@ public abstract class S3CommandBase : CommandBase
     // The call forms of this part's commands, over 005's CommandBase members.
     protected CloudNode Item { get { return Settings; } }
     protected CloudNode targetItem { get { return Settings; } }
-    protected object Data { get { return Tag; } }
+    protected object Data { get { return Tag; } set { SetTag(value); } }
     protected object commandParams { get { return arguments; } set { arguments = value; } }
-    protected OperationParams Params { get { return Status; } }
+    protected OperationParams Params { get { return Status; } set { SetStatus(value); } }
     public CloudNode GetTargetItem() { return Settings; }
     public IParentItem GetParentItem() { return Policy as IParentItem; }
     public object GetArgument() { return Tag; }
@@ -32,7 +32,7 @@ public abstract class S3CommandBase : CommandBase
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return base.Reset(); }
+    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
@@ -55,7 +55,7 @@ public abstract class TransferCommandBase : CopyCommand
     // The call forms of this part's commands, over 005's CommandBase members.
     protected CloudNode Item { get { return Settings; } }
     protected CloudNode targetItem { get { return Settings; } }
-    protected object Data { get { return Tag; } }
+    protected object Data { get { return Tag; } set { SetTag(value); } }
     protected object commandParams { get { return arguments; } set { arguments = value; } }
     protected OperationParams Params { get { return Status; } }
     public CloudNode GetTargetItem() { return Settings; }
@@ -67,7 +67,7 @@ public abstract class TransferCommandBase : CopyCommand
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return base.Reset(); }
+    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
@@ -81,7 +81,7 @@ public abstract class SyncCommandBase : SyncCopyCommand
     // The call forms of this part's commands, over 005's CommandBase members.
     protected CloudNode Item { get { return Settings; } }
     protected CloudNode targetItem { get { return Settings; } }
-    protected object Data { get { return Tag; } }
+    protected object Data { get { return Tag; } set { SetTag(value); } }
     protected object commandParams { get { return arguments; } set { arguments = value; } }
     protected OperationParams Params { get { return Status; } }
     public CloudNode GetTargetItem() { return Settings; }
@@ -93,7 +93,7 @@ public abstract class SyncCommandBase : SyncCopyCommand
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return base.Reset(); }
+    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
@@ -107,7 +107,7 @@ public abstract class AclCommandBase : UploadCommand
     // The call forms of this part's commands, over 005's CommandBase members.
     protected CloudNode Item { get { return Settings; } }
     protected CloudNode targetItem { get { return Settings; } }
-    protected object Data { get { return Tag; } }
+    protected object Data { get { return Tag; } set { SetTag(value); } }
     protected object commandParams { get { return arguments; } set { arguments = value; } }
     protected OperationParams Params { get { return Status; } }
     public CloudNode GetTargetItem() { return Settings; }
@@ -119,7 +119,7 @@ public abstract class AclCommandBase : UploadCommand
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return base.Reset(); }
+    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
@@ -133,7 +133,7 @@ public abstract class CopyCommandBase : MoveCommand
     // The call forms of this part's commands, over 005's CommandBase members.
     protected CloudNode Item { get { return Settings; } }
     protected CloudNode targetItem { get { return Settings; } }
-    protected object Data { get { return Tag; } }
+    protected object Data { get { return Tag; } set { SetTag(value); } }
     protected object commandParams { get { return arguments; } set { arguments = value; } }
     protected OperationParams Params { get { return Status; } }
     public CloudNode GetTargetItem() { return Settings; }
@@ -145,7 +145,7 @@ public abstract class CopyCommandBase : MoveCommand
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return base.Reset(); }
+    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
@@ -187,7 +187,7 @@ public class PermissionTask : SaveAclCommand
     // The call forms of this part's commands, over 005's CommandBase members.
     protected CloudNode Item { get { return Settings; } }
     protected CloudNode targetItem { get { return Settings; } }
-    protected object Data { get { return Tag; } }
+    protected object Data { get { return Tag; } set { SetTag(value); } }
     protected object commandParams { get { return arguments; } set { arguments = value; } }
     protected OperationParams Params { get { return Status; } }
     public CloudNode GetTargetItem() { return Settings; }
@@ -199,7 +199,7 @@ public class PermissionTask : SaveAclCommand
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return base.Reset(); }
+    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }

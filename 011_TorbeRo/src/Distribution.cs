@@ -57,7 +57,7 @@ public class Distribution : DistributionEntity
             var subtree = reader.ReadSubtree();
             try
             {
-                SetSettings(DistributionInfo.Parse(subtree));
+                SetSettings(DistributionInfo.FromXml(subtree));
             }
             finally
             {

@@ -136,6 +136,24 @@ public abstract class IParentItem : StorageFolder
         return items.ToArray();
     }
 
+    /// <summary>A new file of this folder under the name (CreateFile).</summary>
+    public ArchiveObject CreateChild(string name)
+    {
+        return CreateFile(name);
+    }
+
+    /// <summary>The file of that name in this folder (CreateFile: it need not exist yet).</summary>
+    public ArchiveObject GetChild(string name)
+    {
+        return CreateFile(name);
+    }
+
+    /// <summary>The file of that name in this folder (GetChild).</summary>
+    public CloudNode FindItem(string name)
+    {
+        return GetChild(name);
+    }
+
     public IParentItem[] GetFolders(string pattern)
     {
         return GetFolders(pattern, SearchOption.TopDirectoryOnly);
@@ -155,7 +173,6 @@ public abstract class IParentItem : StorageFolder
     public abstract IParentItem CreateDirectory(string name, CancelToken token);
     public abstract IParentItem[] GetFolders(string pattern, SearchOption option);
     public abstract ArchiveObject[] GetFiles(string pattern, SearchOption option);
-    public abstract CloudNode[] GetItems(CancelToken state);
     public abstract CloudNode[] Reload(string pattern, CancelToken state);
     public abstract ArchiveObject CreateFile(string name);
     public abstract IParentItem GetFolder(string[] parts);
@@ -175,7 +192,6 @@ public abstract class IParentItem : StorageFolder
     public override void SetAutoRefresh(bool recursive) { Delete(null); }
     public override StorageFolder[] SearchFolders(string pattern, SearchOption option) { return GetFolders(pattern, option); }
     public override IOFile[] SearchFiles(string pattern, SearchOption option) { return GetFiles(pattern, option); }
-    public override CloudNode[] GetItems(CancelToken token) { return GetItems((CancelToken)token); }
     public override void ClearCache() { Invalidate(); }
     public override CloudNode[] GetItemsMatching(string pattern, CancelToken token) { return Reload(pattern, token); }
     public override IOFile GetFile(string name) { return CreateFile(name); }

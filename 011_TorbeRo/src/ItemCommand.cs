@@ -1,4 +1,3 @@
-using ChunkUploadPart = ChunkUploadContext;
 public class ItemCommand : ChunkUploadCommand
 {
 	public ItemCommand(CloudNode item, IParentItem parent, ChunkUploadPart part)
@@ -11,6 +10,6 @@ public class ItemCommand : ChunkUploadCommand
 	/// </summary>
 	public ChunkUploadPart GetItem()
 	{
-		return Run();
+		return (ChunkUploadPart)Run();
 	}
 }

@@ -51,6 +51,12 @@ public class ItemsChangedArgs : EventArgs
 
     public bool Cancel { get; set; }
 
+    /// <summary>Whether a listener asked to stop the listing (Cancel).</summary>
+    public bool IsCancelled()
+    {
+        return Cancel;
+    }
+
     public string Marker
     {
         get { return marker; }

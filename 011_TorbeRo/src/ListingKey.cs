@@ -1,3 +1,4 @@
+using StateKey = NodeFilter;
 public class ListingKey : StateKey
 {
     private bool flagged;

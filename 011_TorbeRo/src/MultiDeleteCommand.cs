@@ -1,3 +1,4 @@
+using MfaTokenResult = MfaPrompt;
 using System;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Options;

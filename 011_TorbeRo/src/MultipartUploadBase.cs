@@ -217,6 +217,11 @@ public abstract class MultipartUploadBase : IChunkUpload
         return Bucket + StringTable.GetString4() + Key;
     }
 
+    public void AddProgressChanged(EventHandler<ProgressEventArgs3> handler)
+    {
+        ProgressChanged += handler;
+    }
+
     public void RaiseProgressChanged(ProgressEventArgs3 args)
     {
         if (ProgressChanged != null)

@@ -355,7 +355,7 @@ public class ObjectAcl : CloudClientACL
     /// </summary>
     public override void SubstituteOwner()
     {
-        S3SettingsBase OptS3 = (S3SettingsBase)(m_adClient.Settings);
+        S3SettingsBase OptS3 = (S3SettingsBase)(m_adClient.GetSettings());
         if (string.IsNullOrEmpty(OptS3.UserID))
         {
             StorageClient Aclient = S3ClientFactory.CreateClient(m_adClient);
@@ -444,7 +444,7 @@ public class ObjectAcl : CloudClientACL
     public override void Clear()
     {
         this.m_internalList.Clear();
-        bool rdOnly = m_owner.IsReadOnly;
+        bool rdOnly = m_owner.IsEnabled;
         ACLPrincipal owner = m_owner.Owner;
         m_owner = new PrincipalGroups(rdOnly, owner, new Converter<string, string>(StorageClient.MapAclGrant));
     }

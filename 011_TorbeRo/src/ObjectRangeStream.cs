@@ -55,7 +55,7 @@ public class ObjectRangeStream : ReadStreamBase
     }
 
 
-    protected override Stream HttpHeaderNames(long offset, long length)
+    protected override Stream OpenRange(long offset, long length)
     {
 
         ByteRange by = null;

@@ -15,6 +15,6 @@ internal class PathStyleRequest2 : S3ClientBase
 
     protected override bool UsesVirtualHostedStyle()
     {
-        return ((S3SettingsBase) ((StorageProviderBase) Account).ClientTypeOptions).RequestStyle == RequestStyle.VHost;
+        return ((S3SettingsBase) ((StorageProviderBase) Account).GetSettings()).RequestStyle == RequestStyle.VHost;
     }
 }

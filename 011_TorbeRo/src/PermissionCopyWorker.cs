@@ -552,7 +552,7 @@ public class PermissionCopyWorker : CommandExecutor
 
 						// Children already in the requested storage class are skipped, but a file
 						// selected directly is always queued.
-						if (kitem1 != null && kitem1.GetStorageClass() != arg.StorageClass())
+						if (kitem1 != null && kitem1.GetStorageClass() != arg.StorageClass)
 						{
 							var updateCommand = new KeyedCommand(kitem1, arg);
 
@@ -714,43 +714,43 @@ public class PermissionCopyWorker : CommandExecutor
 
 		if (!isBucket)
 		{
-			part = new InvalidationBatch(iup.BucketName(), iup.Settings());
+			part = new InvalidationBatch(iup.BucketName, iup.Settings);
 			foreach (var item in argument.GetItems())
 			{
 				if (item is S3FileItem)
 				{
 					part.AddPath((S3FileItem)item);
-					if (part.IsFull())
+					if (part.IsFull)
 					{
 						EnqueueInvalidation(ref part, argument);
-						part = new InvalidationBatch(iup.BucketName(), iup.Settings());
+						part = new InvalidationBatch(iup.BucketName, iup.Settings);
 					}
 				}
 			}
-			if (!part.IsEmpty())
+			if (!part.IsEmpty)
 			{
 				EnqueueInvalidation(ref part, argument);
-				part = new InvalidationBatch(iup.BucketName(), iup.Settings());
+				part = new InvalidationBatch(iup.BucketName, iup.Settings);
 			}
 		}
 
 		// With no items selected, the paths already in the argument batch are used instead.
 		if (argument.GetItems().Count == 0)
 		{
-			part = new InvalidationBatch(iup.BucketName(), iup.Settings());
-			foreach (var str in iup.Batch().Paths)
+			part = new InvalidationBatch(iup.BucketName, iup.Settings);
+			foreach (var str in iup.Batch.Paths)
 			{
 				part.AddPath(str);
-				if (part.IsFull())
+				if (part.IsFull)
 				{
 					EnqueueInvalidation(ref part, argument);
-					part = new InvalidationBatch(iup.BucketName(), iup.Settings());
+					part = new InvalidationBatch(iup.BucketName, iup.Settings);
 				}
 			}
-			if (!part.IsEmpty())
+			if (!part.IsEmpty)
 			{
 				EnqueueInvalidation(ref part, argument);
-				part = new InvalidationBatch(iup.BucketName(), iup.Settings());
+				part = new InvalidationBatch(iup.BucketName, iup.Settings);
 			}
 		}
 
@@ -763,7 +763,7 @@ public class PermissionCopyWorker : CommandExecutor
 				// into the batch left by the earlier steps.
 				if (isBucket)
 				{
-					part = new InvalidationBatch(iup.BucketName(), iup.Settings());
+					part = new InvalidationBatch(iup.BucketName, iup.Settings);
 				}
 
 				ManualResetEvent doneEvent1 = new ManualResetEvent(false);
@@ -777,10 +777,10 @@ public class PermissionCopyWorker : CommandExecutor
 						if (kitem != null)
 						{
 							part.AddPath(kitem);
-							if (part.IsFull())
+							if (part.IsFull)
 							{
 								EnqueueInvalidation(ref part, argument);
-								part = new InvalidationBatch(iup.BucketName(), iup.Settings());
+								part = new InvalidationBatch(iup.BucketName, iup.Settings);
 							}
 						}
 					}
@@ -790,10 +790,10 @@ public class PermissionCopyWorker : CommandExecutor
 					doneEvent1.Set();
 				}
 
-				if (!part.IsEmpty())
+				if (!part.IsEmpty)
 				{
 					EnqueueInvalidation(ref part, argument);
-					part = new InvalidationBatch(iup.BucketName(), iup.Settings());
+					part = new InvalidationBatch(iup.BucketName, iup.Settings);
 				}
 			}
 		}

@@ -7,4 +7,7 @@ internal static class ProviderForms
 {
     /// <summary>The provider's account settings (GetSettings()).</summary>
     public static Settings A(this StorageProviderBase provider) { return provider.GetSettings(); }
+
+    /// <summary>The provider's account settings (GetSettings()).</summary>
+    public static Settings GetContext(this StorageProviderBase provider) { return provider.GetSettings(); }
 }

@@ -1,3 +1,4 @@
+using ChunkStream = ChunkBase;
 using System;
 using System.Collections.Generic;
 using App.Strings;
@@ -24,6 +25,34 @@ public class RestorePlanner : RestoreSourceBase, IDisposable
     public long MaximumPartSize { get; set; }
 
     public event EventHandler<SegmentEventArgs> SegmentCreated;
+
+    /// <summary>The planned segments also go to the chunk listeners of 005's uploader.</summary>
+    public RestorePlanner()
+    {
+        SegmentCreated += (sender, e) => Publish(e);
+    }
+
+    /// <summary>Plans the segments (005's IStreamTransfer start).</summary>
+    public override bool TryStart(CancelToken flag)
+    {
+        return PlanSegments(flag);
+    }
+
+    public override ChunkBase Stream()
+    {
+        return GetResult();
+    }
+
+    // The setter forms the chunked upload command calls.
+    public void AddFinished(EventHandler handler) { Finished += handler; }
+    public void SetChunkSize(int value) { ChunkSize = value; }
+    public void SetMinimumSize(long value) { MinimumSize = value; }
+    public void SetMaximumSize(long value) { MaximumSize = value; }
+    public void SetRestoredIndexes(uint[] value) { RestoredIndexes = value; }
+    public void SetTotalLength(long value) { TotalLength = value; }
+    public void SetPartCount(uint value) { PartCount = value; }
+    public void SetMinimumPartSize(long value) { MinimumPartSize = value; }
+    public void SetMaximumPartSize(long value) { MaximumPartSize = value; }
 
     public event EventHandler Finished;
 
@@ -263,7 +292,7 @@ public class RestorePlanner : RestoreSourceBase, IDisposable
 
     private bool IsCancelled()
     {
-        return _token != null && _token.IsCancelled;
+        return _token != null && _token.IsCancelled();
     }
 
     private void PublishSegments(IList<Segment> segments)

@@ -98,7 +98,7 @@ public class RetrievalTracker
         {
             RangeResult result = new RangeResult();
             // With NoLimit nothing is reserved and an empty result is returned.
-            if (Settings2.GetGlacierOptions().RetrievalRateLimitType != GlacierRetrievalRateLimits.NoLimit)
+            if (Settings2.GetGlacierOptions().RetrievalRateLimitType != GlacierRetrievalRateLimits.No)
             {
                 double bytesRequested = RetrievalTracker.ScaleRetrievalUnits(up);
                 // A single request larger than the limit is refused before the ledger changes.

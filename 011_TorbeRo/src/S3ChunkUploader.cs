@@ -63,11 +63,11 @@ public class S3ChunkUploader : ProtocolBase {
       var amazonSettings = serviceSetting.GetContainerSettings(prefix) as S3ContainerSettings;
       if (amazonSettings != null) {
         switch (amazonSettings.StorageClass) {
-          case StorageClassType.Standard:
+          case StorageClassType.Standart:
             headers = headers ?? new CaseInsensitiveDictionary(false);
             headers[S3Constants.SignatureHeaders.SigningHeader14] = StorageClass.STANDARD.ToString();
             break;
-          case StorageClassType.ReducedRedundancy:
+          case StorageClassType.RRS:
             headers = headers ?? new CaseInsensitiveDictionary(false);
            headers[S3Constants.SignatureHeaders.SigningHeader14] = StorageClass.REDUCED_REDUNDANCY.ToString();
             break;

@@ -1,3 +1,6 @@
+using ChunkUploadBase = ChunkUploadContext;
+using ChunkDescriptor = ChunkSegment;
+using UploadRequest = ChunkUploader;
 using System;
 using System.Collections.Generic;
 using TorbeRo.Client.Chunks;

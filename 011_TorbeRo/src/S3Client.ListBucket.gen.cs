@@ -22,7 +22,7 @@ public class ObjectReader : StorageClient
             BucketListing buckets = GetAccountDetails();
             foreach (BucketInfo bucket in buckets)
             {
-                if (bucket.GetName() == bucketName)
+                if (bucket.GetBucketName() == bucketName)
                 {
                     return true;
                 }

@@ -1,3 +1,5 @@
+using TextHelper = StringHelpers;
+using SecurityGatewayException = TorbeRo.Client.SG.SecurityGatewayException;
 using ByteRange = ChunkRange;
 using System;
 using System.Collections.Generic;
@@ -26,6 +28,55 @@ using TorbeRo.S3Client.S3;
 /// </summary>
 public abstract class S3ClientBase : RequestClient
 {
+	/// <summary>
+	/// Whether a chunked upload of one chunk may be stored as the object itself (compressed data
+	/// under the object's own key). The S3 services allow it.
+	/// </summary>
+	/// <summary>
+	/// When set, every upload asks for the bucket's endpoint before sending its body (otherwise only
+	/// large or unseekable bodies do).
+	/// </summary>
+	public static bool ForceUploadCheck;
+
+	public static bool IsUploadCheckForced()
+	{
+		return ForceUploadCheck;
+	}
+
+	/// <summary>A signed link to the object (GetSignedUploadUrl).</summary>
+	public string BuildSignedUrl(string bucketName, string key, DateTime? expires, PolicySettings policy, UrlType urlType)
+	{
+		return GetSignedUploadUrl(bucketName, key, expires, policy, urlType);
+	}
+
+	/// <summary>The bucket's notification configuration (the subresource of GetBucketTagging).</summary>
+	public ApiResponse GetNotificationConfig(RequestStyle style, string bucketName, CancelToken cancellation)
+	{
+		return GetBucketTagging(style, bucketName, cancellation);
+	}
+
+	public ApiResponse PutNotificationConfig(RequestStyle style, string bucketName, CaseInsensitiveDictionary additionalHeaders, Stream content, CancelToken cancellation)
+	{
+		return PutBucketTagging(style, bucketName, additionalHeaders, content, cancellation);
+	}
+
+	/// <summary>Whether requests are signed through the security gateway.</summary>
+	public bool IsGatewayEnabled()
+	{
+		return UseSecurityGateway;
+	}
+
+	/// <summary>Sends the client's requests to another endpoint.</summary>
+	protected void SetEndpoint(Uri endpoint)
+	{
+		BaseUri = endpoint;
+	}
+
+	public virtual bool AllowsSingleObject()
+	{
+		return true;
+	}
+
 	public const string SignatureV4NotImplementedMessage = "Method not implemented for signature version 4";
 
 	private static readonly Regex S3ObjectRegex = new Regex(Messages.StringTable.GetString7());
@@ -796,7 +847,7 @@ public abstract class S3ClientBase : RequestClient
 				return false;
 			}
 		}
-		if (rules == BucketNaming.AlphaNumeric)
+		if (rules == BucketNaming.Allowed)
 			return true;
 		if (!char.IsLetterOrDigit(bucketName[0]))
 			return false;
@@ -806,7 +857,7 @@ public abstract class S3ClientBase : RequestClient
 		if (S3ObjectRegex.IsMatch(bucketName))
 			return false;
 
-		if (rules == BucketNaming.CaseInsensitive)
+		if (rules == BucketNaming.Valid)
 			return true;
 		if (bucketName.Contains(Messages.StringTable.GetString56()))
 			return false;
@@ -1360,11 +1411,11 @@ public abstract class S3ClientBase : RequestClient
 
 		RequestContext requestContainer = (RequestContext)request.Tag;
 
-		RequestStyle style = requestContainer.Style();
+		RequestStyle style = requestContainer.Style;
 
-		bucketName = requestContainer.Region();
-		objectKey = requestContainer.AccessKey();
-		queryString = requestContainer.ObjectKey();
+		bucketName = requestContainer.Region;
+		objectKey = requestContainer.AccessKey;
+		queryString = requestContainer.ObjectKey;
 
 		CaseInsensitiveDictionary adHeaders = new CaseInsensitiveDictionary(false);
 
@@ -1404,7 +1455,7 @@ public abstract class S3ClientBase : RequestClient
 			try
 			{
 				signature = GetSecurityGatewayService().GetResourceString(canonicalRequest, queryString, out AccessKeyId);
-				requestContainer.Credentials().AccessKeyId = AccessKeyId;
+				requestContainer.Credentials.AccessKeyId = AccessKeyId;
 				if (string.Compare(signature, Messages.StringTable.GetString78(), false) == 0)
 				{
 					LogFacade.Error3(Messages.StringTable.GetString79());
@@ -1430,12 +1481,12 @@ public abstract class S3ClientBase : RequestClient
 		else
 		{
 			signature = ByteFormatter.ToBase64(ByteFormatter.ComputeHmacSha1(
-				Encoding.UTF8, requestContainer.Credentials().SecretAccessKey, canonicalRequest));
+				Encoding.UTF8, requestContainer.Credentials.SecretAccessKey, canonicalRequest));
 		}
 
 		// This runs last so the Authorization value uses the key id that the gateway may have just
 		// replaced.
-		httpWebRequest.Headers[HeaderNames.HeaderKey08] = string.Format(Messages.StringTable.GetString81(), requestContainer.Credentials().AccessKeyId, signature);
+		httpWebRequest.Headers[HeaderNames.HeaderKey08] = string.Format(Messages.StringTable.GetString81(), requestContainer.Credentials.AccessKeyId, signature);
 		httpWebRequest.KeepAlive = this.IsKeepAliveEnabled();
 	}
 
@@ -1457,7 +1508,7 @@ public abstract class S3ClientBase : RequestClient
 
 		if (request.Tag is RequestContext)
 		{
-			return ((RequestContext)request.Tag).ContentType();
+			return ((RequestContext)request.Tag).ContentType;
 		}
 
 		return base.GetRequestKey(request);
@@ -1904,13 +1955,13 @@ public abstract class S3ClientBase : RequestClient
 		{
 			headers[S3Constants.SignatureHeaders.SigningHeader20] = encryptionKey.Encryption.ToString();
 			headers[S3Constants.SignatureHeaders.SigningHeader21] = Convert.ToBase64String(encryptionKey.KeyMaterial);
-			headers[S3Constants.SignatureHeaders.SigningHeader22] = Convert.ToBase64String(encryptionKey.CopyKeyMaterial());
+			headers[S3Constants.SignatureHeaders.SigningHeader22] = Convert.ToBase64String(encryptionKey.CopyKeyMaterial);
 			return;
 		}
 
 		headers[S3Constants.SignatureHeaders.SigningHeader23] = encryptionKey.Encryption.ToString();
 		headers[S3Constants.SignatureHeaders.SigningHeader24] = Convert.ToBase64String(encryptionKey.KeyMaterial);
-		headers[S3Constants.SignatureHeaders.SigningHeader25] = Convert.ToBase64String(encryptionKey.CopyKeyMaterial());
+		headers[S3Constants.SignatureHeaders.SigningHeader25] = Convert.ToBase64String(encryptionKey.CopyKeyMaterial);
 	}
 
 	private static RequestOptions _GetRetryPolicy()
@@ -1948,6 +1999,8 @@ public abstract class S3ClientBase : RequestClient
 		public static readonly string TaggingParam = Messages.StringTable.GetString110();
 		public static readonly string MultipartParam = Messages.StringTable.GetString111();
 		public static readonly string CorsParam = Messages.StringTable.GetString112();
+		/// <summary>The CORS rules subresource (the signed client's name for CorsParam).</summary>
+		public static readonly string CorsRulesParam = CorsParam;
 		public static readonly string ListParam = Messages.StringTable.GetString113();
 		public static readonly string UploadIdParam = Messages.StringTable.GetString89();
 		public static readonly string XmlBodyParam = Messages.StringTable.GetString114();

@@ -67,7 +67,7 @@ public class S3ClientFactory {
       else if (anMp is S3CompatibleSettings) {
         lib = new S3CompatibleHandler(theStorage, theUseTests, S3ClientBase.GetDefaultClientFactory());
       }
-      else if (anMp is QNAPSettings) {
+      else if (anMp.GetType().Name == "QNAPSettings") {
         lib = new PathStyleRequest(theStorage, theUseTests, S3ClientBase.GetDefaultClientFactory());
       }
       else if (anMp is ScalitySettings) {
@@ -162,14 +162,14 @@ public class S3ClientFactory {
     switch (theUrlTypeTarget) {
       case UrlType.Normal: schema = Uri.UriSchemeHttp; break;
       case UrlType.Security: schema = Uri.UriSchemeHttps; break;
-      case UrlType.S3: schema = StringTable.GetString14(); break;
+      case UrlType.Rtmp: schema = StringTable.GetString14(); break;
       // Unknown link types fall back to http.
       default: schema = Uri.UriSchemeHttp; break;
     }
 
     string host = String.IsNullOrEmpty(theHost) ? uri.Host : theHost;
 
-    if (theUrlTypeTarget == UrlType.S3) {
+    if (theUrlTypeTarget == UrlType.Rtmp) {
       UrlSignatureParts ussShareUri = new UrlSignatureParts(theUrl);
 
       string md5Encoded = ussShareUri.GetSignature();

@@ -142,5 +142,8 @@ public static class S3Constants
         public static readonly string SigningHeader35 = string.Concat(SigningHeader06, Messages.StringTable.Pa());
 
         public static readonly string SigningHeader36 = string.Concat(SigningHeader06, Messages.StringTable.PB());
+
+        /// <summary>The copy-source range header of a part copy (a member no table holds: its name).</summary>
+        public static readonly string CopySourceRangeHeader = "S3Constants.SignatureHeaders.CopySourceRangeHeader";
     }
 }

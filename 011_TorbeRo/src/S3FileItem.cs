@@ -1,3 +1,14 @@
+using TemporaryAclGrant = PermissionSetter;
+using UploadRequest = ChunkUploader;
+using ChunkDescriptor = ChunkSegment;
+using ChunkInfoHeader = ChunkManifestHeader;
+using CompressionHeader = CopyMoveHeaderRules;
+using SizeHeader = LegacyHeaderRules;
+using CompressingStream = CompressionStream;
+using DecompressingStream = LengthLimitedStream;
+using ChunkedDownloadStream = ChunkedFileStream;
+using DownloadHandle = CancelToken;
+using HashHelper = RetrievalTimes;
 using ProxyUrlResolver = UrlShortener;
 using EventRaiser = CancelToken;
 using ByteRange = ChunkRange;
@@ -656,7 +667,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		link.SetCustomHeaders(customHeaders);
 		// Chunking needs both the option and provider support. Multipart is preferred over
 		// home-made chunks when the provider supports it.
-		if (ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks && GetSettings().IsChunksSupported)
+		if (ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks && GetSettings().IsChunksSupported())
 		{
 			if (!GetSettings().IsMultipartSupported)
 			{
@@ -669,6 +680,17 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		UploadSingle(sourceStream, length, token, encryptionSettings, useCompression, link);
 	}
 
+	protected override void UploadFrom(Stream stream, long length, CancelToken token, CommandObserver observer)
+	{
+		Upload(stream, length, token, observer);
+	}
+
+	/// <summary>005's header form: the headers are saved with the tracker as the token.</summary>
+	void IWebItem.SaveHeaders(HeaderSet headers, ResumableRangeTracker sync)
+	{
+		SaveHeaders(headers, sync);
+	}
+
 	private void CheckSizeLimit(long length)
 	{
 		// Without chunks the limit is 5 GiB (5,368,709,120 bytes). With chunks, IBMBluemix allows
@@ -676,7 +698,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		long num = 5368709120L;
 		if (ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks)
 		{
-			if (GetSettings().CloudType == CloudType.IBMBluemix)
+			if (GetSettings().CloudType.ToString() == "IBMBluemix")
 			{
 				num = 5497558138880L;
 			}
@@ -714,7 +736,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 					{
 						CloudNode.ResolveOverwrite((ICloudObject)(object)token, command.GetOverwriteQuestion());
 					}
-					if (UserResponse.Skip == command.GetOverwriteQuestion().GetResponse() || UserResponse.SkipAll == command.GetOverwriteQuestion().GetResponse())
+					if (UserResponse.No == command.GetOverwriteQuestion().GetResponse() || UserResponse.AllNo == command.GetOverwriteQuestion().GetResponse())
 					{
 						return null;
 					}
@@ -825,13 +847,13 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		KeepHeadersType keepHeadersType;
 		if (command == null || command.GetHeaders() == null || command.GetHeaders().GetKeepType() == default(KeepHeadersType))
 		{
-			keepHeadersType = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepHeaders() ? KeepHeadersType.Copy : KeepHeadersType.Replace;
+			keepHeadersType = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepHeaders() ? KeepHeadersType.KeepAllAddOnlyNew : KeepHeadersType.ResetAllApplyNew;
 		}
 		else
 		{
 			keepHeadersType = command.GetHeaders().GetKeepType();
 		}
-		bool keepHeaders = keepHeadersType == KeepHeadersType.ModifyStorage || keepHeadersType == KeepHeadersType.Copy;
+		bool keepHeaders = keepHeadersType == KeepHeadersType.KeepAllOverwrite || keepHeadersType == KeepHeadersType.KeepAllAddOnlyNew;
 		// A plain copy is used for a specific version, when headers are not kept, or when the
 		// destination does not exist. Otherwise the object's own headers are merged in and
 		// metadata is replaced.
@@ -855,7 +877,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		long numberOfParts = S3Storage.CalculateMultipartSize(GetLength(), objectKey);
 		bool allowParallelUpload = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseParallelUpload;
 		ServerSideCopyUpload copyUpload = new ServerSideCopyUpload(destFile.GetBucketName(), destFile.GetKey(), targetKey, bucketName, objectKey, versionId, sourceKey, GetLength(), dest, headers, null, (ICloudObject)(object)token);
-		ChunkUploadContext context = new ChunkUploadContext(this, GetLength(), numberOfParts);
+		ChunkSplitter context = new ChunkSplitter(this, GetLength(), numberOfParts);
 		UploadRequest request = new UploadRequest(context, allowParallelUpload, true, copyUpload);
 		request.AddProgressHandler((sender, e) =>
 		{
@@ -864,7 +886,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				((CancelToken)token).ReportProgress(e);
 			}
 		});
-		request.Execute(GetLength(), token);
+		request.Start(GetLength(), token);
 		SetSseCustomerKey(targetKey);
 	}
 
@@ -881,11 +903,11 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				{
 					switch (containerSettings.StorageClass)
 					{
-					case StorageClassType.Standard:
+					case StorageClassType.Standart:
 						customHeaders = customHeaders ?? new CaseInsensitiveDictionary(false);
 						customHeaders[S3Constants.SignatureHeaders.SigningHeader14] = StorageClass.STANDARD.ToString();
 						break;
-					case StorageClassType.ReducedRedundancy:
+					case StorageClassType.RRS:
 						customHeaders = customHeaders ?? new CaseInsensitiveDictionary(false);
 						customHeaders[S3Constants.SignatureHeaders.SigningHeader14] = StorageClass.REDUCED_REDUNDANCY.ToString();
 						break;
@@ -977,10 +999,10 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		IParentItem parent = (IParentItem)GetParent();
 		if (parent == null)
 		{
-			parent = new CloudFolder((S3Storage)GetAccount(), GetBucketName(), PathHelper.GetParentPath(GetKey()));
+			parent = new CloudFolder((S3Storage)GetAccount(), GetBucketName(), PathUtil.GetParentPath(GetKey()));
 		}
 		MoveTo(parent, value, token);
-		objectKey = PathHelper.GetParentPath(objectKey) + StringTable.GetString4() + value;
+		objectKey = PathUtil.GetParentPath(objectKey) + StringTable.GetString4() + value;
 		name = value;
 		displayName = value;
 	}
@@ -1000,13 +1022,13 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 					{
 						((DistributionEntity)distribution).ApplySettings(bucketItem.GetSettings());
 					}
-					if (distribution.HasOrigin())
+					if (distribution.HasOrigin)
 					{
 						AddDistributionPrincipal((IS3Account)distribution.GetSettings());
 					}
 				}
 			}
-			if (bucketItem.streamingDistribution != null && bucketItem.streamingDistribution.HasOrigin())
+			if (bucketItem.streamingDistribution != null && bucketItem.streamingDistribution.HasOrigin)
 			{
 				AddDistributionPrincipal((IS3Account)bucketItem.streamingDistribution.GetSettings());
 			}
@@ -1023,14 +1045,14 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				bool flag = true;
 				foreach (CloudClientACE cloudClientACE in accessControl)
 				{
-					if (String.Compare(cloudClientACE.Principal.ID, identity.S3CanonicalUserId(), true) == 0)
+					if (String.Compare(cloudClientACE.Principal.ID, identity.S3CanonicalUserId, true) == 0)
 					{
 						flag = false;
 					}
 				}
 				if (flag)
 				{
-					accessControl.AddPrincipal(new ACLPrincipal(identity.S3CanonicalUserId(), String.Format(StringTable.GetString1336(), identity.Id()), false), false, false, false, false, false);
+					accessControl.AddPrincipal(new ACLPrincipal(identity.S3CanonicalUserId, String.Format(StringTable.GetString1336(), identity.Id), false), false, false, false, false, false);
 				}
 			}
 		}
@@ -1204,7 +1226,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		base.ApplyDefaultHeaders(link);
 		values = new CaseInsensitiveDictionary(false);
 		values.AddHeader(S3Constants.SignatureHeaders.SigningHeader14, GetStorageClass().ToString());
-		values.AddHeader(HeaderNames.HeaderKey18, MimeTypes.GetMimeType(objectKey));
+		values.AddHeader(HeaderNames.HeaderKey18, MimeLookup.FindContentType(objectKey));
 		AclPermission permission = AclPermission.Private;
 		if (GetSettings().IsAclSupported)
 		{
@@ -1239,7 +1261,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 
 	public void HandleDateModifyHeader(ref CaseInsensitiveDictionary h, DateTime responsesDate)
 	{
-		PathHelper.SetDateHeader(ref h, responsesDate, CustomModifyDateHeaderName);
+		PathHelper.A(ref h, responsesDate, CustomModifyDateHeaderName);
 	}
 
 	public string CustomModifyDateHeaderName
@@ -1284,7 +1306,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		HttpFileHeader httpFileHeader = new HttpFileHeader(S3Constants.SignatureHeaders.SigningHeader14, newStorageClass.ToString(), false);
 		// The collection is copied so the cached headers are not modified before the save
 		// succeeds.
-		HeaderSet hc = new HeaderSet(Headers);
+		HeaderSet hc = new HeaderSet(Headers, Headers.KeepType);
 		hc[S3Constants.SignatureHeaders.SigningHeader14] = httpFileHeader;
 		SaveHeaders(hc, token);
 		SetStorageClass(newStorageClass);
@@ -1574,6 +1596,29 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		return sseCustomerKey;
 	}
 
+	/// <summary>The customer key of the object (SetSseCustomerKey).</summary>
+	public void SetEncryptionKey(SseCustomerKey value)
+	{
+		SetSseCustomerKey(value);
+	}
+
+	public void SetSource(SseCustomerKey value)
+	{
+		SetSseCustomerKey(value);
+	}
+
+	/// <summary>Changes the server-side encryption of the object (SetServerSideEncryption).</summary>
+	public void ChangeEncryption(ServerSideEncryption sse, CancelToken token)
+	{
+		SetServerSideEncryption(sse, token);
+	}
+
+	/// <summary>Makes this item stand for one version of the object.</summary>
+	public override void SetVersion(string value)
+	{
+		versionId = value;
+	}
+
 	public void SetSseCustomerKey(SseCustomerKey value)
 	{
 		sseCustomerKey = value;
@@ -1599,7 +1644,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			{
 				bufferSize += 100L;
 			}
-			using (Stream tempStream = TempStorage.GetInstance().CreateTempStream(bufferSize))
+			using (Stream tempStream = TempStreamFactory.Instance().CreateStream(bufferSize))
 			{
 				// Data flows input, then compressor, then encryptor, then temp stream. The
 				// encryptor wraps the temp stream so compression happens before encryption.
@@ -1624,14 +1669,14 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 						if (encrypt)
 						{
 							ChunkInfoHeader chunkInfoHeader = new ChunkInfoHeader(S3Constants.SignatureHeaders.SigningHeader36, ChunkManifest.CreateHeaderString(useCompression, encryptionSettings, encryptionPipeline.GetIV(), inputStreamSize, tempStream.Length));
-							link.AddHeader(chunkInfoHeader, Sources.OutputFile);
+							link.AddHeader(chunkInfoHeader, Sources.FinalPreparation);
 						}
 						else
 						{
 							CompressionHeader compressionHeader = new CompressionHeader(StringTable.GetString204());
-							link.AddHeader(compressionHeader, Sources.OutputFile);
+							link.AddHeader(compressionHeader, Sources.FinalPreparation);
 							SizeHeader sizeHeader = new SizeHeader(S3Constants.SignatureHeaders.SigningHeader32, inputStreamSize);
-							link.AddHeader(sizeHeader, Sources.OutputFile);
+							link.AddHeader(sizeHeader, Sources.FinalPreparation);
 						}
 						CaseInsensitiveDictionary headers = link.ToRequestHeaders();
 						client.PutObjectData(bucketName, objectKey, targetKey, headers, () =>
@@ -1657,14 +1702,14 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		else if (encrypt)
 		{
 			// The buffer is 256 bytes larger than the input to leave room for encryption growth.
-			using (Stream tempStream = TempStorage.GetInstance().CreateTempStream(inputStreamSize + 256L))
+			using (Stream tempStream = TempStreamFactory.Instance().CreateStream(inputStreamSize + 256L))
 			{
 				using (EncryptingStream encryptionPipeline = new EncryptingStream(tempStream, encryptionSettings.Algorithm, encryptionSettings.Key))
 				{
 					ByteFormatter.CopyStream(inputStream, encryptionPipeline, null, false);
 					encryptionPipeline.Finish();
 					ChunkInfoHeader chunkInfoHeader = new ChunkInfoHeader(S3Constants.SignatureHeaders.SigningHeader36, ChunkManifest.CreateHeaderString(useCompression, encryptionSettings, encryptionPipeline.GetIV(), inputStreamSize, tempStream.Length));
-					link.AddHeader(chunkInfoHeader, Sources.OutputFile);
+					link.AddHeader(chunkInfoHeader, Sources.FinalPreparation);
 					CaseInsensitiveDictionary headers = link.ToRequestHeaders();
 					client.PutObjectData(bucketName, objectKey, targetKey, headers, () =>
 					{
@@ -1712,11 +1757,11 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		upload.AddProgressChanged(new EventHandler<ProgressEventArgs3>(OnUploadProgress));
 		// The ETag fix-up is requested only when the option is on and the input is under 5 GiB
 		// (5,368,709,120 bytes).
-		upload.IsComplete(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.FixETagAfterMultipartUpload && inputStreamSize < 5368709120L);
-		ChunkSplitter splitter;
+		upload.IsComplete = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.FixETagAfterMultipartUpload && inputStreamSize < 5368709120L;
+		StreamChunkSplitter splitter;
 		if (String.IsNullOrEmpty(uploadId))
 		{
-			splitter = new ChunkSplitter(inputStream, inputStreamSize, numberOfParts, encSettings, useCompression);
+			splitter = new StreamChunkSplitter(inputStream, inputStreamSize, numberOfParts, encSettings, useCompression);
 		}
 		else
 		{
@@ -1726,7 +1771,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			{
 				partMap = ((MetadataTarget)(MetadataProvider)(object)state).GetPartMap();
 			}
-			splitter = new ChunkSplitter(inputStream, inputStreamSize, numberOfParts, encSettings, useCompression, partMap, offset);
+			splitter = new StreamChunkSplitter(inputStream, inputStreamSize, numberOfParts, encSettings, useCompression, partMap, offset);
 		}
 		using (splitter)
 		{
@@ -1739,7 +1784,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 					state.ReportProgress(e);
 				}
 			});
-			request.Execute(inputStreamSize, state);
+			request.Start(inputStreamSize, state);
 		}
 		// The SSE-C key is recorded only after the request returns without throwing.
 		SetSseCustomerKey(targetKey);
@@ -1774,7 +1819,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		chunkManifest.Key = fileKey;
 		if (useCompression)
 		{
-			chunkManifest.CompressionInfo = new ChunkCompressionInfo(ChunkCompressionInfo.CompressionAlgorithm.ShrinkCompression);
+			chunkManifest.CompressionInfo = new ChunkCompressionInfo(ChunkCompressionInfo.CompressionAlgorithm.GZip);
 		}
 		chunkManifest.EncryptionInfo = null;
 		string chunkPrefix = ChunkManagerHelper.GetChunkPrefix(fileKey);
@@ -1786,7 +1831,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			if (state != null)
 			{
 				long bytes = e.GetBytes();
-				ProgressEventArgs progress = ProgressEventArgs.Create(uploadedBytes + bytes, inputStreamSize);
+				ProgressEventArgs progress = new ProgressEventArgs(uploadedBytes + bytes, inputStreamSize);
 				state.ReportProgress(progress);
 			}
 		});
@@ -1809,14 +1854,14 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				if (EncryptionSettings.IsEncryptionUsed(encSettings))
 				{
 					ChunkInfoHeader chunkInfoHeader = new ChunkInfoHeader(S3Constants.SignatureHeaders.SigningHeader36, ChunkManifest.CreateHeaderString(useCompression, encSettings, ((ChunkPlan)(object)((RestoreSourceBase)sender).GetPlan()).GetIV(), inputStreamSize, descriptor.GetLength()));
-					link.AddHeader(chunkInfoHeader, Sources.OutputFile);
+					link.AddHeader(chunkInfoHeader, Sources.FinalPreparation);
 				}
 				else if (useCompression)
 				{
 					CompressionHeader compressionHeader = new CompressionHeader(StringTable.GetString204());
-					link.AddHeader(compressionHeader, Sources.OutputFile);
+					link.AddHeader(compressionHeader, Sources.FinalPreparation);
 					SizeHeader sizeHeader = new SizeHeader(S3Constants.SignatureHeaders.SigningHeader32, inputStreamSize);
-					link.AddHeader(sizeHeader, Sources.OutputFile);
+					link.AddHeader(sizeHeader, Sources.FinalPreparation);
 				}
 				chunkKey = fileKey;
 				CaseInsensitiveDictionary headers = link.ToRequestHeaders();
@@ -1888,7 +1933,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				}
 			}
 		};
-		using (ChunkSplitter splitter = new ChunkSplitter(inputStream, inputStreamSize, chunkSize, encSettings, useCompression))
+		using (StreamChunkSplitter splitter = new StreamChunkSplitter(inputStream, inputStreamSize, chunkSize, encSettings, useCompression))
 		{
 			splitter.AddChunkReady(onChunkReady);
 			bool completed = splitter.Run(state);
@@ -1957,7 +2002,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 			DateTime restoredTime;
 			SetRetrievalDelay(HashHelper.GetRemainingTime(DateTime.UtcNow, out restoredTime));
 			SetRetrievalTime(restoredTime);
-			return !expiry.NeverExpires();
+			return !expiry.NeverExpires;
 		}
 		S3Settings s3Settings = (S3Settings)GetSettings();
 		RetrievalTracker tracker = RetrievalTracker.ForS3Settings(s3Settings);

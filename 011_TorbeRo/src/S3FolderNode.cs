@@ -1,3 +1,7 @@
+using StorageSummary = UsageSample;
+using StateKey = NodeFilter;
+using ChildrenResult = NodeChangedEventArgs;
+using NodeKind = NodeKinds;
 using System;
 using System.Collections.Generic;
 using App.Strings;
@@ -14,9 +18,9 @@ public class S3FolderNode : StorageNode
         context = client;
         bucketName = bucket;
         ahT = key;
-        base.A(name);
+        Name = name;
         // A null bucket makes the root node, an empty key a bucket node, any other key a folder.
-        base.A(bucket == null ? NodeKind.Generic : string.IsNullOrEmpty(key) ? NodeKind.FolderFiles : NodeKind.File);
+        SetKind(bucket == null ? NodeKind.Generic : string.IsNullOrEmpty(key) ? NodeKind.FolderFiles : NodeKind.File);
     }
 
     private StorageClient CreateClient(S3Storage client)
@@ -26,48 +30,53 @@ public class S3FolderNode : StorageNode
 
     protected string bucketName;
 
+    // The node fields under the names this class uses (005's StorageNode members).
+    private string ahT { get { return GetPath(); } set { SetPath(value); } }
+    private StorageNode ahv { get { return ParentNode; } }
+    private bool ahw { get { return Completed; } set { Completed = value; } }
+    private Dictionary<string, StorageNode> ahX { get { return Children; } set { Children = value; } }
+    private object ahV { get { return recordsLock; } }
+    private Settings ahs { get { return Config; } }
+    private long ahu { get { return ItemCount; } set { ItemCount = value; } }
+
     protected StorageSummary cachedSummary;
 
     protected StateKey cachedState;
 
     protected S3Storage context;
 
-    public override bool IsFinished
+    public override bool IsCompleted()
     {
-        get
         {
             // Nodes without a bucket count as finished, so the root is never treated as pending.
-            return base.A() || ahw || string.IsNullOrEmpty(bucketName);
+            return IsRefreshed() || ahw || string.IsNullOrEmpty(bucketName);
         }
     }
 
-    public override StorageSummary GetSummary
+    public override StorageSummary GetSnapshot()
     {
-        get
         {
             if (cachedSummary == null && ahv != null)
             {
-                cachedSummary = ahv.GetSummary;
+                cachedSummary = ahv.GetSnapshot();
             }
             return cachedSummary;
         }
     }
 
-    public override StateKey GetState
+    public override StateKey GetFilter()
     {
-        get
         {
             if (cachedState == null && ahv != null)
             {
-                cachedState = ahv.GetState;
+                cachedState = ahv.GetFilter();
             }
             return cachedState;
         }
     }
 
-    protected override Dictionary<string, StorageNode> GetChildren
+    protected override Dictionary<string, StorageNode> GetChildren()
     {
-        get
         {
             if (ahX == null)
             {
@@ -80,38 +89,38 @@ public class S3FolderNode : StorageNode
         }
     }
 
-    public override StorageNode[] LoadChildren(StateKey filter, CancelToken op)
+    public override StorageNode[] QueryChildren(StateKey filter, CancelToken op)
     {
         cachedState = filter;
         LoadContents((ListingKey) filter, op);
-        StorageNode[] items = new StorageNode[GetChildren.Count];
-        GetChildren.Values.CopyTo(items, 0);
+        StorageNode[] items = new StorageNode[GetChildren().Count];
+        GetChildren().Values.CopyTo(items, 0);
         return items;
 
     }
 
-    public override StorageNode[] GetChildrenSnapshot()
+    public override StorageNode[] GetAllChildren()
     {
         lock (ahV)
         {
             // Objects queued before the lock are placed first, so the snapshot includes them.
             FlushPendingObjects();
             RefreshChildren();
-            StorageNode[] items = new StorageNode[GetChildren.Count];
-            GetChildren.Values.CopyTo(items, 0);
+            StorageNode[] items = new StorageNode[GetChildren().Count];
+            GetChildren().Values.CopyTo(items, 0);
             return items;
         }
     }
 
-    public override string GetPath
+    public string GetFullPath
     {
         get
         {
-            return bucketName + StringTable.GetString4() + base.e();
+            return bucketName + StringTable.GetString4() + GetPath();
         }
     }
 
-    protected override StorageNode CreateParentNode()
+    protected override StorageNode CreateParent()
     {
         // Only the root has neither key nor bucket, and it has no parent.
         if (string.IsNullOrEmpty(ahT) && string.IsNullOrEmpty(bucketName))
@@ -122,7 +131,7 @@ public class S3FolderNode : StorageNode
         {
             // we are in bucket root
             StorageNode root = new S3FolderNode(context, null, null, TorbeRo.S3Client.Properties.Resources.strCapacityItemRoot);
-            root.a(this);
+            root.AddChild(this);
             return root;
         }
         else
@@ -151,7 +160,7 @@ public class S3FolderNode : StorageNode
         LogFacade.DebugFormat4(StringTable.GetString852(), bucketName, ahT);
         // Contents load once; later calls return at once.
         if (ahw) return;
-        base.a(true);
+        SetBusy(true);
         StorageClient cli = CreateClient(context);
         lock (this)
         {
@@ -165,30 +174,30 @@ public class S3FolderNode : StorageNode
                     try
                     {
                         list = cli.GetAccountDetails();
-                        foreach (BucketInfo bucket in list.a())
+                        foreach (BucketInfo bucket in list.Buckets)
                         {
-                            GetOrAddChild(bucket.A(), null, bucket.A(), NodeKind.FolderFiles);
+                            GetOrAddChild(bucket.GetBucketName(), null, bucket.GetBucketName(), NodeKind.FolderFiles);
                         }
                     }
                     catch (NotSignedUpException e)
                     {
-                        base.a(false);
+                        SetBusy(false);
                         ahs.NotSignedUp = true;
                         LogFacade.Warn2(StringTable.mh(), e);
                     }
                     catch (Status403Exception accessDenided)
                     {
-                        base.a(false);
+                        SetBusy(false);
                         ahs.ListBucketsAccessDenied = true;
                         LogFacade.Warn2(StringTable.mh(), accessDenided);
                     }
                     catch (Exception e)
                     {
-                        base.a(false);
+                        SetBusy(false);
                         string msg = StringTable.mI();
                         if (list != null)
                         {
-                            msg += string.Format(StringTable.mi(), StorageNode.A(list.a()));
+                            msg += string.Format(StringTable.mi(), LinesToText(list.Buckets));
                         }
                         ContentPreviewException ex = new ContentPreviewException(e.Message, e, msg);
                         LogFacade.Error2(StringTable.mh(), e);
@@ -205,7 +214,7 @@ public class S3FolderNode : StorageNode
                         {
                             // A shared bucket already in the owned list is not added a second
                             // time.
-                            if (!string.IsNullOrEmpty(bucket) && !GetChildren.ContainsKey(bucket))
+                            if (!string.IsNullOrEmpty(bucket) && !GetChildren().ContainsKey(bucket))
                             {
                                 GetOrAddChild(bucket, null, bucket, NodeKind.FolderFilesSpcacialShared);
                             }
@@ -213,9 +222,9 @@ public class S3FolderNode : StorageNode
                     }
                     catch (Exception e)
                     {
-                        base.a(false);
+                        SetBusy(false);
                         string msg = StringTable.mJ();
-                        msg += string.Format(StringTable.mj(), StorageNode.A(s3Settings.SharedToMe));
+                        msg += string.Format(StringTable.mj(), LinesToText(s3Settings.SharedToMe));
                         ContentPreviewException ex = new ContentPreviewException(e.Message, e, msg);
                         LogFacade.Error2(StringTable.mh(), e);
                         LogFacade.Error3(msg);
@@ -233,7 +242,7 @@ public class S3FolderNode : StorageNode
                 }
                 try
                 {
-                    if (base.A())
+                    if (IsRefreshed())
                     {
                         FlushPendingObjects();
                     }
@@ -241,7 +250,7 @@ public class S3FolderNode : StorageNode
                     {
                         // Versions are listed only when the filter asks for them and the settings
                         // support versioning.
-                        bool useVersioning = filter.IsFlagged && ((S3SettingsBase)base.F()).IsVersioningSupported;
+                        bool useVersioning = ((ListingKey)filter).IsFlagged && ((S3SettingsBase)GetConfig()).IsVersioningSupported;
                         if(useVersioning)
                         {
                             cli.ListAllObjectVersions(bucketName, prefix, null, AddItems, new TransferOptions(null, SearchType.AllWithinBucket), op);
@@ -251,7 +260,7 @@ public class S3FolderNode : StorageNode
                             cli.ListAllObjectsWithFilter(bucketName, prefix, null, AddItems, new TransferOptions(null, SearchType.AllWithinBucket), op);
                         }
                         // The summary is rebuilt only after a full listing.
-                        cachedSummary = new StorageSummary(base.d(), base.E());
+                        cachedSummary = new StorageSummary(GetTotalSize(), GetItemCount());
                     }
 
                 }
@@ -272,7 +281,7 @@ public class S3FolderNode : StorageNode
                 {
                     // Whatever the outcome, the loading flag is cleared and child nodes are
                     // refreshed.
-                    base.a(false);
+                    SetBusy(false);
                     RefreshChildren();
                 }
             }
@@ -280,9 +289,9 @@ public class S3FolderNode : StorageNode
         ahw = true;
 
         // An empty result is reported as a finished, empty child list.
-        if (GetChildren.Count == 0)
+        if (GetChildren().Count == 0)
         {
-            base.A(new ChildrenResult(new StorageNode[0], true));
+            RaiseChanged(new ChildrenResult(new StorageNode[0], true));
         }
     }
 
@@ -290,12 +299,12 @@ public class S3FolderNode : StorageNode
     {
         lock (ahV)
         {
-            foreach (ObjectEntry obj in base.g())
+            foreach (ObjectEntry obj in GetRecords())
             {
                 AddItem(obj);
             }
             // The queue is cleared under the same lock so no object is added twice.
-            base.g().Clear();
+            GetRecords().Clear();
         }
     }
 
@@ -303,9 +312,9 @@ public class S3FolderNode : StorageNode
     {
         lock (ahV)
         {
-            foreach (S3FolderNode folder in GetChildren.Values)
+            foreach (S3FolderNode folder in GetChildren().Values)
             {
-                folder.A(true);
+                folder.SetRefreshed(true);
             }
         }
     }
@@ -322,13 +331,13 @@ public class S3FolderNode : StorageNode
                 {
                     // Objects outside this node's key are ignored; the folder marker whose key
                     // equals this key is skipped too.
-                    if (string.IsNullOrEmpty(ahT) || obj.A().StartsWith(ahT))
+                    if (string.IsNullOrEmpty(ahT) || obj.GetKey().StartsWith(ahT))
                     {
-                        if (ahT == obj.A())
+                        if (ahT == obj.GetKey())
                             continue; // skip if same name as the prefix
-                        base.a(obj);
+                        AccumulateSize(obj);
                         ahu += 1;
-                        base.A(obj.a());
+                        TouchLastUpdated(obj.GetLastModified());
                         AddItem(obj);
                     }
                 }
@@ -347,14 +356,14 @@ public class S3FolderNode : StorageNode
                 throw resEx;
             }
         }
-        StorageNode[] items = new StorageNode[GetChildren.Count];
-        GetChildren.Values.CopyTo(items, 0);
+        StorageNode[] items = new StorageNode[GetChildren().Count];
+        GetChildren().Values.CopyTo(items, 0);
 
 
         // When no version list is given, the version count is 0.
         ChildrenResult gcl = new ChildrenResult(items, isList, versions == null ? 0 : versions.Count);
-        base.A(gcl);
-        return gcl.b();
+        RaiseChanged(gcl);
+        return gcl.IsHandled();
     }
 
     protected void AddItem(ObjectEntry obj)
@@ -364,13 +373,13 @@ public class S3FolderNode : StorageNode
 
         // The name is taken relative to this node's key; keys equal to or shorter than it do not
         // reach here from AddItems.
-        string name = (obj.A() ?? string.Empty).Substring(rootLength);
+        string name = (obj.GetKey() ?? string.Empty).Substring(rootLength);
         int pos = name.IndexOf('/');
         // Names without a separator are files at this level and go to the empty-named child.
         if (pos < 0) // no path, the same level file
         {
             StorageNode f = GetOrAddChild(string.Empty, null);
-            f.A(obj);
+            f.AddRecord(obj);
             return;
         }
         // A name ending in its first separator is a folder marker such as "a/".
@@ -386,7 +395,7 @@ public class S3FolderNode : StorageNode
         // loads.
         StorageNode dir = GetOrAddChild(folder, root + folder + '/');
 
-        dir.A(obj);
+        dir.AddRecord(obj);
     }
 
     protected StorageNode GetOrAddChild(string name, string key)
@@ -399,19 +408,19 @@ public class S3FolderNode : StorageNode
         return GetOrAddChild(name, key, bucket, string.IsNullOrEmpty(name) ? NodeKind.AllFiles : NodeKind.File);
     }
 
-    protected StorageNode GetOrAddChild(string name, string key, string bucket, NodeKind type)
+    protected StorageNode GetOrAddChild(string name, string key, string bucket, NodeState type)
     {
         name = name ?? string.Empty;
         // Children are keyed by name, so a repeated name returns the existing node.
-        if (!GetChildren.ContainsKey(name))
+        if (!GetChildren().ContainsKey(name))
         {
             // The empty-named child shows the strAllFiles resource text.
             string n = string.IsNullOrEmpty(name) ? TorbeRo.S3Client.Properties.Resources.strAllFiles : name;
             S3FolderNode f = new S3FolderNode(context, bucket, key ?? string.Empty, n);
-            f.A(type);
-            f.A(this);
-            GetChildren.Add(name, f);
+            f.SetKind(type);
+            f.SetParent(this);
+            GetChildren().Add(name, f);
         }
-        return GetChildren[name];
+        return GetChildren()[name];
     }
 }

@@ -80,7 +80,7 @@ internal class S3SignedClient : StorageClient
   public override BucketListing GetAccountDetails()
   {
     BucketListing details = executor.ListBuckets();
-    AddAclPrincipal(details.A());
+    AddAclPrincipal(details.Owner);
     return details;
   }
 
@@ -93,7 +93,7 @@ internal class S3SignedClient : StorageClient
   {
     if (stream == null)
       return true;
-    if (RequestClient.E() || length > 12582912L || !stream.CanSeek)
+    if (S3ClientBase.IsUploadCheckForced() || length > 12582912L || !stream.CanSeek)
       return true;
     return false;
   }
@@ -145,10 +145,10 @@ internal class S3SignedClient : StorageClient
     // A null argument becomes an empty set, so the header writes below never hit null.
     headers = headers ?? new CaseInsensitiveDictionary(false);
     headers = new CaseInsensitiveDictionary(headers, false);
-    headers.A(HeaderNames.HeaderKey18, bC.A(key));
+    headers[HeaderNames.HeaderKey18] = MimeLookup.FindContentType(key);
     // A canned-ACL header whose value maps to default(lL) is rejected. The error is logged with
     // bucket, key and length and thrown before any request.
-    if (headers.ContainsKey(S3Constants.SignatureHeaders.SigningHeader03) && CannedAclMapper.ParseCannedAcl(headers[S3Constants.SignatureHeaders.SigningHeader03]) == default(lL))
+    if (headers.ContainsKey(S3Constants.SignatureHeaders.SigningHeader03) && CannedAclMapper.ParseCannedAcl(headers[S3Constants.SignatureHeaders.SigningHeader03]) == default(AclPermission))
     {
       Exception exception = (Exception)ClientLibException.A(Resources.strFormatInvalidCannedACl, new object[1]
       {
@@ -186,7 +186,7 @@ internal class S3SignedClient : StorageClient
     }
     catch (BadRequestException ex)
     {
-      headers = CaseInsensitiveDictionary.A((NameValueCollection)((LightWebException)((Exception)ex).InnerException).WebException.Response.Headers);
+      headers = CaseInsensitiveDictionary.FromNameValueCollection((NameValueCollection)((LightWebException)((Exception)ex).InnerException).WebException.Response.Headers);
       return true;
     }
     catch (Status404Exception)
@@ -354,7 +354,7 @@ internal class S3SignedClient : StorageClient
   protected override void SetAclCore(string bucketName, string key, PrincipalGroups acl)
   {
     XmlWriter writer;
-    using (Stream stream = this.A(bucketName, key, acl, out writer))
+    using (Stream stream = this.CreateAclStream(bucketName, key, acl, out writer))
     {
       stream.Position = (long) writer.Settings.Encoding.GetPreamble().Length;
       this.executor.PutBucketPolicy(bucketName, key, stream, (CancelToken) null);
@@ -448,7 +448,7 @@ internal class S3SignedClient : StorageClient
     long length,
     CancelToken state)
   {
-    if (ServiceClient.A())
+    if (ServiceClient.IsGatewayEnabled())
     {
       ServiceClient.GetSecurityGatewayService().GetRestoreJob(length, bucketName, key);
     }
@@ -476,7 +476,7 @@ internal class S3SignedClient : StorageClient
     RegionStorageProvider provider = (object)this.executor.GetBucketEndpoint(bucketName, (CancelToken)null) as RegionStorageProvider;
     if (provider == null)
       return Datacenter.Unknown;
-    return DatacenterMapper.ParseDatacenter(provider.B());
+    return DatacenterMapper.ParseDatacenter(provider.Label);
   }
 
   public override string GetBucketPolicy(string bucketName, CancelToken state)

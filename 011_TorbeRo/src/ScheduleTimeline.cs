@@ -103,14 +103,14 @@ class DayLedger : SortedList<DayBucket, DayBucket>
                 var n = m.Hours()[j];
 
                 // Hours before the current hour, truncated to the hour, can never be booked.
-                if (n.EffectiveTime() < new DateTime(time.Year, time.Month, time.Day, time.Hour, 0, 0))
+                if (n.EffectiveTime < new DateTime(time.Year, time.Month, time.Day, time.Hour, 0, 0))
                     continue;
 
-                if (!n.HasAmount())
+                if (!n.HasAmount)
                     return n;
                 // Returns the first hour where adding this amount stays within the limit, so one
                 // hour is enough even when more are needed.
-                if (n.Amount() + amount <= limit)
+                if (n.Amount + amount <= limit)
                     return n;
             }
         }
@@ -120,8 +120,8 @@ class DayLedger : SortedList<DayBucket, DayBucket>
     List<UsageBucket> TakeSlots(UsageBucket first, int count)
     {
         var result = new List<UsageBucket>(count);
-        var cell = IndexOfKey(first.Period());
-        var slot = first.OffsetHours();
+        var cell = IndexOfKey(first.Period);
+        var slot = first.OffsetHours;
 
         // Walks forward hour by hour across day boundaries; the caller must have extended the
         // ledger far enough, or Values[cell] runs out of range.
@@ -164,13 +164,13 @@ class DayLedger : SortedList<DayBucket, DayBucket>
         // When nothing fits, one more day is added past the last hour and the search is repeated.
         if (cell == null)
         {
-            var p = LastSlot().EffectiveTime();
+            var p = LastSlot().EffectiveTime;
             var s = p.AddHours(1);
             ExtendTo(WindowStart(), s);
             cell = FindSlot(time, g, limit);
         }
 
-        var e1 = cell.EffectiveTime();
+        var e1 = cell.EffectiveTime;
         var e2 = e1.AddHours(hours);
 
         // Extends up to the end of the span so TakeSlots can read every hour.
@@ -186,10 +186,10 @@ class DayLedger : SortedList<DayBucket, DayBucket>
 
         // Usage is booked only if the span begins in the current hour; otherwise the result
         // carries the wait in milliseconds until the free hour and nothing is reserved.
-        result.A(slots[0].EffectiveTime() == s2);
+        result.A(slots[0].EffectiveTime == s2);
         if (!result.A())
         {
-            var delta = slots[0].EffectiveTime().Subtract(time);
+            var delta = slots[0].EffectiveTime.Subtract(time);
             result.A((int)Math.Ceiling(delta.TotalMilliseconds));
         }
         else
@@ -225,7 +225,7 @@ class DayLedger : SortedList<DayBucket, DayBucket>
 
         for (int i = m.Hours().Length - 1; i >= 0; i--)
         {
-            if (m.Hours()[i].HasAmount())
+            if (m.Hours()[i].HasAmount)
                 return m.Hours()[i];
         }
         return null;

@@ -1,4 +1,5 @@
 using System;
+using ChunkDescriptor = ChunkSegment;
 
 public class Segment : ChunkDescriptor, IComparable<Segment>
 {
@@ -18,7 +19,7 @@ public class Segment : ChunkDescriptor, IComparable<Segment>
     
     /// <param name="offset">Part offset in the Big File</param>
     /// <param name="size">Part size</param>
-    public Segment(long offset, long size) : base(0, size, offset, false)
+    public Segment(long offset, long size) : base(0, offset, size, false)
     {
         Size = size;
     }
@@ -35,6 +36,46 @@ public class Segment : ChunkDescriptor, IComparable<Segment>
     /// <summary>
     /// Exclusive end offset: a segment at 100 with size 50 ends at 150, where the next one starts.
     /// </summary>
+    // The chunk fields under the names this class uses: the size grows while segments are planned,
+    // so it is kept here, and Snapshot gives the published chunk with the final values.
+    private long size;
+
+    protected long Size
+    {
+        get { return size; }
+        set { size = value; }
+    }
+
+    protected long StartPosition
+    {
+        get { return Offset; }
+        set { Offset = value; }
+    }
+
+    protected uint PartNumber
+    {
+        get { return Index; }
+        set { Index = value; }
+    }
+
+    protected bool IsLastPart
+    {
+        get { return IsFinal; }
+        set { IsFinal = value; }
+    }
+
+    /// <summary>A planned segment as a chunk with its final index, offset, size and last flag.</summary>
+    internal static ChunkSegment Snapshot(ChunkSegment chunk)
+    {
+        Segment segment = chunk as Segment;
+        if (segment == null)
+            return chunk;
+        Segment copy = new Segment(segment.StartPosition, segment.Size, segment._isLast);
+        copy.PartNumber = segment.PartNumber;
+        copy.IsLastPart = segment.IsLastPart;
+        return copy;
+    }
+
     public long End
     {
         get { return Size + StartPosition; }

@@ -7,4 +7,10 @@ public class SettingsHolder
     }
 
     public DateHeaderMode Mode { get; set; }
+
+    /// <summary>How the modification date is written into uploads (Mode).</summary>
+    public DateHeaderMode GetModifiedDateMode()
+    {
+        return Mode;
+    }
 }

@@ -1,3 +1,4 @@
+using SecurityGatewayException = TorbeRo.Client.SG.SecurityGatewayException;
 using System;
 using System.Security.Cryptography;
 using System.Web.Services.Protocols;
@@ -6,7 +7,6 @@ using TorbeRo.Base;
 using TorbeRo.Client;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.SG;
-using TorbeRo.Client.SG.CorporateSTS;
 
 /// <summary>
 /// service and settingsChanged are static. Every instance therefore shares one gateway client, and

@@ -1,3 +1,8 @@
+using ChunkedDownloadStream = ChunkedFileStream;
+using DecompressingStream = LengthLimitedStream;
+using DecompressionStream = CompressionStream;
+using EncryptedStream = DecryptingStream;
+using SignatureHeaders = S3Constants.SignatureHeaders;
 using EventRaiser = CancelToken;
 using ByteRange = ChunkRange;
 using System;
@@ -746,7 +751,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             byte[] keyBytes = CryptoHelper.DeriveKey(password, manifest.EncryptionInfo.KeySize);
             // A stored key hash lets a wrong password fail here, before any chunk data is
             // downloaded. If the manifest has no hash, this check is skipped.
-            if (manifest.EncryptionInfo.Hash != null && !CryptoHelper.HashesEqual(CryptoHelper.ComputeKeyHash(keyBytes), manifest.EncryptionInfo.Hash))
+            if (manifest.EncryptionInfo.Hash != null && !CryptoHelper.BytesEqual(CryptoHelper.ComputeHashChain(keyBytes), manifest.EncryptionInfo.Hash))
             {
                 throw new InvalidKeyException(string.Format(Resources.strInvalidDecryptionPassword, StringTable.GetString4() + bucket + StringTable.GetString4() + key));
             }
@@ -791,7 +796,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         ObjectRangeStream rangeStream = new ObjectRangeStream(ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts, this, bucket, key, versionId, sseKey, range, strict, token);
         ((ReadStreamBase)rangeStream).Open();
         Stream result = rangeStream;
-        CaseInsensitiveDictionary headers = rangeStream.ResponseHeaders();
+        CaseInsensitiveDictionary headers = rangeStream.ResponseHeaders;
         // A ranged read, or the DoNotDecompressDecrypt option, returns the stored bytes undecoded.
         // Decoding a byte range in the middle of compressed or encrypted data is not attempted.
         // The wrapper gets the Content-Length, or -1 when that header is missing.
@@ -804,21 +809,21 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         {
             // A gzip Content-Encoding returns at once, so manifest headers are not consulted for
             // such objects.
-            if (decompressGzip && rangeStream.ResponseHeaders().ContainsKey(HeaderNames.HeaderKey11) && rangeStream.ResponseHeaders()[HeaderNames.HeaderKey11] == StringTable.GetString204())
+            if (decompressGzip && rangeStream.ResponseHeaders.ContainsKey(HeaderNames.HeaderKey11) && rangeStream.ResponseHeaders[HeaderNames.HeaderKey11] == StringTable.GetString204())
             {
                 return new DecompressionStream(result);
             }
             // If both manifest headers are present, SigningHeader36 wins.
-            bool hasPrimaryManifest = rangeStream.ResponseHeaders().ContainsKey(SignatureHeaders.SigningHeader36);
-            bool hasSecondaryManifest = rangeStream.ResponseHeaders().ContainsKey(SignatureHeaders.SigningHeader35);
+            bool hasPrimaryManifest = rangeStream.ResponseHeaders.ContainsKey(SignatureHeaders.SigningHeader36);
+            bool hasSecondaryManifest = rangeStream.ResponseHeaders.ContainsKey(SignatureHeaders.SigningHeader35);
             string manifestHeader = null;
             if (hasPrimaryManifest)
             {
-                manifestHeader = rangeStream.ResponseHeaders()[SignatureHeaders.SigningHeader36];
+                manifestHeader = rangeStream.ResponseHeaders[SignatureHeaders.SigningHeader36];
             }
             else if (hasSecondaryManifest)
             {
-                manifestHeader = rangeStream.ResponseHeaders()[SignatureHeaders.SigningHeader35];
+                manifestHeader = rangeStream.ResponseHeaders[SignatureHeaders.SigningHeader35];
             }
             if (manifestHeader != null)
             {
@@ -864,7 +869,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public void PutObjectFromFile(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, string path, CancelToken token)
     {
         LogFacade.InfoFormat3(StringTable.GetString764(), bucket, key, path);
-        UploadObject(bucket, key, sseKey, headers, () => FileStreamFactory.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), true, new FileEntry(path).GetLength(), token);
+        UploadObject(bucket, key, sseKey, headers, () => FileOperations.A(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), true, new FileInfo(path).Length, token);
         LogFacade.InfoFormat3(StringTable.GetString765(), bucket, key, path);
     }
 
@@ -903,7 +908,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // checked when the check is forced or the stream cannot seek. A non-seekable stream cannot
         // be rewound for a retried send, so the host is settled with a metadata request before any
         // data goes out.
-        if (RequestClient.IsUploadCheckForced() || length > 12582912L || !stream.CanSeek)
+        if (S3ClientBase.IsUploadCheckForced() || length > 12582912L || !stream.CanSeek)
         {
             return true;
         }
@@ -919,7 +924,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         headers = new CaseInsensitiveDictionary(headers, false);
         // The content type always comes from the key's extension and replaces any value the caller
         // supplied.
-        headers.SetHeader(HeaderNames.HeaderKey18, MimeTypeMap.GetContentType(key));
+        headers.SetHeader(HeaderNames.HeaderKey18, MimeLookup.FindContentType(key));
         Exception error = null;
         // A canned ACL that maps to 0 is unrecognised. It is rejected before any request is made.
         if (headers.ContainsKey(SignatureHeaders.SigningHeader03) && (int)CannedAclMapper.ParseCannedAcl(headers[SignatureHeaders.SigningHeader03]) == 0)
@@ -1860,7 +1865,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public virtual void SetLoggingCore(string bucket, LoggingConfig config, string granteeEmail)
     {
         // The logged bucket must be one of the account's buckets, or nothing is changed.
-        if (!GetAccountDetails().Buckets[bucket] != null)
+        if (GetAccountDetails().Buckets[bucket] == null)
         {
             Exception missing = ClientLibException.A(Resources.strFormatBucketMustExist, new object[] { bucket });
             LogFacade.Error2(string.Format(StringTable.GetString827(), bucket, config), missing);
@@ -1982,6 +1987,24 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public IEnumerable<LogRecord> GetLogRecords(string bucket, string prefix, DateTime? from, DateTime? to, CancelToken token)
     {
         return ParseLogRecords(bucket, ListLogKeys(bucket, prefix, from, to, token), token);
+    }
+
+    /// <summary>
+    /// The keys of the log files under the prefix whose last write falls in the time span (either
+    /// end may be left open), in key order.
+    /// </summary>
+    public IEnumerable<string> ListLogKeys(string bucket, string prefix, DateTime? from, DateTime? to, CancelToken token)
+    {
+        List<string> keys = new List<string>();
+        foreach (ObjectEntry item in ListAllObjects(bucket, prefix, (string)null, null, token).Objects)
+        {
+            DateTime modified = item.GetLastModified();
+            if ((from == null || modified >= from.Value) && (to == null || modified <= to.Value))
+            {
+                keys.Add(item.GetKey());
+            }
+        }
+        return keys;
     }
 
     public IEnumerable<LogRecord> ParseLogRecords(string bucket, IEnumerable<string> keys, CancelToken token)
@@ -2146,7 +2169,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         // The headers are copied, so setting the content type does not change the caller's
         // collection.
         headers = headers == null ? new CaseInsensitiveDictionary(false) : new CaseInsensitiveDictionary(headers, false);
-        headers.SetHeader(HeaderNames.HeaderKey18, MimeTypeMap.GetContentType(key));
+        headers.SetHeader(HeaderNames.HeaderKey18, MimeLookup.FindContentType(key));
         ApiResponse response = SendRequest(bucket, null, (client, style) => client.SendAclRequest(style, bucket, key, sseKey, headers, token));
         LogRequestSent(operation);
         if (response.Status != HttpStatusInfo.Ok)

@@ -83,7 +83,7 @@ public abstract class StorageObject : IS3Account
         // Imported trusted accounts are held as a separate list from the source's, because
         // CopyItems is used.
         trustedAccounts = distribution.CopyItems();
-        SetBucket(distribution.GetDeployed());
+        SetTrustSelf(distribution.GetDeployed());
         SetActive(distribution.GetEnabled());
         SetDistribution(entity);
     }

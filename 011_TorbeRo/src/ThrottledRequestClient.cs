@@ -8,7 +8,7 @@ public class ThrottledRequestClient : S3ClientBase
     {
         // Every instance gets the same static throttler, so the request limit counts requests from
         // all clients together.
-        _throttler = _sharedThrottler;
+        Pipeline = _sharedThrottler;
     }
 
     /// <summary>

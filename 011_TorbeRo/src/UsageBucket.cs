@@ -25,7 +25,7 @@ internal class UsageBucket
     {
         // The offset is added to the day's start, so offset 5 on a day bucket for midnight gives
         // 05:00 of that day.
-        get { return Period.Day.AddHours(OffsetHours); }
+        get { return Period.Day().AddHours(OffsetHours); }
     }
 
     public UsageBucket(DayBucket parent, int timezone)

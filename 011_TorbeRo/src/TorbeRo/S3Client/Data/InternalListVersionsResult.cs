@@ -8,7 +8,7 @@ namespace TorbeRo.S3Client.Data
     /// version and prefix lists are wrapped read-only at construction; the markers stay null when
     /// the reply omits them. Only what the listing callers read is kept.
     /// </summary>
-    class InternalListVersionsResult
+    public class InternalListVersionsResult
     {
         private readonly string _nextKeyMarker;
         private readonly string _nextVersionIdMarker;

@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using TorbeRo.Base.Collections;
+using TorbeRo.Base.Data;
+using TorbeRo.Base.Encryption;
+using TorbeRo.Base.HttpUtil;
+using TorbeRo.Client.Command;
+using TorbeRo.Client.Options;
+using TorbeRo.Client.SmartHeaders;
+
+/// <summary>A transfer's upload id as its completion reports it (GetETag gives the id).</summary>
+public class ProgressEventArgs3 : EventArgs
+{
+    private readonly string value;
+
+    public ProgressEventArgs3(string value)
+    {
+        this.value = value;
+    }
+
+    public string GetETag()
+    {
+        return value;
+    }
+}
+
+/// <summary>A transfer that keeps what a later run resumes from: the upload id (label) and digests.</summary>
+public interface MetadataProvider
+{
+    string GetLabel();
+    void SetLabel(string label);
+    byte[] GetDigest();
+    void SetDigest(byte[] digest);
+    byte[] GetSalt();
+    void SetSalt(byte[] salt);
+}
+
+/// <summary>A transfer that reports its completion (with the upload id).</summary>
+public interface MetadataTarget
+{
+    void AddCompleted(EventHandler<ProgressEventArgs3> handler);
+    void RemoveCompleted(EventHandler<ProgressEventArgs3> handler);
+    void RaiseCompleted(ProgressEventArgs3 args);
+}
+
+/// <summary>
+/// The calls this part makes on lower parts' types under its own names (headers, tokens, chunks,
+/// options): each is the lower member of that meaning.
+/// </summary>
+internal static class S3Forms
+{
+    // resumable transfers
+    public static string GetUploadId(this MetadataProvider provider) { return provider.GetLabel(); }
+    public static byte[] GetPartMap(this MetadataTarget target)
+    {
+        MetadataProvider provider = target as MetadataProvider;
+        return provider != null ? provider.GetDigest() : null;
+    }
+
+    // cancel tokens and progress
+    public static void AddProgressHandler(this CancelToken token, EventHandler<ProgressEventArgs> handler) { token.AddProgressListener(handler); }
+    public static void ReportProgress(this CancelToken token, ProgressEventArgs e) { token.ApplyRange(e); }
+    public static void AddCancelHandler(this CancelToken token, EventHandler handler) { token.AddCancelledHandler(handler); }
+    /// <summary>Whether no user can be asked: this part always asks when a question is set.</summary>
+    public static bool IsUnattended(this CancelToken token) { return false; }
+    public static long GetBytes(this ProgressEventArgs e) { return e.A(); }
+
+    // chunks (005's ChunkSegment)
+    public static uint GetIndex(this ChunkSegment chunk) { return chunk.Index; }
+    public static long GetLength(this ChunkSegment chunk) { return chunk.Length; }
+    public static long GetOffset(this ChunkSegment chunk) { return chunk.Offset; }
+    public static bool IsLast(this ChunkSegment chunk) { return chunk.IsFinal; }
+
+    // headers
+    public static void AddHeader(this CommandObserver link, RuleSetBase header, Sources source) { link.Add(header, source); }
+    public static CaseInsensitiveDictionary ToRequestHeaders(this CommandObserver link) { return link.CompleteHeaderProvider(); }
+    /// <summary>Adds the headers as the upload's own final values.</summary>
+    public static void SetCustomHeaders(this CommandObserver link, CaseInsensitiveDictionary headers)
+    {
+        if (headers == null)
+            return;
+        foreach (KeyValuePair<string, string> pair in headers)
+        {
+            link.Add(new CustomHeader(pair.Key, pair.Value), Sources.FinalPreparation);
+        }
+    }
+    public static KeepHeadersType GetKeepType(this HeaderSet headers) { return headers.KeepType; }
+    public static void AddHeader(this CaseInsensitiveDictionary headers, string name, string value) { headers[name] = value; }
+    public static void SetHeader(this CaseInsensitiveDictionary headers, string name, string value) { headers[name] = value; }
+    public static void SetValue(this CaseInsensitiveDictionary headers, string name, string value) { headers[name] = value; }
+
+    // access lists (003's PrincipalGroups: permission name -> principals)
+    public static ACLPrincipal GetOwner(this PrincipalGroups acl) { return acl.Owner; }
+    public static ReadOnlyList<ACLPrincipal> GetPrincipals(this PrincipalGroups acl) { return acl.AllPrincipals; }
+    public static ReadOnlyList<string> GetPermissions(this PrincipalGroups acl, ACLPrincipal principal) { return acl.GroupsOf(principal); }
+    public static ReadOnlyList<string> GetRights(this PrincipalGroups acl, ACLPrincipal principal) { return acl.GroupsOf(principal); }
+    public static void AddGrant(this PrincipalGroups acl, ACLPrincipal principal, string permission) { acl.AddToGroup(principal, permission); }
+    public static void Grant(this PrincipalGroups acl, ACLPrincipal principal, string permission) { acl.AddToGroup(principal, permission); }
+    public static void Revoke(this PrincipalGroups acl, ACLPrincipal principal, string permission) { acl.RemoveFromGroup(principal, permission); }
+    public static void A(this PrincipalGroups acl, ACLPrincipal principal, string permission) { acl.AddToGroup(principal, permission); }
+    public static void a(this PrincipalGroups acl, ACLPrincipal principal, string permission) { acl.RemoveFromGroup(principal, permission); }
+
+    // a temporary read grant (PermissionSetter): Grant applies it, Revoke takes it back
+    public static void Grant(this PermissionSetter setter) { setter.ApplyPermission(); }
+    public static void Revoke(this PermissionSetter setter) { setter.RetryPermission(); }
+
+    /// <summary>Makes the user of that canonical id the owner, unless the owner already has it.</summary>
+    public static void SetOwner(this PrincipalGroups acl, string id)
+    {
+        if (acl.Owner == null || acl.Owner.ID != id)
+        {
+            acl.Owner = new ACLPrincipal(id, null, false);
+        }
+    }
+
+    // JSON (003's JsonBuilder)
+    public static IDisposable Object(this JsonBuilder json) { return json.BeginObject(); }
+    public static IDisposable Array(this JsonBuilder json) { return json.BeginArray(); }
+    public static void Add(this JsonBuilder json, string name) { json.WriteName(name); }
+    public static void Add(this JsonBuilder json, string name, string value) { json.WriteProperty(name, value); }
+    public static void Add(this JsonBuilder json, string name, long value) { json.WriteProperty(name, value); }
+
+    // operation parameters (005's OperationParams: the state object they carry)
+    public static OperationState GetInfo(this OperationParams parameters) { return parameters.GetOwner(); }
+    public static OperationState GetObject(this OperationParams parameters) { return parameters.GetOwner(); }
+
+    // copy parameters and counters (005)
+    public static StorageFolder GetFolder(this CopySettings settings) { return settings.Target(); }
+    public static void Wait(this PendingCounter counter) { counter.WaitForZero(); }
+
+    // CloudFront streaming distribution settings (CachePolicyResult) under the names the save
+    // command uses: logging flag, price class text, TTL number and the custom origin's ports/policy
+    public static void SetLogging(this CachePolicyResult settings, bool value) { settings.SetActive(value); }
+    public static void SetPriceClass(this CachePolicyResult settings, string value) { settings.SetKey(value); }
+    public static void SetTtlSeconds(this CachePolicyResult settings, long value) { settings.Ttl(value); }
+    public static CustomDistributionOrigin GetCustomOrigin(this CachePolicyResult settings) { return settings.GetFileSource(); }
+    public static void SetMaxAge(this CustomDistributionOrigin origin, int value) { origin.SetHttpPort(value); }
+    public static void SetDefaultTtl(this CustomDistributionOrigin origin, int value) { origin.SetHttpsPort(value); }
+    public static void SetOriginProtocol(this CustomDistributionOrigin origin, OriginProtocolPolicy value) { origin.SetProtocolPolicy(value); }
+
+    // options
+    public static bool KeepHeaders(this CopyMoveOptions options) { return options.KeepHttpHeadersOnCopy; }
+    public static bool FallbackToDownloadUpload(this CopyMoveOptions options) { return options.DownloadUploadFallback; }
+    public static bool UseFastMode(this CopyMoveOptions options) { return options.FastMode; }
+    public static UserResponse GetResponse(this UserResponseHandler handler) { return handler.Response(); }
+
+    /// <summary>
+    /// The settings of one bucket of the account (CloudFront download, policy file). 005's account
+    /// settings keep no per-bucket settings, so there are none.
+    /// </summary>
+    public static ContainerSettings GetContainerSettings(this Settings settings, string name) { return null; }
+
+    /// <summary>Whether the account's storage takes this client's chunked objects: every S3 account does.</summary>
+    public static bool IsChunksSupported(this Settings settings) { return true; }
+
+    // 005's ChunkUploader drives a chunked upload (this part's UploadRequest)
+    public static void AddProgressHandler(this ChunkUploader uploader, EventHandler<ProgressEventArgs> handler) { uploader.Progress += handler; }
+
+    // encryption streams (003's EncryptingStream)
+    public static void Finish(this EncryptingStream stream) { stream.FinishEncryption(); }
+    public static byte[] GetIV(this EncryptingStream stream) { return stream.GetIv(); }
+}
