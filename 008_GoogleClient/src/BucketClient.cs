@@ -16,7 +16,7 @@ public class BucketClient : GoogleFolder
         : base(settings, bucketName, null)
     {
         this.bucketName = bucketName;
-        base.A(ObjectType.Bucket);
+        base.SetKind(ObjectType.Bucket);
     }
 
     /// <summary>
@@ -25,7 +25,7 @@ public class BucketClient : GoogleFolder
     /// </summary>
     public override void ApplyBucket(CancelToken cancelToken)
     {
-        GoogleConnection googleConnection = RequestFactory.CreateRequest(fd(), cancelToken);
-        googleConnection.SendHead(bucketName);
+        GoogleConnection googleConnection = RequestFactory.CreateRequest(Settings, cancelToken);
+        googleConnection.IsBucketAccessible(bucketName);
     }
 }

@@ -1,8 +1,16 @@
+using EntryState = CloudNode;
+using StorageEntry = StorageFolder;
+using CommandContext = OperationParams;
+using FileTask = CommandBase;
+using ContentSource = IOFile;
+using FolderTransferCommand = RestoreCommand;
+using ItemTask = SaveAclCommand;
+using CopyOptions = CopySettings;
 using System;
 
 public class ChainedCommand : FolderTransferCommand
 {
-    public ChainedCommand(CloudNode source, StorageFolder destination, OperationParams context)
+    public ChainedCommand(EntryState source, StorageEntry destination, CommandContext context)
         : base(source, destination, context) { }
 
     /// <summary>
@@ -11,31 +19,31 @@ public class ChainedCommand : FolderTransferCommand
     /// </summary>
     protected override void Execute()
     {
-        PathParser parser = new PathParser(Source.Path);
+        PathParser parser = new PathParser(Settings.Path);
         if (((IPathParser)parser).IsParsed())
         {
-            ((IOFile)Source).ApplyPath(parser.Result);
+            ((StorageFile)Settings).ApplyPath(parser.Result);
         }
 
-        CommandBase cmd = null;
-        if (Destination is GoogleFolder)
+        FileTask cmd = null;
+        if (Policy is GoogleFolder)
         {
-            CloudNode target = Destination;
-            if (Source is IOFile)
+            EntryState target = Policy;
+            if (Settings is ContentSource)
             {
-                string name = ((CopyOptions)Options).NewName ?? Source.Name;
-                StorageFile file = new StorageFile(Destination.Settings, (StorageFolder)null, ((GoogleFolder)target).Id,
+                string name = ((CopyOptions)Status).Path() ?? Settings.Name;
+                StorageFile file = new StorageFile(Policy.Settings, (StorageEntry)null, ((GoogleFolder)target).Id,
                     string.Format(Strings.StringTable.DecodedText0(), target.Path, name), 0, DateTime.MinValue);
                 target = file;
             }
-            cmd = new ItemTask(target, (StorageFolder)null);
-            cmd.SetDetails(Details);
+            cmd = new ItemTask(target, (StorageEntry)null);
+            cmd.SetTag(Tag);
         }
 
         base.Execute();
         if (cmd != null)
         {
-            cmd.UpdateCompletedItemsLog();
+            cmd.Cancel();
         }
     }
 }

@@ -1,3 +1,13 @@
+using EntryState = CloudNode;
+using StorageEntry = StorageFolder;
+using ContentSource = IOFile;
+using FileTask = CommandBase;
+using ChunkHelperBase = ChunkNaming;
+using jN = ProgressEventArgs;
+using hs = CryptoHelper;
+using ht = EncryptingStream;
+using KH = CompressionStream;
+using kk = StreamChunker;
 using System;
 using System.Collections.Generic;
 using TorbeRo.Base;
@@ -28,7 +38,7 @@ public class ChunkedFileNode : StorageFile
     private StorageFile m_firstChunk;
     private StorageFile m_lastChunk;
     private StorageFile m_manifestFile;
-    private ChunkNaming readerChunkManifest;
+    private ChunkHelperBase readerChunkManifest;
     /// <summary>
     /// Cached manifest read through the first chunk; it is reset only when the manifest file is
     /// released, and by GetChunkManifest(true).
@@ -38,12 +48,12 @@ public class ChunkedFileNode : StorageFile
 
     public ChunkedFileNode() {}
 
-    public ChunkedFileNode(Settings oSettings, StorageFolder oParent, string sStorageClass, string sContainer, long lSize, DateTime oTime)
+    public ChunkedFileNode(Settings oSettings, StorageEntry oParent, string sStorageClass, string sContainer, long lSize, DateTime oTime)
         : base(oSettings, oParent, sStorageClass, sContainer, lSize, oTime)
     {
     }
 
-    public ChunkedFileNode(Settings oSettings, StorageFolder oParent, string sStorageClass, string sContainer, long lSize, DateTime oTime, string sBucket, string sPath, int iStorageTypeNumb, Boolean fUsePublicLink, bool forceSimpleUpload)
+    public ChunkedFileNode(Settings oSettings, StorageEntry oParent, string sStorageClass, string sContainer, long lSize, DateTime oTime, string sBucket, string sPath, int iStorageTypeNumb, Boolean fUsePublicLink, bool forceSimpleUpload)
         : base(oSettings, oParent, sStorageClass, sContainer, lSize, oTime, null, sBucket, sPath, iStorageTypeNumb, fUsePublicLink, forceSimpleUpload) {}
 
     public override bool IsChunked => true;
@@ -66,20 +76,20 @@ public class ChunkedFileNode : StorageFile
 
         // Numbered chunks are tested first, so a name matching several patterns is treated as a
         // numbered chunk.
-        if (ChunkNaming.IsChunkName(node.fc()))
+        if (ChunkHelperBase.IsChunkName(node.Name))
         {
-            int index = ChunkNaming.GetChunkIndex(node.fc());
+            int index = ChunkHelperBase.GetChunkIndex(node.Name);
             m_dictChunks.Add(index, node);
         }
-        else if (ChunkNaming.IsChunkMap(node.fc()))
+        else if (ChunkHelperBase.IsChunkMap(node.Name))
         {
             m_firstChunk = node;
         }
-        else if (ChunkNaming.IsLegacyName(node.fc()))
+        else if (ChunkHelperBase.IsLegacyName(node.Name))
         {
             m_lastChunk = node;
         }
-        else if (ChunkNaming.IsManifestName(node.fc()))
+        else if (ChunkHelperBase.IsManifestName(node.Name))
         {
             m_manifestFile = node;
         }
@@ -93,12 +103,12 @@ public class ChunkedFileNode : StorageFile
     /// unchanged, a set with a missing or invalid chunk is deleted and uploaded again in one pass,
     /// and an unfinished map appends the rest of the source after the bytes already stored.
     /// </summary>
-    public virtual CloudNode Upload(IOFile oDest, CancelToken oCancel)
+    public virtual EntryState Upload(ContentSource oDest, CancelToken oCancel)
     {
         // Both names are read before the null check, so they exist for logging even when the
         // method throws.
-        var sContainer = CR();
-        var sChunkFolder = ((CloudNode)fy()).fc();
+        var sContainer = Key;
+        var sChunkFolder = GetDetails().Name;
 
         if (oDest == null)
             throw new ArgumentNullException(StringTable.DecodedText44());
@@ -109,25 +119,25 @@ public class ChunkedFileNode : StorageFile
 
         if (state == BrokenState.None)
         {
-            Logger.WarnFormat(StringTable.DecodedText46(), fc());
+            Logger.WarnFormat(StringTable.DecodedText46(), Name);
             return this;
         }
 
         // Any of these flags means the stored chunks cannot be trusted as a prefix of the source,
         // so nothing is kept.
-        if (((state & BrokenState.NoFirstChunk) == BrokenState.NoFirstChunk) ||
-            ((state & BrokenState.InvalidFirstChunk) == BrokenState.InvalidFirstChunk) ||
-            ((state & BrokenState.MissingChunk) == BrokenState.MissingChunk) ||
-            ((state & BrokenState.ChunkSizeMismatch) == BrokenState.ChunkSizeMismatch))
+        if (((state & BrokenState.NoMap) == BrokenState.NoMap) ||
+            ((state & BrokenState.InvalidMap) == BrokenState.InvalidMap) ||
+            ((state & BrokenState.NotAllChunksPresent) == BrokenState.NotAllChunksPresent) ||
+            ((state & BrokenState.BrokenChunks) == BrokenState.BrokenChunks))
         {
             Logger.WarnFormat(StringTable.DecodedText47(), sChunkFolder, sContainer, state);
             #region This is broken chunk set; we won't try to fix it; remove and reupload one pass
             ReleaseChunks(oCancel);
-            return oDest.dN((StorageFolder)(object) this.fF(), null, oCancel);
+            return oDest.OpenWith((StorageEntry)(object) this.Parent, null, (ResumableRangeTracker)oCancel);
             #endregion
         }
 
-        if ((state & BrokenState.InvalidChunksNumber) == BrokenState.InvalidChunksNumber)
+        if ((state & BrokenState.SurplusChunksPresent) == BrokenState.SurplusChunksPresent)
         {
             Logger.WarnFormat(StringTable.DecodedText48(), sChunkFolder, sContainer);
             #region This is broken chunk set; and we will remove unnecessary chunks
@@ -141,14 +151,14 @@ public class ChunkedFileNode : StorageFile
                 // with 3 manifest chunks, keys 4 and 5 are deleted.
                 if (ind > chunkManifest.Chunks.Count)
                 {
-                    Logger.DebugFormat(StringTable.DecodedText49(), ((CloudNode)m_dictChunks[ind].fy()).fc(), m_dictChunks[ind].CR());
+                    Logger.DebugFormat(StringTable.DecodedText49(), m_dictChunks[ind].GetDetails().Name, m_dictChunks[ind].Key);
                     removeChunks.Add(ind);
                 }
             }
             foreach (int ind in removeChunks)
             {
-                Logger.InfoFormat(StringTable.DecodedText50(), ((CloudNode)m_dictChunks[ind].fy()).fc(), m_dictChunks[ind].CR());
-                m_dictChunks[ind].A();
+                Logger.InfoFormat(StringTable.DecodedText50(), m_dictChunks[ind].GetDetails().Name, m_dictChunks[ind].Key);
+                m_dictChunks[ind].Remove2();
                 m_dictChunks.Remove(ind);
             }
             #endregion
@@ -158,7 +168,7 @@ public class ChunkedFileNode : StorageFile
         #region Check that map file is ok
         // Only an unfinished map resumes the upload; any other remaining state falls through and
         // returns this.
-        if ((state & BrokenState.InconsistentMap) == BrokenState.InconsistentMap)
+        if ((state & BrokenState.IncompleteMap) == BrokenState.IncompleteMap)
         {
             #region count chunks size
             var nTotalSize = 0L;
@@ -176,7 +186,7 @@ public class ChunkedFileNode : StorageFile
 
             Logger.DebugFormat(StringTable.DecodedText51(), sChunkFolder, sContainer, nTotalSize);
 
-            Stream source = oDest.Cr(oCancel);
+            Stream source = oDest.OpenStream(oCancel);
             #endregion
 
             #region Ranged upload
@@ -188,7 +198,7 @@ public class ChunkedFileNode : StorageFile
                 EventHandler<jN> eventUploadProgress = null;
                 // The chunk size comes from the current options and not from the manifest, so a
                 // changed option changes the size of the appended chunks.
-                var chunkSettings = new ChunkSettings(true, AppContext.A().a().AdvancedOptions.ChunkSizeKB, AppContext.A().a().AdvancedOptions.ChunkTransparency);
+                var chunkSettings = new ChunkSettings(true, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSizeKB, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
                 EncryptionSettings encriptSettings = null;
                 // With no encryption info in the manifest, default settings are used, so the later
                 // UseEncryption checks follow those defaults.
@@ -201,13 +211,13 @@ public class ChunkedFileNode : StorageFile
                     Logger.DebugFormat(StringTable.DecodedText52(),
                         sChunkFolder, sContainer, GetChunkManifest().EncryptionInfo.Algo, GetChunkManifest().EncryptionInfo.KeySize);
 
-                    var sPassword = AppContext.A().a().AdvancedOptions.EncryptionSettings.Password;
+                    var sPassword = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings.Password;
                     // The key is derived from the configured password at the stored key size; when
                     // the manifest holds a hash, it must match the hash of this key, or the
                     // appended data would not decrypt together with the stored data.
-                    var rgbKey = hs.A(sPassword, GetChunkManifest().EncryptionInfo.KeySize);
+                    var rgbKey = hs.DeriveKey(sPassword, GetChunkManifest().EncryptionInfo.KeySize);
 
-                    if(GetChunkManifest().EncryptionInfo.Hash != null && !hs.A(hs.A(rgbKey), GetChunkManifest().EncryptionInfo.Hash))
+                    if(GetChunkManifest().EncryptionInfo.Hash != null && !hs.BytesEqual(hs.ComputeSha1(rgbKey), GetChunkManifest().EncryptionInfo.Hash))
                     {
                         Logger.ErrorFormat(StringTable.DecodedText53(), sChunkFolder, sContainer);
                         throw new InvalidKeyException(StringTable.DecodedText54());
@@ -219,7 +229,7 @@ public class ChunkedFileNode : StorageFile
                 }
                 // Only zlib counts as compression here; any other algorithm in the manifest is
                 // appended uncompressed.
-                var useCompression = GetChunkManifest().CompressionInfo != null && GetChunkManifest().CompressionInfo.compressionAlgo == ChunkCompressionInfo.CompressionAlgorithm.zlib;
+                var useCompression = GetChunkManifest().CompressionInfo != null && GetChunkManifest().CompressionInfo.compressionAlgo == ChunkCompressionInfo.CompressionAlgorithm.GZip;
                 if(useCompression)
                 {
                     Logger.DebugFormat(StringTable.DecodedText55(), sChunkFolder, sContainer);
@@ -244,7 +254,7 @@ public class ChunkedFileNode : StorageFile
 
                 Stream previousPipe = null;
 
-                var firstChunkStub0 = ChunkNaming.ToLegacyName(sContainer);
+                var firstChunkStub0 = ChunkHelperBase.ToLegacyName(sContainer);
 
                 int maxcisize;
                 // The buffer capacity is the smaller of the source length and the chunk size, and
@@ -264,9 +274,9 @@ public class ChunkedFileNode : StorageFile
                         // Progress starts at the bytes already stored, so a resumed upload does
                         // not report from zero.
                         lForceAppend += nTotalSize;
-                        var reporter = oCancel as CommandBase;
+                        var reporter = oCancel as FileTask;
                         if (reporter != null)
-                            reporter.el(lForceAppend);
+                            reporter.SetPosition(lForceAppend);
                         ht encryptionStream = null;
                         KH compressionStream = null;
                         var chunkNames = new StringCollection();
@@ -308,11 +318,11 @@ public class ChunkedFileNode : StorageFile
                                     else
                                         position = totalLength - remaining;
 
-                                    var cur = jN.A(position, totalLength);
-                                    oCancel.Eu(cur);
+                                    var cur = new jN(position, totalLength);
+                                    oCancel.ApplyRange(cur);
                                 }
                             };
-                            cancelSync.B(eventUploadProgress);
+                            cancelSync.AddProgressListener(eventUploadProgress);
 
                             // The handler is only subscribed here and is never removed in this
                             // method.
@@ -339,7 +349,7 @@ public class ChunkedFileNode : StorageFile
                                 uploadChunkFileMs.Position = 0;
 
                                 long current =
-                                    kk.A(source, currentPipe, lChunkUploadSize);
+                                    kk.CopyBytes(source, currentPipe, lChunkUploadSize);
 
                                 lCopiedToStream += current;
 
@@ -367,8 +377,8 @@ public class ChunkedFileNode : StorageFile
                             // length.
                             var nChunkAppend = 0 - n;
                             Logger.DebugFormat(StringTable.DecodedText60(), sChunkFolder, sContainer, nChunkAppend);
-                            CollectionHelper.A(uploadChunkFileMs, uploadChunkFileMs.Position - nChunkAppend, 0,
-                                nChunkAppend);
+                            Base64Helper.A(uploadChunkFileMs, uploadChunkFileMs.Position - nChunkAppend, 0,
+                                nChunkAppend, null);
 
                             var reachedChunkSettingsSize = false;
                             // Copies the rest of the source into chunk-sized buffers until the
@@ -376,7 +386,7 @@ public class ChunkedFileNode : StorageFile
                             while (!reachedChunkSettingsSize)
                             {
                                 long result =
-                                    kk.A(source,
+                                    kk.CopyBytes(source,
                                         currentPipe,
                                         chunkSettings.Size, remaining, cancelSync);
                                 remaining -= result;
@@ -392,17 +402,17 @@ public class ChunkedFileNode : StorageFile
                                     if (useCompression)
                                         compressionStream.A();
                                     if (encriptSettings.UseEncryption)
-                                        encryptionStream.C();
+                                        encryptionStream.FinishEncryption();
                                 }
 
-                                curMs.b();
+                                curMs.Distribute();
 
-                                List<Stream> chunks = curMs.A();
+                                List<Stream> chunks = curMs.GetFilledStreams();
                                 if (reachedChunkSettingsSize || chunks.Count > 0)
                                 {
                                     if (reachedChunkSettingsSize)
                                     {
-                                        Stream last = curMs.c();
+                                        Stream last = curMs.GetLastStreamAtStart();
                                         if (last != null && last.Length > 0)
                                             chunks.Add(last);
                                     }
@@ -424,23 +434,23 @@ public class ChunkedFileNode : StorageFile
                                         // before any data.
                                         if (chunkNo == 1)
                                         {
-                                            Storage.B(sChunkFolder, firstChunkStub0, null, null, true, 0L, cancelSync);
+                                            Storage.PutSingleObject(sChunkFolder, firstChunkStub0, null, null, true, 0L, cancelSync);
                                             chunkNames.Add(firstChunkStub0);
                                         }
-                                        string sChunkFileName = ChunkNaming.MakeChunkName(sContainer, chunkNo);
+                                        string sChunkFileName = ChunkHelperBase.MakeChunkName(sContainer, chunkNo);
                                         if (!chunkNames.Contains(sChunkFileName))
                                         {
                                             chunkNames.Insert(0, sChunkFileName);
                                         }
-                                        Storage.B(sChunkFolder, sChunkFileName, null, new Fn<Stream>(() =>
+                                        Storage.PutSingleObject(sChunkFolder, sChunkFileName, null, new Fn<Stream>(() =>
                                         {
                                             return aChunk;
                                         }), true, lAppendToChunkFileSize, cancelSync);
 
                                         lForceAppend += lAppendToChunkFileSize;
 
-                                        if (oCancel is CommandBase)
-                                            ((CommandBase)oCancel).el(lForceAppend);
+                                        if (oCancel is FileTask)
+                                            ((FileTask)oCancel).SetPosition(lForceAppend);
 
                                         if (useCompression)
                                         {
@@ -452,19 +462,19 @@ public class ChunkedFileNode : StorageFile
                                         // again.
                                         GetChunkManifest().AddNode(new ChunkNode(sChunkFileName,
                                             lAppendToChunkFileSize));
-                                        AddChunk(new StorageFile(fd(), fF() as StorageFolder, sChunkFolder, sChunkFileName, lAppendToChunkFileSize, ModifiedTime()));
+                                        AddChunk(new StorageFile(Settings, Parent as StorageEntry, sChunkFolder, sChunkFileName, lAppendToChunkFileSize, ModifiedTime()));
                                         GetChunkManifest().ChunkCount = chunkNo;
 
                                         Stream ms =
                                             GetChunkManifest().GetMapStream();
                                         try
                                         {
-                                            Storage.B(sChunkFolder,
-                                                      ChunkNaming.ToChunkMapName(sContainer),
+                                            Storage.PutSingleObject(sChunkFolder,
+                                                      ChunkHelperBase.ToChunkMapName(sContainer),
                                                       null, () => ms,
                                                       true, ms.Length, cancelSync);
-                                            if (!chunkNames.Contains(ChunkNaming.ToChunkMapName(sContainer)))
-                                                chunkNames.Add(ChunkNaming.ToChunkMapName(sContainer));
+                                            if (!chunkNames.Contains(ChunkHelperBase.ToChunkMapName(sContainer)))
+                                                chunkNames.Add(ChunkHelperBase.ToChunkMapName(sContainer));
                                         }
                                         finally
                                         {
@@ -473,9 +483,9 @@ public class ChunkedFileNode : StorageFile
                                         }
                                     }
                                     if (reachedChunkSettingsSize)
-                                        curMs.d();
+                                        curMs.Reset();
                                     else
-                                        curMs.D();
+                                        curMs.RemoveFullStreams();
                                 }
                             }
                         }
@@ -503,15 +513,15 @@ public class ChunkedFileNode : StorageFile
 
                 using (Stream stMs = pManifest.GetMapStream())
                 {
-                    Storage.B(sChunkFolder,
-                              ChunkNaming.ToChunkMapName(sContainer),
+                    Storage.PutSingleObject(sChunkFolder,
+                              ChunkHelperBase.ToChunkMapName(sContainer),
                               null, () => stMs,
                               true, stMs.Length, oCancel);
                 }
 
                 Logger.DebugFormat(StringTable.DecodedText62(), sChunkFolder, firstChunkStub0);
                 // This runs on the first chunk stub as the last step of a successful resume.
-                Storage.a(sChunkFolder, firstChunkStub0, null);
+                Storage.DeleteObject(sChunkFolder, firstChunkStub0, null);
                 #endregion
             }
             finally
@@ -540,24 +550,24 @@ public class ChunkedFileNode : StorageFile
     {
         foreach (StorageFile oNode in m_dictChunks.Values)
         {
-            ((CloudNode)oNode).ReleaseChunks(oCancel);
+            oNode.ReleaseChunks(oCancel);
         }
         m_dictChunks.Clear();
         if (m_manifestFile != null)
         {
-            ((CloudNode)m_manifestFile).ReleaseChunks(oCancel);
+            m_manifestFile.ReleaseChunks(oCancel);
             m_manifestFile = null;
             RecalculateCachedManifest();
         }
 
         if (m_firstChunk != null)
         {
-            ((CloudNode)m_firstChunk).ReleaseChunks(oCancel);
+            m_firstChunk.ReleaseChunks(oCancel);
             m_firstChunk = null;
         }
         if (m_lastChunk != null)
         {
-            ((CloudNode)m_lastChunk).ReleaseChunks(oCancel);
+            m_lastChunk.ReleaseChunks(oCancel);
             m_lastChunk = null;
         }
     }
@@ -603,7 +613,7 @@ public class ChunkedFileNode : StorageFile
     public override DateTime ModifiedTime()
     {
         if (m_firstChunk != null)
-            return ((CloudNode)m_firstChunk).ModifiedTime();
+            return m_firstChunk.ModifiedTime();
         return DateTime.MinValue;
     }
 
@@ -630,17 +640,17 @@ public class ChunkedFileNode : StorageFile
             return null;
 
         this.EnsureInitialized();
-        Logger.DebugFormat(StringTable.DecodedText63(), ((CloudNode)fy()).fc(), ((CloudNode)m_firstChunk).CR());
+        Logger.DebugFormat(StringTable.DecodedText63(), GetDetails().Name, m_firstChunk.Key);
         m_cachedManifest =
-            readerChunkManifest.LoadManifest(((CloudNode)fy()).fc(), ((CloudNode)m_firstChunk).CR(), null);
+            readerChunkManifest.LoadManifest(GetDetails().Name, m_firstChunk.Key, null);
 
         return m_cachedManifest;
     }
 
-    public CloudNode MoveTo(IOFile oDest, CancelToken oCancel)
+    public EntryState MoveTo(ContentSource oDest, CancelToken oCancel)
     {
         ReleaseChunks(oCancel);
-        return oDest.dN((StorageFolder)(object)this.fF(), null, oCancel);
+        return oDest.OpenWith((StorageEntry)(object)this.Parent, null, (ResumableRangeTracker)oCancel);
     }
 
     /// <summary>
@@ -672,7 +682,7 @@ public class ChunkedFileNode : StorageFile
                         }
                         catch (System.Xml.XmlException ex)
                         {
-                            Logger.WarnFormat(StringTable.DecodedText64(), ((CloudNode) fy()).fc(), CR(), ex.Message);
+                            Logger.WarnFormat(StringTable.DecodedText64(), GetDetails().Name, Key, ex.Message);
                             return true;
                         }
                         if (manifest.ChunkCount > m_dictChunks.Count)
@@ -681,7 +691,7 @@ public class ChunkedFileNode : StorageFile
                         if (!manifest.Completed)
                             return true;
 
-                        int ind = ChunkNaming.GetChunkIndex(oNode.fc());
+                        int ind = ChunkHelperBase.GetChunkIndex(oNode.Name);
 
                         // Indexes beyond the manifest are not checked here.
                         if (ind <= manifest.Chunks.Count &&
@@ -705,21 +715,21 @@ public class ChunkedFileNode : StorageFile
         // checks.
         if (this.m_lastChunk != null)
         {
-            state |= BrokenState.NoLastChunk;
+            state |= BrokenState.Fixing;
         }
         if (this.m_manifestFile != null)
         {
-            state |= BrokenState.NoMapFile;
+            state |= BrokenState.Uploading;
         }
         if (this.m_firstChunk == null)
         {
-            state |= BrokenState.NoFirstChunk;
+            state |= BrokenState.NoMap;
         }
         else
         {
             if (m_firstChunk.TotalSize() <= 0)
             {
-                state |= BrokenState.InvalidFirstChunk;
+                state |= BrokenState.InvalidMap;
                 return state;
             }
 
@@ -730,15 +740,15 @@ public class ChunkedFileNode : StorageFile
             }
             catch (System.Xml.XmlException ex)
             {
-                Logger.WarnFormat(StringTable.DecodedText64(), ((CloudNode)fy()).fc(), CR(), ex.Message);
-                state |= BrokenState.InvalidFirstChunk;
+                Logger.WarnFormat(StringTable.DecodedText64(), GetDetails().Name, Key, ex.Message);
+                state |= BrokenState.InvalidMap;
                 return state;
             }
 
             if (!manifest.Completed)
             {
                 // map doesn't have attribute COMPLETE
-                state |= BrokenState.InconsistentMap;
+                state |= BrokenState.IncompleteMap;
             }
             lock (m_syncRoot)
             {
@@ -749,14 +759,14 @@ public class ChunkedFileNode : StorageFile
                     if (!m_dictChunks.ContainsKey(i))
                     // map contains more chunks than we have
                     {
-                        state |= BrokenState.MissingChunk;
+                        state |= BrokenState.NotAllChunksPresent;
                     }
                     else
                     {
                         if (manifest.Chunks[i - 1].Size != m_dictChunks[i].TotalSize())
                             // size of chunk in manifest and in storage is different
                         {
-                            state |= BrokenState.ChunkSizeMismatch;
+                            state |= BrokenState.BrokenChunks;
                         }
                     }
                 }
@@ -766,7 +776,7 @@ public class ChunkedFileNode : StorageFile
                     if (ind > manifest.Chunks.Count)
                     {
                         // we have unexpected chunks
-                        state |= BrokenState.InvalidChunksNumber;
+                        state |= BrokenState.SurplusChunksPresent;
                         break;
                     }
 
@@ -785,9 +795,9 @@ public class ChunkedFileNode : StorageFile
     protected virtual void EnsureInitialized()
     {
         if (Storage == null)
-            Storage = i();
+            Storage = CreateConnection();
         if (readerChunkManifest == null)
-            readerChunkManifest = new ChunkNaming(Storage, Storage.C());
+            readerChunkManifest = new ChunkHelperBase(Storage, Storage.GetChunkSettings());
     }
 
     #region properties
@@ -821,7 +831,7 @@ public class ChunkedFileNode : StorageFile
             if (manifest.EncryptionInfo == null)
                 return false;
 
-            return manifest.EncryptionInfo.Algo != EncryptionAlgorithm.none;
+            return manifest.EncryptionInfo.Algo != EncryptionAlgorithm.None;
 
         }
     }

@@ -1,6 +1,11 @@
+using EntryState = CloudNode;
+using StorageEntry = StorageFolder;
+using CommandContext = OperationParams;
+using FileTask = CommandBase;
+using ItemCommand = SyncCopyCommand;
 public class ConditionalCommand : ItemCommand
 {
-    public ConditionalCommand(CloudNode source, StorageFolder destination, OperationParams context)
+    public ConditionalCommand(EntryState source, StorageEntry destination, CommandContext context)
         : base(source, destination, context) { }
 
     /// <summary>
@@ -9,17 +14,16 @@ public class ConditionalCommand : ItemCommand
     /// </summary>
     protected override void Execute()
     {
-        if (SourceBucket is StorageFolder && ((StorageFolder)SourceBucket).Children.Length > 0)
+        if (Settings is StorageEntry && ((StorageEntry)Settings).GetAllItems().Length > 0)
         {
-            SkipItem();
             return;
         }
-        CommandBase cmd = CopyMoveHelper.CreateTask(this);
+        FileTask cmd = CopyMoveHelper.CreateTask(this);
         CopyMoveHelper.PreserveHeaders(this);
         base.Execute();
         if (cmd != null)
         {
-            cmd.UpdateCompletedItemsLog();
+            cmd.Cancel();
         }
     }
 }

@@ -1,8 +1,16 @@
+using FileTask = CommandBase;
+using UploadOptions = CommandBase;
+using EntryState = CloudNode;
+using StorageEntry = StorageFolder;
+using ContentSource = IOFile;
+using le = CopySettings;
+using IM = HeaderSet;
+using ItemTask = SaveAclCommand;
 using TorbeRo.Client.Security;
 
 internal static class CopyMoveHelper
 {
-    public static CommandBase CreateTask(UploadOptions options)
+    public static FileTask CreateTask(UploadOptions options)
     {
         return CreateTask(options, false);
     }
@@ -10,14 +18,14 @@ internal static class CopyMoveHelper
     /// <summary>
     /// Returns the task that applies an ACL to the copy target, or null when no ACL needs setting.
     /// </summary>
-    public static CommandBase CreateTask(UploadOptions options, bool keepSourceAcl)
+    public static FileTask CreateTask(UploadOptions options, bool keepSourceAcl)
     {
-        CommandBase task = null;
+        FileTask task = null;
         // Falls back to the factory's default exist options when the caller passed none.
-        le existOptions = (options.ef() as le) ?? CopyMoveTaskFactory.GetInstance().DS();
-        if (options.ec() as GoogleFolder != null)
+        le existOptions = (options.Status as le) ?? CopyMoveTaskFactory.GetInstance().CreateDefaultArgs();
+        if (options.Policy as GoogleFolder != null)
         {
-            TorbeRo.Base.Options.PermissionsInheritance inheritance = AppContext.A().a().CopyMoveOptions.C();
+            TorbeRo.Base.Options.PermissionsInheritance inheritance = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.GetPermissionsInheritance();
             bool keepAcl;
             bool checkExisting;
             bool inheritAcl;
@@ -31,37 +39,37 @@ internal static class CopyMoveHelper
             }
             else
             {
-                keepAcl = AppContext.A().a().CopyMoveOptions.c();
-                checkExisting = AppContext.A().a().CopyMoveOptions.D();
-                inheritAcl = (inheritance != TorbeRo.Base.Options.PermissionsInheritance.None);
+                keepAcl = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.CopySourceAcl();
+                checkExisting = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepDestinationAcl();
+                inheritAcl = (inheritance != TorbeRo.Base.Options.PermissionsInheritance.DoNotInherit);
             }
-            CloudNode target = options.ec();
+            EntryState target = options.Policy;
             // For content sources the target is the named file inside the folder, and an explicit
             // file name from the options wins over the source name.
-            if (options.eb() as IOFile != null)
+            if (options.Settings as ContentSource != null)
             {
-                string fileName = string.IsNullOrEmpty(existOptions.a()) ? options.eb().fc() : existOptions.a();
-                target = options.ec().di(fileName);
+                string fileName = string.IsNullOrEmpty(existOptions.Path()) ? options.Settings.Name : existOptions.Path();
+                target = options.Policy.GetFile(fileName);
             }
             // If the target already exists, its own ACL is reapplied and inheritance is skipped,
             // so overwriting keeps the existing permissions.
             if (checkExisting)
             {
-                existOptions.A(target.CQ() ? TorbeRo.Client.Command.Parameters.ExistState.Exists : TorbeRo.Client.Command.Parameters.ExistState.DoesNotExist);
-                if (existOptions.A() == TorbeRo.Client.Command.Parameters.ExistState.Exists)
+                existOptions.ExistState(target.IsDirectory ? TorbeRo.Client.Command.Parameters.ExistState.Exists : TorbeRo.Client.Command.Parameters.ExistState.NotExists);
+                if (existOptions.ExistState() == TorbeRo.Client.Command.Parameters.ExistState.Exists)
                 {
-                    task = new ItemTask(target);
-                    task.eF(FakeCloudClientACL.Clone(target.a()));
+                    task = new ItemTask(target, null);
+                    task.SetTag(FakeCloudClientACL.Clone(target.Acl));
                     inheritAcl = false;
                 }
             }
             else
             {
                 // Copying the source file's ACL replaces inheritance when keepAcl is set.
-                if (keepAcl && options.eb() as StorageFile != null)
+                if (keepAcl && options.Settings as StorageFile != null)
                 {
-                    task = new ItemTask(target);
-                    task.eF(FakeCloudClientACL.Clone(options.eb().a()));
+                    task = new ItemTask(target, null);
+                    task.SetTag(FakeCloudClientACL.Clone(options.Settings.Acl));
                     inheritAcl = false;
                 }
             }
@@ -69,10 +77,10 @@ internal static class CopyMoveHelper
             {
                 // The parent comes from the exist options unless the target folder itself exists
                 // for a content source.
-                StorageFolder parent = existOptions.B();
-                if (options.eb() as IOFile != null && options.ec().CQ())
+                StorageEntry parent = existOptions.Target();
+                if (options.Settings as ContentSource != null && options.Policy.IsDirectory)
                 {
-                    parent = options.ec();
+                    parent = options.Policy;
                 }
                 if (parent == null)
                 {
@@ -82,12 +90,12 @@ internal static class CopyMoveHelper
                 {
                     if (parent as IWebResource != null)
                     {
-                        FakeCloudClientACL acl = FakeCloudClientACL.Clone(parent.df());
+                        FakeCloudClientACL acl = FakeCloudClientACL.Clone(parent.GetAccessControl());
                         // A default ACL is not reapplied, so task stays null.
                         if (!acl.IsDefault)
                         {
-                            task = new ItemTask(target);
-                            task.eF(acl);
+                            task = new ItemTask(target, null);
+                            task.SetTag(acl);
                         }
                     }
                 }
@@ -103,44 +111,44 @@ internal static class CopyMoveHelper
     public static void PreserveHeaders(UploadOptions options)
     {
         // Without explicit options, the copy/move setting picks All when true, otherwise MetaOnly.
-        TorbeRo.Base.HttpUtil.KeepHeadersType keepHttpHeaders = ((options.eg() == null || options.eg().A() == TorbeRo.Base.HttpUtil.KeepHeadersType.Default)
-            ? (AppContext.A().a().CopyMoveOptions.g() ? TorbeRo.Base.HttpUtil.KeepHeadersType.All : TorbeRo.Base.HttpUtil.KeepHeadersType.MetaOnly)
-            : options.eg().A());
-        if (keepHttpHeaders == TorbeRo.Base.HttpUtil.KeepHeadersType.Replace ||
-            keepHttpHeaders == TorbeRo.Base.HttpUtil.KeepHeadersType.All)
+        TorbeRo.Base.HttpUtil.KeepHeadersType keepHttpHeaders = ((options.Headers == null || options.Headers.GetKeepHeaders() == TorbeRo.Base.HttpUtil.KeepHeadersType.UseGlobalDefaults)
+            ? (ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepHttpHeaders() ? TorbeRo.Base.HttpUtil.KeepHeadersType.KeepAllAddOnlyNew : TorbeRo.Base.HttpUtil.KeepHeadersType.ResetAllApplyNew)
+            : options.Headers.GetKeepHeaders());
+        if (keepHttpHeaders == TorbeRo.Base.HttpUtil.KeepHeadersType.KeepAllOverwrite ||
+            keepHttpHeaders == TorbeRo.Base.HttpUtil.KeepHeadersType.KeepAllAddOnlyNew)
         {
-            if (options.ec() as GoogleFolder != null && options.eb() as IOFile != null)
+            if (options.Policy as GoogleFolder != null && options.Settings as ContentSource != null)
             {
-                le existOptions = (options.ef() as le) ?? options.ec().dl().DS();
-                string fileName = string.IsNullOrEmpty(existOptions.a()) ? options.eb().fc() : existOptions.a();
-                StorageFile existingFile = (StorageFile)options.ec().di(fileName);
+                le existOptions = (options.Status as le) ?? options.Policy.GetItemState().CreateDefaultArgs();
+                string fileName = string.IsNullOrEmpty(existOptions.Path()) ? options.Settings.Name : existOptions.Path();
+                StorageFile existingFile = (StorageFile)options.Policy.GetFile(fileName);
                 // Existence is resolved once here and stored in the options when it was left
                 // unset.
-                if (existOptions.A() == TorbeRo.Client.Command.Parameters.ExistState.Unset)
+                if (existOptions.ExistState() == TorbeRo.Client.Command.Parameters.ExistState.Unknown)
                 {
-                    existOptions.A(existingFile.CQ() ? TorbeRo.Client.Command.Parameters.ExistState.Exists : TorbeRo.Client.Command.Parameters.ExistState.DoesNotExist);
+                    existOptions.ExistState(existingFile.IsDirectory ? TorbeRo.Client.Command.Parameters.ExistState.Exists : TorbeRo.Client.Command.Parameters.ExistState.NotExists);
                 }
-                if (existOptions.A() == TorbeRo.Client.Command.Parameters.ExistState.Exists)
+                if (existOptions.ExistState() == TorbeRo.Client.Command.Parameters.ExistState.Exists)
                 {
                     // With no headers given, the existing headers are used as a whole.
-                    if (options.eg() == null)
+                    if (options.Headers == null)
                     {
-                        options.eH(new IM(existingFile.Headers, keepHttpHeaders) );
+                        options.SetHeaders(new IM(existingFile.Headers, keepHttpHeaders) );
                         return;
                     }
                     // Headers missing from the options are added; headers already present are
                     // overwritten only in Replace mode, so All keeps the caller's values.
                     foreach (TorbeRo.Base.HttpUtil.HttpFileHeader current in existingFile.Headers.Values)
                     {
-                        if (!options.eg().ContainsKey(current.Name))
+                        if (!options.Headers.ContainsKey(current.Name))
                         {
-                            options.eg().Add(current.Name, current);
+                            options.Headers.Add(current.Name, current);
                         }
                         else
                         {
-                            if (keepHttpHeaders == TorbeRo.Base.HttpUtil.KeepHeadersType.Replace)
+                            if (keepHttpHeaders == TorbeRo.Base.HttpUtil.KeepHeadersType.KeepAllOverwrite)
                             {
-                                options.eg()[current.Name] = current;
+                                options.Headers[current.Name] = current;
                             }
                         }
                     }

@@ -1,3 +1,19 @@
+using EntryState = CloudNode;
+using StorageEntry = StorageFolder;
+using FileOperationBase = CommandExecutor;
+using CopyMoveJob = IQueueCommand;
+using FileTask = ICloudObject;
+using ItemTask = SaveAclCommand;
+using Li = GenerateAclCommand;
+using LZ = WaitCommand;
+using NO = System.Object;
+using kS = CreateFolderCommand;
+using lD = OperationParams;
+using lQ = UserResponseHandler;
+using Nb = UploadRuleCollection;
+using NB = UploadRule;
+using Nc = SortOrder;
+using lk = AclContext;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,11 +32,11 @@ using TorbeRo.GoogleClient;
 using TorbeRo.GoogleClient.IO;
 using TorbeRo.GoogleClient.Security;
 
-public class CopyMoveTaskFactory : CommandExecutor
+public class CopyMoveTaskFactory : FileOperationBase
 {
     #region -- Singleton --
     private static object syncRoot = new object();
-    private static volatile CommandExecutor instance;
+    private static volatile FileOperationBase instance;
 
     /// <summary>
     /// Lazily creates the shared factory with double-checked locking; the volatile field keeps a
@@ -50,54 +66,54 @@ public class CopyMoveTaskFactory : CommandExecutor
     {
     }
 
-    protected override ICloudObject CreateExternalBucketCommand(CloudNode entry)
+    protected override FileTask CreateExternalBucketCommand(EntryState entry)
     {
-        return new SharedRemoveCommand(entry);
+        return new SharedRemoveCommand(entry, null);
     }
 
     /// <summary>
     /// Builds the task list for one job; every task shares hasCmdEvent so they can wait on the same
     /// registration signal.
     /// </summary>
-    protected override void ProcessListing(IQueueCommand job)
+    protected override void ProcessListing(CopyMoveJob job)
     {
         ManualResetEvent destinationReady = null;
         ManualResetEvent hasCmdEvent = new ManualResetEvent(false);
-        List<CommandBase> list = new List<CommandBase>();
-        list.Add(new Li(job.eY(), hasCmdEvent));
-        foreach (CloudNode sourceItem in job.eU())
+        List<FileTask> list = new List<FileTask>();
+        list.Add(new Li(job.Tag(), hasCmdEvent));
+        foreach (EntryState sourceItem in job.Items())
         {
             // Each object-type source gets a fresh destinationReady event, so after the loop only
             // the last one created is still referenced and set at the end.
-            if (sourceItem.b() == ObjectType.Objects)
+            if (sourceItem.Kind == ObjectType.VirtualFolder)
             {
                 destinationReady = new ManualResetEvent(false);
-                list.AddRange(CreateSplitTasks(job, sourceItem, destinationReady, hasCmdEvent));
+                list.AddRange(CreateVirtualFolderCommands(job, sourceItem, destinationReady, hasCmdEvent));
             }
             else
             {
-                var task = new ItemTask(sourceItem);
-                task.A(hasCmdEvent);
+                var task = new ItemTask(sourceItem, null);
+                task.SetWaitEvent(hasCmdEvent);
                 list.Add(task);
             }
         }
         // The tasks are handed to the base before the delete pass, so delete handling runs after
         // the copy or move tasks are queued.
-        base.A(list, job);
-        if (job.eV() == CommandType.Delete)
+        base.DispatchCommands(list, job);
+        if (job.CommandKind() == CommandType.ForceACL)
         {
-            foreach (CloudNode item in job.eU())
+            foreach (EntryState item in job.Items())
             {
-                NO destination = (NO)job.eY();
-                if (((object)item) is StorageFolder)
+                NO destination = (NO)job.Tag();
+                if (((object)item) is StorageEntry)
                 {
                     ManualResetEvent clientDeleteReady = new ManualResetEvent(false);
                     try
                     {
                         // clientDeleteReady is set in the finally block even when building options
                         // or deleting throws, so anything waiting on it is never left blocked.
-                        LZ deleteOptions = base.A(item, clientDeleteReady, job);
-                        base.A((StorageFolder)item, destination, job, destinationReady, deleteOptions);
+                        LZ deleteOptions = base.StartWaitCommand(item, clientDeleteReady, job);
+                        base.EnqueueChildCommands((StorageEntry)item, destination, job, destinationReady, deleteOptions);
                     }
                     finally
                     {
@@ -114,110 +130,110 @@ public class CopyMoveTaskFactory : CommandExecutor
         }
     }
 
-    public override ICloudObject BuildCommand(CloudNode entry, StorageFolder target, OperationParams options, CommandType commandType, object parameter)
+    public override FileTask BuildCommand(EntryState entry, StorageEntry target, lD options, CommandType commandType, object parameter)
     {
-        CommandBase task = null;
+        FileTask task = null;
         switch (commandType)
         {
+            case CommandType.RemoveExternalBucket:
+                task = new SharedRemoveCommand(entry, null);
+                break;
+            case CommandType.SaveACL:
+                task = new ItemTask(entry, null);
+                task.SetTag(parameter);
+                break;
+            case CommandType.ForceACL:
+                task = new ItemTask(entry, null);
+                task.SetTag(parameter);
+                break;
             case CommandType.Upload:
-                task = new SharedRemoveCommand(entry);
-                break;
-            case CommandType.Download:
-                task = new ItemTask(entry);
-                task.eF(parameter);
-                break;
-            case CommandType.Modify:
-                task = new ItemTask(entry);
-                task.eF(parameter);
-                break;
-            case CommandType.Copy:
                 task = new RetryCommand(entry, target, options);
                 break;
-            case CommandType.Move:
+            case CommandType.SyncCopy:
                 task = new ConditionalCommand(entry, target, options);
                 break;
-            case CommandType.CopyFromUrl:
+            case CommandType.Restore:
                 task = new ChainedCommand(entry, target, options);
                 break;
-            case CommandType.Multicopy:
+            case CommandType.Copy:
                 task = new ForcedReleaseCommand(entry, target, options);
                 break;
-            case CommandType.RenameObject:
+            case CommandType.Move:
                 task = new ReleasingCommand(entry, target, options);
                 break;
-            case CommandType.ChangeStorageClass:
+            case CommandType.Rename:
                 task = new SimpleReleaseCommand(entry, target, options);
                 break;
-            case CommandType.SetAcl:
+            case CommandType.Delete:
                 // A folder that fails CQ() gets no ACL task; null is returned before the parameter
                 // is attached.
                 if (entry is GoogleFolder)
                 {
-                    if (!entry.CQ())
+                    if (!entry.IsDirectory)
                     {
                         return null;
                     }
                 }
-                task = base.CreateTaskFor(entry, target, options, commandType, parameter);
+                task = base.BuildCommand(entry, target, options, commandType, parameter);
                 break;
             default:
-                task = base.CreateTaskFor(entry, target, options, commandType, parameter);
+                task = base.BuildCommand(entry, target, options, commandType, parameter);
                 break;
         }
         // Every branch that reaches here has assigned a task, so eF attaches the caller's
         // parameter to it.
-        task.eF(parameter);
+        task.SetTag(parameter);
         return task;
     }
 
-    protected override void ProcessCreateFolder(IQueueCommand job)
+    protected override void ProcessCreateFolder(CopyMoveJob job)
     {
-        List<CommandBase> list = new List<CommandBase>();
-        list.Add(new kS(job.eW(), A(FM()), (string)job.eY()));
+        List<FileTask> list = new List<FileTask>();
+        list.Add(new kS(job.Policy(), CreateEncryptedArgs(GetCipher()), (string)job.Tag()));
         // Inherited permissions are only collected when the copy/move options ask for some
         // inheritance mode.
-        PermissionsInheritance inheritance = AppContext.A().a().CopyMoveOptions.C();
-        if (inheritance != PermissionsInheritance.None)
+        PermissionsInheritance inheritance = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.GetPermissionsInheritance();
+        if (inheritance != PermissionsInheritance.DoNotInherit)
         {
-            string text = job.eW().CR() + job.eY() + Strings.StringTable.DecodedText1();
-            var folder = new GoogleFolder(job.eW().fd(), ((CloudNode)((GoogleFolder)job.eW()).D()).fc(), text);
-            CommandBase aclTask = new ItemTask(folder);
+            string text = job.Policy().Key + job.Tag() + Strings.StringTable.DecodedText1();
+            var folder = new GoogleFolder(job.Policy().Settings, ((GoogleFolder)job.Policy()).Id, text);
+            FileTask aclTask = new ItemTask(folder, null);
             // The ACL task is added only when an inheritable ACL was found somewhere up the folder
             // chain.
-            CloudClientACL acl = GetInheritedAcl(job.eW() as GoogleFolder);
+            CloudClientACL acl = GetInheritedAcl(job.Policy() as GoogleFolder);
             if (acl != null)
             {
-                aclTask.eF(acl);
+                aclTask.SetTag(acl);
                 list.Add(aclTask);
             }
         }
-        base.A(list, job);
+        base.DispatchCommands(list, job);
     }
 
     /// <summary>
     /// Split tasks wait on destinationReady, which ProcessJob sets only after the whole job is
     /// queued.
     /// </summary>
-    protected override List<ICloudObject> CreateVirtualFolderCommands(IQueueCommand job, CloudNode source, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
+    protected override List<FileTask> CreateVirtualFolderCommands(CopyMoveJob job, EntryState source, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
     {
-        List<CommandBase> list = new List<CommandBase>();
-        list.Add(new kS(source.fF(), A(FM()), source.Cq()));
-        ItemTask aclTask = new ItemTask(source);
-        aclTask.eF(((GoogleFolder)source).df());
-        aclTask.a(destinationReady);
-        aclTask.A(hasRegisteredCmd);
+        List<FileTask> list = new List<FileTask>();
+        list.Add(new kS((StorageEntry)source.Parent, CreateEncryptedArgs(GetCipher()), source.Name));
+        ItemTask aclTask = new ItemTask(source, null);
+        aclTask.SetTag(((GoogleFolder)source).GetAccessControl());
+        aclTask.SetCompletionEvent(destinationReady);
+        aclTask.SetWaitEvent(hasRegisteredCmd);
         list.Add(aclTask);
         return list;
     }
 
-    private List<CommandBase> CreateBucketTasks(CloudNode entry, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
+    private List<FileTask> CreateBucketTasks(EntryState entry, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
     {
-        List<CommandBase> list = new List<CommandBase>();
+        List<FileTask> list = new List<FileTask>();
         if (entry is BucketClient)
         {
-            ItemTask aclTask = new ItemTask(entry);
-            aclTask.a(destinationReady);
-            aclTask.A(hasRegisteredCmd);
+            ItemTask aclTask = new ItemTask(entry, null);
+            aclTask.SetCompletionEvent(destinationReady);
+            aclTask.SetWaitEvent(hasRegisteredCmd);
             list.Add(aclTask);
         }
         return list;
@@ -235,16 +251,16 @@ public class CopyMoveTaskFactory : CommandExecutor
         }
         try
         {
-            return FakeCloudClientACL.Clone(folder.a());
+            return FakeCloudClientACL.Clone(folder.Acl);
         }
         catch
         {
             // Any failure to read or clone this folder's ACL falls back to the parent's ACL.
-            return GetInheritedAcl(folder.fF() as GoogleFolder);
+            return GetInheritedAcl(folder.Parent as GoogleFolder);
         }
     }
 
-    protected override lQ CreateResultList()
+    protected override lQ CreateResponse()
     {
         return new lQ();
     }
@@ -253,35 +269,35 @@ public class CopyMoveTaskFactory : CommandExecutor
     /// Returns an empty list, never null, when there are no permissions, the entry is not a folder,
     /// or it has no bucket.
     /// </summary>
-    protected override UploadRuleCollection BuildFilterSet(UploadRuleCollection permissions, StorageFolder entry)
+    protected override Nb BuildFilterSet(Nb permissions, StorageEntry entry)
     {
         if (permissions == null || !(entry is GoogleFolder))
         {
-            return new UploadRuleCollection();
+            return new Nb();
         }
         BucketClient bucket = (BucketClient)((GoogleFolder)entry).GetDetails();
         if (bucket == null)
         {
-            return new UploadRuleCollection();
+            return new Nb();
         }
-        UploadRuleCollection result = new UploadRuleCollection();
-        foreach (UploadRule current in permissions.a(((GoogleFolder)entry).fd()))
+        Nb result = new Nb();
+        foreach (NB current in permissions.GetEnabledRulesFor(((GoogleFolder)entry).Settings))
         {
             // None keeps the rule, All keeps it only if it lists this bucket, and Deny keeps it
             // only if it does not list this bucket.
-            switch (current.C().A())
+            switch (current.PathFilter.Kind)
             {
                 case Nc.None:
                     result.Add(current);
                     break;
-                case Nc.All:
-                    if (current.C().a().Contains(bucket.Cq()))
+                case Nc.NameAscending:
+                    if (current.PathFilter.Paths.Contains(bucket.Name))
                     {
                         result.Add(current);
                     }
                     break;
-                case Nc.Deny:
-                    if (!current.C().a().Contains(bucket.Cq()))
+                case Nc.NameDescending:
+                    if (!current.PathFilter.Paths.Contains(bucket.Name))
                     {
                         result.Add(current);
                     }
@@ -294,15 +310,15 @@ public class CopyMoveTaskFactory : CommandExecutor
     /// <summary>
     /// Failures are logged and yield null, so a failed clone does not abort the copy.
     /// </summary>
-    protected override object CloneAcl(CloudNode entry)
+    protected override object CloneAcl(EntryState entry)
     {
         try
         {
             if ((entry as StorageFile) != null)
             {
-                return new lk(FakeCloudClientACL.Clone(entry.a()), ((StorageFile)entry).Headers);
+                return new lk(FakeCloudClientACL.Clone(entry.Acl), ((StorageFile)entry).Headers);
             }
-            return base.CloneWithHeaders(entry);
+            return base.CloneAcl(entry);
         }
         catch (Exception ex)
         {
@@ -314,9 +330,9 @@ public class CopyMoveTaskFactory : CommandExecutor
     /// <summary>
     /// A folder whose name equals the path separator string is refused as a copy source.
     /// </summary>
-    protected override bool CanWriteTo(StorageFolder entry)
+    protected override bool CanWriteTo(StorageEntry entry)
     {
-        if ((entry as GoogleFolder) != null && ((StorageFolder)entry).fc() == Strings.StringTable.DecodedText1())
+        if ((entry as GoogleFolder) != null && ((StorageEntry)entry).Name == Strings.StringTable.DecodedText1())
         {
             return false;
         }

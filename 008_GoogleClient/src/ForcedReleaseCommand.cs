@@ -1,6 +1,10 @@
+using EntryState = CloudNode;
+using StorageEntry = StorageFolder;
+using CommandContext = OperationParams;
+using FileTask = CommandBase;
 public class ForcedReleaseCommand : CopyCommand
 {
-    public ForcedReleaseCommand(CloudNode source, StorageFolder destination, OperationParams context)
+    public ForcedReleaseCommand(EntryState source, StorageEntry destination, CommandContext context)
         : base(source, destination, context) { }
 
     /// <summary>
@@ -8,12 +12,12 @@ public class ForcedReleaseCommand : CopyCommand
     /// </summary>
     protected override void Execute()
     {
-        CommandBase cmd = CopyMoveHelper.CreateTask(this, true);
+        FileTask cmd = CopyMoveHelper.CreateTask(this, true);
         CopyMoveHelper.PreserveHeaders(this);
         base.Execute();
         if (cmd != null)
         {
-            cmd.UpdateCompletedItemsLog();
+            cmd.Cancel();
         }
     }
 }

@@ -1,3 +1,4 @@
+using AclStore = PrincipalGroups;
 using System;
 using System.Collections.Generic;
 using TorbeRo.Base.Collections;
@@ -8,7 +9,7 @@ using Strings;
 
 public class GoogleClientAcl : CloudClientACL
 {
-    private PrincipalGroups m_googleObjectAcl;
+    private AclStore m_googleObjectAcl;
     private Settings m_options;
     private string m_bucket;
     private string m_key;
@@ -48,11 +49,11 @@ public class GoogleClientAcl : CloudClientACL
         // A null or empty key means the list belongs to the bucket itself.
         if (string.IsNullOrEmpty(key))
         {
-            m_googleObjectAcl = client.D(bucket);
+            m_googleObjectAcl = client.GetAccessControl(bucket);
         }
         else
         {
-            m_googleObjectAcl = client.c(bucket, key, null);
+            m_googleObjectAcl = client.GetObjectAccessControl(bucket, key, null);
         }
 
         bool isFullControl;
@@ -63,7 +64,7 @@ public class GoogleClientAcl : CloudClientACL
         var ownerACP = m_googleObjectAcl.Owner;
 
         var ownerACL = new ACLPrincipal(ownerACP.ID, string.Format(StringTable.DecodedText374(), ownerACP.Name), ownerACP.IsGroup,
-            PrincipalType.SpecialPrincipalType);
+            PrincipalType.Special);
 
         var privelegedGroups = new List<ACLPrincipal>();
         privelegedGroups.Add(ownerACL);
@@ -74,8 +75,8 @@ public class GoogleClientAcl : CloudClientACL
         // pass must set all three before AddPrincipal reads them.
         privelegedGroups.ForEach(delegate(ACLPrincipal privilegedGroup)
         {
-            permissions = m_googleObjectAcl.a(privilegedGroup);
-            if (privilegedGroup.PrincipalType == PrincipalType.SpecialPrincipalType)
+            permissions = m_googleObjectAcl.GroupsOf(privilegedGroup);
+            if (privilegedGroup.PrincipalType == PrincipalType.Special)
             {
                 //owner always has all rights
                 isFullControl = isWrite = isRead = true;
@@ -92,13 +93,13 @@ public class GoogleClientAcl : CloudClientACL
             AddPrincipal(privilegedGroup, isFullControl, isWrite, isRead);
         });
 
-        foreach (ACLPrincipal group in m_googleObjectAcl.B())
+        foreach (ACLPrincipal group in m_googleObjectAcl.AllPrincipals)
         {
             // Skips the three principals already added above. Adding them again would throw,
             // because m_internalList rejects duplicate names.
             if (group.ID != ownerACP.ID && group.ID != GoogleConstants.AclPrincipals.AuthenticatedUsersPrincipal.ID && group.ID != GoogleConstants.AclPrincipals.AllUsersPrincipal.ID)
             {
-                permissions = m_googleObjectAcl.a(group);
+                permissions = m_googleObjectAcl.GroupsOf(group);
 
                 isFullControl = permissions.Contains(StringTable.DecodedText129());
                 isWrite = permissions.Contains(StringTable.DecodedText128()) | isFullControl;
@@ -133,17 +134,17 @@ public class GoogleClientAcl : CloudClientACL
     {
         if (read || fullControl)
         {
-            m_googleObjectAcl.A(principal, StringTable.DecodedText127());
+            m_googleObjectAcl.AddToGroup(principal, StringTable.DecodedText127());
         }
 
         if (write || fullControl)
         {
-            m_googleObjectAcl.A(principal, StringTable.DecodedText128());
+            m_googleObjectAcl.AddToGroup(principal, StringTable.DecodedText128());
         }
 
         if (fullControl)
         {
-            m_googleObjectAcl.A(principal, StringTable.DecodedText129());
+            m_googleObjectAcl.AddToGroup(principal, StringTable.DecodedText129());
         }
 
         return AddPrincipal(principal, fullControl, write, read);
@@ -164,7 +165,7 @@ public class GoogleClientAcl : CloudClientACL
             };
             foreach (var per in permissions)
             {
-                m_googleObjectAcl.a(principal, per);
+                m_googleObjectAcl.RemoveFromGroup(principal, per);
             }
         }
     }
@@ -179,13 +180,13 @@ public class GoogleClientAcl : CloudClientACL
         if (string.IsNullOrEmpty(options.UserID))
         {
             var gClient = RequestFactory.CreateRequest(m_options);
-            var acl = gClient.c(m_bucket, m_key, null);
+            var acl = gClient.GetObjectAccessControl(m_bucket, m_key, null);
             options.UserID = acl.Owner.ID;
         }
 
         if (!string.IsNullOrEmpty(options.UserID))
         {
-            m_googleObjectAcl.a(options.UserID);
+            m_googleObjectAcl.ResetOwner(options.UserID);
         }
     }
 
@@ -197,11 +198,11 @@ public class GoogleClientAcl : CloudClientACL
     {
         var gClient = RequestFactory.CreateRequest(m_options);
         //apply all changes
-        foreach (ACLPrincipal principal in m_googleObjectAcl.B())
+        foreach (ACLPrincipal principal in m_googleObjectAcl.AllPrincipals)
         {
-            foreach (string perm in m_googleObjectAcl.a(principal))
+            foreach (string perm in m_googleObjectAcl.GroupsOf(principal))
             {
-                m_googleObjectAcl.a(principal, perm);
+                m_googleObjectAcl.RemoveFromGroup(principal, perm);
             }
         }
 
@@ -212,33 +213,33 @@ public class GoogleClientAcl : CloudClientACL
                 // The owner's rights are implicit, so no grants are written for it.
                 if (m_googleObjectAcl.Owner.ID != ace.Principal.ID)
                 {
-                    m_googleObjectAcl.A(ace.Principal, perm);
+                    m_googleObjectAcl.AddToGroup(ace.Principal, perm);
                 }
             }
         }
 
         //need to apply it now
-        var realAcl = gClient.D(m_bucket);
+        var realAcl = gClient.GetAccessControl(m_bucket);
         // When this list's owner differs from the bucket's real owner, the real owner is given
         // full control, write and read so it keeps access after the save.
-        if (OwnerPrincipal.ID != realAcl.a().ID)
+        if (OwnerPrincipal.ID != realAcl.Owner.ID)
         {
             var permissions = new[] {StringTable.DecodedText129(), StringTable.DecodedText128(), StringTable.DecodedText127()};
 
             foreach (var right in permissions)
             {
-                m_googleObjectAcl.A(realAcl.a(), right);
+                m_googleObjectAcl.AddToGroup(realAcl.Owner, right);
             }
         }
 
         // Chooses the bucket or the object ACL call with the same key rule the constructor uses.
         if (string.IsNullOrEmpty(m_key))
         {
-            gClient.A(m_bucket, m_googleObjectAcl);
+            gClient.SetBucketAcl(m_bucket, m_googleObjectAcl);
         }
         else
         {
-            gClient.A(m_bucket, m_key, null, m_googleObjectAcl);
+            gClient.SetObjectAcl(m_bucket, m_key, null, m_googleObjectAcl);
         }
     }
 
@@ -279,12 +280,12 @@ public class GoogleClientAcl : CloudClientACL
     public override void Clear()
     {
         m_internalList.Clear();
-        var readOnly = m_googleObjectAcl.A();
+        var readOnly = m_googleObjectAcl.IsEnabled;
         var owner = m_googleObjectAcl.Owner;
-        m_googleObjectAcl = new PrincipalGroups(readOnly, owner, GoogleConnection.d);
-        for (var i = m_googleObjectAcl.B().Count - 1; i >= 0; i--)
+        m_googleObjectAcl = new AclStore(readOnly, owner, GoogleConnection.TranslatePermission);
+        for (var i = m_googleObjectAcl.AllPrincipals.Count - 1; i >= 0; i--)
         {
-            m_googleObjectAcl.a(m_googleObjectAcl.B()[i]);
+            m_googleObjectAcl.RemoveFromGroups(m_googleObjectAcl.AllPrincipals[i]);
         }
     }
 
@@ -308,7 +309,7 @@ public class GoogleClientAcl : CloudClientACL
         var clone = new GoogleClientAcl(m_options);
         clone.m_bucket = bucket;
         clone.m_key = key;
-        clone.m_googleObjectAcl = new PrincipalGroups(IsReadOnly, m_googleObjectAcl.Owner, GoogleConnection.d);
+        clone.m_googleObjectAcl = new AclStore(IsReadOnly, m_googleObjectAcl.Owner, GoogleConnection.TranslatePermission);
         foreach (var ace in this)
         {
             // Goes through the public overload so each grant is written into the new store as well

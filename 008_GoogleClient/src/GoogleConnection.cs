@@ -22,6 +22,7 @@ using TorbeRo.GoogleClient.Data;
 using TorbeRo.GoogleClient.Google;
 using Strings;
 using Resources = TorbeRo.GoogleClient.Properties.Resources;
+using IStreamFilter = IHeaderCollection;
 
 public class GoogleConnection : IStorageClient
 {
@@ -929,19 +930,19 @@ public class GoogleConnection : IStorageClient
 
 			try
 			{
-				DecompressMode mode;
+				TransferMode mode;
 				// With a metadata source, or with DoNotDecompressDecrypt set, the body is passed
 				// through without decompression.
 				if (metadataSource != null || ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt)
 				{
-					mode = DecompressMode.None;
+					mode = TransferMode.Unspecified;
 				}
 				else
 				{
-					mode = DecompressMode.Decompress;
+					mode = TransferMode.Secondary;
 				}
 
-				result = new DecryptingStream(stream, responseHeaders, (NameProvider)SharedProvider.GetInstance(), mode, password);
+				result = new ProcessedStream(stream, responseHeaders, (IStreamFilter)SharedProvider.GetInstance(), mode, password);
 			}
 			catch
 			{

@@ -1,3 +1,9 @@
+using EntryState = CloudNode;
+using StorageEntry = StorageFolder;
+using CommandContext = OperationParams;
+using FileTask = CommandBase;
+using ContentSource = IOFile;
+using UploadOptions = CommandBase;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Options;
 
@@ -7,12 +13,12 @@ using TorbeRo.Client.Options;
 /// </summary>
 public class RetryCommand : UploadCommand
 {
-    public RetryCommand(CloudNode source, StorageFolder destination, OperationParams context)
+    public RetryCommand(EntryState source, StorageEntry destination, CommandContext context)
         : base(source, destination, context) { }
 
     protected override void Execute()
     {
-        if (SourceBucket is StorageFolder && ((StorageFolder)SourceBucket).IsBucket())
+        if (Settings is StorageEntry && Settings.Kind == TorbeRo.Client.IO.ObjectType.Bucket)
         {
             return;
         }
@@ -20,14 +26,14 @@ public class RetryCommand : UploadCommand
         {
             try
             {
-                if (!State.IsRestarted)
+                if (!((CopySettings)Status).IsEnabled())
                 {
-                    CommandBase cmd = CopyMoveHelper.CreateTask(this);
+                    FileTask cmd = CopyMoveHelper.CreateTask(this);
                     CopyMoveHelper.PreserveHeaders(this);
                     base.Execute();
                     if (cmd != null)
                     {
-                        cmd.UpdateCompletedItemsLog();
+                        cmd.Cancel();
                     }
                     break;
                 }
@@ -36,14 +42,14 @@ public class RetryCommand : UploadCommand
                     ChunkedFileNode lsc;
                     // Without a logged stream command, resumes from a chunked file already present
                     // at the destination under the same name.
-                    if (State.LogStreamCommand == null)
+                    if (((CopySettings)Status).Account() == null)
                     {
-                        StorageFile existing = ((GoogleFolder)Destination).FindFile(Source.FileName, true);
+                        StorageFile existing = ((GoogleFolder)Policy).FindFile(Settings.Name, true);
                         lsc = existing as ChunkedFileNode;
                     }
                     else
                     {
-                        lsc = State.LogStreamCommand as ChunkedFileNode;
+                        lsc = ((CopySettings)Status).Account() as ChunkedFileNode;
                     }
                     if (lsc == null)
                     {
@@ -52,25 +58,24 @@ public class RetryCommand : UploadCommand
                     }
                     else
                     {
-                        lsc.Upload((IOFile)Source, this);
+                        lsc.Upload((ContentSource)Settings, this);
                         break;
                     }
                 }
             }
             catch (NeedRestartException)
             {
-                State.SetRestarted(false);
-                RestartUpload = true;
+                ((CopySettings)Status).IsEnabled(false);
             }
         }
     }
 
-    public override CommandBase ResolveNext()
+    public override ICloudObject Clone()
     {
-        if (Source is FolderSource)
+        if (Settings is ContentSource && ((ContentSource)Settings).CanResume())
         {
-            // Marks folder sources so that the next Execute takes the resume path.
-            State.SetRestarted(true);
+            // Marks sources that can resume so that the next Execute takes the resume path.
+            ((CopySettings)Status).IsEnabled(true);
         }
         return this;
     }
@@ -82,7 +87,7 @@ public class RetryCommand : UploadCommand
 /// </summary>
 public class SharedRemoveCommand : UploadOptions
 {
-    public SharedRemoveCommand(CloudNode source, StorageFolder destination)
+    public SharedRemoveCommand(EntryState source, StorageEntry destination)
         : base(source, destination) { }
 
     public SharedRemoveCommand(object options)
@@ -90,15 +95,15 @@ public class SharedRemoveCommand : UploadOptions
 
     protected override void Execute()
     {
-        GoogleSettings r = SourceBucket.Settings as GoogleSettings;
+        GoogleSettings r = Settings.Settings as GoogleSettings;
         if (r != null)
         {
-            r.SharedToMe.Remove(SourceBucket.Name);
+            r.SharedToMe.Remove(Settings.Name);
         }
     }
 
-    public override CommandType GetCommandType()
+    public override CommandType CommandKind()
     {
-        return CommandType.Upload;
+        return CommandType.RemoveExternalBucket;
     }
 }

@@ -1,3 +1,8 @@
+using StorageProvider = StorageProviderBase;
+using StorageEntry = StorageFolder;
+using EntryState = CloudNode;
+using ContentSource = IOFile;
+using ObjectPath = DelimitedPath;
 using System;
 using System.IO;
 using TorbeRo.Base.Exceptions;
@@ -10,14 +15,14 @@ using Strings;
 /// <summary>
 ///  Accesses objects placed in storage as a listing of directories.
 /// </summary>
-public class GoogleStorageProvider : StorageProviderBase
+public class GoogleStorageProvider : StorageProvider
 {
     public GoogleStorageProvider(Settings options)
     {
         settings = options;
     }
 
-    protected override StorageFolder CreateRootFolder()
+    protected override StorageEntry CreateRootFolder()
     {
         return new GoogleFolder(settings);
     }
@@ -36,10 +41,10 @@ public class GoogleStorageProvider : StorageProviderBase
             return false;
         }
 
-        foreach (StorageFolder item in CreateRootFolder().C())
+        foreach (StorageEntry item in CreateRootFolder().GetSubFolders())
         {
             // Owned buckets are compared case-insensitively by name.
-            if (((CloudNode) item).Cq().Equals(bucketName, StringComparison.CurrentCultureIgnoreCase))
+            if (((EntryState) item).Name.Equals(bucketName, StringComparison.CurrentCultureIgnoreCase))
             {
                 ex = new Exception(string.Format(Resources.strYouAreOwner));
                 return false;
@@ -58,15 +63,15 @@ public class GoogleStorageProvider : StorageProviderBase
         }
     }
 
-    public StorageFolder CreateChild(string bucketName)
+    public StorageEntry CreateChild(string bucketName)
     {
         // Links the bucket entry to a fresh root entry as its parent.
-        StorageFolder result = new GoogleFolder(BnO, bucketName, null);
-        ((CloudNode) result).BlC = CreateRootFolder();
+        StorageEntry result = new GoogleFolder(settings, bucketName, null);
+        ((EntryState) result).parent = CreateRootFolder();
         return result;
     }
 
-    public override IOFile ResolveItem(string path, bool ensureExists)
+    public override ContentSource ResolveItem(string path, bool ensureExists)
     {
         // A path with no slash, or with its only slash at index 0, has no bucket part and is
         // rejected.
@@ -80,15 +85,15 @@ public class GoogleStorageProvider : StorageProviderBase
         var container = (GoogleFolder) OpenPath(directoryPath, ensureExists);
         // The text after the last slash is the file name. For example, "bucket/dir/a.txt" resolves
         // "a.txt" inside the "bucket/dir" folder.
-        var result = (StorageFile) container.di(path.Substring(path.LastIndexOf('/')).TrimStart(new[] { '/' }));
+        var result = (StorageFile) container.GetFile(path.Substring(path.LastIndexOf('/')).TrimStart(new[] { '/' }));
         return result;
     }
 
-    public override IOFile FindItem(string path)
+    public override ContentSource FindItem(string path)
     {
         var f = ResolveItem(path, true);
         // Throws FileNotFoundException when the resolved node is not reported as existing.
-        if (((CloudNode) f).CQ())
+        if (((EntryState) f).IsDirectory)
         {
             return f;
         }
@@ -96,10 +101,10 @@ public class GoogleStorageProvider : StorageProviderBase
         throw new FileNotFoundException(StringTable.DecodedText376(), path);
     }
 
-    public override StorageFolder GetFolderByPath(string path)
+    public override StorageEntry GetFolderByPath(string path)
     {
         var client = RequestFactory.CreateRequest(base.GetSettings());
-        var gPath = DelimitedPath.Parse(path);
+        var gPath = ObjectPath.Parse(path);
         try
         {
             if (gPath.IsEmpty())
@@ -143,7 +148,7 @@ public class GoogleStorageProvider : StorageProviderBase
             var googleDirInfo = new GoogleFolder(base.GetSettings(), gPath.GetRoot(), container);
             if (isPseudoFolder)
             {
-                ((CloudNode) googleDirInfo).a(ObjectType.PseudoFolderObject);
+                ((EntryState) googleDirInfo).SetKind(ObjectType.VirtualFolder);
             }
 
             return googleDirInfo;

@@ -19,3 +19,19 @@ namespace TorbeRo.Base.BinaryUtils
 namespace TorbeRo.Base.Logger
 {
 }
+
+namespace TorbeRo.Base.IO
+{
+}
+
+namespace TorbeRo.Client.Exceptions
+{
+}
+
+namespace TorbeRo.Client.CommandProcessor
+{
+}
+
+namespace TorbeRo.Client.Validation
+{
+}

@@ -1,6 +1,10 @@
+using EntryState = CloudNode;
+using StorageEntry = StorageFolder;
+using CommandContext = OperationParams;
+using FileTask = CommandBase;
 public class ReleasingCommand : MoveCommand
 {
-    public ReleasingCommand(CloudNode source, StorageFolder destination, OperationParams context)
+    public ReleasingCommand(EntryState source, StorageEntry destination, CommandContext context)
         : base(source, destination, context) { }
 
     /// <summary>
@@ -9,11 +13,11 @@ public class ReleasingCommand : MoveCommand
     /// </summary>
     protected override void Execute()
     {
-        CommandBase cmd = CopyMoveHelper.CreateTask(this);
+        FileTask cmd = CopyMoveHelper.CreateTask(this);
         base.Execute();
         if (cmd != null)
         {
-            cmd.UpdateCompletedItemsLog();
+            cmd.Cancel();
         }
     }
 }

@@ -1,11 +1,12 @@
-internal class SharedProvider : NameProvider {
+using ProviderBase = NameMatcher;
+internal class SharedProvider : ProviderBase {
     /// <summary>
     /// Volatile so a thread that skips the lock still sees a fully built instance once the
     /// reference is non-null.
     /// </summary>
-    private static volatile NameProvider instance;
+    private static volatile ProviderBase instance;
     [System.Runtime.CompilerServices.SpecialName]
-    public static NameProvider GetInstance() {
+    public static ProviderBase GetInstance() {
         bool lockTaken;
         object lockObject = default;
         if ((object)instance == null) {
@@ -31,20 +32,25 @@ internal class SharedProvider : NameProvider {
     /// </summary>
     private SharedProvider() {
     }
-    public override string GetPrimaryName {
-        get { return GoogleConstants.MetaHeaders.MetaPrefixedNameA; }
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string ContentType() {
+        return GoogleConstants.MetaHeaders.MetaPrefixedNameA;
     }
-    public override string GetSecondaryName {
-        get { return GoogleConstants.MetaHeaders.MetaPrefixedNameB; }
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string ContentEncoding() {
+        return GoogleConstants.MetaHeaders.MetaPrefixedNameB;
     }
-    public override string GetTertiaryName {
-        get { return GoogleConstants.MetaHeaders.MetaPrefixedNameC; }
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string CacheControl() {
+        return GoogleConstants.MetaHeaders.MetaPrefixedNameC;
     }
-    public override string GetQuaternaryName {
-        get { return GoogleConstants.MetaHeaders.MetaPrefixedNameE; }
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string ETag() {
+        return GoogleConstants.MetaHeaders.MetaPrefixedNameE;
     }
-    public override string GetQuinaryName {
-        get { return GoogleConstants.MetaHeaders.MetaPrefixedNameD; }
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string LastModified() {
+        return GoogleConstants.MetaHeaders.MetaPrefixedNameD;
     }
     private static object syncRoot = new object();
 }

@@ -268,7 +268,7 @@ public class StorageClient : RequestClient
 
 	public ApiResponse GetBucketRoot()
 	{
-		return CreateRequest(RequestStyle.Path, FormatValidator.AllowedVerb2, null, null, null, null);
+		return CreateRequest(RequestStyle.Path, FormatValidator.AllowedVerb4, null, null, null, null);
 	}
 
 	public ApiResponse SendDelete(RequestStyle type, string bucket)
@@ -330,7 +330,7 @@ public class StorageClient : RequestClient
 
 	public ApiResponse SendWithSubresource(RequestStyle type, string bucket)
 	{
-		return CreateRequest(type, FormatValidator.AllowedVerb4, bucket, null, null, null);
+		return CreateRequest(type, FormatValidator.AllowedVerb2, bucket, null, null, null);
 	}
 
 	public ApiResponse SendWithQuery(RequestStyle type, string bucket, string objectKey)
@@ -350,7 +350,7 @@ public class StorageClient : RequestClient
 		}
 		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
 		headers[global::HeaderNames.HeaderKey03] = StringTable.DecodedText15();
-		return CreateRequest(type, FormatValidator.AllowedVerb2, bucket, objectKey, sQuery, headers, null, true, null);
+		return CreateRequest(type, FormatValidator.AllowedVerb4, bucket, objectKey, sQuery, headers, null, true, null);
 	}
 
 	public ApiResponse SendListObjects(RequestStyle type, string bucket, string objectKey, string versionId)
@@ -362,7 +362,7 @@ public class StorageClient : RequestClient
 			queryParams[HeaderNames.VersionIdParam] = versionId;
 			sQuery = CollectionHelper.A(queryParams);
 		}
-		return CreateRequest(type, FormatValidator.AllowedVerb4, bucket, objectKey, sQuery, null);
+		return CreateRequest(type, FormatValidator.AllowedVerb2, bucket, objectKey, sQuery, null);
 	}
 
 	public ApiResponse SendObject(RequestStyle type, string bucket, string objectKey, string versionId, CancelToken options)

@@ -1,6 +1,7 @@
 using System;
 
 using TorbeRo.Base;
+using TordaFenLogger = AppLogger;
 
 namespace TorbeRo.GoogleClient
 {
