@@ -1,3 +1,20 @@
+using AccessControlPolicy = BucketListing;
+using AclStore = PrincipalGroups;
+using BucketInfoBase = BucketInfo;
+using ChunkHelperBase = ChunkNaming;
+using ChunkResponse = ApiResponse;
+using CompressingStream = CompressionStream;
+using EncryptionWriter = EncryptingStream;
+using FileTask = CommandBase;
+using HeaderMap = CaseInsensitiveDictionary;
+using IMetadataSource = ChunkRange;
+using ObjectInfo = ObjectEntry;
+using ObjectListResult = ObjectListing;
+using ObjectVersionListResult = ObjectVersionListing;
+using StorageConnection = IStorageClient;
+using TempFileHelper = FileOperations;
+using TempFileStream = LocalFileStream;
+using TransferProgressArgs = ProgressEventArgs;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -24,7 +41,7 @@ using Strings;
 using Resources = TorbeRo.GoogleClient.Properties.Resources;
 using IStreamFilter = IHeaderCollection;
 
-public class GoogleConnection : IStorageClient
+public class GoogleConnection : StorageConnection
 {
 	private readonly List<ACLPrincipal> m_knownPrincipals;
 
@@ -36,13 +53,13 @@ public class GoogleConnection : IStorageClient
 
 	private ChunkSettings m_chunkSettings;
 
-	private ChunkNaming m_chunksManager;
+	private ChunkHelperBase m_chunksManager;
 
 	private bool m_UsePrefix;
 
 	private EncryptionSettings m_encryption;
 
-	public EventHandler<ProgressEventArgs> TransferProgress;
+	public EventHandler<TransferProgressArgs> TransferProgress;
 
 	private bool m_retryEnabled;
 
@@ -166,7 +183,7 @@ public class GoogleConnection : IStorageClient
 
 		this.m_chunkSettings = chunkSettings == null ? new ChunkSettings() : chunkSettings;
 
-		m_chunksManager = new ChunkNaming(this, m_chunkSettings);
+		m_chunksManager = new ChunkHelperBase(this, m_chunkSettings);
 
 		this.m_encryption = (encryption == null ? new EncryptionSettings() : encryption);
 		Logger.DebugFormat(StringTable.DecodedText150(), StringTable.DecodedText151(), google.UseHttps);
@@ -234,11 +251,11 @@ public class GoogleConnection : IStorageClient
 		string methodParameters = string.Format(StringTable.DecodedText154(), bucketName, objectKey, uploadId);
 		InfoRequest(StringTable.DecodedText155(), methodParameters);
 
-		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+		HeaderMap headers = new HeaderMap(false);
 		headers[HeaderNames.HeaderKey13] = StringTable.DecodedText156();
 		headers[HeaderNames.HeaderKey17] = StringTable.DecodedText157();
 
-		ApiResponse response = SendWithRedirect(bucketName, null,
+		ChunkResponse response = SendWithRedirect(bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendWithCopySource(requestStyle, bucketName, objectKey, uploadId, headers, cancelable);
@@ -283,7 +300,7 @@ public class GoogleConnection : IStorageClient
 	{
 		Logger.InfoFormat(StringTable.DecodedText159(), bucketName);
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -304,7 +321,7 @@ public class GoogleConnection : IStorageClient
 	{
 		Logger.InfoFormat(StringTable.DecodedText161(), bucketName);
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -344,7 +361,7 @@ public class GoogleConnection : IStorageClient
 	{
 		Logger.Info(StringTable.DecodedText165());
 
-		ApiResponse response = m_google.GetBucketRoot();
+		ChunkResponse response = m_google.GetBucketRoot();
 
 		Logger.InfoFormat(StringTable.DecodedText166(), response.Status.StatusCode);
 
@@ -407,15 +424,15 @@ public class GoogleConnection : IStorageClient
 	/// Sends the bucket-list request. The parsed list also carries the owner, which is added to the
 	/// known principals.
 	/// </summary>
-	public BucketListing ReadAcl()
+	public AccessControlPolicy ReadAcl()
 	{
 		Logger.InfoFormat(StringTable.DecodedText167(), new object[0]);
 
-		ApiResponse response = m_google.ListBuckets();
+		ChunkResponse response = m_google.ListBuckets();
 
 		Logger.InfoFormat(StringTable.DecodedText168(), response.Status.StatusCode);
 
-		BucketListing ret;
+		AccessControlPolicy ret;
 		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
 			ret = BucketListing.Parse(response.GetXmlReader());
@@ -453,7 +470,7 @@ public class GoogleConnection : IStorageClient
 			throw exc;
 		}
 
-		ApiResponse response = m_google.CreateBucket(bucketName, bucketLocation);
+		ChunkResponse response = m_google.CreateBucket(bucketName, bucketLocation);
 
 		Logger.InfoFormat(StringTable.DecodedText172(), bucketName, bucketLocation, response.Status.StatusCode);
 
@@ -473,7 +490,7 @@ public class GoogleConnection : IStorageClient
 	{
 		Logger.InfoFormat(StringTable.DecodedText174(), bucketName);
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -510,7 +527,7 @@ public class GoogleConnection : IStorageClient
 		return ListObjects(bucketName, prefix, null, processor, cancelable).Objects;
 	}
 
-	public ObjectListing ListObjects(
+	public ObjectListResult ListObjects(
 		string bucketName,
 		string prefix,
 		string delimiter,
@@ -521,7 +538,7 @@ public class GoogleConnection : IStorageClient
 		return ListObjects(bucketName, prefix, delimiter, processor, new TransferOptions(StringTable.DecodedText177(), SearchType.Exclude), cancelable);
 	}
 
-	public ObjectListing ListObjects(
+	public ObjectListResult ListObjects(
 		string bucketName,
 		string prefix,
 		string delimiter,
@@ -530,7 +547,7 @@ public class GoogleConnection : IStorageClient
 		CancelToken cancelable
 	)
 	{
-		ObjectListing ret = CollectObjectPages(bucketName, prefix, delimiter, processor, sortComparer, cancelable);
+		ObjectListResult ret = CollectObjectPages(bucketName, prefix, delimiter, processor, sortComparer, cancelable);
 
 		foreach (ObjectEntry objectMetaData in (ReadOnlyList<ObjectEntry>)ret.Objects)
 		{
@@ -546,7 +563,7 @@ public class GoogleConnection : IStorageClient
 	/// truncated, the processor asks to stop, or no next marker can be found. Objects from all
 	/// pages are kept, and each common prefix is kept once across pages.
 	/// </summary>
-	internal ObjectListing CollectObjectPages(
+	internal ObjectListResult CollectObjectPages(
 		string bucketName,
 		string prefix,
 		string delimiter,
@@ -555,7 +572,7 @@ public class GoogleConnection : IStorageClient
 		CancelToken cancelable
 	)
 	{
-		var result = new List<ObjectEntry>();
+		var result = new List<ObjectInfo>();
 
 		List<string> allDelimiters = new List<string>();
 
@@ -577,7 +594,7 @@ public class GoogleConnection : IStorageClient
 						prefix,
 						nextMarker,
 						0,
-						false, delimiter, new List<ObjectEntry>(), new List<string>()
+						false, delimiter, new List<ObjectInfo>(), new List<string>()
 				);
 			}
 
@@ -617,7 +634,7 @@ public class GoogleConnection : IStorageClient
 			// Provide progress for this listing..
 			if (processor != null && processor(
 					res.CommonPrefixes,
-					new List<ObjectEntry>(res.Objects),
+					new List<ObjectInfo>(res.Objects),
 					result,
 					sortComparer,
 					!res.IsTruncated
@@ -637,10 +654,10 @@ public class GoogleConnection : IStorageClient
 			result.Count
 		);
 
-		return new ObjectListing(result, allDelimiters);
+		return new ObjectListResult(result, allDelimiters);
 	}
 
-	internal ObjectVersionListing ListObjectVersions(
+	internal ObjectVersionListResult ListObjectVersions(
 		string bucketName,
 		string prefix,
 		string delimiter,
@@ -649,7 +666,7 @@ public class GoogleConnection : IStorageClient
 		CancelToken cancelable
 	)
 	{
-		return new ObjectVersionListing(new List<ObjectVersion>(), new List<string>());
+		return new ObjectVersionListResult(new List<ObjectVersion>(), new List<string>());
 	}
 
 	/// <summary>
@@ -686,7 +703,7 @@ public class GoogleConnection : IStorageClient
 	{
 		Logger.InfoFormat(StringTable.DecodedText180(), bucketName, objectKey);
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName, objectKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -720,7 +737,7 @@ public class GoogleConnection : IStorageClient
 	/// A null bucket returns false with metaData left null. The other false returns give an empty
 	/// map.
 	/// </summary>
-	public bool TryGetObjectHeaders(string bucketName, string objectKey, string version, out CaseInsensitiveDictionary metaData)
+	public bool TryGetObjectHeaders(string bucketName, string objectKey, string version, out HeaderMap metaData)
 	{
 		if (bucketName == null)
 		{
@@ -738,7 +755,7 @@ public class GoogleConnection : IStorageClient
 		return TryGetSingleObjectHeaders(bucketName, mapKey, version, out metaData);
 	}
 
-	public bool TryGetSingleObjectHeaders(string bucketName, string objectKey, string version, out CaseInsensitiveDictionary metaData)
+	public bool TryGetSingleObjectHeaders(string bucketName, string objectKey, string version, out HeaderMap metaData)
 	{
 		Logger.InfoFormat(StringTable.DecodedText183(), bucketName, objectKey);
 
@@ -746,9 +763,9 @@ public class GoogleConnection : IStorageClient
 		// ReadAcl, and metaData stays empty.
 		if (string.IsNullOrEmpty(objectKey))
 		{
-			metaData = new CaseInsensitiveDictionary(false);
-			BucketListing buckets = ReadAcl();
-			foreach (BucketInfo bucket in buckets)
+			metaData = new HeaderMap(false);
+			AccessControlPolicy buckets = ReadAcl();
+			foreach (BucketInfoBase bucket in buckets)
 			{
 				if (bucket.GetBucketName() == bucketName)
 				{
@@ -758,7 +775,7 @@ public class GoogleConnection : IStorageClient
 			return false;
 		}
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName, objectKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -775,7 +792,7 @@ public class GoogleConnection : IStorageClient
 		// aVi means the object is absent and gives false. Any other non-success status throws.
 		if (response.Status.Equals(HttpStatusInfo.NotFound))
 		{
-			metaData = new CaseInsensitiveDictionary(false);
+			metaData = new HeaderMap(false);
 			return false;
 		}
 
@@ -784,7 +801,7 @@ public class GoogleConnection : IStorageClient
 		throw ex;
 	}
 
-	public CaseInsensitiveDictionary GetObjectHeaders(string bucketName, string objectKey, string version)
+	public HeaderMap GetObjectHeaders(string bucketName, string objectKey, string version)
 	{
 		if (!m_chunksManager.IsChunked(bucketName, objectKey))
 		{
@@ -793,18 +810,18 @@ public class GoogleConnection : IStorageClient
 
 		string mapKey = m_chunksManager.ResolveName(objectKey);
 		ChunkManifest map = m_chunksManager.LoadManifest(bucketName, mapKey, null);
-		CaseInsensitiveDictionary headers = GetSingleObjectHeaders(bucketName, mapKey, version);
+		HeaderMap headers = GetSingleObjectHeaders(bucketName, mapKey, version);
 		// The map object's own headers describe the map, so the length header is replaced by the
 		// total size recorded in the map.
 		headers[HeaderNames.HeaderKey13] = map.Size.ToString();
 		return headers;
 	}
 
-	public CaseInsensitiveDictionary GetSingleObjectHeaders(string bucketName, string objectKey, string version)
+	public HeaderMap GetSingleObjectHeaders(string bucketName, string objectKey, string version)
 	{
 		Logger.InfoFormat(StringTable.DecodedText186(), bucketName, objectKey);
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName, objectKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
@@ -836,7 +853,7 @@ public class GoogleConnection : IStorageClient
 		string bucketName,
 		string objectKey,
 		string version,
-		ChunkRange metadataSource,
+		IMetadataSource metadataSource,
 		bool decompress,
 		string password,
 		CancelToken cancelable
@@ -885,7 +902,7 @@ public class GoogleConnection : IStorageClient
 		// Decompression
 		if (map.CompressionInfo != null)
 		{
-			decompressed = new CompressionStream(decrypted);
+			decompressed = new CompressingStream(decrypted);
 		}
 		else
 		{
@@ -900,7 +917,7 @@ public class GoogleConnection : IStorageClient
 		string bucketName,
 		string objectKey,
 		string version,
-		ChunkRange metadataSource,
+		IMetadataSource metadataSource,
 		string password,
 		bool retrieveMetaData,
 		CancelToken cancelable
@@ -908,7 +925,7 @@ public class GoogleConnection : IStorageClient
 	{
 		Logger.InfoFormat(StringTable.DecodedText189(), bucketName, objectKey, retrieveMetaData);
 
-		ApiResponse response = SendWithRedirect(bucketName, objectKey,
+		ChunkResponse response = SendWithRedirect(bucketName, objectKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendObjectWithMetadata(requestStyle, bucketName, objectKey, version, metadataSource, retrieveMetaData, cancelable);
@@ -966,7 +983,7 @@ public class GoogleConnection : IStorageClient
 	public void UploadString(string bucketName, string objectKey, string data, CancelToken cancelable)
 	{
 		// Encoding.UTF8.GetBytes adds no byte order mark.
-		this.UploadBytes(bucketName, objectKey, new CaseInsensitiveDictionary(false), Encoding.UTF8.GetBytes(data), cancelable);
+		this.UploadBytes(bucketName, objectKey, new HeaderMap(false), Encoding.UTF8.GetBytes(data), cancelable);
 	}
 
 	public void UploadBytes(string bucketName, string objectKey, CaseInsensitiveDictionary metaData, byte[] data, CancelToken cancelable)
@@ -983,7 +1000,7 @@ public class GoogleConnection : IStorageClient
 		// FileShare.ReadWrite lets other processes keep the file open for writing. The length is
 		// taken once, before the upload starts.
 		PutObject(bucketName, objectKey, metaData,
-				  () => FileOperations.A(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite),
+				  () => TempFileHelper.A(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite),
 				  true, new NativeFile(filePath).G(), cancelable);
 
 		Logger.InfoFormat(StringTable.DecodedText194(), bucketName, objectKey, filePath);
@@ -1007,7 +1024,7 @@ public class GoogleConnection : IStorageClient
 	/// </summary>
 	private void PutObject(string bucketName,
 						   string objectKey,
-						   CaseInsensitiveDictionary metaData,
+						   HeaderMap metaData,
 						   Fn<Stream> datadelegate,
 						   bool retrieveMetaData,
 						   long obL,
@@ -1034,7 +1051,7 @@ public class GoogleConnection : IStorageClient
 			// suffix.
 			if (m_UsePrefix)
 			{
-				metaData = metaData ?? new CaseInsensitiveDictionary(false);
+				metaData = metaData ?? new HeaderMap(false);
 				metaData[HeaderNames.HeaderKey11] = StringTable.DecodedText15();
 				// The uncompressed length is kept in a metadata header, because the body sent has
 				// the compressed length.
@@ -1079,7 +1096,7 @@ public class GoogleConnection : IStorageClient
 
 						try
 						{
-							using (Stream tempFileStream = FileOperations.a(tempFile))
+							using (Stream tempFileStream = TempFileHelper.a(tempFile))
 							{
 								compressor = new CompressionStream(tempFileStream);
 								CollectionHelper.A(datadelegate(), compressor, (ICancelable)progressSync, false);
@@ -1093,9 +1110,9 @@ public class GoogleConnection : IStorageClient
 							// exception is the one that surfaces.
 							try
 							{
-								if (FileOperations.C(tempFile))
+								if (TempFileHelper.C(tempFile))
 								{
-									FileOperations.b(tempFile);
+									TempFileHelper.b(tempFile);
 								}
 							}
 							catch
@@ -1107,14 +1124,14 @@ public class GoogleConnection : IStorageClient
 
 						// DeleteOnClose removes the temp file when dataStream is closed in the
 						// finally block.
-						dataStream = new LocalFileStream(tempFile, FileMode.Open, FileAccess.Read, FileShare.Read, 65536, FileOptions.DeleteOnClose | FileOptions.SequentialScan);
+						dataStream = new TempFileStream(tempFile, FileMode.Open, FileAccess.Read, FileShare.Read, 65536, FileOptions.DeleteOnClose | FileOptions.SequentialScan);
 						compressedLength = dataStream.Length;
 
 						UploadSingleObject(bucketName, objectKey, metaData, () => dataStream, retrieveMetaData, compressedLength, cancelable);
 
-						// CommandBase progress gets the compressed length, which is the size of the
+						// FileTask progress gets the compressed length, which is the size of the
 						// body uploaded.
-						if (cancelable is CommandBase)
+						if (cancelable is FileTask)
 						{
 							((CommandBase)cancelable).SetPosition(compressedLength);
 						}
@@ -1134,7 +1151,7 @@ public class GoogleConnection : IStorageClient
 
 						UploadSingleObject(bucketName, objectKey, metaData, () => dataStream, retrieveMetaData, compressedLength, cancelable);
 
-						if (cancelable is CommandBase)
+						if (cancelable is FileTask)
 						{
 							((CommandBase)cancelable).SetPosition(compressedLength);
 						}
@@ -1211,7 +1228,7 @@ public class GoogleConnection : IStorageClient
 				try
 				{
 					CompressionStream fundalicStream = null;
-					EncryptingStream cryptStream = null;
+					EncryptionWriter cryptStream = null;
 					var chunkKeys = new StringCollection();
 
 					try
@@ -1222,7 +1239,7 @@ public class GoogleConnection : IStorageClient
 						// reverse order.
 						if (m_encryption.UseEncryption)
 						{
-							cryptStream = new EncryptingStream(temp, m_encryption.Algorithm, m_encryption.Key);
+							cryptStream = new EncryptionWriter(temp, m_encryption.Algorithm, m_encryption.Key);
 							preCrypt = cryptStream;
 							// The algorithm, the key size in bits and the IV go into the map; the
 							// key itself does not, so reading back derives it from a password.
@@ -1356,7 +1373,7 @@ public class GoogleConnection : IStorageClient
 									if (singleObject)
 									{
 										chunkname = objectKey;
-										metaData = metaData ?? new CaseInsensitiveDictionary(false);
+										metaData = metaData ?? new HeaderMap(false);
 										metaData[HeaderNames.HeaderKey11] = StringTable.DecodedText15();
 										metaData[GoogleConstants.MetaHeaders.MetaPrefixedNameA] = obL.ToString();
 									}
@@ -1395,7 +1412,7 @@ public class GoogleConnection : IStorageClient
 
 									resTotal = resTotal + reslen;
 
-									if (cancelable is CommandBase)
+									if (cancelable is FileTask)
 									{
 										((CommandBase)cancelable).SetPosition(resTotal);
 									}
@@ -1527,7 +1544,7 @@ public class GoogleConnection : IStorageClient
 	/// </summary>
 	internal void UploadSingleObject(string bucketName,
 							string objectKey,
-							CaseInsensitiveDictionary metaData,
+							HeaderMap metaData,
 							Fn<Stream> streamdelegate,
 							bool retrieveMetaData,
 							long expectedLength,
@@ -1535,9 +1552,9 @@ public class GoogleConnection : IStorageClient
 	{
 		Logger.InfoFormat(StringTable.DecodedText195(), bucketName, objectKey);
 
-		metaData = metaData ?? new CaseInsensitiveDictionary(false);
+		metaData = metaData ?? new HeaderMap(false);
 
-		metaData = new CaseInsensitiveDictionary(metaData, false);
+		metaData = new HeaderMap(metaData, false);
 
 		// With retry enabled an MD5 header is sent. It is the fixed digest when there is no
 		// stream, the stream's digest when the stream can seek, and absent when it cannot.
@@ -1579,7 +1596,7 @@ public class GoogleConnection : IStorageClient
 
 		RequestStyle rs = RequestStyle.Path;
 
-		ApiResponse response = null;
+		ChunkResponse response = null;
 
 		metaData[HeaderNames.HeaderKey13] = expectedLength.ToString();
 
@@ -1609,7 +1626,7 @@ public class GoogleConnection : IStorageClient
 
 	public void PutSingleObject(string bucketName,
 							string objectKey,
-							CaseInsensitiveDictionary metaData,
+							HeaderMap metaData,
 							Fn<Stream> streamdelegate,
 							bool retrieveMetaData,
 							long expectedLength,
@@ -1618,7 +1635,7 @@ public class GoogleConnection : IStorageClient
 		UploadSingleObject(bucketName, objectKey, metaData, streamdelegate, retrieveMetaData, expectedLength, cancelable);
 	}
 
-	public CopyResult CopyObject(string bucketName, string objectKey, CaseInsensitiveDictionary metaData)
+	public CopyResult CopyObject(string bucketName, string objectKey, HeaderMap metaData)
 	{
 		Logger.InfoFormat(StringTable.DecodedText198(), bucketName, objectKey);
 
@@ -1628,7 +1645,7 @@ public class GoogleConnection : IStorageClient
 		{
 			// The ACL is read before the in-place copy and written back after it, so the object
 			// keeps its grants. If the copy throws, no ACL is written.
-			PrincipalGroups acl = GetObjectAccessControl(bucketName, objectKey, null);
+			AclStore acl = GetObjectAccessControl(bucketName, objectKey, null);
 			result = CopyObjectInternal(bucketName, objectKey, null, bucketName, objectKey, MetadataDirective.Replace, metaData, null);
 			SetObjectAcl(bucketName, objectKey, null, acl);
 			Logger.InfoFormat(StringTable.DecodedText199(), bucketName, objectKey);
@@ -1657,13 +1674,13 @@ public class GoogleConnection : IStorageClient
 		return CopyObject(sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, metaValue, null);
 	}
 
-	public CopyResult CopyObject(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, string metaValue, CaseInsensitiveDictionary metaData)
+	public CopyResult CopyObject(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, string metaValue, HeaderMap metaData)
 	{
-		CaseInsensitiveDictionary headers = null;
+		HeaderMap headers = null;
 
 		if (metaValue != null)
 		{
-			headers = new CaseInsensitiveDictionary(false);
+			headers = new HeaderMap(false);
 			headers[GoogleConstants.MetaHeaders.MetaValueHeader] = metaValue;
 		}
 
@@ -1671,7 +1688,7 @@ public class GoogleConnection : IStorageClient
 		{
 			if (headers == null)
 			{
-				headers = new CaseInsensitiveDictionary(false);
+				headers = new HeaderMap(false);
 			}
 
 			// Entries from metaData are written after metaValue and win on the same header name.
@@ -1691,12 +1708,12 @@ public class GoogleConnection : IStorageClient
 		return CopyObjectInternal(sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, directive, headers, null);
 	}
 
-	public CopyResult CopyObject(string sourceBucket, string sourceKey, string destinationBucket, string destinationKey, CaseInsensitiveDictionary metaData)
+	public CopyResult CopyObject(string sourceBucket, string sourceKey, string destinationBucket, string destinationKey, HeaderMap metaData)
 	{
 		return CopyObject(sourceBucket, sourceKey, null, destinationBucket, destinationKey, metaData);
 	}
 
-	public CopyResult CopyObject(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, CaseInsensitiveDictionary metaData)
+	public CopyResult CopyObject(string sourceBucket, string sourceKey, string sourceVersion, string destinationBucket, string destinationKey, HeaderMap metaData)
 	{
 		return CopyObjectInternal(sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, MetadataDirective.Replace, metaData, null);
 	}
@@ -1759,7 +1776,7 @@ public class GoogleConnection : IStorageClient
 			string.Compare(sourceKey, destinationKey, StringComparison.InvariantCulture) == 0 &&
 			metaData == null)
 		{
-			ApiResponse sourceResponse = SendWithRedirect(sourceBucket, sourceKey,
+			ChunkResponse sourceResponse = SendWithRedirect(sourceBucket, sourceKey,
 				delegate(StorageClient g, RequestStyle requestStyle)
 				{
 					return g.SendWithVersionQuery(requestStyle, sourceBucket, sourceKey, sourceVersion);
@@ -1787,7 +1804,7 @@ public class GoogleConnection : IStorageClient
 			metaData.Remove(GoogleConstants.MetaHeaders.MetaTypeHeader);
 		}
 
-		ApiResponse response = SendWithRedirect(destinationBucket, destinationKey,
+		ChunkResponse response = SendWithRedirect(destinationBucket, destinationKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.CopyObject(requestStyle, sourceBucket, sourceKey, sourceVersion, destinationBucket, destinationKey, directive, metaData, cancelable);
@@ -1800,7 +1817,7 @@ public class GoogleConnection : IStorageClient
 		{
 			// Last-modified and ETag come from a second request on the source, not from the copy
 			// reply.
-			ApiResponse headResponse = SendWithRedirect(sourceBucket, sourceKey,
+			ChunkResponse headResponse = SendWithRedirect(sourceBucket, sourceKey,
 				delegate(StorageClient g, RequestStyle requestStyle)
 				{
 					return g.SendWithVersionQuery(requestStyle, sourceBucket, sourceKey, sourceVersion);
@@ -1820,12 +1837,12 @@ public class GoogleConnection : IStorageClient
 	/// <summary>
 	/// Sends the request and repeats it against the bucket host or the redirect host when needed
 	/// </summary>
-	internal ApiResponse SendWithRedirect(string bucketName,
+	internal ChunkResponse SendWithRedirect(string bucketName,
 						   string objectKey,
-						   Fn<StorageClient, RequestStyle, ApiResponse> operation,
+						   Fn<StorageClient, RequestStyle, ChunkResponse> operation,
 						   CancelToken cancelable)
 	{
-		ApiResponse response = null;
+		ChunkResponse response = null;
 
 		// Builds a client for the given host that keeps the scheme and clock skew of m_google and
 		// always sends path style. The operation delegate can therefore run up to three times
@@ -1883,7 +1900,7 @@ public class GoogleConnection : IStorageClient
 	/// ClientLibException. Fixed statuses map to typed exceptions first. Otherwise the body is read
 	/// as XML, and its elements become fields for the message.
 	/// </summary>
-	public Exception CreateException(ApiResponse response)
+	public Exception CreateException(ChunkResponse response)
 	{
 		if (response == null)
 		{
@@ -1931,7 +1948,7 @@ public class GoogleConnection : IStorageClient
 		}
 
 		string message = string.Empty;
-		CaseInsensitiveDictionary errorFields = new CaseInsensitiveDictionary(true);
+		HeaderMap errorFields = new HeaderMap(true);
 		errorFields.Add(StringTable.DecodedText210(), status.ToString());
 
 		try
@@ -1980,7 +1997,7 @@ public class GoogleConnection : IStorageClient
 		return new ClientLibException(message);
 	}
 
-	private void AddKnownPrincipal(PrincipalGroups acl)
+	private void AddKnownPrincipal(AclStore acl)
 	{
 		AddKnownPrincipal(acl.Owner);
 
@@ -2007,7 +2024,7 @@ public class GoogleConnection : IStorageClient
 
 	private InternalListBucketResult ListBucketPageInternal(string bucketName, string prefix, string marker, int maxKeys, string delimiter, CancelToken cancelable)
 	{
-		CaseInsensitiveDictionary parameters = new CaseInsensitiveDictionary(true);
+		HeaderMap parameters = new HeaderMap(true);
 
 		// Null arguments and a zero maxKeys leave their parameters out, but an empty prefix is
 		// still sent. This is why the ListObjects overloads differ: one passes string.Empty,
@@ -2034,7 +2051,7 @@ public class GoogleConnection : IStorageClient
 
 		Logger.InfoFormat(StringTable.DecodedText224(), bucketName, prefix, marker, maxKeys, delimiter);
 
-		ApiResponse response = SendWithRedirect(bucketName, null,
+		ChunkResponse response = SendWithRedirect(bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendWithHeaders(requestStyle, bucketName, parameters, cancelable);
@@ -2076,7 +2093,7 @@ public class GoogleConnection : IStorageClient
 		// CollectObjectPages.
 		if (cancelable != null && cancelable.Cancelled)
 		{
-			return new InternalListBucketResult(bucketName, prefix, marker, maxKeys, false, delimiter, new List<ObjectEntry>(), new List<string>());
+			return new InternalListBucketResult(bucketName, prefix, marker, maxKeys, false, delimiter, new List<ObjectInfo>(), new List<string>());
 		}
 
 		Exception exc = CreateException(response);
@@ -2088,7 +2105,7 @@ public class GoogleConnection : IStorageClient
 	{
 		Logger.InfoFormat(StringTable.DecodedText229(), bucketName);
 
-		ApiResponse response = SendWithRedirect(bucketName, null,
+		ChunkResponse response = SendWithRedirect(bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendHead(bucketName);
@@ -2124,7 +2141,7 @@ public class GoogleConnection : IStorageClient
 		// Turning versioning off sends Suspended.
 		BucketVersioningInfo status = isEnabled ? BucketVersioningInfo.Enabled : BucketVersioningInfo.Suspended;
 
-		ApiResponse response = SendWithRedirect(bucketName, null,
+		ChunkResponse response = SendWithRedirect(bucketName, null,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.PutBucketVersioning(bucketName, status);
@@ -2140,12 +2157,12 @@ public class GoogleConnection : IStorageClient
 		}
 	}
 
-	public PrincipalGroups GetAccessControl(string bucketName)
+	public AclStore GetAccessControl(string bucketName)
 	{
 		return GetObjectAccessControl(bucketName, null, null);
 	}
 
-	public PrincipalGroups GetObjectAccessControl(string bucketName, string objectKey, string version)
+	public AclStore GetObjectAccessControl(string bucketName, string objectKey, string version)
 	{
 		// A chunked object's ACL is read from one of its derived keys, chosen by
 		// m_chunksManager.B, not from the chunks.
@@ -2167,13 +2184,13 @@ public class GoogleConnection : IStorageClient
 		return GetAclInternal(bucketName, mapKey);
 	}
 
-	private PrincipalGroups GetAclInternal(string bucketName, string objectKey)
+	private AclStore GetAclInternal(string bucketName, string objectKey)
 	{
-		Converter<XmlReader, PrincipalGroups> convert = ParseAclResponse;
+		Converter<XmlReader, AclStore> convert = ParseAclResponse;
 
 		Logger.InfoFormat(StringTable.DecodedText233(), bucketName, objectKey);
 
-		ApiResponse response = SendWithRedirect(bucketName, objectKey,
+		ChunkResponse response = SendWithRedirect(bucketName, objectKey,
 			delegate(StorageClient g, RequestStyle requestStyle)
 			{
 				return g.SendPostWithBody(requestStyle, bucketName, objectKey);
@@ -2182,7 +2199,7 @@ public class GoogleConnection : IStorageClient
 
 		Logger.InfoFormat(StringTable.DecodedText234(), bucketName, objectKey, response.Status.StatusCode);
 
-		PrincipalGroups acl;
+		AclStore acl;
 		if (response.Status.Equals(HttpStatusInfo.Ok))
 		{
 			using (XmlReader reader = response.GetXmlReader())
@@ -2200,12 +2217,12 @@ public class GoogleConnection : IStorageClient
 		return acl;
 	}
 
-	public void SetBucketAcl(string bucketName, PrincipalGroups acl)
+	public void SetBucketAcl(string bucketName, AclStore acl)
 	{
 		SetObjectAcl(bucketName, null, null, acl);
 	}
 
-	public void SetObjectAcl(string bucketName, string objectKey, string version, PrincipalGroups acl)
+	public void SetObjectAcl(string bucketName, string objectKey, string version, AclStore acl)
 	{
 		if (!m_chunksManager.IsChunked(bucketName, objectKey, false))
 		{
@@ -2260,7 +2277,7 @@ public class GoogleConnection : IStorageClient
 	/// Builds the ACL XML in memory and sends it. An empty objectKey sets the bucket ACL instead of
 	/// an object ACL.
 	/// </summary>
-	private void PutAcl(string bucketName, string objectKey, PrincipalGroups acl)
+	private void PutAcl(string bucketName, string objectKey, AclStore acl)
 	{
 		MemoryStream stream = new MemoryStream();
 
@@ -2385,7 +2402,7 @@ public class GoogleConnection : IStorageClient
 			}
 
 			writer.WriteEndElement(); // end of AccessControlList element
-			writer.WriteEndElement(); // end of BucketListing element
+			writer.WriteEndElement(); // end of AccessControlPolicy element
 			writer.WriteEndDocument();
 
 			writer.Flush();
@@ -2394,7 +2411,7 @@ public class GoogleConnection : IStorageClient
 
 			stream.Position = 0L;
 
-			ApiResponse response = SendWithRedirect(bucketName, objectKey,
+			ChunkResponse response = SendWithRedirect(bucketName, objectKey,
 				delegate(StorageClient g, RequestStyle requestStyle)
 				{
 					// Set inside the delegate because SendWithRedirect may call it more than once,
@@ -2436,15 +2453,15 @@ public class GoogleConnection : IStorageClient
 		return new ReadOnlyList<ACLPrincipal>(m_knownPrincipals);
 	}
 
-	public PrincipalGroups CreateAccessControl()
+	public AclStore CreateAccessControl()
 	{
-		PrincipalGroups acl = new PrincipalGroups(false, this.GetOwner(), new Converter<string, string>(TranslatePermission));
+		AclStore acl = new AclStore(false, this.GetOwner(), new Converter<string, string>(TranslatePermission));
 		return acl;
 	}
 
 	public static string TranslatePermission(string permission)
 	{
-		CaseInsensitiveDictionary grants = new CaseInsensitiveDictionary(true);
+		HeaderMap grants = new HeaderMap(true);
 
 		grants.Add(GoogleConstants.ResumableHeaders.ResumableUploadId, StringTable.DecodedText258());
 		grants.Add(GoogleConstants.ResumableHeaders.ResumableUploadUrl, StringTable.DecodedText259());
@@ -2454,13 +2471,13 @@ public class GoogleConnection : IStorageClient
 	}
 
 	/// <summary>
-	/// The PrincipalGroups is created when the owner element is read, and grants are added to it as they
+	/// The AclStore is created when the owner element is read, and grants are added to it as they
 	/// arrive. The store is returned at the closing policy element; a reader that ends without that
 	/// element throws.
 	/// </summary>
-	public static PrincipalGroups ParseAccessControl(XmlReader reader, Converter<string, string> convert)
+	public static AclStore ParseAccessControl(XmlReader reader, Converter<string, string> convert)
 	{
-		PrincipalGroups ret = null;
+		AclStore ret = null;
 
 		ACLPrincipal owner = null;
 
@@ -2472,7 +2489,7 @@ public class GoogleConnection : IStorageClient
 				{
 					owner = ACLPrincipal.Parse(reader, StringTable.DecodedText238());
 
-					ret = new PrincipalGroups(false, owner, convert);
+					ret = new AclStore(false, owner, convert);
 				}
 
 				if (reader.Name == StringTable.DecodedText261())
@@ -2503,7 +2520,7 @@ public class GoogleConnection : IStorageClient
 		throw ex;
 	}
 
-	private static void ReadGrant(XmlReader reader, ACLPrincipal owner, PrincipalGroups acl)
+	private static void ReadGrant(XmlReader reader, ACLPrincipal owner, AclStore acl)
 	{
 		ACLPrincipal grantee = null;
 
@@ -2586,7 +2603,7 @@ public class GoogleConnection : IStorageClient
 
 	public InitiateMultipartUploadResult InitiateMultipartUpload(string bucketName, string key, CaseInsensitiveDictionary headerCollection, CancelToken cancelable)
 	{
-		headerCollection = headerCollection ?? new CaseInsensitiveDictionary(false);
+		headerCollection = headerCollection ?? new HeaderMap(false);
 		headerCollection[StringTable.DecodedText268()] = StringTable.DecodedText269();
 
 		string methodName = StringTable.DecodedText270(),
@@ -2594,7 +2611,7 @@ public class GoogleConnection : IStorageClient
 
 		InfoRequest(methodName, methodparameters);
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName,
 			key,
 			delegate(StorageClient g, RequestStyle requestStyle)
@@ -2642,7 +2659,7 @@ public class GoogleConnection : IStorageClient
 		}
 	}
 
-	public CaseInsensitiveDictionary UploadPart(string bucketName,
+	public HeaderMap UploadPart(string bucketName,
 								string key,
 								string uploadId,
 								long firstByte,
@@ -2650,7 +2667,7 @@ public class GoogleConnection : IStorageClient
 								long dataLength,
 								bool retrieveMetaData,
 								Fn<Stream> streamdelegate,
-								CaseInsensitiveDictionary headerCollection,
+								HeaderMap headerCollection,
 								CancelToken cancelable)
 	{
 		string methodName = StringTable.DecodedText273();
@@ -2668,7 +2685,7 @@ public class GoogleConnection : IStorageClient
 		StorageClient connection = m_google;
 		RequestStyle style = RequestStyle.Path;
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName,
 			key,
 			delegate(StorageClient g, RequestStyle requestStyle)
@@ -2690,7 +2707,7 @@ public class GoogleConnection : IStorageClient
 		// aVi from the check is also accepted, and the part is still sent.
 		if (response.Status == HttpStatusInfo.Ok || response.Status == HttpStatusInfo.NotFound)
 		{
-			headerCollection = headerCollection ?? new CaseInsensitiveDictionary(false);
+			headerCollection = headerCollection ?? new HeaderMap(false);
 
 			if (IsRetryEnabled())
 			{
@@ -2729,7 +2746,7 @@ public class GoogleConnection : IStorageClient
 
 		InfoRequest(methodName, methodParameters);
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName,
 			null,
 			delegate(StorageClient g, RequestStyle requestStyle)
@@ -2788,7 +2805,7 @@ public class GoogleConnection : IStorageClient
 
 		InfoRequest(methodName, methodParameters);
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName,
 			null,
 			delegate(StorageClient g, RequestStyle requestStyle)
@@ -2822,7 +2839,7 @@ public class GoogleConnection : IStorageClient
 
 		InfoRequest(methodName, methodParameters);
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName,
 			key,
 			delegate(StorageClient g, RequestStyle requestStyle)
@@ -2877,7 +2894,7 @@ public class GoogleConnection : IStorageClient
 
 		InfoRequest(methodName, methodParameters);
 
-		ApiResponse response = SendWithRedirect(
+		ChunkResponse response = SendWithRedirect(
 			bucketName,
 			null,
 			delegate(StorageClient g, RequestStyle iRequestStyle)
@@ -2923,7 +2940,7 @@ public class GoogleConnection : IStorageClient
 		Logger.DebugFormat(StringTable.DecodedText289(), methodName);
 	}
 
-	private static void ErrorResponse(string methodName, string args, ApiResponse response, Exception exception)
+	private static void ErrorResponse(string methodName, string args, ChunkResponse response, Exception exception)
 	{
 		Logger.Error(string.Format(StringTable.DecodedText290(), methodName, response.Status, args), exception);
 	}
@@ -2995,7 +3012,7 @@ public class GoogleConnection : IStorageClient
 
 	public bool Exists(string bucketName, string objectKey)
 	{
-		CaseInsensitiveDictionary metaData = null;
+		HeaderMap metaData = null;
 
 		return TryGetSingleObjectHeaders(bucketName, objectKey, null, out metaData);
 	}
@@ -3020,9 +3037,9 @@ public class GoogleConnection : IStorageClient
 		return StringTable.DecodedText295() + value + StringTable.DecodedText296();
 	}
 
-	private PrincipalGroups ParseAclResponse(XmlReader reader)
+	private AclStore ParseAclResponse(XmlReader reader)
 	{
-		PrincipalGroups acl = ParseAccessControl(reader, new Converter<string, string>(TranslatePermission));
+		AclStore acl = ParseAccessControl(reader, new Converter<string, string>(TranslatePermission));
 		// Every principal in a parsed ACL is added to the known list.
 		AddKnownPrincipal(acl);
 		return acl;

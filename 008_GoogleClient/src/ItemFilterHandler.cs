@@ -1,3 +1,4 @@
+using ObjectInfo = ObjectEntry;
 using System.Collections.Generic;
 using TorbeRo.Base.Collections;
 
@@ -5,4 +6,4 @@ using TorbeRo.Base.Collections;
 /// Returns a bool; lastPart marks the final batch, and accepted items go into filteredItems.
 /// </summary>
 public delegate bool ItemFilterHandler(
-    ReadOnlyList<string> data, List<ObjectEntry> items, List<ObjectEntry> filteredItems, TransferOptions options, bool lastPart);
+    ReadOnlyList<string> data, List<ObjectInfo> items, List<ObjectInfo> filteredItems, TransferOptions options, bool lastPart);

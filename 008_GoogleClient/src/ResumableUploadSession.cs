@@ -1,3 +1,6 @@
+using ContentSource = IOFile;
+using EntryState = CloudNode;
+using StorageEntry = StorageFolder;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -32,7 +35,7 @@ public class ResumableUploadSession : ChunkedFileNode
     private ChunkManifestNative _chunkManifest = null;
     private StorageFile _upload;
 
-    public ResumableUploadSession(Settings settings, StorageFolder target, string prefix, string suffix, long chunkSize)
+    public ResumableUploadSession(Settings settings, StorageEntry target, string prefix, string suffix, long chunkSize)
         : base(settings, target, prefix, suffix, chunkSize, DateTime.MinValue)
     {
     }
@@ -89,7 +92,7 @@ public class ResumableUploadSession : ChunkedFileNode
         {
             // A manifest with no upload id is only logged here. Its parts are not listed, so any
             // use of them must check for that case.
-            Logger.WarnFormat(StringTable.DecodedText299(), ((CloudNode)Parent).Container, Target);
+            Logger.WarnFormat(StringTable.DecodedText299(), ((EntryState)Parent).Container, Target);
         }
         return _chunkManifest;
     }
@@ -97,7 +100,7 @@ public class ResumableUploadSession : ChunkedFileNode
     private ChunkManifestNative FetchChunkManifest()
     {
         EnsureInitialized();
-        var bucket = ((CloudNode)Parent).Container;
+        var bucket = ((EntryState)Parent).Container;
         var objName = ChunkHelperNative.MapNameFromKeyName(Target);
 
         Logger.DebugFormat(StringTable.DecodedText300(), bucket, objName);
@@ -164,7 +167,7 @@ public class ResumableUploadSession : ChunkedFileNode
         long partNumber = 0;
         do
         {
-            listPartsResult = CreateConnection().ListParts(((CloudNode)Parent).Container, Target, uploadId, -1, partNumber.ToString(), null);
+            listPartsResult = CreateConnection().ListParts(((EntryState)Parent).Container, Target, uploadId, -1, partNumber.ToString(), null);
             partNumber = listPartsResult.NextPartNumberMarker;
             _uploadParts.AddRange(listPartsResult.PartList);
         } while (listPartsResult.IsTruncated);
@@ -201,16 +204,16 @@ public class ResumableUploadSession : ChunkedFileNode
         }
         if (_upload != null)
         {
-            ((CloudNode)_upload).ReleaseChunks(token);
+            ((EntryState)_upload).ReleaseChunks(token);
             _upload = null;
             _chunkManifest = null;
         }
     }
 
-    public override CloudNode Upload(IOFile source, CancelToken token)
+    public override EntryState Upload(ContentSource source, CancelToken token)
     {
         var key = Target;
-        var bucket = ((CloudNode)Parent).Container;
+        var bucket = ((EntryState)Parent).Container;
 
         if (source == null)
             throw new ArgumentNullException(StringTable.DecodedText44());
@@ -286,7 +289,7 @@ public class ResumableUploadSession : ChunkedFileNode
     public override BrokenState GetBrokenState()
     {
         BrokenState brokenState = BrokenState.Valid;
-        string bucket = ((CloudNode)Parent).Container;
+        string bucket = ((EntryState)Parent).Container;
         string keyName = Target;
 
         ChunkManifestNative chunkManifest = null;

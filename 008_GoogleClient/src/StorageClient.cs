@@ -1,3 +1,7 @@
+using ChunkResponse = ApiResponse;
+using HeaderMap = CaseInsensitiveDictionary;
+using IRequestSettings = RequestOptions;
+using TokenResponse = JsonObject;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,7 +34,7 @@ public class StorageClient : RequestClient
 
 	private string m_AccessKeyId;
 	private readonly string m_SecretAccessKey;
-	private readonly Fn<RequestOptions> _SettingsFn;
+	private readonly Fn<IRequestSettings> _SettingsFn;
 	private readonly bool m_bIsSecured;
 	private string m_sAuthority;
 	private readonly bool m_bSendVersionHeader;
@@ -56,7 +60,7 @@ public class StorageClient : RequestClient
 		CertificateValidator.GetInstance().AddIgnoredHost(StringTable.DecodedText315() + GoogleConstants.ObjectAclKey);
 	}
 
-	internal static Fn<RequestOptions> GetDefaultClockFactory
+	internal static Fn<IRequestSettings> GetDefaultClockFactory
 	{
 		get
 		{
@@ -204,18 +208,18 @@ public class StorageClient : RequestClient
 	private TorbeRo.GoogleClient.Data.AuthToken ObtainToken(CancelToken options)
 	{
 		OAuthClient login = new OAuthClient(m_AccessKeyId, m_SecretAccessKey);
-		JsonObject ws = login.A(StringTable.DecodedText318());
+		TokenResponse ws = login.A(StringTable.DecodedText318());
 		TorbeRo.GoogleClient.Data.AuthToken authToken = TorbeRo.GoogleClient.Data.AuthToken.Parse(m_AuthType, ws);
 		return authToken;
 	}
 
-	public ApiResponse SendGet(RequestStyle type, string bucket)
+	public ChunkResponse SendGet(RequestStyle type, string bucket)
 	{
-		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+		HeaderMap headers = new HeaderMap(false);
 		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, HeaderNames.BucketSubresource, headers, null, true, null);
 	}
 
-	public ApiResponse SendGetWithKey(RequestStyle type, string bucket, string objectKey)
+	public ChunkResponse SendGetWithKey(RequestStyle type, string bucket, string objectKey)
 	{
 		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, objectKey, HeaderNames.KeySubresource, null);
 	}
@@ -225,15 +229,15 @@ public class StorageClient : RequestClient
 		return string.Format(StringTable.DecodedText319(), GoogleConstants.BucketAclKey, bucketName, fileName);
 	}
 
-	public ApiResponse SendHead(string bucket)
+	public ChunkResponse SendHead(string bucket)
 	{
 		ApiResponse rval = CreateRequest(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucket, null, HeaderNames.StateSubresource, null, null, false, null);
 		return rval;
 	}
 
-	public ApiResponse PutBucketVersioning(string bucket, BucketVersioningInfo versioningInfo)
+	public ChunkResponse PutBucketVersioning(string bucket, BucketVersioningInfo versioningInfo)
 	{
-		ApiResponse rval = null;
+		ChunkResponse rval = null;
 		using (System.IO.Stream xmlstm = versioningInfo.ToXmlStream())
 		{
 			rval = CreateRequest(RequestStyle.VHost, FormatValidator.AllowedVerb3, bucket, null, HeaderNames.StateSubresource, null, xmlstm, false, null);
@@ -241,37 +245,37 @@ public class StorageClient : RequestClient
 		return rval;
 	}
 
-	public ApiResponse SendPost(RequestStyle type, string bucket)
+	public ChunkResponse SendPost(RequestStyle type, string bucket)
 	{
 		return SendPostWithBody(type, bucket, null);
 	}
 
-	public ApiResponse SendPostWithBody(RequestStyle type, string bucket, string objectKey)
+	public ChunkResponse SendPostWithBody(RequestStyle type, string bucket, string objectKey)
 	{
 		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, objectKey, HeaderNames.BodySubresource, null);
 	}
 
-	public ApiResponse SendPut(RequestStyle type, string bucket, Stream dataStream)
+	public ChunkResponse SendPut(RequestStyle type, string bucket, Stream dataStream)
 	{
 		return SendPutWithStream(type, bucket, null, dataStream);
 	}
 
-	public ApiResponse SendPutWithStream(RequestStyle type, string bucket, string objectKey, Stream dataStream)
+	public ChunkResponse SendPutWithStream(RequestStyle type, string bucket, string objectKey, Stream dataStream)
 	{
 		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, objectKey, HeaderNames.BodySubresource, dataStream, null);
 	}
 
-	public ApiResponse ListBuckets()
+	public ChunkResponse ListBuckets()
 	{
 		return CreateRequest(RequestStyle.Path, FormatValidator.AllowedVerb1, null, null, null, null);
 	}
 
-	public ApiResponse GetBucketRoot()
+	public ChunkResponse GetBucketRoot()
 	{
 		return CreateRequest(RequestStyle.Path, FormatValidator.AllowedVerb4, null, null, null, null);
 	}
 
-	public ApiResponse SendDelete(RequestStyle type, string bucket)
+	public ChunkResponse SendDelete(RequestStyle type, string bucket)
 	{
 		return SendWithVersionQuery(type, bucket, null, null);
 	}
@@ -297,19 +301,19 @@ public class StorageClient : RequestClient
 		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, objectKey, subResource, headers, null, false, options);
 	}
 
-	public ApiResponse SendWithVersioning(RequestStyle type, string bucket, bool enabled)
+	public ChunkResponse SendWithVersioning(RequestStyle type, string bucket, bool enabled)
 	{
 		string state = !enabled ? StringTable.DecodedText322() : StringTable.DecodedText321();
 		string body = string.Format(StringTable.DecodedText323(), state);
 		return CreateRequest(type, FormatValidator.AllowedVerb3, bucket, null, StringTable.DecodedText324(), CollectionHelper.ToStream(body), null);
 	}
 
-	public ApiResponse GetBucketLocation(string bucket)
+	public ChunkResponse GetBucketLocation(string bucket)
 	{
 		return CreateBucket(bucket, Datacenter.US);
 	}
 
-	public ApiResponse CreateBucket(string bucket, Datacenter location)
+	public ChunkResponse CreateBucket(string bucket, Datacenter location)
 	{
 		string actualNameLocation = null;
 		switch (location)
@@ -328,37 +332,37 @@ public class StorageClient : RequestClient
 		return CreateRequest(RequestStyle.VHost, FormatValidator.AllowedVerb3, bucket, null, null, CollectionHelper.ToStream(actualNameLocation), null);
 	}
 
-	public ApiResponse SendWithSubresource(RequestStyle type, string bucket)
+	public ChunkResponse SendWithSubresource(RequestStyle type, string bucket)
 	{
 		return CreateRequest(type, FormatValidator.AllowedVerb2, bucket, null, null, null);
 	}
 
-	public ApiResponse SendWithQuery(RequestStyle type, string bucket, string objectKey)
+	public ChunkResponse SendWithQuery(RequestStyle type, string bucket, string objectKey)
 	{
 		return SendWithVersionQuery(type, bucket, objectKey, null);
 	}
 
-	public ApiResponse SendWithVersionQuery(RequestStyle type, string bucket, string objectKey, string versionId)
+	public ChunkResponse SendWithVersionQuery(RequestStyle type, string bucket, string objectKey, string versionId)
 	{
 		string sQuery = null;
-		CaseInsensitiveDictionary queryParams;
+		HeaderMap queryParams;
 		if (!string.IsNullOrEmpty(versionId))
 		{
-			queryParams = new CaseInsensitiveDictionary(true);
+			queryParams = new HeaderMap(true);
 			queryParams[HeaderNames.VersionIdParam] = versionId;
 			sQuery = CollectionHelper.A(queryParams);
 		}
-		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+		HeaderMap headers = new HeaderMap(false);
 		headers[global::HeaderNames.HeaderKey03] = StringTable.DecodedText15();
 		return CreateRequest(type, FormatValidator.AllowedVerb4, bucket, objectKey, sQuery, headers, null, true, null);
 	}
 
-	public ApiResponse SendListObjects(RequestStyle type, string bucket, string objectKey, string versionId)
+	public ChunkResponse SendListObjects(RequestStyle type, string bucket, string objectKey, string versionId)
 	{
 		string sQuery = null;
 		if (!string.IsNullOrEmpty(versionId))
 		{
-			CaseInsensitiveDictionary queryParams = new CaseInsensitiveDictionary(true);
+			HeaderMap queryParams = new HeaderMap(true);
 			queryParams[HeaderNames.VersionIdParam] = versionId;
 			sQuery = CollectionHelper.A(queryParams);
 		}
@@ -373,19 +377,19 @@ public class StorageClient : RequestClient
 	public ApiResponse SendObjectWithMetadata(RequestStyle type, string bucket, string objectKey, string versionId, ChunkRange metadata, bool hinted, CancelToken options)
 	{
 		string sQuery = null;
-		CaseInsensitiveDictionary queryParams;
+		HeaderMap queryParams;
 		if (!string.IsNullOrEmpty(versionId))
 		{
-			queryParams = new CaseInsensitiveDictionary(true);
+			queryParams = new HeaderMap(true);
 			queryParams[HeaderNames.VersionIdParam] = versionId;
 			sQuery = CollectionHelper.A(queryParams);
 		}
-		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+		HeaderMap headers = new HeaderMap(false);
 		headers[global::HeaderNames.HeaderKey03] = StringTable.DecodedText15();
 		if (metadata != null)
 		{
 			// Metadata replaces the whole header map, so the header set just above is dropped.
-			headers = new CaseInsensitiveDictionary(false);
+			headers = new HeaderMap(false);
 			headers[global::HeaderNames.HeaderKey36] = metadata.ToString();
 		}
 		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, objectKey, sQuery, headers, null, hinted, options);
@@ -410,7 +414,7 @@ public class StorageClient : RequestClient
 	{
 		// The caller's headers are copied before the copy-source and directive headers are added.
 		// A version id is appended to the source value after a separator.
-		CaseInsensitiveDictionary customHeaders = new CaseInsensitiveDictionary(requestHeaders ?? new CaseInsensitiveDictionary(false), false);
+		HeaderMap customHeaders = new HeaderMap(requestHeaders ?? new HeaderMap(false), false);
 		customHeaders[GoogleConstants.MetaHeaders.MetaOwnerHeader] = StringTable.DecodedText1() + CollectionHelper.K(sourceBucket) + StringTable.DecodedText1() + CollectionHelper.K(sourceKey);
 		customHeaders[GoogleConstants.MetaHeaders.MetaCreatedHeader] = metaDirective.ToString().ToUpper();
 		if (!string.IsNullOrEmpty(requestedVersionID))
@@ -541,12 +545,12 @@ public class StorageClient : RequestClient
 		return sb.ToString();
 	}
 
-	public ApiResponse GetBucket(string bucket)
+	public ChunkResponse GetBucket(string bucket)
 	{
 		return SendDelete(RequestStyle.Path, bucket);
 	}
 
-	public ApiResponse GetBucketAlt(string bucket)
+	public ChunkResponse GetBucketAlt(string bucket)
 	{
 		return SendDelete(RequestStyle.Path, bucket);
 	}
@@ -587,7 +591,7 @@ public class StorageClient : RequestClient
 		// match the policy conditions written above.
 		string policy = CollectionHelper.c(Encoding.UTF8.GetBytes(policyWriter.ToString()));
 		string signature = CollectionHelper.c(CollectionHelper.a(Encoding.UTF8, m_SecretAccessKey, policy));
-		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+		HeaderMap headers = new HeaderMap(false);
 		MemoryStream body = new MemoryStream();
 		using (MultipartBodyWriter form = new MultipartBodyWriter(new BinaryWriter(body), headers))
 		{
@@ -672,7 +676,7 @@ public class StorageClient : RequestClient
 		// style is settled.
 		string sResource = BuildResourcePath(bucket, objectKey, subResource, requestType);
 
-		requestHeaders = requestHeaders ?? new CaseInsensitiveDictionary(false);
+		requestHeaders = requestHeaders ?? new HeaderMap(false);
 
 		// The version header is written on every call, overwriting any caller value under that
 		// name.
@@ -843,13 +847,13 @@ public class StorageClient : RequestClient
 	/// order (prefixed headers as "lowercase-name" + separator + trimmed value, others value only),
 	/// then the path without its query, then a recognized subresource.
 	/// </summary>
-	private static string CanonicalString(RequestStyle requestStyle, string method, string relPath, CaseInsensitiveDictionary headers, string date)
+	private static string CanonicalString(RequestStyle requestStyle, string method, string relPath, HeaderMap headers, string date)
 	{
 		StringBuilder buffer = new StringBuilder();
 		buffer.Append(method);
 		buffer.Append(StringTable.DecodedText294());
 
-		CaseInsensitiveDictionary temp = new CaseInsensitiveDictionary(false);
+		HeaderMap temp = new HeaderMap(false);
 		if (headers != null)
 		{
 			foreach (string key in headers.Keys)
@@ -1017,7 +1021,7 @@ public class StorageClient : RequestClient
 		// Signing always uses the path-based form, whatever style was used to send.
 		string sResource = BuildResourcePath(bucket, objectKey, resource, RequestStyle.Path);
 
-		CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+		HeaderMap headers = new HeaderMap(false);
 
 		string headerName = GetSignatureHeaderName();
 		// The date carries the stored clock skew, so a corrected skew shows up on the next
@@ -1098,7 +1102,7 @@ public class StorageClient : RequestClient
 	{
 		if (headers == null)
 		{
-			headers = new CaseInsensitiveDictionary(false);
+			headers = new HeaderMap(false);
 		}
 		// The offset is passed to a format string and sent in the range header to ask how much of
 		// the upload has been received.
@@ -1124,7 +1128,7 @@ public class StorageClient : RequestClient
 
 	public ApiResponse SendWithFallback(RequestStyle type, string bucket, string objectKey, string versionId, CancelToken options)
 	{
-		ApiResponse response = null;
+		ChunkResponse response = null;
 		try
 		{
 			response = SendListObjects(type, bucket, objectKey, null);
@@ -1144,7 +1148,7 @@ public class StorageClient : RequestClient
 
 	public ApiResponse SendCompleteUpload(RequestStyle type, string bucket, string objectKey, string uploadId, List<UploadPart> parts, CancelToken options)
 	{
-		ApiResponse response = SendListObjects(type, bucket, ChunkHelperNative.MapNameFromKeyName(objectKey), null);
+		ChunkResponse response = SendListObjects(type, bucket, ChunkHelperNative.MapNameFromKeyName(objectKey), null);
 		return response;
 	}
 

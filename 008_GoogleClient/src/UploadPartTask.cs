@@ -1,3 +1,7 @@
+using Chunk = ChunkSegment;
+using HeaderMap = CaseInsensitiveDictionary;
+using Uploader = ChunkUploader;
+using lm = ChunkUploadContext;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.GoogleClient.Data;
 using TorbeRo.GoogleClient.Security;
@@ -6,16 +10,16 @@ using TorbeRo.GoogleClient.Security;
 /// Holds what one multipart upload part needs: the upload id, target key, local file, part headers
 /// and part details.
 /// </summary>
-public class UploadPartTask : ChunkUploadContext
+public class UploadPartTask : lm
 {
     private string objectKey;
     private string uploadId;
     private string localPath;
     private GoogleConnection ownerInfo;
-    private CaseInsensitiveDictionary chunkInfo;
+    private HeaderMap chunkInfo;
     private UploadPartDetailed partDetails;
 
-    public UploadPartTask(ChunkSegment chunk, TorbeRo.Client.Chunks.IChunkUpload chunkUpload, ChunkUploader uploader, string uploadId, string localPath, string objectKey, CaseInsensitiveDictionary chunkInfo, UploadPartDetailed partDetails) : base(chunk, chunkUpload, uploader)
+    public UploadPartTask(Chunk chunk, TorbeRo.Client.Chunks.IChunkUpload chunkUpload, Uploader uploader, string uploadId, string localPath, string objectKey, HeaderMap chunkInfo, UploadPartDetailed partDetails) : base(chunk, chunkUpload, uploader)
     {
         this.SetUploadId(uploadId);
         this.SetLocalPath(localPath);
@@ -64,12 +68,12 @@ public class UploadPartTask : ChunkUploadContext
         this.ownerInfo = value;
     }
 
-    public CaseInsensitiveDictionary GetChunkInfo()
+    public HeaderMap GetChunkInfo()
     {
         return this.chunkInfo;
     }
 
-    public void SetChunkInfo(CaseInsensitiveDictionary value)
+    public void SetChunkInfo(HeaderMap value)
     {
         this.chunkInfo = value;
     }

@@ -1,3 +1,5 @@
+using ChunkHelperBase = ChunkNaming;
+using StorageConnection = IStorageClient;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,7 +22,7 @@ using TorbeRo.Base.Logger;
 
 namespace TorbeRo.GoogleClient.Chunks
 {
-    class ChunkHelperNative : ChunkNaming
+    class ChunkHelperNative : ChunkHelperBase
     {
   
         /// <summary>
@@ -74,7 +76,7 @@ namespace TorbeRo.GoogleClient.Chunks
             }
         }
 
-        public ChunkHelperNative (IStorageClient connection, ChunkSettings chunkSettings):
+        public ChunkHelperNative (StorageConnection connection, ChunkSettings chunkSettings):
             base(connection, chunkSettings)
         {
 

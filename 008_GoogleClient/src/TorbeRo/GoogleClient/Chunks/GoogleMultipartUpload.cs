@@ -1,3 +1,9 @@
+using Chunk = ChunkSegment;
+using ChunkResponse = ApiResponse;
+using FileTask = CommandBase;
+using HeaderMap = CaseInsensitiveDictionary;
+using StatusCodes = HttpStatusInfo;
+using Uploader = ChunkUploader;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -39,8 +45,8 @@ namespace TorbeRo.GoogleClient.Chunks
 
         private GoogleConnection m_Connection;
         private ChunkManifestNative m_mapX;
-        private CaseInsensitiveDictionary m_Headers;
-        private CommandBase m_OuterCommand;
+        private HeaderMap m_Headers;
+        private FileTask m_OuterCommand;
 
         public string UploadId
         {
@@ -67,7 +73,7 @@ namespace TorbeRo.GoogleClient.Chunks
 
         public GoogleMultipartUpload(
             string bucket, string key, long fileLength, 
-            GoogleConnection connection, CaseInsensitiveDictionary headers, ChunkManifestNative mapx, CommandBase cmd)
+            GoogleConnection connection, HeaderMap headers, ChunkManifestNative mapx, FileTask cmd)
         {
             BucketName = bucket;
             KeyName = key;
@@ -83,13 +89,13 @@ namespace TorbeRo.GoogleClient.Chunks
         /// Sets compression or encryption headers, then either starts a new upload and stores its
         /// manifest, or reuses the upload id from an existing manifest.
         /// </summary>
-        public void Init(ChunkUploader sender)
+        public void Init(Uploader sender)
         {
             var cho = VerifyChunkerOptions(sender);
             var compress = cho.IsCompress;
             var encryptSettings = cho.CHUNK_ENCRYPTION_SETTINGS;
 
-            m_Headers = m_Headers ?? new CaseInsensitiveDictionary(false);
+            m_Headers = m_Headers ?? new HeaderMap(false);
             // Encryption takes precedence: with both encryption and compression set, only the
             // encryption header is written, and it records the compression flag.
             if (EncryptionSettings.IsEncryptionUsed(encryptSettings))
@@ -204,7 +210,7 @@ namespace TorbeRo.GoogleClient.Chunks
             using (Stream mapStream = m_mapX.GetMapStream())
             {
                 m_Connection.PutObject(BucketName,
-                    GetMapName(), new CaseInsensitiveDictionary(false), () => mapStream, true, mapStream.Length, null);
+                    GetMapName(), new HeaderMap(false), () => mapStream, true, mapStream.Length, null);
             }
         }
 
@@ -265,9 +271,9 @@ namespace TorbeRo.GoogleClient.Chunks
                 // For a part left unfinished, the service reports the committed range, and the
                 // upload continues from the byte after its end.
                 if (!isNewPart) {
-                    ApiResponse hor = m_Connection.ListParts (BucketName, KeyName, UploadId, sync);
+                    ChunkResponse hor = m_Connection.ListParts (BucketName, KeyName, UploadId, sync);
 
-                    if (hor.Status.Equals (HttpStatusInfo.NoContent)) {
+                    if (hor.Status.Equals (StatusCodes.NoContent)) {
                         string range = hor.Headers [HeaderNames.HeaderKey36];
                         int pos = range.IndexOf ("-") + 1;
                         long totalCommitedLength = Int64.Parse (range.Substring (pos));
@@ -278,8 +284,8 @@ namespace TorbeRo.GoogleClient.Chunks
                         dataLength = dataLength - moveTo;
                         schunk.GetStream().Position = moveTo;
 
-                    } else if (hor.Status.Equals (HttpStatusInfo.NotFound) ||
-                               hor.Status.Equals (HttpStatusInfo.BadRequest)) {
+                    } else if (hor.Status.Equals (StatusCodes.NotFound) ||
+                               hor.Status.Equals (StatusCodes.BadRequest)) {
                                    //it means there is no upload with our Id, i.e. we should start form scratch
 
                                    Logger.InfoFormat ("Multipart upload: failed to get current position. uploadId {0} is no longer valid. Requesting restart upload: {1}",
@@ -355,7 +361,7 @@ namespace TorbeRo.GoogleClient.Chunks
         /// Commits every part collected so far, then deletes the manifest. If that delete fails,
         /// the error is logged and rethrown even though the commit already succeeded.
         /// </summary>
-        public void FinalizeUpload (ChunkUploader sender)
+        public void FinalizeUpload (Uploader sender)
         {
             if (sender == null) {
                 throw new ArgumentNullException ("uploader");
@@ -410,7 +416,7 @@ namespace TorbeRo.GoogleClient.Chunks
             ChunkerOptions settings = VerifyChunkerOptions(sender);
 
             try {
-                m_Headers = m_Headers ?? new CaseInsensitiveDictionary (false);
+                m_Headers = m_Headers ?? new HeaderMap (false);
                 if (EncryptionSettings.IsEncryptionUsed (settings.CHUNK_ENCRYPTION_SETTINGS)) {
                     m_Headers [GoogleConstants.MetaHeaders.MetaPrefixedNameE] =
                         ChunkManifest.CreateHeaderString (
@@ -459,7 +465,7 @@ namespace TorbeRo.GoogleClient.Chunks
 
         #region Private methods
 
-        private ChunkerOptions VerifyChunkerOptions(ChunkUploader uploader)
+        private ChunkerOptions VerifyChunkerOptions(Uploader uploader)
         {
             if (uploader == null)
             {
@@ -481,7 +487,7 @@ namespace TorbeRo.GoogleClient.Chunks
             return (ChunkerOptions)options;
         }
 
-        private StreamChunk VerifyChunkType(ChunkSegment chunk)
+        private StreamChunk VerifyChunkType(Chunk chunk)
         {
             if (chunk == null)
             {

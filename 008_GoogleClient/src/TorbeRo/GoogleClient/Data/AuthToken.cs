@@ -1,3 +1,4 @@
+using TokenResponse = JsonObject;
 using System;
 
 namespace TorbeRo.GoogleClient.Data
@@ -14,7 +15,7 @@ namespace TorbeRo.GoogleClient.Data
         /// Reads an OAuth token response; expiry is computed from local time, e.g. expires_in 3600
         /// gives one hour from the parse.
         /// </summary>
-        internal static AuthToken Parse(AuthType authType, JsonObject jsonObject)
+        internal static AuthToken Parse(AuthType authType, TokenResponse jsonObject)
         {
             var authToken = new AuthToken();
             authToken.GAuthType = authType;

@@ -1,9 +1,10 @@
+using BucketInfoBase = BucketInfo;
 using System;
 using System.Xml;
 
 namespace TorbeRo.GoogleClient.Data
 {
-	public class GoogleDataBucket : BucketInfo
+	public class GoogleDataBucket : BucketInfoBase
     {
         public GoogleDataBucket(String name, DateTime creationDate)
             : base(name, creationDate)

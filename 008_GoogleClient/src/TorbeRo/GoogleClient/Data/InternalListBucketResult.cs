@@ -1,3 +1,4 @@
+using ObjectInfo = ObjectEntry;
 using System.Collections.Generic;
 using System.Xml;
 using TorbeRo.Base.Collections;
@@ -23,11 +24,11 @@ namespace TorbeRo.GoogleClient.Data
         private readonly bool _isTruncated;
         private readonly string _delimiter;
 
-        private readonly ReadOnlyList<ObjectEntry> _objects;
+        private readonly ReadOnlyList<ObjectInfo> _objects;
         private readonly ReadOnlyList<string> _commonPrefixes;
 
         public InternalListBucketResult(string name, string prefix, string marker, int maxKeys, bool isTruncated,
-                                        string delimiter, IEnumerable<ObjectEntry> objects, IEnumerable<string> commonPrefixes)
+                                        string delimiter, IEnumerable<ObjectInfo> objects, IEnumerable<string> commonPrefixes)
         {
             _name = name;
             _prefix = prefix;
@@ -35,7 +36,7 @@ namespace TorbeRo.GoogleClient.Data
             _maxKeys = maxKeys;
             _isTruncated = isTruncated;
             _delimiter = delimiter;
-            _objects = new ReadOnlyList<ObjectEntry>(objects);
+            _objects = new ReadOnlyList<ObjectInfo>(objects);
             _commonPrefixes = new ReadOnlyList<string>(commonPrefixes);
         }
 
@@ -47,7 +48,7 @@ namespace TorbeRo.GoogleClient.Data
         public bool IsTruncated { get { return _isTruncated; } }
         public string Delimiter { get { return _delimiter; } }
 
-        public ReadOnlyList<ObjectEntry> Objects { get { return _objects; } }
+        public ReadOnlyList<ObjectInfo> Objects { get { return _objects; } }
         public ReadOnlyList<string> CommonPrefixes { get { return _commonPrefixes; } }
 
 
@@ -61,7 +62,7 @@ namespace TorbeRo.GoogleClient.Data
             bool isTruncated = false;
             string delimiter = null;
 
-            List<ObjectEntry> objects = new List<ObjectEntry>();
+            List<ObjectInfo> objects = new List<ObjectInfo>();
             List<string> commonPrefixList = new List<string>();
 
             while (reader.Read())
