@@ -422,8 +422,12 @@ public class GoogleFolder : StorageFolder, IWebResource
         throw new NotSupportedException();
     }
 
+    /// <summary>
+    /// A folder has no modify-date header (its name is null), so nothing is written.
+    /// </summary>
     public void HandleDateModifyHeader(ref CaseInsensitiveDictionary headers, DateTime dateModify)
     {
+        PathHelper.A(ref headers, dateModify, CustomModifyDateHeaderName);
     }
 
     public string CustomModifyDateHeaderName
