@@ -239,7 +239,7 @@ public class LocalFile : IOFile, IUploader
             string modified;
             DateTime time;
             if (headers.TryGetValue(headerMap.CacheControl(), out modified) &&
-                DateTime.TryParse(modified, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out time))
+                DateTime.TryParseExact(modified, Resources2.StringTable.GetString391(), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out time))
             {
                 File.SetLastWriteTimeUtc(path, time.ToUniversalTime());
             }

@@ -415,8 +415,9 @@ public static class PathHelper
     }
 
     /// <summary>
-    /// Writes the date, in the form the modification-date header carries it, as the value of
-    /// headerName, creating the collection when there is none; a null headerName writes nothing.
+    /// Writes the date as ModifiedDateHeader writes it (the form IOFile.GetModifiedTime reads) as
+    /// the value of headerName, creating the collection when there is none; a null headerName
+    /// writes nothing.
     /// </summary>
     public static void A(ref CaseInsensitiveDictionary headers, DateTime date, string headerName)
     {
@@ -428,6 +429,6 @@ public static class PathHelper
         {
             headers = new CaseInsensitiveDictionary(false);
         }
-        headers[headerName] = date.ToUniversalTime().ToString("o", System.Globalization.CultureInfo.InvariantCulture);
+        headers[headerName] = date.ToUniversalTime().ToString(Resources2.StringTable.GetString391(), System.Globalization.CultureInfo.InvariantCulture);
     }
 }

@@ -116,8 +116,11 @@ public abstract class HeaderRuleSetBase : RuleSetBase
 /// </summary>
 public class ModifiedDateHeader : RuleSetBase
 {
+    /// <summary>
+    /// The date in UTC, in the form IOFile.GetModifiedTime reads it (the same table entry).
+    /// </summary>
     public ModifiedDateHeader(string name, DateTime date)
-        : base(name, date.ToUniversalTime().ToString("o", CultureInfo.InvariantCulture))
+        : base(name, date.ToUniversalTime().ToString(Resources2.StringTable.GetString391(), CultureInfo.InvariantCulture))
     {
     }
 
