@@ -3,7 +3,7 @@ using App.Strings;
 
 public class AclPolicyCommand : AclCommandBase
 {
-	public AclPolicyCommand(CloudNode item, IParentItem parent, OperationParams parameters)
+	public AclPolicyCommand(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 	}

@@ -136,6 +136,18 @@ public abstract class ArchiveObject : IOFile, IUploader
         throw new NotSupportedException();
     }
 
+    /// <summary>The file's content from the start (OpenReadStream without a token).</summary>
+    public Stream OpenRead()
+    {
+        return OpenReadStream((CancelToken)null);
+    }
+
+    /// <summary>The modification time written into the custom date header.</summary>
+    public DateTime GetHeaderValue()
+    {
+        return GetModifiedDate();
+    }
+
     /// <summary>Makes the item stand for one version of the object (files with versions override it).</summary>
     public virtual void SetVersion(string versionId)
     {

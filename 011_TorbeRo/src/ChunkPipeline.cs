@@ -61,6 +61,18 @@ public class ChunkPlan : ChunkBase
         this.iv = iv;
     }
 
+    /// <summary>Whether the chunks hold compressed data.</summary>
+    public bool UseCompression { get; set; }
+
+    /// <summary>The encryption the chunks were written with; null when none.</summary>
+    public EncryptionSettings Encryption { get; set; }
+
+    /// <summary>The IV of the encrypted data (GetIV).</summary>
+    public byte[] ChunkInfo
+    {
+        get { return iv; }
+    }
+
     public long GetChunkSize()
     {
         return chunkSize;
@@ -179,7 +191,10 @@ public class StreamChunkSplitter : RestoreSourceBase
 
     public override ChunkBase Stream()
     {
-        return new ChunkPlan(chunkSize, iv);
+        ChunkPlan plan = new ChunkPlan(chunkSize, iv);
+        plan.UseCompression = compress;
+        plan.Encryption = encryption;
+        return plan;
     }
 
     public override bool TryStart(CancelToken flag)

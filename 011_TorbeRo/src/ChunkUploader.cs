@@ -1,3 +1,6 @@
+using UploadRequest = ChunkUploader;
+using ChunkDescriptor = ChunkSegment;
+
 using System;
 using System.Collections.Generic;
 using App.Strings;

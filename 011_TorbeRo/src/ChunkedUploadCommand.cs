@@ -1,3 +1,5 @@
+using UploadRequest = ChunkUploader;
+
 using System;
 using System.Collections.Generic;
 using TorbeRo.Base.HttpUtil;
@@ -25,7 +27,7 @@ public class ChunkedUploadCommand : UploadCommandBase
 		m_TotalBytes = totalBytes;
 	}
 
-	public ChunkedUploadCommand(CloudNode item, IParentItem parent, EncryptionOptions options)
+	public ChunkedUploadCommand(CloudNode item, StorageFolder parent, EncryptionOptions options)
 		: base(item, parent, options)
 	{
 	}
@@ -46,14 +48,14 @@ public class ChunkedUploadCommand : UploadCommandBase
 			planner.SetMaximumSize(GetParentItem().GetSettings().MaxUploadPartSize);
 			planner.SetMinimumSize(GetParentItem().GetSettings().MinUploadPartSize);
 			planner.SetMinimumPartSize(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSize);
-			planner.SetMaximumPartSize(GetParentItem().GetSettings().DefaultInCloudPartSize);
+			planner.SetMaximumPartSize(GetParentItem().GetSettings().DefaultInCloudPartSize());
 			// Parts listed as completed are skipped, so an interrupted upload resumes where it
 			// stopped.
 			planner.SetRestoredIndexes(options.GetCompletedParts());
 			planner.SetTotalLength(((ArchiveObject)GetTargetItem()).GetLength());
 			// The part count cap means a large object may need parts bigger than the preferred
 			// size.
-			planner.SetPartCount(GetParentItem().GetSettings().MaxUploadPartCount);
+			planner.SetPartCount(GetParentItem().GetSettings().MaxUploadPartCount());
 			UploadRequest request = new UploadRequest(planner, useParallelUpload, false, uploader);
 			request.AddProgress(new EventHandler<ProgressEventArgs>(Request_Progress));
 			request.Start(((ArchiveObject)GetTargetItem()).GetLength(), this);

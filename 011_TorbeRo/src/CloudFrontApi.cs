@@ -1,3 +1,4 @@
+using LogWrapper = AppLogger;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -141,7 +142,7 @@ public class CloudFrontApi
         }
         using (XmlReader reader = response.GetXmlReader())
         {
-            info = DistributionInfo.Parse(reader);
+            info = DistributionInfo.FromXml(reader);
         }
         return info;
     }
@@ -223,7 +224,7 @@ public class CloudFrontApi
         }
         using (XmlReader reader = response.GetXmlReader())
         {
-            info = DistributionInfo.Parse(reader);
+            info = DistributionInfo.FromXml(reader);
         }
         info.SetETag(response.Headers[HeaderNames.HeaderKey20]);
         return info;
@@ -343,7 +344,7 @@ public class CloudFrontApi
         }
         using (XmlReader reader = response.GetXmlReader())
         {
-            result = CachePolicyResult.Parse(reader);
+            result = CachePolicyResult.ReadFrom(reader);
         }
         return result;
     }
@@ -463,7 +464,7 @@ public class CloudFrontApi
         }
         using (XmlReader reader = response.GetXmlReader())
         {
-            result = CachePolicyResult.Parse(reader);
+            result = CachePolicyResult.ReadFrom(reader);
         }
         result.SetETag(response.Headers[HeaderNames.HeaderKey20]);
         return result;

@@ -388,7 +388,7 @@ public class CloudFrontClient : RequestClient
             // A NoResult answer keeps polling without doubling the delay. Any other status that is
             // not OK ends polling, and the stale InProgress state then leads to the exception
             // below.
-            if (HttpStatusInfo.NoResult != response.Status)
+            if (HttpStatusInfo.NoContent != response.Status)
             {
                 if (HttpStatusInfo.Ok != response.Status)
                     break;
@@ -603,7 +603,7 @@ public class CloudFrontClient : RequestClient
                 return null;
 
             response = this.GetStreamingDistribution(dist.Id());
-            if (HttpStatusInfo.NoResult != response.Status)
+            if (HttpStatusInfo.NoContent != response.Status)
             {
                 if (HttpStatusInfo.Ok != response.Status)
                     break;

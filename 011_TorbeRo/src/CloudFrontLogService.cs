@@ -1,3 +1,7 @@
+using DecompressionStream = CompressionStream;
+using TaskState = TaskStates;
+using LogItem = LogFileItem;
+using GroupBy = TorbeRo.Client.Log.LogSegment;
 using System;
 using System.Collections.Generic;
 using System.IO;

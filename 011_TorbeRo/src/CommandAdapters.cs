@@ -78,6 +78,9 @@ public abstract class SyncCommandBase : SyncCopyCommand
 {
     protected SyncCommandBase(CloudNode item, StorageFolder parent, OperationParams parameters) : base(item, parent, parameters) { }
 
+    /// <summary>Copies a folder with its items (005's sync copy of the item).</summary>
+    protected void ProcessFolder() { base.Execute(); }
+
     // The call forms of this part's commands, over 005's CommandBase members.
     protected CloudNode Item { get { return Settings; } }
     protected CloudNode targetItem { get { return Settings; } }
@@ -97,6 +100,11 @@ public abstract class SyncCommandBase : SyncCopyCommand
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
+}
+
+/// <summary>A source item that belongs to a chunk group being uploaded into its group.</summary>
+public interface GroupMemberItem
+{
 }
 
 /// <summary>The upload the S3 upload command (with its ACL) extends (005's UploadCommand).</summary>
@@ -183,6 +191,12 @@ public class PermissionTask : SaveAclCommand
 {
     public PermissionTask(CloudNode item, StorageFolder parent) : base(item, parent) { }
     public PermissionTask(object parameters) : base(parameters) { }
+
+    /// <summary>The event the ACL copy waits for (005's SetWaitEvent).</summary>
+    public void SetMainDoneEvent(System.Threading.ManualResetEvent value) { SetWaitEvent(value); }
+
+    /// <summary>The event set when the ACL copy is done (005's SetCompletionEvent).</summary>
+    public void SetSubTaskDoneEvent(System.Threading.ManualResetEvent value) { SetCompletionEvent(value); }
 
     // The call forms of this part's commands, over 005's CommandBase members.
     protected CloudNode Item { get { return Settings; } }

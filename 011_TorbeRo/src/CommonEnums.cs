@@ -107,6 +107,10 @@ internal enum OutputFormat
     Json = 1,
     /// <remarks/>
     Csv = 2,
+    /// <summary>A planned restore segment that is not restored yet (the planner's state).</summary>
+    NotRestored = 0,
+    /// <summary>A planned restore segment that is restored already.</summary>
+    Restored = 1,
 }
 
 /// <summary>

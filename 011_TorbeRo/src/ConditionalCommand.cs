@@ -1,6 +1,6 @@
 public class ConditionalCommand : ConditionalCommandBase
 {
-	public ConditionalCommand(CloudNode item, IParentItem parent, OperationParams parameters)
+	public ConditionalCommand(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 		if (parameters != null)

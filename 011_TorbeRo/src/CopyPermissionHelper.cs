@@ -22,7 +22,7 @@ internal static class CopyPermissionHelper
 	{
 		ICloudObject command = null;
 		//Get Copy/Move options with destination format options.
-		var format = (source.GetFormat() as CopySettings) ?? PermissionCopyWorker.GetInstance().CreateDefaultResult();
+		var format = (source.GetFormat() as CopySettings) ?? PermissionCopyWorker.GetInstance().CreateDefaultArgs();
 
 		if (source.GetDestination() is CloudFolder && ((CloudNode)source.GetDestination()).GetSettings().IsAclSupported)
 		{
@@ -36,19 +36,19 @@ internal static class CopyPermissionHelper
 			{
 				setGlobalAcl = true;
 				setObjectAclFromGlobalAcl = false;
-				setInheritanceLogically = false; // PermissionsInheritance.None
+				setInheritanceLogically = false; // PermissionsInheritance.DoNotInherit
 			}
 			else
 			{
 				setGlobalAcl = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.CopySourceAcl();
 				setObjectAclFromGlobalAcl = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepDestinationAcl();
-				setInheritanceLogically = setObjectAcl != PermissionsInheritance.None;
+				setInheritanceLogically = setObjectAcl != PermissionsInheritance.DoNotInherit;
 
 			}
 
 			// Only reached in job mode: Roots inheritance is still honoured there when the
 			// destination bucket is a root.
-			if (!setInheritanceLogically && setObjectAcl == PermissionsInheritance.Roots)
+			if (!setInheritanceLogically && setObjectAcl == PermissionsInheritance.OnlyForCloudFront)
 			{
 				var bucket = ((IStorageItem)source.GetDestination()).GetPermission() as BucketItem;
 				setInheritanceLogically = bucket != null && bucket.IsRoot();
@@ -68,9 +68,9 @@ internal static class CopyPermissionHelper
 			if (setObjectAclFromGlobalAcl)
 			{
 				//Keep the ACL of an existing destination object
-				format.SetExistState(destination.CheckExists() ? ExistState.File : ExistState.NotExists);
+				format.SetExistState(destination.CheckExists() ? ExistState.Exists : ExistState.NotExists);
 
-				if (format.GetExistState() == ExistState.File)
+				if (format.GetExistState() == ExistState.Exists)
 				{
 					var destFileRoles = destination.GetAcl() as ObjectAcl;
 					if (destFileRoles != null)
@@ -78,7 +78,7 @@ internal static class CopyPermissionHelper
 						try
 						{
 							var destFileAborle = destFileRoles.GetPrincipalPermission(null);
-							if (destFileAborle != AclPermission.None)
+							if (destFileAborle != AclPermission.Private)
 							{
 								// A canned permission replaces a separate ACL request by setting a
 								// header on the source command.
@@ -111,7 +111,7 @@ internal static class CopyPermissionHelper
 					try
 					{
 						var destFileAborle = destFileRoles.GetPrincipalPermission(null);
-						if (destFileAborle != AclPermission.None)
+						if (destFileAborle != AclPermission.Private)
 						{
 							SetHttpHeader(source, S3Constants.SignatureHeaders.SigningHeader03, CannedAclMapper.GetCannedAclText(destFileAborle), false);
 							//Cancel command execution
@@ -153,7 +153,7 @@ internal static class CopyPermissionHelper
 						try
 						{
 							var destFolderAborle = folderAborles.GetPrincipalPermission(null);
-							if (destFolderAborle != AclPermission.None)
+							if (destFolderAborle != AclPermission.Private)
 							{
 								SetHttpHeader(source, S3Constants.SignatureHeaders.SigningHeader03, CannedAclMapper.GetCannedAclText(destFolderAborle), false);
 								//Cancel command execution
@@ -209,9 +209,9 @@ internal static class CopyPermissionHelper
 		KeepHeadersType keepHeadersType;
 		// Missing headers or the Keep type resolve from options: KeepIfNotExist when headers are
 		// kept, otherwise New.
-		if (command.GetHeaders() == null || command.GetHeaders().GetKeepType() == KeepHeadersType.Keep)
+		if (command.GetHeaders() == null || command.GetHeaders().GetKeepType() == KeepHeadersType.UseGlobalDefaults)
 		{
-			keepHeadersType = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepHttpHeaders() ? KeepHeadersType.KeepIfNotExist : KeepHeadersType.New;
+			keepHeadersType = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepHttpHeaders() ? KeepHeadersType.KeepAllAddOnlyNew : KeepHeadersType.ResetAllApplyNew;
 		}
 		else
 		{
@@ -219,11 +219,11 @@ internal static class CopyPermissionHelper
 		}
 
 		//Get headers from existing object.
-		if (keepHeadersType != KeepHeadersType.New)
+		if (keepHeadersType != KeepHeadersType.ResetAllApplyNew)
 		{
 			if (command.GetDestination() is CloudFolder && command.GetSource() is ArchiveObject)
 			{
-				var format = (command.GetFormat() as CopySettings) ?? ((CloudNode)command.GetDestination()).GetWorker().CreateDefaultResult();
+				var format = (command.GetFormat() as CopySettings) ?? ((CloudNode)command.GetDestination()).GetItemState().CreateDefaultArgs();
 
 				var destFileName = string.IsNullOrEmpty(format.GetFileName()) ? command.GetSource().GetName() : format.GetFileName();
 
@@ -232,14 +232,14 @@ internal static class CopyPermissionHelper
 				// The existence check is made only once and cached in the format object.
 				if (format.GetExistState() == ExistState.Unknown)
 				{
-					format.SetExistState(((CloudNode)destFile).CheckExists() ? ExistState.File : ExistState.NotExists);
+					format.SetExistState(((CloudNode)destFile).CheckExists() ? ExistState.Exists : ExistState.NotExists);
 				}
 
-				if (format.GetExistState() == ExistState.File)
+				if (format.GetExistState() == ExistState.Exists)
 				{
 					command.SetTransferLink(new CommandObserver(destFile));
 
-					if (keepHeadersType == KeepHeadersType.KeepAndUpdate || keepHeadersType == KeepHeadersType.KeepIfNotExist)
+					if (keepHeadersType == KeepHeadersType.KeepAllOverwrite || keepHeadersType == KeepHeadersType.KeepAllAddOnlyNew)
 					{
 						if (command.GetHeaders() == null)
 						{
@@ -253,7 +253,7 @@ internal static class CopyPermissionHelper
 								{
 									// KeepAndUpdate lets existing destination headers overwrite
 									// the command's values; KeepIfNotExist only adds missing ones.
-									if (keepHeadersType == KeepHeadersType.KeepAndUpdate)
+									if (keepHeadersType == KeepHeadersType.KeepAllOverwrite)
 									{
 										command.GetHeaders()[srcHeader.Name] = srcHeader;
 									}

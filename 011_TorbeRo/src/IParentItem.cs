@@ -148,6 +148,24 @@ public abstract class IParentItem : StorageFolder
         return CreateFile(name);
     }
 
+    /// <summary>Whether nothing may be written into the folder: S3 folders take writes.</summary>
+    public virtual bool IsReadOnly()
+    {
+        return false;
+    }
+
+    /// <summary>The folder's access list (GetACL).</summary>
+    public CloudClientACL GetFolderAcl()
+    {
+        return GetACL();
+    }
+
+    /// <summary>The folder's items (GetItems).</summary>
+    public CloudNode[] GetChildItems(CancelToken token)
+    {
+        return GetItems(token);
+    }
+
     /// <summary>The file of that name in this folder (GetChild).</summary>
     public CloudNode FindItem(string name)
     {

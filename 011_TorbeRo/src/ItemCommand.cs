@@ -1,6 +1,6 @@
 public class ItemCommand : ChunkUploadCommand
 {
-	public ItemCommand(CloudNode item, IParentItem parent, ChunkUploadPart part)
+	public ItemCommand(CloudNode item, StorageFolder parent, ChunkUploadPart part)
 		: base(item, parent, part)
 	{
 	}

@@ -13,16 +13,16 @@ public class LogRecord : BaseLogRecord
     public string BucketOwner { get; set; }
     public string Bucket { get; set; }
     public string RemoteIP { get; set; }
-    public string Requester { get; set; }
-    public string RequestId { get; set; }
+    public string Requestor { get; set; }
+    public string RequestID { get; set; }
     public string Operation { get; set; }
     public string Key { get; set; }
-    public int HttpStatus { get; set; }
+    public int HTTPStatus { get; set; }
     public string ErrorCode { get; set; }
-    public long BytesSent { get; set; }
-    public long ObjectSize { get; set; }
-    public long TotalTime { get; set; }
-    public long TurnAroundTime { get; set; }
+    public string BytesSent { get; set; }
+    public string ObjectSize { get; set; }
+    public string TotalTime { get; set; }
+    public string TurnAroundTime { get; set; }
 
     /// <summary>The record of a log line; a line that is not a log record throws FormatException.</summary>
     public static LogRecord Parse(string line)
@@ -34,17 +34,17 @@ public class LogRecord : BaseLogRecord
         string time = Next(line, ref index);
         record.Time = DateTime.ParseExact(time, "dd/MMM/yyyy:HH:mm:ss zzz", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
         record.RemoteIP = Next(line, ref index);
-        record.Requester = Next(line, ref index);
-        record.RequestId = Next(line, ref index);
+        record.Requestor = Next(line, ref index);
+        record.RequestID = Next(line, ref index);
         record.Operation = Next(line, ref index);
         record.Key = Next(line, ref index);
         record.RequestURI = Next(line, ref index);
-        record.HttpStatus = (int)Number(Next(line, ref index));
+        record.HTTPStatus = (int)Number(Next(line, ref index));
         record.ErrorCode = Next(line, ref index);
-        record.BytesSent = Number(Next(line, ref index));
-        record.ObjectSize = Number(Next(line, ref index));
-        record.TotalTime = Number(Next(line, ref index));
-        record.TurnAroundTime = Number(Next(line, ref index));
+        record.BytesSent = Next(line, ref index);
+        record.ObjectSize = Next(line, ref index);
+        record.TotalTime = Next(line, ref index);
+        record.TurnAroundTime = Next(line, ref index);
         record.Referrer = Next(line, ref index);
         record.UserAgent = Next(line, ref index);
         return record;

@@ -1,3 +1,5 @@
+using SqlStatement = CommandDefinition;
+using GroupBy = TorbeRo.Client.Log.LogSegment;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -149,22 +151,22 @@ public class StreamingDistributionLogStore : LogService
     {
         return new StreamingDistributionLogRecord
         {
-            Time = DbConvert.Convert(record[FIELD_TIME], DateTime.MinValue),
-            RequestURI = DbConvert.ConvertToString(record[FIELD_REQUEST_URI]),
-            Referrer = DbConvert.ConvertToString(record[FIELD_REFERRER]),
-            UserAgent = DbConvert.ConvertToString(record[FIELD_USER_AGENT]),
-            Status = DbConvert.ConvertToString(record[StringTable.GetString208()]),
-            Location = DbConvert.ConvertToString(record[FIELD_LOCATION]),
-            Bytes = DbConvert.Convert(record[FIELD_BYTES], 0L),
-            IP = DbConvert.ConvertToString(record[FIELD_IP]),
-            ClientID = DbConvert.ConvertToString(record[StringTable.ClientIdColumn()]),
-            PageURL = DbConvert.ConvertToString(record[StringTable.PageUrlColumn()]),
-            Query = DbConvert.ConvertToString(record[StringTable.QueryColumn()]),
-            StreamName = DbConvert.ConvertToString(record[StringTable.StreamNameColumn()]),
-            StreamQuery = DbConvert.ConvertToString(record[StringTable.StreamQueryColumn()]),
-            StreamType = DbConvert.ConvertToString(record[StringTable.StreamTypeColumn()]),
-            StreamID = DbConvert.ConvertToString(record[StringTable.StreamIdColumn()]),
-            EventType = DbConvert.ConvertToString(record[StringTable.EventTypeColumn()])
+            Time = DbConvert.ToDateTimeOrDefault(record[FIELD_TIME], DateTime.MinValue),
+            RequestURI = DbConvert.ToStringOrEmpty(record[FIELD_REQUEST_URI]),
+            Referrer = DbConvert.ToStringOrEmpty(record[FIELD_REFERRER]),
+            UserAgent = DbConvert.ToStringOrEmpty(record[FIELD_USER_AGENT]),
+            Status = DbConvert.ToStringOrEmpty(record[StringTable.GetString208()]),
+            Location = DbConvert.ToStringOrEmpty(record[FIELD_LOCATION]),
+            Bytes = DbConvert.ToLongOrDefault(record[FIELD_BYTES], 0L),
+            IP = DbConvert.ToStringOrEmpty(record[FIELD_IP]),
+            ClientID = DbConvert.ToStringOrEmpty(record[StringTable.ClientIdColumn()]),
+            PageURL = DbConvert.ToStringOrEmpty(record[StringTable.PageUrlColumn()]),
+            Query = DbConvert.ToStringOrEmpty(record[StringTable.QueryColumn()]),
+            StreamName = DbConvert.ToStringOrEmpty(record[StringTable.StreamNameColumn()]),
+            StreamQuery = DbConvert.ToStringOrEmpty(record[StringTable.StreamQueryColumn()]),
+            StreamType = DbConvert.ToStringOrEmpty(record[StringTable.StreamTypeColumn()]),
+            StreamID = DbConvert.ToStringOrEmpty(record[StringTable.StreamIdColumn()]),
+            EventType = DbConvert.ToStringOrEmpty(record[StringTable.EventTypeColumn()])
         };
     }
 
@@ -209,7 +211,7 @@ public class StreamingDistributionLogStore : LogService
 
                     // The key comes from the FileName column, which only SELECT_BY_TIME_QUERY
                     // returns, so this read belongs here and not in ReadLogRecord.
-                    string szFileName = DbConvert.ConvertToString(results[FIELD_FILE_NAME]);
+                    string szFileName = DbConvert.ToStringOrEmpty(results[FIELD_FILE_NAME]);
 
                     // The first row of a file creates its group, and later rows from that file are
                     // appended to it.
@@ -368,16 +370,16 @@ public class DistributionLogStore : LogService
     {
         return new DistributionLogRecord
         {
-            Time = DbConvert.Convert(record[FIELD_TIME], DateTime.MinValue),
-            RequestURI = DbConvert.ConvertToString(record[FIELD_REQUEST_URI]),
-            Referrer = DbConvert.ConvertToString(record[FIELD_REFERRER]),
-            UserAgent = DbConvert.ConvertToString(record[FIELD_USER_AGENT]),
-            HTTPStatus = DbConvert.Convert(record[FIELD_HTTP_STATUS], 0),
-            Location = DbConvert.ConvertToString(record[FIELD_LOCATION]),
-            Bytes = DbConvert.Convert(record[FIELD_BYTES], 0L),
-            IP = DbConvert.ConvertToString(record[FIELD_IP]),
-            Method = DbConvert.ConvertToString(record[FIELD_METHOD]),
-            Host = DbConvert.ConvertToString(record[FIELD_HOST])
+            Time = DbConvert.ToDateTimeOrDefault(record[FIELD_TIME], DateTime.MinValue),
+            RequestURI = DbConvert.ToStringOrEmpty(record[FIELD_REQUEST_URI]),
+            Referrer = DbConvert.ToStringOrEmpty(record[FIELD_REFERRER]),
+            UserAgent = DbConvert.ToStringOrEmpty(record[FIELD_USER_AGENT]),
+            HTTPStatus = DbConvert.ToIntOrDefault(record[FIELD_HTTP_STATUS], 0),
+            Location = DbConvert.ToStringOrEmpty(record[FIELD_LOCATION]),
+            Bytes = DbConvert.ToLongOrDefault(record[FIELD_BYTES], 0L),
+            IP = DbConvert.ToStringOrEmpty(record[FIELD_IP]),
+            Method = DbConvert.ToStringOrEmpty(record[FIELD_METHOD]),
+            Host = DbConvert.ToStringOrEmpty(record[FIELD_HOST])
         };
     }
 
@@ -417,7 +419,7 @@ public class DistributionLogStore : LogService
 
                     // FileName is only present in the time-range query, so it is read here rather
                     // than in ReadLogRecord.
-                    string szFileName = DbConvert.ConvertToString(results[FIELD_FILE_NAME]);
+                    string szFileName = DbConvert.ToStringOrEmpty(results[FIELD_FILE_NAME]);
 
                     if (!logs.ContainsKey(szFileName) )
                     {
@@ -585,23 +587,23 @@ public class AccessLogStore : LogService
     {
         return new LogRecord
         {
-            Time = DbConvert.Convert(row[FIELD_TIME], DateTime.MinValue),
-            RequestURI = DbConvert.ConvertToString(row[FIELD_REQUEST_URI]),
-            Referrer = DbConvert.ConvertToString(row[FIELD_REFERRER]),
-            UserAgent = DbConvert.ConvertToString(row[FIELD_USER_AGENT]),
-            HTTPStatus = DbConvert.Convert(row[FIELD_HTTP_STATUS], 0),
-            BucketOwner = DbConvert.ConvertToString(row[FIELD_BUCKET_OWNER]),
-            Bucket = DbConvert.ConvertToString(row[FIELD_BUCKET]),
-            RemoteIP = DbConvert.ConvertToString(row[FIELD_REMOTE_IP]),
-            Requestor = DbConvert.ConvertToString(row[FIELD_REQUESTOR]),
-            RequestID = DbConvert.ConvertToString(row[FIELD_REQUEST_ID]),
-            Operation = DbConvert.ConvertToString(row[FIELD_OPERATION]),
-            Key = DbConvert.ConvertToString(row[FIELD_KEY]),
-            ErrorCode = DbConvert.ConvertToString(row[FIELD_ERROR_CODE]),
-            BytesSent = DbConvert.ConvertToString(row[FIELD_BYTES_SENT]),
-            ObjectSize = DbConvert.ConvertToString(row[FIELD_OBJECT_SIZE]),
-            TotalTime = DbConvert.ConvertToString(row[FIELD_TOTAL_TIME]),
-            TurnAroundTime = DbConvert.ConvertToString(row[FIELD_TURN_AROUND_TIME])
+            Time = DbConvert.ToDateTimeOrDefault(row[FIELD_TIME], DateTime.MinValue),
+            RequestURI = DbConvert.ToStringOrEmpty(row[FIELD_REQUEST_URI]),
+            Referrer = DbConvert.ToStringOrEmpty(row[FIELD_REFERRER]),
+            UserAgent = DbConvert.ToStringOrEmpty(row[FIELD_USER_AGENT]),
+            HTTPStatus = DbConvert.ToIntOrDefault(row[FIELD_HTTP_STATUS], 0),
+            BucketOwner = DbConvert.ToStringOrEmpty(row[FIELD_BUCKET_OWNER]),
+            Bucket = DbConvert.ToStringOrEmpty(row[FIELD_BUCKET]),
+            RemoteIP = DbConvert.ToStringOrEmpty(row[FIELD_REMOTE_IP]),
+            Requestor = DbConvert.ToStringOrEmpty(row[FIELD_REQUESTOR]),
+            RequestID = DbConvert.ToStringOrEmpty(row[FIELD_REQUEST_ID]),
+            Operation = DbConvert.ToStringOrEmpty(row[FIELD_OPERATION]),
+            Key = DbConvert.ToStringOrEmpty(row[FIELD_KEY]),
+            ErrorCode = DbConvert.ToStringOrEmpty(row[FIELD_ERROR_CODE]),
+            BytesSent = DbConvert.ToStringOrEmpty(row[FIELD_BYTES_SENT]),
+            ObjectSize = DbConvert.ToStringOrEmpty(row[FIELD_OBJECT_SIZE]),
+            TotalTime = DbConvert.ToStringOrEmpty(row[FIELD_TOTAL_TIME]),
+            TurnAroundTime = DbConvert.ToStringOrEmpty(row[FIELD_TURN_AROUND_TIME])
         };
     }
 
@@ -639,7 +641,7 @@ public class AccessLogStore : LogService
                 {
                     LogRecord record = ReadLogRecord(result);
 
-                    string szFileName = DbConvert.ConvertToString(result[FIELD_FILE_NAME]);
+                    string szFileName = DbConvert.ToStringOrEmpty(result[FIELD_FILE_NAME]);
 
                     if (!logs.ContainsKey(szFileName) )
                     {

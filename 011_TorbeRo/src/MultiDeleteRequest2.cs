@@ -1,3 +1,4 @@
+using PermissionSet = PendingCounter;
 using System.Collections.Generic;
 using TorbeRo.S3Client.Data;
 

@@ -1,3 +1,7 @@
+using UploadRequest = ChunkUploader;
+using ChunkDescriptor = ChunkSegment;
+using ChunkStream = ChunkBase;
+
 using EventRaiser = CancelToken;
 using System;
 using System.Collections.Generic;
@@ -62,7 +66,7 @@ public abstract class MultipartUploadBase : IChunkUpload
         {
             throw new ArgumentNullException(StringTable.GetString190());
         }
-        var stream = request.Stream;
+        var stream = request.GetSummary();
         if (stream == null)
         {
             throw new ArgumentNullException(StringTable.GetString191());
@@ -81,12 +85,12 @@ public abstract class MultipartUploadBase : IChunkUpload
     public void Init(UploadRequest request)
     {
         PrepareRequest(request, ref UploadOptions);
-        var cancellation = request.Cancellation;
+        var cancellation = request.CurrentCommand;
         EventRaiser tracker = null;
         if (cancellation != null)
         {
             tracker = new EventRaiser();
-            cancellation.Finishing += (s, e) => tracker.Finish();
+            cancellation.AddCancelledHandler((s, e) => tracker.Finish());
         }
         if (string.IsNullOrEmpty(UploadId))
         {
@@ -123,33 +127,33 @@ public abstract class MultipartUploadBase : IChunkUpload
 
         bool alreadyUploaded = false;
         // UploadedParts is null for a new upload, so every chunk gets copied.
-        if (UploadedParts != null && UploadedParts.ContainsKey(chunk.Number))
+        if (UploadedParts != null && UploadedParts.ContainsKey(chunk.Index))
         {
-            var existingPart = UploadedParts[chunk.Number];
+            var existingPart = UploadedParts[chunk.Index];
 
             if (this.ShouldReusePart(chunk, existingPart))
             {
                 alreadyUploaded = true;
                 uploadPart = existingPart.ToUploadPart();
-                LogFacade.InfoFormat2(StringTable.GetString194(), new object[] { chunk.Number, Bucket, Key, UploadId });
+                LogFacade.InfoFormat2(StringTable.GetString194(), new object[] { chunk.Index, Bucket, Key, UploadId });
             }
             else
             {
-                LogFacade.InfoFormat2(StringTable.GetString195(), new object[] { chunk.Number, Bucket, Key, UploadId });
+                LogFacade.InfoFormat2(StringTable.GetString195(), new object[] { chunk.Index, Bucket, Key, UploadId });
             }
         }
 
         if (!alreadyUploaded)
         {
             string tag = CopyPart(chunk, cancellation);
-            uploadPart = new UploadPart(chunk.Number, tag);
-            LogFacade.InfoFormat2(StringTable.GetString196(), new object[] { chunk.Number, Bucket, Key, UploadId });
+            uploadPart = new UploadPart(chunk.Index, tag);
+            LogFacade.InfoFormat2(StringTable.GetString196(), new object[] { chunk.Index, Bucket, Key, UploadId });
         }
 
         // UploadChunk can be called for different chunks at the same time, so adding to the list
         // must happen under the lock.
         lock (syncLock)
-            pendingParts.Add(chunk.Number, uploadPart);
+            pendingParts.Add(chunk.Index, uploadPart);
 
         // Progress is counted for reused parts too, so the total reaches the full length when
         // resuming.
@@ -165,18 +169,18 @@ public abstract class MultipartUploadBase : IChunkUpload
         {
             throw new ArgumentNullException(StringTable.GetString190());
         }
-        var cancellation = request.Cancellation;
+        var cancellation = request.CurrentCommand;
         EventRaiser progressTracker = null;
         if (cancellation != null)
         {
             progressTracker = new EventRaiser();
-            request.Cancellation.Finishing += (s, e) => progressTracker.Finish();
+            request.CurrentCommand.AddCancelledHandler((s, e) => progressTracker.Finish());
         }
         EventRaiser completionTracker = null;
         if (cancellation != null)
         {
             completionTracker = new EventRaiser();
-            cancellation.Finishing += (s, e) => completionTracker.Finish();
+            cancellation.AddCancelledHandler((s, e) => completionTracker.Finish());
         }
         // Completion runs under the lock, so no part can be added while the part list is being
         // built and sent.
@@ -199,13 +203,13 @@ public abstract class MultipartUploadBase : IChunkUpload
         ProcessSingleObject(chunk, cancellation);
     }
 
-    public UploadCommand GenerateUploadChunkCommand(UploadRequest request, ChunkDescriptor chunk)
+    public ChunkUploadCommand GenerateUploadChunkCommand(UploadRequest request, ChunkDescriptor chunk)
     {
         if (CommandSource == null)
         {
             throw new ArgumentException(StringTable.GetString197());
         }
-        var result = new UploadPartDetailed(chunk.Number, StringTable.GetString198());
+        var result = new UploadPartDetailed(chunk.Index, StringTable.GetString198());
         var part = new ChunkUploadPart(chunk, this, request, Bucket, Key, UploadId, null, result);
         var command = new ItemCommand(CommandSource.GetAccount(), CommandSource.GetSettings(), part);
         return command;

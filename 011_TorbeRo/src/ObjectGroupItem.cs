@@ -33,6 +33,20 @@ public class ObjectGroupItem : S3FileItem
         }
     }
 
+    /// <summary>
+    /// Uploads a member of the group: the file is copied into the group's folder under its own
+    /// name, and the copy becomes one of the group's chunks.
+    /// </summary>
+    public void AddObject(ArchiveObject file, ResumableRangeTracker token)
+    {
+        CloudNode copy = file.OpenWith((StorageFolder)this.GetParentFolder(), file.Name, token);
+        S3FileItem part = copy as S3FileItem;
+        if (part != null)
+        {
+            AddChild(part);
+        }
+    }
+
     /// <summary>The chunks, without the chunk map.</summary>
     public List<S3FileItem> GetVersions()
     {

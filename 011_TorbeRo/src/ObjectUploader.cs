@@ -1,3 +1,6 @@
+using UploadRequest = ChunkUploader;
+using ChunkDescriptor = ChunkSegment;
+
 using System;
 using System.IO;
 using System.Text;
@@ -68,7 +71,7 @@ public class ObjectUploader : MultipartUploadBase
     protected override string CopyPart(ChunkDescriptor descriptor, CancelToken cancellation)
     {
         ChunkPayload payload = GetPayload(descriptor);
-        CaseInsensitiveDictionary headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.PartNumber, descriptor.Length, () => payload.GetStream(), GetDefaultConfig(), cancellation);
+        CaseInsensitiveDictionary headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.Index, descriptor.Length, () => payload.GetStream(), GetDefaultConfig(), cancellation);
         return headers[HeaderNames.HeaderKey20];
     }
 

@@ -441,6 +441,30 @@ public class OriginAccessIdentityConfig
     /// </summary>
     /// <param name="record"></param>
     /// <returns></returns>
+    // The ETag of the configuration as the service returned it (sent back with an update).
+    private string m_etag;
+
+    public string ETag
+    {
+        get { return m_etag; }
+    }
+
+    public void SetETag(string etag)
+    {
+        m_etag = etag;
+    }
+
+    public void SetExpectedETag(string etag)
+    {
+        m_etag = etag;
+    }
+
+    /// <summary>The configuration document (GetStream).</summary>
+    public Stream ToStream()
+    {
+        return GetStream();
+    }
+
     public static OriginAccessIdentityConfig FromRecord(OriginAccessIdentity2 record)
     {
         // Takes only the comment; the caller reference comes from the constructor's current-time

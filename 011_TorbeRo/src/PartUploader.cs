@@ -1,3 +1,6 @@
+using System;
+using ChunkDescriptor = ChunkSegment;
+
 using System.IO;
 using System.Text;
 using App.Strings;
@@ -33,9 +36,9 @@ public class PartUploader : MultipartUploadBase
         Segment segment = (Segment)descriptor;
         string etag = null;
         UploadPartDetailed existingPart = null;
-        if (UploadedParts != null && UploadedParts.ContainsKey(descriptor.PartNumber))
+        if (UploadedParts != null && UploadedParts.ContainsKey(descriptor.Index))
         {
-            existingPart = UploadedParts[descriptor.PartNumber];
+            existingPart = UploadedParts[descriptor.Index];
         }
 
         // Only the last segment is read from the source and hashed; the others are copied on the
@@ -60,7 +63,7 @@ public class PartUploader : MultipartUploadBase
                     }
                     // The factory returns the same stream every time, so a retry sends it from its
                     // current position.
-                    CaseInsensitiveDictionary headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.PartNumber, descriptor.Length, () => partStream, GetDefaultConfig(), cancellation);
+                    CaseInsensitiveDictionary headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.Index, descriptor.Length, () => partStream, GetDefaultConfig(), cancellation);
                     etag = headers[HeaderNames.HeaderKey20];
                 }
             }
@@ -78,10 +81,16 @@ public class PartUploader : MultipartUploadBase
             }
             // Source and destination use the same bucket and key, and the source version id
             // selects which version's byte range is copied.
-            CopyPartResult result = UploadClient.UploadPartCopy(Bucket, Key, sourceVersionId, sourceEncryption, Bucket, Key, StorageLocation, UploadId, descriptor.PartNumber, descriptor.Offset, descriptor.Length, GetDefaultConfig(), cancellation);
+            CopyPartResult result = UploadClient.UploadPartCopy(Bucket, Key, sourceVersionId, sourceEncryption, Bucket, Key, StorageLocation, UploadId, descriptor.Index, descriptor.Offset, descriptor.Length, GetDefaultConfig(), cancellation);
             etag = result.ETag;
         }
         return etag;
+    }
+
+    /// <summary>The planner never hands a single-object upload to this uploader.</summary>
+    protected override void ProcessSingleObject(ChunkDescriptor descriptor, CancelToken cancellation)
+    {
+        throw new NotSupportedException();
     }
 
     private bool PartMatches(Stream stream, UploadPartDetailed part)

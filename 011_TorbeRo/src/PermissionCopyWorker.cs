@@ -1,3 +1,9 @@
+using HeadersState = AclContext;
+using PermissionSet = PendingCounter;
+using ItemWaiter = WaitCommand;
+using PermissionEntry = UploadRule;
+using PermissionSetTask = CreateFolderCommand;
+using PermissionScope = PermissionScopes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -84,7 +90,7 @@ public class PermissionCopyWorker : CommandExecutor
 	}
 
 
-	protected override void ProcessWork(object sender, DoWorkEventArgs e)
+	protected override void OnDoWork(object sender, DoWorkEventArgs e)
 	{
 		var command = (IQueueCommand)e.Argument;
 
@@ -108,15 +114,15 @@ public class PermissionCopyWorker : CommandExecutor
 
 			((CloudFolder)command.GetTarget()).GetPermission().SetExternal(true);
 		}
-		base.ProcessWork(sender, e);
+		base.OnDoWork(sender, e);
 	}
 
-	protected override ICloudObject CreateProcessor(CloudNode item)
+	protected override ICloudObject CreateExternalBucketCommand(CloudNode item)
 	{
 		return new RemoveSharedCommand(item, null);
 	}
 
-	public override void Dispatch(IQueueCommand context)
+	public override void ProcessCommand(IQueueCommand context)
 	{
 		CommandType commandType = context.GetCommandType();
 		switch (commandType)
@@ -129,7 +135,7 @@ public class PermissionCopyWorker : CommandExecutor
 				break;
 			case CommandType.AbortMultipartUpload:
 				ObjectCommand objectCommand = new ObjectCommand((ObjectRequest)context.GetArgument());
-				base.EnqueueCommands(new List<ICloudObject>() { objectCommand }, context);
+				base.DispatchCommands(new List<ICloudObject>() { objectCommand }, context);
 				break;
 			case CommandType.UploadChunk:
 				StartChunkedUpload(context);
@@ -139,24 +145,24 @@ public class PermissionCopyWorker : CommandExecutor
 				break;
 			default:
 				{
-					base.Dispatch(context);
+					base.ProcessCommand(context);
 					break;
 				}
 		}
 	}
 
-	protected override void ProcessS3Deletion(IQueueCommand context)
+	protected override void ProcessDelete(IQueueCommand context)
 	{
 		// Batched deletion is used only when the first item is Amazon S3 and the command is not
 		// GetOriginalMarker; anything else, including an empty item list, goes to the base
 		// handling.
 		bool useMultiDelete = context.GetItems().Count > 0
-			&& ((CloudNode)context.GetItems()[0]).GetSettings().CloudType == CloudType.AmazonS3
+			&& ((CloudNode)context.GetItems()[0]).GetSettings().CloudType == CloudType.S3
 			&& context.GetCommandType() != CommandType.DeleteVersions;
 
 		if (!useMultiDelete)
 		{
-			base.ProcessS3Deletion(context);
+			base.ProcessDelete(context);
 			return;
 		}
 
@@ -165,7 +171,7 @@ public class PermissionCopyWorker : CommandExecutor
 		if (context.GetItems().Count == 1 && context.GetItems()[0] is S3FileItem && !((S3FileItem)context.GetItems()[0]).IsVersion())
 		{
 			CommandBase singleDelete = new DeleteCommand((S3FileItem)context.GetItems()[0], null, null);
-			base.EnqueueCommand(singleDelete, context);
+			base.QueueCommand(singleDelete, context);
 			return;
 		}
 
@@ -211,7 +217,7 @@ public class PermissionCopyWorker : CommandExecutor
 				ManualResetEvent doneEvent = new ManualResetEvent(false);
 				try
 				{
-					ItemWaiter waiter = base.CreateWaiter(item, doneEvent, context);
+					ItemWaiter waiter = base.StartWaitCommand(item, doneEvent, context);
 					bucket = (BucketItem)((CloudFolder)item).GetPermission();
 					string marker = null;
 					string prefix = item.GetKey();
@@ -244,14 +250,14 @@ public class PermissionCopyWorker : CommandExecutor
 				// versions listed and emptied here.
 				if (item.GetObjectType() == ObjectType.Bucket)
 				{
-					base.EnqueueCommands(new List<ICloudObject>() { CreateProcessor(item) }, context);
+					base.DispatchCommands(new List<ICloudObject>() { CreateExternalBucketCommand(item) }, context);
 				}
 				else if (item.GetObjectType() == ObjectType.Bucket)
 				{
 					ManualResetEvent doneEvent = new ManualResetEvent(false);
 					try
 					{
-						ItemWaiter waiter = base.CreateWaiter(item, doneEvent, context);
+						ItemWaiter waiter = base.StartWaitCommand(item, doneEvent, context);
 						PermissionSet permissionSet = new PermissionSet();
 						StorageClient client = S3ClientFactory.CreateClient((S3Storage)item.GetStorage());
 						string keyMarker = null;
@@ -278,7 +284,7 @@ public class PermissionCopyWorker : CommandExecutor
 								request.SetOptions(permissionSet);
 								permissionSet.NextBatch();
 								CommandBase deleteVersions = new MultiDeleteCommand(item, request);
-								base.EnqueueCommand(deleteVersions, context);
+								base.QueueCommand(deleteVersions, context);
 								batch = new List<MultiDeleteObject>();
 							}
 						}
@@ -297,7 +303,7 @@ public class PermissionCopyWorker : CommandExecutor
 						// The bucket delete is queued after every version batch and carries the
 						// same PermissionSet.
 						CommandBase deleteBucket = new DeleteCommand(item, null, bucketOption);
-						base.EnqueueCommand(deleteBucket, context);
+						base.QueueCommand(deleteBucket, context);
 					}
 					finally
 					{
@@ -327,7 +333,7 @@ public class PermissionCopyWorker : CommandExecutor
 				var request = new MultiDeleteRequest2();
 				request.SetObjects(batch);
 				CommandBase command = new MultiDeleteCommand(bucket, request);
-				base.EnqueueCommand(command, context);
+				base.QueueCommand(command, context);
 				batch = new List<MultiDeleteObject>();
 			}
 		}
@@ -337,14 +343,14 @@ public class PermissionCopyWorker : CommandExecutor
 	{
 		ChunkedUploadCommand command = new ChunkedUploadCommand((ArchiveObject)context.GetItems()[0], context.GetTarget(), (EncryptionOptions)context.GetArgument());
 
-		base.EnqueueCommands(new List<ICloudObject>() { command }, context);
+		base.DispatchCommands(new List<ICloudObject>() { command }, context);
 	}
 
 	#region Get Commands
 	/// <summary>
 	/// Maps each command type to its operation object; unknown types go to the base class.
 	/// </summary>
-	public override ICloudObject CreateOperation(CloudNode item, IParentItem parent, OperationParams parameters, CommandType commandType, object argument)
+	public override ICloudObject BuildCommand(CloudNode item, StorageFolder parent, OperationParams parameters, CommandType commandType, object argument)
 	{
 		ICloudObject operation = null;
 		switch (commandType)
@@ -433,7 +439,7 @@ public class PermissionCopyWorker : CommandExecutor
 				break;
 
 			default:
-				operation = base.CreateOperation(item, parent, parameters, commandType, argument);
+				operation = base.BuildCommand(item, parent, parameters, commandType, argument);
 				break;
 		}
 
@@ -448,7 +454,7 @@ public class PermissionCopyWorker : CommandExecutor
 	/// Reports empty only for a cloud folder whose permission object is a root bucket; every other
 	/// folder reports not empty.
 	/// </summary>
-	protected override bool IsFolderEmpty(IParentItem folder)
+	protected override bool ShouldInvalidateCloudFront(StorageFolder folder)
 	{
 		if (folder != null && folder is CloudFolder)
 		{
@@ -463,7 +469,7 @@ public class PermissionCopyWorker : CommandExecutor
 		return false;
 	}
 
-	protected override ICloudObject CreateSyncAction(SyncSettings settings)
+	protected override ICloudObject CreateInvalidationCommand(SyncSettings settings)
 	{
 		return new CacheInvalidateCommand(settings);
 	}
@@ -495,7 +501,7 @@ public class PermissionCopyWorker : CommandExecutor
 				ManualResetEvent doneEvent1 = new ManualResetEvent(false);
 				try
 				{
-					var token = base.CreateWaiter((CloudNode)command.GetItems()[i], doneEvent1, command);
+					var token = base.StartWaitCommand((CloudNode)command.GetItems()[i], doneEvent1, command);
 
 					foreach (CloudNode item1 in ((IParentItem)command.GetItems()[i]).GetChildItems(token))
 					{
@@ -503,7 +509,7 @@ public class PermissionCopyWorker : CommandExecutor
 						{
 							var updateCommand = new AttachOriginAccessIdentityCommand((S3FileItem)item1, arg);
 
-							base.EnqueueCommand(updateCommand, command);
+							base.QueueCommand(updateCommand, command);
 						}
 					}
 				}
@@ -516,7 +522,7 @@ public class PermissionCopyWorker : CommandExecutor
 			{
 				var updateCommand = new AttachOriginAccessIdentityCommand(item, arg);
 
-				base.EnqueueCommand(updateCommand, command);
+				base.QueueCommand(updateCommand, command);
 			}
 		}
 	}
@@ -544,7 +550,7 @@ public class PermissionCopyWorker : CommandExecutor
 				ManualResetEvent doneEvent1 = new ManualResetEvent(false);
 				try
 				{
-					var token = base.CreateWaiter((CloudNode)command.GetItems()[i], doneEvent1, command);
+					var token = base.StartWaitCommand((CloudNode)command.GetItems()[i], doneEvent1, command);
 
 					foreach (CloudNode item1 in ((IParentItem)command.GetItems()[i]).GetChildItems(token))
 					{
@@ -556,7 +562,7 @@ public class PermissionCopyWorker : CommandExecutor
 						{
 							var updateCommand = new KeyedCommand(kitem1, arg);
 
-							base.EnqueueCommand(updateCommand, command);
+							base.QueueCommand(updateCommand, command);
 						}
 					}
 				}
@@ -569,7 +575,7 @@ public class PermissionCopyWorker : CommandExecutor
 			{
 				var updateCommand = new KeyedCommand(item, arg);
 
-				base.EnqueueCommand(updateCommand, command);
+				base.QueueCommand(updateCommand, command);
 			}
 		}
 	}
@@ -578,7 +584,7 @@ public class PermissionCopyWorker : CommandExecutor
 	/// Returns an empty list, never null, when there are no permissions or no bucket is found.
 	/// Scope decides inclusion: Selected and NotSelected match on the bucket's full name.
 	/// </summary>
-	protected override UploadRuleCollection FilterPermissions(UploadRuleCollection permissions, IParentItem parent)
+	protected override UploadRuleCollection BuildFilterSet(UploadRuleCollection permissions, StorageFolder parent)
 	{
 		if (permissions == null || !(parent is CloudFolder))
 		{
@@ -638,22 +644,22 @@ public class PermissionCopyWorker : CommandExecutor
 		return result;
 	}
 
-	protected override void ProcessPermissionCopy(IQueueCommand command)
+	protected override void ProcessCreateFolder(IQueueCommand command)
 	{
 		List<ICloudObject> cmdList = new List<ICloudObject>();
-		UploadRuleCollection ruleMap = FilterPermissions(command.GetPermissions(), command.GetLocation());
+		UploadRuleCollection ruleMap = BuildFilterSet(command.GetPermissions(), command.GetLocation());
 		// The rule-reset task is always queued first; the ACL task, when present, follows it in
 		// the same list.
-		var resetRULEScmd = new PermissionSetTask(command.GetLocation(), CreatePermissionOptions(GetDefaultPermissions()), (string)command.GetArgument());
-		base.AssignPermissionRules(ruleMap, resetRULEScmd);
+		var resetRULEScmd = new PermissionSetTask(command.GetLocation(), CreateEncryptedArgs(GetCipher()), (string)command.GetArgument());
+		base.ApplyCommandSettings(ruleMap, resetRULEScmd);
 		cmdList.Add(resetRULEScmd);
 		var setInheritance = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.GetPermissionsInheritance();
-		if (setInheritance != PermissionsInheritance.None)
+		if (setInheritance != PermissionsInheritance.DoNotInherit)
 		{
 			bool setAcl = true;
 
 			// Roots inheritance applies the ACL only when the location's bucket is a root.
-			if (setInheritance == PermissionsInheritance.Roots)
+			if (setInheritance == PermissionsInheritance.OnlyForCloudFront)
 			{
 				var bucket = ((IStorageItem)command.GetLocation()).GetPermission() as BucketItem;
 				setAcl = bucket != null && bucket.IsRoot();
@@ -675,15 +681,15 @@ public class PermissionCopyWorker : CommandExecutor
 				}
 			}
 		}
-		base.EnqueueCommands(cmdList, command);
+		base.DispatchCommands(cmdList, command);
 	}
 
-	protected override List<ICloudObject> CreateCopyTasks(IQueueCommand command, CloudNode folder, ManualResetEvent mainDone, ManualResetEvent subTaskDone)
+	protected override List<ICloudObject> CreateVirtualFolderCommands(IQueueCommand command, CloudNode folder, ManualResetEvent mainDone, ManualResetEvent subTaskDone)
 	{
 		var cmdList = new List<ICloudObject>();
-		var ruleMap = FilterPermissions(command.GetPermissions(), (IParentItem)folder.GetParent());
-		var updateRules = new PermissionSetTask((IParentItem)folder.GetParent(), CreatePermissionOptions(GetDefaultPermissions()), folder.GetFullName());
-		base.AssignPermissionRules(ruleMap, updateRules);
+		var ruleMap = BuildFilterSet(command.GetPermissions(), (IParentItem)folder.GetParent());
+		var updateRules = new PermissionSetTask((IParentItem)folder.GetParent(), CreateEncryptedArgs(GetCipher()), folder.GetFullName());
+		base.ApplyCommandSettings(ruleMap, updateRules);
 		cmdList.Add(updateRules);
 		var updateAcl = new PermissionTask(folder, null);
 		updateAcl.SetData(((CloudFolder)folder).GetFolderAcl());
@@ -738,7 +744,7 @@ public class PermissionCopyWorker : CommandExecutor
 		if (argument.GetItems().Count == 0)
 		{
 			part = new InvalidationBatch(iup.BucketName, iup.Settings);
-			foreach (var str in iup.Batch.Paths)
+			foreach (var str in iup.Batch.paths)
 			{
 				part.AddPath(str);
 				if (part.IsFull)
@@ -769,7 +775,7 @@ public class PermissionCopyWorker : CommandExecutor
 				ManualResetEvent doneEvent1 = new ManualResetEvent(false);
 				try
 				{
-					var token = base.CreateWaiter(item, doneEvent1, argument);
+					var token = base.StartWaitCommand(item, doneEvent1, argument);
 
 					foreach (CloudNode sitem in gb.GetChildItems(token))
 					{
@@ -807,7 +813,7 @@ public class PermissionCopyWorker : CommandExecutor
 		var command = new CacheInvalidateCommand(part);
 
 		commandList.Add(command);
-		base.EnqueueCommands(commandList, argument);
+		base.DispatchCommands(commandList, argument);
 	}
 
 	/// <summary>
@@ -836,7 +842,7 @@ public class PermissionCopyWorker : CommandExecutor
 	}
 
 
-	protected override UserResponseHandler CreateResultSet()
+	protected override UserResponseHandler CreateResponse()
 	{
 		return new UserResponseHandler();
 	}
@@ -844,7 +850,7 @@ public class PermissionCopyWorker : CommandExecutor
 	/// <summary>
 	/// ACL read errors are logged and yield null instead of failing the copy.
 	/// </summary>
-	protected override object CreateHeaderState(CloudNode item)
+	protected override object CloneAcl(CloudNode item)
 	{
 		try
 		{
@@ -857,7 +863,7 @@ public class PermissionCopyWorker : CommandExecutor
 					);
 			}
 
-			return base.CreateHeaderState(item);
+			return base.CloneAcl(item);
 		}
 		catch (Exception ex)
 		{
@@ -866,7 +872,7 @@ public class PermissionCopyWorker : CommandExecutor
 		return null;
 	}
 
-	protected override List<CloudNode> GetChildren(IParentItem folder, CancelToken attributes)
+	protected override List<CloudNode> GetChildren(StorageFolder folder, CancelToken attributes)
 	{
 		var attrs = attributes as CommandBase;
 		if (attrs != null && attrs.GetCommandType() == CommandType.DeleteVersions
@@ -880,7 +886,7 @@ public class PermissionCopyWorker : CommandExecutor
 	/// <summary>
 	/// Folders whose name equals the same suffix used for ACL folder keys are skipped.
 	/// </summary>
-	protected override bool ShouldProcess(IParentItem folder)
+	protected override bool CanWriteTo(StorageFolder folder)
 	{
 		if (folder is CloudFolder && ((CloudNode)folder).GetName() == StringTable.GetString4())
 		{
@@ -889,30 +895,30 @@ public class PermissionCopyWorker : CommandExecutor
 		return true;
 	}
 
-	public override CopySettings CreateDefaultResult()
+	public override CopySettings CreateDefaultArgs()
 	{
-		var result = base.CreateDefaultResult();
+		var result = base.CreateDefaultArgs();
 		result.SetObjectInfo(new ObjectInfo());
 		return result;
 	}
 
-	public override CopySettings CreateNamedResult(string name)
+	public override CopySettings CreateNamedArgs(string name)
 	{
-		var result = base.CreateNamedResult(name);
+		var result = base.CreateNamedArgs(name);
 		result.SetObjectInfo(new ObjectInfo());
 		return result;
 	}
 
-	public override CopySettings CreateNamedResultWith(string name, IParentItem parent)
+	public override CopySettings CreateArgs(string name, StorageFolder parent)
 	{
-		var result = base.CreateNamedResultWith(name, parent);
+		var result = base.CreateArgs(name, parent);
 		result.SetObjectInfo(new ObjectInfo());
 		return result;
 	}
 
-	public override StreamSourceInfo CreateStreamResult(Stream stream)
+	public override StreamSourceInfo CreateStreamArgs(Stream stream)
 	{
-		var result = base.CreateStreamResult(stream);
+		var result = base.CreateStreamArgs(stream);
 		result.SetObjectInfo(new ObjectInfo());
 		return result;
 	}

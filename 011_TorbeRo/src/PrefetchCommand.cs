@@ -1,6 +1,6 @@
 public class PrefetchCommand : CopyCommandBase
 {
-	public PrefetchCommand(CloudNode item, IParentItem parent, OperationParams parameters)
+	public PrefetchCommand(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 	}

@@ -236,7 +236,7 @@ public class RestorePlanner : RestoreSourceBase, IDisposable
         // Finished is raised before any SegmentCreated event.
         OnFinished(EventArgs.Empty);
         PublishSegments(segments);
-        return token != null && token.IsCancelled;
+        return token != null && token.IsCancelled();
     }
 
     private bool SplitSegments(List<Segment> segments, long largeCount, long partSize, SortedList<long, Segment> result, ref int spare)

@@ -11,7 +11,7 @@ public class ResumableTransfer : TransferCommandBase, MetadataProvider, Metadata
 	private byte[] m_Digest;
 	private byte[] m_Salt;
 
-	public ResumableTransfer(CloudNode item, IParentItem parent, OperationParams parameters)
+	public ResumableTransfer(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 		if (parameters != null)

@@ -20,7 +20,7 @@ public class S3ChunkUploader : ProtocolBase {
   /// <summary>
   /// Initializes a new instance of the S3ChunkUploader class.
   /// </summary>
-  public S3ChunkUploader(CloudNode item, IParentItem parent, EncryptionOptions encryptionOptions) 
+  public S3ChunkUploader(CloudNode item, StorageFolder parent, EncryptionOptions encryptionOptions) 
     : base(item, parent, encryptionOptions) {
   }
 

@@ -1613,6 +1613,12 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		SetServerSideEncryption(sse, token);
 	}
 
+	/// <summary>Whether this item stands for one version of the object.</summary>
+	public bool IsVersion()
+	{
+		return versionId != null;
+	}
+
 	/// <summary>Makes this item stand for one version of the object.</summary>
 	public override void SetVersion(string value)
 	{

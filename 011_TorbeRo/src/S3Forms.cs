@@ -1,6 +1,10 @@
+using UploadRequest = ChunkUploader;
+
 using System;
 using System.Collections.Generic;
 using TorbeRo.Base.Collections;
+using TorbeRo.Base.Options;
+using TorbeRo.S3Client.CloudFront;
 using TorbeRo.Base.Data;
 using TorbeRo.Base.Encryption;
 using TorbeRo.Base.HttpUtil;
@@ -63,6 +67,8 @@ internal static class S3Forms
     public static void AddCancelHandler(this CancelToken token, EventHandler handler) { token.AddCancelledHandler(handler); }
     /// <summary>Whether no user can be asked: this part always asks when a question is set.</summary>
     public static bool IsUnattended(this CancelToken token) { return false; }
+    /// <summary>Ends the token's work: it is cancelled.</summary>
+    public static void Finish(this CancelToken token) { token.Cancel(); }
     public static long GetBytes(this ProgressEventArgs e) { return e.A(); }
 
     // chunks (005's ChunkSegment)
@@ -123,6 +129,8 @@ internal static class S3Forms
     // operation parameters (005's OperationParams: the state object they carry)
     public static OperationState GetInfo(this OperationParams parameters) { return parameters.GetOwner(); }
     public static OperationState GetObject(this OperationParams parameters) { return parameters.GetOwner(); }
+    public static void SetObjectInfo(this OperationParams parameters, OperationState info) { parameters.SetOwner(info); }
+    public static OperationState GetObjectInfo(this OperationParams parameters) { return parameters.GetOwner(); }
 
     // copy parameters and counters (005)
     public static StorageFolder GetFolder(this CopySettings settings) { return settings.Target(); }
@@ -138,8 +146,43 @@ internal static class S3Forms
     public static void SetDefaultTtl(this CustomDistributionOrigin origin, int value) { origin.SetHttpsPort(value); }
     public static void SetOriginProtocol(this CustomDistributionOrigin origin, OriginProtocolPolicy value) { origin.SetProtocolPolicy(value); }
 
+    // deletion batches: a counter of the batches still running (005's PendingCounter)
+    public static void NextBatch(this PendingCounter counter) { counter.Increment(); }
+    public static void Release(this PendingCounter counter) { counter.Decrement(); }
+
+    // upload rules: the path filter's kind is the rule's scope (PermissionScopes)
+    public static RulePathFilter GetTarget(this UploadRule rule) { return rule.PathFilter; }
+    public static SortOrder GetScope(this RulePathFilter filter) { return filter.Kind; }
+    public static List<string> GetBuckets(this RulePathFilter filter) { return filter.Paths; }
+    public static UploadRuleCollection GetApplicable(this UploadRuleCollection rules, Settings settings) { return rules.GetEnabledRulesFor(settings); }
+    public static PermissionsInheritance GetPermissionsInheritance(this CopyMoveOptions options) { return options.PermissionsInheritance; }
+
+    // CloudFront invalidation batch
+    public static List<string> GetPaths(this InvalidationBatch2 batch) { return batch.paths; }
+
+    // part sizes of the account's storage: S3 takes at most 10000 parts, and the part size the
+    // client prefers is the largest one the account allows
+    public static long DefaultInCloudPartSize(this Settings settings) { return settings.MaxUploadPartSize; }
+    public static uint MaxUploadPartCount(this Settings settings) { return 10000u; }
+
+    // resumable transfers keep the IV of an encrypted chunked upload as their salt
+    public static void SetChunkInfo(this MetadataTarget target, byte[] iv)
+    {
+        MetadataProvider provider = target as MetadataProvider;
+        if (provider != null)
+        {
+            provider.SetSalt(iv);
+        }
+    }
+
+    public static void AddProgress(this ChunkUploader uploader, EventHandler<ProgressEventArgs> handler) { uploader.Progress += handler; }
+    public static IParentItem GetSourceFolder(this CopySettings settings) { return settings.Target() as IParentItem; }
+
     // options
     public static bool KeepHeaders(this CopyMoveOptions options) { return options.KeepHttpHeadersOnCopy; }
+    public static bool KeepHttpHeaders(this CopyMoveOptions options) { return options.KeepHttpHeadersOnCopy; }
+    public static void SetExistState(this CopySettings settings, TorbeRo.Client.Command.Parameters.ExistState state) { settings.ExistState(state); }
+    public static TorbeRo.Client.Command.Parameters.ExistState GetExistState(this CopySettings settings) { return settings.ExistState(); }
     public static bool FallbackToDownloadUpload(this CopyMoveOptions options) { return options.DownloadUploadFallback; }
     public static bool UseFastMode(this CopyMoveOptions options) { return options.FastMode; }
     public static UserResponse GetResponse(this UserResponseHandler handler) { return handler.Response(); }

@@ -34,6 +34,12 @@ internal static class DebugMode
     {
         return EncodeDots;
     }
+
+    /// <summary>Whether a diagnostic switch is on (the content type one).</summary>
+    public static bool IsEnabled()
+    {
+        return ForceContentType;
+    }
 }
 
 /// <summary>Opens local files for the client (005's file operations).</summary>
@@ -342,4 +348,132 @@ internal class UrlSignatureParts
     {
         return uri.HostNameType == UriHostNameType.Dns && uri.Host.Split('.').Length > 3;
     }
+}
+
+/// <summary>
+/// The scope of an upload rule under this part's names: the values of 005's SortOrder, the kind of
+/// the rule's path filter (all buckets, own buckets, others, the listed ones, all but the listed).
+/// </summary>
+internal static class PermissionScopes
+{
+    public const SortOrder All = SortOrder.None;
+    public const SortOrder Roots = SortOrder.NameAscending;
+    public const SortOrder NonRoots = SortOrder.NameDescending;
+    public const SortOrder Selected = SortOrder.SizeAscending;
+    public const SortOrder NotSelected = SortOrder.SizeDescending;
+}
+
+/// <summary>
+/// Whether a bucket delete keeps the object versions, and the counter of the version batches the
+/// delete waits for.
+/// </summary>
+public class PreserveVersionOption : OperationParams
+{
+    private readonly bool preserve;
+    private PendingCounter batches;
+
+    public PreserveVersionOption(bool preserve)
+    {
+        this.preserve = preserve;
+    }
+
+    public bool IsPreserved()
+    {
+        return preserve;
+    }
+
+    public void SetPermissionSet(PendingCounter value)
+    {
+        batches = value;
+    }
+
+    public PendingCounter GetPermissionSet()
+    {
+        return batches;
+    }
+}
+
+/// <summary>Writes a date header into an upload's headers (005's PathHelper form).</summary>
+internal static class HeaderHelper
+{
+    public static void AddHeader(ref CaseInsensitiveDictionary headers, DateTime value, string name)
+    {
+        PathHelper.A(ref headers, value, name);
+    }
+}
+
+/// <summary>
+/// A part of another stream: length bytes from offset. A seekable source is positioned at the
+/// offset (and can be rewound to the part's start); an unseekable one is read up to it.
+/// </summary>
+internal sealed class PartStreamReader : Stream
+{
+    private readonly Stream source;
+    private readonly long length;
+    private readonly long offset;
+    private long position;
+
+    public PartStreamReader(Stream source, long length, long offset)
+    {
+        this.source = source;
+        this.length = length;
+        this.offset = offset;
+        if (source.CanSeek)
+        {
+            source.Position = offset;
+        }
+        else
+        {
+            byte[] skip = new byte[81920];
+            long left = offset;
+            while (left > 0)
+            {
+                int n = source.Read(skip, 0, (int)Math.Min(skip.Length, left));
+                if (n <= 0)
+                    break;
+                left -= n;
+            }
+        }
+    }
+
+    public override bool CanRead { get { return true; } }
+    public override bool CanSeek { get { return source.CanSeek; } }
+    public override bool CanWrite { get { return false; } }
+    public override long Length { get { return length; } }
+
+    public override long Position
+    {
+        get { return position; }
+        set { Seek(value, SeekOrigin.Begin); }
+    }
+
+    public override int Read(byte[] buffer, int index, int count)
+    {
+        long left = length - position;
+        if (left <= 0)
+            return 0;
+        int n = source.Read(buffer, index, (int)Math.Min(count, left));
+        position += n;
+        return n;
+    }
+
+    public override long Seek(long value, SeekOrigin origin)
+    {
+        long target = origin == SeekOrigin.Begin ? value : origin == SeekOrigin.Current ? position + value : length + value;
+        source.Position = offset + target;
+        position = target;
+        return position;
+    }
+
+    public override void Flush() { }
+    public override void SetLength(long value) { throw new NotSupportedException(); }
+    public override void Write(byte[] buffer, int index, int count) { throw new NotSupportedException(); }
+}
+
+/// <summary>The states of a log import under this part's names (005's LoaderState).</summary>
+internal static class TaskStates
+{
+    public const TorbeRo.Client.Log.LoaderState None = TorbeRo.Client.Log.LoaderState.Ready;
+    public const TorbeRo.Client.Log.LoaderState ReadingCache = TorbeRo.Client.Log.LoaderState.Loading;
+    public const TorbeRo.Client.Log.LoaderState Downloading = TorbeRo.Client.Log.LoaderState.Loading;
 }

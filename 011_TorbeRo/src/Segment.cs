@@ -40,25 +40,25 @@ public class Segment : ChunkDescriptor, IComparable<Segment>
     // so it is kept here, and Snapshot gives the published chunk with the final values.
     private long size;
 
-    protected long Size
+    internal long Size
     {
         get { return size; }
         set { size = value; }
     }
 
-    protected long StartPosition
+    internal long StartPosition
     {
         get { return Offset; }
         set { Offset = value; }
     }
 
-    protected uint PartNumber
+    internal uint PartNumber
     {
         get { return Index; }
         set { Index = value; }
     }
 
-    protected bool IsLastPart
+    internal bool IsLastPart
     {
         get { return IsFinal; }
         set { IsFinal = value; }

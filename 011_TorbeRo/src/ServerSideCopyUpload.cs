@@ -1,3 +1,5 @@
+using ChunkDescriptor = ChunkSegment;
+
 using System;
 using TorbeRo.S3Client.Data;
 
@@ -33,8 +35,8 @@ internal class ServerSideCopyUpload : MultipartUploadBase
     {
         // Copies chunk.Length bytes of the source, starting at chunk.Offset. The part number is
         // the chunk number.
-        var result = UploadClient.CopyObjectPart(_sourceBucket, _sourceKey, _sourceVersion, _sourceLocation, Bucket, Key, StorageLocation, UploadId,
-                                                 (long)chunk.Number, chunk.Offset, chunk.Length, GetDefaultConfig(), cancellation);
+        var result = UploadClient.UploadPartCopy(_sourceBucket, _sourceKey, _sourceVersion, _sourceLocation, Bucket, Key, StorageLocation, UploadId,
+                                                 (long)chunk.Index, chunk.Offset, chunk.Length, GetDefaultConfig(), cancellation);
         return result.ETag;
     }
 

@@ -10,7 +10,7 @@ public class SyncedTransfer : SyncCommandBase, MetadataProvider, MetadataTarget
 	private byte[] m_Digest;
 	private byte[] m_Salt;
 
-	public SyncedTransfer(CloudNode item, IParentItem parent, OperationParams parameters)
+	public SyncedTransfer(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 		if (parameters != null)
@@ -38,7 +38,7 @@ public class SyncedTransfer : SyncCommandBase, MetadataProvider, MetadataTarget
 	{
 		// A folder with children is handed to the folder walk; an empty folder is sent like a
 		// single object.
-		if (targetItem is IParentItem && ((IParentItem)targetItem).GetChildren().Length > 0)
+		if (targetItem is IParentItem && ((IParentItem)targetItem).GetChildItems(this).Length > 0)
 		{
 			ProcessFolder();
 			return;

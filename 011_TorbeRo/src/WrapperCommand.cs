@@ -1,6 +1,6 @@
 public class WrapperCommand : CopyCommandBase
 {
-	public WrapperCommand(CloudNode item, IParentItem parent, OperationParams parameters)
+	public WrapperCommand(CloudNode item, StorageFolder parent, OperationParams parameters)
 		: base(item, parent, parameters)
 	{
 	}

@@ -6,6 +6,12 @@ namespace TorbeRo.S3Client.CloudFront
     [System.Reflection.Obfuscation(ApplyToMembers = false)]
     public class DistributionReadException : Exception
     {
+        /// <summary>The exception for a failed read, from the reply's error code and message (Create).</summary>
+        public static Exception CreateFromErrors(string[] errors)
+        {
+            return Create(errors);
+        }
+
         public static Exception Create(string[] errors)
         {
             // A single-entry array carries no code, so only the message is used; an empty array

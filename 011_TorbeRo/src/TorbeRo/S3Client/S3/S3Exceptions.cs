@@ -3,11 +3,14 @@ using System.Reflection;
 using System.Web.Services.Protocols;
 using System.Xml;
 using TorbeRo.Base.Exceptions;
-using TorbeRo.S3Client.Base;
 using TorbeRo.S3Client.Properties;
 
 namespace TorbeRo.S3Client.S3
 {
+#if OTHER_COPY
+	// This part's copy of the security gateway fault: the class stands in 005 as
+	// TorbeRo.Client.SG.SecurityGatewayException, which this part's callers use; this copy stays
+	// out of the build (its log calls go through an obfuscated table no part holds).
 	#region security gateway 1000
 	[Obfuscation(ApplyToMembers = false)]
 	public class SecurityGatewayException : Exception
@@ -127,6 +130,7 @@ namespace TorbeRo.S3Client.S3
 		}
 	}
 	#endregion
+#endif
 	#region security gateway 403
 	[Obfuscation(ApplyToMembers = false)]
 	public class SecurityGateway403Exception : Status403Exception
