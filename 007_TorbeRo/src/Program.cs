@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
+using TorbeRo.Base.Options.Certificates;
 using TorbeRo.Drive.UI.Dialogs;
 
 /// <summary>
@@ -10,10 +12,19 @@ static class Program
 	[STAThread]
 	static int Main(string[] args)
 	{
+		// The program's log, as the logging page sets it.
+		AppLogger.LogFilePath = AppPaths.LogFolderPath;
+		AppLogger.Level = AppPaths.Settings.Logging.Level;
+
 		if (args.Length > 0)
 		{
 			return CommandLineHandler.Run(args);
 		}
+
+		// Certificates the user accepts are kept in the ignore list of the settings folder, which
+		// the service reads too.
+		CertificateValidator.storeProvider = () => SslIgnoreListInOptions.Load(Path.Combine(AppInfo.H(), FileNames.G()));
+		CertificateValidator.GetInstance().Install();
 
 		Application.EnableVisualStyles();
 		Application.Run(new OptionsDialog());

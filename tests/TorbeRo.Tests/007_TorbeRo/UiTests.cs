@@ -5,9 +5,11 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using TorbeRo.Drive.Options;
+using TorbeRo.Drive.Remote;
 using TorbeRo.Drive.UI.Controls.Options;
 using TorbeRo.Drive.UI.Dialogs;
 using Xunit;
+using CountersWindow = TorbeRo.Drive.UI.Dialogs.Counters;
 
 namespace TorbeRo.Tests.UI
 {
@@ -133,6 +135,73 @@ namespace TorbeRo.Tests.UI
             Assert.True(Wait(done));
             Assert.NotNull(result.GetError());
             Assert.False(result.IsSuccess());
+        }
+
+        [Fact]
+        public void OperationsAndCountersShowWhatTheServiceReports()
+        {
+            var service = new ServiceStandIn();
+            service.Operations.Add(new OperationInfo { CommandType = OperationType.Upload, Source = "c:\\a.txt", Destination = "/bucket/a.txt", Size = 10, Percent = 50 });
+            service.Traffic.Inbound = 4096;
+            RemoteDriveClient client = RemoteDriveClient.Instance();
+            FieldInfo connection = typeof(RemoteDriveClient).GetField("_connection", BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo connected = typeof(RemoteDriveClient).GetField("_isConnected", BindingFlags.Instance | BindingFlags.NonPublic);
+            connection.SetValue(client, service);
+            connected.SetValue(client, true);
+            try
+            {
+                dynamic operations = new OperationsDialog();
+                operations.Show();
+                dynamic list = Find(operations, "unfinishedOps");
+                Assert.True(Pump(() => (int)list.VirtualListSize == 1));
+                Assert.Equal("strOperationUpload", (string)list.Items[0].Text);
+                Assert.Equal("/bucket/a.txt", (string)list.Items[0].SubItems[2].Text);
+                operations.Close();
+
+                dynamic counters = new CountersWindow();
+                counters.Show();
+                var shown = (TrafficDetailsDescriptor)typeof(CountersWindow).GetField("m_counters", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(counters);
+                Assert.True(Pump(() => shown.InboundBytes == 4096));
+                Find(counters, "btnOK").PerformClick();
+                Assert.True(service.Reset);
+                counters.Close();
+            }
+            finally
+            {
+                connection.SetValue(client, null);
+                connected.SetValue(client, false);
+            }
+        }
+
+        private class ServiceStandIn : IRemoteServer
+        {
+            public readonly System.Collections.Generic.List<OperationInfo> Operations = new System.Collections.Generic.List<OperationInfo>();
+            public readonly TrafficDetails Traffic = new TrafficDetails();
+            public bool Reset;
+
+            public bool IsLicensed { get { return false; } }
+            public TrialInfo TrialStatus { get { return TrialInfo.Unknown; } }
+            public event MessageArrivedEvent MessageArrived { add { } remove { } }
+            public event DriveStatusChangedEvent DriveStatusChanged { add { } remove { } }
+            public System.Collections.Generic.List<OperationInfo> GetOperationsList() { return Operations; }
+            public MappedDriveInfo GetDriveStatus(string driveSettingsID) { return new MappedDriveInfo(); }
+            public void MountDrive(string settingsFolder, string driveSettingsID) { }
+            public void UnmountDrive(string driveSettingsID) { }
+            public TrafficDetails GetTrafficDetails() { return Traffic; }
+            public void ResetTrafficDetails() { Reset = true; }
+        }
+
+        private static bool Pump(Func<bool> done)
+        {
+            MethodInfo doEvents = Forms.GetType("System.Windows.Forms.Application").GetMethod("DoEvents");
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!done())
+            {
+                doEvents.Invoke(null, null);
+                Thread.Sleep(20);
+                if (DateTime.Now > end) return false;
+            }
+            return true;
         }
 
         /// <summary>
