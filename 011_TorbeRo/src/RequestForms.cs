@@ -57,6 +57,12 @@ internal static class RequestForms
 
     /// <summary>The STS request's own view of itself as a request.</summary>
     public static RequestBase RequestProperties(this SignedRequestProperties request) { return request; }
+    /// <summary>The string the request's signature was computed over (kept with its authorization parts).</summary>
+    public static string CreateStringToSign(this RequestBase request)
+    {
+        SignedRequestProperties signed = request as SignedRequestProperties;
+        return signed == null || signed.Options == null ? null : signed.Options.StringToSign;
+    }
     public static string Region(this SignedRequestProperties request) { return request.Endpoint; }
     public static void SetRegion(this SignedRequestProperties request, string region) { request.Endpoint = region; }
     public static void SetRequestSigningInfo(this SignedRequestProperties request, AuthorizationParts parts) { request.Options = parts; }
