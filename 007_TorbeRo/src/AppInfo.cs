@@ -115,19 +115,11 @@ public static class AppInfo
     }
 
     /// <summary>
-    /// The settings folder's name (hidden): under the user's and under the machine's application data.
-    /// </summary>
-    private static string SettingsFolderName()
-    {
-        return "AppInfo.SettingsFolderName";
-    }
-
-    /// <summary>
     /// The folder shared by every user of the machine that holds the program's own settings file.
     /// </summary>
     public static string CommonFolder()
     {
-        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), SettingsFolderName());
+        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), FileNames.H());
     }
 
     /// <summary>
@@ -136,7 +128,7 @@ public static class AppInfo
     /// </summary>
     public static string H()
     {
-        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), SettingsFolderName());
+        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), FileNames.H());
     }
 
     /// <summary>
