@@ -6,10 +6,10 @@ using TorbeRo.Base.Encryption;
 // The chunked-upload pieces of this part, over 005's chunk model: 005's ChunkUploader drives an
 // IStreamTransfer (the source of the chunks) and hands each ChunkSegment to an IChunkUpload.
 
-/// <summary>A chunk as a source publishes it (005's ChunkEventArgs); Payload is the chunk.</summary>
-public class SegmentEventArgs : ChunkEventArgs
+/// <summary>A chunk as a source publishes it (005's ChunkEventArgs); Payload is the chunk. (005's SegmentEventArgs is another class: a written segment's index and length.)</summary>
+public class ChunkReadyEventArgs : ChunkEventArgs
 {
-    public SegmentEventArgs(ChunkSegment payload)
+    public ChunkReadyEventArgs(ChunkSegment payload)
         : base(Segment.Snapshot(payload))
     {
     }
@@ -177,10 +177,10 @@ public class StreamChunkSplitter : RestoreSourceBase
         this.offset = offset;
     }
 
-    /// <summary>Adds a handler for each chunk (the SegmentEventArgs form).</summary>
-    public void AddChunkReady(EventHandler<SegmentEventArgs> handler)
+    /// <summary>Adds a handler for each chunk (the ChunkReadyEventArgs form).</summary>
+    public void AddChunkReady(EventHandler<ChunkReadyEventArgs> handler)
     {
-        AddTransferProgressListener((sender, e) => handler(sender, (SegmentEventArgs)e));
+        AddTransferProgressListener((sender, e) => handler(sender, (ChunkReadyEventArgs)e));
     }
 
     /// <summary>Cuts the stream and publishes the chunks; false when cancelled.</summary>
@@ -228,7 +228,7 @@ public class StreamChunkSplitter : RestoreSourceBase
             bool done = partMap != null && index - 1 < partMap.Length && partMap[index - 1] != 0;
             if (!done)
             {
-                Publish(new SegmentEventArgs(new BufferedChunk(index, offset + position, data, isFinal)));
+                Publish(new ChunkReadyEventArgs(new BufferedChunk(index, offset + position, data, isFinal)));
             }
             position += read;
             index++;

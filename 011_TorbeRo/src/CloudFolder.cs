@@ -35,7 +35,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   protected bool listed;
   protected bool NeedsRefresh;
   private string _etag;
-  private TransferMode _transferMode;
+  private RequestPayerMode _transferMode;
   private BucketItem _rootBucket;
   private bool _isExternal;
   private CloudClientACL _innerACL;
@@ -806,7 +806,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   public CloudFolder(S3Storage storage, string bucket, string prefix)
   {
     SetSession(storage);
-    _transferMode = TransferMode.Upload;
+    _transferMode = RequestPayerMode.Upload;
     Credentials = ((StorageProviderBase)storage).GetSettings();
     BucketName = bucket;
     ObjectType = ObjectType.Folder;
@@ -1630,7 +1630,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     if (!ByteFormatter.IsAnyOf(ObjectType, new object[] { ObjectType.Bucket, ObjectType.ExternalBucket }))
       throw new Exception(Resources.strPropertyIsAvailableOnBucketOnly);
     StorageClient client = GetS3Client();
-    client.SetRequestPayer(BucketName, TransferMode.Download == _transferMode);
+    client.SetRequestPayer(BucketName, RequestPayerMode.Download == _transferMode);
   }
 
   public string GetUrl(UrlType type, string domain, DateTime? expires)
@@ -1714,15 +1714,15 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       throw new Exception(Resources.strPropertyIsAvailableOnBucketOnly);
     // The request-payer setting is fetched once, then cached in _transferMode; ExternalBucket
     // skips the lookup.
-    if (TransferMode.Upload == _transferMode && ObjectType != ObjectType.ExternalBucket)
+    if (RequestPayerMode.Upload == _transferMode && ObjectType != ObjectType.ExternalBucket)
     {
       StorageClient client = S3ClientFactory.CreateClient(GetSession());
       if (!client.GetRequestPayer(BucketName))
-        _transferMode = TransferMode.None;
+        _transferMode = RequestPayerMode.None;
       else
-        _transferMode = TransferMode.Download;
+        _transferMode = RequestPayerMode.Download;
     }
-    return _transferMode == TransferMode.Download;
+    return _transferMode == RequestPayerMode.Download;
   }
 
   public void SetSearchEnabled(bool enabled)
@@ -1731,10 +1731,10 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       throw new Exception(Resources.strPropertyIsAvailableOnBucketOnly);
     if (enabled)
     {
-      _transferMode = TransferMode.Download;
+      _transferMode = RequestPayerMode.Download;
       return;
     }
-    _transferMode = TransferMode.None;
+    _transferMode = RequestPayerMode.None;
   }
 
   public override CloudNode[] Reload(string pattern, CancelToken state)

@@ -34,7 +34,7 @@ public enum LogSortOrder
 /// <summary>
 /// Transfer mode
 /// </summary>
-internal enum TransferMode
+internal enum RequestPayerMode
 {
     /// <remarks/>
     None = 0,

@@ -32,6 +32,11 @@ public class LogRecord : BaseLogRecord
         record.BucketOwner = Next(line, ref index);
         record.Bucket = Next(line, ref index);
         string time = Next(line, ref index);
+        // The offset is written without a colon ("+0000"); .NET reads it with one.
+        if (time != null && time.Length > 5 && (time[time.Length - 5] == '+' || time[time.Length - 5] == '-'))
+        {
+            time = time.Insert(time.Length - 2, ":");
+        }
         record.Time = DateTime.ParseExact(time, "dd/MMM/yyyy:HH:mm:ss zzz", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
         record.RemoteIP = Next(line, ref index);
         record.Requestor = Next(line, ref index);

@@ -24,7 +24,7 @@ public class RestorePlanner : RestoreSourceBase, IDisposable
 
     public long MaximumPartSize { get; set; }
 
-    public event EventHandler<SegmentEventArgs> SegmentCreated;
+    public event EventHandler<ChunkReadyEventArgs> SegmentCreated;
 
     /// <summary>The planned segments also go to the chunk listeners of 005's uploader.</summary>
     public RestorePlanner()
@@ -312,7 +312,7 @@ public class RestorePlanner : RestoreSourceBase, IDisposable
                 }
                 segment.SetCount(number);
                 number++;
-                SegmentCreated(this, new SegmentEventArgs(segment));
+                SegmentCreated(this, new ChunkReadyEventArgs(segment));
             }
         }
     }

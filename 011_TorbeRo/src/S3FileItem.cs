@@ -1841,7 +1841,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 				state.ReportProgress(progress);
 			}
 		});
-		EventHandler<SegmentEventArgs> onChunkReady = (sender, e) =>
+		EventHandler<ChunkReadyEventArgs> onChunkReady = (sender, e) =>
 		{
 			ChunkPayload payload = (ChunkPayload)(object)e.Payload;
 			ChunkDescriptor descriptor = (ChunkDescriptor)payload;

@@ -19,16 +19,24 @@ namespace TorbeRo.S3Client.Data
     public static RRSNotification Parse(XmlReader reader)
     {
       RRSNotification notification = new RRSNotification();
-      while (reader.Read())
+      reader.Read();
+      while (!reader.EOF)
       {
-        if (reader.NodeType != XmlNodeType.Element)
-          continue;
-        if (reader.LocalName == TopicConfigurationElement)
-          notification.Enabled = true;
-        else if (reader.LocalName == TopicElement)
+        // ReadElementContentAsString moves past the element, so the next node is read only when
+        // no element content was taken.
+        if (reader.NodeType == XmlNodeType.Element && reader.LocalName == TopicElement)
+        {
           notification.Topic = reader.ReadElementContentAsString();
-        else if (reader.LocalName == EventElement)
+          continue;
+        }
+        if (reader.NodeType == XmlNodeType.Element && reader.LocalName == EventElement)
+        {
           notification.Event = reader.ReadElementContentAsString();
+          continue;
+        }
+        if (reader.NodeType == XmlNodeType.Element && reader.LocalName == TopicConfigurationElement)
+          notification.Enabled = true;
+        reader.Read();
       }
       return notification;
     }
