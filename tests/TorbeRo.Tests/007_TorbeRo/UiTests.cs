@@ -96,6 +96,34 @@ namespace TorbeRo.Tests.UI
         }
 
         [Fact]
+        public void AccountIsImportedFromAnExportedProfile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "profile-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(file, "<ExportProfile><Data><GeneralOptions><UseMasterPassword>false</UseMasterPassword></GeneralOptions><SettingsCollection>"
+                + "<Settings xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:type=\"AzureSettings\"><Name>other</Name><ID>2</ID></Settings>"
+                + "<Settings xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:type=\"S3Settings\"><Name>amazon</Name><ID>1</ID><AWSKey>key</AWSKey><UseSSL>True</UseSSL>"
+                + "<AWSSecret>" + TorbeRo.Client.Options.Settings.Encrypt("secret") + "</AWSSecret></Settings></SettingsCollection></Data></ExportProfile>");
+            dynamic dialog = new ImportSettings();
+            dialog.CloudType = TorbeRo.Base.CloudType.S3;
+            dialog.Show();
+            Assert.True((bool)Find(dialog, "rbFromFile").Checked);
+            Find(dialog, "txtImportFile").Text = file;
+            typeof(ImportSettings).GetMethod("cbxSelectAccount_DropDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { null, EventArgs.Empty });
+            dynamic accounts = Find(dialog, "cbxSelectAccount");
+            Assert.Equal(1, (int)accounts.Items.Count);
+            accounts.SelectedIndex = 0;
+            Find(dialog, "btnOK").PerformClick();
+
+            var imported = (TorbeRo.Client.Options.S3Settings)dialog.ImportedSettings;
+            Assert.Equal("amazon", imported.Name);
+            Assert.Equal("key", imported.AWSKey);
+            Assert.Equal("secret", imported.AWSSecret);
+            Assert.True(imported.UseSSL);
+            dialog.Dispose();
+            File.Delete(file);
+        }
+
+        [Fact]
         public void CertificateDialogListsEachProblemWithTheHost()
         {
             dynamic dialog = new SSLCertificateActionDialog();
