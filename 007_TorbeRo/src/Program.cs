@@ -16,6 +16,17 @@ static class Program
 		AppLogger.LogFilePath = AppPaths.LogFolderPath;
 		AppLogger.Level = AppPaths.Settings.Logging.Level;
 
+		// The service is reached over remoting: its licence state for the command line, drive
+		// status, mounts and counters for the window. Without it both still run, as not connected.
+		try
+		{
+			RemoteDriveClient.Instance().RegisterChannels();
+		}
+		catch (Exception ex)
+		{
+			DiagnosticLog.LogError((object)"Failed to open the remoting channel to the service", ex);
+		}
+
 		if (args.Length > 0)
 		{
 			return CommandLineHandler.Run(args);
