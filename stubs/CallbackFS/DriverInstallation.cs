@@ -47,6 +47,13 @@ namespace CallbackFS
             rebootNeeded = false;
         }
 
+        /// <summary>The date the driver's licence runs out. The stand-in driver holds no licence, so
+        /// its licence has always run out.</summary>
+        public static DateTime GetExpirationDate()
+        {
+            return DateTime.MinValue;
+        }
+
         /// <summary>False when the driver is not installed for the product; otherwise its version
         /// and service state.</summary>
         public static bool GetDriverStatus(string productId, out Version version, out int serviceState)

@@ -22,6 +22,12 @@ namespace TorbeRo.CbfsInterface.Cbfs
             return Enum.IsDefined(typeof(DriverStatus), serviceState) ? (DriverStatus)serviceState : DriverStatus.Unknown;
         }
 
+        /// <summary>The date the driver's licence runs out.</summary>
+        public static DateTime GetExpirationDate()
+        {
+            return CallbackFileSystem.GetExpirationDate();
+        }
+
         public static void InstallVirtualDiskDriver(string productId, out bool needReboot)
         {
             CallbackFileSystem.InstallDriver(productId, out needReboot);
