@@ -1,3 +1,4 @@
+using UrlShortener = TorbeRo.ShortUrl.Api.ShortUrlHelper;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -1666,7 +1667,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     {
       UrlShortener shortener = new UrlShortener((WebProxy)WebRequest.DefaultWebProxy);
       string url = S3ClientFactory.GetPresignedUrl(GetSession(), BucketName, Prefix, domain, type, expires, policy, null);
-      url = shortener.Shorten(url, UrlShortener.ShortenerKind.TinyUrl);
+      url = shortener.GetShortUrl(url, UrlShortener.ShortenUrlSite.TinyURL);
       // A TinyUrl result starting with the plain http scheme is turned into https by inserting
       // after the fourth character when HTTPS was requested.
       if (UrlType.Security == type && url.StartsWith(StringTable.GetString37()))

@@ -9,7 +9,7 @@ using DecompressingStream = LengthLimitedStream;
 using ChunkedDownloadStream = ChunkedFileStream;
 using DownloadHandle = CancelToken;
 using HashHelper = RetrievalTimes;
-using ProxyUrlResolver = UrlShortener;
+using ProxyUrlResolver = TorbeRo.ShortUrl.Api.ShortUrlHelper;
 using EventRaiser = CancelToken;
 using ByteRange = ChunkRange;
 using System;
@@ -1131,7 +1131,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		{
 			ProxyUrlResolver resolver = new ProxyUrlResolver((WebProxy)WebRequest.DefaultWebProxy);
 			string text = S3ClientFactory.GetPresignedUrl(GetStorage(), bucketName, objectKey, httpMethod, urlType, expiresDateTime, ps, null);
-			text = resolver.Resolve(text, ProxyUrlResolver.UrlMode.Proxy);
+			text = resolver.GetShortUrl(text, ProxyUrlResolver.ShortenUrlSite.ChilpIt);
 			if (UrlType.Security == urlType && text.StartsWith(StringTable.GetString37()))
 			{
 				// Text is inserted after the first four characters of an HTTPS URL that matches
