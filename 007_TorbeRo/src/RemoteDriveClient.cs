@@ -367,12 +367,19 @@ public class RemoteDriveClient
 			var ntAccount = sid.Translate(typeof(NTAccount)) as NTAccount;
 			ch[StringTable.GetText155()] = ntAccount.Value;
 
-			var ipcCh = new IpcChannel(ch, cf, sp){IsSecured = true};
+			var ipcCh = NewSecuredIpcChannel(ch, cf, sp);
 			ChannelServices.RegisterChannel(ipcCh,true);
         }
 
 
 		TryConnect();
+	}
+
+	// The secured IPC channel stands in a method of its own: a runtime without IpcChannel.IsSecured
+	// (Mono) then fails only here, and the TCP channel still registers.
+	private static IpcChannel NewSecuredIpcChannel(Hashtable ch, BinaryClientFormatterSinkProvider cf, BinaryServerFormatterSinkProvider sp)
+	{
+		return new IpcChannel(ch, cf, sp){IsSecured = true};
 	}
 
 	public bool TryConnect()
