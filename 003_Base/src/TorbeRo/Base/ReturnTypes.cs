@@ -120,7 +120,9 @@ namespace TorbeRo.Base
         OpenStackDhcs,
         OpenStack002,
         OpenStackV2,
-        OpenStackV3
+        OpenStackV3,
+        AwsIndia,
+        IBMBluemix
     }
 
     #endregion
