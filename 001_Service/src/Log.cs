@@ -1,4 +1,5 @@
 using System;
+using LogConfigurator = AppLogger;
 using System.Diagnostics;
 
 static class Log

@@ -7,6 +7,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
+using MappedDrive = DriveBase;
+using DriveInstance = MountedDrive;
+using e = DriveStatus;
 
 /// <summary>
 /// Process-wide registry of mounted drives keyed by drive settings ID; reports status changes and
@@ -33,7 +36,7 @@ public class MappedDriveManager
         get { return instance ?? (instance = new MappedDriveManager()); }
     }
 
-    public void Mount(MappedDriveSettings driveSettings, List<Settings> accounts, LoggingSettings logging, CacheOptions cacheOptions)
+    public void Mount(MappedDriveSettings driveSettings, List<Settings> accounts, LogSettings logging, CacheOptions cacheOptions)
     {
         Settings account = null;
         try
@@ -162,7 +165,7 @@ public class MappedDriveManager
     /// An unmount failure is only reported, so the following Mount may find the drive still mounted
     /// and return without doing anything.
     /// </summary>
-    public void Remount(MappedDriveSettings driveSettings, List<Settings> accounts, LoggingSettings logging, CacheOptions cacheOptions)
+    public void Remount(MappedDriveSettings driveSettings, List<Settings> accounts, LogSettings logging, CacheOptions cacheOptions)
     {
         Unmount(driveSettings.ID);
         Mount(driveSettings, accounts, logging, cacheOptions);

@@ -3,6 +3,7 @@ using TorbeRo.Drive;
 using TorbeRo.Drive.Options;
 using TorbeRo.Drive.Service;
 using System;
+using LogConfigurator = AppLogger;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
@@ -130,7 +131,7 @@ public class MappedDriveWatcher
         Log.LogInfo((object)Messages.U());
         var drives = MappedDrives.Load(drivesPath);
 
-        LoggingSettings logInfo = drives.Logging;
+        LogSettings logInfo = drives.Logging;
 
         if (logInfo != null)
             LogConfigurator.A(logInfo.Level);

@@ -3,6 +3,7 @@ using System.Threading;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Command.CommandTypes;
 using TorbeRo.Drive.Remote;
+using au = CommandBase;
 
 public class OperationInfoTracker
 {
@@ -47,27 +48,27 @@ public class OperationInfoTracker
     {
         queueItem = value;
 
-        if (queueItem.C() is BB)
+        if (queueItem.Command is BB)
         {
             operationInfo.CommandType = OperationType.S3Download;    
         }
-        else if (queueItem.C() is Ba)
+        else if (queueItem.Command is Ba)
         {
             operationInfo.CommandType = OperationType.S3Upload;
         }
-        else if (queueItem.C() is az)
+        else if (queueItem.Command is az)
         {
             operationInfo.CommandType = OperationType.GlacierDownload;
         }
-        else if (queueItem.C() is Bd)
+        else if (queueItem.Command is Bd)
         {
             operationInfo.CommandType = OperationType.GlacierUpload;
         }
-        else if (queueItem.C() is BA)
+        else if (queueItem.Command is BA)
         {
             operationInfo.CommandType = OperationType.AZDownload;   
         }
-        else if (queueItem.C() is Bc)
+        else if (queueItem.Command is Bc)
         {
             operationInfo.CommandType = OperationType.AZUpload;
         }
@@ -86,13 +87,13 @@ public class OperationInfoTracker
 
     public void UpdateInfo()
     {
-        var command = queueItem.C() as au;
+        var command = queueItem.Command as au;
 
-        operationInfo.Source = command == null ? string.Empty : command.A() + Messages.d() + command.a();
-        operationInfo.Destination = queueItem.C().k();
-        operationInfo.Error = queueItem.C().f() == null ? string.Empty : queueItem.C().f().Message;
-        operationInfo.Size = queueItem.C().C();
-        operationInfo.Percent = queueItem.c();
+        operationInfo.Source = command == null ? string.Empty : command.Description() + Messages.d() + command.ContentType();
+        operationInfo.Destination = queueItem.Command.Etag();
+        operationInfo.Error = queueItem.Command.LastError == null ? string.Empty : queueItem.Command.LastError.Message;
+        operationInfo.Size = queueItem.Command.TotalBytes();
+        operationInfo.Percent = queueItem.Percent;
     }
 
     public void StartTimeout()

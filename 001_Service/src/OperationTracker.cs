@@ -1,4 +1,10 @@
 using System.Collections.Generic;
+using gT = ItemEventHandler;
+using gt = QueueEntryEventArgs;
+using gi = CommandQueueManager;
+using gP = StateChangedEventArgs;
+using gr = ErrorHandler;
+using gR = BatchEventArgs;
 
 internal class OperationTracker
 {
@@ -41,7 +47,7 @@ internal class OperationTracker
 
     public void Subscribe()
     {
-        go.A().A(new gT(OnQueueCreated));
+        JobQueue.GetInstance().AddEntryAdded(new gT(OnQueueCreated));
     }
 
     OperationInfoTracker AddOperation(QueueItem queueItem)
@@ -83,12 +89,12 @@ internal class OperationTracker
 
     void OnQueueCreated(object sender, gt e)
     {
-        e.a().A(new System.EventHandler<gP>(OnQueueCleared));
-        e.a().A(new System.EventHandler(OnQueueReset));
-        e.a().A(new gr(OnQueueItemStatusChanged));
-        e.a().B(new gr(OnQueueItemProgress));
+        e.GetEntry().AddStateChangedHandler(new System.EventHandler<gP>(OnQueueCleared));
+        e.GetEntry().AddCancelRequestedHandler(new System.EventHandler(OnQueueReset));
+        e.GetEntry().AddItemPositionChangedHandler(new gr(OnQueueItemStatusChanged));
+        e.GetEntry().AddItemRemovedHandler(new gr(OnQueueItemProgress));
 
-        foreach (var command in e.a().c())
+        foreach (var command in e.GetEntry().Items)
         {
             AddOperation(command);
         }
@@ -98,14 +104,14 @@ internal class OperationTracker
     {
         var queue = sender as gi;
         if (queue == null) return;
-        RemoveOperations(queue.c());
+        RemoveOperations(queue.Items);
     }
 
     void OnQueueReset(object sender, System.EventArgs e)
     {
         var queue = sender as gi;
         if (queue == null) return;
-        RemoveOperations(queue.c());
+        RemoveOperations(queue.Items);
     }
 
     void OnQueueItemStatusChanged(object sender, gR e)
@@ -113,24 +119,24 @@ internal class OperationTracker
         try
         {
             if (e == null) return;
-            if (e.A() == null) return;
+            if (e.GetBatch() == null) return;
             OperationInfoTracker operation = null;
             lock (_syncObject)
             {
-                if (_operationList.Contains(e.A()))
-                    operation = _operationList[e.A()];
+                if (_operationList.Contains(e.GetBatch()))
+                    operation = _operationList[e.GetBatch()];
             }
             if (operation == null)
-                operation = AddOperation(e.A());
+                operation = AddOperation(e.GetBatch());
             else
                 operation.UpdateInfo();
 
-            if (e.A().B() == TorbeRo.Client.Command.CommandQueue.QueueItemStatus.FAILED
-                || e.A().B() == TorbeRo.Client.Command.CommandQueue.QueueItemStatus.FINISHED)
+            if (e.GetBatch().Status == TorbeRo.Client.Command.CommandQueue.QueueItemStatus.Fail
+                || e.GetBatch().Status == TorbeRo.Client.Command.CommandQueue.QueueItemStatus.Success)
             {
                 operation.AddCompleted(OnOperationCompleted);
                 operation.StartTimeout();
-                Log.LogDebug(Messages.b(), e.A().B(), e.A().c());
+                Log.LogDebug(Messages.b(), e.GetBatch().Status, e.GetBatch().Percent);
             }
         }
         catch(System.Exception ex)
@@ -156,11 +162,11 @@ internal class OperationTracker
             OperationInfoTracker operation = null;
             lock (_syncObject)
             {
-                if (_operationList.Contains(e.A()))
-                    operation = _operationList[e.A()];
+                if (_operationList.Contains(e.GetBatch()))
+                    operation = _operationList[e.GetBatch()];
             }
             if (operation == null)
-                AddOperation(e.A());
+                AddOperation(e.GetBatch());
             else
                 operation.UpdateInfo();
         }

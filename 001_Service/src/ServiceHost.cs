@@ -6,8 +6,11 @@ using System.Reflection;
 using System.ServiceProcess;
 using System.Threading;
 using TorbeRo.Base;
+using LogConfigurator = AppLogger;
+using FG = TrialInfo;
 using TorbeRo.Base.Options.Certificates;
 using TorbeRo.CbfsInterface;
+using Cbfs = TorbeRo.CbfsInterface.Cbfs;
 using TorbeRo.Drive.Options;
 using TorbeRo.Drive.Service;
 using Microsoft.Win32;
@@ -18,6 +21,10 @@ public class ServiceHost : ServiceBase
     #region local properties & cons & descructors
 
     internal RemoteServer remoteServer;
+
+    // One settings watcher for each profile whose settings were read at start, kept while the
+    // service runs.
+    private readonly List<MappedDriveWatcher> watchers = new List<MappedDriveWatcher>();
 
     Thread thread;
 
@@ -55,17 +62,17 @@ public class ServiceHost : ServiceBase
         percentForCacheStr = Path.Combine(percentForCacheStr, Messages.g());
         percentForCacheStr = Path.Combine(percentForCacheStr, Messages.H());
 
-        HG.A().a().AdvancedOptions.DoNotDecompressDecrypt = true;
-        HG.A().a().AdvancedOptions.UseParallelUpload = true;
-        HG.A().a().GeneralOptions.B(1000);
-        HG.A().a().GeneralOptions.a(7);
+        ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DoNotDecompressDecrypt = true;
+        ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseParallelUpload = true;
+        ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.TimeBetweenRetryAttempts = 1000;
+        ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.RetryAttempts = 7;
         LogConfigurator.A(200);
         LogConfigurator.A(percentForCacheStr);
         LogConfigurator.A(LoggingLevel.Info);
 
         Log.LogInfo(Messages.h(), Messages.G(), FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion);
 
-        Eh.A().a(true);
+        CertificateValidator.GetInstance().Install(true);
 
         thread = new Thread(() => RunService(args));
         thread.Name = Messages.I();
@@ -92,7 +99,7 @@ public class ServiceHost : ServiceBase
     {
         try
         {
-            HG.A().a().AdvancedOptions.ThreadCount = 15;
+            ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ThreadCount = 15;
             remoteServer = RemoteServer.CreateAndStartServer();
             if (!LicenseManager.A() && LicenseManager.C() != default(FG))
                 return;
@@ -100,7 +107,7 @@ public class ServiceHost : ServiceBase
             MappedDriveManager.Instance.Server = remoteServer;
 
             Version driverVersion;
-            var driverStatus = be.A(FileNames.b(), out driverVersion);
+            var driverStatus = Cbfs.DriverManager.GetVirtualDiskDriverStatus(FileNames.b(), out driverVersion);
 
             switch (driverStatus)
             {
@@ -160,7 +167,7 @@ public class ServiceHost : ServiceBase
                     foreach (var profile in subkeys)
                     {
                         var profilePath = PathHelper.a(profile, Messages.m());
-                        if (EN.B(profilePath))
+                        if (Directory.Exists(profilePath))
                         {
                             settingsFolders.Add(profilePath);
                             Log.LogInfo(Messages.N(), profilePath);
@@ -205,6 +212,7 @@ public class ServiceHost : ServiceBase
                     accounts = TorbeRo.Drive.Options.Accounts.Load(accPath);
                     accounts.ProxySettings.Apply();
                     mappedDriveSettings = MappedDrives.Load(drvPath);
+                    watchers.Add(new MappedDriveWatcher(profile, remoteServer));
 
                     if (mappedDriveSettings.Logging != null
                         && !loggingLevelFound)
@@ -221,7 +229,7 @@ public class ServiceHost : ServiceBase
                             if (File.Exists(sslIgnoreHostPath))
                             {
                                 Log.LogInfo(Messages.Q(), sslIgnoreHostPath);
-                                Eh.XK = () => SslIgnoreListInOptions.Load(sslIgnoreHostPath);
+                                CertificateValidator.storeProvider = () => SslIgnoreListInOptions.Load(sslIgnoreHostPath);
                                 ignoreListLoaded = true;
                             }
                         }

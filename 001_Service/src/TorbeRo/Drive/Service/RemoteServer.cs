@@ -8,6 +8,9 @@ using System.Runtime.Remoting.Channels.Ipc;
 using System.Security.Principal;
 using TorbeRo.Drive.Options;
 using TorbeRo.Drive.Remote;
+using e = DriveStatus;
+using FG = TrialInfo;
+using LogConfigurator = AppLogger;
 
 
 namespace TorbeRo.Drive.Service
@@ -57,7 +60,7 @@ namespace TorbeRo.Drive.Service
         public TrafficDetails GetTrafficDetails()
         {
             var returnedValue = new TrafficDetails();
-            var stats = Ec.A().b();
+            var stats = RequestStatistics.Instance.Snapshot();
             long headPostListDeleteRequests = 0, headPostListDeleteRequestsFailed = 0;
 
             foreach (var kvp in stats)
@@ -65,43 +68,43 @@ namespace TorbeRo.Drive.Service
                 switch (kvp.Key)
                 {
                     case "GET":
-                        returnedValue.GetRequestsSuccess = kvp.Value.wU;
-                        returnedValue.GetRequestsFailed = kvp.Value.wu;
+                        returnedValue.GetRequestsSuccess = kvp.Value.Successes;
+                        returnedValue.GetRequestsFailed = kvp.Value.Failures;
                         break;
 
                     case "PUT":
-                        returnedValue.PutRequestsSuccess = kvp.Value.wU;
-                        returnedValue.PutRequestsFailed = kvp.Value.wu;
+                        returnedValue.PutRequestsSuccess = kvp.Value.Successes;
+                        returnedValue.PutRequestsFailed = kvp.Value.Failures;
                         break;                    
 
                     case "LIST":
-                        returnedValue.ListRequestsSuccess = kvp.Value.wU;
-                        returnedValue.ListRequestsFailed = kvp.Value.wu;
+                        returnedValue.ListRequestsSuccess = kvp.Value.Successes;
+                        returnedValue.ListRequestsFailed = kvp.Value.Failures;
                         break;
 
                     case "HEAD":
-                        returnedValue.HeadRequestsSuccess = kvp.Value.wU;
-                        returnedValue.HeadRequestsFailed = kvp.Value.wu;
+                        returnedValue.HeadRequestsSuccess = kvp.Value.Successes;
+                        returnedValue.HeadRequestsFailed = kvp.Value.Failures;
                         break;
 
                     case "POST":
-                        returnedValue.PostRequestsSuccess = kvp.Value.wU;
-                        returnedValue.PostRequestsFailed = kvp.Value.wu;
+                        returnedValue.PostRequestsSuccess = kvp.Value.Successes;
+                        returnedValue.PostRequestsFailed = kvp.Value.Failures;
                         break;
 
                     case "DELETE":
-                        returnedValue.DeleteRequestsSuccess = kvp.Value.wU;
-                        returnedValue.DeleteRequestsFailed = kvp.Value.wu;
+                        returnedValue.DeleteRequestsSuccess = kvp.Value.Successes;
+                        returnedValue.DeleteRequestsFailed = kvp.Value.Failures;
                         break;
 
                     case "COPY":
-                         returnedValue.CopyRequestsSuccess = kvp.Value.wU;
-                         returnedValue.CopyRequestsFailed = kvp.Value.wu;
+                         returnedValue.CopyRequestsSuccess = kvp.Value.Successes;
+                         returnedValue.CopyRequestsFailed = kvp.Value.Failures;
                         break;
 
                     default:
-                        headPostListDeleteRequests += kvp.Value.wU;
-                        headPostListDeleteRequestsFailed += kvp.Value.wu;
+                        headPostListDeleteRequests += kvp.Value.Successes;
+                        headPostListDeleteRequestsFailed += kvp.Value.Failures;
                         break;
                 }
             }
@@ -109,7 +112,7 @@ namespace TorbeRo.Drive.Service
             returnedValue.OtherRequestsFailed = headPostListDeleteRequestsFailed;
 
             // pricing for 1 GB - $ 0.12
-            returnedValue.TrafficCost = Ei.a().b() * 0.12 / 1024.0 / 1024 / 1024;
+            returnedValue.TrafficCost = Counter.GetSecondary().GetValue() * 0.12 / 1024.0 / 1024 / 1024;
             
             long  writePricing = 0, readPricing = 0;
             foreach (var kvp in stats)
@@ -120,24 +123,24 @@ namespace TorbeRo.Drive.Service
                     case "PUT":
                     case "POST":
                     case "LIST":
-                        writePricing += kvp.Value.wU; //$0.01 per 1,000 requests  
+                        writePricing += kvp.Value.Successes; //$0.01 per 1,000 requests  
                         break;
                     default:
-                        readPricing += kvp.Value.wU; //$0.01 per 10000 requests  
+                        readPricing += kvp.Value.Successes; //$0.01 per 10000 requests  
                         break;
                 }
             }
             returnedValue.RequestsCost = writePricing * 0.01 / 1000 + readPricing * 0.01 / 10000;
-            returnedValue.Inbound = Ei.A().b();
-            returnedValue.Outbound = Ei.a().b();
-            returnedValue.RunningTime = new TimeSpan(Ec.A().B().Days, Ec.A().B().Hours, Ec.A().B().Minutes, Ec.A().B().Seconds);
+            returnedValue.Inbound = Counter.GetPrimary().GetValue();
+            returnedValue.Outbound = Counter.GetSecondary().GetValue();
+            returnedValue.RunningTime = new TimeSpan(RequestStatistics.Instance.Elapsed().Days, RequestStatistics.Instance.Elapsed().Hours, RequestStatistics.Instance.Elapsed().Minutes, RequestStatistics.Instance.Elapsed().Seconds);
             return returnedValue;
         }
 
         public void ResetTrafficDetails()
         {
-            Ei.B();
-            Ec.A().a();
+            Counter.ResetAll();
+            RequestStatistics.Instance.Reset();
         }
 
         public void MountDrive(string settingsFolder, string driveSettingsID)

@@ -1,0 +1,65 @@
+// The service's table of hidden strings. No text of it is known here: each accessor returns its own
+// name as a placeholder.
+internal static class Messages
+{
+    public static string A() { return "Messages.A"; }
+    public static string B() { return "Messages.B"; }
+    public static string C() { return "Messages.C"; }
+    public static string D() { return "Messages.D"; }
+    public static string E() { return "Messages.E"; }
+    public static string F() { return "Messages.F"; }
+    public static string G() { return "Messages.G"; }
+    public static string H() { return "Messages.H"; }
+    public static string I() { return "Messages.I"; }
+    public static string J() { return "Messages.J"; }
+    public static string K() { return "Messages.K"; }
+    public static string L() { return "Messages.L"; }
+    public static string M() { return "Messages.M"; }
+    public static string N() { return "Messages.N"; }
+    public static string O() { return "Messages.O"; }
+    public static string P() { return "Messages.P"; }
+    public static string Q() { return "Messages.Q"; }
+    public static string R() { return "Messages.R"; }
+    public static string S() { return "Messages.S"; }
+    public static string T() { return "Messages.T"; }
+    public static string U() { return "Messages.U"; }
+    public static string V() { return "Messages.V"; }
+    public static string W() { return "Messages.W"; }
+    public static string X() { return "Messages.X"; }
+    public static string Y() { return "Messages.Y"; }
+    public static string Z() { return "Messages.Z"; }
+    public static string a() { return "Messages.a"; }
+    public static string aA() { return "Messages.aA"; }
+    public static string aB() { return "Messages.aB"; }
+    public static string aC() { return "Messages.aC"; }
+    public static string aD() { return "Messages.aD"; }
+    public static string aa() { return "Messages.aa"; }
+    public static string ab() { return "Messages.ab"; }
+    public static string ac() { return "Messages.ac"; }
+    public static string ad() { return "Messages.ad"; }
+    public static string b() { return "Messages.b"; }
+    public static string c() { return "Messages.c"; }
+    public static string d() { return "Messages.d"; }
+    public static string e() { return "Messages.e"; }
+    public static string f() { return "Messages.f"; }
+    public static string g() { return "Messages.g"; }
+    public static string h() { return "Messages.h"; }
+    public static string i() { return "Messages.i"; }
+    public static string j() { return "Messages.j"; }
+    public static string k() { return "Messages.k"; }
+    public static string l() { return "Messages.l"; }
+    public static string m() { return "Messages.m"; }
+    public static string n() { return "Messages.n"; }
+    public static string o() { return "Messages.o"; }
+    public static string p() { return "Messages.p"; }
+    public static string q() { return "Messages.q"; }
+    public static string r() { return "Messages.r"; }
+    public static string s() { return "Messages.s"; }
+    public static string t() { return "Messages.t"; }
+    public static string u() { return "Messages.u"; }
+    public static string v() { return "Messages.v"; }
+    public static string w() { return "Messages.w"; }
+    public static string x() { return "Messages.x"; }
+    public static string y() { return "Messages.y"; }
+    public static string z() { return "Messages.z"; }
+}
