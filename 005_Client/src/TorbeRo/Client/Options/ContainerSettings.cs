@@ -10,6 +10,7 @@ namespace TorbeRo.Client.Options
     /// </summary>
     [Serializable]   	
     [XmlType("ContainerSettings")]
+    [XmlInclude(typeof(S3ContainerSettings))]
     public abstract class ContainerSettings 
     {
 		public string Name { get; set; }

@@ -241,4 +241,24 @@ namespace TorbeRo.Client.Options
 			return inst;
 		}
 	}
+
+	/// <summary>
+	/// QNAP storage reached through the S3 protocol.
+	/// </summary>
+	[Serializable]
+	[XmlType("QNAPSettings")]
+	public class QNAPSettings : S3CompatibleSettings
+	{
+		public override TorbeRo.Base.CloudType CloudType
+		{
+			get { return TorbeRo.Base.CloudType.QNAP; }
+		}
+
+		public override object Clone()
+		{
+			QNAPSettings inst = new QNAPSettings();
+			inst.PopulateFrom(this);
+			return inst;
+		}
+	}
 }

@@ -23,6 +23,7 @@ namespace TorbeRo.Client.Options
 	[XmlInclude(typeof(MezeoSettings)), XmlInclude(typeof(GreenQloudSettings)), XmlInclude(typeof(CloudianSettings))]
 	[XmlInclude(typeof(ConstantSettings)), XmlInclude(typeof(EasyStorageSettings)), XmlInclude(typeof(DreamObjectsSettings))]
 	[XmlInclude(typeof(ArubaSettings))]
+	[XmlInclude(typeof(QNAPSettings))]
 	[XmlInclude(typeof(AmazonGlacierSettings)), XmlInclude(typeof(AmazonGlacierChineseSettings)), XmlInclude(typeof(LeoNovusSettings))]
 	public abstract class Settings : ISettings, ICloneable
 	{
@@ -54,6 +55,30 @@ namespace TorbeRo.Client.Options
 		/// </summary>
 		[XmlIgnore]
 		public bool NotSignedUp { get; set; }
+
+		/// <summary>
+		/// Settings of the account's containers (buckets), by container name.
+		/// </summary>
+		public ContainerSettingsCollection ContainerSettings { get; set; }
+
+		/// <summary>
+		/// The settings kept for the named container; null when it has none.
+		/// </summary>
+		public ContainerSettings GetContainerSettings(string name)
+		{
+			if (ContainerSettings == null)
+			{
+				return null;
+			}
+			foreach (ContainerSettings container in ContainerSettings)
+			{
+				if (container != null && container.Name == name)
+				{
+					return container;
+				}
+			}
+			return null;
+		}
 
 		/// <summary>
 		/// Set at run time when listing the containers was refused (403). Not saved.
@@ -140,6 +165,12 @@ namespace TorbeRo.Client.Options
 			this.ID = source.ID;
 			this.Name = source.Name;
 			this.SGSettings = source.SGSettings == null ? null : (SGSettings)source.SGSettings.Clone();
+			this.ContainerSettings = null;
+			if (source.ContainerSettings != null)
+			{
+				this.ContainerSettings = new ContainerSettingsCollection();
+				this.ContainerSettings.AddRange(source.ContainerSettings);
+			}
 		}
 
 		/// <summary>
