@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using TorbeRo.Base;
+using TorbeRo.CbfsInterface.Cbfs;
 using TorbeRo.Client.Options;
 using TorbeRo.Drive.Options;
 using TorbeRo.Drive.UI.Controls.Options;
@@ -142,6 +143,50 @@ namespace TorbeRo.Tests.UI
             edit.Dispose();
         }
 
+        [Fact]
+        public void OptionsWindowShowsItsPagesAndOkSavesTheSettingsFiles()
+        {
+            dynamic window = new OptionsDialog();
+            window.Show();
+            dynamic tabs = Field(window, "tabControl");
+            var pages = new List<string>();
+            foreach (dynamic page in tabs.TabPages)
+            {
+                Assert.True(page.Controls[0] is BaseOptions);
+                pages.Add(page.Controls[0].GetType().Name);
+            }
+            Assert.Equal(new[] { "MappedDrives", "RegisteredAccounts", "ProxyOptions", "DiagnosticOptions", "AdvancedOptions" }, pages);
+            // The stand-in driver holds no licence, so its expiry has passed: the General page's
+            // drive list stays disabled and the driver can't be installed from it.
+            dynamic general = Field(window, "mapDriveOptions");
+            Assert.False((bool)((dynamic)Field(general, "drivesPanel")).Enabled);
+            Assert.False((bool)((dynamic)Field(general, "btnInstallUninstall")).Visible);
+
+            string cache = Path.Combine(Path.GetTempPath(), "ui-cache");
+            dynamic advanced = Field(window, "advancedOptions");
+            ((dynamic)Field(advanced, "txtFileCacheDirectory")).Text = cache;
+            CloseModalWindows(() => Find(window, "btnOK").PerformClick());
+
+            Assert.Equal(cache, DrivesFile.Load(AppInfo.i()).CacheOptions.FileCacheDirectory);
+            Assert.True(File.Exists(AppInfo.I()));
+            window.Dispose();
+        }
+
+        [Fact]
+        public void CommandLineInstallsAndRemovesTheDiskDriverButReleasesNoLicenceWithoutTheService()
+        {
+            List<CommandOption> commands = CommandLineHandler.GetRootCommands().Options;
+            Version version;
+
+            Assert.Equal(CommandLineHandler.ErrorExitCode, CommandLineHandler.Run(new[] { commands[5].Name }));
+
+            Assert.Equal(0, CommandLineHandler.Run(new[] { commands[0].Name }));
+            Assert.Equal(DriverStatus.Running, DriverManager.GetVirtualDiskDriverStatus(AppInfo.GetProductId(), out version));
+
+            Assert.Equal(0, CommandLineHandler.Run(new[] { commands[1].Name }));
+            Assert.Equal(DriverStatus.NotInstalled, DriverManager.GetVirtualDiskDriverStatus(AppInfo.GetProductId(), out version));
+        }
+
         /// <summary>
         /// Clicks the page's connection test and returns the message of the window it opens, once
         /// the check is done; then closes that window.
@@ -166,6 +211,22 @@ namespace TorbeRo.Tests.UI
             Find(owner, "btnTest").PerformClick();
             timer.Dispose();
             return message;
+        }
+
+        private static void CloseModalWindows(Action action)
+        {
+            dynamic timer = Activator.CreateInstance(Forms.GetType("System.Windows.Forms.Timer"));
+            timer.Interval = 200;
+            timer.Tick += new EventHandler((sender, e) =>
+            {
+                foreach (dynamic form in OpenForms())
+                {
+                    if ((bool)form.Modal) form.Close();
+                }
+            });
+            timer.Start();
+            action();
+            timer.Dispose();
         }
 
         private static List<dynamic> OpenForms()
