@@ -29,7 +29,7 @@ public class RecordList: List<ListEntry>
         foreach (var entry in this)
         {
             var result = api.GetStreamingDistribution(entry.A());
-            if (result.e() && result.F())
+            if (result.HasOrigin && result.HasCustomSettings)
             {
                 return true;
             }
