@@ -1,3 +1,6 @@
+using SqlStatement = CommandDefinition;
+using DatabaseSession = SqliteDatabase2;
+using RowReader = SqliteDatabase.ReaderCallback;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -38,7 +41,7 @@ public class ArchiveDatabase : DatabaseBase
             if (!_accountNameIdsCache.ContainsKey(accountId))
             {
                 // A missing row yields -1, which triggers the insert below.
-                int accountdbId = DbConvert.ToInt32(this.ExecuteScalarQuery(StringTable.GetString441(), new object[] { accountId }), -1);
+                int accountdbId = DbConvert2.ToInt32(this.ExecuteScalarQuery(StringTable.GetString441(), new object[] { accountId }), -1);
                 if (accountdbId == -1)
                 {
                     accountdbId = this.ExecuteInsertCommand(StringTable.GetString442(), new object[] { accountId });
@@ -152,7 +155,7 @@ public class ArchiveDatabase : DatabaseBase
             this.BeginTransaction();
 
             using (var connection = this.CreateConnection())
-            using (var sqlTransaction = connection.BeginTransaction())
+            using (var sqlTransaction = connection.BeginSqliteTransaction())
             {
                 // Steps run in ascending order and each is guarded by the stored version, so a
                 // database at any older version runs only the steps it still needs; each step ends
@@ -331,7 +334,7 @@ public class ArchiveDatabase : DatabaseBase
         // query is still open on this connection.
         foreach (ArchiveEntry entry in archiveEntries)
         {
-            SqlStatement updateCommand = new SqlStatement(StringTable.GetString473(), new object[] { entry.GetName2(), DbConvert.ToDbValue(entry.GetModifiedUtc()), entry.GetId() });
+            SqlStatement updateCommand = new SqlStatement(StringTable.GetString473(), new object[] { entry.GetName2(), DbConvert2.ToDbValue(entry.GetModifiedUtc()), entry.GetId() });
             this.ExecuteNonQuery(connection, updateCommand);
         }
 
@@ -363,7 +366,7 @@ public class ArchiveDatabase : DatabaseBase
                 FolderRecord record = new FolderRecord();
                 record.SetId(dataReader.GetInt32(0));
                 record.SetVaultId(dataReader.GetInt32(1));
-                record.SetPath(DbConvert.ToText(dataReader.GetValue(2)));
+                record.SetPath(DbConvert2.ToText(dataReader.GetValue(2)));
                 folderRecords.Add(record);
             }
         });
@@ -435,7 +438,7 @@ public class ArchiveDatabase : DatabaseBase
                 return folderInt;
             }
 
-            _folderIdDictionary[vaultnameFolderName] = DbConvert.ToInt32(existingId);
+            _folderIdDictionary[vaultnameFolderName] = DbConvert2.ToInt32(existingId);
             return _folderIdDictionary[vaultnameFolderName];
         }
     }
@@ -540,7 +543,7 @@ public class ArchiveDatabase : DatabaseBase
 
         this.ExecuteNonQuery(StringTable.GetString484(), new object[] {
             vaultId,
-            archiveId, path, DbConvert.ToDbValue(dateModifiedUtc), DbConvert.ToDbValue(dateUploadUtc), size,
+            archiveId, path, DbConvert2.ToDbValue(dateModifiedUtc), DbConvert2.ToDbValue(dateUploadUtc), size,
             flags, desc,
             1, // recently_added flag
             0,  // recently_deleted flag
@@ -555,8 +558,8 @@ public class ArchiveDatabase : DatabaseBase
             vaultId,
             archive.GetArchiveId(),
             archive.GetChecksum().GetPath(),
-            DbConvert.ToDbValue(archive.GetChecksum().GetModifiedUtc()),
-            DbConvert.ToDbValue(archive.GetCreationTime().ToUniversalTime()),
+            DbConvert2.ToDbValue(archive.GetChecksum().GetModifiedUtc()),
+            DbConvert2.ToDbValue(archive.GetCreationTime().ToUniversalTime()),
             archive.GetSize(),
             archive.GetChecksum().GetFlags(),
             archive.GetChecksum().GetDescription(),
@@ -577,7 +580,7 @@ public class ArchiveDatabase : DatabaseBase
         {
             if (dataReader.Read())
             {
-                lastSyncTimeUtc = DbConvert.ToNullableDateTime(dataReader[StringTable.GetString513()], null);
+                lastSyncTimeUtc = DbConvert2.ToNullableDateTime(dataReader[StringTable.GetString513()], null);
             }
         }, new object[] { vaultId });
 
@@ -586,7 +589,7 @@ public class ArchiveDatabase : DatabaseBase
 
     private int GetArchiveDbId(DatabaseSession connection, string archiveId)
     {
-        int archiveDbId = DbConvert.ToInt32(this.ExecuteScalarQuery(connection, StringTable.GetString486(), new object[] { archiveId }), -1);
+        int archiveDbId = DbConvert2.ToInt32(this.ExecuteScalarQuery(connection, StringTable.GetString486(), new object[] { archiveId }), -1);
         return archiveDbId;
     }
 
@@ -609,7 +612,7 @@ public class ArchiveDatabase : DatabaseBase
             {
                 LogFacade.InfoFormat5(StringTable.GetString488(), vaultName);
             }
-            else if (!inventoryJob.EnumerateJobs(cancelToken))
+            else if (!inventoryJob.IsAvailable(cancelToken))
             {
                 LogFacade.InfoFormat5(StringTable.GetString489(), vaultName);
             }
@@ -648,7 +651,7 @@ public class ArchiveDatabase : DatabaseBase
             }
 
             using (var connection = this.CreateConnection())
-            using (var sqlTransaction = connection.BeginTransaction())
+            using (var sqlTransaction = connection.BeginSqliteTransaction())
             {
                 foreach (var archive in archives)
                 {
@@ -707,7 +710,7 @@ public class ArchiveDatabase : DatabaseBase
                 if (inventoryJob.IsInventoryFormat(cancelToken))
                 {
                     LogFacade.InfoFormat4(StringTable.GetString494(), vaultName, oldVaultLastSyncTime.ToLocalTime());
-                    SqlStatement sqlCommand = new SqlStatement(StringTable.GetString495(), new object[] { DbConvert.ToDbValue(oldVaultLastSyncTime), vaultId });
+                    SqlStatement sqlCommand = new SqlStatement(StringTable.GetString495(), new object[] { DbConvert2.ToDbValue(oldVaultLastSyncTime), vaultId });
                     this.ExecuteNonQuery(connection, sqlCommand);
                 }
                 else
@@ -732,7 +735,7 @@ public class ArchiveDatabase : DatabaseBase
             {
                 // Add throws on a duplicate archive id, so two cached rows sharing one id in a
                 // vault make this fail.
-                folderIdMap.Add(DbConvert.ToText(dataReader[StringTable.GetString514()]), DbConvert.ToInt32(dataReader[StringTable.GetString151()]));
+                folderIdMap.Add(DbConvert2.ToText(dataReader[StringTable.GetString514()]), DbConvert2.ToInt32(dataReader[StringTable.GetString151()]));
             }
         }, new object[] { vaultId });
 
@@ -758,9 +761,9 @@ public class ArchiveDatabase : DatabaseBase
         {
             while (dataReader.Read())
             {
-                int id = DbConvert.ToInt32(dataReader[0]);
-                string name = DbConvert.ToText(dataReader[1]);
-                int vaultId = DbConvert.ToInt32(dataReader[2]);
+                int id = DbConvert2.ToInt32(dataReader[0]);
+                string name = DbConvert2.ToText(dataReader[1]);
+                int vaultId = DbConvert2.ToInt32(dataReader[2]);
                 vaultList.Add(new GlacierVault(null, name, id, vaultId));
             }
         });
@@ -797,20 +800,20 @@ public class ArchiveDatabase : DatabaseBase
         {
             while (dataReader.Read())
             {
-                string originalDescription = DbConvert.ToText(dataReader[StringTable.GetString515()], null);
-                DateTime? dateUploadUtc = DbConvert.ToNullableDateTime(dataReader[StringTable.GetString516()], null);
+                string originalDescription = DbConvert2.ToText(dataReader[StringTable.GetString515()], null);
+                DateTime? dateUploadUtc = DbConvert2.ToNullableDateTime(dataReader[StringTable.GetString516()], null);
 
                 ArchiveChecksum archiveName;
                 if (string.IsNullOrEmpty(originalDescription))
                 {
-                    archiveName = new ArchiveChecksum(DbConvert.ToText(dataReader[StringTable.GetString517()]));
+                    archiveName = new ArchiveChecksum(DbConvert2.ToText(dataReader[StringTable.GetString517()]));
                 }
                 else
                 {
-                    archiveName = new ArchiveChecksum(originalDescription, dateUploadUtc, (ArchiveFlags)DbConvert.ToInt32(dataReader[StringTable.GetString518()]), DbConvert.ToInt64(dataReader[StringTable.GetString519()]));
+                    archiveName = new ArchiveChecksum(originalDescription, dateUploadUtc, (ArchiveFlags)DbConvert2.ToInt32(dataReader[StringTable.GetString518()]), DbConvert2.ToInt64(dataReader[StringTable.GetString519()]));
                 }
 
-                ArchiveRecord item = new ArchiveRecord(null, DbConvert.ToText(dataReader[StringTable.GetString514()]), DbConvert.ToNullableInt64(dataReader[StringTable.GetString520()]), DbConvert.ToDateTime(dataReader[StringTable.GetString521()]), archiveName);
+                ArchiveRecord item = new ArchiveRecord(null, DbConvert2.ToText(dataReader[StringTable.GetString514()]), DbConvert2.ToNullableInt64(dataReader[StringTable.GetString520()]), DbConvert2.ToDateTime(dataReader[StringTable.GetString521()]), archiveName);
                 archiveList.Add(item);
             }
         });
@@ -830,7 +833,7 @@ public class ArchiveDatabase : DatabaseBase
         {
             if (!_vaultIdDictionary.ContainsKey(vaultKey))
             {
-                int vaultId = DbConvert.ToInt32(this.ExecuteScalarQuery(connection, StringTable.GetString505(), new object[] { accountDbId, regionEndPoint.GetIndex(), vaultName }), -1);
+                int vaultId = DbConvert2.ToInt32(this.ExecuteScalarQuery(connection, StringTable.GetString505(), new object[] { accountDbId, regionEndPoint.GetIndex(), vaultName }), -1);
                 if (vaultId == -1)
                 {
                     vaultId = this.ExecuteInsertCommand(connection, StringTable.GetString506(), new object[] { accountDbId, regionEndPoint.GetIndex(), vaultName });
@@ -908,7 +911,7 @@ public class ArchiveDatabase : DatabaseBase
     {
         if (dataReader.Read())
         {
-            this.SetDbVersion(DbConvert.ToInt32(dataReader[StringTable.GetString512()]));
+            this.SetDbVersion(DbConvert2.ToInt32(dataReader[StringTable.GetString512()]));
         }
     }
     #endregion

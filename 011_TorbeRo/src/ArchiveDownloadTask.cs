@@ -1,4 +1,13 @@
 using ByteRange = ChunkRange;
+using ArchivePart = IndexedItem;
+using ClientOptions = LocalFolder;
+using CommandListener = IWorkItem;
+using StreamControl = TimerTask;
+using StreamCommand = ItemStatusEventArgs;
+using DownloadSession = ChunkAssembler;
+using ChunkRequest = UploadStatus;
+using PartTask = QueueItem;
+using TorbeRo.S3Client.Options;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,14 +55,14 @@ public class ArchiveDownloadTask : DownloadTaskBase
             // The scaled size is capped at the tracker's current limit, so no single chunk asks
             // for more than the limit allows.
             double d = RetrievalTracker.ScaleRetrievalUnits((double)this.GetClient().DG());
-            if (d > this.GetClient().e().a().CurrentRetrievalLimit())
+            if (Settings2.GetGlacierOptions().RetrievalRateLimitType != GlacierRetrievalRateLimits.No && d > this.GetClient().e().EndpointResolver.CurrentRetrievalLimit)
             {
-                d = this.GetClient().e().a().CurrentRetrievalLimit();
+                d = this.GetClient().e().EndpointResolver.CurrentRetrievalLimit;
             }
             
-            // The value is floored to whole units of 4 MiB. For example, 2.7 gives 2 × 4 MiB = 8
-            // MiB. A value below 1 gives 0.
-            long chunkSize = (long)Math.Floor(d) * 1024 * 1024 * 4;
+            // The value is floored to whole units of 4 MiB, at least one. For example, 2.7 gives
+            // 2 × 4 MiB = 8 MiB. A value below 1 gives one unit.
+            long chunkSize = (long)Math.Max(1, Math.Floor(d)) * 1024 * 1024 * 4;
             
             List<GlacierJob> jobs = this.GetClient().C().a(this);
             
@@ -68,7 +77,7 @@ public class ArchiveDownloadTask : DownloadTaskBase
             // as parts.
             f = f.FindAll(job =>
             {
-                return DownloadSession.A(job.CompletionDate, chunkSize, GetClient().DG());
+                return DownloadSession.IsChunkAligned(job.Range, chunkSize, GetClient().DG());
             });
             
             Dictionary<ByteRange, ArchiveRetrievalJob> g = 
@@ -78,7 +87,7 @@ public class ArchiveDownloadTask : DownloadTaskBase
             // job wins.
             foreach (ArchiveRetrievalJob h in f)
             {
-                g[h.CompletionDate] = h;
+                g[h.Range] = h;
             }
             
             var keys = g.Keys;
@@ -89,7 +98,7 @@ public class ArchiveDownloadTask : DownloadTaskBase
             
             // Computes the ranges still needed around the reusable ones. Both sets are then merged
             // and sorted into part order.
-            List<ByteRange> j = DownloadSession.A(size, i, chunkSize);
+            List<ByteRange> j = DownloadSession.FillGaps(size, i, chunkSize);
             
             List<ByteRange> k = 
                 new List<ByteRange>();
@@ -126,7 +135,7 @@ public class ArchiveDownloadTask : DownloadTaskBase
                         ((CancelToken)part).ap();
                     });
                     
-                    this.acV.A(new ChunkRequest(this.ach.CT(), n));
+                    this.acV.A(new ChunkRequest(this.ach.FullPath, n));
                     
                     this.acT.A(new List<PartTask>()
                     { new PartTask(part, false) });
@@ -243,7 +252,7 @@ public class ArchiveDownloadTask : DownloadTaskBase
         }
     }
     
-    void OnChunkCompleted(object c, ChunkEventArgs d)
+    void OnChunkCompleted(object c, ItemStatusEventArgs d)
     {
         bool e = false;
         try
@@ -274,6 +283,6 @@ public class ArchiveDownloadTask : DownloadTaskBase
     
     bool MatchesArchive(ArchiveRetrievalJob c)
     {
-        return c.Parent == this.GetClient().b() && c.CompletionDate != null;
+        return c.ArchiveId == this.GetClient().b() && c.Range != null;
     }
 }

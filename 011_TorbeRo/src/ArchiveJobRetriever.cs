@@ -65,7 +65,7 @@ public class ArchiveJobRetriever
     {
         this.GetContext().cF();
         
-        var targetId = StringTable.GetString561() + this.GetJob().IsPending.C();
+        var targetId = StringTable.GetString561() + this.GetJob().Outcome.Message;
         
         LogFacade.Info3(StringTable.GetString562() + targetId);
         
@@ -98,7 +98,7 @@ public class ArchiveJobRetriever
         else
         {
             LogFacade.Info3(StringTable.GetString564());
-            this.SetJob(this.GetContext().A(Settings2.GetGlacierOptions().InventoryRetrievalItemsLimit, GetJob().IsPending.C(), this.cancelToken));
+            this.SetJob(this.GetContext().A(Settings2.GetGlacierOptions().InventoryRetrievalItemsLimit, GetJob().Outcome.Message, this.cancelToken));
         }
     }
     

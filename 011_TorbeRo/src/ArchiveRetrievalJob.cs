@@ -1,3 +1,4 @@
+using DataReader = JsonObject;
 using ByteRange = ChunkRange;
 using System;
 

@@ -1,4 +1,11 @@
 using ByteRange = ChunkRange;
+using ArchivePart = IndexedItem;
+using ClientOptions = LocalFolder;
+using CommandListener = IWorkItem;
+using StreamControl = TimerTask;
+using StreamHostLink = TimerTask;
+using Callback = CountChangedEventArgs;
+using HashHelper = RetrievalTimes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -140,7 +147,7 @@ public class ArchiveStreamSource : ArchiveStreamBase
         
         if (this.job == null)
         {
-            RetrievalTracker tracker = GetContext().e().a();
+            RetrievalTracker tracker = GetContext().e().EndpointResolver;
             
             // Records this part's retrieval against the rate limit before any new job is
             // requested.
@@ -150,7 +157,7 @@ public class ArchiveStreamSource : ArchiveStreamBase
             // exits without a job. The next prepare call starts the search again from the top.
             if (!result.A())
             {
-                d.A(new int?(result.a()));
+                d.A(new int?(result.GetDelay()));
                 
                 int? delay = d.A();
                 
@@ -201,7 +208,7 @@ public class ArchiveStreamSource : ArchiveStreamBase
         }
     }
     
-    protected override System.IO.Stream OpenStream(ByteRange c)
+    protected override System.IO.Stream OpenChunkStream(ByteRange c)
     {
         return GetContext().A(c, this);
     }
@@ -212,7 +219,7 @@ public class ArchiveStreamSource : ArchiveStreamBase
     }
     
     /// <summary>
-    /// Only succeeded archive retrievals with a non-null range qualify.
+    /// Only succeeded archive retrievals with a completion date qualify.
     /// </summary>
     static bool IsSucceededRetrieval(GlacierJob c)
     {
@@ -228,16 +235,16 @@ public class ArchiveStreamSource : ArchiveStreamBase
     
     bool MatchesArchive(ArchiveRetrievalJob c)
     {
-        return c.Parent == GetContext().b() && c.CompletionDate != null;
+        return c.ArchiveId == GetContext().b() && c.Range != null;
     }
     
     bool MatchesRange(ArchiveRetrievalJob c)
     {
-        return c.CompletionDate == this.GetPart().a();
+        return c.Range == this.GetPart().a();
     }
     
     /// <summary>
-    /// Only in-progress archive retrievals with a null range qualify.
+    /// Only in-progress archive retrievals, which have no completion date yet, qualify.
     /// </summary>
     static bool IsRunningRetrieval(GlacierJob c)
     {
@@ -252,16 +259,15 @@ public class ArchiveStreamSource : ArchiveStreamBase
     }
     
     /// <summary>
-    /// Requires a non-null range, while IsRunningRetrieval requires a null one, so no job passes
-    /// both filters.
+    /// Requires a retrieval of this archive with a byte range.
     /// </summary>
     bool MatchesRunningArchive(ArchiveRetrievalJob c)
     {
-        return c.Parent == GetContext().b() && c.CompletionDate != null;
+        return c.ArchiveId == GetContext().b() && c.Range != null;
     }
     
     bool MatchesRunningRange(ArchiveRetrievalJob c)
     {
-        return c.CompletionDate == this.GetPart().a();
+        return c.Range == this.GetPart().a();
     }
 }

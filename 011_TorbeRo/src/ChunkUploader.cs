@@ -1,5 +1,6 @@
 using UploadRequest = ChunkUploader;
 using ChunkDescriptor = ChunkSegment;
+using ChunkUploadBase = ChunkUploadContext;
 
 using System;
 using System.Collections.Generic;
@@ -18,7 +19,7 @@ internal class GlacierChunkUploader : IChunkUpload
     private CommandBase command;
     private ProgressTracker progress;
     private Dictionary<uint, byte[]> partHashes;
-    private Dictionary<int, ChunkInfo> existingParts;
+    private Dictionary<int, GlacierPart> existingParts;
     private EventHandler<ProgressEventArgs3> statusChanged;
     private UploadResult result;
     private long bytesUploaded;
@@ -134,11 +135,11 @@ internal class GlacierChunkUploader : IChunkUpload
             upload = client.InitiateArchiveRetrieval(archive.GetVault().GetAccount(), ((CloudNode)archive.GetVault()).GetVaultName(), archive.GetDescription(), plan.GetChunkSize(), (CancelToken)command);
             // The new id is stored on the archive and in the tracker. A later Init can then find
             // it and resume this upload.
-            archive.SetUploadId(upload.Name);
-            progress.SetUploadId(upload.Name);
+            archive.SetUploadId(upload.Name());
+            progress.SetUploadId(upload.Name());
             // Subscribers receive the new upload id once it is created. Resumed uploads do not
             // raise this event.
-            OnStatusChanged(new ProgressEventArgs3(upload.Name));
+            OnStatusChanged(new ProgressEventArgs3(upload.Name()));
             return;
         }
         LogFacade.InfoFormat5(StringTable.GetString192(), archive.GetUploadId());
@@ -161,9 +162,9 @@ internal class GlacierChunkUploader : IChunkUpload
         if ((long)parts.GetPartSize() == ((ChunkPlan)request.GetPlan()).GetChunkSize())
         {
             // This stays null for a new upload, so UploadChunk then never skips a chunk.
-            existingParts = new Dictionary<int, ChunkInfo>();
+            existingParts = new Dictionary<int, GlacierPart>();
             int partNumber;
-            foreach (ChunkInfo item in parts.Parts)
+            foreach (GlacierPart item in parts.Parts)
             {
                 // Part numbers start at 1 and come from the range start. For example, a range
                 // starting at 8388608 with a part size of 4194304 gives 8388608 / 4194304 + 1 = 3.
@@ -266,7 +267,7 @@ internal class GlacierChunkUploader : IChunkUpload
         // The whole object goes up in one request. No part hashes or byte counter are recorded
         // here, so FinalizeUpload is not used for this path.
         archive.Upload(((ChunkPayload)chunk).GetStream(), chunk.GetLength(), (CancelToken)state);
-        SetResult(new UploadResult(archive.GetName(), archive.GetLocation(), archive.GetChecksum(), chunk.GetLength()));
+        SetResult(new UploadResult(archive.GetArchiveId(), archive.GetTreeHash(), archive.GetLocation(), chunk.GetLength()));
     }
 
     /// <summary>
@@ -275,7 +276,7 @@ internal class GlacierChunkUploader : IChunkUpload
     /// <param name="data">init request</param>
     /// <param name="chunk">chunk to upload</param>
     /// <returns>upload command</returns>
-    public UploadCommand GenerateUploadChunkCommand(UploadRequest data, ChunkDescriptor chunk)
+    public ChunkUploadCommand GenerateUploadChunkCommand(UploadRequest data, ChunkDescriptor chunk)
     {
         ChunkUploadBase upload = new ChunkUploadBase(chunk, this, data);
         CopyTask task = new CopyTask(command.GetOwner(), command.GetOptions(), upload);

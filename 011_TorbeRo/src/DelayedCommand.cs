@@ -1,3 +1,4 @@
+using IQueueSerializable = IQueueItemSerializer;
 using App.Strings;
 using TorbeRo.Client.Command;
 
@@ -7,18 +8,18 @@ public partial class DelayedCommand : CommandBase, IQueueSerializable
     private object waitLock = new object();
     public DelayedCommand(CloudNode item, OperationParams parameters) : base(item, null)
     {
-        base.A(new CommandEventHandler(this));
-        base.BE().BU(true);
+        SetExecutionContext(new CommandEventHandler(this));
+        Worker.BU(true);
         runCount = 0;
-        base.Bc(parameters);
+        SetStatus(parameters);
     }
     /// <summary>
     /// Only the first run waits up to 5000 ms on waitLock, checks for cancellation, then starts the
     /// handler; any later run only logs.
     /// </summary>
-    protected override void WaitAndRun()
+    protected override void Execute()
     {
-        if (base.BE().Bq())
+        if (Worker.Bq())
         {
             throw new System.InvalidOperationException(StringTable.GetString926());
         }
@@ -33,27 +34,27 @@ public partial class DelayedCommand : CommandBase, IQueueSerializable
                 // Returns after 5000 ms unless waitLock is pulsed earlier; the cancellation check
                 // follows either way.
                 System.Threading.Monitor.Wait(waitLock, 5000);
-                if (base.aP())
+                if (IsCancelled())
                 {
                     throw new System.OperationCanceledException();
                 }
             }
             LogFacade.InfoFormat2(StringTable.GetString936(), new object[0]);
-            ((CommandEventHandler)base.BE()).A();
-            base.BE().BR();
+            ((CommandEventHandler)Worker).A();
+            Worker.BR();
             return;
         }
         LogFacade.InfoFormat5(StringTable.GetString937(), this);
     }
-    public override CommandType GetCommandType
+    public override CommandType CommandKind()
     {
-        get { return CommandType.GlacierGetInventory; }
+        return CommandType.GlacierGetInventory;
     }
-    public override bool IsPersistent
+    public bool IsSerializable
     {
         get { return false; }
     }
-    public override string GetDescription()
+    public override string Description()
     {
         return StringTable.GetString938();
     }

@@ -1,4 +1,5 @@
 using ByteRange = ChunkRange;
+using DataReader = JsonObject;
 using System;
 using System.IO;
 using System.Net;
@@ -74,7 +75,7 @@ public partial class GlacierClient : DefaultHttpClient
 
         try
         {
-            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(((HttpClientBase)this).UriStart + ((RequestBase)request).w());
+            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(this.UriStart + ((RequestBase)request).w());
 
             // Each thread gets its own connection group, so pooled keep-alive connections are
             // never shared between threads that probe the server time at once.
@@ -148,7 +149,7 @@ public partial class GlacierClient : DefaultHttpClient
             {
                 // A successful response is returned undisposed. Every caller owns it and must
                 // dispose it or hand its body stream on.
-                return ((HttpClientBase)this).aC(request);
+                return Send(request);
             }
             catch (LightWebException ex)
             {
@@ -511,7 +512,7 @@ public partial class GlacierClient : DefaultHttpClient
 
         // The first request is opened here, so errors appear when the download is opened rather
         // than on the first read.
-        stream.A();
+        stream.Open();
 
         return stream;
     }
@@ -988,7 +989,7 @@ public partial class GlacierClient : DefaultHttpClient
 
             var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
-            ((IParameterized)request).A(dict.a());
+            request.Query = dict.a();
             ((RequestBase)request).a(FormatValidator.AllowedVerb1);
             ((RequestBase)request).A(uri);
             request.A(m_generalOptions.a()[vaultRegion].B());
@@ -1016,7 +1017,7 @@ public partial class GlacierClient : DefaultHttpClient
                                 partList = PartList.A(jsonReadHelper);
                             }
 
-                            var list = jsonReadHelper.Get<JsonObject>(StringTable.GetString1022());
+                            var list = jsonReadHelper.Get<JsonArray>(StringTable.GetString1022());
 
                             partList.A(list);
 

@@ -10,7 +10,7 @@ public abstract class GlacierClientSettings : StorageProviderBase {
   private ItemFactory storageType;
 
   protected GlacierClientSettings(TorbeRo.Client.Options.GlacierSettings settings, bool useTask) {
-    Settings = settings;
+    SetSettings(settings);
 
     // useTask selects the chunked client; otherwise the plain one is used.
     if (useTask) {
@@ -45,8 +45,52 @@ public abstract class GlacierClientSettings : StorageProviderBase {
     tierTypeDictionary = value;
   }
 
-  protected override IParentItem CreateRoot() {
+  protected override StorageFolder CreateRootFolder() {
     return new GlacierRootEntry(this);
+  }
+
+  /// <summary>The regions of the account and their endpoint entries (GetEntries).</summary>
+  public Dictionary<StorageKey2, StorageClassInfo> a() {
+    return GetEntries();
+  }
+
+  /// <summary>The region table, as the account kinds fill it.</summary>
+  protected Dictionary<StorageKey2, StorageClassInfo> LocationConstraints {
+    get { return GetEntries(); }
+    set { SetEntries(value); }
+  }
+
+  /// <summary>The storage tiers of an account with tiers instead of regions: the same table.</summary>
+  protected Dictionary<StorageKey2, StorageClassInfo> StorageClasses {
+    get { return GetEntries(); }
+    set { SetEntries(value); }
+  }
+
+  /// <summary>The client of the account (GetClient).</summary>
+  public GlacierClient CreateClient() {
+    return GetClient();
+  }
+
+  /// <summary>The folder at the path, made when create is set and it is missing.</summary>
+  public StorageFolder FindFolder(string path, bool create) {
+    return OpenPath(path, create);
+  }
+
+  public override StorageFolder GetFolderByPath(string path) {
+    return OpenPath(path, false);
+  }
+
+  /// <summary>The archive at the path (FindFile).</summary>
+  public ArchiveRecord A(string path) {
+    return FindFile(path);
+  }
+
+  public override IOFile FindItem(string path) {
+    ArchiveRecord record = FindFile(path);
+    if (record == null) {
+      throw new FileNotFoundException(StringTable.GetString1611(), path);
+    }
+    return record;
   }
 
   public ItemFactory GetPathStrategy() {
@@ -81,7 +125,7 @@ public abstract class GlacierClientSettings : StorageProviderBase {
     return result;
   }
 
-  public override ArchiveObject FindEntry(string path, bool create) {
+  public override IOFile ResolveItem(string path, bool create) {
     int num = path.LastIndexOf(base.GetSettings().DefaultPathDelimiter);
 
     if (num <= 0) {
@@ -89,7 +133,7 @@ public abstract class GlacierClientSettings : StorageProviderBase {
     }
 
     string str2 = path.Substring(0, num);
-    StorageNodeBase node = (StorageNodeBase)FindFolder(str2, create);
+    VaultItem node = (VaultItem)FindFolder(str2, create);
     string name = path.Substring(num + 1);
     ArchiveRecord result = null;
 
@@ -98,7 +142,7 @@ public abstract class GlacierClientSettings : StorageProviderBase {
       result = (ArchiveRecord)node.CreateChild(name);
     } else {
       // Only direct children are checked; the last match wins, and null means none.
-      foreach (ArchiveRecord record in node.GetChildren()) {
+      foreach (ArchiveRecord record in node.GetFiles(null)) {
         if (record.GetName() == name) {
           result = record;
         }

@@ -1,3 +1,4 @@
+using DataReader = JsonObject;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -148,7 +149,7 @@ public abstract class GlacierJob
 	/// </summary>
 	public IEnumerable<ArchiveRecord> EnumerateJobs(CancelToken cancel)
 	{
-		IEnumerable<ArchiveRecord> records = ((VaultItem)Parent).GetClient().EnumerateJobOutput(
+		IEnumerable<ArchiveRecord> records = ((VaultItem)Parent).GetClient().ReadJobOutput(
 			Parent.GetRootPath(), ((CloudNode)Parent).GetName(), Location,
 			StringTable.GetString591(), cancel);
 

@@ -1,3 +1,4 @@
+using DataReader = JsonObject;
 using System;
 using System.Collections.Generic;
 
@@ -109,7 +110,7 @@ public class InventoryRetrievalJob : GlacierJob
 			marker = Outcome.Message;
 		}
 
-		IEnumerable<ArchiveRecord> records = ((VaultItem)Parent).GetClient().EnumerateJobOutput(
+		IEnumerable<ArchiveRecord> records = ((VaultItem)Parent).GetClient().ReadJobOutput(
 			Parent.GetRootPath(), ((CloudNode)Parent).GetName(), Location, marker, cancel);
 
 		foreach (ArchiveRecord record in records)

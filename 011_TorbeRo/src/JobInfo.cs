@@ -1,4 +1,6 @@
+using DataReader = JsonObject;
 using App.Strings;
+using TorbeRo.Base.Json;
 
 public class JobInfo
 {

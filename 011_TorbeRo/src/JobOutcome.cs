@@ -1,3 +1,4 @@
+using DataReader = JsonObject;
 using System;
 using System.Globalization;
 

@@ -1,22 +1,22 @@
 using TorbeRo.Client.Command;
 
-public class RestoreCommand : CommandBase
+public class ArchiveRestoreCommand : CommandBase
 {
-    public RestoreCommand(JobContextOptions options)
+    public ArchiveRestoreCommand(JobContextOptions options)
         : base(options)
     {
     }
 
-    protected override void Run()
+    protected override void Execute()
     {
-        // Task must be a JobContextOptions; any other type throws InvalidCastException here.
-        JobContextOptions t = (JobContextOptions)Task;
+        // The tag must be a JobContextOptions; any other type throws InvalidCastException here.
+        JobContextOptions t = (JobContextOptions)Tag;
         t.GetRequest().CreateClient().Restore(t.GetOptions(), t.GetVaultName(), t.GetAccountId(), this);
     }
 
-    public override CommandType CommandType
+    public override CommandType CommandKind()
     {
-        get { return CommandType.GlacierSmartRestore; }
+        return CommandType.GlacierSmartRestore;
     }
 
 }

@@ -87,6 +87,7 @@ public class DistributionCopySettings
 public static class RetrievalTimes
 {
     private static readonly TimeSpan RestoreTime = TimeSpan.FromHours(4);
+    private static readonly Random Spread = new Random();
 
     /// <summary>The time a restore started now is expected to be done, and the wait until then.</summary>
     public static int GetExpectedTime(DateTime now, out DateTime expected)
@@ -102,12 +103,34 @@ public static class RetrievalTimes
         return 0;
     }
 
-    /// <summary>The wait until a job created at the given time is expected to be done.</summary>
+    /// <summary>
+    /// The wait in milliseconds until a vault job created at the given time (UTC) is looked at
+    /// again, and when that is. A job is not expected done before the estimated job duration of
+    /// the archive options has passed since it was made; after that it is polled at the poll
+    /// interval, spread by the dispersion factor (a percentage of the interval, at most the
+    /// maximum dispersion) so that many jobs do not poll at once.
+    /// </summary>
     public static int A(DateTime created, out DateTime expected)
     {
-        expected = created + RestoreTime;
-        TimeSpan left = expected - DateTime.UtcNow;
-        return left > TimeSpan.Zero ? (int)left.TotalMilliseconds : 0;
+        TorbeRo.S3Client.Options.GlacierOptions options = Settings2.GetGlacierOptions();
+        DateTime now = DateTime.UtcNow;
+        DateTime done = created.ToUniversalTime().AddSeconds(options.EstimatedJobDuration);
+        double delay;
+        if (done > now)
+        {
+            delay = (done - now).TotalSeconds;
+        }
+        else
+        {
+            double dispersion = Math.Min(options.JobPollInterval * options.JobPollIntervalDispersionFactor / 100.0, options.MaxAbsoluteJobPollIntervalDispersion);
+            lock (Spread)
+            {
+                delay = options.JobPollInterval + (Spread.NextDouble() * 2.0 - 1.0) * dispersion;
+            }
+        }
+        delay = Math.Max(0.0, Math.Min(delay * 1000.0, int.MaxValue));
+        expected = now.AddMilliseconds(delay);
+        return (int)delay;
     }
 }
 

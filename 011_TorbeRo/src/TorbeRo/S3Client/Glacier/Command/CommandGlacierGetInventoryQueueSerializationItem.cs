@@ -1,3 +1,6 @@
+using CloudInstanceSet = InstanceList;
+using IQueueSerializable = IQueueItemSerializer;
+using InventoryQueueItem = DelayedCommand;
 using System.Reflection;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Command.CommandQueue;
@@ -39,7 +42,7 @@ namespace TorbeRo.S3Client.Glacier.Command
                     return null;
                 }
                 StorageProviderBase inst = FindInstance(CloudInstances, Instance);
-                var obj = (ArchiveRecordContext)inst.Do(AbsolutePath, true);
+                var obj = (ArchiveRecordContext)inst.OpenPath(AbsolutePath, true);
                 var param = new JobRequest() { JobId = JobID };
                 var cmd = new InventoryQueueItem(obj, param);
                 // The saved idle flag is passed on to the rebuilt command.

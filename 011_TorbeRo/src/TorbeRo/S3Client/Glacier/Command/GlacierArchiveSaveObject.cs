@@ -1,3 +1,4 @@
+using CloudInstanceSet = InstanceList;
 using System.Reflection;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Command.CommandQueue.SaveObjects;
