@@ -28,7 +28,7 @@ namespace TorbeRo.Drive.UI.Controls
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AccountComboBox));
-            this.imageComboBox = new TorbeRo.Drive.UI.Controls.ImageComboBox();
+            this.imageComboBox = new ImageComboBox();
             this.SuspendLayout();
             // 
             // imageComboBox

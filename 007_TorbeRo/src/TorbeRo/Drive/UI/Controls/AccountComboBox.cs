@@ -30,10 +30,10 @@ namespace TorbeRo.Drive.UI.Controls
 
         private CloudType[] m_filterCloudType = new[]
         {
-            CloudType.Amazon, CloudType.AmazonCloudDriveCbl, CloudType.Alfresco, 
+            CloudType.S3, CloudType.AmazonCloudDriveCbl, CloudType.Alfresco, 
             CloudType.GoogleDrive, CloudType.OneDrive, CloudType.OneDriveForBusiness,
             CloudType.GoogleStorageRrs, CloudType.SoftLayer, CloudType.WasabiStorage,
-            CloudType.YandexDisk, CloudType.DreamObjects,CloudType.Backblaze,
+            CloudType.YandexDisk, CloudType.DreamObjects,CloudType.BackblazeB2,
         };
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace TorbeRo.Drive.UI.Controls
         public AccountComboBox()
         {
             InitializeComponent();
-            imageComboBox.ImageList = CloudStorageHelper.ImageList16;
+            imageComboBox.SetImageList(CloudStorageHelper.ImageList16);
         }
         /// <summary>
         /// Specifies the types to be filtered.
@@ -77,20 +77,20 @@ namespace TorbeRo.Drive.UI.Controls
                 // selecting index 0 raise no event.
                 m_skipIndexChanged = true;
                 imageComboBox.BeginUpdate();
-                imageComboBox.Clear();
+                imageComboBox.ClearItems();
                 if (AllowAllAccounts)
                 {
-                    imageComboBox.Add(m_allAccounts);
+                    imageComboBox.AddItem(m_allAccounts, -1);
                 }
                 else
                 {
-                    imageComboBox.Add(m_selectString);
+                    imageComboBox.AddItem(m_selectString, -1);
                 }
                 foreach (Settings a in settingsCollection)
                 {
                     var filterList = new List<CloudType>(m_filterCloudType);
                     if (filterList.Contains(a.CloudType))
-                        imageComboBox.Add(a, CloudStorageHelper.ImageList16.Images.IndexOfKey(a.CloudType.ToString()));
+                        imageComboBox.AddItem(a, CloudStorageHelper.ImageList16.Images.IndexOfKey(a.CloudType.ToString()));
                 }
                 imageComboBox.SelectedIndex = 0;
                 imageComboBox.EndUpdate();
@@ -157,7 +157,7 @@ namespace TorbeRo.Drive.UI.Controls
             // Removes the prompt so it cannot be picked from the open list.
             if (imageComboBox.Items.Count > 0 && imageComboBox.Items[0].ToString() == m_selectString)
             {
-                imageComboBox.RemoveAt(0);
+                imageComboBox.RemoveItemAt(0);
             }
         }
 
@@ -178,7 +178,7 @@ namespace TorbeRo.Drive.UI.Controls
                 {
                     if (imageComboBox.Items[0].ToString() != m_selectString)
                     {
-                        imageComboBox.Insert(0, m_selectString);
+                        imageComboBox.InsertItem(0, m_selectString, -1);
                     }
                     imageComboBox.SelectedIndex = 0;
                 }
@@ -204,7 +204,7 @@ namespace TorbeRo.Drive.UI.Controls
             // Drops the prompt once an account is chosen without opening the list.
             if (imageComboBox.SelectedIndex > 0 && imageComboBox.Items.Count > 0 && imageComboBox.Items[0].ToString() == m_selectString)
             {
-                imageComboBox.RemoveAt(0);
+                imageComboBox.RemoveItemAt(0);
             }
 
             OnSelectedIndexChanged();

@@ -31,7 +31,7 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
 		{
 			// A new account starts with the GoogleDocs type, so index 0 in the account type list
 			// matches it.
-			return new GDocsSettings{ AccountType = GDocAccountType.GoogleDocs};
+			return new GDocsSettings{ AccountType = GDocAccountType.Default};
 		}
 
 		protected override void Init(Settings settings)
@@ -42,7 +42,7 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
             // Any auth type other than OAuth is shown at index 0, and ApplySettings writes index 0
             // back as Basic. So a stored value that is neither is saved as Basic. The item order
             // must stay Basic, then OAuth.
-            if (opt.AuthType == GoogleAuthType.OAuth)
+            if (opt.AuthType == GoogleAuthType.OAuth20)
             {
                 cmbAuthType.SelectedIndex = 1;
             }
@@ -57,13 +57,13 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
 		    // control that is -1, which makes cmbAccountType.Text empty and IsValid false.
 		    switch (opt.AccountType)
 		    {
-		        case GDocAccountType.GoogleDocs:
+		        case GDocAccountType.Default:
                     cmbAccountType.SelectedIndex = 0;
 		            break;
-                case GDocAccountType.GooglePicasa:
+                case GDocAccountType.Google:
                     cmbAccountType.SelectedIndex = 1;
 		            break;
-                case GDocAccountType.GoogleSites:
+                case GDocAccountType.Hosted:
                     cmbAccountType.SelectedIndex = 2;
 		            break;
 		    }
@@ -81,25 +81,25 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
             int authIndex = cmbAuthType.SelectedIndex;
 		    if (authIndex == 0)
 		    {
-                opt.AuthType = GoogleAuthType.Basic;
+                opt.AuthType = GoogleAuthType.ClientLogin;
 		    }
             else if (authIndex == 1)
             {
-                opt.AuthType = GoogleAuthType.OAuth;
+                opt.AuthType = GoogleAuthType.OAuth20;
             }
             opt.AccessKey = txtEmail.Text;
             opt.SecretKey = txtPassword.Text;
             if (cmbAccountType.SelectedIndex == 0)
             {
-                opt.AccountType = GDocAccountType.GoogleDocs;
+                opt.AccountType = GDocAccountType.Default;
             }
             else if (cmbAccountType.SelectedIndex == 1)
             {
-                opt.AccountType = GDocAccountType.GooglePicasa;
+                opt.AccountType = GDocAccountType.Google;
             }
             else if (cmbAccountType.SelectedIndex == 2)
             {
-                opt.AccountType = GDocAccountType.GoogleSites;
+                opt.AccountType = GDocAccountType.Hosted;
             }
             
             opt.UseSSL = chkUseSSL.Checked;
