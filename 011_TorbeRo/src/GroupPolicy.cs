@@ -37,7 +37,7 @@ public class GroupPolicy : PolicyEntity
 
         // The service call comes first, so a rejected create throws before any local object
         // exists.
-        client.C(group.ER(), policyName, policyDocument);
+        client.PutGroupPolicy(group.Name, policyName, policyDocument);
 
         GroupPolicy policy = new GroupPolicy(client, policyName, group);
         policy.Document = new TrackedValue(policyDocument);
@@ -47,19 +47,19 @@ public class GroupPolicy : PolicyEntity
 
     protected override void DeletePolicy()
     {
-        IamService.d(this.PolicyName.ER(), base.PolicyName);
+        IamService.DeleteGroupPolicy(this.PolicyName.Name, base.PolicyName);
     }
 
     protected override void SavePolicy()
     {
-        IamService.C(this.PolicyName.ER(), base.PolicyName, Document.Value);
+        IamService.PutGroupPolicy(this.PolicyName.Name, base.PolicyName, Document.Value);
     }
 
     protected override void LoadPolicy()
     {
         // The name returned by the service replaces the local one, keeping it in step with what is
         // stored.
-        GetGroupPolicyResult policyInfo = IamService.c(this.PolicyName.ER(), base.PolicyName);
+        GetGroupPolicyResult policyInfo = IamService.GetGroupPolicy(this.PolicyName.Name, base.PolicyName);
         base.PolicyName = policyInfo.PolicyName;
         // The returned document bytes are formatted into text before being wrapped for change
         // tracking.

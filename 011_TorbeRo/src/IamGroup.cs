@@ -47,6 +47,9 @@ public class IamGroup : IamEntity, IEquatable<IamGroup>, IIamGroup
     private set => this.fGroupId = value;
   }
 
+  /// <summary>The group's name (GroupName), the name its policies are attached under.</summary>
+  public string Name => this.GroupName;
+
   public string Arn
   {
     get => this.fArn;
@@ -205,7 +208,7 @@ public class IamGroup : IamEntity, IEquatable<IamGroup>, IIamGroup
       foreach (string policyName in groupPolicyList.PolicyNames)
       {
         GroupPolicy groupPolicy = new GroupPolicy(this.IamService, policyName, this);
-        groupPolicy.DocumentChanged += new EventHandler<NameChangedEventArgs>(this.OnPolicyChanged);
+        groupPolicy.Deleted += new EventHandler<NameChangedEventArgs>(this.OnPolicyChanged);
         this.fGroupPolicies.Add(policyName, (PolicyEntity) groupPolicy);
       }
       marker = groupPolicyList.Marker;
@@ -237,7 +240,7 @@ public class IamGroup : IamEntity, IEquatable<IamGroup>, IIamGroup
     // already contain it, and the indexer below overwrites that entry where Add would throw on the
     // duplicate name.
     PolicyEntity groupPolicy = (PolicyEntity) GroupPolicy.CreateGroupPolicy(this.IamService, name, policyDocument, this);
-    groupPolicy.DocumentChanged += new EventHandler<NameChangedEventArgs>(this.OnPolicyChanged);
+    groupPolicy.Deleted += new EventHandler<NameChangedEventArgs>(this.OnPolicyChanged);
     lock (this.lkObjLock1)
     {
       this.LoadPolicies(token);

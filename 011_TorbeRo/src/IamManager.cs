@@ -90,7 +90,7 @@ public class IamManager
 
   public IamGroup GetGroup(string groupName, string newUserPath)
   {
-    TorbeRo.S3Client.IAM.Data.Group group = this.AWSClient.GetGroup(newUserPath, groupName);
+    TorbeRo.S3Client.IAM.Data.Group group = this.AWSClient.CreateGroup(newUserPath, groupName);
     return new IamGroup(this.AWSClient, group);
   }
 
@@ -119,7 +119,7 @@ public class IamManager
 
   public IamUser FindUser(string userName, string newUserPath)
   {
-    return new IamUser(this.AWSClient, this.AWSClient.FindUser(newUserPath, userName));
+    return new IamUser(this.AWSClient, this.AWSClient.CreateUser(newUserPath, userName));
   }
 
   /// <summary>

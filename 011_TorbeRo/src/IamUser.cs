@@ -105,6 +105,12 @@ public class IamUser : IamEntity, IIamGroup
 		return arn;
 	}
 
+	/// <summary>The user's name (GetUserName), the name its policies are attached under.</summary>
+	public string Name
+	{
+		get { return GetUserName(); }
+	}
+
 	private void SetArn(string value)
 	{
 		arn = value;
@@ -138,7 +144,7 @@ public class IamUser : IamEntity, IIamGroup
 				// Yes or Auto removes inline policies, group memberships, access keys and signing
 				// certificates, in that order, then retries the delete. Any other answer returns
 				// without deleting and without an error.
-				if (eventArg.UserResponse == UserResponse.Yes || eventArg.UserResponse == UserResponse.Auto)
+				if (eventArg.UserResponse == UserResponse.Yes || eventArg.UserResponse == UserResponse.AllYes)
 				{
 					// Delete user services
 					foreach (PolicyEntity policy in LoadPolicies(request))
@@ -360,7 +366,7 @@ public class IamUser : IamEntity, IIamGroup
 	public PolicyEntity CreatePolicy(string name, string iline, CancelToken request)
 	{
 		PolicyEntity data = UserPolicy.Create(AwsConnection, name, iline, this);
-		data.DocumentChanged += DeleteInlinePolicyEvent;
+		data.Deleted += DeleteInlinePolicyEvent;
 
 		bool gotLock = false;
 		PolicyEntity result = null;
@@ -599,7 +605,7 @@ public class IamUser : IamEntity, IIamGroup
 		List<TorbeRo.S3Client.IAM.Data.Group> result = new List<TorbeRo.S3Client.IAM.Data.Group>();
 		do
 		{
-			requestResult = AwsConnection.ListGroups(GetUserName(), marker, -1);
+			requestResult = AwsConnection.ListGroupsForUser(GetUserName(), marker, -1);
 			CheckCancel(request);
 			result.AddRange(requestResult.Groups);
 			marker = requestResult.Marker;
@@ -762,7 +768,7 @@ public class IamUser : IamEntity, IIamGroup
 				foreach (string nameStr in requestResult.PolicyNames)
 				{
 					PolicyEntity data = new UserPolicy(AwsConnection, nameStr, this);
-					data.DocumentChanged += DeleteInlinePolicyEvent;
+					data.Deleted += DeleteInlinePolicyEvent;
 
 					mUserPolicies.Add(nameStr, data);
 					list.Add(data);

@@ -107,7 +107,7 @@ public class UserAccessKey : IamEntity
         }
 
         // Only one key is fetched and wrapped for the user, whatever keys the user has.
-        AccessKey accessKeyData = client.C(user.ER());
+        AccessKey accessKeyData = client.CreateAccessKey(user.Name);
         UserAccessKey accessKey = new UserAccessKey(client, accessKeyData, user);
 
         return accessKey;
@@ -129,13 +129,13 @@ public class UserAccessKey : IamEntity
     /// </summary>
     public void Delete()
     {
-        IamService.E(this.User.ER(), AccessKeyId);
+        IamService.DeleteAccessKey(this.User.Name, AccessKeyId);
         OnDeleted();
     }
 
     private void UpdateStatus(string status)
     {
-        IamService.c(User.ER(), AccessKeyId, status);
+        IamService.UpdateAccessKey(User.Name, AccessKeyId, status);
     }
 
     private void OnStatusChanged()

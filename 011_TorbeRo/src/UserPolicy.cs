@@ -34,14 +34,14 @@ public class UserPolicy : PolicyEntity
         if (client == null)
             throw new ArgumentNullException("client");
 
-        // A null user would fail on user.Name in the validation call below, so it is rejected
+        // A null user would fail on user.Name in the service call below, so it is rejected
         // before any service call.
         if (user == null)
             throw new ArgumentNullException("ps");
 
-        // Validation runs before the object is built, so no policy object exists for a document
-        // the client rejects.
-        client.ValidateUserPolicy(user.Name, policyName, policyDocument);
+        // The policy is stored before the object is built, so no policy object exists for a
+        // document the service rejects.
+        client.PutUserPolicy(user.Name, policyName, policyDocument);
 
         UserPolicy result = new UserPolicy(client, policyName, user);
         result.Document = new TrackedValue(policyDocument);
