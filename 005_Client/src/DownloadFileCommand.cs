@@ -1,6 +1,9 @@
 using System;
 
 using TorbeRo.Client.Command;
+using DownloadHandle = System.IO.Stream;
+using FileSource = IOFile;
+using IProgressReporter = CancelToken;
 
 /// <summary>
 /// Download file command class.
@@ -124,10 +127,9 @@ public class DownloadFileCommand : CommandBase
 	/// </summary>
 	public DownloadFileCommand(DownloadHandle handle) : base(new object[0])
 	{
-		// An empty parameter array makes ParametersCount 0. A null handle is opened later in
+		// An empty parameter array makes Priority 0. A null handle is opened later in
 		// Execute.
 		transfer = handle;
-		CommandType = CommandType.DownloadFile;
 	}
 
 	/// <summary>
@@ -135,15 +137,15 @@ public class DownloadFileCommand : CommandBase
 	/// </summary>
 	protected override void Execute()
 	{
-		FileSource source = (FileSource)this.Source;
+		FileSource source = (FileSource)this.Settings;
 		if (transfer == null)
 		{
 			// A handle is opened only when none was supplied, using the stored offset, length and
 			// progress handler.
-			transfer = source.OpenDownload(this.GetUseCompression(), this.IsPending(), this.GetProgressHandler());
+			transfer = ((IRangeStreamSource)source).OpenRange(this.GetUseCompression(), this.IsPending(), this.GetProgressHandler());
 		}
 		// The download is saved into the target item with the given modified time.
-		this.GetEncryptionSettings().Save(transfer, this.GetModifiedTime(), this);
+		this.GetEncryptionSettings().WriteSmartStream(transfer, transfer.Length, this.GetModifiedTime(), this);
 	}
 
 	private FileSource targetItem;
@@ -161,4 +163,12 @@ public class DownloadFileCommand : CommandBase
 	private int retryCount;
 
 	private DownloadHandle transfer;
+
+	/// <summary>
+	/// A byte range of a file downloaded into a local file: the chunk download's kind.
+	/// </summary>
+	public override CommandType CommandKind()
+	{
+		return CommandType.DownloadChunk;
+	}
 }

@@ -2,6 +2,11 @@ using System.IO;
 
 using TorbeRo.Base.Encryption;
 using TorbeRo.Client.Chunks;
+using TorbeRo.Client.Command;
+using ChunkCipherStream = DecryptingStream;
+using GZipDecodeStream = ICSharpCode.SharpZipLib.GZip.GZipInputStream;
+using LongPathFileStream = System.IO.FileStream;
+using Utils = CollectionHelper;
 
 /// <summary>
 /// Decrypt and decompress a file
@@ -86,7 +91,7 @@ internal class EncryptFileCommand : CommandBase
 	/// </summary>
 	protected override void Execute()
 	{
-		string dataPath = Source.GetLocalPath();
+		string dataPath = Settings.FullPath;
 		// The encoded file is moved aside to a suffixed name, and the decoded output is written
 		// back at the original path. The moved file is deleted in the finally block whether or not
 		// decoding succeeds.
@@ -111,7 +116,7 @@ internal class EncryptFileCommand : CommandBase
 					if (GetEncryptionSettings())
 					{
 						algorithm = IsPending().Algo;
-						key = KeyDerivation.GetKey(GetPassword(), IsPending().KeySize);
+						key = CryptoHelper.DeriveKey(GetPassword(), IsPending().KeySize);
 						iv = IsPending().IV;
 					}
 
@@ -154,4 +159,12 @@ internal class EncryptFileCommand : CommandBase
 	private ChunkEncryptionInfo encryptionInfo;
 
 	private string password;
+
+	/// <summary>
+	/// No kind is named: its version's base gave such a command the first kind, Wait.
+	/// </summary>
+	public override CommandType CommandKind()
+	{
+		return CommandType.Wait;
+	}
 }

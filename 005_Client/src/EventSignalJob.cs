@@ -1,4 +1,8 @@
 using System.Threading;
+using TorbeRo.Client.Command;
+using gg = CloudNode;
+using gJ = StorageFolder;
+using JobBase = CommandBase;
 
 public class EventSignalJob : JobBase {
     public EventSignalJob(gg request, gJ cancelRequest) : base(request, cancelRequest) { }
@@ -6,10 +10,10 @@ public class EventSignalJob : JobBase {
         CompletionEvent = requestEvent;
     }
 
-    protected override void ExecuteCore() {
+    protected override void Execute() {
         // Any other wrapped object runs nothing and never signals the event.
-        if (_currentThread is RunnableJob) {
-            RunnableJob backupThread = (RunnableJob)_currentThread;
+        if (Tag is RunnableJob) {
+            RunnableJob backupThread = (RunnableJob)Tag;
             backupThread.DoWork();
             // Signalled only after DoWork returns; if DoWork throws, waiters are never released.
             SetEvent();
@@ -19,4 +23,10 @@ public class EventSignalJob : JobBase {
     private void SetEvent() {
         if (CompletionEvent != null) CompletionEvent.Set();
     }
+    private ManualResetEvent _rqEvent;
+
+    /// <summary>
+    /// No kind is named: its version's base gave such a command the first kind, Wait.
+    /// </summary>
+    public override CommandType CommandKind() { return CommandType.Wait; }
 }

@@ -1,8 +1,11 @@
 using System.Threading;
+using TorbeRo.Client.Command;
+using CompletionHandle = StorageFolder;
+using EventTaskBase = CommandBase;
 
 
     public class CompletionSignaler : EventTaskBase {
-        public CompletionSignaler(WorkItem e, CompletionHandle f)
+        public CompletionSignaler(CloudNode e, CompletionHandle f)
             : base(e, f) {
         }
 
@@ -11,9 +14,9 @@ using System.Threading;
             CompletionEvent = f;
         }
 
-        protected override void Shutdown() {
-            if (Target is Worker) {
-                var e = (Worker)Target;
+        protected override void Execute() {
+            if (Tag is Worker) {
+                var e = (Worker)Tag;
                 e.Stop();
             }
 
@@ -36,4 +39,11 @@ using System.Threading;
             if (CompletionEvent != null)
                 CompletionEvent.Set();
         }
+
+        private ManualResetEvent completionEvent;
+
+        /// <summary>
+        /// No kind is named: its version's base gave such a command the first kind, Wait.
+        /// </summary>
+        public override CommandType CommandKind() { return CommandType.Wait; }
     }

@@ -1,4 +1,8 @@
 using System.Threading;
+using TorbeRo.Client.Command;
+using JobBase = CommandBase;
+using WorkerConfig = StorageFolder;
+using WorkerHost = CloudNode;
 
 public class SignalingJob : JobBase
 {
@@ -11,11 +15,11 @@ public class SignalingJob : JobBase
     this.SynchObject = syncEvent;
   }
 
-  protected override void Cleanup()
+  protected override void Execute()
   {
-    if (this.WorkingJob is WorkItem)
+    if (this.Tag is WorkItem)
     {
-      WorkItem job = (WorkItem)this.WorkingJob;
+      WorkItem job = (WorkItem)this.Tag;
       job.CloseWebRequest();
     }
 
@@ -33,4 +37,9 @@ public class SignalingJob : JobBase
       this.SynchObject.Set();
     }
   }
+
+  /// <summary>
+  /// No kind is named: its version's base gave such a command the first kind, Wait.
+  /// </summary>
+  public override CommandType CommandKind() { return CommandType.Wait; }
 }

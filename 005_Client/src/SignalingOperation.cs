@@ -1,4 +1,8 @@
 using System.Threading;
+using TorbeRo.Client.Command;
+using HandlerIO = CloudNode;
+using HandlerListener = StorageFolder;
+using OperationHandler = CommandBase;
 
 public class SignalingOperation : OperationHandler
 {
@@ -6,12 +10,12 @@ public class SignalingOperation : OperationHandler
     public SignalingOperation(object o, ManualResetEvent e) : base(o) { CompletionEvent = e; }
 
 
-    protected override void NotifyCompletion()
+    protected override void Execute()
     {
         // Other IO types never close or signal the event.
-        if (io is NetIO)
+        if (Tag is NetIO)
         {
-            NetIO n = (NetIO)io;
+            NetIO n = (NetIO)Tag;
             n.Close();
             // Set after Close, so a woken waiter finds the connection already closed.
             SignalEvent();
@@ -27,4 +31,11 @@ public class SignalingOperation : OperationHandler
             CompletionEvent.Set();
         }
     }
+
+    private ManualResetEvent completionEvent;
+
+    /// <summary>
+    /// No kind is named: its version's base gave such a command the first kind, Wait.
+    /// </summary>
+    public override CommandType CommandKind() { return CommandType.Wait; }
 }

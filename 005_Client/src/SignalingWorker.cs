@@ -1,4 +1,8 @@
 using System.Threading;
+using TorbeRo.Client.Command;
+using JobDescriptor = CloudNode;
+using JobOptions = StorageFolder;
+using WorkerBase = CommandBase;
 
 public class SignalingWorker : WorkerBase
 {
@@ -13,11 +17,11 @@ public class SignalingWorker : WorkerBase
     /// Calls A on a ResourceHolder before signalling, so code waiting on the event resumes only
     /// after that call.
     /// </summary>
-    protected override void Cancel()
+    protected override void Execute()
     {
-        if (Bih is ResourceHolder)
+        if (Tag is ResourceHolder)
         {
-            ResourceHolder e = (ResourceHolder)Bih;
+            ResourceHolder e = (ResourceHolder)Tag;
             e.A();
         }
 
@@ -46,4 +50,11 @@ public class SignalingWorker : WorkerBase
             CompletionEvent.Set();
         }
     }
+
+    private System.Threading.ManualResetEvent Bix;
+
+    /// <summary>
+    /// No kind is named: its version's base gave such a command the first kind, Wait.
+    /// </summary>
+    public override CommandType CommandKind() { return CommandType.Wait; }
 }

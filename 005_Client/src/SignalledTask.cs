@@ -1,4 +1,7 @@
 using System.Threading;
+using TorbeRo.Client.Command;
+using DestinationItem = StorageFolder;
+using FileSystemItem = CloudNode;
 
 /// <summary>
 /// Task that resets its target and signals an event when executed.
@@ -21,9 +24,9 @@ public class SignalledTask : CommandBase
 
     protected override void Execute()
     {
-        if (Target is ResettableTarget)
+        if (Tag is ResettableTarget)
         {
-            ResettableTarget resettable = (ResettableTarget)Target;
+            ResettableTarget resettable = (ResettableTarget)Tag;
             resettable.Reset();
         }
 
@@ -51,4 +54,11 @@ public class SignalledTask : CommandBase
             GetEncryptionSettings().Set();
         }
     }
+
+    private ManualResetEvent SignalEvent;
+
+    /// <summary>
+    /// No kind is named: its version's base gave such a command the first kind, Wait.
+    /// </summary>
+    public override CommandType CommandKind() { return CommandType.Wait; }
 }

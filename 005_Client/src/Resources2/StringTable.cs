@@ -417,3 +417,15 @@ public static class Localization
     {
     }
 }
+
+/// <summary>
+/// Hidden strings EncryptFileCommand reads from the table under its obfuscated name; each returns
+/// its own name.
+/// </summary>
+internal static class cz
+{
+    internal static class da
+    {
+        internal static string an() { return "cz.da.an"; }
+    }
+}

@@ -1,4 +1,8 @@
 using System.Threading;
+using TorbeRo.Client.Command;
+using fZ = CommandBase;
+using gx = CloudNode;
+using HA = StorageFolder;
 namespace TorbeRo.Client {
     public class GE: fZ {
         public GE(gx child, HA parent) : base(child, parent) {
@@ -6,10 +10,10 @@ namespace TorbeRo.Client {
         public GE(object child,  System.Threading.ManualResetEvent initiatorEvent): base(child) {
             this.A(initiatorEvent);
         }
-        protected override void a()
+        protected override void Execute()
         {
-            if (this.Bit is Hv) {
-                Hv stream = (Hv)this.Bit;
+            if (this.Tag is Hv) {
+                Hv stream = (Hv)this.Tag;
                 stream.A();
             }
             // Runs after any Hv stream's A() call, so the waiting thread resumes only once that
@@ -34,6 +38,12 @@ namespace TorbeRo.Client {
         }
         #endregion
         #endregion
+        private System.Threading.ManualResetEvent BJJ;
+
+        /// <summary>
+        /// No kind is named: its version's base gave such a command the first kind, Wait.
+        /// </summary>
+        public override CommandType CommandKind() { return CommandType.Wait; }
 
     }
 }
