@@ -168,7 +168,8 @@ public class ArchiveRecord : ArchiveObject
 
     /// <summary>
     /// The archive's bytes in the range (all of them for none): from the job given, else from a
-    /// finished retrieval of exactly that range (of the whole archive for none).
+    /// finished retrieval of exactly that range (of the whole archive for none); the vault's jobs
+    /// are read anew once when none is found among those read before.
     /// </summary>
     public Stream A(ByteRange range, CancelToken token)
     {
@@ -177,16 +178,31 @@ public class ArchiveRecord : ArchiveObject
         {
             return e().OpenResumableDownload(vault.GetRootPath(), vault.Name, jobId, range, token);
         }
+        ArchiveRetrievalJob retrieval = FindRetrieval(vault, range, token);
+        if (retrieval == null)
+        {
+            vault.cF();
+            retrieval = FindRetrieval(vault, range, token);
+        }
+        if (retrieval == null)
+        {
+            throw new InvalidOperationException(string.Format(StringTable.GetString1037(), vault));
+        }
+        return e().OpenResumableDownload(vault.GetRootPath(), vault.Name, retrieval.Location, null, token);
+    }
+
+    private ArchiveRetrievalJob FindRetrieval(ArchiveRecordContext vault, ByteRange range, CancelToken token)
+    {
         foreach (GlacierJob job in vault.a(token))
         {
             ArchiveRetrievalJob retrieval = job as ArchiveRetrievalJob;
             if (retrieval != null && retrieval.Status == GlacierJobStatus.Succeeded && retrieval.ArchiveId == archiveId
                 && (range == null ? !retrieval.IsPartial : retrieval.Range != null && retrieval.Range.A() == range.A() && retrieval.Range.a() == range.a()))
             {
-                return e().OpenResumableDownload(vault.GetRootPath(), vault.Name, retrieval.Location, null, token);
+                return retrieval;
             }
         }
-        throw new InvalidOperationException(string.Format(StringTable.GetString1037(), vault));
+        return null;
     }
 
     /// <summary>Uploads the stream as the archive, in one request.</summary>
