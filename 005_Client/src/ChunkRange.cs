@@ -34,6 +34,30 @@ public class ChunkRange
     }
 
     /// <summary>
+    /// Two ranges are equal when they cover the same bytes.
+    /// </summary>
+    public override bool Equals(object obj)
+    {
+        ChunkRange other = obj as ChunkRange;
+        return !ReferenceEquals(other, null) && other.start == start && other.length == length;
+    }
+
+    public override int GetHashCode()
+    {
+        return start.GetHashCode() ^ length.GetHashCode();
+    }
+
+    public static bool operator ==(ChunkRange x, ChunkRange y)
+    {
+        return ReferenceEquals(x, null) ? ReferenceEquals(y, null) : x.Equals(y);
+    }
+
+    public static bool operator !=(ChunkRange x, ChunkRange y)
+    {
+        return !(x == y);
+    }
+
+    /// <summary>
     /// Orders ranges by their start.
     /// </summary>
     public static int a(ChunkRange x, ChunkRange y)

@@ -122,7 +122,15 @@ namespace TorbeRo.Base
         OpenStackV2,
         OpenStackV3,
         AwsIndia,
-        IBMBluemix
+        IBMBluemix,
+        AmazonCloudDriveCbl,
+        Alfresco,
+        GoogleDrive,
+        OneDrive,
+        OneDriveForBusiness,
+        GoogleStorageRrs,
+        WasabiStorage,
+        YandexDisk
     }
 
     #endregion

@@ -14,7 +14,7 @@ namespace TorbeRo.Client.Options
 	/// </summary>
 	[Serializable]
 	[XmlInclude(typeof(AzureSettings)), XmlInclude(typeof(FtpSettings))]
-	[XmlInclude(typeof(GoogleSettings)), XmlInclude(typeof(NirvanixSettings)), XmlInclude(typeof(OpenStackSettings))]
+	[XmlInclude(typeof(GoogleSettings)), XmlInclude(typeof(GDocsSettings)), XmlInclude(typeof(NirvanixSettings)), XmlInclude(typeof(OpenStackSettings))]
 	[XmlInclude(typeof(ClodoSettings)), XmlInclude(typeof(HPCloudSettings)), XmlInclude(typeof(HaylixSettings))]
 	[XmlInclude(typeof(RackSpaceSettings)), XmlInclude(typeof(PhysicalFileSettings)), XmlInclude(typeof(SunSettings))]
 	[XmlInclude(typeof(S3Settings)), XmlInclude(typeof(S3ChineseSettings)), XmlInclude(typeof(S3CompatibleSettings)), XmlInclude(typeof(WalrusSettings)), XmlInclude(typeof(ScalitySettings))]
