@@ -67,6 +67,13 @@ namespace CallbackFS
             return true;
         }
 
+        /// <summary>The library's start in a process whose drives mount through the product's
+        /// driver: it fails when that driver is not installed.</summary>
+        public static void Initialize(string productId)
+        {
+            if (!File.Exists(StateFile(productId, ".driver"))) throw new ECBFSError(ErrorNotReady, "The driver is not installed.");
+        }
+
         public static void InstallIcon(string iconPath, string iconId, out bool rebootNeeded)
         {
             File.Copy(iconPath, StateFile(iconId, ".ico"), true);
