@@ -232,7 +232,7 @@ public abstract class DriveBase : CallbackFileSystemHost, IDriveContext
             var root = new ItemMetadata();
             root.IsDirectory = true;
             root.Attributes = FileAttributes.Directory;
-            return new MetadataEntry(root, string.Empty);
+            return new ListedItem(root, string.Empty);
         }
         return GetRootFolder().GetItem(fileName);
     }

@@ -250,7 +250,7 @@ internal class ItemNode : CacheEntry2
         info.SetCreationTime(now);
         info.SetLastAccessTime(now);
         info.SetLastWriteTime(now);
-        Attach(new MetadataEntry(info, name));
+        Attach(new ListedItem(info, name));
     }
 
     public override IEntry GetChildOrNull(string name)
@@ -325,7 +325,7 @@ internal class ItemNode : CacheEntry2
             IEntry current;
             if (succeeded && children.TryGetValue(name, out current))
             {
-                children[name] = new MetadataEntry((ItemMetadata)current.GetInfo().Clone(), current.GetDisplayName());
+                children[name] = new ListedItem((ItemMetadata)current.GetInfo().Clone(), current.GetDisplayName());
             }
             else
             {
@@ -361,40 +361,6 @@ internal class ItemNode : CacheEntry2
         {
             return item;
         }
-        return new MetadataEntry(item.GetInfo(), name);
-    }
-}
-
-/// <summary>
-/// A listing entry made of a name and metadata.
-/// </summary>
-internal class MetadataEntry : IEntry
-{
-    private readonly ItemMetadata metadata;
-    private readonly string name;
-
-    public MetadataEntry(ItemMetadata metadata, string name)
-    {
-        if (metadata == null)
-        {
-            throw new ArgumentNullException("metadata");
-        }
-        this.metadata = metadata;
-        this.name = name;
-    }
-
-    public ItemMetadata GetInfo()
-    {
-        return metadata;
-    }
-
-    public string GetDisplayName()
-    {
-        return name;
-    }
-
-    public override string ToString()
-    {
-        return name;
+        return new ListedItem(item.GetInfo(), name);
     }
 }

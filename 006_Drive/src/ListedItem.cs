@@ -11,6 +11,23 @@ internal class ListedItem : IEntry
     private ItemMetadata metadata;
     private string name;
 
+    private ListedItem()
+    {
+    }
+
+    /// <summary>
+    /// An entry of the given metadata under the given name.
+    /// </summary>
+    public ListedItem(ItemMetadata metadata, string name)
+    {
+        if (metadata == null)
+        {
+            throw new ArgumentNullException("metadata");
+        }
+        this.metadata = metadata;
+        this.name = name;
+    }
+
     public static ListedItem Create(IItem item, IPathTranslator translator)
     {
         if (item == null)

@@ -121,7 +121,7 @@ internal abstract class StoreBase
     {
       if (content != null)
       {
-        result = new MetadataEntry(content, name);
+        result = new ListedItem(content, name);
         lock (_threadSyncRoot)
         {
           // This runs only when neither key existed under the first lock; if another thread
