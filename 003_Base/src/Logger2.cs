@@ -24,7 +24,11 @@ public static class Logger2
         get { return current.IsTraceEnabled; }
     }
 
-    private static string Format(string format, object[] args)
+    /// <summary>
+    /// The format filled with the arguments; a format that does not fit them is written as it is,
+    /// followed by the arguments.
+    /// </summary>
+    public static string Format(string format, object[] args)
     {
         if (args == null || args.Length == 0)
         {

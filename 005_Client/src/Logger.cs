@@ -12,18 +12,7 @@ public static class Logger
 
     private static string Format(string format, object[] args)
     {
-        if (args == null || args.Length == 0)
-        {
-            return format;
-        }
-        try
-        {
-            return string.Format(format, args);
-        }
-        catch (FormatException)
-        {
-            return format + " " + string.Join(" ", Array.ConvertAll(args, a => Convert.ToString(a)));
-        }
+        return Logger2.Format(format, args);
     }
 
     /// <summary>
