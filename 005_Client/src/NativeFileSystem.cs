@@ -17,15 +17,15 @@ public interface IFileSystemEntry
 }
 
 /// <summary>
-/// A folder of the local file system.
+/// What a local file and a local folder share, over their FileSystemInfo.
 /// </summary>
-public class NativeDirectory : IFileSystemEntry
+public abstract class NativeEntry<T> : IFileSystemEntry where T : FileSystemInfo
 {
-    private readonly DirectoryInfo info;
+    protected readonly T info;
 
-    public NativeDirectory(string path)
+    protected NativeEntry(T info)
     {
-        info = new DirectoryInfo(path);
+        this.info = info;
     }
 
     public string FullPathName
@@ -39,7 +39,7 @@ public class NativeDirectory : IFileSystemEntry
     }
 
     /// <summary>
-    /// True when the folder exists (on this machine's file system).
+    /// True when the file or folder exists (on this machine's file system).
     /// </summary>
     public bool IsExistAndLocal()
     {
@@ -50,6 +50,31 @@ public class NativeDirectory : IFileSystemEntry
     public DateTime LastWriteTimeUtc
     {
         get { return info.LastWriteTimeUtc; }
+    }
+
+    public FileAttributes FileAttributes
+    {
+        get { return info.Attributes; }
+        set { info.Attributes = value; }
+    }
+
+    public abstract void Delete();
+
+    string IFileSystemEntry.c() { return FullPathName; }
+    FileAttributes IFileSystemEntry.a() { return FileAttributes; }
+    void IFileSystemEntry.A(FileAttributes attributes) { FileAttributes = attributes; }
+    bool IFileSystemEntry.ak() { return IsExistAndLocal(); }
+    void IFileSystemEntry.aK() { Delete(); }
+}
+
+/// <summary>
+/// A folder of the local file system.
+/// </summary>
+public class NativeDirectory : NativeEntry<DirectoryInfo>
+{
+    public NativeDirectory(string path)
+        : base(new DirectoryInfo(path))
+    {
     }
 
     public DateTime ModifiedTimeUtc
@@ -64,18 +89,12 @@ public class NativeDirectory : IFileSystemEntry
         set { Directory.SetCreationTimeUtc(FullPathName, value); }
     }
 
-    public FileAttributes FileAttributes
-    {
-        get { return info.Attributes; }
-        set { info.Attributes = value; }
-    }
-
     public void Create()
     {
         info.Create();
     }
 
-    public void Delete()
+    public override void Delete()
     {
         info.Delete(true);
     }
@@ -116,40 +135,16 @@ public class NativeDirectory : IFileSystemEntry
     {
         return Directory.GetFiles(FullPathName);
     }
-
-    string IFileSystemEntry.c() { return FullPathName; }
-    FileAttributes IFileSystemEntry.a() { return FileAttributes; }
-    void IFileSystemEntry.A(FileAttributes attributes) { FileAttributes = attributes; }
-    bool IFileSystemEntry.ak() { return IsExistAndLocal(); }
-    void IFileSystemEntry.aK() { Delete(); }
 }
 
 /// <summary>
 /// A file of the local file system.
 /// </summary>
-public class NativeFile : IFileSystemEntry
+public class NativeFile : NativeEntry<FileInfo>
 {
-    private readonly FileInfo info;
-
     public NativeFile(string path)
+        : base(new FileInfo(path))
     {
-        info = new FileInfo(path);
-    }
-
-    public string FullPathName
-    {
-        get { return info.FullName; }
-    }
-
-    public string Name
-    {
-        get { return info.Name; }
-    }
-
-    public bool IsExistAndLocal()
-    {
-        info.Refresh();
-        return info.Exists;
     }
 
     public long Length
@@ -165,17 +160,6 @@ public class NativeFile : IFileSystemEntry
         return Length;
     }
 
-    public FileAttributes FileAttributes
-    {
-        get { return info.Attributes; }
-        set { info.Attributes = value; }
-    }
-
-    public DateTime LastWriteTimeUtc
-    {
-        get { return info.LastWriteTimeUtc; }
-    }
-
     /// <summary>
     /// Moves the file to the path, replacing a file that is there.
     /// </summary>
@@ -188,19 +172,13 @@ public class NativeFile : IFileSystemEntry
         info.MoveTo(newPath);
     }
 
-    public void Delete()
+    public override void Delete()
     {
         if (info.Exists)
         {
             info.Delete();
         }
     }
-
-    string IFileSystemEntry.c() { return FullPathName; }
-    FileAttributes IFileSystemEntry.a() { return FileAttributes; }
-    void IFileSystemEntry.A(FileAttributes attributes) { FileAttributes = attributes; }
-    bool IFileSystemEntry.ak() { return IsExistAndLocal(); }
-    void IFileSystemEntry.aK() { Delete(); }
 }
 
 /// <summary>
