@@ -67,7 +67,7 @@ public class S3ClientFactory {
       else if (anMp is S3CompatibleSettings) {
         lib = new S3CompatibleHandler(theStorage, theUseTests, S3ClientBase.GetDefaultClientFactory());
       }
-      else if (anMp.GetType().Name == "QNAPSettings") {
+      else if (anMp is QNAPSettings) {
         lib = new PathStyleRequest(theStorage, theUseTests, S3ClientBase.GetDefaultClientFactory());
       }
       else if (anMp is ScalitySettings) {

@@ -698,7 +698,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		long num = 5368709120L;
 		if (ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks)
 		{
-			if (GetSettings().CloudType.ToString() == "IBMBluemix")
+			if (GetSettings().CloudType == CloudType.IBMBluemix)
 			{
 				num = 5497558138880L;
 			}

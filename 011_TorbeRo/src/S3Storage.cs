@@ -65,7 +65,7 @@ public class S3Storage : StorageProviderBase
     }
     private void FillIndianRegions()
     {
-        if (IsAwsIndia(m_settings.CloudType))
+        if (m_settings.CloudType == CloudType.AwsIndia)
         {
             // The comparer from LocationResult decides key equality here, so lookups must use keys
             // it considers equal.
@@ -95,14 +95,6 @@ public class S3Storage : StorageProviderBase
             KeyBase lp = new CodedKey(ConnectionMode.Default);
             GetProvidersByLocation()[lp] = new UnsupportedBinding(lp, StringTable.GetString1609(), StringTable.GetString533());
         }
-    }
-    /// <summary>
-    /// The AWS India cloud type belongs to another version of the account list: 003's CloudType
-    /// has no AwsIndia member, so this is true only once a CloudType of that name exists.
-    /// </summary>
-    private static bool IsAwsIndia(CloudType cloudType)
-    {
-        return cloudType.ToString() == "AwsIndia" && Enum.IsDefined(typeof(CloudType), cloudType);
     }
     public Dictionary<KeyBase, Binding> GetProvidersByLocation()
     {

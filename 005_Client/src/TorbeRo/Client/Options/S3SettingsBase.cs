@@ -247,7 +247,7 @@ namespace TorbeRo.Client.Options
 	/// </summary>
 	[Serializable]
 	[XmlType("QNAPSettings")]
-	public class QNAPSettings : S3CompatibleSettings
+	public class QNAPSettings : S3SettingsBase
 	{
 		public override TorbeRo.Base.CloudType CloudType
 		{
