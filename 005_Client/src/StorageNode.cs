@@ -1,3 +1,5 @@
+using StorageItem = ObjectEntry;
+using TrackedItem = ObjectVersion;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,8 +11,8 @@ using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
 
 /// <summary>
-/// A node in a storage tree: LocalSize counts the size of its own listing entries, ChildSize the
-/// size its subclasses count from elsewhere, and ItemCount counts every entry added.
+/// A node in a storage tree: LocalSize counts its own items, ChildSize counts non-local
+/// TrackedItems, and ItemCount counts every item added.
 /// </summary>
 public abstract class StorageNode {
     protected Settings Config;
@@ -22,7 +24,7 @@ public abstract class StorageNode {
     protected bool resetPending;
     protected bool Completed;
     protected Dictionary<string, StorageNode> Children;
-    protected List<ObjectEntry> Records;
+    protected List<StorageItem> Records;
     private ResultHandler changedHandlers;
     private bool busy;
     private bool selected;
@@ -149,8 +151,8 @@ public abstract class StorageNode {
         return Children ?? (Children = new Dictionary<string, StorageNode>());
     }
 
-    protected List<ObjectEntry> GetRecords() {
-        return Records ?? (Records = new List<ObjectEntry>());
+    protected List<StorageItem> GetRecords() {
+        return Records ?? (Records = new List<StorageItem>());
     }
 
     /// <summary>
@@ -258,7 +260,7 @@ public abstract class StorageNode {
     /// <summary>
     /// Size, count and list are updated under recordsLock so they stay consistent with each other.
     /// </summary>
-    public void AddRecord(ObjectEntry item) {
+    public void AddRecord(StorageItem item) {
         lock (recordsLock) {
             AccumulateSize(item);
             ItemCount++;
@@ -266,7 +268,14 @@ public abstract class StorageNode {
         }
     }
 
-    protected void AccumulateSize(ObjectEntry item) {
+    protected void AccumulateSize(StorageItem item) {
+        // Only a TrackedItem that reports itself non-local counts toward ChildSize; every other
+        // item counts as local.
+        var external = item is TrackedItem && !((TrackedItem)item).IsLocal();
+        if (external) {
+            ChildSize += item.GetSize();
+            return;
+        }
         LocalSize += item.GetSize();
     }
 
@@ -334,9 +343,12 @@ public enum NodeState {
 }
 
 /// <summary>
-/// A file that knows whether it lies in the node's own storage (IsLocal) or is counted from
-/// elsewhere (shared or external items).
+/// The listing entries a node counts are 003's ObjectEntry (StorageItem here); a TrackedItem is
+/// 003's ObjectVersion, whose latest version is the node's own (local) item and whose older
+/// versions are counted as ChildSize.
 /// </summary>
-public abstract class TrackedItem : IOFile {
-    public abstract bool IsLocal();
+internal static class TrackedItems {
+    public static bool IsLocal(this TrackedItem item) {
+        return item.IsLatest;
+    }
 }
