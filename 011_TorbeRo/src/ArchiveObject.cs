@@ -113,10 +113,12 @@ public abstract class ArchiveObject : IOFile, IUploader
     }
 
     /// <summary>
-    /// A file item keeps no progress of its own: an upload reports its progress to its command.
+    /// Raises the file's progress (005's IOFile event): a copy into this file hands it to its
+    /// command, so a multipart upload's id reaches the resumable transfer that runs it.
     /// </summary>
-    protected void ReportProgress(EventArgs e)
+    protected void ReportProgress(MessageEventArgs e)
     {
+        RaiseProgress(e);
     }
 
     // 005's writers (IUploader) upload through the file's own upload.

@@ -1,3 +1,4 @@
+using ProgressEventArgs3 = MessageEventArgs;
 using UploadRequest = ChunkUploader;
 using ChunkDescriptor = ChunkSegment;
 using ChunkStream = ChunkBase;

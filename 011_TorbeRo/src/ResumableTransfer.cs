@@ -1,10 +1,11 @@
+using ProgressEventArgs3 = MessageEventArgs;
 using System;
 
 /// <summary>
 /// Upload that restores the ETag, digest and customer key kept from an earlier run and refreshes
 /// the ETag when it completes.
 /// </summary>
-public class ResumableTransfer : TransferCommandBase, MetadataProvider, MetadataTarget
+public class ResumableTransfer : TransferCommandBase, MetadataProvider, MetadataTarget, IEncryptionKey
 {
 	private EventHandler<ProgressEventArgs3> m_Completed;
 	private string m_Label;
@@ -139,4 +140,16 @@ public class ResumableTransfer : TransferCommandBase, MetadataProvider, Metadata
 			m_Completed(this, args);
 		}
 	}
+
+	// 005's copy hands what the target file reports (the multipart upload's id) to its command as an
+	// IEncryptionKey: the label, digest and salt under that interface's names, Apply raising Completed.
+	string IEncryptionKey.Password { get { return GetLabel(); } }
+	void IEncryptionKey.SetPassword(string password) { SetLabel(password); }
+	byte[] IKeyMaterial.Key { get { return GetDigest(); } }
+	void IKeyMaterial.SetKey(byte[] key) { SetDigest(key); }
+	byte[] IKeyMaterial.Iv { get { return GetSalt(); } }
+	void IKeyMaterial.SetIv(byte[] iv) { SetSalt(iv); }
+	void IEncryptionKey.AddKeyChangedListener(EventHandler<MessageEventArgs> handler) { AddCompleted(handler); }
+	void IEncryptionKey.RemoveKeyChangedListener(EventHandler<MessageEventArgs> handler) { RemoveCompleted(handler); }
+	void IEncryptionKey.Apply(MessageEventArgs args) { RaiseCompleted(args); }
 }

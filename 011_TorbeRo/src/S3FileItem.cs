@@ -1,3 +1,4 @@
+using ProgressEventArgs3 = MessageEventArgs;
 using TemporaryAclGrant = PermissionSetter;
 using UploadRequest = ChunkUploader;
 using ChunkDescriptor = ChunkSegment;

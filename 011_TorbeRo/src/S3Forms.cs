@@ -1,4 +1,5 @@
 using UploadRequest = ChunkUploader;
+using ProgressEventArgs3 = MessageEventArgs;
 
 using System;
 using System.Collections.Generic;
@@ -11,22 +12,6 @@ using TorbeRo.Base.HttpUtil;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.SmartHeaders;
-
-/// <summary>A transfer's upload id as its completion reports it (GetETag gives the id).</summary>
-public class ProgressEventArgs3 : EventArgs
-{
-    private readonly string value;
-
-    public ProgressEventArgs3(string value)
-    {
-        this.value = value;
-    }
-
-    public string GetETag()
-    {
-        return value;
-    }
-}
 
 /// <summary>A transfer that keeps what a later run resumes from: the upload id (label) and digests.</summary>
 public interface MetadataProvider
@@ -53,7 +38,8 @@ public interface MetadataTarget
 /// </summary>
 internal static class S3Forms
 {
-    // resumable transfers
+    // resumable transfers; a transfer's upload id comes as 005's MessageEventArgs (ProgressEventArgs3 here)
+    public static string GetETag(this ProgressEventArgs3 e) { return e.GetMessage(); }
     public static string GetUploadId(this MetadataProvider provider) { return provider.GetLabel(); }
     public static byte[] GetPartMap(this MetadataTarget target)
     {

@@ -1,9 +1,10 @@
+using ProgressEventArgs3 = MessageEventArgs;
 using System;
 
 /// <summary>
 /// Sync transfer that keeps the same ETag, digest and key data as the resumable upload.
 /// </summary>
-public class SyncedTransfer : SyncCommandBase, MetadataProvider, MetadataTarget
+public class SyncedTransfer : SyncCommandBase, MetadataProvider, MetadataTarget, IEncryptionKey
 {
 	private EventHandler<ProgressEventArgs3> m_Completed;
 	private string m_Label;
@@ -100,4 +101,16 @@ public class SyncedTransfer : SyncCommandBase, MetadataProvider, MetadataTarget
 			m_Completed(this, args);
 		}
 	}
+
+	// 005's copy hands what the target file reports (the multipart upload's id) to its command as an
+	// IEncryptionKey: the label, digest and salt under that interface's names, Apply raising Completed.
+	string IEncryptionKey.Password { get { return GetLabel(); } }
+	void IEncryptionKey.SetPassword(string password) { SetLabel(password); }
+	byte[] IKeyMaterial.Key { get { return GetDigest(); } }
+	void IKeyMaterial.SetKey(byte[] key) { SetDigest(key); }
+	byte[] IKeyMaterial.Iv { get { return GetSalt(); } }
+	void IKeyMaterial.SetIv(byte[] iv) { SetSalt(iv); }
+	void IEncryptionKey.AddKeyChangedListener(EventHandler<MessageEventArgs> handler) { AddCompleted(handler); }
+	void IEncryptionKey.RemoveKeyChangedListener(EventHandler<MessageEventArgs> handler) { RemoveCompleted(handler); }
+	void IEncryptionKey.Apply(MessageEventArgs args) { RaiseCompleted(args); }
 }
