@@ -1,14 +1,15 @@
 using System;
+using System.Linq;
 using log4net;
 
 /// <summary>
-/// The client library's log: a static facade over the log4net logger "TorbeRo.Client". The one
-/// letter members are the names some files call the levels by: A = Info, a = Debug, b = Warn,
-/// B = Error, C = Fatal.
+/// The client library's log: a static facade over the program's log, AppLogger "TorbeRo.Client".
+/// The one letter members are the names some files call the levels by: A = Info, a = Debug,
+/// b = Warn, B = Error, C = Fatal.
 /// </summary>
 public static class Logger
 {
-    private static readonly ILog Log = LogManager.GetLogger("TorbeRo.Client");
+    private static readonly ILog Log = AppLogger.GetLogger("TorbeRo.Client");
 
     private static string Format(string format, object[] args)
     {
@@ -35,7 +36,7 @@ public static class Logger
     public static void Warning(string format, params object[] args) { Warn(format, args); }
     public static void Warning(object message) { Warn(message); }
     public static void Error(object message) { Log.Error(message); }
-    public static void Error(string format, params object[] args) { Log.Error(Format(format, args)); }
+    public static void Error(string format, params object[] args) { Log.Error(Format(format, args), args?.OfType<Exception>().FirstOrDefault()); }
     public static void Error(string message, Exception ex) { Log.Error(message, ex); }
     public static void Error(object message, Exception ex) { Log.Error(message, ex); }
     public static void Fatal(string format, params object[] args) { Log.Fatal(Format(format, args)); }
