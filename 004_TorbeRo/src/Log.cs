@@ -2,11 +2,11 @@ using System;
 using log4net;
 
 /// <summary>
-/// The host's log: writes through log4net, which the program configures.
+/// The host's log: writes through the program's logger (AppLogger).
 /// </summary>
 internal static class Log
 {
-    private static readonly ILog Logger = LogManager.GetLogger(typeof(CallbackFileSystemHost));
+    private static readonly ILog Logger = AppLogger.GetLogger(typeof(CallbackFileSystemHost).FullName);
 
     public static void Error(string message)
     {
