@@ -2,14 +2,14 @@ using System;
 using log4net;
 
 /// <summary>
-/// The S3 client's log: a static facade over the log4net logger "TorbeRo.S3Client". The numbered
+/// The S3 client's log: a static facade over the program's log, AppLogger "TorbeRo.S3Client". The numbered
 /// members are the log4net overloads by argument count: 2 = (format, params object[]) or
 /// (message, exception), 3 = three format arguments or (message), 4 = two format arguments,
 /// 5 = one format argument.
 /// </summary>
 internal static class LogFacade
 {
-    private static readonly ILog Log = LogManager.GetLogger("TorbeRo.S3Client");
+    private static readonly ILog Log = AppLogger.GetLogger("TorbeRo.S3Client");
 
     public static bool IsInfoEnabled
     {
