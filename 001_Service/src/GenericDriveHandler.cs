@@ -1,8 +1,9 @@
 using TorbeRo.Client.Options;
 
 /// <summary>
-/// The drive handler of every other account: a local folder (PhysicalFile) through the local file
-/// provider, the S3 family through the S3 client's provider.
+/// The drive handler of every other account: the provider of the account's own kind, chosen as the
+/// options program's StorageProviderFactory chooses it (a local folder, Nirvanix, the OpenStack
+/// family); the S3 family, and any kind the S3 client refuses, through the S3 client's provider.
 /// </summary>
 public class GenericDriveHandler : CloudDriveHandler
 {
@@ -12,10 +13,9 @@ public class GenericDriveHandler : CloudDriveHandler
 
     protected override StorageProviderBase CreateProvider(Settings account)
     {
-        if (account is PhysicalFileSettings)
-        {
-            return new LocalInstance(account);
-        }
+        if (account is PhysicalFileSettings) return new LocalInstance(account);
+        if (account is OpenStackSettings) return new CloudProvider((OpenStackSettings)account);
+        if (account is NirvanixSettings) return new NirvanixFolderProvider(account);
         return new S3Storage(account);
     }
 }

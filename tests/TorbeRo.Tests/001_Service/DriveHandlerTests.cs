@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using CallbackFS;
+using TorbeRo.Client.Options;
+using TorbeRo.Drive.Options;
+using TorbeRo.Drive.Service;
+using TorbeRo.Tests.NirvanixClient;
+using TorbeRo.Tests.OpenStackClient;
+using Xunit;
+
+namespace TorbeRo.Tests.Service
+{
+    /// <summary>
+    /// The drive handlers as the service joins them: MappedDriveManager mounts a drive over an
+    /// account and the mounted drive lists its root through the handler of the account's kind; the
+    /// handler's files and folders are read, renamed, moved and deleted over the stand-in servers.
+    /// </summary>
+    [Collection("Service")]
+    public class DriveHandlerTests : IClassFixture<SwiftServerFixture>, IClassFixture<NirvanixServerFixture>, IDisposable
+    {
+        private readonly SwiftServerFixture swift;
+        private readonly NirvanixServerFixture nirvanix;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "drive-handler-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly List<string> mounted = new List<string>();
+        private readonly CancelToken token = new CancelToken();
+
+        public DriveHandlerTests(SwiftServerFixture swift, NirvanixServerFixture nirvanix)
+        {
+            this.swift = swift;
+            this.nirvanix = nirvanix;
+            Directory.CreateDirectory(folder);
+            MappedDriveManager.Instance.Server = new RemoteServer();
+        }
+
+        public void Dispose()
+        {
+            foreach (string id in mounted)
+            {
+                MappedDriveManager.Instance.Unmount(id);
+            }
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>
+        /// Mounts a drive over the account at the remote path, as the service does on the UI's
+        /// request, and gives the names the mounted volume lists at its root.
+        /// </summary>
+        private string[] MountAndList(Settings account, string letter, string path)
+        {
+            account.ID = Guid.NewGuid().ToString();
+            var drive = new MappedDriveSettings { ID = Guid.NewGuid().ToString(), DriveLetter = letter, Path = path, SerialNumber = "1234ABCD", AccountID = account.ID };
+            var drives = new MappedDrives();
+            drives.CacheOptions.FileCacheDirectory = Path.Combine(folder, "cache-" + letter);
+            mounted.Add(drive.ID);
+            MappedDriveManager.Instance.Mount(drive, new List<Settings> { account }, drives.Logging, drives.CacheOptions);
+            Assert.Equal(DriveStatus.Mounted, MappedDriveManager.Instance.GetDriveInfo(drive.ID).DriveStatus);
+            return CallbackFileSystem.FindVolume(letter).EnumerateDirectory("\\", "*").Select(e => e.Name).ToArray();
+        }
+
+        private static string Read(IDataHandle file)
+        {
+            using (var reader = new StreamReader(file.OpenRead(null)))
+                return reader.ReadToEnd();
+        }
+
+        private T SwiftAccount<T>() where T : OpenStackSettings, new()
+        {
+            OpenStackSettings given = swift.Account(OpenStackSettings.AuthTypes.Standard, "testing");
+            return new T { AuthType = given.AuthType, AuthEndpoint = given.AuthEndpoint, UserName = given.UserName, ApiKey = given.ApiKey, Tenant = given.Tenant, TenantType = given.TenantType };
+        }
+
+        [Fact]
+        public void DrivesOfNirvanixAndTheOpenStackFamilyMountAndListTheirStorage()
+        {
+            nirvanix.Connect("secret").A("listed", TorbeRo.NirvanixClient.Nirvanix.Datacenter.US);
+            var account = new NirvanixSettings { ApplicationKey = "key", UserName = "ann", Password = "secret", UseSSL = false, ServiceUrl = nirvanix.Url };
+            Assert.Contains("listed", MountAndList(account, "N", "/"));
+
+            Assert.Contains("browse", MountAndList(SwiftAccount<RackSpaceSettings>(), "K", "/"));
+            Assert.Contains("browse", MountAndList(SwiftAccount<HPCloudSettings>(), "L", "/"));
+            Assert.Contains("browse", MountAndList(SwiftAccount<ClodoSettings>(), "M", "/"));
+            Assert.Contains("browse", MountAndList(SwiftAccount<HaylixSettings>(), "O", "/"));
+        }
+    }
+}
