@@ -1151,7 +1151,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		// Without a parent the trailing separator is removed, since root children are keyed by
 		// bare bucket names.
 		if (null == parent) {
-			j = j.Substring(0, j.Length - 1);
+			j = j.Substring(0, j.Length - ResourceText.ResourceStrings.A().Length);
 		}
 		CloudFolder ax;
 		if (GetChildren2() != null && GetChildren2().ContainsKey(j)) {

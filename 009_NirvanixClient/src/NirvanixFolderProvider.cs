@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using TorbeRo.Client.Options;
 using ResourceStrings = ResourceText.ResourceStrings;
 using IPathProvider = StorageProviderBase;
@@ -29,17 +30,30 @@ public class NirvanixFolderProvider : IPathProvider
 
         var api = (CloudFolder)OpenPath(parent, isPublic);
 
-        // Takes everything from the first slash, so for "a/b/c.txt" the file is looked up as
-        // "b/c.txt" inside the folder resolved for "a/b".
-        var relativePath = path.Substring(path.IndexOf('/'));
-        var retFile = (NirvanixFile)((CommandRequest)api).GetFile(relativePath.TrimStart('/'));
+        // The name after the last slash, so for "a/b/c.txt" the file is looked up as "c.txt"
+        // inside the folder resolved for "a/b".
+        var relativePath = path.Substring(parentPos + 1);
+        var retFile = (NirvanixFile)((CommandRequest)api).GetFile(relativePath);
 
         return retFile;
     }
 
+    /// <summary>
+    /// The file at "bucket/folder/name" as its folder lists it (its own name is its Path).
+    /// </summary>
     public override ItemReference FindItem(string objectPath)
     {
-        return ResolveItem(objectPath, false);
+        var parentPos = objectPath.LastIndexOf('/');
+        if (parentPos <= 0)
+            throw new ArgumentException(ResourceStrings.dd());
+
+        var name = objectPath.Substring(parentPos + 1);
+        foreach (ItemReference file in GetFolderByPath(objectPath.Substring(0, parentPos)).SearchFiles(null, SearchOption.TopDirectoryOnly))
+        {
+            if (file.Path == name)
+                return file;
+        }
+        throw new FileNotFoundException(objectPath, objectPath);
     }
 
     public override CommandRequest GetFolderByPath(string containerPath)

@@ -84,5 +84,20 @@ namespace TorbeRo.Tests.Service
             Assert.Contains("browse", MountAndList(SwiftAccount<ClodoSettings>(), "M", "/"));
             Assert.Contains("browse", MountAndList(SwiftAccount<HaylixSettings>(), "O", "/"));
         }
+
+        [Fact]
+        public void NirvanixFileWrittenToTheStorageReadsBackThroughTheHandler()
+        {
+            var client = nirvanix.Connect("secret");
+            client.A("files", TorbeRo.NirvanixClient.Nirvanix.Datacenter.US);
+            byte[] data = Encoding.UTF8.GetBytes("nine byte");
+            client.A("files", "a.txt", null, null, new MemoryStream(data), data.Length, null);
+            var handler = new GenericDriveHandler(new NirvanixSettings { ApplicationKey = "key", UserName = "ann", Password = "secret", UseSSL = false, ServiceUrl = nirvanix.Url });
+
+            IDataHandle file = handler.GetFile("/files/a.txt");
+            Assert.Equal(9, file.GetSize());
+            Assert.Equal("nine byte", Read(file));
+            Assert.Throws<FileNotFoundException>(() => handler.GetFile("/files/none.txt"));
+        }
     }
 }
