@@ -101,28 +101,62 @@ public abstract class CloudDriveHandler : IDataSource
             get { return Node.ModifiedTime; }
         }
 
+        /// <summary>
+        /// As the client deletes an item: one delete command, a folder with everything under it.
+        /// </summary>
         public void Delete(CancelToken token)
         {
-            Node.RemoveWith(token as ResumableRangeTracker);
+            Run(new DeleteCommand(Node, null, new RunState(true)), token);
         }
 
         /// <summary>
-        /// A file renamed in its folder is renamed by the storage; otherwise the item is written
-        /// under the target path (a folder with everything under it) and then deleted.
+        /// As the client's commands move: an item going to another folder is moved there under its
+        /// own name (MoveCommand), then an item whose name changes is renamed in its folder by the
+        /// storage (RenameCommand).
         /// </summary>
         public void MoveTo(string targetPath, CancelToken token)
         {
-            if (this is DataFile && Handler.ParentOf(targetPath) == Handler.ParentOf(Path))
+            CloudNode node = Node;
+            if (Handler.ParentOf(targetPath) != Handler.ParentOf(Path))
             {
-                Node.DeleteWith(Handler.NameOf(targetPath), token as ResumableRangeTracker);
-                return;
+                node = MoveInto(Handler.Provider.GetFolderByPath(Handler.ParentOf(targetPath)), token);
             }
-            StorageFolder target = Handler.Provider.GetFolderByPath(Handler.ParentOf(targetPath));
-            CopyTo(target, Handler.NameOf(targetPath), targetPath, token);
-            Delete(token);
+            string name = Handler.NameOf(targetPath);
+            if (name != Handler.NameOf(Path))
+            {
+                // The rename happens in the item's parent, which an item looked up by its path (a
+                // local folder) may not know yet.
+                if (node.Parent == null)
+                {
+                    node.parent = Handler.Provider.GetFolderByPath(Handler.ParentOf(targetPath));
+                }
+                Run(new RenameCommand(node, (StorageFolder)node.Parent, new CopySettings(name)), token);
+            }
         }
 
-        internal abstract void CopyTo(StorageFolder target, string name, string targetPath, CancelToken token);
+        /// <summary>
+        /// Moves the item into the folder under its own name and gives it there.
+        /// </summary>
+        internal abstract CloudNode MoveInto(StorageFolder target, CancelToken token);
+
+        /// <summary>
+        /// Runs the client's command on behalf of the drive's operation: cancelling the operation
+        /// cancels the command.
+        /// </summary>
+        protected static void Run(CommandBase command, CancelToken token)
+        {
+            EventHandler cancel = delegate { ((ICloudObject)command).Pause(); };
+            token.AddCancelledHandler(cancel);
+            try
+            {
+                // CommandBase.Cancel runs the command.
+                command.Cancel();
+            }
+            finally
+            {
+                token.RemoveCancelledHandler(cancel);
+            }
+        }
     }
 
     private class Folder : Item, IFolder
@@ -156,13 +190,25 @@ public abstract class CloudDriveHandler : IDataSource
             return items;
         }
 
-        internal override void CopyTo(StorageFolder target, string name, string targetPath, CancelToken token)
+        /// <summary>
+        /// As the client moves a folder: the folder is made in the target and each item its
+        /// listing shows is moved into it; the folder itself then goes by its MoveCommand, and
+        /// only when a fresh listing shows nothing left, so a move never deletes what it did not
+        /// move.
+        /// </summary>
+        internal override CloudNode MoveInto(StorageFolder target, CancelToken token)
         {
-            StorageFolder created = target.CreateFolder(name, token as ResumableRangeTracker);
+            var created = (StorageFolder)folder.OpenWith(target, null, null);
             foreach (Item item in GetItems(token))
             {
-                item.CopyTo(created, item.GetName(), Handler.Join(targetPath, item.GetName()), token);
+                item.MoveInto(created, token);
             }
+            folder.ClearCache();
+            if (folder.GetItems(token).Length == 0)
+            {
+                Run(new MoveCommand(folder, target, null), token);
+            }
+            return created;
         }
     }
 
@@ -216,12 +262,10 @@ public abstract class CloudDriveHandler : IDataSource
             return length < 0 ? content : new LengthLimitedStream(content, length);
         }
 
-        internal override void CopyTo(StorageFolder target, string name, string targetPath, CancelToken token)
+        internal override CloudNode MoveInto(StorageFolder target, CancelToken token)
         {
-            using (Stream content = file.OpenStream(token))
-            {
-                target.GetFile(name).WriteSmartStream(content, file.GetSize(), file.GetLastWriteTime(), token as ResumableRangeTracker);
-            }
+            Run(new MoveCommand(file, target, null), token);
+            return target.GetFile(GetName());
         }
     }
 }

@@ -43,7 +43,7 @@ NAMES = {
     "account_meta": S + "123", "account_count_1": S + "124", "account_count_2": S + "125",
     "account_count_3": S + "126", "container_meta": S + "128", "container_count": S + "129",
     "container_size": S + "130", "object_meta": S + "132", "destination": S + "90",
-    "range": "Messages.HeaderKey36", "checksum": "Messages.TagETag",
+    "range": "Messages.HeaderKey36", "checksum": "Messages.TagETag", "length": "Messages.HeaderKey13",
     "sep": S + "101", "qsep": S + "98",
     "marker": S + "52", "limit": S + "53", "format": S + "54", "prefix": S + "65",
     "end_marker": S + "66", "delimiter": S + "67",
@@ -392,6 +392,8 @@ class Handler(BaseHTTPRequestHandler):
                 return self.send(416, b"range not satisfiable", headers={"Content-Range": "bytes */%d" % len(data)})
             headers["Content-Range"] = "bytes %d-%d/%d" % (first, last, len(data))
             data, status = data[first:last + 1], 206
+        # The client reads the length of the content it gets under its own name for the header.
+        headers[self.name("length")] = str(len(data))
         return self.send(status, data, headers, obj["type"])
 
 

@@ -86,7 +86,7 @@ namespace TorbeRo.Tests.Service
         }
 
         [Fact]
-        public void NirvanixFileWrittenToTheStorageReadsBackThroughTheHandler()
+        public void NirvanixFileWrittenToTheStorageReadsBackRenamesAndIsDeletedThroughTheHandler()
         {
             var client = nirvanix.Connect("secret");
             client.A("files", TorbeRo.NirvanixClient.Nirvanix.Datacenter.US);
@@ -98,6 +98,63 @@ namespace TorbeRo.Tests.Service
             Assert.Equal(9, file.GetSize());
             Assert.Equal("nine byte", Read(file));
             Assert.Throws<FileNotFoundException>(() => handler.GetFile("/files/none.txt"));
+
+            // The renamed key is formed by hidden formats (placeholders here): the file is known by
+            // its bytes.
+            file.MoveTo("/files/b.txt", token);
+            Assert.Throws<FileNotFoundException>(() => handler.GetFile("/files/a.txt"));
+            IDataHandle renamed = Assert.IsAssignableFrom<IDataHandle>(Assert.Single(handler.GetFolder("/files", true).GetItems(token)));
+            Assert.Equal("nine byte", Read(renamed));
+
+            renamed.Delete(token);
+            Assert.Empty(handler.GetFolder("/files", true).GetItems(token));
+        }
+
+        private static void Upload(IDataSource handler, string path, string text)
+        {
+            byte[] data = Encoding.UTF8.GetBytes(text);
+            handler.UploadFile(path, new MemoryStream(data), data.Length, DateTime.UtcNow, new CancelToken());
+        }
+
+        [Fact]
+        public void SwiftFileReadsBackRenamesMovesAndIsDeletedAndARenamedFolderKeepsItsFiles()
+        {
+            var handler = new OpenStackDriveHandler(swift.Account(OpenStackSettings.AuthTypes.Standard, "testing"));
+            Upload(handler, "/moves/docs/a.txt", "swift data");
+            Upload(handler, "/moves/docs/inner/b.txt", "inner");
+            Assert.Equal("swift data", Read(handler.GetFile("/moves/docs/a.txt")));
+
+            handler.GetFile("/moves/docs/a.txt").MoveTo("/moves/docs/c.txt", token);
+            Assert.Throws<FileNotFoundException>(() => handler.GetFile("/moves/docs/a.txt"));
+            handler.GetFile("/moves/docs/c.txt").MoveTo("/moves/c.txt", token);
+            Assert.Equal("swift data", Read(handler.GetFile("/moves/c.txt")));
+            Assert.Throws<FileNotFoundException>(() => handler.GetFile("/moves/docs/c.txt"));
+
+            handler.GetFolder("/moves/docs").MoveTo("/moves/moved", token);
+            Assert.Equal("inner", Read(handler.GetFile("/moves/moved/inner/b.txt")));
+            Assert.Throws<FileNotFoundException>(() => handler.GetFile("/moves/docs/inner/b.txt"));
+
+            handler.GetFile("/moves/c.txt").Delete(token);
+            Assert.Throws<FileNotFoundException>(() => handler.GetFile("/moves/c.txt"));
+        }
+
+        [Fact]
+        public void LocalFolderRenamedOrMovedKeepsItsFiles()
+        {
+            string docs = Path.Combine(folder, "docs");
+            Directory.CreateDirectory(Path.Combine(folder, "target"));
+            Directory.CreateDirectory(docs);
+            foreach (string name in new[] { "a.txt", "b.txt", "c.txt" })
+                File.WriteAllText(Path.Combine(docs, name), name);
+            var handler = new GenericDriveHandler(new PhysicalFileSettings());
+
+            handler.GetFolder(docs).MoveTo(Path.Combine(folder, "moved"), token);
+            Assert.Equal(3, Directory.GetFiles(Path.Combine(folder, "moved")).Length);
+
+            // The local folder lists by hidden patterns (placeholders) and shows nothing: what it
+            // could not move stays.
+            handler.GetFolder(Path.Combine(folder, "moved")).MoveTo(Path.Combine(folder, "target", "moved"), token);
+            Assert.Equal(3, Directory.GetFiles(Path.Combine(folder, "moved")).Length);
         }
     }
 }
