@@ -104,7 +104,7 @@ public class CloudProvider : StorageProviderBase
             throw new ArgumentException(objectPath);
         }
         string name = objectPath.Substring(index + 1);
-        foreach (IOFile file in GetFolderByPath(objectPath.Substring(0, index)).SearchFiles(null, SearchOption.TopDirectoryOnly))
+        foreach (IOFile file in OpenPath(objectPath.Substring(0, index), true).SearchFiles(null, SearchOption.TopDirectoryOnly))
         {
             if (file.Name == name)
             {
@@ -114,8 +114,29 @@ public class CloudProvider : StorageProviderBase
         throw new FileNotFoundException(objectPath, objectPath);
     }
 
+    /// <summary>
+    /// The folder at "container/folder" as its parent lists it (the root is always there); throws
+    /// DirectoryNotFoundException when the storage has none.
+    /// </summary>
     public override StorageFolder GetFolderByPath(string containerPath)
     {
-        return OpenPath(containerPath, true);
+        char delimiter = Settings.DefaultPathDelimiter;
+        string path = containerPath.Trim(delimiter);
+        if (path.Length == 0)
+        {
+            return GetRootFolder();
+        }
+        int index = path.LastIndexOf(delimiter);
+        StorageFolder parent = index < 0 ? GetRootFolder() : OpenPath(path.Substring(0, index), true);
+        parent.ClearCache();
+        string name = path.Substring(index + 1);
+        foreach (StorageFolder folder in parent.SearchFolders(null, SearchOption.TopDirectoryOnly))
+        {
+            if (folder.Name == name)
+            {
+                return folder;
+            }
+        }
+        throw new DirectoryNotFoundException(containerPath);
     }
 }

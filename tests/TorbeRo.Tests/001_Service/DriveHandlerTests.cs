@@ -133,6 +133,7 @@ namespace TorbeRo.Tests.Service
             handler.GetFolder("/moves/docs").MoveTo("/moves/moved", token);
             Assert.Equal("inner", Read(handler.GetFile("/moves/moved/inner/b.txt")));
             Assert.Throws<FileNotFoundException>(() => handler.GetFile("/moves/docs/inner/b.txt"));
+            Assert.Throws<DirectoryNotFoundException>(() => handler.GetFolder("/moves/docs"));
 
             handler.GetFile("/moves/c.txt").Delete(token);
             Assert.Throws<FileNotFoundException>(() => handler.GetFile("/moves/c.txt"));
