@@ -403,8 +403,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         // this point is not signed, so the token header above must be added before this line.
         CaseInsensitiveDictionary sortedHeaders = SigV4Signer.CreateSortedHeaders(request.Headers, ((System.Net.HttpWebRequest)request).Host);
         // The body hash is read from the request's own header table under the same key that every
-        // upload method fills. A request that never set it passes whatever the table returns for a
-        // missing key.
+        // upload method fills and that each request starts with (the empty body's hash).
         string canonicalRequest = SigV4Signer.BuildCanonicalRequest(sortedHeaders, iSRequestS.PathSegments, ((RequestBase)iSRequestS).GetMethod(), iSRequestS.Path, ((System.Net.HttpWebRequest)request).Host, requestInfo.GetHeaders()[StringTable.GetString649()], true);
         string stringToSign = SigV4Signer.BuildStringToSignPrefix(((RequestBase)iSRequestS).GetDate(), iSRequestS.ResourcePath, canonicalRequest, StringTable.GetString650());
         string signature = SigV4Signer.ComputeSignature(credentials.SecretAccessKey, stringToSign, ((RequestBase)iSRequestS).GetDate(), iSRequestS.ResourcePath, StringTable.GetString650());

@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using CallbackFS;
 using TorbeRo.Client.Options;
 using TorbeRo.Drive.Options;
@@ -137,6 +140,50 @@ namespace TorbeRo.Tests.Service
 
             handler.GetFile("/moves/c.txt").Delete(token);
             Assert.Throws<FileNotFoundException>(() => handler.GetFile("/moves/c.txt"));
+        }
+
+        /// <summary>
+        /// Sends the S3 client's requests, whose URL scheme and host are hidden texts (placeholders
+        /// here), to the test's listener.
+        /// </summary>
+        private class ToListener : IWebRequestCreate
+        {
+            public static int Port;
+
+            public WebRequest Create(Uri uri)
+            {
+                return WebRequest.Create("http://127.0.0.1:" + Port + uri.PathAndQuery);
+            }
+        }
+
+        [Fact]
+        public void S3DriveRequestIsSignedAndSent()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ToListener.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            WebRequest.RegisterPrefix("messages.lk", new ToListener());
+            var handler = new GenericDriveHandler(new S3ChineseSettings { AWSKey = "key", AWSSecret = "secret", UseSSL = false, ServicePoint = "://127.0.0.1/s3" });
+            Task listing = Task.Run(() => handler.GetFolder("/").GetItems(token));
+            Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
+            Task.WaitAny(new Task[] { accepted, listing }, 30000);
+            Assert.True(accepted.IsCompleted, "nothing was sent: " + listing.Exception);
+
+            // The request names its headers by hidden texts (placeholders here): it carries the empty
+            // body's hash and, set once the request is signed, its authorization.
+            var head = new StringBuilder();
+            using (TcpClient client = accepted.Result)
+            using (var reader = new StreamReader(client.GetStream()))
+            {
+                for (string line = reader.ReadLine(); !string.IsNullOrEmpty(line); line = reader.ReadLine())
+                    head.AppendLine(line);
+                byte[] refused = Encoding.ASCII.GetBytes("HTTP/1.1 403 Forbidden\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                client.GetStream().Write(refused, 0, refused.Length);
+            }
+            listener.Stop();
+            Assert.Contains(": " + SigV4Signer.EmptyPayloadHash, head.ToString());
+            Assert.Contains(HeaderNames.HeaderKey08 + ":", head.ToString());
+            Assert.Throws<AggregateException>(() => listing.Wait());
         }
 
         [Fact]

@@ -486,7 +486,8 @@ namespace App.Strings
         public static string GetChinesePath() { return "StringTable.GetChinesePath"; }
         public static string GetDomainRequiredText() { return "StringTable.GetDomainRequiredText"; }
         public static string GetKeyPairIdRequiredText() { return "StringTable.GetKeyPairIdRequiredText"; }
-        public static string GetPayloadHashHeader() { return "StringTable.GetPayloadHashHeader"; }
+        // The body hash header that the signer reads under GetString649.
+        public static string GetPayloadHashHeader() { return GetString649(); }
         public static string GetPrivateKeyRequiredText() { return "StringTable.GetPrivateKeyRequiredText"; }
         public static string GetRegionDescriptionFormat() { return "StringTable.GetRegionDescriptionFormat"; }
         public static string GetS3UrlFormat() { return "StringTable.GetS3UrlFormat"; }
