@@ -166,7 +166,7 @@ public class ServiceHost : ServiceBase
 
                     foreach (var profile in subkeys)
                     {
-                        var profilePath = PathHelper.a(profile, Messages.m());
+                        var profilePath = PathHelper.a(profile, FileNames.H());
                         if (Directory.Exists(profilePath))
                         {
                             settingsFolders.Add(profilePath);
