@@ -19,8 +19,9 @@ namespace TorbeRo.Tests.Service
 {
     /// <summary>
     /// The drive handlers as the service joins them: MappedDriveManager mounts a drive over an
-    /// account and the mounted drive lists its root through the handler of the account's kind; the
-    /// handler's files and folders are read, renamed, moved and deleted over the stand-in servers.
+    /// account (at the UI's request or at start) and the mounted drive lists its root through the
+    /// handler of the account's kind; the handler's files and folders are read, renamed, moved and
+    /// deleted over the stand-in servers, and an S3 drive's request is signed and sent.
     /// </summary>
     [Collection("Service")]
     public class DriveHandlerTests : IClassFixture<SwiftServerFixture>, IClassFixture<NirvanixServerFixture>, IDisposable
