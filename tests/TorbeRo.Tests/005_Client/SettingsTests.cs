@@ -57,9 +57,13 @@ namespace TorbeRo.Tests.Client
                 SettingsCollection loaded = RoundTrip(accounts, out xml);
                 Assert.Equal("s", ((S3Settings)loaded[0]).AWSSecret);
 
-                string stored = Settings.Encrypt(Settings.Encrypt("s"), "master");
+                string inner = Settings.Encrypt("s");
+                string stored = Settings.Encrypt(inner, "master");
                 Assert.Equal("s", Settings.Decrypt(Settings.Decrypt(stored, "master")));
-                Assert.ThrowsAny<CryptographicException>(() => Settings.Decrypt(stored, "other"));
+                // A wrong password fails, or (when its garbage happens to end in valid padding) gives other text.
+                string wrong = null;
+                try { wrong = Settings.Decrypt(stored, "other"); } catch (CryptographicException) { }
+                Assert.NotEqual(inner, wrong);
             }
             finally
             {

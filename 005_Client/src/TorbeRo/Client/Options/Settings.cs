@@ -289,7 +289,8 @@ namespace TorbeRo.Client.Options
 		}
 
 		/// <summary>
-		/// Throws CryptographicException or FormatException when the password does not match.
+		/// Throws CryptographicException or FormatException when the password does not match (or, when
+		/// the wrong key's output happens to end in valid padding, gives other text than was stored).
 		/// </summary>
 		public static string Decrypt(string value, string password)
 		{
