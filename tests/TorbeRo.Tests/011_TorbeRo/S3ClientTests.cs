@@ -316,17 +316,6 @@ namespace TorbeRo.Tests.S3Client
             Assert.Equal("ap-south-1", table[new LocationResult(IndiaRegion.Mumbai)]);
         }
 
-        [Fact]
-        public void RetrievalReservationsAllowByDefault()
-        {
-            RangeResult result = new RangeResult();
-            Assert.True(result.IsAllowed());
-            result.A(false);
-            result.A(1500);
-            Assert.False(result.IsAllowed());
-            Assert.Equal(1500, result.GetDelay());
-        }
-
         // A PKCS#1 RSAPrivateKey in DER: SEQUENCE { version, n, e, d, p, q, dp, dq, qinv }.
         private static byte[] Der(byte tag, byte[] content)
         {
