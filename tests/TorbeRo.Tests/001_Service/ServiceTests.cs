@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Channels;
-using System.Text;
 using System.Threading;
 using CallbackFS;
 using TorbeRo.Client.Options;
@@ -31,8 +30,6 @@ namespace TorbeRo.Tests.Service
     [Collection("Service")]
     public class ServiceTests : IDisposable
     {
-        private const uint Read = 1, Write = 2, ShareAll = 7;
-
         private readonly string folder = Path.Combine(Path.GetTempPath(), "service-tests-" + Guid.NewGuid().ToString("N"));
         private readonly string store;
         private readonly RemoteServer server = new RemoteServer();
@@ -84,7 +81,7 @@ namespace TorbeRo.Tests.Service
             MappedDrives.Save(file, Path.Combine(folder, FileNames.e()));
         }
 
-        private static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 400 && !condition(); i++)
             {
@@ -101,42 +98,19 @@ namespace TorbeRo.Tests.Service
         [Fact]
         public void StartBringsUpTheRemotingServerThatTheUiReaches()
         {
-            // Mono's IPC channel cannot be secured, so the service settings choose the TCP channel.
-            FileNames.L().Channel = "tcp";
-            // The start sets process-wide client options; the other parts' tests get theirs back.
-            GlobalOptions options = ClientEnvironment.Instance().GetGlobalOptions();
-            int retries = options.GeneralOptions.RetryAttempts, delay = options.GeneralOptions.TimeBetweenRetryAttempts, threads = options.AdvancedOptions.ThreadCount;
-            bool raw = options.AdvancedOptions.DoNotDecompressDecrypt, parallel = options.AdvancedOptions.UseParallelUpload;
-            try
+            StartedService.Server();
+            if (ChannelServices.GetChannel("service-tests") == null)
             {
-                // ServiceHost is named by reflection: the tests project does not reference System.ServiceProcess.
-                Type hostType = typeof(RemoteServer).Assembly.GetType("ServiceHost");
-                object host = Activator.CreateInstance(hostType);
-                hostType.GetMethod("StartService").Invoke(host, null);
-                System.Reflection.FieldInfo remote = hostType.GetField("remoteServer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                WaitFor(() => remote.GetValue(host) != null && FileNames.L().Port != 0);
-
-                if (ChannelServices.GetChannel("service-tests") == null)
-                {
-                    // The tests project does not reference System.Runtime.Remoting, where the TCP channel is.
-                    Type tcpClient = Type.GetType("System.Runtime.Remoting.Channels.Tcp.TcpClientChannel, System.Runtime.Remoting, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089");
-                    ChannelServices.RegisterChannel((IChannel)Activator.CreateInstance(tcpClient, "service-tests", null), false);
-                }
-                var ui = (IRemoteServer)Activator.GetObject(typeof(IRemoteServer), "tcp://localhost:" + FileNames.L().Port + "/" + FileNames.c());
-
-                // No key is confirmed here, so the gate mounts nothing at start.
-                Assert.False(ui.IsLicensed);
-                Assert.Equal(TrialInfo.NotStarted, ui.TrialStatus);
-                Assert.Equal(DriveStatus.Unmounted, ui.GetDriveStatus("any").DriveStatus);
+                // The tests project does not reference System.Runtime.Remoting, where the TCP channel is.
+                Type tcpClient = Type.GetType("System.Runtime.Remoting.Channels.Tcp.TcpClientChannel, System.Runtime.Remoting, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089");
+                ChannelServices.RegisterChannel((IChannel)Activator.CreateInstance(tcpClient, "service-tests", null), false);
             }
-            finally
-            {
-                options.GeneralOptions.RetryAttempts = retries;
-                options.GeneralOptions.TimeBetweenRetryAttempts = delay;
-                options.AdvancedOptions.ThreadCount = threads;
-                options.AdvancedOptions.DoNotDecompressDecrypt = raw;
-                options.AdvancedOptions.UseParallelUpload = parallel;
-            }
+            var ui = (IRemoteServer)Activator.GetObject(typeof(IRemoteServer), "tcp://localhost:" + FileNames.L().Port + "/" + FileNames.c());
+
+            // No key is confirmed here, so the gate mounts nothing at start.
+            Assert.False(ui.IsLicensed);
+            Assert.Equal(TrialInfo.NotStarted, ui.TrialStatus);
+            Assert.Equal(DriveStatus.Unmounted, ui.GetDriveStatus("any").DriveStatus);
         }
 
         [Fact]
@@ -164,82 +138,15 @@ namespace TorbeRo.Tests.Service
             Assert.Equal(2, messages.Count);
         }
 
-        private const string PlaceholderPaths = "The drive's store takes paths by its hidden separator (006 StringTable.GetString16, a placeholder) and refuses every path below the root; the local folder lists by hidden patterns (005 StringTable.GetString348/433, placeholders) and lists nothing";
-
-        [Fact(Skip = PlaceholderPaths)]
-        public void MountedDriveReadsWritesRenamesAndDeletesInTheLocalFolder()
-        {
-            File.WriteAllText(Path.Combine(store, "a.txt"), "hello");
-            MappedDriveSettings drive = SaveDrive("U", "Local");
-            server.MountDrive(folder, drive.ID);
-            CallbackFileSystem volume = CallbackFileSystem.FindVolume("U");
-
-            Assert.Equal(5, volume.GetFileInfo("\\a.txt").EndOfFile);
-            CbFsHandleInfo handle = volume.OpenFile("\\a.txt", Read, ShareAll);
-            var buffer = new byte[100];
-            int count = volume.ReadFile(handle, 0, buffer, 0, buffer.Length);
-            volume.CloseFile(handle);
-            Assert.Equal("hello", Encoding.UTF8.GetString(buffer, 0, count));
-
-            CbFsHandleInfo created = volume.CreateFile("\\new.txt", Write, 0x80, ShareAll);
-            byte[] content = Encoding.UTF8.GetBytes("fresh");
-            volume.SetEndOfFile(created, content.Length);
-            volume.WriteFile(created, 0, content, 0, content.Length);
-            volume.CloseFile(created);
-            string written = Path.Combine(store, "new.txt");
-            WaitFor(() => File.Exists(written) && File.ReadAllText(written) == "fresh");
-
-            volume.RenameOrMoveFile("\\a.txt", "\\b.txt");
-            Assert.Equal("hello", File.ReadAllText(Path.Combine(store, "b.txt")));
-            Assert.False(File.Exists(Path.Combine(store, "a.txt")));
-
-            volume.DeleteFile("\\b.txt");
-            Assert.False(File.Exists(Path.Combine(store, "b.txt")));
-        }
-
-        /// <summary>
-        /// Stands for a transfer command of a kind the operations list shows (an Azure download).
-        /// </summary>
-        private class BlobDownload : TorbeRo.Client.Command.CommandTypes.BA
-        {
-            public BlobDownload(CloudNode source, StorageFolder destination) : base(source, destination)
-            {
-            }
-
-            public override TorbeRo.Client.Command.CommandType CommandKind()
-            {
-                return TorbeRo.Client.Command.CommandType.Copy;
-            }
-
-            protected override void Execute()
-            {
-            }
-        }
-
         [Fact]
         public void OperationsListShowsQueuedTransfersOfTheKindsItTracks()
         {
             File.WriteAllText(Path.Combine(store, "blob.txt"), "blob");
-            // On a thread of its own, off the test's synchronization context: the job queue's
-            // workers, made on first use, would post their events to it.
-            var queueing = new Thread(() =>
-            {
-                OperationTracker.Instance.Subscribe();
-                CommandQueueManager queue = JobQueue.GetInstance().CreateEmptyItem(true, true);
-                queue.Pause();
-                queue.Resume();
-                queue.Enqueue(new List<QueueItem>
-                {
-                    new QueueItem(new BlobDownload(new LocalFile(account, Path.Combine(store, "blob.txt")), new LocalFolder(account, folder)), false)
-                });
-            });
-            queueing.Start();
-            queueing.Join();
+            StartedService.QueueBlobDownload(account, Path.Combine(store, "blob.txt"), folder);
 
-            WaitFor(() => server.GetOperationsList().Count == 1);
-            OperationInfo operation = server.GetOperationsList()[0];
-            Assert.Equal(OperationType.AZDownload, operation.CommandType);
-            Assert.Equal(folder, operation.Destination);
+            // A finished operation stays listed a while, so an earlier test's may be listed too.
+            WaitFor(() => server.GetOperationsList().Any(o => o.Destination == folder));
+            Assert.Equal(OperationType.AZDownload, server.GetOperationsList().Single(o => o.Destination == folder).CommandType);
         }
 
         [Fact]
@@ -277,6 +184,100 @@ namespace TorbeRo.Tests.Service
             WaitFor(() => server.GetDriveStatus(drive.ID).DriveStatus == DriveStatus.Unmounted);
             Assert.Null(CallbackFileSystem.FindVolume("V"));
             GC.KeepAlive(watcher);
+        }
+    }
+
+    /// <summary>
+    /// The service started once in the test process, as mono-service starts it: a process publishes
+    /// one remoting server, which the start test and the options program's tests reach. Mono's IPC
+    /// channel cannot be secured, so the service settings choose the TCP channel first. The start
+    /// sets process-wide client options; the other parts' tests get theirs back.
+    /// </summary>
+    internal static class StartedService
+    {
+        private static RemoteServer server;
+        private static bool tracking;
+
+        internal static RemoteServer Server()
+        {
+            lock (typeof(StartedService))
+            {
+                return server ?? (server = Start());
+            }
+        }
+
+        private static RemoteServer Start()
+        {
+            FileNames.L().Channel = "tcp";
+            GlobalOptions options = ClientEnvironment.Instance().GetGlobalOptions();
+            int retries = options.GeneralOptions.RetryAttempts, delay = options.GeneralOptions.TimeBetweenRetryAttempts, threads = options.AdvancedOptions.ThreadCount;
+            bool raw = options.AdvancedOptions.DoNotDecompressDecrypt, parallel = options.AdvancedOptions.UseParallelUpload;
+            try
+            {
+                // ServiceHost is named by reflection: the tests project does not reference System.ServiceProcess.
+                Type hostType = typeof(RemoteServer).Assembly.GetType("ServiceHost");
+                object host = Activator.CreateInstance(hostType);
+                hostType.GetMethod("StartService").Invoke(host, null);
+                System.Reflection.FieldInfo remote = hostType.GetField("remoteServer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                ServiceTests.WaitFor(() => remote.GetValue(host) != null && FileNames.L().Port != 0);
+                return (RemoteServer)remote.GetValue(host);
+            }
+            finally
+            {
+                options.GeneralOptions.RetryAttempts = retries;
+                options.GeneralOptions.TimeBetweenRetryAttempts = delay;
+                options.AdvancedOptions.ThreadCount = threads;
+                options.AdvancedOptions.DoNotDecompressDecrypt = raw;
+                options.AdvancedOptions.UseParallelUpload = parallel;
+            }
+        }
+
+        /// <summary>
+        /// Stands for a transfer command of a kind the operations list shows (an Azure download).
+        /// </summary>
+        private class BlobDownload : TorbeRo.Client.Command.CommandTypes.BA
+        {
+            public BlobDownload(CloudNode source, StorageFolder destination) : base(source, destination)
+            {
+            }
+
+            public override TorbeRo.Client.Command.CommandType CommandKind()
+            {
+                return TorbeRo.Client.Command.CommandType.Copy;
+            }
+
+            protected override void Execute()
+            {
+            }
+        }
+
+        /// <summary>
+        /// Queues a transfer in the job queue whose operations the service tracks behind the licence
+        /// gate. On a thread of its own, off the caller's synchronization context: the job queue's
+        /// workers, made on first use, would post their events to it.
+        /// </summary>
+        internal static void QueueBlobDownload(Settings account, string file, string destinationFolder)
+        {
+            var queueing = new Thread(() =>
+            {
+                lock (typeof(StartedService))
+                {
+                    if (!tracking)
+                    {
+                        OperationTracker.Instance.Subscribe();
+                        tracking = true;
+                    }
+                }
+                CommandQueueManager queue = JobQueue.GetInstance().CreateEmptyItem(true, true);
+                queue.Pause();
+                queue.Resume();
+                queue.Enqueue(new List<QueueItem>
+                {
+                    new QueueItem(new BlobDownload(new LocalFile(account, file), new LocalFolder(account, destinationFolder)), false)
+                });
+            });
+            queueing.Start();
+            queueing.Join();
         }
     }
 }

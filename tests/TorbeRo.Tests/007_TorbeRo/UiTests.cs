@@ -2,21 +2,25 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using TorbeRo.Drive.Options;
 using TorbeRo.Drive.Remote;
+using TorbeRo.Drive.Service;
 using TorbeRo.Drive.UI.Controls.Options;
 using TorbeRo.Drive.UI.Dialogs;
+using TorbeRo.Tests.Service;
 using Xunit;
 using CountersWindow = TorbeRo.Drive.UI.Dialogs.Counters;
 
 namespace TorbeRo.Tests.UI
 {
     /// <summary>
-    /// The options program's pages and dialogs, created as the program creates them, under Xvfb and
-    /// without the service; the program's settings folder is a temporary one. Window controls are
-    /// reached through dynamic, as the tests reference no Windows Forms assembly.
+    /// The options program's pages and dialogs, created as the program creates them, under Xvfb; the
+    /// service that some of them talk to is the service's own, started in the test process
+    /// (ServiceTests). The program's settings folder is a temporary one. Window controls are reached
+    /// through dynamic, as the tests reference no Windows Forms assembly.
     /// </summary>
     [Collection("UI")]
     public class UiTests
@@ -138,85 +142,168 @@ namespace TorbeRo.Tests.UI
         [Fact]
         public void AutomaticUpdateCheckEndsWithoutAServer()
         {
-            var checker = new UpdateChecker();
-            var done = new ManualResetEvent(false);
-            checker.Completed += (sender, e) => done.Set();
+            AsTheProgramRuns(() =>
+            {
+                var checker = new UpdateChecker();
+                var done = new ManualResetEvent(false);
+                checker.Completed += (sender, e) => done.Set();
 
-            checker.CheckForUpdate(true);
+                checker.CheckForUpdate(true);
 
-            Assert.True(Wait(done));
+                Assert.True(Wait(done));
+            });
         }
 
         [Fact]
         public void IssueReportFailsWithoutAServer()
         {
-            var reporter = new IssueReporter();
-            reporter.SetIncludeLog(true);
-            reporter.SetEmail("user@test");
-            reporter.SetComment("comment");
-            IssueReporter.ReportCompletedEventArgs result = null;
-            var done = new ManualResetEvent(false);
-            reporter.AddCompleted((sender, e) => { result = e; done.Set(); });
+            AsTheProgramRuns(() =>
+            {
+                var reporter = new IssueReporter();
+                reporter.SetIncludeLog(true);
+                reporter.SetEmail("user@test");
+                reporter.SetComment("comment");
+                IssueReporter.ReportCompletedEventArgs result = null;
+                var done = new ManualResetEvent(false);
+                reporter.AddCompleted((sender, e) => { result = e; done.Set(); });
 
-            reporter.SendReport();
+                reporter.SendReport();
 
-            Assert.True(Wait(done));
-            Assert.NotNull(result.GetError());
-            Assert.False(result.IsSuccess());
+                Assert.True(Wait(done));
+                Assert.NotNull(result.GetError());
+                Assert.False(result.IsSuccess());
+            });
+        }
+
+        /// <summary>
+        /// Runs a test whose windows or program classes work in the background, as the program runs
+        /// them: the background work reports back through the Windows Forms context that the first
+        /// window installs. The test runner's own context would count that work and, when its end
+        /// comes after the test's, go on in another thread than the one whose message queue the
+        /// windows use, and the later tests' windows would hear nothing more.
+        /// </summary>
+        private static void AsTheProgramRuns(Action test)
+        {
+            SynchronizationContext runner = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                test();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(runner);
+            }
+        }
+
+        private static bool s_channelsRegistered;
+
+        /// <summary>
+        /// Runs a test with the options program connected to the service as its start connects it
+        /// (Program.Main registers the remoting channels), the service started as its tests start it
+        /// and standing behind the licence gate: its server handed to the drive manager. The other
+        /// tests run without the service, so the connection is dropped again afterwards.
+        /// </summary>
+        private static void WithService(Action<RemoteDriveClient> test)
+        {
+            MappedDriveManager.Instance.Server = StartedService.Server();
+            RemoteDriveClient client = RemoteDriveClient.Instance();
+            if (s_channelsRegistered)
+            {
+                client.TryConnect();
+            }
+            else
+            {
+                client.RegisterChannels();
+                s_channelsRegistered = true;
+            }
+            Assert.True(client.IsConnected);
+            try
+            {
+                AsTheProgramRuns(() => test(client));
+            }
+            finally
+            {
+                typeof(RemoteDriveClient).GetField("_connection", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(client, null);
+                typeof(RemoteDriveClient).GetField("_isConnected", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(client, false);
+            }
         }
 
         [Fact]
         public void OperationsAndCountersShowWhatTheServiceReports()
         {
-            var service = new ServiceStandIn();
-            service.Operations.Add(new OperationInfo { CommandType = OperationType.Upload, Source = "c:\\a.txt", Destination = "/bucket/a.txt", Size = 10, Percent = 50 });
-            service.Traffic.Inbound = 4096;
-            RemoteDriveClient client = RemoteDriveClient.Instance();
-            FieldInfo connection = typeof(RemoteDriveClient).GetField("_connection", BindingFlags.Instance | BindingFlags.NonPublic);
-            FieldInfo connected = typeof(RemoteDriveClient).GetField("_isConnected", BindingFlags.Instance | BindingFlags.NonPublic);
-            connection.SetValue(client, service);
-            connected.SetValue(client, true);
-            try
+            WithService(client =>
             {
+                string folder = Path.Combine(Path.GetTempPath(), "ui-operations-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(Path.Combine(folder, "blob.txt"), "blob");
+                StartedService.QueueBlobDownload(new TorbeRo.Client.Options.PhysicalFileSettings(), Path.Combine(folder, "blob.txt"), folder);
+                StartedService.Server().ResetTrafficDetails();
+                RequestStatistics.Instance.RecordSuccess("GET");
+
                 dynamic operations = new OperationsDialog();
                 operations.Show();
                 dynamic list = Find(operations, "unfinishedOps");
-                Assert.True(Pump(() => (int)list.VirtualListSize == 1));
-                Assert.Equal("strOperationUpload", (string)list.Items[0].Text);
-                Assert.Equal("/bucket/a.txt", (string)list.Items[0].SubItems[2].Text);
-                operations.Close();
+                // A finished operation stays listed a while, so an earlier test's may be listed too.
+                Assert.True(Pump(() => Enumerable.Range(0, (int)list.VirtualListSize).Any(i => (string)list.Items[i].SubItems[2].Text == folder)));
+                Close(operations, "bwReadStatus");
 
                 dynamic counters = new CountersWindow();
                 counters.Show();
-                var shown = (TrafficDetailsDescriptor)typeof(CountersWindow).GetField("m_counters", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(counters);
-                Assert.True(Pump(() => shown.InboundBytes == 4096));
+                FieldInfo shown = typeof(CountersWindow).GetField("m_counterStat", BindingFlags.Instance | BindingFlags.NonPublic);
+                Assert.True(Pump(() => shown.GetValue(counters) != null && ((TrafficDetails)shown.GetValue(counters)).GetRequestsSuccess == 1));
                 Find(counters, "btnOK").PerformClick();
-                Assert.True(service.Reset);
-                counters.Close();
-            }
-            finally
-            {
-                connection.SetValue(client, null);
-                connected.SetValue(client, false);
-            }
+                Assert.Equal(0, client.GetTrafficDetails().GetRequestsSuccess);
+                Close(counters, "asyncWorker");
+                Directory.Delete(folder, true);
+            });
         }
 
-        private class ServiceStandIn : IRemoteServer
+        [Fact]
+        public void DriveAddedToMountNowIsMountedByTheServiceAndItsStatusHeard()
         {
-            public readonly System.Collections.Generic.List<OperationInfo> Operations = new System.Collections.Generic.List<OperationInfo>();
-            public readonly TrafficDetails Traffic = new TrafficDetails();
-            public bool Reset;
+            WithService(client =>
+            {
+                var heard = new List<DriveStatus>();
+                DriveStatusChangedEvent listen = (id, status) => { lock (heard) heard.Add(status); };
+                client.DriveStatusChanged += listen;
+                var account = new TorbeRo.Client.Options.PhysicalFileSettings();
+                account.ID = Guid.NewGuid().ToString();
+                account.Name = "local";
+                AppInfo.GetClientOptions().SettingsCollection.Add(account);
+                AppInfo.SaveOptions();
+                string store = Path.Combine(Path.GetTempPath(), "ui-drive-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(store);
 
-            public bool IsLicensed { get { return false; } }
-            public TrialInfo TrialStatus { get { return TrialInfo.Unknown; } }
-            public event MessageArrivedEvent MessageArrived { add { } remove { } }
-            public event DriveStatusChangedEvent DriveStatusChanged { add { } remove { } }
-            public System.Collections.Generic.List<OperationInfo> GetOperationsList() { return Operations; }
-            public MappedDriveInfo GetDriveStatus(string driveSettingsID) { return new MappedDriveInfo(); }
-            public void MountDrive(string settingsFolder, string driveSettingsID) { }
-            public void UnmountDrive(string driveSettingsID) { }
-            public TrafficDetails GetTrafficDetails() { return Traffic; }
-            public void ResetTrafficDetails() { Reset = true; }
+                dynamic dialog = new MappedDriveDialog();
+                dialog.Show();
+                Find(dialog, "cmbAccounts").SelectedConnection = account;
+                Find(dialog, "txtPath").Text = store;
+                Find(dialog, "chkMountAccount").Checked = true;
+                CloseMessageBoxes(() => Find(dialog, "btnOK").PerformClick(), "Yes");
+                dialog.Dispose();
+                MappedDriveSettings drive = AppInfo.GetDriveSettings().MappedDriveCollection.Single(d => d.AccountID == account.ID);
+
+                Assert.True(Pump(() => client.GetDriveStatus(drive.ID).DriveStatus == DriveStatus.Mounted));
+                Assert.NotNull(CallbackFS.CallbackFileSystem.FindVolume(drive.DriveLetter));
+                client.UnmountDriveAsync(drive.ID);
+                Assert.True(Pump(() => { lock (heard) return heard.Contains(DriveStatus.Unmounted); }));
+                Assert.Contains(DriveStatus.Mounted, heard);
+                Assert.Null(CallbackFS.CallbackFileSystem.FindVolume(drive.DriveLetter));
+                client.DriveStatusChanged -= listen;
+                Directory.Delete(store, true);
+            });
+        }
+
+        /// <summary>
+        /// Closes a window that refreshes itself from the service and waits for its refresh to end,
+        /// so that no refresh ends in a later test.
+        /// </summary>
+        private static void Close(dynamic window, string worker)
+        {
+            dynamic refresh = window.GetType().GetField(worker, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+            window.Close();
+            Assert.True(Pump(() => !(bool)refresh.IsBusy));
         }
 
         private static bool Pump(Func<bool> done)
@@ -249,9 +336,10 @@ namespace TorbeRo.Tests.UI
         }
 
         /// <summary>
-        /// Runs an action that shows a message box, closing each modal window that opens meanwhile.
+        /// Runs an action that shows a message box, closing each modal window that opens meanwhile,
+        /// or pressing its button of the given text.
         /// </summary>
-        private static void CloseMessageBoxes(Action action)
+        private static void CloseMessageBoxes(Action action, string answer = null)
         {
             dynamic timer = Activator.CreateInstance(Forms.GetType("System.Windows.Forms.Timer"));
             timer.Interval = 200;
@@ -264,7 +352,9 @@ namespace TorbeRo.Tests.UI
                 }
                 foreach (dynamic form in open)
                 {
-                    if ((bool)form.Modal) form.Close();
+                    if (!(bool)form.Modal) continue;
+                    if (answer == null) form.Close();
+                    else foreach (dynamic control in form.Controls) if (((string)control.Text).Replace("&", "") == answer) control.PerformClick();
                 }
             });
             timer.Start();
