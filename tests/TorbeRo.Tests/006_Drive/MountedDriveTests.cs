@@ -80,7 +80,8 @@ namespace TorbeRo.Tests.Drive
         {
             CallbackFileSystem volume = Mount("no-such-container", "R");
 
-            Assert.Equal(2u, Assert.Throws<ECBFSError>(() => Names(volume)).ErrorCode);
+            // ERROR_PATH_NOT_FOUND: the handler throws DirectoryNotFoundException for a folder the storage lacks.
+            Assert.Equal(3u, Assert.Throws<ECBFSError>(() => Names(volume)).ErrorCode);
         }
 
         [Fact]
