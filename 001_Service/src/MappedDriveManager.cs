@@ -39,6 +39,7 @@ public class MappedDriveManager
     public void Mount(MappedDriveSettings driveSettings, List<Settings> accounts, LogSettings logging, CacheOptions cacheOptions)
     {
         Settings account = null;
+        bool added = false;
         try
         {
             // Mounting an already mounted drive is a no-op, so Mount can safely be repeated for
@@ -97,6 +98,7 @@ public class MappedDriveManager
             // The drive is registered before it is started so its status events can already be
             // matched to an ID.
             AddDrive(driveSettings.ID, drive);
+            added = true;
 
             drive.A(logging);
             
@@ -124,7 +126,7 @@ public class MappedDriveManager
 
             // Undoes AddDrive when mounting fails partway; passing null makes RemoveDrive look the
             // drive up itself.
-            RemoveDrive(driveSettings.ID, null);
+            if (added) { RemoveDrive(driveSettings.ID, null); }
 
             server.Alarm(arg + Messages.z() + exMessage);
         }
