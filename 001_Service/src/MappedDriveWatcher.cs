@@ -108,6 +108,11 @@ public class MappedDriveWatcher
 
     private void OnTimer(object state)
     {
+        lock (timerLock)
+        {
+        if (reloadTimer == null)
+            return;
+
         if (worker.IsBusy)
             return;
 
@@ -116,10 +121,12 @@ public class MappedDriveWatcher
 
         isReloading = true;
         // Clearing the reference lets the next file change create a new timer; the old timer is
-        // not disposed here.
+        // disposed here.
+        reloadTimer.Dispose();
         reloadTimer = null;
 
         this.worker.RunWorkerAsync();
+        }
     }
 
     /// <summary>
