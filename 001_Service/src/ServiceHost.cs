@@ -196,6 +196,7 @@ public class ServiceHost : ServiceBase
             var loggingLevel = LogConfigurator.A();
             var loggingLevelFound = false;
             var ignoreListLoaded = false;
+            var profilesToMount = new List<KeyValuePair<TorbeRo.Drive.Options.Accounts, MappedDrives>>();
             foreach (var profile in settingsFolders)
             {
                 try
@@ -212,6 +213,7 @@ public class ServiceHost : ServiceBase
                     accounts = TorbeRo.Drive.Options.Accounts.Load(accPath);
                     accounts.ProxySettings.Apply();
                     mappedDriveSettings = MappedDrives.Load(drvPath);
+                    profilesToMount.Add(new KeyValuePair<TorbeRo.Drive.Options.Accounts, MappedDrives>(accounts, mappedDriveSettings));
                     watchers.Add(new MappedDriveWatcher(profile, remoteServer));
 
                     if (mappedDriveSettings.Logging != null
@@ -251,10 +253,13 @@ public class ServiceHost : ServiceBase
             if (mappedDriveSettings == null || accounts == null)
                 return;
 
-            foreach (var drive in mappedDriveSettings.MappedDriveCollection)
+            foreach (var entry in profilesToMount)
             {
-                if (drive.MountAtStartup)
-                    MappedDriveManager.Instance.Mount(drive, accounts.SettingsCollection, mappedDriveSettings.Logging, mappedDriveSettings.CacheOptions);
+                foreach (var drive in entry.Value.MappedDriveCollection)
+                {
+                    if (drive.MountAtStartup)
+                        MappedDriveManager.Instance.Mount(drive, entry.Key.SettingsCollection, entry.Value.Logging, entry.Value.CacheOptions);
+                }
             }
 
         } //else no configs

@@ -96,37 +96,44 @@ namespace TorbeRo.Tests.Service
             // The machine's list of profiles (a registry key of hidden name) gives each profile's
             // folder; the options program saves under its local application data (AppInfo.H), which
             // here has no further part to add.
-            string profile = Path.Combine(folder, "profile"), settings = Path.Combine(profile, FileNames.H());
-            Directory.CreateDirectory(settings);
-            var account = new PhysicalFileSettings { ID = Guid.NewGuid().ToString() };
-            var accounts = new Accounts();
-            accounts.SettingsCollection.Add(account);
-            Accounts.Save(accounts, Path.Combine(settings, FileNames.E()));
-            var drive = new MappedDriveSettings { ID = Guid.NewGuid().ToString(), DriveLetter = "W", Path = folder, SerialNumber = "1234ABCD", AccountID = account.ID, MountAtStartup = true };
-            var drives = new MappedDrives();
-            drives.MappedDriveCollection.Add(drive);
-            drives.CacheOptions.FileCacheDirectory = Path.Combine(folder, "cache-W");
-            MappedDrives.Save(drives, Path.Combine(settings, FileNames.e()));
-            mounted.Add(drive.ID);
-
             // The service's table of hidden strings (Messages) is named by reflection: 011 has a
             // namespace of that name.
             Func<string, string> hidden = name => (string)typeof(RemoteServer).Assembly.GetType("Messages").GetMethod(name).Invoke(null, null);
-            string user = "S-1-5-21-" + Guid.NewGuid().ToString("N");
-            using (RegistryKey list = Registry.LocalMachine.CreateSubKey(hidden("L")))
-            using (RegistryKey entry = list.CreateSubKey(user))
-                entry.SetValue(hidden("M"), profile);
+            var users = new List<string>();
+            var drives = new List<MappedDriveSettings>();
+            foreach (string letter in new[] { "W", "U" })
+            {
+                string profile = Path.Combine(folder, "profile-" + letter), settings = Path.Combine(profile, FileNames.H());
+                Directory.CreateDirectory(settings);
+                var account = new PhysicalFileSettings { ID = Guid.NewGuid().ToString() };
+                var accounts = new Accounts();
+                accounts.SettingsCollection.Add(account);
+                Accounts.Save(accounts, Path.Combine(settings, FileNames.E()));
+                var drive = new MappedDriveSettings { ID = Guid.NewGuid().ToString(), DriveLetter = letter, Path = folder, SerialNumber = "1234ABCD", AccountID = account.ID, MountAtStartup = true };
+                var file = new MappedDrives();
+                file.MappedDriveCollection.Add(drive);
+                file.CacheOptions.FileCacheDirectory = Path.Combine(folder, "cache-" + letter);
+                MappedDrives.Save(file, Path.Combine(settings, FileNames.e()));
+                mounted.Add(drive.ID);
+                drives.Add(drive);
+
+                string user = "S-1-5-21-" + Guid.NewGuid().ToString("N");
+                using (RegistryKey list = Registry.LocalMachine.CreateSubKey(hidden("L")))
+                using (RegistryKey entry = list.CreateSubKey(user))
+                    entry.SetValue(hidden("M"), profile);
+                users.Add(user);
+            }
             try
             {
                 // ServiceHost is named by reflection: the tests project does not reference System.ServiceProcess.
                 Type hostType = typeof(RemoteServer).Assembly.GetType("ServiceHost");
                 hostType.GetMethod("MountDrivesOnStart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(Activator.CreateInstance(hostType), null);
-                Assert.Equal(DriveStatus.Mounted, MappedDriveManager.Instance.GetDriveInfo(drive.ID).DriveStatus);
+                Assert.All(drives, drive => Assert.Equal(DriveStatus.Mounted, MappedDriveManager.Instance.GetDriveInfo(drive.ID).DriveStatus));
             }
             finally
             {
                 using (RegistryKey list = Registry.LocalMachine.OpenSubKey(hidden("L"), true))
-                    list.DeleteSubKeyTree(user);
+                    users.ForEach(list.DeleteSubKeyTree);
             }
         }
 
