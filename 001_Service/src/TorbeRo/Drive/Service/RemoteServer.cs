@@ -250,6 +250,7 @@ namespace TorbeRo.Drive.Service
             IDictionary props = new Hashtable();
             props["port"] = 0;
             props["name"] = FileNames.c();
+            props["rejectRemoteRequests"] = true;
 
             var serverSinkProvider = new BinaryServerFormatterSinkProvider();
             serverSinkProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
