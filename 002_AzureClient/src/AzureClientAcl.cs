@@ -176,6 +176,10 @@ public class AzureClientAcl : CloudClientACL
     /// </summary>
     public override void Save()
     {
+        if (!this.aclEnabled)
+        {
+            return;
+        }
         BlobStorageClient client = ClientFactory.CreateClient(this.settings);
         foreach (ACLPrincipal principal in this.aclDocument.Principals)
         {
