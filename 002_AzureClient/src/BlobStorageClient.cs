@@ -413,6 +413,7 @@ public class BlobStorageClient : IBlobStorage {
     // factory is always passed.
     AzureBlock block = new AzureBlock(Encoding.UTF8.GetBytes(ServiceNames.PlaceholderBlockId()), source.Length);
     UploadBufferStreamBlockId(container, blobKey, block, () => source.OpenStream(), true, source.Length, null);
+    PutBlocksList(container, blobKey, new List<AzureBlock> { block }, null, null);
   }
   public void UploadBlobBlock(string container, string blobKey, BlobType type, HeaderCollection metadata, Fn<Stream> fns, bool useSSL, CancellationToken token) {
     Exception exception;
@@ -626,9 +627,8 @@ public class BlobStorageClient : IBlobStorage {
       Exception exception = null;
 
       var _restClient = restClient;
-      // The default request style is passed to the put below, not the style this client was built
-      // with.
-      var _requestStyle = default(RequestStyle);
+      // The request style this client was built with is passed to the put below.
+      var _requestStyle = RequestStyle;
 
       // A properties lookup happens before the single put. Both OK and NotFound let the put go
       // ahead, so the blob may or may not exist yet. Any other status is turned into an exception.
