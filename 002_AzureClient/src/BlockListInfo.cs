@@ -39,9 +39,9 @@ public class BlockListInfo
 
         foreach (AzureBlock item in m_list)
         {
-            // Only Block and Uncommitted types are split out; Committed entries appear only in
-            // AllBlocks.
-            if (item.BlockType == AzureBlockType.Block)
+            // Block and Committed types go to the committed list; Uncommitted types go to the
+            // uncommitted list.
+            if (item.BlockType == AzureBlockType.Block || item.BlockType == AzureBlockType.Committed)
             {
                 committed.Add(item);
             }
