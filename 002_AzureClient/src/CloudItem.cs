@@ -184,6 +184,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         string current;
         lock (this)
         {
+            EnsureChildren();
             current = string.Empty;
             try
             {
@@ -538,9 +539,9 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
 
     public override void RefreshCore(IOperationContext sync)
     {
-        if (this.container == null)
+        if (this.container != null && string.IsNullOrEmpty(this.Prefix) && !GetClient().ContainerExists(this.container))
         {
-            this.CreateContainer(this.Prefix, sync);
+            this.CreateContainer(this.container, sync);
         }
     }
 
@@ -1301,7 +1302,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
 
     /// <summary>
     /// Blocks, polling every 100 ms, until a running refresh ends, so the cache is not read
-    /// mid-load. A parentless item drops the trailing delimiter, which matches container keys at
+    /// mid-load. The service root drops the trailing delimiter, which matches container keys at
     /// the root.
     /// </summary>
     private CloudItem ResolveChild(string key)
@@ -1310,7 +1311,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         {
             System.Threading.Thread.Sleep(100);
         }
-        if (Parent == null)
+        if (container == null)
         {
             key = key.Substring(0, key.Length - 1);
         }

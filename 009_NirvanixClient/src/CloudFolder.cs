@@ -630,9 +630,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	protected bool IsVirtualNode;
 
 	public override void RefreshCore(ProgressSink j) {
-		if (bucketName == null) {
-			CreateBucket(this.FolderPath, BucketLocation.US, j);
-		} else {
+		if (bucketName != null) {
 			this.GetApiClient().A(bucketName, FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A(), new CaseInsensitiveDictionary(false), null, new byte[0], j);
 		}
 	}
