@@ -84,7 +84,7 @@ class TransferEstimator
             TotalBytes = total;
             Rate = ComputeRate();
             Logger.a(Localization.ServiceNames.aQ(), Rate);
-            LastUpdateTime = NextAttemptTime;
+            LastUpdateTime = DateTime.UtcNow;
 
             if (Rate <= 0)
             {
