@@ -1153,7 +1153,9 @@ public class AppLogger: log4net.Core.LogImpl {
     /// logger.
     /// </summary>
     public static void CloseAppenders() {
-        fileAppender.Close();
+        if (fileAppender != null) {
+            fileAppender.Close();
+        }
         hierarchy.Root.CloseNestedAppenders();
     }
 
