@@ -238,6 +238,10 @@ public class CacheManager
                     Logger2.Warn(Strings.Messages.MemoryAllocationFailed(), size);
                     this.DumpStreams();
                 }
+                catch (OverflowException)
+                {
+                    Logger2.Warn(Strings.Messages.MemoryAllocationFailed(), size);
+                }
             }
             else
             {
@@ -461,7 +465,7 @@ public class CacheManager
     /// <returns>the stream created</returns>
     private MemoryBackedStream CreateMemoryStream(long size)
     {
-        // Throws OverflowException for sizes above int.MaxValue, which OpenStream does not catch.
+        // Throws OverflowException for sizes above int.MaxValue, which OpenStream catches to use disk instead.
         long capacity = checked((int)size);
         // A fresh GUID serves as the name since memory streams have no file.
         var stream = new MemoryBackedStream(capacity, Guid.NewGuid().ToString());
