@@ -30,7 +30,7 @@ public class CommandLine2
     /// <summary>
     /// Rebuilds arguments from the raw command line. Tokens of the form --name=scheme:/value, as
     /// the regex matches them, are kept whole, and the rest is split on single spaces. Quotes are
-    /// not handled.
+    /// handled only around the executable path, which is left out.
     /// </summary>
     public static string[] GetArguments()
     {
@@ -87,8 +87,21 @@ public class CommandLine2
 
         if (list.Count > 0)
         {
-            // The first entry is the executable path.
+            // The first entry is the executable path; a quoted path may span several pieces.
+            var first = list[0];
             list.RemoveAt(0);
+            if (first.StartsWith("\"") && (first.Length == 1 || !first.EndsWith("\"")))
+            {
+                while (list.Count > 0)
+                {
+                    var piece = list[0];
+                    list.RemoveAt(0);
+                    if (piece.EndsWith("\""))
+                    {
+                        break;
+                    }
+                }
+            }
         }
         return list.ToArray();
     }
