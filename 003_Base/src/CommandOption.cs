@@ -360,10 +360,17 @@ public class CommandOption
             if (index > 0 && int.TryParse(Value.Substring(0, index), out value))
             {
                 // Multiplies as a double so large counts don't overflow int. FromDays still throws
-                // OverflowException past the TimeSpan range, and this branch has no catch for it.
-                var timespan = TimeSpan.FromDays((double)value * multiplier);
+                // OverflowException past the TimeSpan range, which is caught and gives MaxValue.
+                try
+                {
+                    var timespan = TimeSpan.FromDays((double)value * multiplier);
 
-                return timespan;
+                    return timespan;
+                }
+                catch (OverflowException)
+                {
+                    return TimeSpan.MaxValue;
+                }
             }
 
             // Reached for an uppercase suffix. Here an overflow is caught and falls through to
