@@ -610,11 +610,12 @@ public class SqliteDatabase
 
     public int ExecuteAndCount(SqliteDatabase2 connection, string query, params object[] cmdParameters)
     {
+        int count;
         using (CommandExecutor executor = connection.CreateCommand(query, cmdParameters))
         {
-            executor.ExecuteNonQuery2();
+            count = executor.ExecuteNonQuery2();
         }
-        return ReadProductVersion(connection);
+        return count;
     }
 
     public object ExecuteScalar(CommandDefinition command)
