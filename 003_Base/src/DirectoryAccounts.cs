@@ -41,7 +41,7 @@ public static class DirectoryAccounts
 
         DirectoryEntry machine = null;
 
-        string cn = string.Format(Messages.CommonNameFormat(), machineName);
+        string cn = string.Format(Messages.CommonNameFormat(), Esc(machineName));
 
         string query = string.Format(Messages.SearchFilterFormat(), LDAPEscape(deviceId));
 
