@@ -21,7 +21,7 @@ public class EncryptingStream : Stream
     public byte[] GetKey() { return m_key; }
 
     public EncryptingStream(Stream target, EncryptionAlgorithm algo, byte[] key) : this(target, algo, key, null, false, false) { }
-    public EncryptingStream(Stream target, EncryptionAlgorithm algo, byte[] key, bool sendIV) : this(target, algo, key, null, false, false) { }
+    public EncryptingStream(Stream target, EncryptionAlgorithm algo, byte[] key, bool sendIV) : this(target, algo, key, null, false, sendIV) { }
     public EncryptingStream(Stream target, EncryptionAlgorithm algo, byte[] key, byte[] iv, byte[] ivKey) : this(target, algo, key, iv, false, false) { }
 
     public EncryptingStream(Stream target, EncryptionAlgorithm algo, byte[] key, byte[] iv, bool readMode, bool sendIV)
@@ -110,7 +110,7 @@ public class EncryptingStream : Stream
             int blockBytes = m_underlyingStreamPosition < count ? m_underlyingStreamPosition : count;
             if (blockBytes > 0)
             {
-                Buffer.BlockCopy(m_iv, m_iv.Length - m_underlyingStreamPosition, buffer, 0, blockBytes);
+                Buffer.BlockCopy(m_iv, m_iv.Length - m_underlyingStreamPosition, buffer, offset, blockBytes);
                 m_underlyingStreamPosition -= blockBytes;
                 offset += blockBytes;
                 count -= blockBytes;
