@@ -244,6 +244,11 @@ public class FileBackedStream : TrackedStream
     {
         try
         {
+            if (origin == SeekOrigin.End)
+            {
+                return this.buffer.Seek(this.length + offset, SeekOrigin.Begin);
+            }
+
             return this.buffer.Seek(offset, origin);
         }
         catch (Exception ex)
