@@ -79,15 +79,15 @@ public class HttpResponseWrapper : IDisposable
         {
             if (this.buffer == null)
             {
-                if (this.ContentStream.CanSeek)
+                if (this.stream.CanSeek)
                 {
-                    this.ContentStream.Position = 0L;
+                    this.stream.Position = 0L;
                 }
                 byte[] array = new byte[512];
                 using (MemoryStream memoryStream = new MemoryStream(512))
                 {
                     // Disposing here closes the source stream; later reads depend on the buffer.
-                    using (Stream contentStream = this.ContentStream)
+                    using (Stream contentStream = this.stream)
                     {
                         int count;
                         while ((count = contentStream.Read(array, 0, 512)) > 0)

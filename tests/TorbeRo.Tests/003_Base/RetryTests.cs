@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Net;
+using System.Text;
 using Xunit;
 
 namespace TorbeRo.Tests.Base
@@ -44,6 +46,14 @@ namespace TorbeRo.Tests.Base
 
             options.Reset();
             Assert.False(options.CanRetry);
+        }
+
+        [Fact]
+        public void SeekableResponseBodyReadsAsText()
+        {
+            var response = new HttpResponseWrapper(null, new MemoryStream(Encoding.UTF8.GetBytes("body")), null);
+            Assert.Equal("body", response.ReadText());
+            Assert.Equal(4, response.ContentStream.Length);
         }
     }
 }
