@@ -8,7 +8,8 @@ internal static class JsonStringEscaper
   }
 
   /// <summary>
-  /// Escapes backspace, tab, newline, form feed, carriage return and backslash. A quote character
+  /// Escapes backspace, tab, newline, form feed, carriage return and backslash, and writes other
+  /// control characters below U+0020 as \u escapes. A quote character
   /// is escaped only when it matches quoteChar. A null or empty value gives two quote characters,
   /// or an empty string without quotes.
   /// </summary>
@@ -67,7 +68,7 @@ internal static class JsonStringEscaper
           escaped = Strings.Messages.al();
           break;
         default:
-          escaped = (string) null;
+          escaped = ch < ' ' ? "\\u" + ((int) ch).ToString("x4") : (string) null;
           break;
       }
       if (escaped != null)
