@@ -365,6 +365,12 @@ public class MemoryBackedStream : TrackedStream
     {
         res = base.ToStringBuilder(res);
         res.Append(Strings.Messages.MemoryStreamHeader());
+        if (this.buffer == null)
+        {
+            res.Append(Strings.Messages.StreamDisposed());
+            return res;
+        }
+
         // The buffer may already be disposed when this is logged, so its properties can throw.
         try
         {
