@@ -106,7 +106,7 @@ public class MimeTypeCache
             {
                 m_MIMETypesMap = new CaseInsensitiveDictionary(false);
             }
-            else if(!m_MIMETypesLoaded && m_Settings.Parameters != null)
+            else if(!m_MIMETypesLoaded && m_Settings != null && m_Settings.Parameters != null)
             {
                 m_Settings.Parameters = null;
             }
