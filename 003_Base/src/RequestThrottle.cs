@@ -42,12 +42,12 @@ public class RequestThrottle
         {
             long ticks = DateTime.UtcNow.Ticks;
             this.current++;
-            if (this.current >= this.slots)
+            if (this.current >= this.timestamps.Length)
             {
                 this.current = 0;
             }
             this.oldest++;
-            if (this.oldest >= this.slots)
+            if (this.oldest >= this.timestamps.Length)
             {
                 this.oldest = 0;
             }

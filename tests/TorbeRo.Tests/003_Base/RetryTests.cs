@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -54,6 +55,18 @@ namespace TorbeRo.Tests.Base
             var response = new HttpResponseWrapper(null, new MemoryStream(Encoding.UTF8.GetBytes("body")), null);
             Assert.Equal("body", response.ReadText());
             Assert.Equal(4, response.ContentStream.Length);
+        }
+
+        [Fact]
+        public void OneSlotThrottleWaitsOnlyForTheSecondRequestInTheWindow()
+        {
+            var throttle = new RequestThrottle(1, 2000);
+            var clock = Stopwatch.StartNew();
+            throttle.WaitForSlot();
+            Assert.True(clock.ElapsedMilliseconds < 1000);
+
+            throttle.WaitForSlot();
+            Assert.True(clock.ElapsedMilliseconds >= 1900);
         }
     }
 }
