@@ -165,82 +165,88 @@ public class ScheduleWatcher
             mInRun = true;
         }
         DateTime now = DateTime.Now;
-        lock (SyncObject)
+        try
         {
-            List<ScheduleEntry> activeSchedulers = new List<ScheduleEntry>();
-            List<ScheduleEntry> executableSchedulers = new List<ScheduleEntry>();
-
-            foreach (ScheduleEntry config in GetItems())
+            lock (SyncObject)
             {
-                DateTime executeAt = mSchedulerItems[config];
-                // Due only when the run time falls in (last tick, now]. Each time fires once, and
-                // times that were already past when tracked do not fire.
-                if (mLastRun < executeAt && now >= executeAt)
+                List<ScheduleEntry> activeSchedulers = new List<ScheduleEntry>();
+                List<ScheduleEntry> executableSchedulers = new List<ScheduleEntry>();
+
+                foreach (ScheduleEntry config in GetItems())
                 {
-                    executableSchedulers.Add(config);
-                    if (config.IsActive)
+                    DateTime executeAt = mSchedulerItems[config];
+                    // Due only when the run time falls in (last tick, now]. Each time fires once, and
+                    // times that were already past when tracked do not fire.
+                    if (mLastRun < executeAt && now >= executeAt)
                     {
-                        activeSchedulers.Add(config);
-                        Logger2.Trace(Strings.Messages.strTimeTriggered, config);
+                        executableSchedulers.Add(config);
+                        if (config.IsActive)
+                        {
+                            activeSchedulers.Add(config);
+                            Logger2.Trace(Strings.Messages.strTimeTriggered, config);
+                        }
+                        else
+                        {
+                            // Inactive entries are not reported as active; they are rescheduled and
+                            // stay tracked.
+                            mSchedulerItems[config] = config.GetNextRunFromNow();
+                            Logger2.Trace(Strings.Messages.strTimeTriggeredChanged, config, FormatTime(mSchedulerItems[config]));
+                        }
+                    }
+                }
+
+                // one group per id, the entry with the lowest sort order wins
+                var executableTasks = new Dictionary<Guid, ScheduleEntryEventArgs>();
+                foreach (ScheduleEntry config in executableSchedulers)
+                {
+                    if (executableTasks.ContainsKey(config.Id))
+                    {
+                        ScheduleEntry cancelled;
+                        // For each Id, the entry with the lower sort order is kept, and the other one
+                        // is only logged as cancelled.
+                        if (executableTasks[config.Id].GetEntry().GetSortOrder() > config.GetSortOrder())
+                        {
+                            cancelled = executableTasks[config.Id].GetEntry();
+                            executableTasks[config.Id].SetEntry(config);
+                        }
+                        else
+                        {
+                            cancelled = config;
+                        }
+                        Logger2.Trace(Strings.Messages.strScheduleCancelPriority, cancelled, executableTasks[config.Id].GetEntry());
                     }
                     else
                     {
-                        // Inactive entries are not reported as active; they are rescheduled and
-                        // stay tracked.
-                        mSchedulerItems[config] = config.GetNextRunFromNow();
-                        Logger2.Trace(Strings.Messages.strTimeTriggeredChanged, config, FormatTime(mSchedulerItems[config]));
+                        executableTasks[config.Id] = new ScheduleEntryEventArgs(config);
                     }
                 }
-            }
 
-            // one group per id, the entry with the lowest sort order wins
-            var executableTasks = new Dictionary<Guid, ScheduleEntryEventArgs>();
-            foreach (ScheduleEntry config in executableSchedulers)
-            {
-                if (executableTasks.ContainsKey(config.Id))
+                // Active entries are removed before being reported. Re-tracking, if any, has to happen
+                // in the handlers.
+                foreach (ScheduleEntry config in activeSchedulers)
                 {
-                    ScheduleEntry cancelled;
-                    // For each Id, the entry with the lower sort order is kept, and the other one
-                    // is only logged as cancelled.
-                    if (executableTasks[config.Id].GetEntry().GetSortOrder() > config.GetSortOrder())
+                    UntrackItem(config);
+                }
+
+                foreach (var item in executableTasks.Values)
+                {
+                    // Local copy so a handler being removed at the same moment cannot cause a null
+                    // call.
+                    DueGroupHandler handlers = mDueHandlers;
+                    if (handlers != null)
                     {
-                        cancelled = executableTasks[config.Id].GetEntry();
-                        executableTasks[config.Id].SetEntry(config);
+                        handlers(null, item);
                     }
-                    else
-                    {
-                        cancelled = config;
-                    }
-                    Logger2.Trace(Strings.Messages.strScheduleCancelPriority, cancelled, executableTasks[config.Id].GetEntry());
                 }
-                else
-                {
-                    executableTasks[config.Id] = new ScheduleEntryEventArgs(config);
-                }
-            }
-
-            foreach (var item in executableTasks.Values)
-            {
-                // Local copy so a handler being removed at the same moment cannot cause a null
-                // call.
-                DueGroupHandler handlers = mDueHandlers;
-                if (handlers != null)
-                {
-                    handlers(null, item);
-                }
-            }
-
-            // Active entries are removed after being reported. Re-tracking, if any, has to happen
-            // in the handlers.
-            foreach (ScheduleEntry config in activeSchedulers)
-            {
-                UntrackItem(config);
             }
         }
-        // Set only after the run ends; runs that were skipped leave mLastRun unchanged, so their
-        // window is covered by the next tick.
-        mLastRun = now;
-        mInRun = false;
+        finally
+        {
+            // Set only after the run ends; runs that were skipped leave mLastRun unchanged, so their
+            // window is covered by the next tick.
+            mLastRun = now;
+            mInRun = false;
+        }
     }
 
     public string FormatTime(DateTime time)
