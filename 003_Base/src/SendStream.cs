@@ -1458,6 +1458,7 @@ public class SourcePumpStream : PumpedStream
 	{
 		if (disposing)
 		{
+			this.Cancel();
 			if (this.forwardStream != null)
 			{
 				this.forwardStream.Dispose();
