@@ -260,7 +260,7 @@ public class SecurityGroup : ACLPrincipal
     /// </summary>
     public override int GetHashCode()
     {
-        return _ID.GetHashCode();
+        return _ID == null ? 0 : _ID.GetHashCode();
     }
 
     public override bool Equals(object obj)
@@ -316,7 +316,7 @@ public class SecurityGroupEntry : ACLPrincipal
 
     public override int GetHashCode()
     {
-        return _ID.GetHashCode();
+        return _ID == null ? 0 : _ID.GetHashCode();
     }
 
     public override bool Equals(object obj)

@@ -182,9 +182,9 @@ namespace TorbeRo.Base.Data
         /// </summary>
         public override int GetHashCode()
         {
-            // Hashes only the ID and throws when it is null. Equals also checks type and IsGroup,
+            // Hashes only the ID, or zero when it is null. Equals also checks type and IsGroup,
             // so equal objects still hash alike.
-            return _id.GetHashCode();
+            return _id == null ? 0 : _id.GetHashCode();
         }
 
         /// <summary>
@@ -406,8 +406,7 @@ namespace TorbeRo.Base.Data
         /// </summary>
         public override int GetHashCode()
         {
-            // Throws when the email address is null.
-            return _emailAddress.GetHashCode();
+            return _emailAddress == null ? 0 : _emailAddress.GetHashCode();
         }
 
         /// <summary>
