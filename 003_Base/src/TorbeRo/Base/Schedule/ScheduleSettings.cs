@@ -488,10 +488,19 @@ namespace TorbeRo.Base.Schedule
             if (StopAfter != other.StopAfter)
                 return -1;
 
+            if (DailyRecurrence != other.DailyRecurrence)
+                return -1;
+
             // Only the fields listed here are compared for windowed schedules.
             if (DailyRecurrence)
             {
                 if (DailyFromHour != other.DailyFromHour)
+                    return -1;
+
+                if (DailyFromMinutes != other.DailyFromMinutes)
+                    return -1;
+
+                if (DailyTillHour != other.DailyTillHour)
                     return -1;
 
                 if (DailyTillMinutes != other.DailyTillMinutes)
