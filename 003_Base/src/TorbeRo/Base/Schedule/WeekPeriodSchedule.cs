@@ -60,9 +60,9 @@ namespace TorbeRo.Base.Schedule
       if (!WeekDays.Contains(dow))
         return false;
 
-      // This compares whole DateTime values, not TimeOfDay. It relies on both values carrying the
-      // same date part, as they do when both are parsed from the serialization strings.
-      if (DayFinishTime >= DayStartTime)
+      // This compares TimeOfDay only, so the date parts of the two values do not affect whether
+      // the window wraps past midnight.
+      if (DayFinishTime.TimeOfDay >= DayStartTime.TimeOfDay)
       {
         if (date.TimeOfDay >= DayStartTime.TimeOfDay && date.TimeOfDay < DayFinishTime.TimeOfDay)
           return true;
