@@ -266,9 +266,10 @@ public class RequestClient
         ApiResponse response = null;
         var attemptCount = 0;
         Exception lastException = null;
-        // Runs one attempt. It returns null only for a transient failure that may still be
-        // retried, turns any failure after cancellation into OperationCanceledException, and
-        // rethrows everything else.
+        var asyncStarted = false;
+        // Runs one attempt. It returns null for a transient failure that may still be retried and
+        // for a request whose callback gets the response, turns any failure after cancellation
+        // into OperationCanceledException, and rethrows everything else.
         Fn<RequestBuilder, ApiResponse> send = delegate (RequestBuilder current)
         {
             try
@@ -277,7 +278,9 @@ public class RequestClient
                 // Counted before SendOnce so the count includes attempts that throw; it feeds the
                 // "failed after N attempts" message.
                 attemptCount++;
-                return SendOnce(current);
+                var sent = SendOnce(current);
+                asyncStarted = sent == null && current.Callback != null;
+                return sent;
             }
             catch (Exception ex)
             {
@@ -307,7 +310,7 @@ public class RequestClient
 
         // Loops while the last attempt threw a transient error (send returned null) or the server
         // answered 500, 503, 502 or 504; any other status, including 4xx, ends the loop at once.
-        while (response == null || CollectionHelper.IsOneOf(response.Status, new object[] { HttpStatusInfo.InternalServerError, HttpStatusInfo.ServiceUnavailable, HttpStatusInfo.BadGateway, HttpStatusInfo.GatewayTimeout }))
+        while ((response == null && !asyncStarted) || (response != null && CollectionHelper.IsOneOf(response.Status, new object[] { HttpStatusInfo.InternalServerError, HttpStatusInfo.ServiceUnavailable, HttpStatusInfo.BadGateway, HttpStatusInfo.GatewayTimeout })))
         {
             // Records one failure per failed attempt, so a request that fails three times and then
             // succeeds counts three failures before its success.
@@ -423,7 +426,7 @@ public class RequestClient
             {
                 RequestStatistics.Instance.RecordSuccess(GetRequestKey(request));
             }
-            else if (!failureRecorded)
+            else if (!failureRecorded && !asyncStarted)
             {
                 RequestStatistics.Instance.RecordFailure(GetRequestKey(request));
             }
@@ -628,7 +631,21 @@ public class RequestClient
                     return;
                 }
 
-                var asyncResult = ReadResponse(webRequest, asyncResponse, asyncError, request.BufferResponse, request.DownloadProgress, request.Cancellation);
+                ApiResponse asyncResult;
+
+                try
+                {
+                    asyncResult = ReadResponse(webRequest, asyncResponse, asyncError, request.BufferResponse, request.DownloadProgress, request.Cancellation);
+                }
+                catch (OperationCanceledException)
+                {
+                    return;
+                }
+                catch (Exception ex)
+                {
+                    asyncResult = new ApiResponse(HttpStatusInfo.Unreachable, new CaseInsensitiveDictionary(false), CollectionHelper.ToStream(ex.Message ?? string.Empty), ex);
+                }
+
                 callback(asyncResult);
             };
 
