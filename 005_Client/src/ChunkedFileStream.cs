@@ -69,7 +69,7 @@ public class ChunkedFileStream : Stream
             throw new ArgumentOutOfRangeException(StringTable.GetString7());
         }
 
-        this.length = len;
+        this.length = (len == -1) ? agrLength - (offs == -1 ? 0 : offs) : len;
 
         // if we are doing partial streaming, i.e. if either offsets were not -1
         if (!((offs == -1) && (len == -1)))
