@@ -261,6 +261,7 @@ public class CommandQueueManager
         {
             lock (this._queue)
             {
+                num = this._queue.IndexOf(queue_item);
                 if (-1 != num && num < this._queue.Count)
                 {
                     item = this._queue[num].Command;
