@@ -163,8 +163,8 @@ public class CompareCommand : CommandBase {
                 }
             }
         } finally {
-            if (GetUseCompression() != null) {
-                GetUseCompression().ProgressTerminate();
+            if (GetEncryptionSettings() != null) {
+                GetEncryptionSettings().ProgressTerminate();
             }
         }
     }
