@@ -29,7 +29,7 @@ public class ContainerHeader2 : IEncryptionSettings, IRetryable, IVersionInfo
     {
         get
         {
-            return _encryptionInfo.Algorithm;
+            return _encryptionInfo != null ? _encryptionInfo.Algorithm : EncryptionAlgorithm.None;
         }
         // Keeps the DataEncrypted flag in step with the algorithm, so None means WriteTo and
         // OpenContentStream skip encryption.
