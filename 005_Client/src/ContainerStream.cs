@@ -333,7 +333,8 @@ public class ContainerStream : Stream, IContainerStream {
       finally {
         // The outermost wrapper is closed first, then the inner wrappers.
         if (m_newInputStream != null) {
-          m_newInputStream.Close();
+          if (m_isNew || m_newInputStream != m_inputStream)
+            m_newInputStream.Close();
           m_newInputStream = null;
         }
 
