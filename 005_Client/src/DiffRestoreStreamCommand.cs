@@ -46,6 +46,7 @@ public class DiffRestoreStreamCommand : DiffRestoreCommand {
                     return;
                 }
 
+                using (inputStream) {
                 List<BlockLookup> diffContainers = new List<BlockLookup>();
 
                 var srcFileContainer = new StreamBlockSource(inputStream);
@@ -112,9 +113,11 @@ public class DiffRestoreStreamCommand : DiffRestoreCommand {
                         }
                     }
 
-                    // A missing block is logged and skipped, which shifts every later write.
+                    // A missing block is logged and filled with zeros, so later writes keep their offsets.
                     if (!isBlockFound) {
                         Logger.b(Resources2.StringTable.GetString99(), currentPosition);
+                        int missingLength = (int) Math.Min((long) blockSize, dataSize - currentPosition);
+                        outputStream.Write(new byte[missingLength], 0, missingLength);
                     }
                     ((DiffRestoreCommand)(this)).ApplyPosition(checked ((long)(1.0 * TotalSize * currentPosition / dataSize)));
                 }
@@ -124,6 +127,7 @@ public class DiffRestoreStreamCommand : DiffRestoreCommand {
                 }
 
                 outputStream.Flush();
+                }
             }
             }
             catch {
