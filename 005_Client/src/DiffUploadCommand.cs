@@ -104,9 +104,8 @@ public class DiffUploadCommand : CommandBase {
                     if (!bfile.ValidateTotalLength(ProcessedBytes))
                         throw new System.Exception(String.Format("Failed to create file {0}", StringTable.GetString167()));
 
-                    // Position already adds UploadedBytes, so this line increases the value rather
-                    // than copying it.
-                    this.UploadedBytes = this.Position;
+                    // Records the base position reached by the data upload.
+                    this.UploadedBytes = base.Position;
 
                     // The journal is uploaded while bfile is still open, inside its using block.
                     Reset();
