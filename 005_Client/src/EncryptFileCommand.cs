@@ -93,13 +93,14 @@ internal class EncryptFileCommand : CommandBase
 	{
 		string dataPath = Settings.FullPath;
 		// The encoded file is moved aside to a suffixed name, and the decoded output is written
-		// back at the original path. The moved file is deleted in the finally block whether or not
-		// decoding succeeds.
+		// back at the original path. The moved file is deleted in the finally block when decoding
+		// succeeds, and is moved back to the original path when it does not.
 		string target = dataPath + cz.da.an();
 
 		FileInfo fileInfo = new FileInfo(dataPath);
 		// This throws if the suffixed name already exists.
 		fileInfo.MoveTo(target);
+		bool decoded = false;
 		try
 		{
 			using (LongPathFileStream sourceFileStream = new LongPathFileStream(target, FileMode.Open, FileAccess.Read, FileShare.Read))
@@ -146,11 +147,20 @@ internal class EncryptFileCommand : CommandBase
 					}
 				}
 			}
+			decoded = true;
 		}
 		finally
 		{
-			FileInfo renamedTargetFileInfo = new FileInfo(target);
-			renamedTargetFileInfo.Delete();
+			if (decoded)
+			{
+				FileInfo renamedTargetFileInfo = new FileInfo(target);
+				renamedTargetFileInfo.Delete();
+			}
+			else
+			{
+				new FileInfo(dataPath).Delete();
+				new FileInfo(target).MoveTo(dataPath);
+			}
 		}
 	}
 
