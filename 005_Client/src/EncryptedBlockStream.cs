@@ -142,8 +142,8 @@ public class EncryptedBlockStream : Stream
     public override int Read(byte[] buffer, int offset, int count)
     {
         int totalRead = 0;
-        // The number of bytes to read is taken as count minus offset, not count.
-        int remaining = checked(count - offset);
+        // The number of bytes to read is count; offset only says where in the buffer to write.
+        int remaining = count;
         int writePos = offset;
         for (int blocks = checked((int)Math.Ceiling(Convert.ToDouble(remaining) / blockSize)), i = currentBlock;
              i < checked(currentBlock + blocks) && i < blockIndexes.Length;
@@ -152,9 +152,10 @@ public class EncryptedBlockStream : Stream
             int read = 0;
             // Each pass seeks to the chosen block, plus the offset already read inside it.
             baseStream.Position = checked((long)blockIndexes[i] * blockSize + blockOffset);
-            if (remaining >= blockSize)
+            int available = checked((int)(blockSize - blockOffset));
+            if (remaining >= available)
             {
-                read = Base64Helper.ReadFully(baseStream, buffer, writePos, blockSize);
+                read = Base64Helper.ReadFully(baseStream, buffer, writePos, available);
                 blockOffset = 0L;
                 currentBlock = checked(currentBlock + 1);
             }
@@ -162,7 +163,7 @@ public class EncryptedBlockStream : Stream
             {
                 read = Base64Helper.ReadFully(baseStream, buffer, writePos, remaining);
                 // A partial read keeps the cursor in the same block, recording how far it got.
-                blockOffset = read;
+                blockOffset = checked(blockOffset + read);
             }
             totalRead = checked(totalRead + read);
             writePos = checked(writePos + read);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using TorbeRo.Client.Options;
 using Xunit;
@@ -66,6 +67,34 @@ namespace TorbeRo.Tests.Client
             Stream body = new BufferedStream(new NonSeekable(new MemoryStream(data)));
             LengthLimitedStream limited = new LengthLimitedStream(body, 100);
             Assert.Equal(100, new StreamReader(limited).ReadToEnd().Length);
+        }
+
+        [Fact]
+        public void BlockStreamReadsItsChosenBlocksInSmallPieces()
+        {
+            // Blocks 1 and 3 of 512-byte blocks, read in pieces of 300 bytes.
+            byte[] data = new byte[2048];
+            for (int i = 0; i < data.Length; i++)
+                data[i] = (byte)(i % 251);
+            byte[] expected = data.Skip(512).Take(512).Concat(data.Skip(1536)).ToArray();
+
+            // Pieces written further on in one buffer.
+            EncryptedBlockStream blocks = new EncryptedBlockStream(new MemoryStream(data), 512, 4, new uint[] { 1, 3 },
+                new TorbeRo.Base.Encryption.EncryptionSettings(), false, true, 1);
+            byte[] read = new byte[1200];
+            int total = 0, n;
+            while ((n = blocks.Read(read, total, 300)) > 0)
+                total += n;
+            Assert.Equal(expected, read.Take(total).ToArray());
+
+            // Pieces read one after another into the start of a small buffer.
+            blocks = new EncryptedBlockStream(new MemoryStream(data), 512, 4, new uint[] { 1, 3 },
+                new TorbeRo.Base.Encryption.EncryptionSettings(), false, true, 1);
+            MemoryStream joined = new MemoryStream();
+            byte[] piece = new byte[300];
+            while ((n = blocks.Read(piece, 0, 300)) > 0)
+                joined.Write(piece, 0, n);
+            Assert.Equal(expected, joined.ToArray());
         }
 
         private class NonSeekable : StreamWrapper
