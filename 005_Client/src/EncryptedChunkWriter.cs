@@ -273,6 +273,7 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
                     // Counts output bytes rather than input bytes, since the replayed amount is
                     // measured in what was already transferred.
                     localDataToUpload -= _tempStream.Position;
+                    if (localDataToUpload > 0 && (copied == 0 || needToWrited == _fileLength)) return false;
                 }
 
                 bytesToUpload -= needToWrited;
@@ -296,18 +297,19 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
 
                 Logger.A(Resources2.StringTable.GetString57(), removeFromBytes);
                 Base64Helper.A(_tempStream, _tempStream.Position - removeFromBytes, 0, removeFromBytes, abortFlag);
-                // A zero-length file is not marked final here, so the loop below still emits one
-                // empty chunk.
-                bool isFinalChunk = bytesToUpload == 0 && _fileLength > 0;
+                // The loop below always runs at least once, so an empty file still emits one
+                // empty chunk and output left over from the replay is still sent.
+                bool replayedAll = bytesToUpload == 0 && _fileLength > 0;
+                bool isFinalChunk = false;
 
                 bool isCancelled = false;
                 while (!isFinalChunk && !isCancelled)
                 {
                     // Reads at most BUFFER_SIZE and never more than bytesToUpload.
-                    long currentRead = CopyStreamRange(_inputStream, _outputStream, BUFFER_SIZE, bytesToUpload, abortFlag);
+                    long currentRead = replayedAll ? 0 : CopyStreamRange(_inputStream, _outputStream, BUFFER_SIZE, bytesToUpload, abortFlag);
                     // Reaching end of input early also ends the transfer. The log records the
                     // bytes still expected.
-                    if (currentRead == 0)
+                    if (currentRead == 0 && !replayedAll)
                     {
                         isFinalChunk = true;
                         Logger.a(String.Format(Resources2.StringTable.GetString58(), uploadedBytes, bytesToUpload));
@@ -323,7 +325,7 @@ public class EncryptedChunkWriter : IStreamTransfer, IDisposable
 
                     // The transforms must be finalized before BufferData, so their trailing bytes
                     // land in the last chunk.
-                    if (isFinalChunk)
+                    if (isFinalChunk && !replayedAll)
                     {
                         if (_compress)
                         {
