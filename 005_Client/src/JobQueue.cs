@@ -135,7 +135,7 @@ public class JobQueue
         if (mE.GetCommand().Condition() != null) {
             Logger.Info(string.Format(StringTable.GetString172(), mE.GetItems().Count));
             // Above 100 items the list is enqueued in groups of 100, e.g. 250 items become batches
-            // of 100, 100 and 50, and the queue is not woken on this path.
+            // of 100, 100 and 50.
             if (mE.GetItems().Count > 100) {
                 int batchIndex = 0;
                 int endIndex;
