@@ -46,7 +46,7 @@ public class LengthLimitedStream : StreamWrapper
             return n;
         }
         if (this.Position < this.Length)
-            return InnerStream.Read(buffer, offset, count);
+            return InnerStream.Read(buffer, offset, (int)Math.Min(count, this.Length - this.Position));
         return 0;
     }
 
