@@ -28,7 +28,7 @@ public class ParallelDownload : ParallelCopyCommand
         // so 100 MB with a 30 MB minimum gives 3 parts.
         var chunksCount = fileSize / ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.MinDownloadChunkSize;
         if (chunksCount < ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ThreadCount)
-            threadCount = (int)chunksCount;
+            threadCount = (int)Math.Max(1, chunksCount);
         else
             threadCount = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ThreadCount;
 
