@@ -84,7 +84,8 @@ public class SaveAclCommand : CommandBase
 			Logger.Debug(
 			  TorbeRo.Client.Properties.Resources.strFileSystemDoesntSupportAcl);
 
-			// This early return does not signal the completion event.
+			// This early return signals the completion event first.
+			SignalCompletion();
 			return;
 		}
 
