@@ -13,10 +13,13 @@ public class SignalingOperation : OperationBase
 
 	protected override void OnExecute()
 	{
-		if (Bgl is PendingWork) {
-			PendingWork pendingWork = (PendingWork)Bgl;
-			pendingWork.A();
-			// Set only after A returns; if A throws or Bgl is not PendingWork, waiters are never
+		try {
+			if (Bgl is PendingWork) {
+				PendingWork pendingWork = (PendingWork)Bgl;
+				pendingWork.A();
+			}
+		} finally {
+			// Set whether A returns, A throws or Bgl is not PendingWork, so waiters are always
 			// released.
 			SignalDone();
 		}
