@@ -68,11 +68,11 @@ public class StreamChunker : IDisposable
     }
 
     /// <summary>
-    /// Returns false when there are no streams, and also when exactly one stream holds data.
+    /// Returns false when there are no streams, and also when the only stream is empty.
     /// </summary>
     public bool HasContent()
     {
-        if (m_streams.Count == 0 || ((m_streams.Count == 1 && m_streams[0].Length > 0)))
+        if (m_streams.Count == 0 || ((m_streams.Count == 1 && m_streams[0].Length == 0)))
         {
             return false;
         }
