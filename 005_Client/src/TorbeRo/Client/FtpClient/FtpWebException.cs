@@ -99,6 +99,7 @@ namespace TorbeRo.Client.FtpClient
       // Copies the wrapped response because the new Response property hides the base one, which
       // this constructor never sets.
       this.response =  (innerException == null) ? null : innerException.Response;
+      this.status = (innerException == null) ? base.Status : innerException.Status;
     }
 
     /// <summary>
