@@ -68,14 +68,16 @@ namespace TorbeRo.Client.Options
                 {
                     if (m_password == null)
                     {
-                        // If decryption fails, the password becomes an empty string rather than
-                        // throwing, and that result is cached.
+                        // If there is no stored value, the password becomes an empty string and
+                        // that result is cached; a stored value that fails to decrypt throws.
                         try
                         {
                             m_password = Settings.Decrypt(m_passwordEncrypted);
                         }
                         catch
                         {
+                            if (!string.IsNullOrEmpty(m_passwordEncrypted))
+                                throw;
                             m_password = string.Empty;
                         }
                     }
