@@ -87,5 +87,14 @@ namespace TorbeRo.Tests.Client
             Assert.False(stored.Compare(viaGateway));
             Assert.False(stored.Compare(new WalrusSettings { AWSKey = "k", AWSSecret = "s" }));
         }
+
+        [Fact]
+        public void ACloneKeepsTheAccountsStoredFields()
+        {
+            GoogleSettings google = new GoogleSettings { ProjectID = "p", AuthType = GoogleAuthType.OAuth20, RefreshToken = "token" };
+            GoogleSettings googleCopy = (GoogleSettings)google.Clone();
+            Assert.Equal("token", googleCopy.RefreshToken);
+            Assert.True(google.Compare(googleCopy));
+        }
     }
 }

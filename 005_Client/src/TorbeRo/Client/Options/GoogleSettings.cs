@@ -183,6 +183,7 @@ namespace TorbeRo.Client.Options
 
             OAuth20AppType = onion.OAuth20AppType;
             ProjectID = onion.ProjectID;
+            RefreshTokenEncrypted = onion.RefreshTokenEncrypted;
         }
 
         public override object Clone()
