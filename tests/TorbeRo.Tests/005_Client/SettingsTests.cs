@@ -95,6 +95,9 @@ namespace TorbeRo.Tests.Client
             GoogleSettings googleCopy = (GoogleSettings)google.Clone();
             Assert.Equal("token", googleCopy.RefreshToken);
             Assert.True(google.Compare(googleCopy));
+
+            OpenStackSettings swift = new RackSpaceSettings { UserName = "u", RegionSeparator = "::" };
+            Assert.Equal("::", ((OpenStackSettings)swift.Clone()).RegionSeparator);
         }
     }
 }

@@ -177,6 +177,7 @@ namespace TorbeRo.Client.Options
 			TenantType = clodo.TenantType;
 			AuthType = clodo.AuthType;
 			UseInternalUrls = clodo.UseInternalUrls;
+			RegionSeparatorString = clodo.RegionSeparatorString;
 			base.PopulateFrom(sheep);
 		}
 
