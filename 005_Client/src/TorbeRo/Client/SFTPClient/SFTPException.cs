@@ -19,10 +19,12 @@ namespace TorbeRo.Client.SFTPClient
         private const int FORMAT_MESSAGE_IGNORE_INSERTS = 0x00000200;
 
         [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        public static extern int FormatMessage(int dwFlags, int lpSource, int dwMessageId, int dwLanguageId, out StringBuilder lpBuffer, int dwSize, IntPtr lpArguments);
+        public static extern int FormatMessage(int dwFlags, int lpSource, int dwMessageId, int dwLanguageId, out IntPtr lpBuffer, int dwSize, IntPtr lpArguments);
+        [DllImport("kernel32.dll")]
+        private static extern IntPtr LocalFree(IntPtr hMem);
         internal static string GetWin32Message(int errorCode)
         {
-            StringBuilder lpMsgBuf;
+            IntPtr lpMsgBuf;
             // 0x1300 is the three FORMAT_MESSAGE constants above combined: 0x1000 | 0x200 | 0x100.
             int num = FormatMessage(0x1300, 0, errorCode, 0, out lpMsgBuf, 0, IntPtr.Zero);
             try
@@ -42,8 +44,11 @@ namespace TorbeRo.Client.SFTPClient
             string str2 = null;
             // Returns null when no text was produced, and callers treat that as having no system
             // message.
-            if (lpMsgBuf != null)
-                str2 = lpMsgBuf.ToString().Trim();
+            if (num != 0 && lpMsgBuf != IntPtr.Zero)
+            {
+                str2 = Marshal.PtrToStringAuto(lpMsgBuf, num).Trim();
+                LocalFree(lpMsgBuf);
+            }
             return str2;
         }
 
