@@ -155,6 +155,15 @@ internal class CacheEntry : ICacheWriter, IFileWriter, IEntry
 		lock (syncObj)
 		{
 			CacheChunk driveStream = (CacheChunk)sender;
+			// The newest chunk stays in the map while older chunks remain, so the next change sees
+			// it as deleted and downloads the content again; until then reads go to the storage and
+			// a close uploads nothing.
+			if (driveStream.Index == maxLiveStreamId && myStreams.Count > 1)
+			{
+				IsReady = false;
+				driveStream.SetPending(false);
+				return;
+			}
 			myStreams.Remove(driveStream.Index);
 			if (myStreams.Count == 0)
 			{
