@@ -196,9 +196,8 @@ internal class CacheFolder : ICacheClient
 			{
 				cache.Remove(prevName);
 				value.Rename(nextName);
-				// Add throws if nextName is already cached, and by then prevName has been removed
-				// and the entry renamed.
-				cache.Add(nextName, value);
+				// An entry already cached under nextName is replaced by the renamed one.
+				cache[nextName] = value;
 			}
 		}
 	}
