@@ -595,8 +595,8 @@ public class CachedFolder : FolderBase, IPathTranslator
         for (int i = 0; i < g.Length; i++)
         {
             char chr = g[i];
-            // Only U+0000 and U+0001 are escaped here, as "%00" and "%01".
-            if (chr <= '\x0001')
+            // Control characters U+0000 to U+001F are escaped here, as "%00" to "%1F".
+            if (chr <= '\x001F')
             {
                 builder.AppendFormat("%{0:X2}", (int)chr);
                 continue;
