@@ -9,8 +9,8 @@ namespace TorbeRo.CbfsInterface.Cbfs {
     public enum DriverStatus {
         NotInstalled = 0,
         Stopped = 1,
-        StopPending = 2,
-        StartPending = 3,
+        StopPending = 3,
+        StartPending = 2,
         Running = 4,
         ContinuePending = 5,
         PausePending = 6,
