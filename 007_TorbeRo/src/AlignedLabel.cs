@@ -37,6 +37,9 @@ public partial class AlignedLabel : Control
         {
             textAlign = value;
             UpdateAlignment();
+            UpdateTextRectangle();
+            InvalidateParentArea();
+            Invalidate();
         }
     }
 
