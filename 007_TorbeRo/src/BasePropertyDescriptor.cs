@@ -214,11 +214,15 @@ internal class WrappedPropertyDescriptor : PropertyDescriptor
         }
         catch(Exception exception)
         {
-            // Reference comparison: the error is stored only when the property still reports the
-            // same object as the rejected value.
-            if (_baseProperty.GetValue(component) == value)
+            // Value comparison: the error is stored only when the property still reports the
+            // rejected value; otherwise the exception is passed on to the caller.
+            if (object.Equals(_baseProperty.GetValue(component), value))
             {
                 ((FilteredDescriptor)component).SetError(base.Name, exception);
+            }
+            else
+            {
+                throw;
             }
         }
     }
