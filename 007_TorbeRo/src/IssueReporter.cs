@@ -129,7 +129,7 @@ public class IssueReporter
             }
             else
             {
-                // A submit that returns false still counts as success here. It is only logged.
+                // A submit that returns false arrives as an exception in Result, so this is success.
                 args = new ReportCompletedEventArgs();
             }
 
@@ -197,6 +197,7 @@ public class IssueReporter
             if (!result)
             {
                 DiagnosticLog.LogError(StringTable.GetText110(), GetComment());
+                e.Result = new InvalidOperationException("Report submission failed with error code " + errorCode);
             }
         }
         catch (Exception ex)
