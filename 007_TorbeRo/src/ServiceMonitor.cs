@@ -84,7 +84,8 @@ public class ServiceMonitor
 
             if (null != controller)
             {
-                controller.Stop();
+                if (controller.Status != ServiceControllerStatus.Stopped)
+                    controller.Stop();
                 // Waits at most 30 seconds. If the service is not stopped by then, WaitForStatus
                 // throws and the exception is logged and rethrown.
                 controller.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 30));
