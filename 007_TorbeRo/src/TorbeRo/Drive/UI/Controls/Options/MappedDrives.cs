@@ -531,12 +531,14 @@ namespace TorbeRo.Drive.UI.Controls.Options
                         if (driveStatus == DriveState.Unmounted)
                         {
                             row.Cells["clmIsMapped"].Value = false;
-                            row.Cells["clmCloudType"].Value = ImageUtils.ToGrayscale(CloudStorageHelper.StoragesResources[cloudType].Image16);
+                            if (cloudType != CloudType.Unknown)
+                                row.Cells["clmCloudType"].Value = ImageUtils.ToGrayscale(CloudStorageHelper.StoragesResources[cloudType].Image16);
                         }
                         if (driveStatus == DriveState.Mounted)
                         {
                             row.Cells["clmIsMapped"].Value = true;
-                            row.Cells["clmCloudType"].Value = CloudStorageHelper.StoragesResources[cloudType].Image16;
+                            if (cloudType != CloudType.Unknown)
+                                row.Cells["clmCloudType"].Value = CloudStorageHelper.StoragesResources[cloudType].Image16;
                         }
                         break;
                     }
