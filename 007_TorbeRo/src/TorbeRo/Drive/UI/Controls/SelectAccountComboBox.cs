@@ -215,6 +215,10 @@ namespace TorbeRo.Drive.UI.Controls
         {
             if (Items.Count > 0 && Items[0] == SelectStringItem)
             {
+                if (m_prevSelectedIndex > 0)
+                {
+                    m_prevSelectedIndex--;
+                }
                 RemoveItemAt(0);
             }
             base.OnDropDown(e);
