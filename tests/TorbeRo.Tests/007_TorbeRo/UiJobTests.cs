@@ -118,6 +118,10 @@ namespace TorbeRo.Tests.UI
             }
             string path = browse.SelectedPath;
             Assert.EndsWith("browse", path);
+            // Escape cancels the dialog rather than confirming the selection.
+            Forms.GetType("System.Windows.Forms.Form").GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(browse, new[] { Enum.Parse(Forms.GetType("System.Windows.Forms.Keys"), "Escape") });
+            Assert.Equal("Cancel", browse.DialogResult.ToString());
             browse.Dispose();
 
             dynamic dialog = new MappedDriveDialog();

@@ -147,7 +147,7 @@ namespace TorbeRo.Drive.UI.Dialogs
             // BrowseFolder
             // 
             resources.ApplyResources(this, "$this");
-            this.CancelButton = this.btnOK;
+            this.CancelButton = this.btnCancel;
             this.Controls.Add(this.browserTree);
             this.Controls.Add(this.lblDescription);
             this.Controls.Add(this.line);
