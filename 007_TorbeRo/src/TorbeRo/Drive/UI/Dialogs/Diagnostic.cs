@@ -98,8 +98,8 @@ namespace TorbeRo.Drive.UI.Dialogs
             try
             {
                 m_feedbackHelper.SetIncludeLog(true);
-                m_feedbackHelper.SetEmail(textUserName.Text.Trim());
-                m_feedbackHelper.SetFullName(textUserEmail.Text.Trim());
+                m_feedbackHelper.SetEmail(textUserEmail.Text.Trim());
+                m_feedbackHelper.SetFullName(textUserName.Text.Trim());
                 m_feedbackHelper.SetComment(textBox.Text.Trim());
                 m_feedbackHelper.SetIncludeDump(false);
                 m_feedbackHelper.SendReport();
