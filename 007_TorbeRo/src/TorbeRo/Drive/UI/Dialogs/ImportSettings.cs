@@ -239,8 +239,8 @@ namespace TorbeRo.Drive.UI.Dialogs
 
                 this.Cursor = Cursors.WaitCursor;
 
+                using ( SettingsFileStream fileStream = new SettingsFileStream(this.SettingsFilePath, FileMode.Open, FileAccess.Read) )
                 {
-                    SettingsFileStream fileStream = new SettingsFileStream(this.SettingsFilePath, FileMode.Open, FileAccess.Read);
 
                     XmlDocument doc = new XmlDocument();
                     // A null resolver keeps the loader from fetching external DTDs or entities.
