@@ -57,15 +57,18 @@ namespace TorbeRo.Drive.UI.Dialogs
 
         private void bwReadStatus_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            // Runs off the UI thread, so it only swaps the field. The list control is touched in
-            // RunWorkerCompleted.
-            this.opsStatus = RemoteDriveClient.Instance().GetOperations();
+            // Runs off the UI thread, so it only returns the result. The field and the list
+            // control are touched in RunWorkerCompleted.
+            e.Result = RemoteDriveClient.Instance().GetOperations();
         }
 
         private void bwReadStatus_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             // The list size comes from the new snapshot before repainting, so rows are requested
             // only for indexes that exist.
+            if (e.Error != null || e.Result == null)
+                return;
+            this.opsStatus = (List<OperationInfo>)e.Result;
             unfinishedOps.VirtualListSize = opsStatus.Count;            
             unfinishedOps.Refresh();
         }
