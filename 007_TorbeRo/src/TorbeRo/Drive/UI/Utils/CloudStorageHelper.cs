@@ -360,8 +360,8 @@ namespace TorbeRo.Drive.UI.Utils
         }
 
         /// <summary>
-        /// The 32-pixel list holds two images per provider. For S3 these are "S3" and "S3_add", so
-        /// it has twice as many entries as the provider count.
+        /// The 32-pixel list holds up to two images per provider. For S3 these are "S3" and "S3_add".
+        /// The "_add" image is only added when ImageAdd32 is set.
         /// </summary>
         public static ImageList ImageList32
         {
@@ -377,7 +377,8 @@ namespace TorbeRo.Drive.UI.Utils
                         m_imageList32.Images.Add(item.Key.ToString(), item.Value.Image32);
                         // The "_add" key comes from ImageAdd32. None of the catalogue entries
                         // above assign that property.
-                        m_imageList32.Images.Add(item.Key.ToString() + "_add", item.Value.ImageAdd32);
+                        if (item.Value.ImageAdd32 != null)
+                            m_imageList32.Images.Add(item.Key.ToString() + "_add", item.Value.ImageAdd32);
                     }
                 }
                 return m_imageList32;
