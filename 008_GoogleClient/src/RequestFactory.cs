@@ -84,14 +84,14 @@ public class RequestFactory
 			optionsCName = uri.Host;
 		}
 
-		// The port is written out only when it differs from the default. Only that form is
-		// lowercased, which also lowercases the path and query.
+		// The port is written out only when it differs from the default. In that form the
+		// scheme and host are lowercased; the path and query are kept.
 		if (uri.IsDefaultPort)
 		{
 			return String.Format(StringTable.DecodedText112(), scheme, optionsCName, uri.PathAndQuery);
 		}
 
-		return String.Format(StringTable.DecodedText113(), scheme, optionsCName, uri.PathAndQuery, uri.Port).ToLower();
+		return String.Format(StringTable.DecodedText113(), scheme.ToLower(), optionsCName.ToLower(), uri.PathAndQuery, uri.Port);
 	}
 
     #endregion
