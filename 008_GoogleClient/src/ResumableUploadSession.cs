@@ -263,7 +263,7 @@ public class ResumableUploadSession : ChunkedFileNode
                 // both sides. Otherwise the upload starts over.
                 if ((manifest.EncryptionInfo == null && EncryptionSettings.IsEncryptionUsed(encryptionConfig)) ||
                     (manifest.EncryptionInfo != null &&
-                    (manifest.EncryptionInfo.Algo != encryptionConfig.Algorithm || manifest.EncryptionInfo.KeySize != encryptionConfig.KeySize)))
+                    (!EncryptionSettings.IsEncryptionUsed(encryptionConfig) || manifest.EncryptionInfo.Algo != encryptionConfig.Algorithm || manifest.EncryptionInfo.KeySize != encryptionConfig.KeySize)))
                 {
                     Logger.WarnFormat(StringTable.DecodedText304(), bucket, key);
                     return MoveTo(source, token);
