@@ -2,11 +2,14 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Xml.Serialization;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.Base.HttpUtil;
 using TorbeRo.Client.Chunks;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Options;
+using TorbeRo.GoogleClient.Chunks;
+using TorbeRo.GoogleClient.Data;
 using Xunit;
 
 namespace TorbeRo.Tests.GoogleClient
@@ -67,6 +70,25 @@ namespace TorbeRo.Tests.GoogleClient
             // The missing-container code gives its own exception whatever the status.
             Assert.IsType<ContainerDoesNotExistException>(connection.CreateException(Reply(HttpStatusInfo.Conflict,
                 "<StringTable.DecodedText211><StringTable.DecodedText213>StringTable.DecodedText214</StringTable.DecodedText213></StringTable.DecodedText211>")));
+        }
+
+        [Fact]
+        public void SavedManifestHoldsTheLatestDetailsOfAPartAddedAgain()
+        {
+            var manifest = new ChunkManifestNative();
+            manifest.AddNode(new UploadPartDetailed { PartNumber = 1, ETag = "old", Size = 10, PartiallyUploaded = true });
+            manifest.AddNode(new UploadPartDetailed { PartNumber = 1, ETag = "new", Size = 10 });
+
+            ChunkManifestNative saved;
+            using (MemoryStream stream = manifest.GetMapStream())
+            {
+                saved = (ChunkManifestNative)new XmlSerializer(typeof(ChunkManifestNative)).Deserialize(stream);
+            }
+
+            Assert.Equal(1u, saved.ChunkCount);
+            UploadPartDetailed part = saved.GetPart(1);
+            Assert.Equal("new", part.ETag);
+            Assert.False(part.PartiallyUploaded);
         }
 
         [Fact]

@@ -44,14 +44,17 @@ namespace TorbeRo.GoogleClient.Chunks
 
         /// <summary>
         /// ChunkCount and the list grow only for a new part number; a repeated number replaces the
-        /// dictionary entry but leaves the older object in UploadPartList. checked throws
+        /// dictionary entry and the older object in UploadPartList. checked throws
         /// OverflowException for part numbers beyond int range.
         /// </summary>
         public void AddNode (UploadPartDetailed node)
         {
-            if (GetPart (checked ((int)node.PartNumber))== null) {
+            UploadPartDetailed existing = GetPart (checked ((int)node.PartNumber));
+            if (existing == null) {
                 ChunkCount++;
                 UploadPartList.Add (node);
+            } else {
+                UploadPartList[UploadPartList.IndexOf (existing)] = node;
             }
 
             UploadParts[node.PartNumber] = node;
