@@ -242,8 +242,10 @@ namespace TorbeRo.GoogleClient.Chunks
                     throw new NotSupportedException ("Unseekable streams not supported");
                 }
 
-                m_mapX.AddNode (part);
-                UploadMapxFile ();
+                lock (m_MapXLock) {
+                    m_mapX.AddNode (part);
+                    UploadMapxFile ();
+                }
             } else {
                 if (!CompareExistingChunk (schunk.GetStream (), part)) {
                     Logger.InfoFormat ("Multipart upload: chunks do not match. Requesting restart upload: uploadId {0}, object name {1}",
@@ -352,8 +354,10 @@ namespace TorbeRo.GoogleClient.Chunks
 
                 // Cleared only after the transfer succeeds, so an interrupted part is checked
                 // against the service again on resume.
-                part.PartiallyUploaded = false;
-                UploadMapxFile ();
+                lock (m_MapXLock) {
+                    part.PartiallyUploaded = false;
+                    UploadMapxFile ();
+                }
             }                
         }
 
