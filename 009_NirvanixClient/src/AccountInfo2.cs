@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using TorbeRo.Base.Collections;
 using TorbeRo.Base.Exceptions;
@@ -98,12 +99,11 @@ public class AccountInfo2
     }
 
     /// <summary>
-    /// Passes CountryCode to the storage location map, so the result is a location name or
-    /// UnknownLocation, and a non-numeric code throws inside LookupName.
+    /// Resolves CountryCode as a region code and returns the English name of that country.
     /// </summary>
     public string CountryName
     {
-        get { return CommandNames.LookupName(CountryCode); }
+        get { return new RegionInfo(CountryCode).EnglishName; }
     }
 
     public string Website
