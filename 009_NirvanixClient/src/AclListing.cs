@@ -36,9 +36,12 @@ using TorbeRo.NirvanixClient.Properties;
                     buckets.Add(TimedEntryReader.ReadTimedEntry(listAllMyBucketsResult));
                 }
 
-                // strError is overwritten on every node, so only the value read at the last node
-                // counts.
-                strError = XmlReaderHelper.ReadString<string>(listAllMyBucketsResult, Resources.xnErrorCode);
+                // strError keeps the last non-empty error code read from any node.
+                string strNodeError = XmlReaderHelper.ReadString<string>(listAllMyBucketsResult, Resources.xnErrorCode);
+                if (!string.IsNullOrEmpty(strNodeError))
+                {
+                    strError = strNodeError;
+                }
                 // These reads keep the reader in step with the count elements even though their
                 // values are dropped.
                 XmlReaderHelper.ReadString<int>(listAllMyBucketsResult, Resources.xnResultSetFirstRecordNumber);
