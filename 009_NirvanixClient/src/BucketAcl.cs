@@ -109,6 +109,9 @@ public class BucketAcl : CloudClientACL
     /// </summary>
     public override CloudClientACE AddPrincipal(string name, bool fullControll, bool write, bool read, bool writeAcp, bool readAcp)
     {
+        if (!_manageAcl)
+            return null;
+
         if (!Exists(name))
         {
             var principal = PrincipalFactory.CreatePrincipal(name, false);
