@@ -67,10 +67,10 @@ public class ClientFactory
             bucketBaseUrl = uri.Host;
         }
 
-        // A non-default port is carried into the link, and only that form is lowercased.
+        // A non-default port is carried into the link.
         if (!uri.IsDefaultPort)
         {
-            return string.Format(ResourceText.ResourceStrings.Dy(), protocol, bucketBaseUrl, uri.PathAndQuery, uri.Port).ToLower();
+            return string.Format(ResourceText.ResourceStrings.Dy(), protocol, bucketBaseUrl, uri.PathAndQuery, uri.Port);
         }
 
         return string.Format(ResourceText.ResourceStrings.DY(), protocol, bucketBaseUrl, uri.PathAndQuery);
