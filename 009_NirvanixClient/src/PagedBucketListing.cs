@@ -66,9 +66,13 @@ using TorbeRo.Base.Data;
                     }
                 }
                     
-                // Runs on every node, so strError holds only what the last node read gave, not the
-                // first error seen.
-                strError = XmlReaderHelper.ReadString<string>(listBucketResult, Resources.xnErrorCode);
+                // Runs on every node, but strError keeps the first error seen, so later nodes
+                // cannot clear it.
+                string nodeError = XmlReaderHelper.ReadString<string>(listBucketResult, Resources.xnErrorCode);
+                if (string.IsNullOrEmpty(strError))
+                {
+                    strError = nodeError;
+                }
                 // Math.Max keeps the largest value met, so a node that yields zero cannot wipe out
                 // a count already read.
                 resultSetFirstRecordNumber = Math.Max(XmlReaderHelper.ReadString<int>(listBucketResult, Resources.xnResultSetFirstRecordNumber), resultSetFirstRecordNumber);
@@ -81,9 +85,9 @@ using TorbeRo.Base.Data;
                     if (listBucketResult.Name == Resources.xnGetListingResult)
                     {
                         // The counts are summed under checked, so overflow raises
-                        // OverflowException rather than wrapping. Example: first record 1, count
-                        // 50, page 1 of 50, total 0 gives 51 > 0, so it is truncated.
-                        isTruncated = checked((resultSetFirstRecordNumber + resultSetRecordCount) > ( pageNo - 1) * pageSize + totalRecordCount + totalRecordCoun);
+                        // OverflowException rather than wrapping. Example: count 50, page 1 of 50,
+                        // total 100 gives 50 < 100, so it is truncated.
+                        isTruncated = checked(( pageNo - 1) * pageSize + resultSetRecordCount < totalRecordCount + totalRecordCoun);
                         // The error is checked only after truncation is worked out, so an
                         // OverflowException there comes first.
                         if(!string.IsNullOrEmpty(strError))

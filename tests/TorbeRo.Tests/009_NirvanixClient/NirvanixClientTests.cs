@@ -142,6 +142,26 @@ namespace TorbeRo.Tests.NirvanixClient
         }
 
         [Fact]
+        public void FolderOfMoreThanOnePageIsListedWhole()
+        {
+            m_client.A("paged", Datacenter.US);
+            for (int i = 0; i < 501; i++)
+                m_client.A("paged", "d" + i + Folder, null, null, new byte[0], null);
+
+            List<bool> lastFlags = new List<bool>();
+            int listed = 0;
+            m_client.A("paged", string.Empty, Folder, delegate(ReadOnlyList<string> folders, List<ObjectEntry> files, bool last)
+            {
+                listed += folders.Count;
+                lastFlags.Add(last);
+                return false;
+            }, null);
+            Assert.Equal(501, listed);
+            Assert.Equal(new[] { false, true }, lastFlags);
+            Assert.Equal(501, m_client.A("paged", string.Empty, Folder, null).Count());
+        }
+
+        [Fact]
         public void CopyKeepsMetadataUnlessHeadersAreGiven()
         {
             m_client.A("copies", Datacenter.US);
