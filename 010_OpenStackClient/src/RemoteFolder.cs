@@ -218,11 +218,11 @@ public abstract partial class RemoteFolder : StorageItem, IWebItemUrlSource, IWe
             {
                 LoadChildren(null, option == SearchOption.AllDirectories);
             }
-            // mask and option only affect the first load; the cached folders are returned without
-            // filtering.
-            StorageItem[] result = new StorageItem[folders.Count];
-            folders.Values.CopyTo(result, 0);
-            return result;
+            // option only affects the first load; a null or empty mask returns every cached folder,
+            // otherwise the name must match.
+            return folders.Values
+                .Where(folder => string.IsNullOrEmpty(mask) || PathHelper.A(folder.Name, mask))
+                .ToArray();
         }
     }
 
