@@ -132,7 +132,10 @@ namespace TorbeRo.OpenStackClient.IO
 				if (OriginalSize > 0)
 					stream = TransparentChunks.OpenStreamForReading(stream, OriginalSize);
 				else
+				{
+					if (stream != null) stream.Close();
 					stream = new MemoryStream(0);
+				}
 
 				return stream;
 			}
