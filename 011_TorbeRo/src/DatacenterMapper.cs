@@ -121,7 +121,7 @@ public class DatacenterMapper
         {
             return TorbeRo.S3Client.S3.Datacenter.US;
         }
-        else if (string.Compare(datecenter, StringTable.RegionEUAlias(), StringComparison.OrdinalIgnoreCase) == 0 || datecenter.Equals(StringTable.RegionEUAlias(), StringComparison.OrdinalIgnoreCase))
+        else if (string.Compare(datecenter, StringTable.RegionEU(), StringComparison.OrdinalIgnoreCase) == 0 || datecenter.Equals(StringTable.RegionEUAlias(), StringComparison.OrdinalIgnoreCase))
         {
             return TorbeRo.S3Client.S3.Datacenter.EU;
         }

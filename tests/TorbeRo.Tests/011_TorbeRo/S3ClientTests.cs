@@ -316,6 +316,15 @@ namespace TorbeRo.Tests.S3Client
             Assert.Equal("ap-south-1", table[new LocationResult(IndiaRegion.Mumbai)]);
         }
 
+        [Fact]
+        public void EuRegionNameReadsBackAsEu()
+        {
+            // The Google client has a DatacenterMapper of its own in the global namespace too.
+            Type mapper = typeof(TorbeRo.S3Client.S3.Datacenter).Assembly.GetType("DatacenterMapper");
+            object name = mapper.GetMethod("GetRegionName").Invoke(null, new object[] { TorbeRo.S3Client.S3.Datacenter.EU });
+            Assert.Equal(TorbeRo.S3Client.S3.Datacenter.EU, mapper.GetMethod("ParseDatacenter").Invoke(null, new[] { name }));
+        }
+
         // A PKCS#1 RSAPrivateKey in DER: SEQUENCE { version, n, e, d, p, q, dp, dq, qinv }.
         private static byte[] Der(byte tag, byte[] content)
         {
