@@ -235,9 +235,8 @@ public abstract class DistributionBase
                 else if (innerName == StringTable.GetString227())
                 {
                     string itemValue = ByteFormatter.String(reader);
-                    // An empty value on a first item leaves the list null and the Add below throws
-                    // NullReferenceException.
-                    if (!string.IsNullOrEmpty(itemValue) && this._items == null)
+                    // The first item creates the list, even when its value is empty.
+                    if (this._items == null)
                     {
                         this._items = new List<string>();
                     }
