@@ -207,6 +207,9 @@ public class FilterRule : ICloneable {
     if (Groups != null) {
       result.Groups = (MetadataDocument)Groups.Clone();
     }
+    if (ExtraProperties != null) {
+      result.ExtraProperties = ExtraProperties.ConvertAll(p => new ExtraProperty { PropertyName = p.PropertyName, PropertyValue = p.PropertyValue });
+    }
     return result;
   }
 }

@@ -132,7 +132,8 @@ public class FilterSet : ICloneable {
   public object Clone() {
     return new FilterSet() {
       Includes = new List<string>(Includes),
-      Excludes = new List<string>(Excludes)
+      Excludes = new List<string>(Excludes),
+      ExtraProperties = ExtraProperties == null ? null : ExtraProperties.ConvertAll(p => new ExtraProperty { PropertyName = p.PropertyName, PropertyValue = p.PropertyValue })
     };
   }
 }
