@@ -114,9 +114,9 @@ public abstract class GlacierClientSettings : StorageProviderBase {
     string name = path.Substring(num + 1);
     ArchiveRecord result = null;
 
-    // Searches every subfolder, not only the direct children; with no break the last record whose
+    // Searches only the direct children of the folder; with no break the last record whose
     // name matches is returned, and null if none does.
-    foreach (ArchiveRecord record in context.GetItems((string)null, SearchOption.AllDirectories, true)) {
+    foreach (ArchiveRecord record in context.GetItems((string)null, SearchOption.TopDirectoryOnly, true)) {
       if (record.GetName() == name) {
         result = record;
       }
