@@ -199,21 +199,23 @@ public class IamGroup : IamEntity, IEquatable<IamGroup>, IIamGroup
       return;
     string marker = (string) null;
     TorbeRo.S3Client.IAM.Data.ListGroupPoliciesResult groupPolicyList;
+    Dictionary<string, PolicyEntity> policies = (Dictionary<string, PolicyEntity>) null;
     do
     {
       groupPolicyList = this.IamService.ListGroupPolicies(this.GroupName, marker, -1);
       this.ThrowIfCancelled(token);
-      if (this.fGroupPolicies == null)
-        this.fGroupPolicies = new Dictionary<string, PolicyEntity>();
+      if (policies == null)
+        policies = new Dictionary<string, PolicyEntity>();
       foreach (string policyName in groupPolicyList.PolicyNames)
       {
         GroupPolicy groupPolicy = new GroupPolicy(this.IamService, policyName, this);
         groupPolicy.Deleted += new EventHandler<NameChangedEventArgs>(this.OnPolicyChanged);
-        this.fGroupPolicies.Add(policyName, (PolicyEntity) groupPolicy);
+        policies.Add(policyName, (PolicyEntity) groupPolicy);
       }
       marker = groupPolicyList.Marker;
     }
     while (groupPolicyList.IsTruncated);
+    this.fGroupPolicies = policies;
   }
 
   /// <summary>
