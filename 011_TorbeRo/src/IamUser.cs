@@ -753,6 +753,8 @@ public class IamUser : IamEntity, IIamGroup
 		{
 			string marker = null;
 			ListUserPoliciesResult requestResult;
+			try
+			{
 			do
 			{
 				requestResult = AwsConnection.ListUserPolicies(GetUserName(), marker, -1);
@@ -780,6 +782,12 @@ public class IamUser : IamEntity, IIamGroup
 
 			}
 			while (requestResult.IsTruncated);
+			}
+			catch
+			{
+				mUserPolicies = null;
+				throw;
+			}
 		}
 	}
 
