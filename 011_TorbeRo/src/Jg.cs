@@ -86,8 +86,8 @@ internal class S3Request : IParameterized
             {
                 return redirectHost;
             }
-            // With an endpoint set, the bucket is prefixed even in path style.
-            if (Endpoint != null)
+            // With an endpoint set, the bucket is prefixed unless path style is used.
+            if (Endpoint != null && Style != RequestStyle.Path)
             {
                 return BucketName + '.' + Key;
             }
