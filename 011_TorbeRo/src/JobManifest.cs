@@ -160,6 +160,8 @@ public class JobManifest
     {
         Files = new List<string>();
         Metadata = new Dictionary<string, string>();
+        Comment = String.Empty;
+        ContactDetails = String.Empty;
         Options = new ImportExportRequest();
         Parameters = new Dictionary<string, string>();
         FormatVersion = Assembly.GetExecutingAssembly().GetName().Version;
@@ -190,8 +192,8 @@ public class JobManifest
             + StringTable.GetString1202() + ReturnAddress + StringTable.GetString1203()
             + ValueFormatter.FormatBool(IsEncrypted) + StringTable.GetString71();
 
-        // Comment is trimmed without a null check, so a null Comment throws here; ResetDefaults
-        // sets it to empty.
+        // Comment is trimmed without a null check, so a null Comment throws here; the constructor
+        // and ResetDefaults set it to empty.
         var comment = Comment.Trim();
         if (!String.IsNullOrEmpty(comment))
         {
@@ -210,7 +212,7 @@ public class JobManifest
             manifest += StringTable.GetString1205() + ContactName + StringTable.GetString71();
 
             // ContactDetails is trimmed without a null check and is read only when a contact name
-            // is present; ResetDefaults sets it to empty.
+            // is present; the constructor and ResetDefaults set it to empty.
             if (!String.IsNullOrEmpty(ContactDetails.Trim()))
             {
                 manifest += StringTable.GetString1206() + ContactDetails.Trim() + StringTable.GetString71();
@@ -302,7 +304,7 @@ public class JobManifest
         bool hasDescription = false;
 
         int index = 0;
-        int metadataIndex = 0, filesIndex = 0, parametersIndex = 0;
+        int metadataIndex = -1, filesIndex = -1, parametersIndex = 0;
         foreach (string line in lines)
         {
             // Lines are trimmed before prefix matching, so indentation does not matter for header
@@ -311,11 +313,11 @@ public class JobManifest
 
             string val = ValueFormatter.GetValuePart(trimmedLine);
 
-            // Lines with no value part are skipped entirely and do not advance index, so
-            // filesIndex, metadataIndex and parametersIndex count only lines that had a value, not
-            // raw positions in lines.
+            // Lines with no value part are skipped but still advance index, so filesIndex,
+            // metadataIndex and parametersIndex are raw positions in lines.
             if (val == null)
             {
+                index++;
                 continue;
             }
 
@@ -471,12 +473,11 @@ public class JobManifest
             index++;
         }
 
-        // If the section header was never seen, metadataIndex stays 0, so reading starts at
-        // lines[1]. A single-line input throws here on the index.
+        // If the section header was never seen, or is the last line, no metadata is read.
         Metadata.Clear();
         index = metadataIndex + 1;
 
-        string metadataKey = ValueFormatter.GetKeyName(lines[index]);
+        string metadataKey = metadataIndex >= 0 && index < lines.Count ? ValueFormatter.GetKeyName(lines[index]) : String.Empty;
         while (!metadataKey.Equals(String.Empty))
         {
             Metadata.Add(metadataKey, ValueFormatter.GetValueName(lines[index]));
@@ -489,7 +490,7 @@ public class JobManifest
 
         // For example, with filesIndex 4, reading begins at lines[5] and stops at the first line
         // that strips to empty.
-        string file = ValueFormatter.StripPrefix(lines[index]);
+        string file = filesIndex >= 0 && index < lines.Count ? ValueFormatter.StripPrefix(lines[index]) : String.Empty;
         while (!file.Equals(String.Empty))
         {
             Files.Add(file);
