@@ -83,9 +83,9 @@ public class ObjectUploader : MultipartUploadBase
 
     protected override void OnInitialized(UploadRequest request)
     {
-        // The type test uses MetadataProvider but the cast uses MetadataTarget; the cast throws if
-        // the source is only the former.
-        if (CommandSource is MetadataProvider)
+        // The type test and the cast both use MetadataTarget, so a source that is not one is
+        // skipped.
+        if (CommandSource is MetadataTarget)
         {
             ChunkPlan plan = (ChunkPlan)GetRequiredSource(request);
             ((MetadataTarget)CommandSource).SetChunkInfo(plan.ChunkInfo);

@@ -1774,9 +1774,9 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		{
 			// When resuming, the part map and offset let the splitter skip parts already uploaded.
 			byte[] partMap = null;
-			if ((object)state is MetadataProvider)
+			if ((object)state is MetadataTarget)
 			{
-				partMap = ((MetadataTarget)(MetadataProvider)(object)state).GetPartMap();
+				partMap = ((MetadataTarget)(object)state).GetPartMap();
 			}
 			splitter = new StreamChunkSplitter(inputStream, inputStreamSize, numberOfParts, encSettings, useCompression, partMap, offset);
 		}
