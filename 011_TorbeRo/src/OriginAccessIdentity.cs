@@ -156,9 +156,8 @@ public class LongValueElement
     {
         System.Text.StringBuilder str = new System.Text.StringBuilder();
         str.Append(StringTable.GetString247());
-        // The format gets no arguments, so the stored value is never written; output is fixed
-        // text.
-        str.AppendFormat(StringTable.GetString248(), new object[0]);
+        // The format receives the stored value as its argument.
+        str.AppendFormat(StringTable.GetString248(), new object[] { this._value });
         str.Append(StringTable.GetString249());
         return str.ToString();
     }
