@@ -30,6 +30,7 @@ public class ProfileSettings : JobManifest
     protected override void ResetDefaults()
     {
         base.ResetDefaults();
+        BucketName = string.Empty;
         AccountName = string.Empty;
         ReturnAddress = string.Empty;
         Comment = string.Empty;
@@ -40,14 +41,12 @@ public class ProfileSettings : JobManifest
     {
         var profile = string.Empty;
 
-        // base.ReturnAddress is trimmed without a null check, so it must be non-null when this
-        // runs.
-        profile += StringTable.CachedText1199() + base.BucketName + StringTable.GetString17() + base.FormatVersion + StringTable.CachedText1201() + Endpoint + StringTable.CachedText1202() + base.ReturnAddress.Trim() + StringTable.GetString71();
+        profile += StringTable.CachedText1199() + base.BucketName + StringTable.GetString17() + base.FormatVersion + StringTable.CachedText1201() + Endpoint + StringTable.CachedText1202() + (base.ReturnAddress ?? string.Empty).Trim() + StringTable.GetString71();
 
         if (!string.IsNullOrEmpty(base.ContactName))
             profile += StringTable.CachedText1205() + base.ContactName + StringTable.GetString71();
 
-        profile += StringTable.CachedText1255() + BucketName.Trim() + StringTable.CachedText1256() + base.AccountName + StringTable.GetString71();
+        profile += StringTable.CachedText1255() + (BucketName ?? string.Empty).Trim() + StringTable.CachedText1256() + base.AccountName + StringTable.GetString71();
 
         if (!string.IsNullOrEmpty(base.Comment))
         {
