@@ -84,19 +84,23 @@ public partial class GlacierClient : DefaultHttpClient
 
             try
             {
-                WebResponse response = httpWebRequest.GetResponse();
+                using (WebResponse response = httpWebRequest.GetResponse())
+                {
+                    serverTime = DateTime.Parse(response.Headers[StringTable.GetString84()]);
 
-                serverTime = DateTime.Parse(response.Headers[StringTable.GetString84()]);
-
-                haveDate = true;
+                    haveDate = true;
+                }
             }
             catch (WebException ex)
             {
                 if (ex.Response != null)
                 {
-                    serverTime = DateTime.Parse(ex.Response.Headers[StringTable.GetString84()]);
+                    using (WebResponse errorResponse = ex.Response)
+                    {
+                        serverTime = DateTime.Parse(errorResponse.Headers[StringTable.GetString84()]);
 
-                    haveDate = true;
+                        haveDate = true;
+                    }
                 }
             }
         }

@@ -93,9 +93,11 @@ internal class S3RequestExecutor : DefaultHttpClient
             // Get date from response
             try
             {
-                System.Net.WebResponse response = httpWebRequest.GetResponse();
-                serverTime = System.DateTime.Parse(response.Headers[StringTable.GetString84()]);
-                result = true;
+                using (System.Net.WebResponse response = httpWebRequest.GetResponse())
+                {
+                    serverTime = System.DateTime.Parse(response.Headers[StringTable.GetString84()]);
+                    result = true;
+                }
             }
             catch (System.Net.WebException ex)
             {
@@ -103,8 +105,11 @@ internal class S3RequestExecutor : DefaultHttpClient
                 // bucket is still usable for reading the clock.
                 if (ex.Response != null)
                 {
-                    serverTime = System.DateTime.Parse(ex.Response.Headers[StringTable.GetString84()]);
-                    result = true;
+                    using (System.Net.WebResponse errorResponse = ex.Response)
+                    {
+                        serverTime = System.DateTime.Parse(errorResponse.Headers[StringTable.GetString84()]);
+                        result = true;
+                    }
                 }
             }
         }
@@ -654,6 +659,8 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3ClientBase.AddEncryptionHeaders(sseKey, ref encryptionHeaders, false);
 
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
+        ((RequestBase)iSRequestS).SetHeaders(encryptionHeaders);
+        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
 
         string text = null;
         if (!string.IsNullOrEmpty(versionId))
@@ -661,6 +668,8 @@ internal class S3RequestExecutor : DefaultHttpClient
             CaseInsensitiveDictionary query = new CaseInsensitiveDictionary(true);
             query[S3ClientBase.ParameterNames.QueryParam] = versionId;
             text = ByteFormatter.ToQueryString(query);
+            iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
+            iSRequestS.PathSegments.Add(S3ClientBase.ParameterNames.QueryParam + '=' + SigV4Signer.UriEncode(versionId, true));
         }
         ((IParameterized)iSRequestS).Query = text;
         ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb4);
