@@ -108,14 +108,28 @@ class DayLedger : SortedList<DayBucket, DayBucket>
 
                 if (!n.HasAmount)
                     return n;
-                // Returns the first hour where adding this amount stays within the limit, so one
-                // hour is enough even when more are needed.
+                // Returns the first hour where adding this amount stays within the limit; FindSpan
+                // checks the hours that follow it.
                 if (n.Amount + amount <= limit)
                     return n;
             }
         }
 
         return null;
+    }
+    UsageBucket FindSpan(DateTime time, double amount, double limit, int hours)
+    {
+        var from = time;
+        while (true)
+        {
+            var cell = FindSlot(from, amount, limit);
+            if (cell == null)
+                return null;
+            ExtendTo(WindowStart(), cell.EffectiveTime.AddHours(hours));
+            if (TakeSlots(cell, hours).All(v => !v.HasAmount || v.Amount + amount <= limit))
+                return cell;
+            from = cell.EffectiveTime.AddHours(1);
+        }
     }
     List<UsageBucket> TakeSlots(UsageBucket first, int count)
     {
@@ -160,14 +174,14 @@ class DayLedger : SortedList<DayBucket, DayBucket>
 
         Advance(time, time);
 
-        var cell = FindSlot(time, g, limit);
+        var cell = FindSpan(time, g, limit, hours);
         // When nothing fits, one more day is added past the last hour and the search is repeated.
         if (cell == null)
         {
             var p = LastSlot().EffectiveTime;
             var s = p.AddHours(1);
             ExtendTo(WindowStart(), s);
-            cell = FindSlot(time, g, limit);
+            cell = FindSpan(time, g, limit, hours);
         }
 
         var e1 = cell.EffectiveTime;
