@@ -60,6 +60,9 @@ class SesWebRequest : IRequestContext
                 }
             }
         catch (WebException exc) {
+            if (exc.Response == null) {
+                throw;
+                }
             result = new SesResponse((HttpWebResponse)exc.Response);
             }
         return result;
