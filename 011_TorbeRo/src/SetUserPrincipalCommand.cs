@@ -17,7 +17,7 @@ public class SetUserPrincipalCommand : S3CommandBase
 
         ObjectLinkRequest linkRequest = bucket.GetLinkRequest();
         // A null setting turns the policy off and clears the object key, the same as false.
-        linkRequest.UsePolicy = request.GetSettings().HasValue;
+        linkRequest.UsePolicy = request.GetSettings() == true;
         bucket.GetLinkRequest().PrivateKey = request.GetBucket();
         bucket.GetLinkRequest().KeyPairId = request.GetMfaStatus();
         ObjectLinkRequest keyRequest = bucket.GetLinkRequest();
