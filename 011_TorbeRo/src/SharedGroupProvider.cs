@@ -18,6 +18,7 @@ internal class SharedGroupProvider : CredentialProvider
   private SGSettings sgSettings;
   private static ISGService service = null;
   private static bool settingsChanged = true;
+  private static readonly object serviceLock = new object();
 
   internal SharedGroupProvider(S3Storage con, SGSettings settings)
   {
@@ -77,18 +78,21 @@ internal class SharedGroupProvider : CredentialProvider
 
   private ISGService GetService()
   {
-    if (settingsChanged)
+    lock (serviceLock)
     {
-      if (SgSettings.UseWindowsAuthentication)
+      if (settingsChanged)
       {
-          service = (ISGService)new CorporateSTSService(SgSettings);
+        if (SgSettings.UseWindowsAuthentication)
+        {
+            service = (ISGService)new CorporateSTSService(SgSettings);
+        }
+        else
+        {
+            service = WebServiceFactory.GetSG(SgSettings);
+        }
       }
-      else
-      {
-          service = WebServiceFactory.GetSG(SgSettings);
-      }
+      return service;
     }
-    return service;
   }
 
   public SGSettings SgSettings
