@@ -165,11 +165,11 @@ internal static class ByteFormatter
 
     public static bool IsAllowedByte(byte b) { return IsAllowedByte((char)b); }
 
-    /// <summary>The character's UTF-8 bytes, each as %XX.</summary>
-    public static string EscapeChar(char c)
+    /// <summary>The characters' UTF-8 bytes, each as %XX; a surrogate pair is passed as its two halves.</summary>
+    public static string EscapeChar(params char[] c)
     {
         StringBuilder sb = new StringBuilder();
-        foreach (byte b in Encoding.UTF8.GetBytes(new char[] { c }))
+        foreach (byte b in Encoding.UTF8.GetBytes(c))
         {
             sb.Append('%').Append(ToHex(new byte[] { b }, true));
         }
@@ -184,15 +184,16 @@ internal static class ByteFormatter
             return null;
         }
         StringBuilder sb = new StringBuilder(text.Length);
-        foreach (char c in text)
+        for (int i = 0; i < text.Length; i++)
         {
+            char c = text[i];
             if (c < 128 && IsAllowedByte(c))
             {
                 sb.Append(c);
             }
             else
             {
-                sb.Append(EscapeChar(c));
+                sb.Append(char.IsSurrogatePair(text, i) ? EscapeChar(c, text[++i]) : EscapeChar(c));
             }
         }
         return sb.ToString();

@@ -1159,8 +1159,9 @@ public abstract class S3ClientBase : RequestClient
 				sb.Append('/');
 			}
 
-			foreach (char ch in objectKey)
+			for (int i = 0; i < objectKey.Length; i++)
 			{
+				char ch = objectKey[i];
 				// '/' stays literal unless useDiffrentEncoding is set. In that case it is
 				// percent-encoded unless `encode` is also set, since the later `encode` check lets
 				// it through.
@@ -1195,7 +1196,7 @@ public abstract class S3ClientBase : RequestClient
 
 				// Every other character is percent-encoded per UTF-8 byte. For example, 'é'
 				// becomes two %XX triples and a space becomes a single one.
-				byte[] bytes = Encoding.UTF8.GetBytes(new char[] { ch });
+				byte[] bytes = Encoding.UTF8.GetBytes(char.IsSurrogatePair(objectKey, i) ? new char[] { ch, objectKey[++i] } : new char[] { ch });
 				foreach (byte b in bytes)
 				{
 					sb.Append(Messages.StringTable.GetString70() + ByteFormatter.ToHex(new byte[] { b }));

@@ -60,8 +60,9 @@ public static class SigV4Signer
             "-_.~"
         );
 
-        foreach (var symbol in data)
+        for (var i = 0; i < data.Length; i++)
         {
+            var symbol = data[i];
             if (unreserved_characters.IndexOf(symbol) != -1)
             {
                 encoded.Append(symbol);
@@ -75,7 +76,7 @@ public static class SigV4Signer
             }
             else
             {
-                var symbolArray = new char[] { symbol };
+                var symbolArray = Char.IsSurrogatePair(data, i) ? new char[] { symbol, data[++i] } : new char[] { symbol };
                 var utf8EncodedByteArray = System.Text.Encoding.UTF8.GetBytes(symbolArray);
 
                 foreach (var byteElement in utf8EncodedByteArray)

@@ -289,6 +289,19 @@ namespace TorbeRo.Tests.S3Client
         }
 
         [Fact]
+        public void CharactersOutsideTheBasicPlaneAreEscapedAsOneCodePoint()
+        {
+            // U+1F600 is two UTF-16 halves but one code point of four UTF-8 bytes; the sent query,
+            // the signed query and the object path must all carry those four bytes.
+            string key = "a\U0001F600";
+            Assert.Equal("a%F0%9F%98%80", ByteFormatter.UrlEncode(key));
+            string escape = App.Strings.StringTable.GetString70();
+            string escaped = "a" + escape + "F0" + escape + "9F" + escape + "98" + escape + "80";
+            Assert.Equal(escaped, SigV4Signer.UriEncode(key, true));
+            Assert.Equal(escaped, S3ClientBase.BuildCanonicalUri(null, key, null, TorbeRo.Base.HttpUtil.RequestStyle.VHost, true, false), ignoreCase: true);
+        }
+
+        [Fact]
         public void PartReaderReadsItsRangeAndRewinds()
         {
             byte[] data = Bytes(100);
