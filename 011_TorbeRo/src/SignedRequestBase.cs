@@ -76,7 +76,9 @@ class SignedRequestBase {
         Dictionary<string, string> Params = new Dictionary<string, string>();
         // The first and third entries both carry the From address.
         Params.Add(StringTable.GetString1574(), message.From.Address);
-        Params.Add(StringTable.GetString1575(), message.ReplyTo.Address);
+        if (message.ReplyTo != null) {
+            Params.Add(StringTable.GetString1575(), message.ReplyTo.Address);
+            }
         Params.Add(StringTable.GetString1576(), message.From.Address);
         // Recipient indexes start at 1 and restart for each list, giving keys such as 1, 2, 3 for
         // To and then 1 again for CC.
