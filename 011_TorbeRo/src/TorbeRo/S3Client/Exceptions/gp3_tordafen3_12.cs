@@ -36,11 +36,14 @@ namespace TorbeRo.S3Client.Exceptions
             : base(CreateFullErrorMessage(inner.Message, S3ErrorResponse), inner.WebException, inner.ResponseText)
         {
             this.S3ErrorResponse = S3ErrorResponse;
+            this.lightWebException = inner;
         }
+
+        private readonly LightWebException lightWebException;
 
         public LightWebException LightWebException
         {
-            get { return (LightWebException)InnerException; }
+            get { return lightWebException; }
         }
 
         public ErrorResponse2 S3ErrorResponse { get; private set; }
