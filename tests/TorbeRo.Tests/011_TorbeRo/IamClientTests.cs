@@ -36,5 +36,16 @@ namespace TorbeRo.Tests.S3Client
 
             Assert.Null(IamClient.ReadError(new LightWebException("failed", new WebException("failed"), "<html>proxy</html>")));
         }
+
+        [Fact]
+        public void EmptyMetadataChildIsReadAsNull()
+        {
+            string reply = "<GetUserResponse xmlns=\"" + Ns + "\"><GetUserResult><User><UserName>bob</UserName></User></GetUserResult>"
+                + "<ResponseMetadata><RequestId/><HostId>h1</HostId></ResponseMetadata></GetUserResponse>";
+            GetUserResponse response = IamClient.ReadResponse<GetUserResponse>(new MemoryStream(Encoding.UTF8.GetBytes(reply)));
+            Assert.Equal("bob", response.GetUserResult.User.UserName);
+            Assert.Null(response.Metadata.MetaData["RequestId"]);
+            Assert.Equal("h1", response.Metadata.MetaData["HostId"]);
+        }
     }
 }

@@ -25,10 +25,11 @@ namespace TorbeRo.S3Client.IAM.Data
             }
             string elementName = reader.Name;
 
-            // An empty element such as an empty ResponseMetadata tag has no children. Returning
-            // here leaves the reader on it without consuming it.
+            // An empty element such as an empty ResponseMetadata tag has no children. It is
+            // consumed here before returning.
             if (reader.IsEmptyElement)
             {
+                reader.Read();
                 return;
             }
             // Move to the metadata element.
@@ -53,6 +54,10 @@ namespace TorbeRo.S3Client.IAM.Data
                 if (!reader.IsEmptyElement)
                 {
                     elementValue = reader.ReadElementContentAsString();
+                }
+                else
+                {
+                    reader.Read();
                 }
                 // Add throws if the same child name appears twice.
                 MetaData.Add(elementKey, elementValue);
