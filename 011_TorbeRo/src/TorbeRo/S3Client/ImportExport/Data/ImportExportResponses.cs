@@ -57,10 +57,10 @@ public class ResponseMetadata : IXmlSerializable
         }
 
         string elementName = reader.Name;
-        // A self-closing element has no end tag, so reading on from here would consume the sibling
-        // that follows it.
+        // A self-closing element has no end tag; it is consumed here before returning.
         if (reader.IsEmptyElement)
         {
+            reader.Read();
             return;
         }
 
@@ -77,6 +77,10 @@ public class ResponseMetadata : IXmlSerializable
             if (!reader.IsEmptyElement)
             {
                 value = reader.ReadElementContentAsString();
+            }
+            else
+            {
+                reader.Read();
             }
 
             MetaData.Add(key, value);
