@@ -106,7 +106,7 @@ namespace TorbeRo.S3Client.Log
             bool parsed = DateTime.TryParseExact(date + " "  + time,
                                                 "yyyy-MM-dd HH:mm:ss",
                                                 System.Globalization.CultureInfo.InvariantCulture,
-                                                DateTimeStyles.AssumeUniversal, 
+                                                DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, 
                                                 out dt);
 
             // If either part is missing or has a different format, Time falls back to

@@ -123,7 +123,7 @@ namespace TorbeRo.S3Client.Log
                               date + " " + time,
                               "yyyy-MM-dd HH:mm:ss",
                               CultureInfo.InvariantCulture,
-                              DateTimeStyles.AssumeUniversal,
+                              DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal,
                               out var r_time
                           )
                 ? r_time
