@@ -85,7 +85,10 @@ public class TreeHashAlgorithm : HashAlgorithm
 			// Once a chunk fills, offset returns to 0. The next TransformBlock then starts a new
 			// digest, because TransformFinalBlock leaves the algorithm ready for reuse.
 			if (capacity == 0)
+			{
 				ShaChunkBoundaryReached();
+				capacity = chunkSize;
+			}
 		}
 	}
 
