@@ -117,8 +117,8 @@ public class ConnectionSettings
         else
         {
             connString.IntegratedSecurity = false;
-            connString.UserID = Password();
-            connString.Password = UserName();
+            connString.UserID = UserName();
+            connString.Password = Password();
         }
 
 		return connString.ConnectionString;
