@@ -218,16 +218,16 @@ public abstract class
   {
     StringBuilder sb = new StringBuilder();
 
-    sb.Append( "BACKUP DATABASE [" );
+    sb.Append( "BACKUP " );
     if ( Options.BackupKind == BackupType.Log )
     {
-      sb.Append( "?" );
+      sb.Append( "LOG " );
     } else
     {
-      sb.Append( string.Empty );
+      sb.Append( "DATABASE " );
     }
     sb.Append( NameQuoter.QuoteIdentifier( Options.DatabaseName ) );
-    sb.Append( "] TO " );
+    sb.Append( " TO " );
 
     int nDevices = 0;
     foreach (string strDevice in m_lstDevices)
@@ -236,7 +236,7 @@ public abstract class
       {
         sb.Append( ", " );
       }
-      sb.AppendFormat( "DISK = '{0}'", NameQuoter.QuoteLiteral( strDevice ) );
+      sb.AppendFormat( "DISK = {0}", NameQuoter.QuoteLiteral( strDevice ) );
       nDevices++;
     }
 
