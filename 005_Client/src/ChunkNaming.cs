@@ -67,7 +67,7 @@ public class ChunkNaming
     {
         EnsureChunkMap(cName);
 
-        using (Stream mapFile = storage.OpenWriteStream(bName, cName, cancelToken))
+        using (Stream mapFile = storage.ReadObject(bName, cName, cancelToken))
         {
             // The manifest XML is read with DTDs prohibited and no resolver, so it cannot pull in
             // external entities.

@@ -60,9 +60,9 @@ public interface IUploader {
 public interface IStorageClient {
 	Stream OpenReadStream(string container, string key, ChunkEntry entry, CancelToken sync);
 	Stream OpenReadRange(string container, string key, ChunkEntry entry, CancelToken sync, long offset, long length);
-	Stream OpenWriteStream(string container, string key, CancelToken sync);
+	Stream ReadObject(string container, string key, CancelToken sync);
 	bool Exists(string container, string key);
-	Stream OpenWriteWithHeaders(string container, string key, ChunkRange range, CancelToken sync);
+	Stream ReadObjectRange(string container, string key, ChunkRange range, CancelToken sync);
 }
 
 /// <summary>

@@ -3005,7 +3005,7 @@ public class GoogleConnection : StorageConnection
 		return OpenReadStream(bucketName, objectKey, source, cancelable);
 	}
 
-	public Stream OpenWriteStream(string bucketName, string objectKey, CancelToken cancelable)
+	public Stream ReadObject(string bucketName, string objectKey, CancelToken cancelable)
 	{
 		return OpenObjectRequestStream(bucketName, objectKey, null, null, null, false, cancelable);
 	}
@@ -3017,7 +3017,7 @@ public class GoogleConnection : StorageConnection
 		return TryGetSingleObjectHeaders(bucketName, objectKey, null, out metaData);
 	}
 
-	public Stream OpenWriteWithHeaders(string bucketName, string objectKey, ChunkRange source, CancelToken cancelable)
+	public Stream ReadObjectRange(string bucketName, string objectKey, ChunkRange source, CancelToken cancelable)
 	{
 		if (source == null)
 		{

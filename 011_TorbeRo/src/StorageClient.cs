@@ -2676,7 +2676,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return OpenObjectRange(container, key, ByteRange.Create(offset, length), sync);
     }
 
-    Stream IStorageClient.OpenWriteStream(string container, string key, CancelToken sync)
+    Stream IStorageClient.ReadObject(string container, string key, CancelToken sync)
     {
         return OpenObjectStream(container, key, sync);
     }
@@ -2686,7 +2686,7 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
         return ObjectExists(container, key);
     }
 
-    Stream IStorageClient.OpenWriteWithHeaders(string container, string key, ChunkRange range, CancelToken sync)
+    Stream IStorageClient.ReadObjectRange(string container, string key, ChunkRange range, CancelToken sync)
     {
         return OpenObjectRange(container, key, range, sync);
     }

@@ -131,7 +131,7 @@ namespace TorbeRo.Tests.NirvanixClient
             Assert.Equal(data.Length, entry.GetSize());
 
             Assert.Equal("hello nirvanix", Read(m_client.A("files", "a.txt", false, null, null)));
-            Assert.Equal("nirvanix", Read(m_client.OpenWriteWithHeaders("files", "a.txt", ChunkRange.Create(6, 8), null)));
+            Assert.Equal("nirvanix", Read(m_client.ReadObjectRange("files", "a.txt", ChunkRange.Create(6, 8), null)));
             CaseInsensitiveDictionary headers;
             Assert.True(m_client.A("files", "a.txt", out headers));
             Assert.Equal("red", headers["color"]);

@@ -91,7 +91,7 @@ namespace TorbeRo.GoogleClient.Chunks
             ChunkManifestNative map = null;
             CheckMapName (mapName);
 
-            using (var mapStream = storage.OpenWriteStream (bucket, mapName, streamSync)) {
+            using (var mapStream = storage.ReadObject (bucket, mapName, streamSync)) {
 
                 XmlSerializer s = new XmlSerializer (typeof(ChunkManifestNative));
                 map = (ChunkManifestNative) s.Deserialize (mapStream);
@@ -104,7 +104,7 @@ namespace TorbeRo.GoogleClient.Chunks
         {
             ChunkManifestNative map = null;
         
-            using (var mapStream = storage.OpenWriteStream (bucket, mapName, streamSync)) {
+            using (var mapStream = storage.ReadObject (bucket, mapName, streamSync)) {
                 XmlSerializer s = new XmlSerializer (typeof(ChunkManifestNative));
                 map = (ChunkManifestNative) s.Deserialize (mapStream);
             }

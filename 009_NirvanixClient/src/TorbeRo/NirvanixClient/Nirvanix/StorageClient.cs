@@ -323,7 +323,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// The content of the file at the key (the chunk manifest is read this way).
         /// </summary>
-        public Stream OpenWriteStream(string container, string key, CancelToken sync)
+        public Stream ReadObject(string container, string key, CancelToken sync)
         {
             return A(container, key, false, null, sync);
         }
@@ -337,7 +337,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// The given byte range of the file at the key.
         /// </summary>
-        public Stream OpenWriteWithHeaders(string container, string key, ChunkRange range, CancelToken sync)
+        public Stream ReadObjectRange(string container, string key, ChunkRange range, CancelToken sync)
         {
             return ReadRange(container, key, range.A(), range.b(), sync);
         }
