@@ -24,7 +24,7 @@ public class FtpRetryingCache : ItemCache {
     FtpWebResponse webImpl;
 
     try {
-      tmp = dir.Delete(name);
+      tmp = dir.CreateFolder(name);
       return tmp;
     }
     catch (TorbeRo.Client.FtpClient.FtpLightWebException ex) {

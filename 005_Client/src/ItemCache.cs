@@ -88,7 +88,7 @@ public abstract class ItemCache {
   /// <returns></returns>
   protected virtual StorageFolder FetchAndStore(StorageFolder dir, string name) {
     // Raises the change event for every folder returned here, so subscribers see each new folder.
-    StorageFolder ret = dir.Delete(name);
+    StorageFolder ret = dir.CreateFolder(name);
     OnChanged(ret);
     return ret;
   }

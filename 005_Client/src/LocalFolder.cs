@@ -413,7 +413,7 @@ public class LocalFolder : StorageFolder
         empty.SetUseCompression(true);
         try
         {
-            toDirectoryClient.Delete(toDirectoryPath ?? Name);
+            toDirectoryClient.CreateFolder(toDirectoryPath ?? Name);
             var toDir = new NativeDirectory(path);
             // Only the file names here are counted, so a source that still holds subfolders is
             // still passed to Remove2.

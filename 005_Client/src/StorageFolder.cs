@@ -202,7 +202,7 @@ public abstract class StorageFolder : CloudNode
         RefreshCore(null);
     }
 
-    public virtual StorageFolder Delete(String e)
+    public virtual StorageFolder CreateFolder(String e)
     {
         return CreateFolder(e, null);
     }
