@@ -48,27 +48,27 @@ public class OperationInfoTracker
     {
         queueItem = value;
 
-        if (queueItem.Command is BB)
+        if (queueItem.Command is S3DownloadCommand)
         {
             operationInfo.CommandType = OperationType.S3Download;    
         }
-        else if (queueItem.Command is Ba)
+        else if (queueItem.Command is S3UploadCommand)
         {
             operationInfo.CommandType = OperationType.S3Upload;
         }
-        else if (queueItem.Command is az)
+        else if (queueItem.Command is GlacierDownloadCommand)
         {
             operationInfo.CommandType = OperationType.GlacierDownload;
         }
-        else if (queueItem.Command is Bd)
+        else if (queueItem.Command is GlacierUploadCommand)
         {
             operationInfo.CommandType = OperationType.GlacierUpload;
         }
-        else if (queueItem.Command is BA)
+        else if (queueItem.Command is AzureDownloadCommand)
         {
             operationInfo.CommandType = OperationType.AZDownload;   
         }
-        else if (queueItem.Command is Bc)
+        else if (queueItem.Command is AzureUploadCommand)
         {
             operationInfo.CommandType = OperationType.AZUpload;
         }

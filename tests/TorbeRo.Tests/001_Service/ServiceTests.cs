@@ -235,7 +235,7 @@ namespace TorbeRo.Tests.Service
         /// <summary>
         /// Stands for a transfer command of a kind the operations list shows (an Azure download).
         /// </summary>
-        private class BlobDownload : TorbeRo.Client.Command.CommandTypes.BA
+        private class BlobDownload : TorbeRo.Client.Command.CommandTypes.AzureDownloadCommand
         {
             public BlobDownload(CloudNode source, StorageFolder destination) : base(source, destination)
             {

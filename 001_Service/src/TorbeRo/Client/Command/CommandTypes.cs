@@ -6,49 +6,49 @@
 namespace TorbeRo.Client.Command.CommandTypes
 {
     /// <summary>An S3 object download.</summary>
-    public abstract class BB : CommandBase
+    public abstract class S3DownloadCommand : CommandBase
     {
-        protected BB(CloudNode source, StorageFolder destination) : base(source, destination)
+        protected S3DownloadCommand(CloudNode source, StorageFolder destination) : base(source, destination)
         {
         }
     }
 
     /// <summary>An S3 object upload.</summary>
-    public abstract class Ba : CommandBase
+    public abstract class S3UploadCommand : CommandBase
     {
-        protected Ba(CloudNode source, StorageFolder destination) : base(source, destination)
+        protected S3UploadCommand(CloudNode source, StorageFolder destination) : base(source, destination)
         {
         }
     }
 
     /// <summary>A Glacier archive download.</summary>
-    public abstract class az : CommandBase
+    public abstract class GlacierDownloadCommand : CommandBase
     {
-        protected az(CloudNode source, StorageFolder destination) : base(source, destination)
+        protected GlacierDownloadCommand(CloudNode source, StorageFolder destination) : base(source, destination)
         {
         }
     }
 
     /// <summary>A Glacier archive upload.</summary>
-    public abstract class Bd : CommandBase
+    public abstract class GlacierUploadCommand : CommandBase
     {
-        protected Bd(CloudNode source, StorageFolder destination) : base(source, destination)
+        protected GlacierUploadCommand(CloudNode source, StorageFolder destination) : base(source, destination)
         {
         }
     }
 
     /// <summary>An Azure blob download.</summary>
-    public abstract class BA : CommandBase
+    public abstract class AzureDownloadCommand : CommandBase
     {
-        protected BA(CloudNode source, StorageFolder destination) : base(source, destination)
+        protected AzureDownloadCommand(CloudNode source, StorageFolder destination) : base(source, destination)
         {
         }
     }
 
     /// <summary>An Azure blob upload.</summary>
-    public abstract class Bc : CommandBase
+    public abstract class AzureUploadCommand : CommandBase
     {
-        protected Bc(CloudNode source, StorageFolder destination) : base(source, destination)
+        protected AzureUploadCommand(CloudNode source, StorageFolder destination) : base(source, destination)
         {
         }
     }
