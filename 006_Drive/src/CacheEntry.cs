@@ -383,7 +383,7 @@ internal class CacheEntry : ICacheWriter, IFileWriter, IEntry
 		IDriveItem item = uploader.StartUpload(Name, driveStream);
 		if (!RequestScheduler.GetInstance().Execute(item, timeout, (IDriveContext)null))
 		{
-			throw C.RequestFailed();
+			throw ErrorFactory.RequestFailed();
 		}
 		if (!needsToRewind)
 		{

@@ -145,7 +145,7 @@ internal class CacheFolder : ICacheClient
 			else
 			{
 				Logger.Warning(StringTable.GetString50(), path);
-				throw C.ItemAlreadyExists();
+				throw ErrorFactory.ItemAlreadyExists();
 			}
 		}
 		return virtualFile;

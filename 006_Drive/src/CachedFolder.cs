@@ -135,7 +135,7 @@ public class CachedFolder : FolderBase, IPathTranslator
         entry = store.ResolveItem(fileName, (IDriveContext)drive);
         if (entry == null)
         {
-            throw C.F();
+            throw ErrorFactory.FileNotFound();
         }
         // Directories get a data-less handle. Files get a read handle on the cache.
         if (entry.GetInfo().IsDirectory)

@@ -430,7 +430,7 @@ public abstract class DriveBase : CallbackFileSystemHost, IDriveContext
         IFileHandle handle = context as IFileHandle;
         if (handle == null)
         {
-            throw C.A();
+            throw ErrorFactory.AccessDenied();
         }
         return handle;
     }
@@ -440,7 +440,7 @@ public abstract class DriveBase : CallbackFileSystemHost, IDriveContext
         FileHandleBase file = context as FileHandleBase;
         if (file == null)
         {
-            throw C.A();
+            throw ErrorFactory.AccessDenied();
         }
         return file;
     }

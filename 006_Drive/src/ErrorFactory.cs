@@ -5,7 +5,7 @@ using TorbeRo.CbfsInterface.Cbfs;
 /// <summary>
 /// The file-system errors the drive raises; each reaches the driver as its Win32 error code.
 /// </summary>
-internal static class C
+internal static class ErrorFactory
 {
     private const int ERROR_FILE_NOT_FOUND = 2;
     private const int ERROR_ACCESS_DENIED = 5;
@@ -20,7 +20,7 @@ internal static class C
     /// <summary>
     /// Access denied.
     /// </summary>
-    public static Exception A()
+    public static Exception AccessDenied()
     {
         return new Win32Exception(ERROR_ACCESS_DENIED);
     }
@@ -28,7 +28,7 @@ internal static class C
     /// <summary>
     /// The file is not there.
     /// </summary>
-    public static Exception F()
+    public static Exception FileNotFound()
     {
         return new Win32Exception(ERROR_FILE_NOT_FOUND);
     }
@@ -36,7 +36,7 @@ internal static class C
     /// <summary>
     /// The storage failed on its side.
     /// </summary>
-    public static Exception M()
+    public static Exception ServerError()
     {
         return new Win32Exception(ERROR_UNEXP_NET_ERR);
     }
@@ -44,7 +44,7 @@ internal static class C
     /// <summary>
     /// The storage did not answer in time.
     /// </summary>
-    public static Exception k()
+    public static Exception Timeout()
     {
         return new Win32Exception(ERROR_TIMEOUT);
     }
@@ -52,7 +52,7 @@ internal static class C
     /// <summary>
     /// The name is not valid for the storage.
     /// </summary>
-    public static Exception H()
+    public static Exception InvalidName()
     {
         return new Win32Exception(ERROR_INVALID_NAME);
     }
@@ -60,7 +60,7 @@ internal static class C
     /// <summary>
     /// The folder is not empty.
     /// </summary>
-    public static Exception Q()
+    public static Exception FolderNotEmpty()
     {
         return new Win32Exception(ERROR_DIR_NOT_EMPTY);
     }
@@ -87,9 +87,9 @@ internal static class C
 /// <summary>
 /// Wraps an error that has no file-system error of its own; the drive's host converts the inner one.
 /// </summary>
-internal static class f
+internal static class UnconvertedError
 {
-    public static Exception A(Exception error)
+    public static Exception Wrap(Exception error)
     {
         return new NotConvertedException(error);
     }

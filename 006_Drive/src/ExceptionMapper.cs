@@ -15,29 +15,29 @@ internal class ExceptionMapper
         }
         if (error is TorbeRo.Base.Exceptions.Status403Exception || error is TorbeRo.Base.Exceptions.AccessDeniedException || error is TorbeRo.Base.Exceptions.InvalidAccessKeyIdException || error is TorbeRo.Base.Exceptions.RequestTooSkewedException || error is TorbeRo.Base.Exceptions.SignatureDoesNotMatchException || error is TorbeRo.Base.Exceptions.NotSignedUpException)
         {
-            return C.A();
+            return ErrorFactory.AccessDenied();
         }
         if (error is TorbeRo.Base.Exceptions.Status404Exception)
         {
-            return C.F();
+            return ErrorFactory.FileNotFound();
         }
         if (error is TorbeRo.Base.Exceptions.Status500Exception)
         {
-            return C.M();
+            return ErrorFactory.ServerError();
         }
         if (error is TimeoutException)
         {
-            return C.k();
+            return ErrorFactory.Timeout();
         }
         if (error is InvalidBucketNameException)
         {
-            return C.H();
+            return ErrorFactory.InvalidName();
         }
         if (error is BucketNotEmptyException)
         {
-            return C.Q();
+            return ErrorFactory.FolderNotEmpty();
         }
         // Everything not listed above falls through to the generic wrapper.
-        return f.A(error);
+        return UnconvertedError.Wrap(error);
     }
 }

@@ -111,6 +111,6 @@ public class MountedDrive : DriveBase
     }
     protected override void SetLabel(string newLabel)
     {
-        throw C.A();
+        throw ErrorFactory.AccessDenied();
     }
 }

@@ -29,12 +29,12 @@ internal class NullFileHandle : IFileHandle
 
     public void SetTimes(uint attributes, DateTime created, DateTime accessed, DateTime written)
     {
-        throw C.A();
+        throw ErrorFactory.AccessDenied();
     }
 
     public void Lock()
     {
-        throw C.A();
+        throw ErrorFactory.AccessDenied();
     }
 
     public void Flush()

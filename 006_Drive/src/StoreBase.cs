@@ -155,14 +155,14 @@ internal abstract class StoreBase
       // An existing folder entry for the new path means the directory is already cached, so
       // creating it again is refused.
       if (_cacheItems.Authenticate(pathKey) != null)
-        throw C.ItemAlreadyExists();
+        throw ErrorFactory.ItemAlreadyExists();
 
       CacheEntry2 parent = _cacheItems.Authenticate(parentKey);
       if (parent == null)
         parent = _cacheItems.Authenticate(parentPath, Resources.StringTable.GetString68());
 
       if (parent.FindChild(name) != null)
-        throw C.ItemAlreadyExists();
+        throw ErrorFactory.ItemAlreadyExists();
 
       // The new name is written into the parent listing before the directory's own entry is
       // created, so a throw from the create leaves the parent listing holding the name.
@@ -202,7 +202,7 @@ internal abstract class StoreBase
       {
         IEntry existing = parent.FindChild(name);
         if (existing != null)
-          throw C.FileAlreadyExists();
+          throw ErrorFactory.FileAlreadyExists();
 
         ICacheWriter writer = Provider.OpenFile(path, attributes);
         parent.Attach((IEntry)writer);
@@ -265,7 +265,7 @@ internal abstract class StoreBase
       return;
     }
 
-    throw C.RequestFailed();
+    throw ErrorFactory.RequestFailed();
   }
 
   /// <summary>
@@ -296,7 +296,7 @@ internal abstract class StoreBase
     }
     else
     {
-      throw C.RequestFailed();
+      throw ErrorFactory.RequestFailed();
     }
   }
 
@@ -334,7 +334,7 @@ internal abstract class StoreBase
         return found;
       }
 
-      throw C.RequestFailed();
+      throw ErrorFactory.RequestFailed();
     }
   }
 
@@ -351,7 +351,7 @@ internal abstract class StoreBase
     INamedItem request = GetMover().GetItemInfo(source, target);
     int timeout = 18000000;
     if (!RequestScheduler.GetInstance().Execute((IDriveItem)request, timeout, context))
-      throw C.RequestFailed();
+      throw ErrorFactory.RequestFailed();
 
     RenameInCache(source, target);
   }
@@ -444,7 +444,7 @@ internal abstract class StoreBase
           if (parent != null)
           {
             if (parent.FindChild(targetName) != null)
-              throw C.ItemAlreadyExists();
+              throw ErrorFactory.ItemAlreadyExists();
 
             // Recursive, so the directory's own folder entry is re-keyed under the target path.
             _cacheItems.Configure(folder, sourceName, folder, targetName, true);
