@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// Values match the Win32 FILE_NOTIFY_CHANGE_* bits, so they can be ORed and passed straight to
-/// SetNotifyFilters.
+/// Storage characteristics that CallbackFileSystemHost's constructor takes; InitializeCbfs ORs them,
+/// as int, into the driver's StorageCharacteristics.
 /// </summary>
 [Flags]
 public enum NotifyFilters
