@@ -9,7 +9,6 @@ using System.ComponentModel;
 using System.Globalization;
 using MappedDrive = DriveBase;
 using DriveInstance = MountedDrive;
-using e = DriveStatus;
 
 /// <summary>
 /// Process-wide registry of mounted drives keyed by drive settings ID; reports status changes and
@@ -44,7 +43,7 @@ public class MappedDriveManager
         {
             // Mounting an already mounted drive is a no-op, so Mount can safely be repeated for
             // the same ID.
-            if (GetDriveInfo(driveSettings.ID).DriveStatus == e.Mounted) { return; }
+            if (GetDriveInfo(driveSettings.ID).DriveStatus == DriveStatus.Mounted) { return; }
 
             foreach (var a in accounts)
             {
@@ -181,7 +180,7 @@ public class MappedDriveManager
         MappedDriveInfo driveInfo = new MappedDriveInfo();
         driveInfo.DriveSettignsID = drieSettigsID;
         // An ID with no registered drive is reported as unmounted.
-        driveInfo.DriveStatus = driveThread == null ? e.Unmounted : driveThread.f();
+        driveInfo.DriveStatus = driveThread == null ? DriveStatus.Unmounted : driveThread.f();
         return driveInfo;
     }
 

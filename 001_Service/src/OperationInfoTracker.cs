@@ -3,7 +3,6 @@ using System.Threading;
 using TorbeRo.Client.Command;
 using TorbeRo.Client.Command.CommandTypes;
 using TorbeRo.Drive.Remote;
-using au = CommandBase;
 
 public class OperationInfoTracker
 {
@@ -87,7 +86,7 @@ public class OperationInfoTracker
 
     public void UpdateInfo()
     {
-        var command = queueItem.Command as au;
+        var command = queueItem.Command as CommandBase;
 
         operationInfo.Source = command == null ? string.Empty : command.Description() + Messages.d() + command.ContentType();
         operationInfo.Destination = queueItem.Command.Etag();

@@ -1,10 +1,4 @@
 using System.Collections.Generic;
-using gT = ItemEventHandler;
-using gt = QueueEntryEventArgs;
-using gi = CommandQueueManager;
-using gP = StateChangedEventArgs;
-using gr = ErrorHandler;
-using gR = BatchEventArgs;
 
 internal class OperationTracker
 {
@@ -47,7 +41,7 @@ internal class OperationTracker
 
     public void Subscribe()
     {
-        JobQueue.GetInstance().AddEntryAdded(new gT(OnQueueCreated));
+        JobQueue.GetInstance().AddEntryAdded(new ItemEventHandler(OnQueueCreated));
     }
 
     OperationInfoTracker AddOperation(QueueItem queueItem)
@@ -87,12 +81,12 @@ internal class OperationTracker
         Log.LogDebug((object)(Messages.B() + _operationList.Count));
     }
 
-    void OnQueueCreated(object sender, gt e)
+    void OnQueueCreated(object sender, QueueEntryEventArgs e)
     {
-        e.GetEntry().AddStateChangedHandler(new System.EventHandler<gP>(OnQueueCleared));
+        e.GetEntry().AddStateChangedHandler(new System.EventHandler<StateChangedEventArgs>(OnQueueCleared));
         e.GetEntry().AddCancelRequestedHandler(new System.EventHandler(OnQueueReset));
-        e.GetEntry().AddItemPositionChangedHandler(new gr(OnQueueItemStatusChanged));
-        e.GetEntry().AddItemRemovedHandler(new gr(OnQueueItemProgress));
+        e.GetEntry().AddItemPositionChangedHandler(new ErrorHandler(OnQueueItemStatusChanged));
+        e.GetEntry().AddItemRemovedHandler(new ErrorHandler(OnQueueItemProgress));
 
         foreach (var command in e.GetEntry().Items)
         {
@@ -100,21 +94,21 @@ internal class OperationTracker
         }
     }
 
-    void OnQueueCleared(object sender, gP e)
+    void OnQueueCleared(object sender, StateChangedEventArgs e)
     {
-        var queue = sender as gi;
+        var queue = sender as CommandQueueManager;
         if (queue == null) return;
         RemoveOperations(queue.Items);
     }
 
     void OnQueueReset(object sender, System.EventArgs e)
     {
-        var queue = sender as gi;
+        var queue = sender as CommandQueueManager;
         if (queue == null) return;
         RemoveOperations(queue.Items);
     }
 
-    void OnQueueItemStatusChanged(object sender, gR e)
+    void OnQueueItemStatusChanged(object sender, BatchEventArgs e)
     {
         try
         {
@@ -154,7 +148,7 @@ internal class OperationTracker
         Log.LogDebug((object)(Messages.c() + _operationList.Count));
     }
 
-    void OnQueueItemProgress(object sender, gR e)
+    void OnQueueItemProgress(object sender, BatchEventArgs e)
     {
         try
         {

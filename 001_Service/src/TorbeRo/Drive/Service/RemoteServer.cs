@@ -8,7 +8,6 @@ using System.Runtime.Remoting.Channels.Ipc;
 using System.Security.Principal;
 using TorbeRo.Drive.Options;
 using TorbeRo.Drive.Remote;
-using e = DriveStatus;
 using FG = TrialInfo;
 using LogConfigurator = AppLogger;
 
@@ -285,12 +284,12 @@ namespace TorbeRo.Drive.Service
             return;
         }
 
-        public void SendDriveStatusChanged(string driveSettingsID, e driveStatus)
+        public void SendDriveStatusChanged(string driveSettingsID, DriveStatus driveStatus)
         {
             SafeInvokeDriveStatusChanged(driveSettingsID, driveStatus);
         }
 
-        private void SafeInvokeDriveStatusChanged(string driveSettingsID, e driveStatus)
+        private void SafeInvokeDriveStatusChanged(string driveSettingsID, DriveStatus driveStatus)
         {
             DriveStatusChangedEvent mArrivedEvent = null;
             if (m_eventsProxy != null)
