@@ -99,9 +99,9 @@ public class MappedDriveManager
             AddDrive(driveSettings.ID, drive);
             added = true;
 
-            drive.A(logging);
+            drive.ApplyLoggingOptions(logging);
             
-            drive.d(driveSettings.DriveLetter);
+            drive.MountAt(driveSettings.DriveLetter);
 
             Log.LogInfo(Messages.x(), account.Name, driveSettings.AccountID, driveSettings.DriveLetter);
         }
@@ -150,7 +150,7 @@ public class MappedDriveManager
             }
             // The drive is stopped, then unregistered, then disposed, so no status event arrives
             // for an ID that is already gone.
-            driveThread.g();
+            driveThread.Dismount();
             RemoveDrive(drieSettigsID, driveThread);
             driveThread.Dispose();
             server.Alarm(string.Format(Messages.aB(), drieSettigsID));
@@ -180,7 +180,7 @@ public class MappedDriveManager
         MappedDriveInfo driveInfo = new MappedDriveInfo();
         driveInfo.DriveSettignsID = drieSettigsID;
         // An ID with no registered drive is reported as unmounted.
-        driveInfo.DriveStatus = driveThread == null ? DriveStatus.Unmounted : driveThread.f();
+        driveInfo.DriveStatus = driveThread == null ? DriveStatus.Unmounted : driveThread.GetStatus();
         return driveInfo;
     }
 
@@ -193,7 +193,7 @@ public class MappedDriveManager
         lock (this.syncRoot)
         {
             drives.Add(drieSettigsID, driveTread);
-            driveTread.A(OnDriveStatusChanged);
+            driveTread.AddStatusChanged(OnDriveStatusChanged);
         }
     }
 
@@ -207,7 +207,7 @@ public class MappedDriveManager
             }
             if (driveTread != null)
             {
-                driveTread.a(OnDriveStatusChanged);
+                driveTread.RemoveStatusChanged(OnDriveStatusChanged);
             }
             this.drives.Remove(drieSettigsID);
         }
@@ -236,8 +236,8 @@ public class MappedDriveManager
         bool isUnknown = string.IsNullOrEmpty(text);
         if (!isUnknown)
         {
-            Log.LogInfo((object)string.Format(Messages.aD(), text, e.A()));
-            server.SendDriveStatusChanged(text, e.A());
+            Log.LogInfo((object)string.Format(Messages.aD(), text, e.GetStatus()));
+            server.SendDriveStatusChanged(text, e.GetStatus());
         }
         else
         {

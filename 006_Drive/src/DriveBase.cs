@@ -7,8 +7,8 @@ using CallbackFS;
 /// <summary>
 /// A drive of the callback file system: mounts at a drive letter and serves each callback of the
 /// driver from its root folder (GetRootFolder) and that folder's cache. The service creates one per
-/// mapped drive (as MountedDrive), applies its logging options (A), mounts it (d), unmounts it (g),
-/// and reads (f) and follows (A, a) its status.
+/// mapped drive (as MountedDrive), applies its logging options, mounts it (MountAt), unmounts it
+/// (Dismount), and reads (GetStatus) and follows (AddStatusChanged, RemoveStatusChanged) its status.
 /// </summary>
 public abstract class DriveBase : CallbackFileSystemHost, IDriveContext
 {
@@ -75,7 +75,7 @@ public abstract class DriveBase : CallbackFileSystemHost, IDriveContext
     /// <summary>
     /// Applies the logging options the callbacks log by; null gives the defaults.
     /// </summary>
-    public void A(ILoggingOptions options)
+    public void ApplyLoggingOptions(ILoggingOptions options)
     {
         ApplySettings(options);
     }
@@ -84,7 +84,7 @@ public abstract class DriveBase : CallbackFileSystemHost, IDriveContext
     /// Mounts the drive at the mount point, a drive letter such as "Q" or "Q:". A failed mount
     /// leaves the drive unmounted and throws.
     /// </summary>
-    public void d(string letter)
+    public void MountAt(string letter)
     {
         if (string.IsNullOrEmpty(letter))
         {
@@ -106,7 +106,7 @@ public abstract class DriveBase : CallbackFileSystemHost, IDriveContext
     /// <summary>
     /// Unmounts the drive.
     /// </summary>
-    public void g()
+    public void Dismount()
     {
         Unmount();
     }
@@ -114,7 +114,7 @@ public abstract class DriveBase : CallbackFileSystemHost, IDriveContext
     /// <summary>
     /// The drive's status.
     /// </summary>
-    public DriveStatus f()
+    public DriveStatus GetStatus()
     {
         return status;
     }
@@ -122,7 +122,7 @@ public abstract class DriveBase : CallbackFileSystemHost, IDriveContext
     /// <summary>
     /// Subscribes to status changes.
     /// </summary>
-    public void A(EventHandler<DriveStatusEventArgs> handler)
+    public void AddStatusChanged(EventHandler<DriveStatusEventArgs> handler)
     {
         statusChanged += handler;
     }
@@ -130,7 +130,7 @@ public abstract class DriveBase : CallbackFileSystemHost, IDriveContext
     /// <summary>
     /// Unsubscribes from status changes.
     /// </summary>
-    public void a(EventHandler<DriveStatusEventArgs> handler)
+    public void RemoveStatusChanged(EventHandler<DriveStatusEventArgs> handler)
     {
         statusChanged -= handler;
     }

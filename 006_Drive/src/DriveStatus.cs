@@ -44,7 +44,7 @@ public class DriveStatusEventArgs : EventArgs
     /// <summary>
     /// The new status.
     /// </summary>
-    public DriveStatus A()
+    public DriveStatus GetStatus()
     {
         return status;
     }

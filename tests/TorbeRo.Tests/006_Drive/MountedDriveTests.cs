@@ -32,9 +32,9 @@ namespace TorbeRo.Tests.Drive
 
         public void Dispose()
         {
-            if (drive.f() == DriveStatus.Mounted)
+            if (drive.GetStatus() == DriveStatus.Mounted)
             {
-                drive.g();
+                drive.Dismount();
             }
             drive.Dispose();
             if (Directory.Exists(cache.FileCacheDirectory))
@@ -48,9 +48,9 @@ namespace TorbeRo.Tests.Drive
             drive = new MountedDrive(new OpenStackDriveHandler(server.Account(OpenStackSettings.AuthTypes.Standard, "testing")), rootPath, cache, 0x1234ABCD, "Cloud");
             if (statuses != null)
             {
-                drive.A(statuses);
+                drive.AddStatusChanged(statuses);
             }
-            drive.d(letter);
+            drive.MountAt(letter);
             return CallbackFileSystem.FindVolume(letter);
         }
 
@@ -63,14 +63,14 @@ namespace TorbeRo.Tests.Drive
         public void MountedDriveListsTheAccountsContainersAndReportsItsStatuses()
         {
             var seen = new List<DriveStatus>();
-            CallbackFileSystem volume = Mount("", "R", (sender, e) => seen.Add(e.A()));
+            CallbackFileSystem volume = Mount("", "R", (sender, e) => seen.Add(e.GetStatus()));
 
             Assert.Contains("list-a", Names(volume));
             long total, free;
             volume.GetVolumeSize(out total, out free);
             Assert.Equal(5629499534213120L / 512, total);
 
-            drive.g();
+            drive.Dismount();
             Assert.Null(CallbackFileSystem.FindVolume("R"));
             Assert.Equal(new[] { DriveStatus.Mounting, DriveStatus.Mounted, DriveStatus.Unmounting, DriveStatus.Unmounted }, seen.ToArray());
         }
