@@ -41,7 +41,7 @@ internal abstract class ClientOperation : CancelToken, IDriveItem
     /// Works out the remote path of the context's path once, so the operation fails early on a
     /// path the drive cannot map.
     /// </summary>
-    protected void G()
+    protected void ResolveRemotePath()
     {
         remotePath = context.GetPathResolver().EncodePath(context.GetPath());
     }
@@ -49,12 +49,12 @@ internal abstract class ClientOperation : CancelToken, IDriveItem
     /// <summary>
     /// The remote path the operation works on.
     /// </summary>
-    protected string g()
+    protected string GetRemotePath()
     {
         return remotePath;
     }
 
-    protected CommandContext H()
+    protected CommandContext GetContext()
     {
         return context;
     }
@@ -62,12 +62,12 @@ internal abstract class ClientOperation : CancelToken, IDriveItem
     /// <summary>
     /// Keeps the operation's result.
     /// </summary>
-    protected void B(object value)
+    protected void SetResult(object value)
     {
         result = value;
     }
 
-    public object m()
+    public object GetResult()
     {
         return result;
     }

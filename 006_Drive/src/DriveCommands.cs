@@ -13,16 +13,16 @@ internal class ListCommand : ClientOperation, ITransferEvents
     public ListCommand(char c, WaitableContext context)
         : base(c, context)
     {
-        G();
+        ResolveRemotePath();
     }
 
     protected override void Execute()
     {
-        string mask = ((WaitableContext)H()).GetMask();
-        IFolder folder = H().GetConnection().GetFolder(g(), true);
+        string mask = ((WaitableContext)GetContext()).GetMask();
+        IFolder folder = GetContext().GetConnection().GetFolder(GetRemotePath(), true);
         foreach (IItem item in folder.GetItems(this))
         {
-            ListedItem entry = ListedItem.Create(item, H().GetPathResolver());
+            ListedItem entry = ListedItem.Create(item, GetContext().GetPathResolver());
             if (PathUtil.Match(entry.GetDisplayName(), mask) && found != null)
             {
                 found(this, new ItemInfoEventArgs(entry));
@@ -60,7 +60,7 @@ internal class DeleteCommand : ClientOperation, IDeleteRequest
     public DeleteCommand(char c, ExistingItemContext context)
         : base(c, context)
     {
-        G();
+        ResolveRemotePath();
     }
 
     protected override void Execute()
@@ -68,7 +68,7 @@ internal class DeleteCommand : ClientOperation, IDeleteRequest
         IFolder folder;
         try
         {
-            folder = H().GetConnection().GetFolder(g());
+            folder = GetContext().GetConnection().GetFolder(GetRemotePath());
         }
         catch (DirectoryNotFoundException)
         {
@@ -96,7 +96,7 @@ internal class RenameCommand : ClientOperation, INamedItem
     public RenameCommand(char c, RemoteItemContext context)
         : base(c, context)
     {
-        G();
+        ResolveRemotePath();
     }
 
     /// <summary>
@@ -104,13 +104,13 @@ internal class RenameCommand : ClientOperation, INamedItem
     /// </summary>
     public new string Letter()
     {
-        return ((RemoteItemContext)H()).GetTarget();
+        return ((RemoteItemContext)GetContext()).GetTarget();
     }
 
     protected override void Execute()
     {
-        string target = H().GetPathResolver().EncodePath(Letter());
-        H().GetConnection().GetFile(g()).MoveTo(target, this);
+        string target = GetContext().GetPathResolver().EncodePath(Letter());
+        GetContext().GetConnection().GetFile(GetRemotePath()).MoveTo(target, this);
     }
 
     protected override string GetTitle()
@@ -135,7 +135,7 @@ internal class MoveFolderCommand : ClientOperation, IDriveNotifier
     public MoveFolderCommand(char c, RemoteItemContext context)
         : base(c, context)
     {
-        G();
+        ResolveRemotePath();
     }
 
     /// <summary>
@@ -143,13 +143,13 @@ internal class MoveFolderCommand : ClientOperation, IDriveNotifier
     /// </summary>
     public new string Letter()
     {
-        return ((RemoteItemContext)H()).GetTarget();
+        return ((RemoteItemContext)GetContext()).GetTarget();
     }
 
     protected override void Execute()
     {
-        string target = H().GetPathResolver().EncodePath(Letter());
-        H().GetConnection().GetFolder(g()).MoveTo(target, this);
+        string target = GetContext().GetPathResolver().EncodePath(Letter());
+        GetContext().GetConnection().GetFolder(GetRemotePath()).MoveTo(target, this);
         if (moved != null)
         {
             moved(this, new DriveEventArgs(ItemPath(), Letter(), true));
@@ -185,15 +185,15 @@ internal class UploadCommand : ClientOperation, IUploadOperation
     public UploadCommand(char c, UploadContext context)
         : base(c, context)
     {
-        G();
+        ResolveRemotePath();
     }
 
     protected override void Execute()
     {
-        IFileEntry source = ((UploadContext)H()).GetSource();
+        IFileEntry source = ((UploadContext)GetContext()).GetSource();
         using (Stream content = source.GetContentStream())
         {
-            H().GetConnection().UploadFile(g(), content, source.Length, source.LastWriteTime, this);
+            GetContext().GetConnection().UploadFile(GetRemotePath(), content, source.Length, source.LastWriteTime, this);
         }
         source.ApplyState(this);
     }
@@ -217,13 +217,13 @@ internal class DownloadCommand : ClientOperation, IDownloadOperation
     public DownloadCommand(char c, LocalFileContext context)
         : base(c, context)
     {
-        G();
+        ResolveRemotePath();
     }
 
     protected override void Execute()
     {
-        IDocumentSource destination = ((LocalFileContext)H()).GetDestination();
-        IDataHandle file = H().GetConnection().GetFile(g());
+        IDocumentSource destination = ((LocalFileContext)GetContext()).GetDestination();
+        IDataHandle file = GetContext().GetConnection().GetFile(GetRemotePath());
         using (Stream content = file.OpenRead(this))
         {
             using (Stream target = destination.OpenStream())

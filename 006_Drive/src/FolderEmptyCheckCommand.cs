@@ -13,13 +13,13 @@ internal class FolderEmptyCheckCommand : ClientOperation, IItemChangeNotifier, I
     public FolderEmptyCheckCommand(char c, CommandContext context)
         : base(c, context)
     {
-        G();
+        ResolveRemotePath();
     }
 
     protected override void Execute()
     {
-        string path = g();
-        IFolder folder = H().GetConnection().GetFolder(path);
+        string path = GetRemotePath();
+        IFolder folder = GetContext().GetConnection().GetFolder(path);
 
         // Only the first MoveNext is made, so at most one item is fetched. The enumerator is
         // disposed right after.
@@ -27,17 +27,17 @@ internal class FolderEmptyCheckCommand : ClientOperation, IItemChangeNotifier, I
         {
             if (enumerator.MoveNext())
             {
-                B(false);
+                SetResult(false);
             }
             else
             {
-                B(true);
+                SetResult(true);
             }
         }
 
         // This raises the value stored by B rather than a local, so listeners see the saved
         // result.
-        RaiseEvent((bool)m());
+        RaiseEvent((bool)GetResult());
     }
 
     /// <summary>

@@ -9,16 +9,16 @@ internal class FolderListCommand : ClientOperation
     public FolderListCommand(char c, CommandContext context)
         : base(c, context)
     {
-        G();
+        ResolveRemotePath();
     }
 
     protected override void Execute()
     {
-        string path = g();
+        string path = GetRemotePath();
         // The extra true argument differs from the other commands' folder lookups.
-        IFolder folder = H().GetConnection().GetFolder(path, true);
+        IFolder folder = GetContext().GetConnection().GetFolder(path, true);
 
-        B(new List<IItem>(folder.GetItems(this)));
+        SetResult(new List<IItem>(folder.GetItems(this)));
     }
 
     protected override string GetTitle()

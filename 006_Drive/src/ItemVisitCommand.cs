@@ -9,14 +9,14 @@ internal class ItemVisitCommand : ClientOperation, FileItem, IDriveItem
     public ItemVisitCommand(char c, CommandContext context)
         : base(c, context)
     {
-        G();
+        ResolveRemotePath();
     }
 
     protected override void Execute()
     {
-        string path = g();
+        string path = GetRemotePath();
 
-        IItem item = H().GetConnection().GetFile(path);
+        IItem item = GetContext().GetConnection().GetFile(path);
 
         item.Delete(this);
     }

@@ -13,7 +13,7 @@ internal class ResolvePathCommand : ClientOperation, IStatusEvents, IDriveItem
     public ResolvePathCommand(char c, PathContext context)
         : base(c, context)
     {
-        G();
+        ResolveRemotePath();
     }
 
     public void AddRefreshed(EventHandler<ItemInfoEventArgs> value)
@@ -28,12 +28,12 @@ internal class ResolvePathCommand : ClientOperation, IStatusEvents, IDriveItem
 
     private PathContext Context
     {
-        get { return (PathContext)H(); }
+        get { return (PathContext)GetContext(); }
     }
 
     protected override void Execute()
     {
-        string path = g();
+        string path = GetRemotePath();
         ListedItem item = null;
         // A trailing delimiter means the path is treated as a folder. Otherwise it is tried as a
         // file first.
@@ -82,7 +82,7 @@ internal class ResolvePathCommand : ClientOperation, IStatusEvents, IDriveItem
 
         // The result is stored even when null, so callers can tell a missing path from one not yet
         // resolved.
-        B(item);
+        SetResult(item);
 
         if (item != null)
         {
