@@ -113,7 +113,7 @@ public class ServiceHost : ServiceBase
             {
                 case Cbfs.DriverStatus.Active:
                     Log.LogInfo(Messages.J(), driverVersion);
-                    E.A(FileNames.b());
+                    CallbackFsLibrary.Initialize(FileNames.b());
                     break;
                 case Cbfs.DriverStatus.NotInstalled:
                     Log.LogWarn((object)Messages.j());

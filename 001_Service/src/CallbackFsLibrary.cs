@@ -3,9 +3,9 @@
 /// running: the library takes the product id of the driver that the drives mount through
 /// (its per-process initialisation).
 /// </summary>
-internal static class E
+internal static class CallbackFsLibrary
 {
-    public static void A(string productId)
+    public static void Initialize(string productId)
     {
         CallbackFS.CallbackFileSystem.Initialize(productId);
     }
