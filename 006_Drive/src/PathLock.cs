@@ -4,13 +4,13 @@ using System.Threading;
 
 /// <summary>
 /// Keeps a settings file to one reader or writer at a time, across the service and the options
-/// program: B takes the file's lock, b gives it back. Both are called on the same thread.
+/// program: Acquire takes the file's lock, Release gives it back. Both are called on the same thread.
 /// </summary>
 public static class PathLock
 {
     private static readonly Dictionary<string, Mutex> locks = new Dictionary<string, Mutex>(StringComparer.OrdinalIgnoreCase);
 
-    public static void B(string fileName)
+    public static void Acquire(string fileName)
     {
         Mutex mutex;
         lock (locks)
@@ -31,7 +31,7 @@ public static class PathLock
         }
     }
 
-    public static void b(string fileName)
+    public static void Release(string fileName)
     {
         Mutex mutex;
         lock (locks)
@@ -47,7 +47,7 @@ public static class PathLock
         }
         catch (ApplicationException)
         {
-            // B failed before it took the lock.
+            // Acquire failed before it took the lock.
         }
     }
 

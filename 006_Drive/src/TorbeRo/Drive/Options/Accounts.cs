@@ -38,7 +38,7 @@ namespace TorbeRo.Drive.Options
             Logger.a(string.Format("Load accounts settings from: '{0}'", fileName));
             try
             {
-                PathLock.B(fileName);
+                PathLock.Acquire(fileName);
                 if (File.Exists(fileName))
                 {
                     using (var fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
@@ -66,7 +66,7 @@ namespace TorbeRo.Drive.Options
             }
             finally
             {
-                PathLock.b(fileName);
+                PathLock.Release(fileName);
             }
 
             return new Accounts();
@@ -77,7 +77,7 @@ namespace TorbeRo.Drive.Options
             Logger.a(string.Format("Save accounts settings to: '{0}'", fileName));
             try
             {
-                PathLock.B(fileName);
+                PathLock.Acquire(fileName);
                 string folder = Path.GetDirectoryName(Path.GetFullPath(fileName));
                 if (!Directory.Exists(folder))
                 {
@@ -94,7 +94,7 @@ namespace TorbeRo.Drive.Options
             }
             finally
             {
-                PathLock.b(fileName);
+                PathLock.Release(fileName);
             }
         }
     }

@@ -47,7 +47,7 @@ namespace TorbeRo.Drive.Options
             {
                 // PathLock brackets the access to this file name, and the finally block always
                 // releases it.
-                PathLock.B(fileName);
+                PathLock.Acquire(fileName);
                 var file = new FileInfo(fileName);
                 if (file.Exists)
                 {
@@ -82,7 +82,7 @@ namespace TorbeRo.Drive.Options
             }
             finally
             {
-                PathLock.b(fileName);
+                PathLock.Release(fileName);
             }
 
             // Reached when the file is absent or failed to load.
@@ -94,7 +94,7 @@ namespace TorbeRo.Drive.Options
             Logger.a(string.Format("Save mapped drives settings to: '{0}'", fileName));
             try
             {
-                PathLock.B(fileName);
+                PathLock.Acquire(fileName);
                 // The file's folder is made when it is missing; the platform's separator splits the
                 // path, a backslash on Windows and a slash under Mono elsewhere.
                 var path = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(fileName)));
@@ -116,7 +116,7 @@ namespace TorbeRo.Drive.Options
             }
             finally
             {
-                PathLock.b(fileName);
+                PathLock.Release(fileName);
             }
         }
     }

@@ -33,7 +33,7 @@ namespace TorbeRo.Drive.Options
             Logger.a(string.Format("Load service settings from: '{0}'", fileName));
             try
             {
-                PathLock.B(fileName);
+                PathLock.Acquire(fileName);
                 var file = new FileInfo(fileName);
                 if (file.Exists)
                 {
@@ -66,7 +66,7 @@ namespace TorbeRo.Drive.Options
             }
             finally
             {
-                PathLock.b(fileName);
+                PathLock.Release(fileName);
             }
 
             // Reached when the file is missing or failed to load.
@@ -78,7 +78,7 @@ namespace TorbeRo.Drive.Options
             Logger.a(string.Format("Save service settings to: '{0}'", fileName));
             try
             {
-                PathLock.B(fileName);
+                PathLock.Acquire(fileName);
                 // The file's folder is made when it is missing; the platform's separator splits the
                 // path.
                 var path = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(fileName)));
@@ -99,7 +99,7 @@ namespace TorbeRo.Drive.Options
             }
             finally
             {
-                PathLock.b(fileName);
+                PathLock.Release(fileName);
             }
         }
     }
