@@ -31,13 +31,13 @@ namespace TorbeRo.Drive.UI.Controls.Options
         /// Combo box item pairing a LoggingLevel with its display text; ToString supplies the text
         /// the list shows.
         /// </summary>
-        public class CB
+        public class LoggingLevelItem
         {
             private readonly LoggingLevel m_level;
 
             private readonly String m_description;
 
-            public CB(LoggingLevel level)
+            public LoggingLevelItem(LoggingLevel level)
             {
                 m_description = UiText.GetLoggingLevelText(level);
                 m_level = level;
@@ -47,7 +47,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             /// Warning, Error and Fatal count as one group, so a stored Warning or Error level
             /// selects the Fatal entry. Every other level matches only itself.
             /// </summary>
-            public bool IsSameGroup(CB other)
+            public bool IsSameGroup(LoggingLevelItem other)
             {
                 if (Level == other.Level) return true;
 
@@ -110,16 +110,16 @@ namespace TorbeRo.Drive.UI.Controls.Options
         {
             DiagnosticLog.LogDebug(StringTable.GetText26());
 
-            var logLevelList = new List<CB>();
+            var logLevelList = new List<LoggingLevelItem>();
 
-            logLevelList.Add(new CB(LoggingLevel.Info));
-            logLevelList.Add(new CB(LoggingLevel.Fatal));
-            logLevelList.Add(new CB(LoggingLevel.NoLog));
+            logLevelList.Add(new LoggingLevelItem(LoggingLevel.Info));
+            logLevelList.Add(new LoggingLevelItem(LoggingLevel.Fatal));
+            logLevelList.Add(new LoggingLevelItem(LoggingLevel.NoLog));
 
             // Debug is listed only when it is already the stored level, so it can be kept but not
             // newly picked here.
             if (AppPaths.Settings.Logging.Level == LoggingLevel.Debug)
-                logLevelList.Add(new CB(LoggingLevel.Debug));
+                logLevelList.Add(new LoggingLevelItem(LoggingLevel.Debug));
 
             comboLogLevel.DataSource = logLevelList;
 
@@ -127,13 +127,13 @@ namespace TorbeRo.Drive.UI.Controls.Options
 
             // Find returns null when no entry is in the stored level's group, and nothing is then
             // selected.
-            comboLogLevel.SelectedItem = logLevelList.Find(new CB(AppPaths.Settings.Logging.Level).IsSameGroup);
+            comboLogLevel.SelectedItem = logLevelList.Find(new LoggingLevelItem(AppPaths.Settings.Logging.Level).IsSameGroup);
             txtLogFolder.Text = AppPaths.Settings.Logging.LogFolder;
         }
 
         public override bool Apply()
         {
-            AppPaths.Settings.Logging.Level = ((CB) comboLogLevel.SelectedItem).Level;
+            AppPaths.Settings.Logging.Level = ((LoggingLevelItem) comboLogLevel.SelectedItem).Level;
             AppPaths.Settings.Logging.LogFolder = txtLogFolder.Text;
 
             // These run after the settings fields are assigned, because they read the values just
@@ -165,7 +165,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
 
         private void comboLogLevel_SelectedValueChanged(object sender, EventArgs e)
         {
-            var logLevel = ((CB) comboLogLevel.SelectedValue).Level;
+            var logLevel = ((LoggingLevelItem) comboLogLevel.SelectedValue).Level;
             // Must match the check in IsValid, which skips the folder whenever these controls are
             // disabled.
             var enabled = logLevel != LoggingLevel.Info;
