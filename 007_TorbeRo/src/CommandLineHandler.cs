@@ -96,9 +96,8 @@ public class CommandLineHandler
 			try
 			{
 				var mappedDrives = new MappedDrives();
-				IntPtr pullLicenseThread = IntPtr.Zero;
 				var parameters = new DiskDriverInstallInfo();
-				parameters.A(pullLicenseThread);
+				parameters.SetHandle(IntPtr.Zero);
 				// A false result gives ErrorExitCode with no log entry; only exceptions are
 				// logged.
 				if (mappedDrives.InstallDiskDriver(parameters))

@@ -14,7 +14,7 @@ public class DiskDriverInstallInfo : IWin32Window
         get { return handle; }
     }
 
-    public void A(IntPtr value)
+    public void SetHandle(IntPtr value)
     {
         handle = value;
     }
