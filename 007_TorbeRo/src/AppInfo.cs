@@ -126,7 +126,7 @@ public static class AppInfo
     /// The user's settings folder. The service is given it with each mount request and reads the
     /// accounts and drives files from it.
     /// </summary>
-    public static string H()
+    public static string UserFolder()
     {
         return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), FileNames.H());
     }
@@ -134,17 +134,17 @@ public static class AppInfo
     /// <summary>
     /// The accounts file.
     /// </summary>
-    public static string I()
+    public static string AccountsFilePath()
     {
-        return Path.Combine(H(), FileNames.E());
+        return Path.Combine(UserFolder(), FileNames.E());
     }
 
     /// <summary>
     /// The drives file.
     /// </summary>
-    public static string i()
+    public static string DrivesFilePath()
     {
-        return Path.Combine(H(), FileNames.e());
+        return Path.Combine(UserFolder(), FileNames.e());
     }
 
     /// <summary>
@@ -152,7 +152,7 @@ public static class AppInfo
     /// </summary>
     public static Accounts GetInstance()
     {
-        return s_accounts ?? (s_accounts = Accounts.Load(I()));
+        return s_accounts ?? (s_accounts = Accounts.Load(AccountsFilePath()));
     }
 
     public static Accounts GetClientOptions()
@@ -184,7 +184,7 @@ public static class AppInfo
     /// </summary>
     public static MappedDrives GetDriveSettings()
     {
-        return s_drives ?? (s_drives = MappedDrives.Load(i()));
+        return s_drives ?? (s_drives = MappedDrives.Load(DrivesFilePath()));
     }
 
     public static MappedDrives GetDriveOptions()
@@ -202,7 +202,7 @@ public static class AppInfo
         get { return GetDriveSettings(); }
     }
 
-    public static MappedDrives k()
+    public static MappedDrives GetDriveSettingsForCache()
     {
         return GetDriveSettings();
     }
@@ -212,7 +212,7 @@ public static class AppInfo
     /// </summary>
     public static void SaveSettings()
     {
-        Accounts.Save(GetInstance(), I());
+        Accounts.Save(GetInstance(), AccountsFilePath());
     }
 
     /// <summary>
@@ -220,13 +220,13 @@ public static class AppInfo
     /// </summary>
     public static void SaveDriveSettings()
     {
-        MappedDrives.Save(GetDriveSettings(), i());
+        MappedDrives.Save(GetDriveSettings(), DrivesFilePath());
     }
 
     /// <summary>
     /// Writes the drives file after the cache options changed.
     /// </summary>
-    public static void l()
+    public static void SaveCacheOptions()
     {
         SaveDriveSettings();
     }

@@ -30,10 +30,10 @@ static class DiagnosticLog
         if (File.Exists(AppPaths.DataFolderPath + StringTable.GetText115()))
             files.Add(AppPaths.DataFolderPath + StringTable.GetText115());
 
-        if (File.Exists(AppInfo.I()))
-            files.Add(AppInfo.I());
-        if (File.Exists(AppInfo.i()))
-            files.Add(AppInfo.i());
+        if (File.Exists(AppInfo.AccountsFilePath()))
+            files.Add(AppInfo.AccountsFilePath());
+        if (File.Exists(AppInfo.DrivesFilePath()))
+            files.Add(AppInfo.DrivesFilePath());
 
         var dir = new FileInfo(AppPaths2.LogFilePath).Directory;
 

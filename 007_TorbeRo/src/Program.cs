@@ -34,7 +34,7 @@ static class Program
 
 		// Certificates the user accepts are kept in the ignore list of the settings folder, which
 		// the service reads too.
-		CertificateValidator.storeProvider = () => SslIgnoreListInOptions.Load(Path.Combine(AppInfo.H(), FileNames.G()));
+		CertificateValidator.storeProvider = () => SslIgnoreListInOptions.Load(Path.Combine(AppInfo.UserFolder(), FileNames.G()));
 		CertificateValidator.GetInstance().Install();
 
 		Application.EnableVisualStyles();

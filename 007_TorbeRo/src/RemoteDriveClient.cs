@@ -253,7 +253,7 @@ public class RemoteDriveClient
 	{
         try
         {
-            _connection.MountDrive(AppInfo.H(),profile);
+            _connection.MountDrive(AppInfo.UserFolder(),profile);
         }
         catch (SocketException ex)
         {
@@ -304,7 +304,7 @@ public class RemoteDriveClient
 		try
 		{
             _connection.UnmountDrive(profile);
-			_connection.MountDrive(AppInfo.H(),profile);
+			_connection.MountDrive(AppInfo.UserFolder(),profile);
 		}
 		catch (SocketException ex)
 		{

@@ -72,7 +72,7 @@ namespace TorbeRo.Tests.UI
             Assert.StartsWith("strConnectionFailedCheckCredentials", CheckConnection(add));
             Find(add, "txtApiKey").Text = "testing";
             Find(add, "btnOK").PerformClick();
-            var added = (OpenStackSettings)Accounts.Load(AppInfo.I()).SettingsCollection.Single(s => s.Name == "swift");
+            var added = (OpenStackSettings)Accounts.Load(AppInfo.AccountsFilePath()).SettingsCollection.Single(s => s.Name == "swift");
             Assert.Equal("testing", added.ApiKey);
             add.Dispose();
 
@@ -81,7 +81,7 @@ namespace TorbeRo.Tests.UI
             edit.Show();
             Find(edit, "txtName").Text = "swift2";
             Find(edit, "btnOK").PerformClick();
-            Assert.Equal("swift2", Accounts.Load(AppInfo.I()).SettingsCollection.Single(s => s.ID == added.ID).Name);
+            Assert.Equal("swift2", Accounts.Load(AppInfo.AccountsFilePath()).SettingsCollection.Single(s => s.ID == added.ID).Name);
             edit.Dispose();
 
             dynamic page = new RegisteredAccounts();
@@ -95,7 +95,7 @@ namespace TorbeRo.Tests.UI
                 if (((Settings)row.Cells["Settings"].Value).ID == added.ID) row.Selected = true;
             }
             Find(page, "btnRemove").PerformClick();
-            Assert.DoesNotContain(Accounts.Load(AppInfo.I()).SettingsCollection, s => s.ID == added.ID);
+            Assert.DoesNotContain(Accounts.Load(AppInfo.AccountsFilePath()).SettingsCollection, s => s.ID == added.ID);
             form.Dispose();
         }
 
@@ -132,7 +132,7 @@ namespace TorbeRo.Tests.UI
             Find(dialog, "txtVolumeLabel").Text = "Docs";
             Find(dialog, "chkMountAccount").Checked = false;
             Find(dialog, "btnOK").PerformClick();
-            MappedDriveSettings drive = DrivesFile.Load(AppInfo.i()).MappedDriveCollection.Single(d => d.AccountID == account.ID);
+            MappedDriveSettings drive = DrivesFile.Load(AppInfo.DrivesFilePath()).MappedDriveCollection.Single(d => d.AccountID == account.ID);
             Assert.Equal(path, drive.Path);
             Assert.Equal("Docs", drive.VolumeLabel);
             Assert.False(drive.MountAtStartup);
@@ -143,7 +143,7 @@ namespace TorbeRo.Tests.UI
             edit.Show();
             Find(edit, "txtVolumeLabel").Text = "Papers";
             Find(edit, "btnOK").PerformClick();
-            Assert.Equal("Papers", DrivesFile.Load(AppInfo.i()).MappedDriveCollection.Single(d => d.ID == drive.ID).VolumeLabel);
+            Assert.Equal("Papers", DrivesFile.Load(AppInfo.DrivesFilePath()).MappedDriveCollection.Single(d => d.ID == drive.ID).VolumeLabel);
             edit.Dispose();
         }
 
@@ -171,8 +171,8 @@ namespace TorbeRo.Tests.UI
             ((dynamic)Field(advanced, "txtFileCacheDirectory")).Text = cache;
             CloseModalWindows(() => Find(window, "btnOK").PerformClick());
 
-            Assert.Equal(cache, DrivesFile.Load(AppInfo.i()).CacheOptions.FileCacheDirectory);
-            Assert.True(File.Exists(AppInfo.I()));
+            Assert.Equal(cache, DrivesFile.Load(AppInfo.DrivesFilePath()).CacheOptions.FileCacheDirectory);
+            Assert.True(File.Exists(AppInfo.AccountsFilePath()));
             window.Dispose();
         }
 

@@ -58,7 +58,7 @@ namespace TorbeRo.Tests.UI
             AppInfo.ApplyChanges();
             page.Dispose();
 
-            TorbeRo.Drive.Options.ProxySettings saved = Accounts.Load(AppInfo.I()).ProxySettings;
+            TorbeRo.Drive.Options.ProxySettings saved = Accounts.Load(AppInfo.AccountsFilePath()).ProxySettings;
             Assert.True(saved.UseProxy);
             Assert.False(saved.UseDefault);
             Assert.Equal("proxy.test", saved.Address);

@@ -309,9 +309,9 @@ namespace TorbeRo.Drive.UI.Controls.Options
 		{
 			DiagnosticLog.LogDebug((object)"Load advanced settings");
 
-			txtFileCacheDirectory.Text = AppInfo.k().CacheOptions.FileCacheDirectory;
+			txtFileCacheDirectory.Text = AppInfo.GetDriveSettingsForCache().CacheOptions.FileCacheDirectory;
 
-            decimal folderCacheExpirationTime = (decimal)AppInfo.k().CacheOptions.FolderCacheExpirationTime.TotalSeconds;
+            decimal folderCacheExpirationTime = (decimal)AppInfo.GetDriveSettingsForCache().CacheOptions.FolderCacheExpirationTime.TotalSeconds;
 			
 			// A negative expiration means retention is off. It shows as an unchecked box with a
 			// value of 0.
@@ -340,9 +340,9 @@ namespace TorbeRo.Drive.UI.Controls.Options
 
             // The comparison ignores case, so changing only the letter case of the path saves
             // nothing and requests no restart.
-            if (!AppInfo.k().CacheOptions.FileCacheDirectory.Equals(txtFileCacheDirectory.Text, StringComparison.InvariantCultureIgnoreCase))
+            if (!AppInfo.GetDriveSettingsForCache().CacheOptions.FileCacheDirectory.Equals(txtFileCacheDirectory.Text, StringComparison.InvariantCultureIgnoreCase))
 			{
-				AppInfo.k().CacheOptions.FileCacheDirectory = txtFileCacheDirectory.Text;
+				AppInfo.GetDriveSettingsForCache().CacheOptions.FileCacheDirectory = txtFileCacheDirectory.Text;
 				restartRequired = true;
 			}
 
@@ -354,16 +354,16 @@ namespace TorbeRo.Drive.UI.Controls.Options
 				newFolderCacheExpirationTime = TimeSpan.FromMilliseconds(-1);
 			}
 
-            var existingFolderCacheTime = AppInfo.k().CacheOptions.FolderCacheExpirationTime;
+            var existingFolderCacheTime = AppInfo.GetDriveSettingsForCache().CacheOptions.FolderCacheExpirationTime;
 			// Compared in seconds but stored in milliseconds: 30 seconds is written as "30000".
 			// The string uses the current culture's number format.
 			if (!existingFolderCacheTime.TotalSeconds.Equals(newFolderCacheExpirationTime.TotalSeconds))
 			{
-				AppInfo.k().CacheOptions.FolderCacheExpirationTimeMilliseconds = newFolderCacheExpirationTime.TotalMilliseconds.ToString();
+				AppInfo.GetDriveSettingsForCache().CacheOptions.FolderCacheExpirationTimeMilliseconds = newFolderCacheExpirationTime.TotalMilliseconds.ToString();
 				restartRequired = true;
 			}
 
-			AppInfo.l();
+			AppInfo.SaveCacheOptions();
             
 			return true;
 		}
