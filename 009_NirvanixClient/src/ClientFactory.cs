@@ -51,7 +51,7 @@ public class ClientFactory
     {
         TimeSpan expires = expiresTime.HasValue ? TimeSpan.FromSeconds((Convert.ToDateTime(expiresTime.Value) - DateTime.Now).TotalSeconds) : TimeSpan.Zero;
         StorageClient client = CreateClient(settings);
-        string url = client.A(RequestStyle.Path, DO.UB, containerName, itemPath, expires, null);
+        string url = client.GetDownloadUrl(RequestStyle.Path, DO.UB, containerName, itemPath, expires, null);
         return FormatUrl(url, urlType, bucketBaseUrl);
     }
 

@@ -477,7 +477,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				string aa = string.Empty;
 				ListingResponse dt = null;
 				try {
-					dt = jz.g();
+					dt = jz.ListBuckets();
 
 					foreach (FolderEntry dq in dt.Buckets) {
 						CloudFolder jp = new CloudFolder(Settings, dq.GetBucketName(), null);
@@ -553,10 +553,10 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 					// MergePathTree.
 					if (!j) {
 						an = new Fn<ReadOnlyList<string>, List<ObjectEntry>, bool, bool>(MergeChildNames);
-						jz.A(bucketName, am, ResourceText.ResourceStrings.A(), an, null);
+						jz.ListObjects(bucketName, am, ResourceText.ResourceStrings.A(), an, null);
 					} else {
 						an = new Fn<ReadOnlyList<string>, List<ObjectEntry>, bool, bool>(MergePathTree);
-						jz.A(bucketName, am, null, an, null);
+						jz.ListObjects(bucketName, am, null, an, null);
 					}
 				} catch (Exception ao) {
 					this.SetIsBusy(false);
@@ -631,7 +631,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 
 	public override void RefreshCore(ProgressSink j) {
 		if (bucketName != null) {
-			this.GetApiClient().A(bucketName, FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A(), new CaseInsensitiveDictionary(false), null, new byte[0], j);
+			this.GetApiClient().PutObject(bucketName, FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A(), new CaseInsensitiveDictionary(false), null, new byte[0], j);
 		}
 	}
 
@@ -640,7 +640,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			this.CreateBucket(this.FolderPath, j, o);
 		}
 		else {
-			this.GetApiClient().A(bucketName, ResourceText.ResourceStrings.A(), new CaseInsensitiveDictionary(false), null, new byte[0], o);
+			this.GetApiClient().PutObject(bucketName, ResourceText.ResourceStrings.A(), new CaseInsensitiveDictionary(false), null, new byte[0], o);
 		}
 	}
 
@@ -653,7 +653,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			return this.CreateBucket(j, o, p);
 		} else {
 			string q = FolderPrefix() + j + ResourceText.ResourceStrings.A();
-			this.GetApiClient().A(bucketName, q, new CaseInsensitiveDictionary(false), null, new byte[0], p);
+			this.GetApiClient().PutObject(bucketName, q, new CaseInsensitiveDictionary(false), null, new byte[0], p);
 			return new CloudFolder(Settings, bucketName, q);
 		}
 	}
@@ -665,10 +665,10 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		// node is still returned.
 		switch (o) {
 			case TorbeRo.Client.IO.BucketLocation.EU:
-				q.A(r, Datacenter.EU);
+				q.CreateBucket(r, Datacenter.EU);
 				break;
 			case TorbeRo.Client.IO.BucketLocation.US:
-				q.A(r, Datacenter.US);
+				q.CreateBucket(r, Datacenter.US);
 				break;
 		}
 		return new CloudFolder(Settings, bucketName, null);
@@ -785,7 +785,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		string r = string.IsNullOrEmpty(FolderPath) ? FolderPath : FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A();
 		// After the move the old prefix is listed; more than one remaining entry means content is
 		// left, so the folder is kept.
-		ReadOnlyList<ObjectEntry, string> s = q.A(bucketName, r, null, p);
+		ReadOnlyList<ObjectEntry, string> s = q.ListObjects(bucketName, r, null, p);
 		if (1 < s.Count) {
 			return;
 		}
@@ -799,9 +799,9 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	public override void RemoveWith(ProgressSink j) {
 		StorageClient q = this.GetApiClient();
 		if (string.IsNullOrEmpty(FolderPath)) {
-			q.a(bucketName, FolderPath);
+			q.DeleteObject(bucketName, FolderPath);
 		} else {
-			q.a(bucketName, FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A());
+			q.DeleteObject(bucketName, FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A());
 		}
 	}
 
@@ -935,7 +935,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			properties = new Dictionary<string, string>();
 			StorageClient jz = GetApiClient();
 			string op = FolderPath;
-			ReadOnlyList<ObjectEntry, string> aw = jz.A(bucketName, op, null, j);
+			ReadOnlyList<ObjectEntry, string> aw = jz.ListObjects(bucketName, op, null, j);
 			TotalSize = 0;
 			FileCount = 0; FolderCount = 0;
 			if (j != null && j.IsCancelled()) {
@@ -970,14 +970,14 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			this.metadata = new System.Collections.Generic.Dictionary<string, string>();
 			metadata.Add(ResourceText.ResourceStrings.DR(), this.bucketName);
 			if (IsDirectory) {
-				CaseInsensitiveDictionary d = jz.b(bucketName, op);
+				CaseInsensitiveDictionary d = jz.GetMetadata(bucketName, op);
 				foreach (string p in d.Keys) {
 					metadata.Add(p, d[p]);
 				}
 				if (Acl != null) {
 					metadata.Add(ResourceText.ResourceStrings.Dr(), this.owner == null ? string.Empty : this.owner.Name);
 					metadata.Add(ResourceText.ResourceStrings.DS(), this.owner == null ? string.Empty : this.owner.ID);
-					metadata.Add(ResourceText.ResourceStrings.Ds(), string.Format(ResourceText.ResourceStrings.DP(), jz.G(bucketName)));
+					metadata.Add(ResourceText.ResourceStrings.Ds(), string.Format(ResourceText.ResourceStrings.DP(), jz.GetBucketLocation(bucketName)));
 				}
 			}
 		}
@@ -996,7 +996,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 
 		if (shareState == null) {
 			StorageClient jz = GetApiClient();
-			shareState = ShareState.CreateFrom(this, jz.f(this.bucketName));
+			shareState = ShareState.CreateFrom(this, jz.GetBucketLogging(this.bucketName));
 		}
 		return shareState;
 	}

@@ -139,7 +139,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
     public override void RemoveWith(ProgressSink callback)
     {
         StorageClient client = CreateService();
-        client.a(strBucket, pathValue);
+        client.DeleteObject(strBucket, pathValue);
     }
 
     /// <summary>
@@ -155,7 +155,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
             try
             {
                 StorageClient client = CreateService();
-                result = client.A(strBucket, pathValue, out response);
+                result = client.TryGetHeaders(strBucket, pathValue, out response);
             }
             catch (Exception)
             {
@@ -175,7 +175,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
     public override Stream OpenStream(CancelToken callback)
     {
         StorageClient client = CreateService();
-        Stream stream = client.A(strBucket, pathValue, false, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword, callback);
+        Stream stream = client.GetObject(strBucket, pathValue, false, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.DecryptionPassword, callback);
 
         // The stream is wrapped with GetSize(), which for chunked files is the manifest size
         // rather than the stored length.
@@ -239,7 +239,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
             CopyHeaders(initialHeaders, ((CommandBase)callback).Headers);
         }
 
-        client.A(destinationBucket, pathValue, initialHeaders, progressNow, source, length, (CancelToken)callback);
+        client.PutObject(destinationBucket, pathValue, initialHeaders, progressNow, source, length, (CancelToken)callback);
     }
 
     public override CommandSession OpenWith(CommandRequest destination, string newDestinationFolder, ProgressSink callback)
@@ -276,7 +276,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
                 }
 
                 StorageClient client = CreateService();
-                client.A(strBucket, pathValue, ((CloudFolder)destination).GetBucketName(), target.Name, null, destHeaders);
+                client.CopyObject(strBucket, pathValue, ((CloudFolder)destination).GetBucketName(), target.Name, null, destHeaders);
                 // Only commands of type ga get a progress update, with the full size at once.
                 ga progressCommand = callback as ga;
                 if (progressCommand != null)
@@ -325,7 +325,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
             if (metadata == null)
             {
                 StorageClient client = CreateService();
-                metadata = new Dictionary<string, string>(client.b(strBucket, pathValue));
+                metadata = new Dictionary<string, string>(client.GetMetadata(strBucket, pathValue));
                 if (base.Acl == null)
                 {
                     return null;
@@ -477,7 +477,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
             }
         }
 
-        client.A(strBucket, pathValue, destHeaders);
+        client.SetMetadata(strBucket, pathValue, destHeaders);
     }
 
     public override string Key

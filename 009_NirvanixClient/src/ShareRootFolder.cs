@@ -25,6 +25,6 @@ public class ShareRootFolder : CloudFolder
         // Deleting goes through a fresh client built from this folder's settings, passing only the
         // root name.
         StorageClient nirvanixClient = ClientFactory.CreateClient(Settings);
-        nirvanixClient.C(path);
+        nirvanixClient.DeleteBucket(path);
     }
 }

@@ -77,6 +77,6 @@ public class ShareState
     public void Apply()
     {
         StorageClient client = ClientFactory.CreateClient(settings);
-        client.A(dirPath, BuildConfig(this), TargetPath);
+        client.SetBucketLogging(dirPath, BuildConfig(this), TargetPath);
     }
 }

@@ -80,7 +80,7 @@ namespace TorbeRo.Tests.Service
         [Fact]
         public void DrivesOfNirvanixAndTheOpenStackFamilyMountAndListTheirStorage()
         {
-            nirvanix.Connect("secret").A("listed", TorbeRo.NirvanixClient.Nirvanix.Datacenter.US);
+            nirvanix.Connect("secret").CreateBucket("listed", TorbeRo.NirvanixClient.Nirvanix.Datacenter.US);
             var account = new NirvanixSettings { ApplicationKey = "key", UserName = "ann", Password = "secret", UseSSL = false, ServiceUrl = nirvanix.Url };
             Assert.Contains("listed", MountAndList(account, "N", "/"));
 
@@ -141,9 +141,9 @@ namespace TorbeRo.Tests.Service
         public void NirvanixFileWrittenToTheStorageReadsBackRenamesAndIsDeletedThroughTheHandler()
         {
             var client = nirvanix.Connect("secret");
-            client.A("files", TorbeRo.NirvanixClient.Nirvanix.Datacenter.US);
+            client.CreateBucket("files", TorbeRo.NirvanixClient.Nirvanix.Datacenter.US);
             byte[] data = Encoding.UTF8.GetBytes("nine byte");
-            client.A("files", "a.txt", null, null, new MemoryStream(data), data.Length, null);
+            client.PutObject("files", "a.txt", null, null, new MemoryStream(data), data.Length, null);
             var handler = new GenericDriveHandler(new NirvanixSettings { ApplicationKey = "key", UserName = "ann", Password = "secret", UseSSL = false, ServiceUrl = nirvanix.Url });
 
             IDataHandle file = handler.GetFile("/files/a.txt");

@@ -76,24 +76,24 @@ namespace TorbeRo.Tests.NirvanixClient
         private void Upload(string bucket, string key, string text, IDictionary<string, string> metadata)
         {
             byte[] data = Encoding.UTF8.GetBytes(text);
-            m_client.A(bucket, key, metadata, null, new MemoryStream(data), data.Length, null);
+            m_client.PutObject(bucket, key, metadata, null, new MemoryStream(data), data.Length, null);
         }
 
         [Fact]
         public void BucketsAreCreatedListedAndDeleted()
         {
-            m_client.A("eu-box", Datacenter.EU);
-            Assert.Contains("eu-box", m_client.g().Buckets.Select(b => b.GetBucketName()));
-            Assert.Equal("EU", m_client.G("eu-box"));
+            m_client.CreateBucket("eu-box", Datacenter.EU);
+            Assert.Contains("eu-box", m_client.ListBuckets().Buckets.Select(b => b.GetBucketName()));
+            Assert.Equal("EU", m_client.GetBucketLocation("eu-box"));
 
-            m_client.C("eu-box");
-            Assert.DoesNotContain("eu-box", m_client.g().Buckets.Select(b => b.GetBucketName()));
+            m_client.DeleteBucket("eu-box");
+            Assert.DoesNotContain("eu-box", m_client.ListBuckets().Buckets.Select(b => b.GetBucketName()));
         }
 
         [Fact]
         public void AccountBrowsedThroughItsProviderListsReadsAndDeletesFiles()
         {
-            m_client.A("browse", Datacenter.US);
+            m_client.CreateBucket("browse", Datacenter.US);
             Upload("browse", "doc.txt", "browsed", null);
             NirvanixSettings settings = new NirvanixSettings { ApplicationKey = "key", UserName = "ann", Password = "secret", UseSSL = false, ServiceUrl = m_server.Url };
 
@@ -105,21 +105,21 @@ namespace TorbeRo.Tests.NirvanixClient
 
             file.RemoveWith(null);
             CaseInsensitiveDictionary headers;
-            Assert.False(m_client.A("browse", "doc.txt", out headers));
+            Assert.False(m_client.TryGetHeaders("browse", "doc.txt", out headers));
         }
 
         [Fact]
         public void WrittenFileIsListedReadAndDeleted()
         {
-            m_client.A("files", Datacenter.US);
+            m_client.CreateBucket("files", Datacenter.US);
             byte[] data = Encoding.UTF8.GetBytes("hello nirvanix");
             List<long> progress = new List<long>();
-            m_client.A("files", "a.txt", new Dictionary<string, string> { { "color", "red" } }, progress.Add, new MemoryStream(data), data.Length, null);
+            m_client.PutObject("files", "a.txt", new Dictionary<string, string> { { "color", "red" } }, progress.Add, new MemoryStream(data), data.Length, null);
             Assert.Equal(data.Length, progress.Last());
 
             List<ObjectEntry> listed = new List<ObjectEntry>();
             bool wasLast = false;
-            m_client.A("files", string.Empty, Folder, delegate(ReadOnlyList<string> folders, List<ObjectEntry> files, bool last)
+            m_client.ListObjects("files", string.Empty, Folder, delegate(ReadOnlyList<string> folders, List<ObjectEntry> files, bool last)
             {
                 listed.AddRange(files);
                 wasLast = last;
@@ -130,27 +130,27 @@ namespace TorbeRo.Tests.NirvanixClient
             Assert.Equal("files/a.txt", entry.GetKey());
             Assert.Equal(data.Length, entry.GetSize());
 
-            Assert.Equal("hello nirvanix", Read(m_client.A("files", "a.txt", false, null, null)));
+            Assert.Equal("hello nirvanix", Read(m_client.GetObject("files", "a.txt", false, null, null)));
             Assert.Equal("nirvanix", Read(m_client.ReadObjectRange("files", "a.txt", ChunkRange.Create(6, 8), null)));
             CaseInsensitiveDictionary headers;
-            Assert.True(m_client.A("files", "a.txt", out headers));
+            Assert.True(m_client.TryGetHeaders("files", "a.txt", out headers));
             Assert.Equal("red", headers["color"]);
 
-            m_client.a("files", "a.txt");
-            Assert.False(m_client.A("files", "a.txt", out headers));
+            m_client.DeleteObject("files", "a.txt");
+            Assert.False(m_client.TryGetHeaders("files", "a.txt", out headers));
             Assert.Null(headers);
         }
 
         [Fact]
         public void FolderOfMoreThanOnePageIsListedWhole()
         {
-            m_client.A("paged", Datacenter.US);
+            m_client.CreateBucket("paged", Datacenter.US);
             for (int i = 0; i < 501; i++)
-                m_client.A("paged", "d" + i + Folder, null, null, new byte[0], null);
+                m_client.PutObject("paged", "d" + i + Folder, null, null, new byte[0], null);
 
             List<bool> lastFlags = new List<bool>();
             int listed = 0;
-            m_client.A("paged", string.Empty, Folder, delegate(ReadOnlyList<string> folders, List<ObjectEntry> files, bool last)
+            m_client.ListObjects("paged", string.Empty, Folder, delegate(ReadOnlyList<string> folders, List<ObjectEntry> files, bool last)
             {
                 listed += folders.Count;
                 lastFlags.Add(last);
@@ -158,49 +158,49 @@ namespace TorbeRo.Tests.NirvanixClient
             }, null);
             Assert.Equal(501, listed);
             Assert.Equal(new[] { false, true }, lastFlags);
-            Assert.Equal(501, m_client.A("paged", string.Empty, Folder, null).Count());
+            Assert.Equal(501, m_client.ListObjects("paged", string.Empty, Folder, null).Count());
         }
 
         [Fact]
         public void CopyKeepsMetadataUnlessHeadersAreGiven()
         {
-            m_client.A("copies", Datacenter.US);
+            m_client.CreateBucket("copies", Datacenter.US);
             Upload("copies", "src.txt", "data", new Dictionary<string, string> { { "color", "blue" } });
 
-            m_client.A("copies", "src.txt", "copies", "kept.txt", null, null);
+            m_client.CopyObject("copies", "src.txt", "copies", "kept.txt", null, null);
             CaseInsensitiveDictionary replaced = new CaseInsensitiveDictionary(false);
             replaced["shape"] = "round";
-            m_client.A("copies", "src.txt", "copies", "new.txt", null, replaced);
+            m_client.CopyObject("copies", "src.txt", "copies", "new.txt", null, replaced);
 
-            Assert.Equal("blue", m_client.b("copies", "kept.txt")["color"]);
-            CaseInsensitiveDictionary metadata = m_client.b("copies", "new.txt");
+            Assert.Equal("blue", m_client.GetMetadata("copies", "kept.txt")["color"]);
+            CaseInsensitiveDictionary metadata = m_client.GetMetadata("copies", "new.txt");
             Assert.Equal("round", metadata["shape"]);
             Assert.False(metadata.ContainsKey("color"));
-            Assert.Equal("data", Read(m_client.A("copies", "new.txt", false, null, null)));
-            Assert.Throws<ClientLibException>(() => m_client.A("copies", "none.txt", "copies", "x.txt", null, null));
+            Assert.Equal("data", Read(m_client.GetObject("copies", "new.txt", false, null, null)));
+            Assert.Throws<ClientLibException>(() => m_client.CopyObject("copies", "none.txt", "copies", "x.txt", null, null));
         }
 
         [Fact]
         public void FolderKeyMakesAFolderThatIsListedDeepAndDeletedWithItsFiles()
         {
-            m_client.A("tree", Datacenter.US);
-            m_client.A("tree", "docs" + Folder, new CaseInsensitiveDictionary(false), null, new byte[0], null);
+            m_client.CreateBucket("tree", Datacenter.US);
+            m_client.PutObject("tree", "docs" + Folder, new CaseInsensitiveDictionary(false), null, new byte[0], null);
             Upload("tree", "docs/inner/b.txt", "b", null);
             Upload("tree", "top.txt", "t", null);
 
-            string[] keys = m_client.A("tree", string.Empty, null, null).Select(e => e.GetKey()).OrderBy(k => k, StringComparer.Ordinal).ToArray();
+            string[] keys = m_client.ListObjects("tree", string.Empty, null, null).Select(e => e.GetKey()).OrderBy(k => k, StringComparer.Ordinal).ToArray();
             string[] expected = { "tree/docs" + Folder, "tree/docs/inner" + Folder, "tree/docs/inner/b.txt", "tree/top.txt" };
             Assert.Equal(expected.OrderBy(k => k, StringComparer.Ordinal), keys);
 
-            m_client.a("tree", "docs" + Folder);
-            Assert.Equal(new[] { "tree/top.txt" }, m_client.A("tree", string.Empty, null, null).Select(e => e.GetKey()).ToArray());
+            m_client.DeleteObject("tree", "docs" + Folder);
+            Assert.Equal(new[] { "tree/top.txt" }, m_client.ListObjects("tree", string.Empty, null, null).Select(e => e.GetKey()).ToArray());
         }
 
         [Fact]
         public void WrongPasswordAndMissingItemsAreRefused()
         {
-            Assert.Throws<AccessDeniedException>(() => m_server.Connect("wrong").g());
-            Assert.Throws<Status404Exception>(() => m_client.b("nowhere", "x.txt"));
+            Assert.Throws<AccessDeniedException>(() => m_server.Connect("wrong").ListBuckets());
+            Assert.Throws<Status404Exception>(() => m_client.GetMetadata("nowhere", "x.txt"));
         }
     }
 }

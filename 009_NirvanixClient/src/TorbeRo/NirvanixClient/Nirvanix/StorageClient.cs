@@ -134,7 +134,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// The top-level folders of the account (its buckets).
         /// </summary>
-        public BucketListing g()
+        public BucketListing ListBuckets()
         {
             Dictionary<string, string> query = Query("folderPath", "/", "pageNumber", "1", "pageSize", PageSize.ToString(CultureInfo.InvariantCulture));
             using (HttpWebResponse response = Get("/ws/IMFS/ListFolder.ashx", query, null))
@@ -149,11 +149,11 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// page); portion returns true to stop. Without a delimiter the whole tree below the prefix
         /// comes in one portion.
         /// </summary>
-        public void A(string bucket, string prefix, string delimiter, Fn<ReadOnlyList<string>, List<ObjectEntry>, bool, bool> portion, CancelToken token)
+        public void ListObjects(string bucket, string prefix, string delimiter, Fn<ReadOnlyList<string>, List<ObjectEntry>, bool, bool> portion, CancelToken token)
         {
             if (delimiter == null)
             {
-                portion(new ReadOnlyList<string>(null), new List<ObjectEntry>(A(bucket, prefix, null, token)), true);
+                portion(new ReadOnlyList<string>(null), new List<ObjectEntry>(ListObjects(bucket, prefix, null, token)), true);
                 return;
             }
             for (int page = 1; token == null || !token.IsCancelled(); page++)
@@ -169,7 +169,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// Every file below the prefix, and a folder entry (its path and the separator) for the
         /// prefix itself and each folder below it; with a delimiter only the prefix's own level.
         /// </summary>
-        public ReadOnlyList<ObjectEntry, string> A(string bucket, string prefix, string delimiter, CancelToken token)
+        public ReadOnlyList<ObjectEntry, string> ListObjects(string bucket, string prefix, string delimiter, CancelToken token)
         {
             List<ObjectEntry> entries = new List<ObjectEntry>();
             string path = ToPath(bucket, prefix);
@@ -209,7 +209,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// Creates a top-level folder in the given datacenter.
         /// </summary>
-        public void A(string bucket, Datacenter datacenter)
+        public void CreateBucket(string bucket, Datacenter datacenter)
         {
             CreateFolder(ToPath(bucket, null), datacenter.ToString());
         }
@@ -229,15 +229,15 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// Deletes a top-level folder with all it holds.
         /// </summary>
-        public void C(string bucket)
+        public void DeleteBucket(string bucket)
         {
-            a(bucket, null);
+            DeleteObject(bucket, null);
         }
 
         /// <summary>
         /// The datacenter a top-level folder was made in.
         /// </summary>
-        public string G(string bucket)
+        public string GetBucketLocation(string bucket)
         {
             using (HttpWebResponse response = Get("/ws/IMFS/GetStorageLocation.ashx", Query("folderPath", ToPath(bucket, null)), null))
             using (StreamReader reader = new StreamReader(response.GetResponseStream()))
@@ -253,7 +253,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// Deletes a file, or a folder (empty or separator-ended key) with all it holds.
         /// </summary>
-        public void a(string bucket, string key)
+        public void DeleteObject(string bucket, string key)
         {
             if (IsFolderKey(key))
                 Status("/ws/IMFS/DeleteFolders.ashx", Query("folderPath", ToPath(bucket, key)), null);
@@ -264,21 +264,21 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// Stores data under the key; an empty body under a folder key makes the folder.
         /// </summary>
-        public void A(string bucket, string key, IDictionary<string, string> headers, Action<long> progress, byte[] data, CancelToken token)
+        public void PutObject(string bucket, string key, IDictionary<string, string> headers, Action<long> progress, byte[] data, CancelToken token)
         {
             if (data.Length == 0 && IsFolderKey(key))
             {
                 CreateFolder(ToPath(bucket, key), null);
                 return;
             }
-            A(bucket, key, headers, progress, new MemoryStream(data), data.Length, token);
+            PutObject(bucket, key, headers, progress, new MemoryStream(data), data.Length, token);
         }
 
         /// <summary>
         /// Uploads length bytes of source as the file at the key, with headers as its metadata;
         /// progress gets the count of bytes sent.
         /// </summary>
-        public void A(string bucket, string key, IDictionary<string, string> headers, Action<long> progress, Stream source, long length, CancelToken token)
+        public void PutObject(string bucket, string key, IDictionary<string, string> headers, Action<long> progress, Stream source, long length, CancelToken token)
         {
             using (HttpWebResponse response = m_connection.Request("POST", "/Upload.ashx", Query("destFilePath", ToPath(bucket, key)), MetaHeaders(headers), source, length, progress, token))
             using (XmlReader reader = XmlReader.Create(response.GetResponseStream()))
@@ -290,7 +290,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// The file's content; the caller closes the stream.
         /// </summary>
-        public Stream A(string bucket, string key, bool strict, string password, CancelToken token)
+        public Stream GetObject(string bucket, string key, bool strict, string password, CancelToken token)
         {
             return Get("/Download.ashx", Query("filePath", ToPath(bucket, key)), token).GetResponseStream();
         }
@@ -301,7 +301,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         private Stream ReadRange(string bucket, string key, long offset, long length, CancelToken token)
         {
             if (offset < 0)
-                return A(bucket, key, false, null, token);
+                return GetObject(bucket, key, false, null, token);
             Dictionary<string, string> range = new Dictionary<string, string>();
             range["Range"] = "bytes=" + offset.ToString(CultureInfo.InvariantCulture) + "-" + (offset + length - 1).ToString(CultureInfo.InvariantCulture);
             return m_connection.Request("GET", "/Download.ashx", Query("filePath", ToPath(bucket, key)), range, null, -1, null, token).GetResponseStream();
@@ -312,7 +312,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// </summary>
         public Stream OpenReadStream(string container, string key, ChunkEntry entry, CancelToken sync)
         {
-            return A(container, entry.Name, false, null, sync);
+            return GetObject(container, entry.Name, false, null, sync);
         }
 
         public Stream OpenReadRange(string container, string key, ChunkEntry entry, CancelToken sync, long offset, long length)
@@ -325,13 +325,13 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// </summary>
         public Stream ReadObject(string container, string key, CancelToken sync)
         {
-            return A(container, key, false, null, sync);
+            return GetObject(container, key, false, null, sync);
         }
 
         public bool Exists(string container, string key)
         {
             CaseInsensitiveDictionary headers;
-            return A(container, key, out headers);
+            return TryGetHeaders(container, key, out headers);
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// False, with no headers, when no file or folder stands at the key; else its headers, user
         /// metadata under their own names.
         /// </summary>
-        public bool A(string bucket, string key, out CaseInsensitiveDictionary headers)
+        public bool TryGetHeaders(string bucket, string key, out CaseInsensitiveDictionary headers)
         {
             headers = null;
             try
@@ -379,7 +379,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// The user metadata of a file or folder.
         /// </summary>
-        public CaseInsensitiveDictionary b(string bucket, string key)
+        public CaseInsensitiveDictionary GetMetadata(string bucket, string key)
         {
             return Head(bucket, key, true);
         }
@@ -387,7 +387,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// Replaces the user metadata of a file or folder.
         /// </summary>
-        public void A(string bucket, string key, CaseInsensitiveDictionary headers)
+        public void SetMetadata(string bucket, string key, CaseInsensitiveDictionary headers)
         {
             Status("/ws/Metadata/SetMetadata.ashx", Query("path", ToPath(bucket, key)), MetaHeaders(headers) ?? new Dictionary<string, string>());
         }
@@ -396,7 +396,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// Copies a file on the service; with headers they replace the copy's metadata, else it
         /// keeps the source's. The service has no canned access lists, so cannedAcl is not sent.
         /// </summary>
-        public void A(string sourceBucket, string sourceKey, string bucket, string key, string cannedAcl, CaseInsensitiveDictionary headers)
+        public void CopyObject(string sourceBucket, string sourceKey, string bucket, string key, string cannedAcl, CaseInsensitiveDictionary headers)
         {
             Dictionary<string, string> query = Query("srcFilePath", ToPath(sourceBucket, sourceKey), "destFilePath", ToPath(bucket, key));
             using (HttpWebResponse response = m_connection.Request(headers == null ? "GET" : "POST", "/ws/IMFS/CopyFiles.ashx", query, MetaHeaders(headers), headers == null ? null : new MemoryStream(new byte[0]), 0, null, null))
@@ -412,7 +412,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// A link that downloads the file without the session for the given time; the method,
         /// request style and content hash play no part in the service's links.
         /// </summary>
-        public string A(RequestStyle style, string method, string bucket, string key, TimeSpan expires, string contentHash)
+        public string GetDownloadUrl(RequestStyle style, string method, string bucket, string key, TimeSpan expires, string contentHash)
         {
             Dictionary<string, string> query = Query("filePath", ToPath(bucket, key), "expiration", ((long)expires.TotalSeconds).ToString(CultureInfo.InvariantCulture));
             string token = jm.ReadStatus(Get("/ws/IMFS/GetDownloadToken.ashx", query, null)).Token;
@@ -423,7 +423,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
 
         #region logging
 
-        public BucketLoggingConfig f(string bucket)
+        public BucketLoggingConfig GetBucketLogging(string bucket)
         {
             using (HttpWebResponse response = Get("/ws/IMFS/GetLogging.ashx", Query("folderPath", ToPath(bucket, null)), null))
             using (XmlReader reader = XmlReader.Create(response.GetResponseStream()))
@@ -435,7 +435,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// <summary>
         /// Sets the folder's logging: on or off, target bucket and prefix, and the target path.
         /// </summary>
-        public void A(string bucket, BucketLoggingConfig config, string targetPath)
+        public void SetBucketLogging(string bucket, BucketLoggingConfig config, string targetPath)
         {
             Status("/ws/IMFS/SetLogging.ashx", Query("folderPath", ToPath(bucket, null), "enabled", config.GetEnabled() ? "true" : "false",
                 "targetBucket", config.GetTargetBucket(), "targetPrefix", config.GetTargetPrefix(), "targetPath", targetPath), null);
