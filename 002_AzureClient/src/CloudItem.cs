@@ -618,7 +618,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
                 containerInsideList.IsFolder)
             {
                 if ((string.IsNullOrEmpty(pattern)) ||
-                    (PathUtil.A(containerInsideList.Name, pattern)))
+                    (PathUtil.MatchesMask(containerInsideList.Name, pattern)))
                 {
                     itemlist.Add(containerInsideList);
                 }
@@ -717,7 +717,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         List<BlobItem> origArray = new List<BlobItem>();
         Action<BlobItem> predicate = delegate(BlobItem file)
         {
-            if (string.IsNullOrEmpty(searchPattern) || PathUtil.A(((IEntry)file).Name, searchPattern))
+            if (string.IsNullOrEmpty(searchPattern) || PathUtil.MatchesMask(((IEntry)file).Name, searchPattern))
             {
                 origArray.Add(file);
             }

@@ -157,7 +157,7 @@ public abstract class CachedFolder : StorageFolder, IConfigHolder
 
         return
             Remove2().Where(
-                A_0 => (A_0.Value is CachedFile) && (String.IsNullOrEmpty(e) || PathHelper.A(A_0.Value.Name, e)))
+                A_0 => (A_0.Value is CachedFile) && (String.IsNullOrEmpty(e) || PathHelper.MatchesMask(A_0.Value.Name, e)))
                 .Select(A_1 => (IOFile)A_1.Value)
                 .ToArray();
     }

@@ -376,7 +376,7 @@ public static class PathHelper
     /// <summary>
     /// True when the name matches the wildcard mask (* and ?), ignoring case.
     /// </summary>
-    public static bool A(string name, string mask)
+    public static bool MatchesMask(string name, string mask)
     {
         string pattern = "^" + System.Text.RegularExpressions.Regex.Escape(mask).Replace(@"\*", ".*").Replace(@"\?", ".") + "$";
         return System.Text.RegularExpressions.Regex.IsMatch(name ?? string.Empty, pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);

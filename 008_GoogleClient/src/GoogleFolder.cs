@@ -240,7 +240,7 @@ public class GoogleFolder : StorageFolder, IWebResource
         List<CloudNode> list = ListChildren(token);
         if (string.IsNullOrEmpty(mask))
             return list.ToArray();
-        return list.FindAll(n => PathHelper.A(n.Name, mask)).ToArray();
+        return list.FindAll(n => PathHelper.MatchesMask(n.Name, mask)).ToArray();
     }
 
     public override StorageFolder[] SearchFolders(string mask, SearchOption option)
@@ -251,7 +251,7 @@ public class GoogleFolder : StorageFolder, IWebResource
             StorageFolder folder = node as StorageFolder;
             if (folder == null)
                 continue;
-            if (string.IsNullOrEmpty(mask) || PathHelper.A(folder.Name, mask))
+            if (string.IsNullOrEmpty(mask) || PathHelper.MatchesMask(folder.Name, mask))
                 result.Add(folder);
             if (option == SearchOption.AllDirectories)
                 result.AddRange(folder.SearchFolders(mask, option));
@@ -266,7 +266,7 @@ public class GoogleFolder : StorageFolder, IWebResource
         {
             if (node is IOFile)
             {
-                if (string.IsNullOrEmpty(mask) || PathHelper.A(node.Name, mask))
+                if (string.IsNullOrEmpty(mask) || PathHelper.MatchesMask(node.Name, mask))
                     result.Add((IOFile)node);
             }
             else if (option == SearchOption.AllDirectories)

@@ -702,7 +702,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			CloudFolder r = GetChildren2()[q] as CloudFolder;
 			if ((r != null) && r.IsVirtualNode)
 			{
-				if (string.IsNullOrEmpty(j) || PathHelper.A(r.Name, j))
+				if (string.IsNullOrEmpty(j) || PathHelper.MatchesMask(r.Name, j))
 				{
 					p.Add(r);
 				}
@@ -746,7 +746,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 					continue;
 				}
 				NirvanixFile s = new NirvanixFile(Settings, this, r.GetBucketName(), r.FolderPath, r.TotalSize, r.modifiedTime, r.owner);
-				if (string.IsNullOrEmpty(j) || PathHelper.A(s.Path, j)) {
+				if (string.IsNullOrEmpty(j) || PathHelper.MatchesMask(s.Path, j)) {
 					p.Add(s);
 				}
 			}

@@ -221,7 +221,7 @@ public abstract partial class RemoteFolder : StorageItem, IWebItemUrlSource, IWe
             // option only affects the first load; a null or empty mask returns every cached folder,
             // otherwise the name must match.
             return folders.Values
-                .Where(folder => string.IsNullOrEmpty(mask) || PathHelper.A(folder.Name, mask))
+                .Where(folder => string.IsNullOrEmpty(mask) || PathHelper.MatchesMask(folder.Name, mask))
                 .ToArray();
         }
     }
@@ -236,7 +236,7 @@ public abstract partial class RemoteFolder : StorageItem, IWebItemUrlSource, IWe
             }
             // A null or empty mask returns every file; otherwise the display name must match.
             return files
-                .Where(pair => string.IsNullOrEmpty(mask) || PathHelper.A(pair.Value.Name, mask))
+                .Where(pair => string.IsNullOrEmpty(mask) || PathHelper.MatchesMask(pair.Value.Name, mask))
                 .Select(pair => pair.Value)
                 .ToArray();
         }

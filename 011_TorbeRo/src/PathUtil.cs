@@ -21,6 +21,6 @@ internal static class PathUtil
     /// <summary>True when the name matches the wildcard pattern (* and ?), ignoring case.</summary>
     public static bool MatchesPattern(string name, string pattern)
     {
-        return PathHelper.A(name, pattern);
+        return PathHelper.MatchesMask(name, pattern);
     }
 }

@@ -297,7 +297,7 @@ public abstract class VaultItem : IParentItem
 
     private static bool Matches(CloudNode item, string pattern)
     {
-        return string.IsNullOrEmpty(pattern) || PathHelper.A(item.Name, pattern);
+        return string.IsNullOrEmpty(pattern) || PathHelper.MatchesMask(item.Name, pattern);
     }
 }
 
