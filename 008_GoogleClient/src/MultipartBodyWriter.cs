@@ -4,7 +4,7 @@ using System.Text;
 
 /// <summary>
 /// Writes a multipart/form-data body (StorageClient.PostObject): the constructor puts the content
-/// type with its boundary into the request headers, A(name, value) writes a field, A(name,
+/// type with its boundary into the request headers, WriteField(name, value) writes a field, WriteFile(name,
 /// contentType, fileName, data) a file part, and Dispose the closing boundary.
 /// </summary>
 internal class MultipartBodyWriter : IDisposable
@@ -18,12 +18,12 @@ internal class MultipartBodyWriter : IDisposable
         headers[global::HeaderNames.HeaderKey18] = "multipart/form-data; boundary=" + boundary;
     }
 
-    public void A(string name, string value)
+    public void WriteField(string name, string value)
     {
         Write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + name + "\"\r\n\r\n" + value + "\r\n");
     }
 
-    public void A(string name, string contentType, string fileName, Stream data)
+    public void WriteFile(string name, string contentType, string fileName, Stream data)
     {
         Write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + name + "\"; filename=\"" + fileName
             + "\"\r\nContent-Type: " + contentType + "\r\n\r\n");

@@ -208,7 +208,7 @@ public class StorageClient : RequestClient
 	private TorbeRo.GoogleClient.Data.AuthToken ObtainToken(CancelToken options)
 	{
 		OAuthClient login = new OAuthClient(m_AccessKeyId, m_SecretAccessKey);
-		TokenResponse ws = login.A(StringTable.DecodedText318());
+		TokenResponse ws = login.RequestToken(StringTable.DecodedText318());
 		TorbeRo.GoogleClient.Data.AuthToken authToken = TorbeRo.GoogleClient.Data.AuthToken.Parse(m_AuthType, ws);
 		return authToken;
 	}
@@ -558,31 +558,31 @@ public class StorageClient : RequestClient
 	public void PostObject(string bucket, string objectKey, string fileName, string acl, DateTime expires, Stream dataStream, Action<ApiResponse> respHandler, CancelToken options)
 	{
 		XmlRequestWriter policyWriter = new XmlRequestWriter();
-		using (policyWriter.a())
+		using (policyWriter.BeginObject())
 		{
-			policyWriter.A(StringTable.DecodedText335(), CollectionHelper.b(expires));
-			policyWriter.A(StringTable.DecodedText336());
-			using (policyWriter.B())
+			policyWriter.WriteMember(StringTable.DecodedText335(), CollectionHelper.b(expires));
+			policyWriter.WriteName(StringTable.DecodedText336());
+			using (policyWriter.BeginArray())
 			{
-				using (policyWriter.a())
+				using (policyWriter.BeginObject())
 				{
-					policyWriter.A(StringTable.DecodedText171(), bucket);
+					policyWriter.WriteMember(StringTable.DecodedText171(), bucket);
 				}
-				using (policyWriter.a())
+				using (policyWriter.BeginObject())
 				{
-					policyWriter.A(StringTable.DecodedText337(), objectKey);
+					policyWriter.WriteMember(StringTable.DecodedText337(), objectKey);
 				}
-				using (policyWriter.a())
+				using (policyWriter.BeginObject())
 				{
-					policyWriter.A(StringTable.DecodedText338(), acl);
+					policyWriter.WriteMember(StringTable.DecodedText338(), acl);
 				}
-				using (policyWriter.a())
+				using (policyWriter.BeginObject())
 				{
-					policyWriter.A(StringTable.DecodedText339(), StringTable.DecodedText340());
+					policyWriter.WriteMember(StringTable.DecodedText339(), StringTable.DecodedText340());
 				}
-				using (policyWriter.a())
+				using (policyWriter.BeginObject())
 				{
-					policyWriter.A(StringTable.DecodedText341(), fileName);
+					policyWriter.WriteMember(StringTable.DecodedText341(), fileName);
 				}
 			}
 		}
@@ -595,14 +595,14 @@ public class StorageClient : RequestClient
 		MemoryStream body = new MemoryStream();
 		using (MultipartBodyWriter form = new MultipartBodyWriter(new BinaryWriter(body), headers))
 		{
-			form.A(StringTable.DecodedText337(), objectKey);
-			form.A(StringTable.DecodedText338(), acl);
-			form.A(StringTable.DecodedText341(), fileName);
-			form.A(StringTable.DecodedText339(), StringTable.DecodedText340());
-			form.A(StringTable.DecodedText343(), AccessKeyId);
-			form.A(StringTable.DecodedText344(), policy);
-			form.A(StringTable.DecodedText345(), signature);
-			form.A(StringTable.DecodedText41(), StringTable.DecodedText346(), fileName, dataStream);
+			form.WriteField(StringTable.DecodedText337(), objectKey);
+			form.WriteField(StringTable.DecodedText338(), acl);
+			form.WriteField(StringTable.DecodedText341(), fileName);
+			form.WriteField(StringTable.DecodedText339(), StringTable.DecodedText340());
+			form.WriteField(StringTable.DecodedText343(), AccessKeyId);
+			form.WriteField(StringTable.DecodedText344(), policy);
+			form.WriteField(StringTable.DecodedText345(), signature);
+			form.WriteFile(StringTable.DecodedText41(), StringTable.DecodedText346(), fileName, dataStream);
 		}
 		// The body stream is rewound before sending, because the writer leaves it at the end.
 		body.Position = 0L;

@@ -3,9 +3,9 @@ using System.IO;
 using TorbeRo.Base.Json;
 
 /// <summary>
-/// Writes the policy document of a browser-form upload (StorageClient.PostObject): a() opens an
-/// object and B() an array, each closed when the returned scope is disposed; A(name, value) writes
-/// a member, A(name) the name of the member whose value follows. ToString() gives the text.
+/// Writes the policy document of a browser-form upload (StorageClient.PostObject): BeginObject() opens an
+/// object and BeginArray() an array, each closed when the returned scope is disposed; WriteMember(name, value) writes
+/// a member, WriteName(name) the name of the member whose value follows. ToString() gives the text.
 /// </summary>
 internal class XmlRequestWriter
 {
@@ -17,25 +17,25 @@ internal class XmlRequestWriter
         writer = new JsonTextWriter(text);
     }
 
-    public IDisposable a()
+    public IDisposable BeginObject()
     {
         writer.WriteStartObject();
         return new Scope(writer.WriteEndObject);
     }
 
-    public IDisposable B()
+    public IDisposable BeginArray()
     {
         writer.WriteStartArray();
         return new Scope(writer.WriteEndArray);
     }
 
-    public void A(string name, string value)
+    public void WriteMember(string name, string value)
     {
         writer.WritePropertyName(name);
         writer.WriteValue(value);
     }
 
-    public void A(string name)
+    public void WriteName(string name)
     {
         writer.WritePropertyName(name);
     }
