@@ -17,7 +17,7 @@ internal class CancelSync : CancelToken
     /// <summary>
     /// The position of the last progress report.
     /// </summary>
-    public long A()
+    public long GetPosition()
     {
         return position;
     }
@@ -25,7 +25,7 @@ internal class CancelSync : CancelToken
     /// <summary>
     /// The total of the last progress report.
     /// </summary>
-    public long a()
+    public long GetTotal()
     {
         return total;
     }

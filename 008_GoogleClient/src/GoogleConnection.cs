@@ -1070,7 +1070,7 @@ public class GoogleConnection : StorageConnection
 						// Compression progress is scaled into the first half. The ratio of the two
 						// progress counters is halved and applied to obL, so a ratio of 0.5 with
 						// obL of 1000 reports 250.
-						double percentage = Convert.ToDouble(progressSync.A()) / progressSync.a() / 2d;
+						double percentage = Convert.ToDouble(progressSync.GetPosition()) / progressSync.GetTotal() / 2d;
 						long processedIncome = Convert.ToInt64(obL * percentage);
 						cancelable.ApplyPosition(processedIncome);
 					}
@@ -1588,7 +1588,7 @@ public class GoogleConnection : StorageConnection
 		}
 
 		// The key is also sent URL-encoded in its own header.
-		metaData.AddIfMissing(HeaderNames.HeaderKey18, UrlEncoder.A(objectKey));
+		metaData.AddIfMissing(HeaderNames.HeaderKey18, UrlEncoder.Encode(objectKey));
 
 		Exception exc = null;
 

@@ -21,7 +21,7 @@ internal class OAuthClient
     /// Requests a token from tokenUrl with the client-credentials grant; any status other than
     /// 200 throws UnauthorizedException with the status and the reply text.
     /// </summary>
-    public JsonObject A(string tokenUrl)
+    public JsonObject RequestToken(string tokenUrl)
     {
         CaseInsensitiveDictionary form = new CaseInsensitiveDictionary(true);
         form["grant_type"] = "client_credentials";

@@ -6,7 +6,7 @@ using System;
 /// </summary>
 internal static class UrlEncoder
 {
-    public static string A(string text)
+    public static string Encode(string text)
     {
         return Uri.EscapeDataString(text ?? string.Empty);
     }
