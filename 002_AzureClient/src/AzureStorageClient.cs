@@ -243,12 +243,12 @@ public class AzureStorageClient : RestClientBase
         UrlBuilder qs = new UrlBuilder(baseUri + signature, true);
         if (appendBucket)
         {
-            qs.A(Localization.ServiceNames.dH(), Localization.ServiceNames.CG());
-            qs.A(Localization.ServiceNames.dh(), Localization.ServiceNames.dI());
+            qs.AddField(Localization.ServiceNames.dH(), Localization.ServiceNames.CG());
+            qs.AddField(Localization.ServiceNames.dh(), Localization.ServiceNames.dI());
             if (!string.IsNullOrEmpty(blobName))
-                qs.A(Localization.ServiceNames.cH(), blobName);
+                qs.AddField(Localization.ServiceNames.cH(), blobName);
         }
-        return qs.a();
+        return qs.ToUrl();
     }
 
     /// <summary>
@@ -323,29 +323,29 @@ public class AzureStorageClient : RestClientBase
         UrlBuilder qs = new UrlBuilder(baseUri + signature, true);
         if (appendBucket)
         {
-            qs.A(Localization.ServiceNames.dH(), Localization.ServiceNames.CG());
-            qs.A(Localization.ServiceNames.dh(), Localization.ServiceNames.dI());
+            qs.AddField(Localization.ServiceNames.dH(), Localization.ServiceNames.CG());
+            qs.AddField(Localization.ServiceNames.dh(), Localization.ServiceNames.dI());
             if (!string.IsNullOrEmpty(blobName))
-                qs.A(Localization.ServiceNames.cH(), blobName);
+                qs.AddField(Localization.ServiceNames.cH(), blobName);
         }
         if (ComparePreviewVersions(Localization.ServiceNames.db(), Localization.ServiceNames.dj()) >= 0)
-            qs.A(Localization.ServiceNames.dl(), sv);
+            qs.AddField(Localization.ServiceNames.dl(), sv);
 
-        qs.A(Localization.ServiceNames.dM(), start);
-        qs.A(Localization.ServiceNames.dm(), expiry);
-        qs.A(Localization.ServiceNames.dN(), permission);
-        qs.A(Localization.ServiceNames.dn(), resource);
-        qs.A(Localization.ServiceNames.dO(), identifier);
+        qs.AddField(Localization.ServiceNames.dM(), start);
+        qs.AddField(Localization.ServiceNames.dm(), expiry);
+        qs.AddField(Localization.ServiceNames.dN(), permission);
+        qs.AddField(Localization.ServiceNames.dn(), resource);
+        qs.AddField(Localization.ServiceNames.dO(), identifier);
         if (ComparePreviewVersions(Localization.ServiceNames.db(), Localization.ServiceNames.db()) >= 0)
         {
-            qs.A(Localization.ServiceNames.@do(), cacheControl);
-            qs.A(Localization.ServiceNames.dP(), contentDisposition);
-            qs.A(Localization.ServiceNames.dp(), contentEncoding);
-            qs.A(Localization.ServiceNames.dQ(), contentLanguage);
-            qs.A(Localization.ServiceNames.dq(), contentType);
+            qs.AddField(Localization.ServiceNames.@do(), cacheControl);
+            qs.AddField(Localization.ServiceNames.dP(), contentDisposition);
+            qs.AddField(Localization.ServiceNames.dp(), contentEncoding);
+            qs.AddField(Localization.ServiceNames.dQ(), contentLanguage);
+            qs.AddField(Localization.ServiceNames.dq(), contentType);
         }
-        qs.A(Localization.ServiceNames.dR(), signedData);
-        return qs.a();
+        qs.AddField(Localization.ServiceNames.dR(), signedData);
+        return qs.ToUrl();
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ public class UrlBuilder
     /// <summary>
     /// Appends one query field.
     /// </summary>
-    public void A(string name, string value)
+    public void AddField(string name, string value)
     {
         m_url.Append(m_hasQuery ? '&' : '?');
         m_hasQuery = true;
@@ -38,7 +38,7 @@ public class UrlBuilder
     /// <summary>
     /// The URL with every field added so far.
     /// </summary>
-    public string a()
+    public string ToUrl()
     {
         return m_url.ToString();
     }
