@@ -75,9 +75,9 @@ public class AzureFileSystemProvider : IRequest
         return this.serviceProperties;
     }
 
-    public aD CreateFolderView()
+    public FolderView CreateFolderView()
     {
-        return new aD(this);
+        return new FolderView(this);
     }
 
     public IOTargetObject CreateFileItem(string name)
@@ -174,11 +174,11 @@ public class AzureFileSystemProvider : IRequest
 /// The view of a provider's folders that CreateFolderView hands out. Nothing in this part reads
 /// more from it than the provider it was made for.
 /// </summary>
-public class aD
+public class FolderView
 {
     private readonly StorageProviderBase m_provider;
 
-    public aD(StorageProviderBase provider)
+    public FolderView(StorageProviderBase provider)
     {
         m_provider = provider;
     }
