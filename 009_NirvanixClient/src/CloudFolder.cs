@@ -293,7 +293,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				if (!NeedsRefresh) {
 					ItemCollection al = new ItemCollection(ak, p);
 					RaisePortion(al);
-					return al.b();
+					return al.IsLast();
 				} else {
 					this.populated = false;
 					SetChildren((Dictionary<string, CommandSession>)null);
@@ -404,7 +404,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 					{
 						ItemCollection ag = new ItemCollection(af, p);
 						RaisePortion(ag);
-						return ag.b();
+						return ag.IsLast();
 					}
 				}
 			}

@@ -15,7 +15,7 @@ public class ItemCollection : PortionEventArgs
     /// <summary>
     /// True for the last portion; the listing stops after it.
     /// </summary>
-    public bool b()
+    public bool IsLast()
     {
         return m_isLast;
     }

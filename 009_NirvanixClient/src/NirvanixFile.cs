@@ -211,7 +211,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         if (ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5 && !(source is fS))
         {
             initialHeaders = new CaseInsensitiveDictionary(false);
-            initialHeaders.Add(Do.UM, Convert.ToBase64String(XmlReaderHelper.a(source)));
+            initialHeaders.Add(Do.UM, Convert.ToBase64String(XmlReaderHelper.ComputeMd5(source)));
             // A header already supplied by the command takes priority over the one made from the
             // path.
             if (callback == null || ((CommandBase)callback).Headers == null)

@@ -89,7 +89,7 @@ internal static class XmlReaderHelper
     /// <summary>
     /// The MD5 checksum of the stream from its position to its end.
     /// </summary>
-    public static byte[] a(Stream stream)
+    public static byte[] ComputeMd5(Stream stream)
     {
         using (MD5 md5 = MD5.Create())
         {
