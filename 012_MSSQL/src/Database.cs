@@ -286,7 +286,7 @@ public class Database : MarshalByRefObject
 	/// </summary>
 	public bool IsSystemDatabase()
     {
-        return ObjectComparer.A((object) Name(), new object[] { Messages.GetText7(), Messages.GetText42(), Messages.GetText43(), Messages.GetText44() });
+        return ObjectComparer.IsOneOf(Name(), new object[] { Messages.GetText7(), Messages.GetText42(), Messages.GetText43(), Messages.GetText44() });
     }
 
 	/// <summary>

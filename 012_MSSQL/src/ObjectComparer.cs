@@ -3,7 +3,7 @@
 /// </summary>
 public static class ObjectComparer
 {
-    public static bool A(object value, object[] values)
+    public static bool IsOneOf(object value, object[] values)
     {
         foreach (var candidate in values)
         {

@@ -117,14 +117,14 @@ public abstract class SqlInstance : MarshalByRefObject, ISQLInstanceBase
         }
         if (ServerVersion().Major == 11)
         {
-            if (ObjectComparer.A((object)Edition(), new object[] { SqlEdition.Key1, SqlEdition.Key4, SqlEdition.Key8 }))
+            if (ObjectComparer.IsOneOf(Edition(), new object[] { SqlEdition.Key1, SqlEdition.Key4, SqlEdition.Key8 }))
             {
                 return true;
             }
         }
         if (ServerVersion().Major == 10)
         {
-            if (ObjectComparer.A((object)Edition(), new object[] { SqlEdition.Key1, SqlEdition.Key2, SqlEdition.Key3 }))
+            if (ObjectComparer.IsOneOf(Edition(), new object[] { SqlEdition.Key1, SqlEdition.Key2, SqlEdition.Key3 }))
             {
                 return true;
             }
