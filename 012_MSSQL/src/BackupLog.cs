@@ -11,7 +11,7 @@ static class BackupLog
   /// All output goes under the single logger name "TorbeRo.Backup.MSSQL.MssqlBackupPlugin",
   /// whichever class makes the call.
   /// </summary>
-  private static readonly LogFactory LOG = LogFactory.a("TorbeRo.Backup.MSSQL.MssqlBackupPlugin");
+  private static readonly LogFactory LOG = LogFactory.GetLogger("TorbeRo.Backup.MSSQL.MssqlBackupPlugin");
 
   public static void Debug7(object message)
   {

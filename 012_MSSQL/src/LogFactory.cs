@@ -2,7 +2,7 @@ using log4net;
 using log4net.Core;
 
 /// <summary>
-/// A named log4net logger; a(name) gives the logger of that name.
+/// A named log4net logger; GetLogger(name) gives the logger of that name.
 /// </summary>
 public class LogFactory : LogImpl
 {
@@ -10,7 +10,7 @@ public class LogFactory : LogImpl
     {
     }
 
-    public static LogFactory a(string name)
+    public static LogFactory GetLogger(string name)
     {
         return new LogFactory(LogManager.GetLogger(typeof(LogFactory).Assembly, name).Logger);
     }
