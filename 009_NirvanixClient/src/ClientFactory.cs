@@ -22,7 +22,7 @@ public class ClientFactory
         // Each call of the factory gets its own session object carrying the retry count and delay
         // read above.
         Fn<RetryPolicy> sessionFactory = delegate() { return new RetryPolicy(maxRetries, retryDelay); };
-        jm credentials = new jm(nirvanixSettings.ApplicationKey, nirvanixSettings.UserName, nirvanixSettings.Password, false, nirvanixSettings.UseSSL, sessionFactory);
+        NirvanixConnection credentials = new NirvanixConnection(nirvanixSettings.ApplicationKey, nirvanixSettings.UserName, nirvanixSettings.Password, false, nirvanixSettings.UseSSL, sessionFactory);
         credentials.ServiceUrl = nirvanixSettings.ServiceUrl;
         ChunkSettings chSettings = new ChunkSettings(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSizeKB, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
         EncryptionSettings encryptionSettings = ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings;

@@ -43,7 +43,7 @@ namespace TorbeRo.Tests.NirvanixClient
 
         public NirvanixStorageClient Connect(string password)
         {
-            jm connection = new jm("key", "ann", password, false, false, null);
+            NirvanixConnection connection = new NirvanixConnection("key", "ann", password, false, false, null);
             connection.ServiceUrl = Url;
             return new NirvanixStorageClient(connection, RequestStyle.Path, null, null, false);
         }

@@ -27,13 +27,13 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         public const string MetaPrefix = "x-nirvanix-meta-";
         private const int PageSize = 500;
 
-        private readonly jm m_connection;
+        private readonly NirvanixConnection m_connection;
         private readonly RequestStyle m_requestStyle;
         private readonly ChunkSettings m_chunkSettings;
         private readonly EncryptionSettings m_encryptionSettings;
         private readonly bool m_useCompression;
 
-        public StorageClient(jm connection, RequestStyle requestStyle, ChunkSettings chunkSettings, EncryptionSettings encryptionSettings, bool useCompression)
+        public StorageClient(NirvanixConnection connection, RequestStyle requestStyle, ChunkSettings chunkSettings, EncryptionSettings encryptionSettings, bool useCompression)
         {
             m_connection = connection;
             m_requestStyle = requestStyle;
@@ -114,7 +114,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
 
         private void Status(string path, Dictionary<string, string> query, IDictionary<string, string> headers)
         {
-            jm.ReadStatus(m_connection.Request(headers == null ? "GET" : "POST", path, query, headers, headers == null ? null : new MemoryStream(new byte[0]), 0, null, null));
+            NirvanixConnection.ReadStatus(m_connection.Request(headers == null ? "GET" : "POST", path, query, headers, headers == null ? null : new MemoryStream(new byte[0]), 0, null, null));
         }
 
         #endregion
@@ -415,7 +415,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         public string GetDownloadUrl(RequestStyle style, string method, string bucket, string key, TimeSpan expires, string contentHash)
         {
             Dictionary<string, string> query = Query("filePath", ToPath(bucket, key), "expiration", ((long)expires.TotalSeconds).ToString(CultureInfo.InvariantCulture));
-            string token = jm.ReadStatus(Get("/ws/IMFS/GetDownloadToken.ashx", query, null)).Token;
+            string token = NirvanixConnection.ReadStatus(Get("/ws/IMFS/GetDownloadToken.ashx", query, null)).Token;
             return m_connection.BuildUrl("/Download.ashx", Query("filePath", ToPath(bucket, key), "downloadToken", token), false);
         }
 
@@ -487,7 +487,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
                     text.Append(permission).Append('\t').Append(principal.ID).Append('\t').Append(principal.Name).Append('\t').Append(principal.IsGroup).Append('\n');
             }
             byte[] body = Encoding.UTF8.GetBytes(text.ToString());
-            jm.ReadStatus(m_connection.Request("POST", "/ws/Accounting/SetACL.ashx", Query("path", ToPath(bucket, key)), null, new MemoryStream(body), body.Length, null, null));
+            NirvanixConnection.ReadStatus(m_connection.Request("POST", "/ws/Accounting/SetACL.ashx", Query("path", ToPath(bucket, key)), null, new MemoryStream(body), body.Length, null, null));
         }
 
         #endregion

@@ -15,7 +15,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
     /// user name and password, keeps the session token and sends the service's REST requests, each
     /// with its own retry policy from the factory it was given.
     /// </summary>
-    public class jm
+    public class NirvanixConnection
     {
         /// <summary>
         /// The service's own address; the account's ServiceUrl setting replaces it.
@@ -34,7 +34,7 @@ namespace TorbeRo.NirvanixClient.Nirvanix
         /// The factory passes false for the fourth argument; nothing in the part tells what it
         /// switches, so it is not kept.
         /// </summary>
-        public jm(string applicationKey, string userName, string password, bool flag, bool useSsl, Fn<RetryPolicy> retryPolicyFactory)
+        public NirvanixConnection(string applicationKey, string userName, string password, bool flag, bool useSsl, Fn<RetryPolicy> retryPolicyFactory)
         {
             m_applicationKey = applicationKey;
             m_userName = userName;
