@@ -3,7 +3,6 @@ using TorbeRo.Base.Data;
 using TorbeRo.Client.Options;
 using TorbeRo.Client.Security;
 using TorbeRo.NirvanixClient.Nirvanix;
-using DM = PrincipalGroups;
 using PrincipalFactory = AclPrincipalFactory;
 using ResourceStrings = ResourceText.ResourceStrings;
 
@@ -13,7 +12,7 @@ using ResourceStrings = ResourceText.ResourceStrings;
 /// </summary>
 public class BucketAcl : CloudClientACL
 {
-    private DM _nirvanixAcl;
+    private PrincipalGroups _nirvanixAcl;
     private Settings settings;
     private string _bucket;
     private string _key;
@@ -244,7 +243,7 @@ public class BucketAcl : CloudClientACL
 
         var alowDeny = _nirvanixAcl.IsEnabled;
         var owner = _nirvanixAcl.Owner;
-        _nirvanixAcl = new DM(alowDeny, owner, StorageClient.ParseNameCallBack);
+        _nirvanixAcl = new PrincipalGroups(alowDeny, owner, StorageClient.ParseNameCallBack);
 
         // Walks backwards so removing by index does not shift principals not yet visited.
         for (var i = _nirvanixAcl.AllPrincipals.Count - 1; i >= 0; i--)
