@@ -20,12 +20,6 @@ using ProgressSink = ResumableRangeTracker;
 using HeaderCollection = HeaderSet;
 using IPathProvider = StorageProviderBase;
 using CommandFactoryBase = CommandExecutor;
-using Fr = ProgressEventArgs;
-using fS = LengthLimitedStream;
-using GU = ICloudObject;
-using ga = CopyCommand;
-using GM = ChunkNaming;
-using EE = HttpHeaderRegistry;
 
 /// <summary>
 /// A stored file addressed by bucket and full key; its name is the last segment of the key.
@@ -179,7 +173,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
 
         // The stream is wrapped with GetSize(), which for chunked files is the manifest size
         // rather than the stored length.
-        return new fS(stream, GetSize());
+        return new LengthLimitedStream(stream, GetSize());
     }
 
     private void CopyHeaders(CaseInsensitiveDictionary destHeaders, HeaderCollection sourceHeaders)
@@ -202,13 +196,13 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         Action<long> progressNow = progress => {
             if (callback != null)
             {
-                ((CancelToken)callback).ApplyRange(new Fr(progress, source.Length));
+                ((CancelToken)callback).ApplyRange(new ProgressEventArgs(progress, source.Length));
             }
         };
         CaseInsensitiveDictionary initialHeaders = null;
         // When the checksum option is on, the checksum of the whole stream is sent as a header;
         // wrapped fS streams are skipped.
-        if (ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5 && !(source is fS))
+        if (ClientEnvironment.Instance().GetGlobalOptions().GeneralOptions.UseMD5 && !(source is LengthLimitedStream))
         {
             initialHeaders = new CaseInsensitiveDictionary(false);
             initialHeaders.Add(Do.UM, Convert.ToBase64String(XmlReaderHelper.ComputeMd5(source)));
@@ -259,7 +253,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
                 {
                     if (!callback.Run())
                     {
-                        CommandSession.ResolveOverwrite((GU)callback, command.GetStrategy());
+                        CommandSession.ResolveOverwrite((ICloudObject)callback, command.GetStrategy());
                     }
 
                     if (UserResponse.No == command.GetStrategy().Response() || UserResponse.Cancel == command.GetStrategy().Response())
@@ -278,7 +272,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
                 StorageClient client = CreateService();
                 client.CopyObject(strBucket, pathValue, ((CloudFolder)destination).GetBucketName(), target.Name, null, destHeaders);
                 // Only commands of type ga get a progress update, with the full size at once.
-                ga progressCommand = callback as ga;
+                CopyCommand progressCommand = callback as CopyCommand;
                 if (progressCommand != null)
                 {
                     progressCommand.SetKnownSize(GetBaseSize());
@@ -441,7 +435,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
         HeaderCollection result = new HeaderCollection();
         foreach (KeyValuePair<string, string> item in dictionary)
         {
-            EE httpHeaders = ClientEnvironment.Instance().GetGlobalOptions().HttpHeaders;
+            HttpHeaderRegistry httpHeaders = ClientEnvironment.Instance().GetGlobalOptions().HttpHeaders;
             // Whether each header counts as system is decided by the global header list.
             HttpFileHeader header = new HttpFileHeader(item.Key, item.Value, httpHeaders.IsSystemHeader(item.Key));
 
@@ -501,13 +495,13 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
             // used.
             StorageClient ncrClient = ClientFactory.CreateClient(Settings);
             ChunkSettings chSettings = new ChunkSettings(ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseChunks, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSizeKB, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
-            GM mgr = new GM(ncrClient, chSettings);
+            ChunkNaming mgr = new ChunkNaming(ncrClient, chSettings);
             if (!mgr.IsChunked(destinationBucket, pathValue))
             {
                 return GetBaseSize();
             }
 
-            ChunkManifest manifest = mgr.LoadManifest(destinationBucket, GM.ToChunkMapName(pathValue), null);
+            ChunkManifest manifest = mgr.LoadManifest(destinationBucket, ChunkNaming.ToChunkMapName(pathValue), null);
             return manifest.Size;
         }
     }
