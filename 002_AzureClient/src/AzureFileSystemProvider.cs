@@ -8,7 +8,6 @@ using System.IO;
 using IBlobEntry = ObjectEntry;
 using IEntry = CloudNode;
 using IFileInfo = IOFile;
-using Ii = DelimitedPath;
 using IOTargetObject = StorageFolder;
 using IRequest = StorageProviderBase;
 
@@ -116,7 +115,7 @@ public class AzureFileSystemProvider : IRequest
     {
         bool flag = false;
         BlobStorageClient client = ClientFactory.CreateClient(base.GetSettings());
-        Ii dl = Ii.Parse(path);
+        DelimitedPath dl = DelimitedPath.Parse(path);
         try
         {
             // The root path returns the provider root. A path with only a container checks that

@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using CancellationToken = CancelToken;
 using ChildLoadResult = NodeChangedEventArgs;
-using iC = NodeFilter;
 using IBlobEntry = ObjectEntry;
 using IPropertiesInfo = StorageNode;
 using ListOptions = TransferOptions;
@@ -87,7 +86,7 @@ class AzureFolderNode : IPropertiesInfo
         return ClientFactory.CreateClient(Config);
     }
 
-    public override IPropertiesInfo[] QueryChildren(iC parentCloudPath, CancellationToken progressCallback)
+    public override IPropertiesInfo[] QueryChildren(NodeFilter parentCloudPath, CancellationToken progressCallback)
     {
         LoadChildren(progressCallback);
 

@@ -25,9 +25,6 @@ using IFileInfo = IOFile;
 using IOperationContext = ResumableRangeTracker;
 using IOTargetObject = StorageFolder;
 using IRequest = StorageProviderBase;
-using IY = IUploader;
-using ic = IRangeStreamSource;
-using jS = CommandObserver;
 using PathUtil = PathHelper;
 using ProxyHelper = TorbeRo.ShortUrl.Api.ShortUrlHelper;
 
@@ -35,7 +32,7 @@ using ProxyHelper = TorbeRo.ShortUrl.Api.ShortUrlHelper;
 /// A single blob inside a container. Headers and existence are fetched lazily and cached under
 /// _sync until Flush clears them.
 /// </summary>
-public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
+public class BlobItem : IFileInfo, IItemSource, IWebItem, IUploader, IRangeStreamSource
 {
     private string mContainer;
     private string mAbsolutePath;
@@ -733,7 +730,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
     /// the configured parallel setting. Everything else goes through the single-block path, which
     /// always runs in parallel.
     /// </summary>
-    public void Upload(Stream stream, long length, IOperationContext sync, jS target)
+    public void Upload(Stream stream, long length, IOperationContext sync, CommandObserver target)
     {
         if (sync != null && ((CommandBase)sync).Headers != null)
         {
@@ -765,7 +762,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         this.UploadSingleBlock(stream, length, (CancellationToken)sync, encryptionSettings, useCompression, target);
     }
 
-    protected void UploadChunked(Stream stream, long length, CancellationToken token, EncryptionSettings encryptionSettings, bool useCompression, jS target)
+    protected void UploadChunked(Stream stream, long length, CancellationToken token, EncryptionSettings encryptionSettings, bool useCompression, CommandObserver target)
     {
         BlobStorageClient azure = this.CreateAzureClient();
         PageBlobUpload upload = new PageBlobUpload(this, (CloudItem)this.Parent, this.Container, this.mAbsolutePath, length, azure, target, useCompression, encryptionSettings, token);
@@ -817,7 +814,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IY, ic
         }
     }
 
-    protected void UploadSingleBlock(Stream stream, long length, CancellationToken token, EncryptionSettings encryptionSettings, bool useCompression, jS target)
+    protected void UploadSingleBlock(Stream stream, long length, CancellationToken token, EncryptionSettings encryptionSettings, bool useCompression, CommandObserver target)
     {
         var headers = new HeaderCollection(false);
         headers.Add(StorageConstants.ResponseHeaderNames.EtagHeader, MimeLookup.FindContentType(this.mAbsolutePath));
