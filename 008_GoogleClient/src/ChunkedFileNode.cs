@@ -3,11 +3,6 @@ using StorageEntry = StorageFolder;
 using ContentSource = IOFile;
 using FileTask = CommandBase;
 using ChunkHelperBase = ChunkNaming;
-using jN = ProgressEventArgs;
-using hs = CryptoHelper;
-using ht = EncryptingStream;
-using KH = CompressionStream;
-using kk = StreamChunker;
 using System;
 using System.Collections.Generic;
 using TorbeRo.Base;
@@ -195,7 +190,7 @@ public class ChunkedFileNode : StorageFile
                 EnsureInitialized();
 
                 long totalLength = source.Length;
-                EventHandler<jN> eventUploadProgress = null;
+                EventHandler<ProgressEventArgs> eventUploadProgress = null;
                 // The chunk size comes from the current options and not from the manifest, so a
                 // changed option changes the size of the appended chunks.
                 var chunkSettings = new ChunkSettings(true, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkSizeKB, ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
@@ -215,9 +210,9 @@ public class ChunkedFileNode : StorageFile
                     // The key is derived from the configured password at the stored key size; when
                     // the manifest holds a hash, it must match the hash of this key, or the
                     // appended data would not decrypt together with the stored data.
-                    var rgbKey = hs.DeriveKey(sPassword, GetChunkManifest().EncryptionInfo.KeySize);
+                    var rgbKey = CryptoHelper.DeriveKey(sPassword, GetChunkManifest().EncryptionInfo.KeySize);
 
-                    if(GetChunkManifest().EncryptionInfo.Hash != null && !hs.BytesEqual(hs.ComputeSha1(rgbKey), GetChunkManifest().EncryptionInfo.Hash))
+                    if(GetChunkManifest().EncryptionInfo.Hash != null && !CryptoHelper.BytesEqual(CryptoHelper.ComputeSha1(rgbKey), GetChunkManifest().EncryptionInfo.Hash))
                     {
                         Logger.ErrorFormat(StringTable.DecodedText53(), sChunkFolder, sContainer);
                         throw new InvalidKeyException(StringTable.DecodedText54());
@@ -267,7 +262,7 @@ public class ChunkedFileNode : StorageFile
                 var uploadChunkFileMs = new MemoryStream(maxcisize * 2);
                 using (uploadChunkFileMs)
                 {
-                    var curMs = new kk(uploadChunkFileMs, chunkSettings.Size, totalLength);
+                    var curMs = new StreamChunker(uploadChunkFileMs, chunkSettings.Size, totalLength);
 
                     try
                     {
@@ -277,8 +272,8 @@ public class ChunkedFileNode : StorageFile
                         var reporter = oCancel as FileTask;
                         if (reporter != null)
                             reporter.SetPosition(lForceAppend);
-                        ht encryptionStream = null;
-                        KH compressionStream = null;
+                        EncryptingStream encryptionStream = null;
+                        CompressionStream compressionStream = null;
                         var chunkNames = new StringCollection();
                         try
                         {
@@ -288,7 +283,7 @@ public class ChunkedFileNode : StorageFile
                             // the memory buffer, so data is compressed before it is encrypted.
                             if (encriptSettings.UseEncryption)
                             {
-                                encryptionStream = new ht(uploadChunkFileMs, encriptSettings.Algorithm,
+                                encryptionStream = new EncryptingStream(uploadChunkFileMs, encriptSettings.Algorithm,
                                     encriptSettings.Key, GetChunkManifest().EncryptionInfo.IV, null);
                                 previousPipe = encryptionStream;
                             }
@@ -299,7 +294,7 @@ public class ChunkedFileNode : StorageFile
 
                             if (useCompression)
                             {
-                                compressionStream = new KH(previousPipe);
+                                compressionStream = new CompressionStream(previousPipe);
                                 currentPipe = compressionStream;
                             }
                             else
@@ -308,7 +303,7 @@ public class ChunkedFileNode : StorageFile
                             var cancelSync = new CancelSync();
                             // Unseekable sources report progress from the count of remaining bytes
                             // and not from Position.
-                            eventUploadProgress = delegate(object sender, jN args)
+                            eventUploadProgress = delegate(object sender, ProgressEventArgs args)
                             {
                                 if (oCancel != null)
                                 {
@@ -318,7 +313,7 @@ public class ChunkedFileNode : StorageFile
                                     else
                                         position = totalLength - remaining;
 
-                                    var cur = new jN(position, totalLength);
+                                    var cur = new ProgressEventArgs(position, totalLength);
                                     oCancel.ApplyRange(cur);
                                 }
                             };
@@ -349,7 +344,7 @@ public class ChunkedFileNode : StorageFile
                                 uploadChunkFileMs.Position = 0;
 
                                 long current =
-                                    kk.CopyBytes(source, currentPipe, lChunkUploadSize);
+                                    StreamChunker.CopyBytes(source, currentPipe, lChunkUploadSize);
 
                                 lCopiedToStream += current;
 
@@ -386,7 +381,7 @@ public class ChunkedFileNode : StorageFile
                             while (!reachedChunkSettingsSize)
                             {
                                 long result =
-                                    kk.CopyBytes(source,
+                                    StreamChunker.CopyBytes(source,
                                         currentPipe,
                                         chunkSettings.Size, remaining, cancelSync);
                                 remaining -= result;

@@ -3,8 +3,6 @@ using UploadOptions = CommandBase;
 using EntryState = CloudNode;
 using StorageEntry = StorageFolder;
 using ContentSource = IOFile;
-using le = CopySettings;
-using IM = HeaderSet;
 using ItemTask = SaveAclCommand;
 using TorbeRo.Client.Security;
 
@@ -22,7 +20,7 @@ internal static class CopyMoveHelper
     {
         FileTask task = null;
         // Falls back to the factory's default exist options when the caller passed none.
-        le existOptions = (options.Status as le) ?? CopyMoveTaskFactory.GetInstance().CreateDefaultArgs();
+        CopySettings existOptions = (options.Status as CopySettings) ?? CopyMoveTaskFactory.GetInstance().CreateDefaultArgs();
         if (options.Policy as GoogleFolder != null)
         {
             TorbeRo.Base.Options.PermissionsInheritance inheritance = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.GetPermissionsInheritance();
@@ -119,7 +117,7 @@ internal static class CopyMoveHelper
         {
             if (options.Policy as GoogleFolder != null && options.Settings as ContentSource != null)
             {
-                le existOptions = (options.Status as le) ?? options.Policy.GetItemState().CreateDefaultArgs();
+                CopySettings existOptions = (options.Status as CopySettings) ?? options.Policy.GetItemState().CreateDefaultArgs();
                 string fileName = string.IsNullOrEmpty(existOptions.Path()) ? options.Settings.Name : existOptions.Path();
                 StorageFile existingFile = (StorageFile)options.Policy.GetFile(fileName);
                 // Existence is resolved once here and stored in the options when it was left
@@ -133,7 +131,7 @@ internal static class CopyMoveHelper
                     // With no headers given, the existing headers are used as a whole.
                     if (options.Headers == null)
                     {
-                        options.SetHeaders(new IM(existingFile.Headers, keepHttpHeaders) );
+                        options.SetHeaders(new HeaderSet(existingFile.Headers, keepHttpHeaders) );
                         return;
                     }
                     // Headers missing from the options are added; headers already present are

@@ -4,16 +4,6 @@ using FileOperationBase = CommandExecutor;
 using CopyMoveJob = IQueueCommand;
 using FileTask = ICloudObject;
 using ItemTask = SaveAclCommand;
-using Li = GenerateAclCommand;
-using LZ = WaitCommand;
-using NO = System.Object;
-using kS = CreateFolderCommand;
-using lD = OperationParams;
-using lQ = UserResponseHandler;
-using Nb = UploadRuleCollection;
-using NB = UploadRule;
-using Nc = SortOrder;
-using lk = AclContext;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -80,7 +70,7 @@ public class CopyMoveTaskFactory : FileOperationBase
         ManualResetEvent destinationReady = null;
         ManualResetEvent hasCmdEvent = new ManualResetEvent(false);
         List<FileTask> list = new List<FileTask>();
-        list.Add(new Li(job.Tag(), hasCmdEvent));
+        list.Add(new GenerateAclCommand(job.Tag(), hasCmdEvent));
         foreach (EntryState sourceItem in job.Items())
         {
             // Each object-type source gets a fresh destinationReady event, so after the loop only
@@ -104,7 +94,7 @@ public class CopyMoveTaskFactory : FileOperationBase
         {
             foreach (EntryState item in job.Items())
             {
-                NO destination = (NO)job.Tag();
+                object destination = job.Tag();
                 if (((object)item) is StorageEntry)
                 {
                     ManualResetEvent clientDeleteReady = new ManualResetEvent(false);
@@ -112,7 +102,7 @@ public class CopyMoveTaskFactory : FileOperationBase
                     {
                         // clientDeleteReady is set in the finally block even when building options
                         // or deleting throws, so anything waiting on it is never left blocked.
-                        LZ deleteOptions = base.StartWaitCommand(item, clientDeleteReady, job);
+                        WaitCommand deleteOptions = base.StartWaitCommand(item, clientDeleteReady, job);
                         base.EnqueueChildCommands((StorageEntry)item, destination, job, destinationReady, deleteOptions);
                     }
                     finally
@@ -130,7 +120,7 @@ public class CopyMoveTaskFactory : FileOperationBase
         }
     }
 
-    public override FileTask BuildCommand(EntryState entry, StorageEntry target, lD options, CommandType commandType, object parameter)
+    public override FileTask BuildCommand(EntryState entry, StorageEntry target, OperationParams options, CommandType commandType, object parameter)
     {
         FileTask task = null;
         switch (commandType)
@@ -189,7 +179,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     protected override void ProcessCreateFolder(CopyMoveJob job)
     {
         List<FileTask> list = new List<FileTask>();
-        list.Add(new kS(job.Policy(), CreateEncryptedArgs(GetCipher()), (string)job.Tag()));
+        list.Add(new CreateFolderCommand(job.Policy(), CreateEncryptedArgs(GetCipher()), (string)job.Tag()));
         // Inherited permissions are only collected when the copy/move options ask for some
         // inheritance mode.
         PermissionsInheritance inheritance = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.GetPermissionsInheritance();
@@ -217,7 +207,7 @@ public class CopyMoveTaskFactory : FileOperationBase
     protected override List<FileTask> CreateVirtualFolderCommands(CopyMoveJob job, EntryState source, ManualResetEvent destinationReady, ManualResetEvent hasRegisteredCmd)
     {
         List<FileTask> list = new List<FileTask>();
-        list.Add(new kS((StorageEntry)source.Parent, CreateEncryptedArgs(GetCipher()), source.Name));
+        list.Add(new CreateFolderCommand((StorageEntry)source.Parent, CreateEncryptedArgs(GetCipher()), source.Name));
         ItemTask aclTask = new ItemTask(source, null);
         aclTask.SetTag(((GoogleFolder)source).GetAccessControl());
         aclTask.SetCompletionEvent(destinationReady);
@@ -260,43 +250,43 @@ public class CopyMoveTaskFactory : FileOperationBase
         }
     }
 
-    protected override lQ CreateResponse()
+    protected override UserResponseHandler CreateResponse()
     {
-        return new lQ();
+        return new UserResponseHandler();
     }
 
     /// <summary>
     /// Returns an empty list, never null, when there are no permissions, the entry is not a folder,
     /// or it has no bucket.
     /// </summary>
-    protected override Nb BuildFilterSet(Nb permissions, StorageEntry entry)
+    protected override UploadRuleCollection BuildFilterSet(UploadRuleCollection permissions, StorageEntry entry)
     {
         if (permissions == null || !(entry is GoogleFolder))
         {
-            return new Nb();
+            return new UploadRuleCollection();
         }
         BucketClient bucket = (BucketClient)((GoogleFolder)entry).GetDetails();
         if (bucket == null)
         {
-            return new Nb();
+            return new UploadRuleCollection();
         }
-        Nb result = new Nb();
-        foreach (NB current in permissions.GetEnabledRulesFor(((GoogleFolder)entry).Settings))
+        UploadRuleCollection result = new UploadRuleCollection();
+        foreach (UploadRule current in permissions.GetEnabledRulesFor(((GoogleFolder)entry).Settings))
         {
             // None keeps the rule, All keeps it only if it lists this bucket, and Deny keeps it
             // only if it does not list this bucket.
             switch (current.PathFilter.Kind)
             {
-                case Nc.None:
+                case SortOrder.None:
                     result.Add(current);
                     break;
-                case Nc.NameAscending:
+                case SortOrder.NameAscending:
                     if (current.PathFilter.Paths.Contains(bucket.Name))
                     {
                         result.Add(current);
                     }
                     break;
-                case Nc.NameDescending:
+                case SortOrder.NameDescending:
                     if (!current.PathFilter.Paths.Contains(bucket.Name))
                     {
                         result.Add(current);
@@ -316,7 +306,7 @@ public class CopyMoveTaskFactory : FileOperationBase
         {
             if ((entry as StorageFile) != null)
             {
-                return new lk(FakeCloudClientACL.Clone(entry.Acl), ((StorageFile)entry).Headers);
+                return new AclContext(FakeCloudClientACL.Clone(entry.Acl), ((StorageFile)entry).Headers);
             }
             return base.CloneAcl(entry);
         }

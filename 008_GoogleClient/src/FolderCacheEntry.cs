@@ -1,11 +1,5 @@
-using mg = StorageNode;
-using mh = NodeState;
-using mH = UsageSample;
-using mI = NodeChangedEventArgs;
-using mJ = NodeFilter;
 using ObjectInfo = ObjectEntry;
 using BucketInfoBase = BucketInfo;
-using hL = BucketListing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,10 +23,10 @@ using TorbeRo.GoogleClient.Properties;
 /// Cached node of the bucket and folder tree used to browse and total sizes; with no root it lists
 /// buckets, with an empty prefix it is a bucket, otherwise a folder.
 /// </summary>
-internal class FolderCacheEntry : mg
+internal class FolderCacheEntry : StorageNode
 {
     protected string rootName;
-    protected mH usageInfo;
+    protected UsageSample usageInfo;
 
     public FolderCacheEntry(TorbeRo.Client.Options.Settings settings, string root, string prefix, string displayName)
     : base(settings)
@@ -42,7 +36,7 @@ internal class FolderCacheEntry : mg
         Name = displayName;
         // The node kind is derived from root and prefix: null root is Root, empty prefix is
         // Bucket, anything else is Folder.
-        SetKind(root == null ? mh.Root : string.IsNullOrEmpty(prefix) ? mh.Container : mh.Folder);
+        SetKind(root == null ? NodeState.Root : string.IsNullOrEmpty(prefix) ? NodeState.Container : NodeState.Folder);
     }
 
     public override bool IsCompleted()
@@ -50,7 +44,7 @@ internal class FolderCacheEntry : mg
         return IsBusy() || this.Completed || string.IsNullOrEmpty(this.rootName);
     }
 
-    public override mH GetSnapshot()
+    public override UsageSample GetSnapshot()
     {
         // Usage is fetched once from the settings object and then cached.
         if (this.usageInfo == null && this.ParentNode != null)
@@ -60,13 +54,13 @@ internal class FolderCacheEntry : mg
         return this.usageInfo;
     }
 
-    protected override Dictionary<string, mg> GetChildren()
+    protected override Dictionary<string, StorageNode> GetChildren()
     {
         // Children are created lazily; a bucket or folder always gets an empty-named child for its
         // loose files.
         if (this.Children == null)
         {
-            this.Children = new Dictionary<string, mg>();
+            this.Children = new Dictionary<string, StorageNode>();
             if (!string.IsNullOrEmpty(this.rootName))
             {
                 this.GetOrCreateChild(string.Empty, null);
@@ -85,15 +79,15 @@ internal class FolderCacheEntry : mg
         return RequestFactory.CreateRequest(this.Config);
     }
 
-    public override mg[] QueryChildren(mJ procParams, CancelToken threadKiller)
+    public override StorageNode[] QueryChildren(NodeFilter procParams, CancelToken threadKiller)
     {
         Load(threadKiller);
-        mg[] array = new mg[this.GetChildren().Count];
+        StorageNode[] array = new StorageNode[this.GetChildren().Count];
         this.GetChildren().Values.CopyTo(array, 0);
         return array;
     }
 
-    public override mg[] GetAllChildren()
+    public override StorageNode[] GetAllChildren()
     {
         // Pending items are merged and flagged under the shared lock so the returned snapshot is
         // consistent.
@@ -101,7 +95,7 @@ internal class FolderCacheEntry : mg
         {
             ProcessPendingItems();
             FlagChildren();
-            mg[] array = new mg[this.GetChildren().Count];
+            StorageNode[] array = new StorageNode[this.GetChildren().Count];
             this.GetChildren().Values.CopyTo(array, 0);
             return array;
         }
@@ -119,7 +113,7 @@ internal class FolderCacheEntry : mg
         {
             if (string.IsNullOrEmpty(this.rootName))
             {
-                hL bucketList = null;
+                BucketListing bucketList = null;
                 // Bucket listing is skipped after an earlier sign-up or access failure, so
                 // failures are not repeated on each browse.
                 if (!Config.NotSignedUp && !Config.ListBucketsAccessDenied)
@@ -129,7 +123,7 @@ internal class FolderCacheEntry : mg
                         bucketList = connection.ReadAcl();
                         foreach (BucketInfoBase bucket in (ReadOnlyList<BucketInfoBase>)bucketList.Buckets)
                         {
-                            this.GetOrCreateChild(bucket.GetBucketName(), null, bucket.GetBucketName(), mh.Container);
+                            this.GetOrCreateChild(bucket.GetBucketName(), null, bucket.GetBucketName(), NodeState.Container);
                         }
                     }
                     catch (NotSignedUpException ex)
@@ -171,7 +165,7 @@ internal class FolderCacheEntry : mg
                             // A shared folder name already listed as a bucket is not added twice.
                             if (!string.IsNullOrEmpty(key) && !this.GetChildren().ContainsKey(key))
                             {
-                                GetOrCreateChild(key, null, key, mh.SharedContainer);
+                                GetOrCreateChild(key, null, key, NodeState.SharedContainer);
                             }
                         }
                     }
@@ -200,7 +194,7 @@ internal class FolderCacheEntry : mg
                     else
                     {
                         connection.ListObjects(this.rootName, text, null, new ItemFilterHandler(this.BuildChildren), new TransferOptions(null, SearchType.Recursive), threadKiller);
-                        this.usageInfo = new mH(base.GetTotalSize(), base.GetItemCount());
+                        this.usageInfo = new UsageSample(base.GetTotalSize(), base.GetItemCount());
                     }
                 }
                 catch (CapacityLimitException)
@@ -228,7 +222,7 @@ internal class FolderCacheEntry : mg
         // An empty node still publishes a complete, empty result so waiters are not left pending.
         if (this.GetChildren().Count == 0)
         {
-            RaiseChanged(new mI(new mg[0], true));
+            RaiseChanged(new NodeChangedEventArgs(new StorageNode[0], true));
         }
     }
 
@@ -296,9 +290,9 @@ internal class FolderCacheEntry : mg
                 throw previewException;
             }
         }
-        var array = new mg[this.GetChildren().Count];
+        var array = new StorageNode[this.GetChildren().Count];
         this.GetChildren().Values.CopyTo(array, 0);
-        var result = new mI(array, isComplete, skipped == null ? 0 : skipped.Count);
+        var result = new NodeChangedEventArgs(array, isComplete, skipped == null ? 0 : skipped.Count);
         RaiseChanged(result);
         // The callback's return value comes from the published result, which decides whether
         // listing goes on.
@@ -316,7 +310,7 @@ internal class FolderCacheEntry : mg
         // Assumes the item key starts with this prefix; a shorter key makes Substring throw.
         string str = (item.GetKey() ?? string.Empty).Substring(num);
         int num2 = str.IndexOf('/');
-        mg child;
+        StorageNode child;
         if (num2 < 0)
         {
             child = this.GetOrCreateChild(string.Empty, null);
@@ -333,21 +327,21 @@ internal class FolderCacheEntry : mg
         child.AddRecord(item);
     }
 
-    protected mg GetOrCreateChild(string name, string prefix)
+    protected StorageNode GetOrCreateChild(string name, string prefix)
     {
         return this.GetOrCreateChild(name, prefix, this.rootName);
     }
 
-    protected mg GetOrCreateChild(string name, string prefix, string root)
+    protected StorageNode GetOrCreateChild(string name, string prefix, string root)
     {
-        return this.GetOrCreateChild(name, prefix, root, string.IsNullOrEmpty(name) ? mh.Files : mh.Folder);
+        return this.GetOrCreateChild(name, prefix, root, string.IsNullOrEmpty(name) ? NodeState.Files : NodeState.Folder);
     }
 
     /// <summary>
     /// Names are unique per parent; an existing child is returned unchanged even if the kind
     /// differs.
     /// </summary>
-    protected mg GetOrCreateChild(string name, string prefix, string root, mh kind)
+    protected StorageNode GetOrCreateChild(string name, string prefix, string root, NodeState kind)
     {
         name = (name ?? string.Empty);
         if (!this.GetChildren().ContainsKey(name))
@@ -366,7 +360,7 @@ internal class FolderCacheEntry : mg
     /// Root has no parent; a bucket's parent is a new root node; a folder's parent is the prefix
     /// minus its last segment.
     /// </summary>
-    protected override mg CreateParent()
+    protected override StorageNode CreateParent()
     {
         if (string.IsNullOrEmpty(this.GetPath()) && string.IsNullOrEmpty(this.rootName))
         {

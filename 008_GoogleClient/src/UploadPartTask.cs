@@ -1,7 +1,6 @@
 using Chunk = ChunkSegment;
 using HeaderMap = CaseInsensitiveDictionary;
 using Uploader = ChunkUploader;
-using lm = ChunkUploadContext;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.GoogleClient.Data;
 using TorbeRo.GoogleClient.Security;
@@ -10,7 +9,7 @@ using TorbeRo.GoogleClient.Security;
 /// Holds what one multipart upload part needs: the upload id, target key, local file, part headers
 /// and part details.
 /// </summary>
-public class UploadPartTask : lm
+public class UploadPartTask : ChunkUploadContext
 {
     private string objectKey;
     private string uploadId;
