@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Segments handed from a pump thread to a reader, oldest first. The caller holds the lock. A()
-/// is the number of segments, b() the unread bytes in them; a(size) tells whether size more bytes
-/// fit under the queue's capacity.
+/// Segments handed from a pump thread to a reader, oldest first. The caller holds the lock.
+/// HasRoomFor(size) tells whether size more bytes fit under the queue's capacity.
 /// </summary>
 internal class ByteQueue
 {
@@ -14,12 +13,12 @@ internal class ByteQueue
 
     private readonly Queue<ReadableSegment> segments = new Queue<ReadableSegment>();
 
-    public int A()
+    public int Count()
     {
         return this.segments.Count;
     }
 
-    public long b()
+    public long UnreadBytes()
     {
         long total = 0;
         foreach (ReadableSegment segment in this.segments)
@@ -29,26 +28,26 @@ internal class ByteQueue
         return total;
     }
 
-    public void A(ReadableSegment segment)
+    public void Enqueue(ReadableSegment segment)
     {
         this.segments.Enqueue(segment);
     }
 
     /// <summary>
-    /// The oldest segment, left in the queue until a() removes it.
+    /// The oldest segment, left in the queue until Dequeue() removes it.
     /// </summary>
-    public ReadableSegment B()
+    public ReadableSegment Peek()
     {
         return this.segments.Peek();
     }
 
-    public void a()
+    public void Dequeue()
     {
         this.segments.Dequeue();
     }
 
-    public bool a(int size)
+    public bool HasRoomFor(int size)
     {
-        return this.b() + size <= Capacity;
+        return this.UnreadBytes() + size <= Capacity;
     }
 }

@@ -1198,12 +1198,12 @@ public abstract class PumpedStream : Stream, IBlockWriter
 				}
 				if (Logger2.IsDebugEnabled)
 				{
-					Logger2.DebugFormat(Strings.Messages.uE(), this.queue.b(), this.queue.A());
+					Logger2.DebugFormat(Strings.Messages.uE(), this.queue.UnreadBytes(), this.queue.Count());
 				}
-				// Waits until queue.A() is nonzero or the pump has finished; 0 is returned as end
+				// Waits until queue.Count() is nonzero or the pump has finished; 0 is returned as end
 				// of stream only once finished is set. Cancellation is rechecked after every
 				// wake-up.
-				while (this.queue.A() == 0)
+				while (this.queue.Count() == 0)
 				{
 					if (this.finished)
 					{
@@ -1229,9 +1229,9 @@ public abstract class PumpedStream : Stream, IBlockWriter
 				}
 				ReadableSegment ds = null;
 				bool flag = false;
-				if (this.queue.A() > 0)
+				if (this.queue.Count() > 0)
 				{
-					ds = this.queue.B();
+					ds = this.queue.Peek();
 					if (ds.HasRemaining)
 					{
 						flag = true;
@@ -1249,7 +1249,7 @@ public abstract class PumpedStream : Stream, IBlockWriter
 					int num = ds.ReadInto(buffer, offset, count);
 					if (ds.Remaining == 0)
 					{
-						this.queue.a();
+						this.queue.Dequeue();
 					}
 					Monitor.Pulse(this.syncRoot);
 					if (Logger2.IsDebugEnabled)
@@ -1374,9 +1374,9 @@ public abstract class PumpedStream : Stream, IBlockWriter
 				{
 					Logger2.DebugFormat(Strings.Messages.uH(), offset, count);
 				}
-				// When queue.a returns false, this waits for a single pulse and then enqueues
+				// When queue.HasRoomFor returns false, this waits for a single pulse and then enqueues
 				// anyway.
-				if (!this.queue.a(buffer.Length))
+				if (!this.queue.HasRoomFor(buffer.Length))
 				{
 					if (Logger2.IsDebugEnabled)
 					{
@@ -1392,7 +1392,7 @@ public abstract class PumpedStream : Stream, IBlockWriter
 						Logger2.Debug(Strings.Messages.uI());
 					}
 				}
-				this.queue.A(new ReadableSegment(buffer, offset, count));
+				this.queue.Enqueue(new ReadableSegment(buffer, offset, count));
 			}
 			finally
 			{
