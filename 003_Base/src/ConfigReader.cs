@@ -27,7 +27,7 @@ internal static class ConfigReader
     /// <summary>
     /// The configured map, or null when none is saved.
     /// </summary>
-    public static Dictionary<string, string> B()
+    public static Dictionary<string, string> Load()
     {
         lock (fileLock)
         {
@@ -50,13 +50,13 @@ internal static class ConfigReader
 
     public static Dictionary<string, string> GetMimeTypes()
     {
-        return B();
+        return Load();
     }
 
     /// <summary>
     /// Saves the map as the configured one.
     /// </summary>
-    public static void A(Dictionary<string, string> map)
+    public static void Save(Dictionary<string, string> map)
     {
         List<Entry> entries = new List<Entry>();
         foreach (KeyValuePair<string, string> pair in map)

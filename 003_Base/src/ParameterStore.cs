@@ -75,9 +75,9 @@ public class DefaultParameterStore : ParameterStore
         if (_headers == null)
         {
             // Each set takes its own call, so both sets start from the configuration.
-            this.savedParameters = ConfigReader.B();
+            this.savedParameters = ConfigReader.Load();
 
-            base.Parameters = ConfigReader.B();
+            base.Parameters = ConfigReader.Load();
         }
         else
         {
@@ -113,7 +113,7 @@ public class DefaultParameterStore : ParameterStore
 
     public override void Load()
     {
-        var _defaultParameters = ConfigReader.B();
+        var _defaultParameters = ConfigReader.Load();
         
         // A null configuration leaves the working set as it was before the cache load.
         if (_defaultParameters != null)
@@ -182,7 +182,7 @@ public class SharedParameterStore : ParameterStore
 {
     public override void Load()
     {
-        var _defaultParameters = ConfigReader.B();
+        var _defaultParameters = ConfigReader.Load();
         if (_defaultParameters != null)
         {
             if (this.parameters == null)
@@ -209,7 +209,7 @@ public class SharedParameterStore : ParameterStore
         // The cache is updated first, then the configuration, and then the base save copies the
         // cache back into this store.
         MimeTypeCache.ReplaceEntries(this.Parameters);
-        ConfigReader.A(this.Parameters);
+        ConfigReader.Save(this.Parameters);
 
         base.Save();
     }
