@@ -17,7 +17,7 @@ public static class NamedMutex
     /// <summary>
     /// local constant to use for static locking
     /// </summary>
-    private static readonly object SG = new object();
+    private static readonly object SyncRoot = new object();
 
     /// <summary>
     /// builds proper string for lock context
@@ -50,7 +50,7 @@ public static class NamedMutex
     /// <returns>instance of required mutex</returns>
     public static Mutex Acquire(string key, out bool created)
     {
-        lock (SG)
+        lock (SyncRoot)
         {
             var name = GetName(key);
 
