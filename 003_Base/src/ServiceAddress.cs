@@ -15,12 +15,12 @@ public class ServiceAddress
     /// Parses a service address.
     /// </summary>
     /// <param name="uri">Source uri.</param>
-    /// <exception cref="bh">Thrown if the address format is invalid.</exception>
+    /// <exception cref="ServiceAddressFormatException">Thrown if the address format is invalid.</exception>
     public ServiceAddress(string uri)
     {
         if (uri == null)
         {
-            throw new bh(Strings.Messages.QS(), uri);
+            throw new ServiceAddressFormatException(Strings.Messages.QS(), uri);
         }
 
         originalUri = uri;
@@ -28,7 +28,7 @@ public class ServiceAddress
         var schemaIndex = originalUri.IndexOf(schemaDelimiter);
         if (schemaIndex == -1 || schemaIndex == 0)
         {
-            throw new bh(Strings.Messages.Qs(), uri);
+            throw new ServiceAddressFormatException(Strings.Messages.Qs(), uri);
         }
 
         scheme = originalUri.Substring(0, schemaIndex);
@@ -44,7 +44,7 @@ public class ServiceAddress
         {
             if (queryIndex < schemaIndex)
             {
-                throw new bh(Strings.Messages.QT(), uri);
+                throw new ServiceAddressFormatException(Strings.Messages.QT(), uri);
             }
 
             withoutQuery = originalUri.Substring(0, queryIndex);
@@ -68,7 +68,7 @@ public class ServiceAddress
 
         if (urlPart == string.Empty || urlPart.EndsWith(Strings.Messages.Qt()) || urlPart.StartsWith(Strings.Messages.Qt()) || urlPart.EndsWith(Strings.Messages.QU()) || urlPart.StartsWith(Strings.Messages.QU()))
         {
-            throw new bh(Strings.Messages.Qu(), uri);
+            throw new ServiceAddressFormatException(Strings.Messages.Qu(), uri);
         }
 
         var hostAndPortDelimiterIndex = urlPart.IndexOf(':');
@@ -83,7 +83,7 @@ public class ServiceAddress
             var portPart = urlPart.Substring(hostAndPortDelimiterIndex + 1);
             if (!int.TryParse(portPart, out originalPort))
             {
-                throw new bh(Strings.Messages.QV(), uri);
+                throw new ServiceAddressFormatException(Strings.Messages.QV(), uri);
             }
 
             originalHost = urlPart.Substring(0, hostAndPortDelimiterIndex);

@@ -3,9 +3,9 @@ using System;
 /// <summary>
 /// A service address that cannot be parsed; Uri is the text that was given.
 /// </summary>
-public class bh : FormatException
+public class ServiceAddressFormatException : FormatException
 {
-    public bh(string message, string uri) : base(message)
+    public ServiceAddressFormatException(string message, string uri) : base(message)
     {
         Uri = uri;
     }
