@@ -1,6 +1,6 @@
 /// <summary>
 /// Transport settings of one direction of HTTP traffic: its speed limit in bytes per second, zero
-/// for none. F() tells whether a limit is set, f() gives it. Create (A) is the upload side, and
+/// for none. HasLimit() tells whether a limit is set, GetBytesPerSecond() gives it. Create (A) is the upload side, and
 /// CreateLegacy (a) the download side; their limits are the static UploadLimit and DownloadLimit.
 /// </summary>
 public class ClientConfiguration
@@ -36,12 +36,12 @@ public class ClientConfiguration
         return CreateLegacy();
     }
 
-    public bool F()
+    public bool HasLimit()
     {
         return this.bytesPerSecond > 0;
     }
 
-    public long f()
+    public long GetBytesPerSecond()
     {
         return this.bytesPerSecond;
     }

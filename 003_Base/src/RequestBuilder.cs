@@ -102,11 +102,11 @@ internal class RequestBuilder
             long chunkSize = 10240; 
             // When the transport reports a smaller limit, the chunk becomes four fifths of it. For
             // example, 5000 gives 4000, which lengthens the timeout.
-            if (service.CreateTransport().F())
+            if (service.CreateTransport().HasLimit())
             {
                 // make it small, to avoid interrupt delays
-                if (service.CreateTransport().f() < chunkSize)
-                    chunkSize = checked((service.CreateTransport().f() / 5) * 4);
+                if (service.CreateTransport().GetBytesPerSecond() < chunkSize)
+                    chunkSize = checked((service.CreateTransport().GetBytesPerSecond() / 5) * 4);
             }
 
             // each 1000ms we send (chunkSize)

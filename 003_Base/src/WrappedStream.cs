@@ -88,11 +88,11 @@ public class WrappedStream : Stream
     /// </summary>
     private void Throttle(ClientConfiguration config, long total)
     {
-        if (config == null || !config.F())
+        if (config == null || !config.HasLimit())
         {
             return;
         }
-        long due = total * 1000 / config.f();
+        long due = total * 1000 / config.GetBytesPerSecond();
         long wait = due - this.clock.ElapsedMilliseconds;
         if (wait > 0)
         {
