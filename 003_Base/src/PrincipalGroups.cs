@@ -66,7 +66,7 @@ public class PrincipalGroups
     /// Adds the principal with no permission, unless it is already known; it shows in
     /// AllPrincipals and belongs to no group.
     /// </summary>
-    public void A(ACLPrincipal principal)
+    public void AddWithoutPermission(ACLPrincipal principal)
     {
         if (!AllPrincipals.Contains(principal))
         {

@@ -2508,7 +2508,7 @@ public class GoogleConnection : StorageConnection
 				// A group owner is also passed to the store as a SecurityGroup.
 				if (owner != null && owner.IsGroup)
 				{
-					ret.A(new SecurityGroup(owner.ID, owner.Name));
+					ret.AddWithoutPermission(new SecurityGroup(owner.ID, owner.Name));
 				}
 
 				return ret;
