@@ -206,7 +206,7 @@ internal class RequestBuilder
             }
             catch (Exception e)
             {
-                throw ClientLibException.A(e, Strings.Messages.Mb(),
+                throw ClientLibException.Create(e, Strings.Messages.Mb(),
                     headerName, headerValue, e.Message);
             }
         }

@@ -28,7 +28,7 @@ namespace TorbeRo.Base.Exceptions
             return Create(format, args);
         }
 
-        public static ClientLibException A(Exception innerException, string format, params object[] args)
+        public static ClientLibException Create(Exception innerException, string format, params object[] args)
         {
             return new ClientLibException(args == null || args.Length == 0 ? format : string.Format(format, args), innerException);
         }
