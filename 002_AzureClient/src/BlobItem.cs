@@ -787,7 +787,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IUploader, IRangeStrea
             {
                 if (token != null)
                 {
-                    token.ApplyRange(new ProgressEventArgs(e.A(), e.a()));
+                    token.ApplyRange(new ProgressEventArgs(e.GetPosition(), e.GetTotal()));
                 }
             });
 

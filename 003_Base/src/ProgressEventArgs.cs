@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Progress of one operation: A() is the bytes done, a() the total.
+/// Progress of one operation: GetPosition() is the bytes done, GetTotal() the total.
 /// </summary>
 public class ProgressEventArgs : EventArgs
 {
@@ -23,12 +23,12 @@ public class ProgressEventArgs : EventArgs
         return new ProgressEventArgs(percent, 100L);
     }
 
-    public long A()
+    public long GetPosition()
     {
         return this.position;
     }
 
-    public long a()
+    public long GetTotal()
     {
         return this.total;
     }

@@ -522,12 +522,12 @@ public class ChunkUploader
 
     private void OnSingleObjectProgress(object sender, ProgressEventArgs e)
     {
-        RaiseProgress(e.A());
+        RaiseProgress(e.GetPosition());
     }
 
     private void OnChunkProgress(object sender, ProgressEventArgs e)
     {
-        RaiseProgress(m_uploadedBytes + e.A());
+        RaiseProgress(m_uploadedBytes + e.GetPosition());
     }
 
     private void OnParallelChunkProgress(object sender, ProgressEventArgs e)
@@ -546,13 +546,13 @@ public class ChunkUploader
             {
                 // Progress events carry cumulative bytes per chunk, so only the change since the
                 // last report is added.
-                m_uploadedBytes += e.A() - m_chunkProgress[index];
-                m_chunkProgress[index] = e.A();
+                m_uploadedBytes += e.GetPosition() - m_chunkProgress[index];
+                m_chunkProgress[index] = e.GetPosition();
             }
             else
             {
-                m_chunkProgress[index] = e.A();
-                m_uploadedBytes += e.A();
+                m_chunkProgress[index] = e.GetPosition();
+                m_uploadedBytes += e.GetPosition();
             }
             uploaded = m_uploadedBytes;
             if (m_totalSize == 0)

@@ -295,7 +295,7 @@ public class DiffRestoreCommand : CommandBase {
 
                             // One handler is created and reused for all difference files; it reads
                             // the current offset, which grows after each file.
-                            EventHandler<ProgressEventArgs> handlerFileProcessedBytes = handler ?? (handler = (sender, e) => ApplyPosition(checked(offset + e.A())));
+                            EventHandler<ProgressEventArgs> handlerFileProcessedBytes = handler ?? (handler = (sender, e) => ApplyPosition(checked(offset + e.GetPosition())));
 
                             headerWriter.ProgressChanged += handlerFileProcessedBytes;
                             headerWriter.HeaderRead += new EventHandler<HeaderEventArgs>(this.OnHeaderRead);

@@ -24,7 +24,7 @@ public class DownloadChunkCommand : CommandBase {
     /// delta is forwarded even when it is zero or negative.
     /// </summary>
     private void OnChunkProgress(object obj, ProgressEventArgs cy2) {
-        long num = checked(cy2.A() - this.processedBytes);
+        long num = checked(cy2.GetPosition() - this.processedBytes);
         if (num > 0L) {
             this.processedBytes = checked(this.processedBytes + num);
         }

@@ -285,9 +285,9 @@ public class QueueItem
 
     void ResultProgress(object o, ProgressEventArgs e)
     {
-        _bytes = e.A();
+        _bytes = e.GetPosition();
         // Percent of the total the command reports; 0 while the total is unknown.
-        _percent = e.a() > 0 ? (int)(e.A() * 100 / e.a()) : 0;
+        _percent = e.GetTotal() > 0 ? (int)(e.GetPosition() * 100 / e.GetTotal()) : 0;
         OnStarted(EventArgs.Empty);
     }
 

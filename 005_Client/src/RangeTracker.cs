@@ -20,8 +20,8 @@ public class RangeTracker : CancelToken
 
     public override void ApplyRange(ProgressEventArgs args)
     {
-        this._current = args.A();
-        this._total = args.a();
+        this._current = args.GetPosition();
+        this._total = args.GetTotal();
         base.ApplyRange(args);
     }
 

@@ -9,8 +9,8 @@ internal class CancelSync : CancelToken
 
     public override void ApplyRange(ProgressEventArgs args)
     {
-        position = args.A();
-        total = args.a();
+        position = args.GetPosition();
+        total = args.GetTotal();
         base.ApplyRange(args);
     }
 

@@ -32,7 +32,7 @@ internal static class CloudFrontForms
     public static void SetLoggingEnabled(this CachePolicyResult settings, bool value) { settings.SetActive(value); }
     public static void SetMinTtl(this CachePolicyResult settings, long value) { settings.Ttl(value); }
 
-    public static long GetBytesTransferred(this ProgressEventArgs e) { return e.A(); }
+    public static long GetBytesTransferred(this ProgressEventArgs e) { return e.GetPosition(); }
 
     // request callbacks (003's ClientRequest): upload progress, download progress; every body of
     // this client is buffered, so seekability needs no setting

@@ -55,7 +55,7 @@ internal static class S3Forms
     public static bool IsUnattended(this CancelToken token) { return false; }
     /// <summary>Ends the token's work: it is cancelled.</summary>
     public static void Finish(this CancelToken token) { token.Cancel(); }
-    public static long GetBytes(this ProgressEventArgs e) { return e.A(); }
+    public static long GetBytes(this ProgressEventArgs e) { return e.GetPosition(); }
 
     // chunks (005's ChunkSegment)
     public static uint GetIndex(this ChunkSegment chunk) { return chunk.Index; }
