@@ -270,7 +270,7 @@ public class AzureStorageClient : RestClientBase
 
         string resource = appendBucket ? Localization.ServiceNames.dJ() : Localization.ServiceNames.di();
         string identifier = string.Empty;
-        string start = startTime == DateTime.MinValue ? string.Empty : XmlValueReader.C(startTime);
+        string start = startTime == DateTime.MinValue ? string.Empty : XmlValueReader.ToIso8601(startTime);
 
         // Under the older signed version an expiry with no stored identifier is capped at one
         // hour, counted from the start, or from now when there is no start; a start of 10:00 with
@@ -280,7 +280,7 @@ public class AzureStorageClient : RestClientBase
             : DateTime.UtcNow.AddHours(1);
         if (string.IsNullOrEmpty(identifier) && ComparePreviewVersions(Localization.ServiceNames.db(), Localization.ServiceNames.dj()) < 0)
             expiryTime = expiryTime > shouldExpire ? shouldExpire : expiryTime;
-        string expiry = XmlValueReader.C(expiryTime);
+        string expiry = XmlValueReader.ToIso8601(expiryTime);
 
         string permission = appendBucket ? Localization.ServiceNames.dk() : Localization.ServiceNames.dK();
         // The resource is built in signing form, without the container for a container link, which
@@ -427,7 +427,7 @@ public class AzureStorageClient : RestClientBase
         queryParameters[Localization.ServiceNames.dh()] = Localization.ServiceNames.dI();
         queryParameters[Localization.ServiceNames.dH()] = Localization.ServiceNames.CG();
         queryParameters[Localization.ServiceNames.dV()] = Localization.ServiceNames.dv();
-        return SendRequest(requestStyle, FormatValidator.AllowedVerb1, shareName, null, XmlValueReader.A(queryParameters), null);
+        return SendRequest(requestStyle, FormatValidator.AllowedVerb1, shareName, null, XmlValueReader.ToQueryString(queryParameters), null);
     }
 
     public StorageResponse CreateNamedContainer(string shareName, HeaderCollection headers, CancellationToken progressBar)
@@ -614,7 +614,7 @@ public class AzureStorageClient : RestClientBase
     {
         // The block id is Base64-encoded and then escaped so it fits in the query string.
         string segment = string.Format(Localization.ServiceNames.Ec(),
-            XmlValueReader.I(Convert.ToBase64String(blockId)));
+            XmlValueReader.UrlEncode(Convert.ToBase64String(blockId)));
 
         return SendRequest(requestStyle, FormatValidator.AllowedVerb3, shareName, blobName, segment, headers, body, secureSend, true, progressBar);
     }
@@ -662,7 +662,7 @@ public class AzureStorageClient : RestClientBase
                     byte[] md5 = XmlValueReader.ComputeMd5(content);
                     headers[HeaderNames.HeaderKey16] = Convert.ToBase64String(md5);
 
-                    Logger.A((object)string.Format(Resources.strCalculedMD5, XmlValueReader.A(md5, false)));
+                    Logger.A((object)string.Format(Resources.strCalculedMD5, XmlValueReader.ToHex(md5, false)));
                     content.Position = 0;
                 }
                 headers[HeaderNames.HeaderKey13] = content.Length.ToString();
@@ -923,7 +923,7 @@ public class AzureStorageClient : RestClientBase
 
     private string ComputeSignature(string signMe)
     {
-        return XmlValueReader.D(XmlValueReader.A(Encoding.UTF8, m_sharedSecret, signMe));
+        return XmlValueReader.D(XmlValueReader.HmacSha256(Encoding.UTF8, m_sharedSecret, signMe));
     }
 
     /// <summary>
@@ -977,7 +977,7 @@ public class AzureStorageClient : RestClientBase
                         sorted.Append(Localization.ServiceNames.El() + parameters[i]);
                 }
 
-                NameValueCollection values = XmlValueReader.J(sorted.ToString());
+                NameValueCollection values = XmlValueReader.ParseQueryString(sorted.ToString());
                 foreach (string name in values)
                 {
                     signature.Append(Localization.ServiceNames.dL() + name + Localization.ServiceNames.EM() + values[name]);

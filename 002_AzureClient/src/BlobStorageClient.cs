@@ -472,7 +472,7 @@ public class BlobStorageClient : IBlobStorage {
         // MD5 for 0-length 
         byte[] checksum = { 0xd4, 0x1d, 0x8c, 0xd9, 0x8f, 0x00, 0xb2, 0x04, 0xe9, 0x80, 0x09, 0x98, 0xec, 0xf8, 0x42, 0x7e };
         ho[HeaderNames.HeaderKey16] = Convert.ToBase64String( checksum );
-        Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.A(checksum, false)));
+        Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.ToHex(checksum, false)));
       } else {
 
         Stream s = fns();
@@ -484,7 +484,7 @@ public class BlobStorageClient : IBlobStorage {
           long position = s.Position;
           byte[] checksum = XmlValueReader.ComputeMd5(s);
           ho[HeaderNames.HeaderKey16] = Convert.ToBase64String( checksum );
-          Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.A(checksum, false)));
+          Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.ToHex(checksum, false)));
           // The position is restored after hashing so the upload sends the same bytes that were
           // hashed.
           s.Position = position;
@@ -609,7 +609,7 @@ public class BlobStorageClient : IBlobStorage {
           // MD5 for 0-length 
           checksum = new byte[] { 0xd4, 0x1d, 0x8c, 0xd9, 0x8f, 0x00, 0xb2, 0x04, 0xe9, 0x80, 0x09, 0x98, 0xec, 0xf8, 0x42, 0x7e };
           ho[HeaderNames.HeaderKey16] = Convert.ToBase64String( checksum );
-          Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.A(checksum, false)));
+          Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.ToHex(checksum, false)));
         } else {
           Stream s = fns();
           if (!s.CanSeek)
@@ -618,7 +618,7 @@ public class BlobStorageClient : IBlobStorage {
             long position = s.Position;
             checksum = XmlValueReader.ComputeMd5(s);
             ho[HeaderNames.HeaderKey16] = Convert.ToBase64String( checksum );
-            Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.A(checksum, false)));
+            Logger.Debug(string.Format(Resources.strCalculedMD5, XmlValueReader.ToHex(checksum, false)));
             s.Position = position;
           }
         }

@@ -100,7 +100,7 @@ public static class CollectionHelper
     /// Copies source to target until the end of source; a stopped state ends the copy with
     /// OperationCanceledException. With compress the bytes are written gzip-compressed.
     /// </summary>
-    public static void A(Stream source, Stream target, CancellationState state, bool compress)
+    public static void CopyStream(Stream source, Stream target, CancellationState state, bool compress)
     {
         if (!compress)
         {
@@ -121,7 +121,7 @@ public static class CollectionHelper
     /// <summary>
     /// The same copy for a caller that holds the token as ICancelable: it ends once Cancelled.
     /// </summary>
-    public static void A(Stream source, Stream target, TorbeRo.Base.StreamImpl.ICancelable cancelable, bool compress)
+    public static void CopyStream(Stream source, Stream target, TorbeRo.Base.StreamImpl.ICancelable cancelable, bool compress)
     {
         if (!compress)
         {
@@ -174,7 +174,7 @@ public static class CollectionHelper
     /// <summary>
     /// Hexadecimal text of the bytes, lower case unless upperCase.
     /// </summary>
-    public static string A(byte[] bytes, bool upperCase)
+    public static string ToHex(byte[] bytes, bool upperCase)
     {
         if (bytes == null)
         {
@@ -190,13 +190,13 @@ public static class CollectionHelper
 
     public static string b(byte[] bytes)
     {
-        return A(bytes, false);
+        return ToHex(bytes, false);
     }
 
     /// <summary>
     /// The bytes of hexadecimal text, two digits a byte.
     /// </summary>
-    public static byte[] F(string hex)
+    public static byte[] FromHex(string hex)
     {
         byte[] bytes = new byte[hex.Length / 2];
         for (int i = 0; i < bytes.Length; i++)
@@ -209,7 +209,7 @@ public static class CollectionHelper
     /// <summary>
     /// A header value that holds a line break would end the header early.
     /// </summary>
-    public static bool c(string headerValue)
+    public static bool HasLineBreak(string headerValue)
     {
         return headerValue != null && headerValue.IndexOfAny(new[] { '\r', '\n' }) >= 0;
     }
@@ -217,7 +217,7 @@ public static class CollectionHelper
     /// <summary>
     /// The HTTP date of a header (RFC 1123), as local time.
     /// </summary>
-    public static DateTime B(string httpDate)
+    public static DateTime ParseHttpDate(string httpDate)
     {
         return DateTime.Parse(httpDate, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal).ToLocalTime();
     }
@@ -235,7 +235,7 @@ public static class CollectionHelper
     /// <summary>
     /// A byte count in the largest unit that keeps it at least 1 (bytes, KB, MB, GB, TB).
     /// </summary>
-    public static string B(long bytes)
+    public static string FormatByteSize(long bytes)
     {
         string[] units = {
             TorbeRo.Base.Properties.Resources.strBytes, TorbeRo.Base.Properties.Resources.strKB,
@@ -285,7 +285,7 @@ public static class CollectionHelper
     /// <summary>
     /// "name=value&amp;name2=value2" in the dictionary's order, the values URL-encoded.
     /// </summary>
-    public static string A(CaseInsensitiveDictionary query)
+    public static string ToQueryString(CaseInsensitiveDictionary query)
     {
         StringBuilder text = new StringBuilder();
         foreach (KeyValuePair<string, string> pair in query)
@@ -302,7 +302,7 @@ public static class CollectionHelper
     /// <summary>
     /// The pairs of a query string such as "a=1&amp;b=2", decoded.
     /// </summary>
-    public static NameValueCollection J(string query)
+    public static NameValueCollection ParseQueryString(string query)
     {
         return HttpUtility.ParseQueryString(query ?? string.Empty);
     }
@@ -310,7 +310,7 @@ public static class CollectionHelper
     /// <summary>
     /// The text URL-encoded for a query value.
     /// </summary>
-    public static string I(string text)
+    public static string UrlEncode(string text)
     {
         return HttpUtility.UrlEncode(text);
     }
@@ -319,7 +319,7 @@ public static class CollectionHelper
     /// The text escaped for a URL path: every byte but the unreserved characters is %-escaped,
     /// and '/' stays, so a path keeps its segments.
     /// </summary>
-    public static string K(string text)
+    public static string EscapePath(string text)
     {
         return Uri.EscapeDataString(text).Replace("%2F", "/");
     }
@@ -327,7 +327,7 @@ public static class CollectionHelper
     /// <summary>
     /// True when the text is a valid DNS host name.
     /// </summary>
-    public static bool G(string host)
+    public static bool IsDnsName(string host)
     {
         return Uri.CheckHostName(host) == UriHostNameType.Dns;
     }
@@ -335,7 +335,7 @@ public static class CollectionHelper
     /// <summary>
     /// An XML character reference for the character, "&amp;#N;".
     /// </summary>
-    public static string A(char c)
+    public static string ToCharReference(char c)
     {
         return "&#" + ((int)c).ToString(CultureInfo.InvariantCulture) + ";";
     }
@@ -348,7 +348,7 @@ public static class CollectionHelper
     /// <summary>
     /// The time in UTC as ISO 8601 to the second, "yyyy-MM-ddTHH:mm:ssZ".
     /// </summary>
-    public static string C(DateTime time)
+    public static string ToIso8601(DateTime time)
     {
         return time.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
     }
@@ -356,7 +356,7 @@ public static class CollectionHelper
     /// <summary>
     /// The time in UTC as ISO 8601 with milliseconds, "yyyy-MM-ddTHH:mm:ss.fffZ".
     /// </summary>
-    public static string b(DateTime time)
+    public static string ToIso8601WithMilliseconds(DateTime time)
     {
         return time.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
     }
@@ -366,7 +366,7 @@ public static class CollectionHelper
     /// </summary>
     public static string B(byte[] bytes)
     {
-        return A(bytes, false);
+        return ToHex(bytes, false);
     }
 
     public static string c(byte[] bytes)
@@ -382,7 +382,7 @@ public static class CollectionHelper
     /// <summary>
     /// HMAC-SHA256 of the encoded data, keyed with the Base64 key.
     /// </summary>
-    public static byte[] A(Encoding encoding, string base64Key, string data)
+    public static byte[] HmacSha256(Encoding encoding, string base64Key, string data)
     {
         using (HMACSHA256 hmac = new HMACSHA256(Convert.FromBase64String(base64Key)))
         {
@@ -393,7 +393,7 @@ public static class CollectionHelper
     /// <summary>
     /// HMAC-SHA1 of the encoded data, keyed with the encoded secret.
     /// </summary>
-    public static byte[] a(Encoding encoding, string secret, string data)
+    public static byte[] HmacSha1(Encoding encoding, string secret, string data)
     {
         using (HMACSHA1 hmac = new HMACSHA1(encoding.GetBytes(secret)))
         {
@@ -434,7 +434,7 @@ public static class CollectionHelper
         long position = stream.Position;
         byte[] hash = ComputeMd5(stream);
         stream.Position = position;
-        return A(hash, false);
+        return ToHex(hash, false);
     }
 
     /// <summary>
@@ -485,13 +485,13 @@ public static class CollectionHelper
     /// <summary>
     /// Reads a field, public or not, of the object, looking in its base types too.
     /// </summary>
-    public static object a(object target, string fieldName)
+    public static object GetFieldValue(object target, string fieldName)
     {
         FieldInfo field = FindField(target.GetType(), fieldName);
         return field == null ? null : field.GetValue(target);
     }
 
-    public static void A(object target, string fieldName, object value)
+    public static void SetFieldValue(object target, string fieldName, object value)
     {
         FieldInfo field = FindField(target.GetType(), fieldName);
         if (field != null)

@@ -97,7 +97,7 @@ public abstract class HttpClientBase
                 {
                     System.IO.Stream stream4 = new WrappedStream(stream2, null, this.CreateConfiguration());
                     stream4 = new CompressionStream(stream4, CompressionMode.Off);
-                    CollectionHelper.A(stream, stream4, request.CancelToken, request.IsCompressed);
+                    CollectionHelper.CopyStream(stream, stream4, request.CancelToken, request.IsCompressed);
                     // Flushes before the using block disposes the stream, so the body is complete
                     // before GetResponse.
                     stream2.Flush();

@@ -71,6 +71,6 @@ internal class ModuleAnalyzer
 
     public string GetSizeString()
     {
-        return CollectionHelper.B(new FileInfo(this.file).Length);
+        return CollectionHelper.FormatByteSize(new FileInfo(this.file).Length);
     }
 }

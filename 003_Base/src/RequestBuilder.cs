@@ -154,7 +154,7 @@ internal class RequestBuilder
         {
             string headerValue = requestHeaders[headerName];
             // A value rejected here stops the whole build before any later header is applied.
-            if (CollectionHelper.c(headerValue))
+            if (CollectionHelper.HasLineBreak(headerValue))
             {
                 throw ClientLibException.A(TorbeRo.Base.Properties.Resources.strFormatInvalidHeaderValue,
                     headerName, headerValue);
@@ -173,7 +173,7 @@ internal class RequestBuilder
                 }
                 else if (string.Equals(headerName, HeaderNames.HeaderKey26, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    request.IfModifiedSince = CollectionHelper.B(headerValue);
+                    request.IfModifiedSince = CollectionHelper.ParseHttpDate(headerValue);
                 }
                 else if (string.Equals(headerName, HeaderNames.HeaderKey13, StringComparison.InvariantCultureIgnoreCase))
                 {

@@ -703,7 +703,7 @@ public class HashVerifyingStream : Stream
 				if (!this.HashesEqual(dx.Algorithm.Hash, dx.ExpectedHash))
 				{
 					this.verified = true;
-					throw new ApplicationException(string.Format(Strings.Messages.uA(), CollectionHelper.A(dx.Algorithm.Hash, false), CollectionHelper.A(dx.ExpectedHash, false)));
+					throw new ApplicationException(string.Format(Strings.Messages.uA(), CollectionHelper.ToHex(dx.Algorithm.Hash, false), CollectionHelper.ToHex(dx.ExpectedHash, false)));
 				}
 			}
 			this.verified = true;
@@ -814,7 +814,7 @@ public class HashVerifyingStream : Stream
 			}
 		}
 
-		public HashEntry(HashAlgorithm hashAlgorithm, string hash) : this(hashAlgorithm, CollectionHelper.F(hash))
+		public HashEntry(HashAlgorithm hashAlgorithm, string hash) : this(hashAlgorithm, CollectionHelper.FromHex(hash))
 		{
 		}
 	}
@@ -1451,7 +1451,7 @@ public class SourcePumpStream : PumpedStream
 
 	protected override void CopyData()
 	{
-		CollectionHelper.A(this.source, this.outputStream, this.operation, false);
+		CollectionHelper.CopyStream(this.source, this.outputStream, this.operation, false);
 	}
 
 	protected override void Dispose(bool disposing)

@@ -16,18 +16,18 @@ class UriParserScope : IDisposable
 
         if (FeatureFlags.IsFlagOneSet())
         {
-            requesetUri = CollectionHelper.a(request, Strings.Messages.qE()) as Uri;
-            originalSchema = CollectionHelper.a(requesetUri, Strings.Messages.qe()) as string;
-            CollectionHelper.A(requesetUri, Strings.Messages.qe(), customScheme);
+            requesetUri = CollectionHelper.GetFieldValue(request, Strings.Messages.qE()) as Uri;
+            originalSchema = CollectionHelper.GetFieldValue(requesetUri, Strings.Messages.qe()) as string;
+            CollectionHelper.SetFieldValue(requesetUri, Strings.Messages.qe(), customScheme);
             return;
         }
 
-        requesetUri = CollectionHelper.a(request, Strings.Messages.qF()) as Uri;
-        originalParser = CollectionHelper.a(requesetUri, Strings.Messages.qf()) as UriParser;
+        requesetUri = CollectionHelper.GetFieldValue(request, Strings.Messages.qF()) as Uri;
+        originalParser = CollectionHelper.GetFieldValue(requesetUri, Strings.Messages.qf()) as UriParser;
 
         var uriParser = new OverridingUriParser(request, originalParser, customScheme);
 
-        CollectionHelper.A(requesetUri, Strings.Messages.qf(), uriParser);
+        CollectionHelper.SetFieldValue(requesetUri, Strings.Messages.qf(), uriParser);
     }
 
     private static bool ShouldWorkAround(HttpWebRequest request, string customScheme)
@@ -89,11 +89,11 @@ class UriParserScope : IDisposable
 
         if (FeatureFlags.IsFlagOneSet())
         {
-            CollectionHelper.A(requesetUri, Strings.Messages.qe(), originalSchema);
+            CollectionHelper.SetFieldValue(requesetUri, Strings.Messages.qe(), originalSchema);
             return;
         }
 
-        CollectionHelper.A(requesetUri, Strings.Messages.qf(), originalParser);
+        CollectionHelper.SetFieldValue(requesetUri, Strings.Messages.qf(), originalParser);
     }
 
     private class OverridingUriParser : UriParser
@@ -108,19 +108,19 @@ class UriParserScope : IDisposable
             this.originalParser = originalParser;
             this.customScheme = customScheme;
 
-            var flags = CollectionHelper.a(this.originalParser, Strings.Messages.qJ());
-            CollectionHelper.A(this, Strings.Messages.qJ(), flags);
+            var flags = CollectionHelper.GetFieldValue(this.originalParser, Strings.Messages.qJ());
+            CollectionHelper.SetFieldValue(this, Strings.Messages.qJ(), flags);
 
-            var port = CollectionHelper.a(this.originalParser, Strings.Messages.qj());
-            CollectionHelper.A(this, Strings.Messages.qj(), port);
+            var port = CollectionHelper.GetFieldValue(this.originalParser, Strings.Messages.qj());
+            CollectionHelper.SetFieldValue(this, Strings.Messages.qj(), port);
         }
 
         protected override string GetComponents(Uri uri, UriComponents components, UriFormat format)
         {
             if (customScheme != null)
             {
-                var syntax = CollectionHelper.a(uri, Strings.Messages.qK());
-                CollectionHelper.A(syntax, Strings.Messages.kW(), customScheme);
+                var syntax = CollectionHelper.GetFieldValue(uri, Strings.Messages.qK());
+                CollectionHelper.SetFieldValue(syntax, Strings.Messages.kW(), customScheme);
             }
 
             if (components == UriComponents.PathAndQuery)

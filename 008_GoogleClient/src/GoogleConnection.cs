@@ -1099,7 +1099,7 @@ public class GoogleConnection : StorageConnection
 							using (Stream tempFileStream = TempFileHelper.a(tempFile))
 							{
 								compressor = new CompressionStream(tempFileStream);
-								CollectionHelper.A(datadelegate(), compressor, (ICancelable)progressSync, false);
+								CollectionHelper.CopyStream(datadelegate(), compressor, (ICancelable)progressSync, false);
 								compressor.A();
 							}
 						}
@@ -1140,7 +1140,7 @@ public class GoogleConnection : StorageConnection
 					{
 						memoryStream = new MemoryStream();
 						compressor = new CompressionStream(memoryStream);
-						CollectionHelper.A(datadelegate(), compressor, (ICancelable)progressSync, false);
+						CollectionHelper.CopyStream(datadelegate(), compressor, (ICancelable)progressSync, false);
 						compressor.A();
 						// Rewind after compressing, otherwise the upload would start reading at
 						// the end of the buffer. The length is taken after compressor.A(), so
@@ -1565,7 +1565,7 @@ public class GoogleConnection : StorageConnection
 				// MD5 checksum of empty stream
 				byte[] MD5ValOriginal = new byte[] { 212, 29, 140, 217, 143, 0, 178, 4, 233, 128, 9, 152, 236, 248, 66, 126 };
 				metaData[HeaderNames.HeaderKey16] = Convert.ToBase64String(MD5ValOriginal);
-				Logger.Debug(string.Format(Resources.strCalculedMD5, CollectionHelper.A(MD5ValOriginal, false)));
+				Logger.Debug(string.Format(Resources.strCalculedMD5, CollectionHelper.ToHex(MD5ValOriginal, false)));
 			}
 			else
 			{
@@ -1579,7 +1579,7 @@ public class GoogleConnection : StorageConnection
 				{
 					byte[] MD5ValOriginal = CollectionHelper.a(streamdata);
 					metaData[HeaderNames.HeaderKey16] = Convert.ToBase64String(MD5ValOriginal);
-					Logger.Debug(string.Format(Resources.strCalculedMD5, CollectionHelper.A(MD5ValOriginal, false)));
+					Logger.Debug(string.Format(Resources.strCalculedMD5, CollectionHelper.ToHex(MD5ValOriginal, false)));
 					// Rewinds to 0, not to the earlier position, so a stream handed in part-way is
 					// sent from its start. ComputeMD5 restores the previous position instead.
 					streamdata.Position = 0L;
@@ -1863,7 +1863,7 @@ public class GoogleConnection : StorageConnection
 		// straight to the bucket host.
 		if (m_requestStyle == RequestStyle.Path ||
 			!IsBucketNameValid(bucketName, BucketNaming.ValidDNS) ||
-			!CollectionHelper.G(bucketHost) ||
+			!CollectionHelper.IsDnsName(bucketHost) ||
 			objectKey == StringTable.DecodedText205())
 		{
 			response = operation(m_google, RequestStyle.Path);
@@ -2971,7 +2971,7 @@ public class GoogleConnection : StorageConnection
 			{
 				long stream_position = streamdata.Position;
 				MD5ValOriginal = CollectionHelper.a(streamdata);
-				Logger.Debug(string.Format(Resources.strCalculedMD5, CollectionHelper.A(MD5ValOriginal, false)));
+				Logger.Debug(string.Format(Resources.strCalculedMD5, CollectionHelper.ToHex(MD5ValOriginal, false)));
 				streamdata.Position = stream_position;
 			}
 		}
@@ -3030,8 +3030,8 @@ public class GoogleConnection : StorageConnection
 	private static string EscapeMatch(Match match)
 	{
 		string value = match.Groups[1].Value
-			.Replace(StringTable.DecodedText293(), CollectionHelper.A('\r'))
-			.Replace(StringTable.DecodedText294(), CollectionHelper.A('\n'));
+			.Replace(StringTable.DecodedText293(), CollectionHelper.ToCharReference('\r'))
+			.Replace(StringTable.DecodedText294(), CollectionHelper.ToCharReference('\n'));
 		// Takes group 1 of the match, turns two tokens into CR and LF characters, and wraps the
 		// result in two fixed strings.
 		return StringTable.DecodedText295() + value + StringTable.DecodedText296();

@@ -287,12 +287,12 @@ public class StorageClient : RequestClient
 
 	public ApiResponse SendWithHeaders(RequestStyle type, string bucket, CaseInsensitiveDictionary queryParams, CancelToken options)
 	{
-		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, CollectionHelper.A(queryParams), options);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, CollectionHelper.ToQueryString(queryParams), options);
 	}
 
 	public ApiResponse SendWithHeadersAlt(RequestStyle type, string bucket, CaseInsensitiveDictionary queryParams, CancelToken options)
 	{
-		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, CollectionHelper.A(queryParams), options);
+		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, CollectionHelper.ToQueryString(queryParams), options);
 	}
 
 	public ApiResponse SendWithCopySource(RequestStyle type, string bucket, string objectKey, string uploadId, CaseInsensitiveDictionary headers, CancelToken options)
@@ -350,7 +350,7 @@ public class StorageClient : RequestClient
 		{
 			queryParams = new HeaderMap(true);
 			queryParams[HeaderNames.VersionIdParam] = versionId;
-			sQuery = CollectionHelper.A(queryParams);
+			sQuery = CollectionHelper.ToQueryString(queryParams);
 		}
 		HeaderMap headers = new HeaderMap(false);
 		headers[global::HeaderNames.HeaderKey03] = StringTable.DecodedText15();
@@ -364,7 +364,7 @@ public class StorageClient : RequestClient
 		{
 			HeaderMap queryParams = new HeaderMap(true);
 			queryParams[HeaderNames.VersionIdParam] = versionId;
-			sQuery = CollectionHelper.A(queryParams);
+			sQuery = CollectionHelper.ToQueryString(queryParams);
 		}
 		return CreateRequest(type, FormatValidator.AllowedVerb2, bucket, objectKey, sQuery, null);
 	}
@@ -382,7 +382,7 @@ public class StorageClient : RequestClient
 		{
 			queryParams = new HeaderMap(true);
 			queryParams[HeaderNames.VersionIdParam] = versionId;
-			sQuery = CollectionHelper.A(queryParams);
+			sQuery = CollectionHelper.ToQueryString(queryParams);
 		}
 		HeaderMap headers = new HeaderMap(false);
 		headers[global::HeaderNames.HeaderKey03] = StringTable.DecodedText15();
@@ -415,7 +415,7 @@ public class StorageClient : RequestClient
 		// The caller's headers are copied before the copy-source and directive headers are added.
 		// A version id is appended to the source value after a separator.
 		HeaderMap customHeaders = new HeaderMap(requestHeaders ?? new HeaderMap(false), false);
-		customHeaders[GoogleConstants.MetaHeaders.MetaOwnerHeader] = StringTable.DecodedText1() + CollectionHelper.K(sourceBucket) + StringTable.DecodedText1() + CollectionHelper.K(sourceKey);
+		customHeaders[GoogleConstants.MetaHeaders.MetaOwnerHeader] = StringTable.DecodedText1() + CollectionHelper.EscapePath(sourceBucket) + StringTable.DecodedText1() + CollectionHelper.EscapePath(sourceKey);
 		customHeaders[GoogleConstants.MetaHeaders.MetaCreatedHeader] = metaDirective.ToString().ToUpper();
 		if (!string.IsNullOrEmpty(requestedVersionID))
 		{
@@ -540,7 +540,7 @@ public class StorageClient : RequestClient
 				continue;
 			}
 
-			sb.Append(CollectionHelper.A(c));
+			sb.Append(CollectionHelper.ToCharReference(c));
 		}
 		return sb.ToString();
 	}
@@ -560,7 +560,7 @@ public class StorageClient : RequestClient
 		XmlRequestWriter policyWriter = new XmlRequestWriter();
 		using (policyWriter.BeginObject())
 		{
-			policyWriter.WriteMember(StringTable.DecodedText335(), CollectionHelper.b(expires));
+			policyWriter.WriteMember(StringTable.DecodedText335(), CollectionHelper.ToIso8601WithMilliseconds(expires));
 			policyWriter.WriteName(StringTable.DecodedText336());
 			using (policyWriter.BeginArray())
 			{
@@ -590,7 +590,7 @@ public class StorageClient : RequestClient
 		// The policy is encoded, then signed with an HMAC of the secret key; the form fields must
 		// match the policy conditions written above.
 		string policy = CollectionHelper.c(Encoding.UTF8.GetBytes(policyWriter.ToString()));
-		string signature = CollectionHelper.c(CollectionHelper.a(Encoding.UTF8, m_SecretAccessKey, policy));
+		string signature = CollectionHelper.c(CollectionHelper.HmacSha1(Encoding.UTF8, m_SecretAccessKey, policy));
 		HeaderMap headers = new HeaderMap(false);
 		MemoryStream body = new MemoryStream();
 		using (MultipartBodyWriter form = new MultipartBodyWriter(new BinaryWriter(body), headers))
@@ -1076,7 +1076,7 @@ public class StorageClient : RequestClient
 			}
 			else
 			{
-				secret = CollectionHelper.c(CollectionHelper.a(Encoding.UTF8, m_SecretAccessKey, canonicalString));
+				secret = CollectionHelper.c(CollectionHelper.HmacSha1(Encoding.UTF8, m_SecretAccessKey, canonicalString));
 			}
 			authHeader = string.Format(StringTable.DecodedText361(), m_AccessKeyId, secret);
 		}
@@ -1172,7 +1172,7 @@ public class StorageClient : RequestClient
 		{
 			queryParams["upload-id-marker"] = uploadIdMarker;
 		}
-		string subResource = queryParams.Count == 0 ? "uploads" : "uploads&" + CollectionHelper.A(queryParams);
+		string subResource = queryParams.Count == 0 ? "uploads" : "uploads&" + CollectionHelper.ToQueryString(queryParams);
 		return CreateRequest(type, FormatValidator.AllowedVerb1, bucket, null, subResource, options);
 	}
 

@@ -87,7 +87,7 @@ internal class RequestBuilder
             {
                 query.Append('&');
             }
-            query.Append(parameter.Key).Append('=').Append(CollectionHelper.K(parameter.Value));
+            query.Append(parameter.Key).Append('=').Append(CollectionHelper.EscapePath(parameter.Value));
         }
         return query.ToString();
     }

@@ -354,10 +354,10 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         var query = new RequestBuilder(true);
         // For Backblaze B2 the marker, prefix and end marker are URL-encoded here, matching the
         // decoding of names in the response.
-        query.Add(StringTable.GetString52(), marker != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? CollectionHelper.K(marker) : marker);
-        query.Add(StringTable.GetString65(), prefix != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? CollectionHelper.K(prefix) : prefix);
+        query.Add(StringTable.GetString52(), marker != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? CollectionHelper.EscapePath(marker) : marker);
+        query.Add(StringTable.GetString65(), prefix != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? CollectionHelper.EscapePath(prefix) : prefix);
         query.Add(StringTable.GetString53(), (long)limit, false);
-        query.Add(StringTable.GetString66(), endMarker != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? CollectionHelper.K(endMarker) : endMarker);
+        query.Add(StringTable.GetString66(), endMarker != null && ((Settings)c_client.Settings).CloudType == CloudType.BackblazeB2 ? CollectionHelper.EscapePath(endMarker) : endMarker);
         query.Add(StringTable.GetString67(), delimiter);
         query.Add(StringTable.GetString54(), StringTable.GetString55());
 
@@ -976,7 +976,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         }
 
         //Is required in case bucket or/and object name has funny symbols (not the url-safe ones).
-        string path = CollectionHelper.K(pathBuilder.ToString());
+        string path = CollectionHelper.EscapePath(pathBuilder.ToString());
 
         return path;
     }
@@ -996,7 +996,7 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
                 result.Append((char) n);
                 continue;
             }
-            result.Append(StringTable.GetString103()).Append(CollectionHelper.A(new[] { n }, true));
+            result.Append(StringTable.GetString103()).Append(CollectionHelper.ToHex(new[] { n }, true));
         }
         return result.ToString();
     }
@@ -1167,8 +1167,8 @@ public class CloudStorageClient : ClientBase, IStreamingStorage
         // same signature.
         var decodedCommand      = ResponseStreams.UrlDecode(command);
         var hmacText            = string.Format(StringTable.GetString116(), method, secondsSinceUnixEpoch, decodedCommand);
-        var hmacBytes           = CollectionHelper.a( Encoding.UTF8, key, hmacText );
-        var hmacTextEncoded     = CollectionHelper.A(hmacBytes, true);
+        var hmacBytes           = CollectionHelper.HmacSha1( Encoding.UTF8, key, hmacText );
+        var hmacTextEncoded     = CollectionHelper.ToHex(hmacBytes, true);
 
         var destinationUrl = new StringBuilder();
         destinationUrl.AppendFormat(StringTable.GetString117(), splitPath[0], command, hmacTextEncoded, secondsSinceUnixEpoch);

@@ -23,7 +23,7 @@ public class CloudFrontClient : RequestClient
     /// <summary>Escapes an object key for a URL path ('/' stays, other reserved bytes become %XX).</summary>
     public static string EscapePath(string key)
     {
-        return CollectionHelper.K(key);
+        return CollectionHelper.EscapePath(key);
     }
 
     public static string BlankValue = StringTable.GetString269();

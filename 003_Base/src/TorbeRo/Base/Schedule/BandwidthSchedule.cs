@@ -67,14 +67,14 @@ namespace TorbeRo.Base.Schedule
       // before formatting. For example, 512 becomes 524288 bytes.
       sb.AppendFormat(Properties.Resources.strBandwidthScheduleCloudDescription,
                       Bandwidth.BandwidthLimitEnabled
-                        ? string.Format(Properties.Resources.strSpeedFromSizeString, CollectionHelper.B(Bandwidth.BandwidthLimit*1024L))
+                        ? string.Format(Properties.Resources.strSpeedFromSizeString, CollectionHelper.FormatByteSize(Bandwidth.BandwidthLimit*1024L))
                         : Properties.Resources.strUnlimited);
       
       sb.Append(" ");
       sb.AppendFormat(Properties.Resources.strBandwidthScheduleLocalDescription,
                       Bandwidth.BandwidthLocalLimitEnabled
                         ? string.Format(Properties.Resources.strSpeedFromSizeString,
-                                        CollectionHelper.B(Bandwidth.BandwidthLocalLimit*1024L))
+                                        CollectionHelper.FormatByteSize(Bandwidth.BandwidthLocalLimit*1024L))
                         : Properties.Resources.strUnlimited);
       return sb.ToString();
     }
