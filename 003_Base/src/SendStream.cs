@@ -10,10 +10,10 @@ using System.Threading;
 /// </summary>
 internal class BufferChunk
 {
-	public BufferChunk(int aX)
+	public BufferChunk(int capacity)
 	{
-		this.capacity = aX;
-		this.buffer = new byte[aX];
+		this.capacity = capacity;
+		this.buffer = new byte[capacity];
 		this.Reset();
 	}
 
@@ -171,9 +171,9 @@ public class ByteCountEventArgs : EventArgs
 {
 	public long TotalBytes { get; private set; }
 
-	public ByteCountEventArgs(long aq)
+	public ByteCountEventArgs(long totalBytes)
 	{
-		this.TotalBytes = aq;
+		this.TotalBytes = totalBytes;
 	}
 }
 
@@ -285,9 +285,9 @@ public class DoubleBufferedStream : Stream
 
 	private void SwapChunks()
 	{
-		BufferChunk dr = this.readChunk;
+		BufferChunk drained = this.readChunk;
 		this.readChunk = this.fillChunk;
-		this.fillChunk = dr;
+		this.fillChunk = drained;
 		this.fillChunk.Reset();
 	}
 
@@ -512,10 +512,10 @@ public class ForwardWriteStream : Stream
 	/// </summary>
 	public override void WriteByte(byte value)
 	{
-		IBlockWriter dv = this.Target;
+		IBlockWriter target = this.Target;
 		byte[] array = new byte[1];
 		array[0] = value;
-		dv.WriteBlock(array, 0, 1);
+		target.WriteBlock(array, 0, 1);
 	}
 }
 
@@ -826,20 +826,20 @@ public class HashVerifyingStream : Stream
 /// </summary>
 public class MetadataStream : Stream
 {
-	public MetadataStream(Stream b, CaseInsensitiveDictionary c)
+	public MetadataStream(Stream innerStream, CaseInsensitiveDictionary metadata)
 	{
-		if (b == null)
+		if (innerStream == null)
 		{
 			throw new ArgumentNullException(Strings.Messages.uC());
 		}
-		this.innerStream = b;
-		if (c == null)
+		this.innerStream = innerStream;
+		if (metadata == null)
 		{
 			this.metadata = new CaseInsensitiveDictionary(false);
 		}
 		else
 		{
-			this.metadata = new CaseInsensitiveDictionary(c, false);
+			this.metadata = new CaseInsensitiveDictionary(metadata, false);
 		}
 		// HeaderKey13 takes precedence. Its value is read as the length, and one that does not
 		// convert to Int64 throws from Convert.ToInt64.
@@ -1084,10 +1084,10 @@ public abstract class PumpedStream : Stream, IBlockWriter
 			this.CopyData();
 			if (!this.cancelled)
 			{
-				IStartable dy = this.outputStream as IStartable;
-				if (dy != null)
+				IStartable startable = this.outputStream as IStartable;
+				if (startable != null)
 				{
-					dy.Start();
+					startable.Start();
 					this.outputStream.Flush();
 				}
 			}
@@ -1227,12 +1227,12 @@ public abstract class PumpedStream : Stream, IBlockWriter
 						return 0;
 					}
 				}
-				ReadableSegment ds = null;
+				ReadableSegment segment = null;
 				bool flag = false;
 				if (this.queue.Count() > 0)
 				{
-					ds = this.queue.Peek();
-					if (ds.HasRemaining)
+					segment = this.queue.Peek();
+					if (segment.HasRemaining)
 					{
 						flag = true;
 					}
@@ -1246,8 +1246,8 @@ public abstract class PumpedStream : Stream, IBlockWriter
 					// At most one segment's bytes are returned per call, so Read can return fewer
 					// than count before end of stream. A drained segment is removed, and the pulse
 					// lets a writer waiting in WriteBlock continue.
-					int num = ds.ReadInto(buffer, offset, count);
-					if (ds.Remaining == 0)
+					int num = segment.ReadInto(buffer, offset, count);
+					if (segment.Remaining == 0)
 					{
 						this.queue.Dequeue();
 					}
@@ -1426,14 +1426,15 @@ public abstract class PumpedStream : Stream, IBlockWriter
 }
 
 /// <summary>
-/// CopyData passes source, the output stream m and the operation to CollectionHelper.A. Writes made
-/// to d reach this stream's queue through WriteBlock. d and source are disposed with this stream.
+/// CopyData passes source, the output stream and the operation to CollectionHelper.CopyStream. Writes
+/// made to forwardStream reach this stream's queue through WriteBlock. forwardStream and source are
+/// disposed with this stream.
 /// </summary>
 public class SourcePumpStream : PumpedStream
 {
-	public SourcePumpStream(Stream source, Stream m, ForwardWriteStream d, CancellationState cancel) : base(m, cancel)
+	public SourcePumpStream(Stream source, Stream outputStream, ForwardWriteStream forwardStream, CancellationState cancel) : base(outputStream, cancel)
 	{
-		this.forwardStream = d;
+		this.forwardStream = forwardStream;
 		this.forwardStream.Target = this;
 		this.source = source;
 	}

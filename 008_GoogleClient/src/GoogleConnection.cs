@@ -1858,7 +1858,7 @@ public class GoogleConnection : StorageConnection
 		string bucketHost = bucketName + StringTable.DecodedText110() + GoogleConstants.BucketAclKey;
 
 		// The direct request on m_google is made only in four cases: REST style, a bucket name
-		// that is not DNS-valid, a bucket host that fails the CollectionHelper.G check, or this one
+		// that is not DNS-valid, a bucket host that fails the CollectionHelper.IsDnsName check, or this one
 		// object key. In every other case response stays null here and the first request goes
 		// straight to the bucket host.
 		if (m_requestStyle == RequestStyle.Path ||
