@@ -111,7 +111,7 @@ internal class VersionsResultParser : ListVersionsResultParser
 
 internal class BucketListResultImpl : InternalListBucketResult
 {
-    public BucketListResultImpl(string name, string prefix, string marker, int maxKeys, bool isTruncated, string nextMarker, IEnumerable<ObjectEntry> contents, IEnumerable<string> commonPrefixes) : base (name, prefix, marker, maxKeys, isTruncated, nextMarker, contents, commonPrefixes)
+    public BucketListResultImpl(string name, string prefix, string marker, int maxKeys, bool isTruncated, string delimiter, IEnumerable<ObjectEntry> contents, IEnumerable<string> commonPrefixes) : base (name, prefix, marker, maxKeys, isTruncated, delimiter, contents, commonPrefixes)
     {
     }
 
@@ -127,7 +127,7 @@ internal class BucketListResultImpl : InternalListBucketResult
         // int.MinValue marks a reply that carried no max keys element.
         int maxKeys = int.MinValue;
         bool isTruncated = false;
-        string nextMarker = null;
+        string delimiter = null;
         var contents = new List<ObjectEntry>();
         var commonPrefixes = new List<string>();
         var fullCommonPrefixes = new List<string>();
@@ -143,7 +143,7 @@ internal class BucketListResultImpl : InternalListBucketResult
                 else if (reader.Name == StringTable.MarkerTag()) { marker = ByteFormatter.ReadElementText(reader); }
                 else if (reader.Name == StringTable.MaxKeysTag()) { maxKeys = int.Parse(ByteFormatter.ReadElementText(reader)); }
                 else if (reader.Name == StringTable.IsTruncatedTag()) { isTruncated = bool.Parse(ByteFormatter.ReadElementText(reader)); }
-                else if (reader.Name == StringTable.DelimiterTag()) { nextMarker = ByteFormatter.ReadElementText(reader); }
+                else if (reader.Name == StringTable.DelimiterTag()) { delimiter = ByteFormatter.ReadElementText(reader); }
                 else if (reader.Name == StringTable.ContentsTag()) { contents.Add(ObjectEntry.Parse(reader)); }
                 else if (reader.Name == StringTable.CommonPrefixesTag()) { commonPrefixes.AddRange(ParseCommonPrefixes(reader));}
                 
@@ -162,7 +162,7 @@ internal class BucketListResultImpl : InternalListBucketResult
                         marker,
                         maxKeys,
                         isTruncated,
-                        nextMarker,
+                        delimiter,
                         contents,
                         fullCommonPrefixes);
         }
@@ -171,7 +171,7 @@ internal class BucketListResultImpl : InternalListBucketResult
                         marker,
                         maxKeys,
                         isTruncated,
-                        nextMarker,
+                        delimiter,
                         contents,
                         fullCommonPrefixes);
     }
