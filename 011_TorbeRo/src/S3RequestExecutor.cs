@@ -171,9 +171,9 @@ internal class S3RequestExecutor : DefaultHttpClient
     {
         // A request without headers gets an empty set before sending, so that the signing and send
         // steps never see null headers.
-        if (((RequestBase)request).GetHeaders() == null)
+        if (request.GetHeaders() == null)
         {
-            ((RequestBase)request).SetHeaders(new CaseInsensitiveDictionary(false));
+            request.SetHeaders(new CaseInsensitiveDictionary(false));
         }
 
         // There are two nested handlers. The inner one turns a service error body into an
@@ -183,7 +183,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         {
             try
             {
-                return Send((RequestBase)request);
+                return Send(request);
             }
             catch (TorbeRo.Base.HttpUtil.Light.LightWebException ex)
             {
@@ -409,10 +409,10 @@ internal class S3RequestExecutor : DefaultHttpClient
         CaseInsensitiveDictionary sortedHeaders = SigV4Signer.CreateSortedHeaders(request.Headers, ((System.Net.HttpWebRequest)request).Host);
         // The body hash is read from the request's own header table under the same key that every
         // upload method fills and that each request starts with (the empty body's hash).
-        string canonicalRequest = SigV4Signer.BuildCanonicalRequest(sortedHeaders, iSRequestS.PathSegments, ((RequestBase)iSRequestS).GetMethod(), iSRequestS.Path, ((System.Net.HttpWebRequest)request).Host, requestInfo.GetHeaders()[StringTable.GetString649()], true);
-        string stringToSign = SigV4Signer.BuildStringToSignPrefix(((RequestBase)iSRequestS).GetDate(), iSRequestS.ResourcePath, canonicalRequest, StringTable.GetString650());
-        string signature = SigV4Signer.ComputeSignature(credentials.SecretAccessKey, stringToSign, ((RequestBase)iSRequestS).GetDate(), iSRequestS.ResourcePath, StringTable.GetString650());
-        string authorization = SigV4Signer.BuildAuthorizationHeader(sortedHeaders, signature, credentials.AccessKeyId, ((RequestBase)iSRequestS).GetDate(), iSRequestS.ResourcePath, StringTable.GetString650());
+        string canonicalRequest = SigV4Signer.BuildCanonicalRequest(sortedHeaders, iSRequestS.PathSegments, iSRequestS.GetMethod(), iSRequestS.Path, ((System.Net.HttpWebRequest)request).Host, requestInfo.GetHeaders()[StringTable.GetString649()], true);
+        string stringToSign = SigV4Signer.BuildStringToSignPrefix(iSRequestS.GetDate(), iSRequestS.ResourcePath, canonicalRequest, StringTable.GetString650());
+        string signature = SigV4Signer.ComputeSignature(credentials.SecretAccessKey, stringToSign, iSRequestS.GetDate(), iSRequestS.ResourcePath, StringTable.GetString650());
+        string authorization = SigV4Signer.BuildAuthorizationHeader(sortedHeaders, signature, credentials.AccessKeyId, iSRequestS.GetDate(), iSRequestS.ResourcePath, StringTable.GetString650());
 
         // The canonical request and string to sign are kept on the request. The 403 path in
         // SendRequest logs the canonical request when the service reports a signature mismatch.
@@ -551,7 +551,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         // Signed query segments must be in ordinal order for the canonical request. Methods that
         // add more than one parameter sort them after the last add.
         iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         LogFacade.InfoFormat2(StringTable.GetString656(), new object[]
 		{
@@ -617,13 +617,13 @@ internal class S3RequestExecutor : DefaultHttpClient
         // request goes to the default endpoint. The bucket's own region is not known yet at this
         // point.
         S3Request iSRequestS = this.CreateRequest(bucketName, null, cancelToken, bucketName);
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb1);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb1);
         LogFacade.InfoFormat5(StringTable.GetString658(), bucketName);
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((RequestBase)iSRequestS).SetRequestStyle(default(TorbeRo.Base.HttpUtil.RequestStyle));
+        iSRequestS.SetRequestStyle(default(TorbeRo.Base.HttpUtil.RequestStyle));
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.LocationParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -640,12 +640,12 @@ internal class S3RequestExecutor : DefaultHttpClient
         // before any request is made.
         LogFacade.InfoFormat3(StringTable.GetString659(), bucketName, key, content.Length);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState, key);
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref headers, false);
-        ((RequestBase)iSRequestS).SetHeaders(headers);
-        ((RequestBase)iSRequestS).SetBody(content);
+        iSRequestS.SetHeaders(headers);
+        iSRequestS.SetBody(content);
 
-        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
+        iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -659,8 +659,8 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3ClientBase.AddEncryptionHeaders(sseKey, ref encryptionHeaders, false);
 
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
-        ((RequestBase)iSRequestS).SetHeaders(encryptionHeaders);
-        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
+        iSRequestS.SetHeaders(encryptionHeaders);
+        iSRequestS.GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
 
         string text = null;
         if (!string.IsNullOrEmpty(versionId))
@@ -671,8 +671,8 @@ internal class S3RequestExecutor : DefaultHttpClient
             iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
             iSRequestS.PathSegments.Add(S3ClientBase.ParameterNames.QueryParam + '=' + SigV4Signer.UriEncode(versionId, true));
         }
-        ((IParameterized)iSRequestS).Query = text;
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb4);
+        iSRequestS.Query = text;
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb4);
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -689,7 +689,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ObjectKeyParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -706,7 +706,7 @@ internal class S3RequestExecutor : DefaultHttpClient
     {
         LogFacade.InfoFormat4(StringTable.GetString662(), bucketName, key);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb5);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref headers, false);
         if (headers == null)
         {
@@ -723,10 +723,10 @@ internal class S3RequestExecutor : DefaultHttpClient
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.MultipartParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
         // The initiate request has no body, so the fixed empty payload hash is signed.
         headers[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
-        ((RequestBase)iSRequestS).SetHeaders(headers);
+        iSRequestS.SetHeaders(headers);
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -750,10 +750,10 @@ internal class S3RequestExecutor : DefaultHttpClient
 			partSize
 		});
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref headers, false);
-        ((RequestBase)iSRequestS).SetHeaders(headers);
-        ((RequestBase)iSRequestS).SetBody(content);
+        iSRequestS.SetHeaders(headers);
+        iSRequestS.SetBody(content);
 
         QueryBuilder queryBuilder = new QueryBuilder(true, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
@@ -761,8 +761,8 @@ internal class S3RequestExecutor : DefaultHttpClient
         // number and upload id are added in this fixed order without a sort.
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString113(), System.Convert.ToString(partNumber));
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString89(), uploadId);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
+        iSRequestS.Query = queryBuilder.Build();
+        iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             return CaseInsensitiveDictionary.FromNameValueCollection(response.GetResponse().Headers);
@@ -780,11 +780,11 @@ internal class S3RequestExecutor : DefaultHttpClient
 
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState, key);
 
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb5);
         QueryBuilder queryBuilder = new QueryBuilder(true, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString89(), uploadId);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         TorbeRo.S3Client.Data.CompleteMultipartUpload completeMultipartUpload = new TorbeRo.S3Client.Data.CompleteMultipartUpload();
         // The parts list is serialized as given. The caller is responsible for its order and its
@@ -797,9 +797,9 @@ internal class S3RequestExecutor : DefaultHttpClient
             // Position is reset after serialization, because the serializer leaves the stream at
             // its end and both the length header and the body need the whole content.
             stream.Position = 0L;
-            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
-            ((RequestBase)iSRequestS).SetBody(stream);
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            iSRequestS.GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
+            iSRequestS.SetBody(stream);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
             {
@@ -825,7 +825,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString90(), System.Convert.ToString(maxParts));
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString91(), partNumberMarker);
         iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -843,11 +843,11 @@ internal class S3RequestExecutor : DefaultHttpClient
 			mfaSerial
 		});
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb2);
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.QueryParam, versionId);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         // Both MFA values must be present; with only one, no MFA header is sent. Setting the
         // headers here replaces the whole header set.
@@ -855,8 +855,8 @@ internal class S3RequestExecutor : DefaultHttpClient
         {
             CaseInsensitiveDictionary mfaHeaders = new CaseInsensitiveDictionary(false);
             mfaHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(StringTable.GetString44(), mfaSerial, mfaToken);
-            ((RequestBase)iSRequestS).SetHeaders(mfaHeaders);
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
+            iSRequestS.SetHeaders(mfaHeaders);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
         }
 
         using (this.SendRequest(iSRequestS))
@@ -868,18 +868,18 @@ internal class S3RequestExecutor : DefaultHttpClient
     {
         LogFacade.InfoFormat3(StringTable.GetString666(), bucketName, objects.Count, mfaSerial);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState);
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb5);
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.XmlBodyParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         if (!string.IsNullOrEmpty(mfaSerial) && !string.IsNullOrEmpty(mfaToken))
         {
             CaseInsensitiveDictionary mfaHeaders = new CaseInsensitiveDictionary(false);
             mfaHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(StringTable.GetString44(), mfaSerial, mfaToken);
-            ((RequestBase)iSRequestS).SetHeaders(mfaHeaders);
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
+            iSRequestS.SetHeaders(mfaHeaders);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
         }
 
         TorbeRo.S3Client.Data.MultiDeleteRequest multiDeleteRequest = new TorbeRo.S3Client.Data.MultiDeleteRequest();
@@ -899,12 +899,12 @@ internal class S3RequestExecutor : DefaultHttpClient
                 // The stream is rewound twice: once before the MD5 and once before the SHA-256.
                 // Each hash reads to the end.
                 memoryStream.Position = 0L;
-                ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(memoryStream.Length);
-                ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(memoryStream));
+                iSRequestS.GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(memoryStream.Length);
+                iSRequestS.GetHeaders()[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(memoryStream));
                 memoryStream.Position = 0L;
-                ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(memoryStream);
+                iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(memoryStream);
 
-                ((RequestBase)iSRequestS).SetBody(memoryStream);
+                iSRequestS.SetBody(memoryStream);
                 using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
                 {
                     return TorbeRo.Base.HttpUtil.XmlResponseParser<TorbeRo.S3Client.Data.MultiDeleteResult>.Parse(response.GetResponseStream(), StringTable.GetString54(), null);
@@ -931,7 +931,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.QueryParam, versionId);
         iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         // Starting from null lets AddEncryptionHeaders create the headers only when a customer key
         // is given. Without a key the request keeps its default headers.
@@ -939,15 +939,15 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3ClientBase.AddEncryptionHeaders(sseKey, ref encryptionHeaders, false);
         if (encryptionHeaders != null)
         {
-            ((RequestBase)iSRequestS).SetHeaders(encryptionHeaders);
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
+            iSRequestS.SetHeaders(encryptionHeaders);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
         }
 
         // The range header is set on whatever header set is current, so it must follow the
         // encryption headers, which replace that set.
         if (range != null)
         {
-            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey36] = range.ToHeaderValue();
+            iSRequestS.GetHeaders()[HeaderNames.HeaderKey36] = range.ToHeaderValue();
         }
 
         HttpResponseWrapper response = this.SendRequest(iSRequestS);
@@ -975,7 +975,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString46());
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -990,7 +990,7 @@ internal class S3RequestExecutor : DefaultHttpClient
     {
         LogFacade.InfoFormat5(StringTable.GetString669(), bucketName);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1020,11 +1020,11 @@ internal class S3RequestExecutor : DefaultHttpClient
         // No endpoint is passed, because the bucket does not exist yet and has no region to look
         // up.
         S3Request iSRequestS = this.CreateRequest(bucketName, null, cancelToken);
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
         if (text != null)
         {
-            ((RequestBase)iSRequestS).SetBody(ByteFormatter.ToStream(text));
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(((RequestBase)iSRequestS).GetBody());
+            iSRequestS.SetBody(ByteFormatter.ToStream(text));
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(iSRequestS.GetBody());
         }
 
         using (this.SendRequest(iSRequestS))
@@ -1052,7 +1052,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString654(), maxKeys);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString655(), delimiter);
         iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -1068,11 +1068,11 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ObjectKeyParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
-        ((RequestBase)iSRequestS).SetBody(content);
+        iSRequestS.Query = queryBuilder.Build();
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.SetBody(content);
 
-        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
+        iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(content);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1106,9 +1106,9 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3ClientBase.AddEncryptionHeaders(sourceSseKey, ref copyHeaders, true);
         S3ClientBase.AddEncryptionHeaders(sseKey, ref copyHeaders, false);
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelState), cancelState, key);
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
-        ((RequestBase)iSRequestS).SetHeaders(copyHeaders);
-        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.SetHeaders(copyHeaders);
+        iSRequestS.GetHeaders()[StringTable.GetString649()] = SigV4Signer.EmptyPayloadHash;
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
             using (System.Xml.XmlReader reader = S3RequestExecutor.CreateXmlReader(response.GetResponseStream()))
@@ -1132,7 +1132,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.GetMethod);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -1150,8 +1150,8 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.GetMethod);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.Query = queryBuilder.Build();
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
         TorbeRo.S3Client.Data.BucketVersioningInfo bucketVersioningInfo = new TorbeRo.S3Client.Data.BucketVersioningInfo(enabled, mfaDelete);
         using (System.IO.Stream stream = bucketVersioningInfo.ToXmlStream())
         {
@@ -1161,11 +1161,11 @@ internal class S3RequestExecutor : DefaultHttpClient
             {
                 CaseInsensitiveDictionary mfaHeaders = new CaseInsensitiveDictionary(false);
                 mfaHeaders[S3Constants.SignatureHeaders.SigningHeader13] = string.Format(StringTable.GetString44(), mfaSerial, mfaToken);
-                ((RequestBase)iSRequestS).SetHeaders(mfaHeaders);
+                iSRequestS.SetHeaders(mfaHeaders);
             }
-            ((RequestBase)iSRequestS).SetBody(stream);
+            iSRequestS.SetBody(stream);
 
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1180,7 +1180,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.LifecycleParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
         HttpResponseWrapper response = null;
         TorbeRo.S3Client.Data.LifecycleConfiguration result;
         try
@@ -1253,12 +1253,12 @@ internal class S3RequestExecutor : DefaultHttpClient
             S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
             iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
             S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.LifecycleParam);
-            ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-            ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
-            ((RequestBase)iSRequestS).SetBody(stream);
-            ((RequestBase)iSRequestS).SetHeaders(headers);
+            iSRequestS.Query = queryBuilder.Build();
+            iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
+            iSRequestS.SetBody(stream);
+            iSRequestS.SetHeaders(headers);
 
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1283,7 +1283,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString93(), keyMarker);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString94(), uploadIdMarker);
         iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -1298,8 +1298,8 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken, key);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString89(), uploadId);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        iSRequestS.Query = queryBuilder.Build();
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb2);
 
         try
         {
@@ -1335,14 +1335,14 @@ internal class S3RequestExecutor : DefaultHttpClient
             }
 
             iSRequestS.PathSegments.Sort(new System.Comparison<string>(string.CompareOrdinal));
-            ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-            ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb5);
-            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(memoryStream));
-            ((RequestBase)iSRequestS).SetBody(memoryStream);
+            iSRequestS.Query = queryBuilder.Build();
+            iSRequestS.SetMethod(FormatValidator.AllowedVerb5);
+            iSRequestS.GetHeaders()[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(memoryStream));
+            iSRequestS.SetBody(memoryStream);
             // The body was set before this rewind; the MD5 read moved the stream to its end, so it
             // is rewound before it is hashed and sent.
             memoryStream.Position = 0L;
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(memoryStream);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(memoryStream);
 
             try
             {
@@ -1364,7 +1364,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.DeleteParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -1382,12 +1382,12 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ContentTypeParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.Query = queryBuilder.Build();
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
         string value = isPublic ? StringTable.GetString47() : StringTable.GetString48();
         string text = string.Format(StringTable.GetString49(), value);
-        ((RequestBase)iSRequestS).SetBody(ByteFormatter.ToStream(text));
-        ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(((RequestBase)iSRequestS).GetBody());
+        iSRequestS.SetBody(ByteFormatter.ToStream(text));
+        iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(iSRequestS.GetBody());
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1401,7 +1401,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ServiceParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         try
         {
@@ -1422,18 +1422,18 @@ internal class S3RequestExecutor : DefaultHttpClient
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ServiceParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         // The policy text is sent as UTF-8. A null policy throws from GetBytes before any request
         // is sent.
         System.IO.Stream stream = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(policy));
         try
         {
-            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
-            ((RequestBase)iSRequestS).SetBody(stream);
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            iSRequestS.GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
+            iSRequestS.SetBody(stream);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1455,9 +1455,9 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.ServiceParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1472,7 +1472,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsRulesParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         try
         {
@@ -1493,9 +1493,9 @@ internal class S3RequestExecutor : DefaultHttpClient
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsRulesParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
         using (System.IO.StringWriter stringWriter = new System.IO.StringWriter(stringBuilder))
@@ -1508,12 +1508,12 @@ internal class S3RequestExecutor : DefaultHttpClient
 
         using (System.IO.Stream stream = ByteFormatter.ToStream(stringBuilder.ToString()))
         {
-            ((RequestBase)iSRequestS).SetBody(stream);
-            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(stream));
+            iSRequestS.SetBody(stream);
+            iSRequestS.GetHeaders()[HeaderNames.HeaderKey16] = ByteFormatter.ToBase64(ByteFormatter.ComputeMd5(stream));
             // The MD5 read moved the stream to its end, so it is rewound before the SHA-256 and
             // the send.
             stream.Position = 0L;
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1528,7 +1528,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.TaggingParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         using (HttpResponseWrapper response = this.SendRequest(iSRequestS))
         {
@@ -1545,15 +1545,15 @@ internal class S3RequestExecutor : DefaultHttpClient
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.TaggingParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         using (System.IO.Stream stream = TorbeRo.S3Client.Data.RRSNotificationParser.GetStream(notification))
         {
-            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
-            ((RequestBase)iSRequestS).SetBody(stream);
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            iSRequestS.GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
+            iSRequestS.SetBody(stream);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1568,7 +1568,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         System.Xml.Serialization.XmlSerializer xmlSerializer = new System.Xml.Serialization.XmlSerializer(typeof(TorbeRo.S3Client.Data.WebsiteConfiguration), StringTable.GetString54());
         TorbeRo.S3Client.Data.WebsiteConfiguration result;
@@ -1597,17 +1597,17 @@ internal class S3RequestExecutor : DefaultHttpClient
         QueryBuilder queryBuilder = new QueryBuilder(false, new TorbeRo.Base.Fn<string, string>(ByteFormatter.UrlEncode));
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb3);
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb3);
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
         System.Xml.Serialization.XmlSerializer xmlSerializer = new System.Xml.Serialization.XmlSerializer(typeof(TorbeRo.S3Client.Data.WebsiteConfiguration), StringTable.GetString54());
         using (System.IO.Stream stream = new System.IO.MemoryStream())
         {
             xmlSerializer.Serialize(stream, configuration);
             stream.Position = 0L;
-            ((RequestBase)iSRequestS).GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
-            ((RequestBase)iSRequestS).SetBody(stream);
-            ((RequestBase)iSRequestS).GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
+            iSRequestS.GetHeaders()[HeaderNames.HeaderKey13] = System.Convert.ToString(stream.Length);
+            iSRequestS.SetBody(stream);
+            iSRequestS.GetHeaders()[StringTable.GetString649()] = ByteFormatter.ComputeSha256Hex(stream);
 
             using (this.SendRequest(iSRequestS))
             {
@@ -1622,8 +1622,8 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsRulesParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        iSRequestS.Query = queryBuilder.Build();
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1637,8 +1637,8 @@ internal class S3RequestExecutor : DefaultHttpClient
         S3Request iSRequestS = this.CreateRequest(bucketName, this.GetBucketEndpoint(bucketName, cancelToken), cancelToken);
         iSRequestS.PathSegments = new System.Collections.Generic.List<string>();
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, S3ClientBase.ParameterNames.CorsParam);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
-        ((RequestBase)iSRequestS).SetMethod(FormatValidator.AllowedVerb2);
+        iSRequestS.Query = queryBuilder.Build();
+        iSRequestS.SetMethod(FormatValidator.AllowedVerb2);
 
         using (this.SendRequest(iSRequestS))
         {
@@ -1693,7 +1693,7 @@ internal class S3RequestExecutor : DefaultHttpClient
         // The expiry is the whole number of seconds between the two dates, rounded down. For
         // example, a span of 3600.9 s becomes 3600, and the 7-day limit caps it at 604800.
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString701(), (long)System.Math.Floor(timeSpan.TotalSeconds));
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         // The header collection is cleared before the headers are sorted. Only what
         // CreateSortedHeaders adds for the host goes into the signed header set; the two values
@@ -1710,18 +1710,18 @@ internal class S3RequestExecutor : DefaultHttpClient
         // The payload passed here is a fixed string table value rather than a body hash, because a
         // presigned link carries no body at signing time. PathSegments here holds every parameter
         // added so far, except the signature.
-        string canonicalRequest = SigV4Signer.BuildCanonicalRequest(sortedHeaders, iSRequestS.PathSegments, ((RequestBase)iSRequestS).GetMethod(), iSRequestS.Path, iSRequestS.Host, StringTable.GetString704(), true);
+        string canonicalRequest = SigV4Signer.BuildCanonicalRequest(sortedHeaders, iSRequestS.PathSegments, iSRequestS.GetMethod(), iSRequestS.Path, iSRequestS.Host, StringTable.GetString704(), true);
         // The link is signed with startDate, not the current time. The credential scope date built
         // above uses the same startDate, so the two always agree.
         string stringToSign = SigV4Signer.BuildStringToSignPrefix(startDate, iSRequestS.ResourcePath, canonicalRequest, StringTable.GetString650());
         string signature = SigV4Signer.ComputeSignature(this.GetClientContext().GetSettings().AWSSecret, stringToSign, startDate, iSRequestS.ResourcePath, StringTable.GetString650());
         S3RequestExecutor.AddQueryParameter(queryBuilder, iSRequestS, StringTable.GetString705(), signature);
-        ((IParameterized)iSRequestS).Query = queryBuilder.Build();
+        iSRequestS.Query = queryBuilder.Build();
 
         // The link is built from the scheme and host prefix plus the bucket host, then the request
         // path and the final query string. The query has been rebuilt after the signature
         // parameter was added, so that parameter is included in the link.
-        System.Uri result = new System.Uri(new System.Uri(this.UriStart + iSRequestS.Host), iSRequestS.Path + ((IParameterized)iSRequestS).Query);
+        System.Uri result = new System.Uri(new System.Uri(this.UriStart + iSRequestS.Host), iSRequestS.Path + iSRequestS.Query);
 
         return result.AbsoluteUri;
     }
