@@ -18,7 +18,7 @@ internal class S3ChineseHandler : S3RequestExecutor
         // Host and path come from the string table instead of from the endpoint, so every request
         // from this executor targets the same regional host.
         ChinaS3Request request = new ChinaS3Request(bucketName, endpoint, cancelToken, key);
-        request.Key = StringTable.GetChineseHostKey();
+        request.HostName = StringTable.GetChineseHostKey();
         request.Path = StringTable.GetChinesePath();
         return request;
     }

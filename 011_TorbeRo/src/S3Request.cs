@@ -11,7 +11,7 @@ internal class S3Request : IParameterized
 {
     private string path;
 
-    private string key;
+    private string hostName;
 
     private Binding endpoint;
 
@@ -68,10 +68,10 @@ internal class S3Request : IParameterized
         set { path = value; }
     }
 
-    public string Key
+    public string HostName
     {
-        get { return key; }
-        set { key = value; }
+        get { return hostName; }
+        set { hostName = value; }
     }
 
     /// <summary>
@@ -89,13 +89,13 @@ internal class S3Request : IParameterized
             // With an endpoint set, the bucket is prefixed unless path style is used.
             if (Endpoint != null && Style != RequestStyle.Path)
             {
-                return BucketName + '.' + Key;
+                return BucketName + '.' + HostName;
             }
             if (string.IsNullOrEmpty(BucketName) || Style == RequestStyle.Path)
             {
-                return Key;
+                return HostName;
             }
-            return BucketName + '.' + Key;
+            return BucketName + '.' + HostName;
         }
     }
 

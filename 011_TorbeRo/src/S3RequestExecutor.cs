@@ -141,24 +141,24 @@ internal class S3RequestExecutor : DefaultHttpClient
 
     protected S3Request CreateRequest(string bucketName, Binding endpoint, CancelToken cancelToken, string objectKey)
     {
-        // A configured service point overrides the key that NewRequest sets by default.
+        // A configured service point overrides the host name that NewRequest sets by default.
         S3Request iSRequestS = this.NewRequest(bucketName, endpoint, cancelToken, objectKey);
 
         if (!string.IsNullOrEmpty(this.GetClientContext().GetSettings().ServicePoint))
         {
-            iSRequestS.Key = this.GetClientContext().GetSettings().ServicePoint;
+            iSRequestS.HostName = this.GetClientContext().GetSettings().ServicePoint;
         }
 
         return iSRequestS;
     }
 
     /// <summary>
-    /// Subclasses can override this to change the default key and path of new requests.
+    /// Subclasses can override this to change the default host name and path of new requests.
     /// </summary>
     protected virtual S3Request NewRequest(string bucketName, Binding endpoint, CancelToken cancelToken, string objectKey)
     {
         S3Request iSRequestS = new S3Request(bucketName, endpoint, cancelToken, objectKey);
-        iSRequestS.Key = StringTable.GetString0();
+        iSRequestS.HostName = StringTable.GetString0();
         iSRequestS.Path = StringTable.GetString544();
         return iSRequestS;
     }
