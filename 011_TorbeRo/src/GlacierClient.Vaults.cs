@@ -112,13 +112,13 @@ public partial class GlacierClient
         request.b().Sort(string.CompareOrdinal);
 
         request.Query = dict.a();
-        ((RequestBase)request).a(FormatValidator.AllowedVerb1);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb1);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
 
         using (HttpResponseWrapper response = IssueAwsRequest(request))
-        using (TextReader reader = new StreamReader(new BufferedStream(response.a())))
+        using (TextReader reader = new StreamReader(new BufferedStream(response.GetResponseStream())))
         using (JsonReader json = new JsonReader(reader))
         {
             return new DataReader(json);

@@ -75,7 +75,7 @@ public partial class GlacierClient : DefaultHttpClient
 
         try
         {
-            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(this.UriStart + ((RequestBase)request).w());
+            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(this.UriStart + ((RequestBase)request).GetDomain());
 
             // Each thread gets its own connection group, so pooled keep-alive connections are
             // never shared between threads that probe the server time at once.
@@ -106,7 +106,7 @@ public partial class GlacierClient : DefaultHttpClient
         }
         catch (Exception)
         {
-            LogFacade.WarnFormat5(StringTable.GetString85(), ((RequestBase)request).w());
+            LogFacade.WarnFormat5(StringTable.GetString85(), ((RequestBase)request).GetDomain());
         }
 
         return haveDate;
@@ -140,12 +140,12 @@ public partial class GlacierClient : DefaultHttpClient
     /// </summary>
     private HttpResponseWrapper IssueAwsRequest(GlacierRequest request)
     {
-        ((RequestBase)request).A(requestThrottler);
-        if (((RequestBase)request).c() == null)
+        ((RequestBase)request).SetThrottle(requestThrottler);
+        if (((RequestBase)request).GetHeaders() == null)
         {
-            ((RequestBase)request).A(new CaseInsensitiveDictionary(false));
+            ((RequestBase)request).SetHeaders(new CaseInsensitiveDictionary(false));
         }
-        ((Dictionary<string, string>)((RequestBase)request).c())[StringTable.GetString982()] = StringTable.GetString983();
+        ((Dictionary<string, string>)((RequestBase)request).GetHeaders())[StringTable.GetString982()] = StringTable.GetString983();
 
         try
         {
@@ -366,7 +366,7 @@ public partial class GlacierClient : DefaultHttpClient
 
         // The sorted headers are a copy used to build the signature. The metadata patch below
         // changes only the value that gets signed.
-        CaseInsensitiveDictionary headers = SigV4Signer.CreateSortedHeaders(webRequest.Headers, parameters.w());
+        CaseInsensitiveDictionary headers = SigV4Signer.CreateSortedHeaders(webRequest.Headers, parameters.GetDomain());
         //Glacier-specific patch for user-defined metadata
         if (headers.ContainsKey(StringTable.GetString987()))
         {
@@ -379,19 +379,19 @@ public partial class GlacierClient : DefaultHttpClient
 
         if (webRequest.ContentLength > 0)
         {
-            fileHash = request.B() == null ? ByteFormatter.A(parameters.b()) : request.B();
+            fileHash = request.B() == null ? ByteFormatter.A(parameters.GetBody()) : request.B();
         }
 
         // The order matters: the canonical request feeds the string to sign, the key is derived
         // from that, and the authorization header is built from the key. Reordering these steps
         // breaks the signature.
-        String canonicalRequest = SigV4Signer.BuildCanonicalRequest(headers, request.b(), ((RequestBase)request).D(), parameters.A(), parameters.w(), fileHash, false);
+        String canonicalRequest = SigV4Signer.BuildCanonicalRequest(headers, request.b(), ((RequestBase)request).GetMethod(), parameters.Resource(), parameters.GetDomain(), fileHash, false);
 
-        String stringToSign = SigV4Signer.BuildStringToSignPrefix(((RequestBase)request).a(), request.a(), canonicalRequest, StringTable.GetString988());
+        String stringToSign = SigV4Signer.BuildStringToSignPrefix(((RequestBase)request).GetDate(), request.a(), canonicalRequest, StringTable.GetString988());
 
-        String signingKey = SigV4Signer.ComputeSignature(m_signatureKey, stringToSign, ((RequestBase)request).a(), request.a(), StringTable.GetString988());
+        String signingKey = SigV4Signer.ComputeSignature(m_signatureKey, stringToSign, ((RequestBase)request).GetDate(), request.a(), StringTable.GetString988());
 
-        String signature = SigV4Signer.BuildAuthorizationHeader(headers, signingKey, m_accessKeyID, ((RequestBase)request).a(), request.a(), StringTable.GetString988());
+        String signature = SigV4Signer.BuildAuthorizationHeader(headers, signingKey, m_accessKeyID, ((RequestBase)request).GetDate(), request.a(), StringTable.GetString988());
 
         // All intermediate signing values are stored on the request so they remain available after
         // the call.
@@ -450,8 +450,8 @@ public partial class GlacierClient : DefaultHttpClient
         // The region must be a key in the settings map. The same entry supplies the request's
         // endpoint data.
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).a(FormatValidator.AllowedVerb1);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb1);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
 
         // Without a range the whole output is requested and a 200 is expected.
@@ -459,16 +459,16 @@ public partial class GlacierClient : DefaultHttpClient
         {
             var headers = new CaseInsensitiveDictionary(false);
             headers[HeaderNames.HeaderKey36] = byteRange.C();
-            ((RequestBase)request).A(headers);
+            ((RequestBase)request).SetHeaders(headers);
         }
 
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
 
         var response = IssueAwsRequest(request);
 
         try
         {
-            var tmp = (HttpWebResponse)response.A();
+            var tmp = (HttpWebResponse)response.GetResponse();
 
             // The length stays -1 for any status other than 200 or 206.
             var length = -1L;
@@ -485,13 +485,13 @@ public partial class GlacierClient : DefaultHttpClient
                 length = ParseContentRange(tmp.Headers[HeaderNames.HeaderKey17]);
             }
 
-            return new ContentStream(response.a(), length);
+            return new ContentStream(response.GetResponseStream(), length);
         }
         catch
         {
-            if (response.a() != null)
+            if (response.GetResponseStream() != null)
             {
-                response.a().Close();
+                response.GetResponseStream().Close();
             }
             throw;
         }
@@ -527,10 +527,10 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString994();
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).a(FormatValidator.AllowedVerb5);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb5);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
 
         // encoding content
         var input = new JsonBuilder();
@@ -544,16 +544,16 @@ public partial class GlacierClient : DefaultHttpClient
             headers[HeaderNames.HeaderKey13] = Convert.ToString(inputStream.Length);
 
             request.a(ByteFormatter.A(inputStream));
-            ((RequestBase)request).A(inputStream);
-            ((RequestBase)request).A(headers);
+            ((RequestBase)request).SetBody(inputStream);
+            ((RequestBase)request).SetHeaders(headers);
 
             using (var response = IssueAwsRequest(request))
             {
-                var archiveUri = response.A().Headers[HeaderNames.HeaderKey31];
+                var archiveUri = response.GetResponse().Headers[HeaderNames.HeaderKey31];
 
-                var archiveId = response.A().Headers[StringTable.GetString995()];
+                var archiveId = response.GetResponse().Headers[StringTable.GetString995()];
 
-                var requestId = response.A().Headers[StringTable.Gd()];
+                var requestId = response.GetResponse().Headers[StringTable.Gd()];
                 // The request id appears twice in the argument list, so the format string can
                 // refer to it at either position.
                 LogFacade.InfoFormat2(StringTable.GetString996(), new object[] { vaultRegion, vaultName, requestId, archiveUri, archiveId, requestId });
@@ -572,12 +572,12 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).a(FormatValidator.AllowedVerb3);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
         request.a(ByteFormatter.A(inputStream));
-        ((RequestBase)request).A(false);
+        ((RequestBase)request).SetCompressed(false);
 
         var headers = new CaseInsensitiveDictionary(false);
         headers[StringTable.GetString998()] = ByteFormatter.b(partChecksum);
@@ -589,8 +589,8 @@ public partial class GlacierClient : DefaultHttpClient
         headers[HeaderNames.HeaderKey17] = String.Format(StringTable.GetString999(), streamOffset, streamOffset + length - 1, rangeHasLength ? Convert.ToString(totalLength) : StringTable.Hh());
         headers[HeaderNames.HeaderKey18] = ContentTypes.eJ;
 
-        ((RequestBase)request).A(headers);
-        ((RequestBase)request).A(inputStream);
+        ((RequestBase)request).SetHeaders(headers);
+        ((RequestBase)request).SetBody(inputStream);
 
         // The response is not needed, so it is disposed at once to release the connection.
         using (IssueAwsRequest(request))
@@ -631,14 +631,14 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).a(FormatValidator.AllowedVerb3);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb3);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
 
         using (var response = IssueAwsRequest(request))
         {
-            var id = response.A().Headers[StringTable.Gd()];
+            var id = response.GetResponse().Headers[StringTable.Gd()];
             LogFacade.InfoFormat3(StringTable.GetString1001(), vaultRegion, vaultName, id);
         }
     }
@@ -660,14 +660,14 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString1003() + jobId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).a(FormatValidator.AllowedVerb2);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb2);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
 
         using (var response = IssueAwsRequest(request))
         {
-            var id = response.A().Headers[StringTable.Gd()];
+            var id = response.GetResponse().Headers[StringTable.Gd()];
             LogFacade.InfoFormat2(StringTable.GetString1004(), new object[] { vaultRegion, vaultName, jobId, id });
         }
     }
@@ -682,14 +682,14 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).a(FormatValidator.AllowedVerb2);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb2);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
 
         using (var response = IssueAwsRequest(request))
         {
-            var id = response.A().Headers[StringTable.Gd()];
+            var id = response.GetResponse().Headers[StringTable.Gd()];
             LogFacade.InfoFormat3(StringTable.GetString1005(), vaultRegion, vaultName, id);
         }
     }
@@ -708,14 +708,14 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + archiveId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).a(FormatValidator.AllowedVerb2);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb2);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
 
         using (var response = IssueAwsRequest(request))
         {
-            var id = response.A().Headers[StringTable.Gd()];
+            var id = response.GetResponse().Headers[StringTable.Gd()];
             LogFacade.InfoFormat2(StringTable.GetString1007(), new object[] { vaultRegion, vaultName, archiveId, id });
         }
     }
@@ -746,20 +746,20 @@ public partial class GlacierClient : DefaultHttpClient
         // The declared length comes from the caller, not from data.
         headers[HeaderNames.HeaderKey13] = Convert.ToString(dataLength);
 
-        ((RequestBase)request).a(FormatValidator.AllowedVerb5);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb5);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
-        ((RequestBase)request).A(data);
-        ((RequestBase)request).A(headers);
-        ((RequestBase)request).A(false);
+        ((RequestBase)request).SetCancelable(callback);
+        ((RequestBase)request).SetBody(data);
+        ((RequestBase)request).SetHeaders(headers);
+        ((RequestBase)request).SetCompressed(false);
 
         // The archive id, checksum and location are all read from the response headers.
         using (var response = IssueAwsRequest(request))
         {
-            var id = response.A().Headers[StringTable.Gd()];
-            LogFacade.InfoFormat3(StringTable.GetString1009(), response.A().Headers[StringTable.GetString1010()], vaultName, id);
-            return new ArchiveUploadResult(response.A().Headers[StringTable.GetString1010()], response.A().Headers[StringTable.GetString998()], response.A().Headers[HeaderNames.HeaderKey31]);
+            var id = response.GetResponse().Headers[StringTable.Gd()];
+            LogFacade.InfoFormat3(StringTable.GetString1009(), response.GetResponse().Headers[StringTable.GetString1010()], vaultName, id);
+            return new ArchiveUploadResult(response.GetResponse().Headers[StringTable.GetString1010()], response.GetResponse().Headers[StringTable.GetString998()], response.GetResponse().Headers[HeaderNames.HeaderKey31]);
         }
     }
 
@@ -775,10 +775,10 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString1011();
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).a(FormatValidator.AllowedVerb5);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb5);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
 
         var headers = new CaseInsensitiveDictionary(false);
 
@@ -789,14 +789,14 @@ public partial class GlacierClient : DefaultHttpClient
         // The length is sent as its own header, separate from the range description.
         headers[StringTable.GetString1012()] = Convert.ToString(datalength);
 
-        ((RequestBase)request).A(headers);
+        ((RequestBase)request).SetHeaders(headers);
 
         using (var response = IssueAwsRequest(request))
         {
-            var id = response.A().Headers[StringTable.Gd()];
-            LogFacade.InfoFormat2(StringTable.GetString1013(), new object[] { response.A().Headers[StringTable.GetString1014()], vaultRegion, vaultName, id });
+            var id = response.GetResponse().Headers[StringTable.Gd()];
+            LogFacade.InfoFormat2(StringTable.GetString1013(), new object[] { response.GetResponse().Headers[StringTable.GetString1014()], vaultRegion, vaultName, id });
 
-            return new NameValuePair(response.A().Headers[StringTable.GetString1014()], response.A().Headers[HeaderNames.HeaderKey31]);
+            return new NameValuePair(response.GetResponse().Headers[StringTable.GetString1014()], response.GetResponse().Headers[HeaderNames.HeaderKey31]);
         }
     }
 
@@ -815,20 +815,20 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).a(FormatValidator.AllowedVerb5);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb5);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
 
         var headers = new CaseInsensitiveDictionary(false);
         headers[StringTable.GetString998()] = ByteFormatter.b(treeHash);
         headers[StringTable.GetString1015()] = Convert.ToString(archiveSize);
 
-        ((RequestBase)request).A(headers);
+        ((RequestBase)request).SetHeaders(headers);
 
         using (var response = IssueAwsRequest(request))
         {
-            WebHeaderCollection responseHeaders = response.A().Headers;
+            WebHeaderCollection responseHeaders = response.GetResponse().Headers;
             // The completed archive's id, checksum and location come only from response headers.
             return new StorageKey(responseHeaders[StringTable.GetString1010()], responseHeaders[StringTable.GetString998()], responseHeaders[HeaderNames.HeaderKey31]);
         }
@@ -893,16 +893,16 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString992() + jobId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).a(FormatValidator.AllowedVerb1);
-        ((RequestBase)request).A(uri);
+        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb1);
+        ((RequestBase)request).SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).A(callback);
+        ((RequestBase)request).SetCancelable(callback);
 
         using (var response = IssueAwsRequest(request))
         {
             // The disposal order is JSON reader, text reader, buffer, then response. The job is
             // fully parsed before any of them closes.
-            using (Stream strm = new BufferedStream(response.a()))
+            using (Stream strm = new BufferedStream(response.GetResponseStream()))
             {
                 using (TextReader sr = new StreamReader(strm))
                 {
@@ -994,16 +994,16 @@ public partial class GlacierClient : DefaultHttpClient
             var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
             request.Query = dict.a();
-            ((RequestBase)request).a(FormatValidator.AllowedVerb1);
-            ((RequestBase)request).A(uri);
+            ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb1);
+            ((RequestBase)request).SetResource(uri);
             request.A(m_generalOptions.a()[vaultRegion].B());
-            ((RequestBase)request).A(callback);
+            ((RequestBase)request).SetCancelable(callback);
 
             using (var response = IssueAwsRequest(request))
             {
                 LogFacade.InfoFormat2(StringTable.GetString1020(), new object[] { uploadId, request.a(), partLimit, partMarker == null ? string.Empty : String.Format(StringTable.GetString1021(), partMarker) });
 
-                Stream strm = new BufferedStream(response.a());
+                Stream strm = new BufferedStream(response.GetResponseStream());
                 try
                 {
                     TextReader sr = new StreamReader(strm);

@@ -12,46 +12,33 @@ using TorbeRo.Base.HttpUtil;
 internal static class RequestForms
 {
     public static CaseInsensitiveDictionary GetHeaders(this RequestBase request) { return request.Headers; }
-    public static CaseInsensitiveDictionary c(this RequestBase request) { return request.Headers; }
     public static void SetHeaders(this RequestBase request, CaseInsensitiveDictionary headers) { request.Headers = headers; }
-    public static void A(this RequestBase request, CaseInsensitiveDictionary headers) { request.Headers = headers; }
 
     public static string GetMethod(this RequestBase request) { return request.HttpMethod; }
     public static string Method(this RequestBase request) { return request.HttpMethod; }
-    public static string D(this RequestBase request) { return request.HttpMethod; }
     public static void SetMethod(this RequestBase request, string method) { request.HttpMethod = method; }
     public static void SetService(this RequestBase request, string method) { request.HttpMethod = method; }
-    public static void a(this RequestBase request, string method) { request.HttpMethod = method; }
 
     public static Stream GetBody(this RequestBase request) { return request.Body; }
-    public static Stream b(this RequestBase request) { return request.Body; }
     public static void SetBody(this RequestBase request, Stream body) { request.Body = body; }
-    public static void A(this RequestBase request, Stream body) { request.Body = body; }
 
     public static DateTime GetDate(this RequestBase request) { return request.Timestamp; }
     public static DateTime DateTime(this RequestBase request) { return request.Timestamp; }
-    public static DateTime a(this RequestBase request) { return request.Timestamp; }
     public static void SetDateTime(this RequestBase request, DateTime time) { request.Timestamp = time; }
 
     public static string Resource(this RequestBase request) { return request.Prefix; }
-    public static string A(this RequestBase request) { return request.Prefix; }
     public static void SetResource(this RequestBase request, string path) { request.Prefix = path; }
-    public static void A(this RequestBase request, string path) { request.Prefix = path; }
 
     public static string GetDomain(this RequestBase request) { return request.Host; }
-    public static string w(this RequestBase request) { return request.Host; }
 
     public static void SetRequestStyle(this RequestBase request, RequestStyle style) { request.Style = style; }
     public static void SetCancelable(this RequestBase request, CancelToken token) { request.CancelToken = token; }
-    public static void A(this RequestBase request, CancelToken token) { request.CancelToken = token; }
-    public static void A(this RequestBase request, bool compressed) { request.IsCompressed = compressed; }
-    public static void A(this RequestBase request, RequestThrottle throttle) { request.Throttle = throttle; }
+    public static void SetCompressed(this RequestBase request, bool compressed) { request.IsCompressed = compressed; }
+    public static void SetThrottle(this RequestBase request, RequestThrottle throttle) { request.Throttle = throttle; }
 
     public static Stream GetResponseStream(this HttpResponseWrapper response) { return response.ContentStream; }
     public static Stream Data(this HttpResponseWrapper response) { return response.ContentStream; }
-    public static Stream a(this HttpResponseWrapper response) { return response.ContentStream; }
     public static WebResponse GetResponse(this HttpResponseWrapper response) { return response.Response; }
-    public static WebResponse A(this HttpResponseWrapper response) { return response.Response; }
     public static string ReadResponseText(this HttpResponseWrapper response) { return response.ReadText(); }
     public static void Close(this HttpResponseWrapper response) { response.Close2(); }
 
