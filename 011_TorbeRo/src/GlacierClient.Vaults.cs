@@ -112,10 +112,10 @@ public partial class GlacierClient
         request.b().Sort(string.CompareOrdinal);
 
         request.Query = dict.a();
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb1);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb1);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
 
         using (HttpResponseWrapper response = IssueAwsRequest(request))
         using (TextReader reader = new StreamReader(new BufferedStream(response.GetResponseStream())))

@@ -75,7 +75,7 @@ public partial class GlacierClient : DefaultHttpClient
 
         try
         {
-            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(this.UriStart + ((RequestBase)request).GetDomain());
+            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(this.UriStart + request.GetDomain());
 
             // Each thread gets its own connection group, so pooled keep-alive connections are
             // never shared between threads that probe the server time at once.
@@ -106,7 +106,7 @@ public partial class GlacierClient : DefaultHttpClient
         }
         catch (Exception)
         {
-            LogFacade.WarnFormat5(StringTable.GetString85(), ((RequestBase)request).GetDomain());
+            LogFacade.WarnFormat5(StringTable.GetString85(), request.GetDomain());
         }
 
         return haveDate;
@@ -140,12 +140,12 @@ public partial class GlacierClient : DefaultHttpClient
     /// </summary>
     private HttpResponseWrapper IssueAwsRequest(GlacierRequest request)
     {
-        ((RequestBase)request).SetThrottle(requestThrottler);
-        if (((RequestBase)request).GetHeaders() == null)
+        request.SetThrottle(requestThrottler);
+        if (request.GetHeaders() == null)
         {
-            ((RequestBase)request).SetHeaders(new CaseInsensitiveDictionary(false));
+            request.SetHeaders(new CaseInsensitiveDictionary(false));
         }
-        ((Dictionary<string, string>)((RequestBase)request).GetHeaders())[StringTable.GetString982()] = StringTable.GetString983();
+        ((Dictionary<string, string>)request.GetHeaders())[StringTable.GetString982()] = StringTable.GetString983();
 
         try
         {
@@ -385,13 +385,13 @@ public partial class GlacierClient : DefaultHttpClient
         // The order matters: the canonical request feeds the string to sign, the key is derived
         // from that, and the authorization header is built from the key. Reordering these steps
         // breaks the signature.
-        String canonicalRequest = SigV4Signer.BuildCanonicalRequest(headers, request.b(), ((RequestBase)request).GetMethod(), parameters.Resource(), parameters.GetDomain(), fileHash, false);
+        String canonicalRequest = SigV4Signer.BuildCanonicalRequest(headers, request.b(), request.GetMethod(), parameters.Resource(), parameters.GetDomain(), fileHash, false);
 
-        String stringToSign = SigV4Signer.BuildStringToSignPrefix(((RequestBase)request).GetDate(), request.a(), canonicalRequest, StringTable.GetString988());
+        String stringToSign = SigV4Signer.BuildStringToSignPrefix(request.GetDate(), request.a(), canonicalRequest, StringTable.GetString988());
 
-        String signingKey = SigV4Signer.ComputeSignature(m_signatureKey, stringToSign, ((RequestBase)request).GetDate(), request.a(), StringTable.GetString988());
+        String signingKey = SigV4Signer.ComputeSignature(m_signatureKey, stringToSign, request.GetDate(), request.a(), StringTable.GetString988());
 
-        String signature = SigV4Signer.BuildAuthorizationHeader(headers, signingKey, m_accessKeyID, ((RequestBase)request).GetDate(), request.a(), StringTable.GetString988());
+        String signature = SigV4Signer.BuildAuthorizationHeader(headers, signingKey, m_accessKeyID, request.GetDate(), request.a(), StringTable.GetString988());
 
         // All intermediate signing values are stored on the request so they remain available after
         // the call.
@@ -450,8 +450,8 @@ public partial class GlacierClient : DefaultHttpClient
         // The region must be a key in the settings map. The same entry supplies the request's
         // endpoint data.
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb1);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb1);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
 
         // Without a range the whole output is requested and a 200 is expected.
@@ -459,10 +459,10 @@ public partial class GlacierClient : DefaultHttpClient
         {
             var headers = new CaseInsensitiveDictionary(false);
             headers[HeaderNames.HeaderKey36] = byteRange.C();
-            ((RequestBase)request).SetHeaders(headers);
+            request.SetHeaders(headers);
         }
 
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
 
         var response = IssueAwsRequest(request);
 
@@ -527,10 +527,10 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString994();
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb5);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb5);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
 
         // encoding content
         var input = new JsonBuilder();
@@ -544,8 +544,8 @@ public partial class GlacierClient : DefaultHttpClient
             headers[HeaderNames.HeaderKey13] = Convert.ToString(inputStream.Length);
 
             request.a(ByteFormatter.A(inputStream));
-            ((RequestBase)request).SetBody(inputStream);
-            ((RequestBase)request).SetHeaders(headers);
+            request.SetBody(inputStream);
+            request.SetHeaders(headers);
 
             using (var response = IssueAwsRequest(request))
             {
@@ -572,12 +572,12 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb3);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb3);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
         request.a(ByteFormatter.A(inputStream));
-        ((RequestBase)request).SetCompressed(false);
+        request.SetCompressed(false);
 
         var headers = new CaseInsensitiveDictionary(false);
         headers[StringTable.GetString998()] = ByteFormatter.b(partChecksum);
@@ -589,8 +589,8 @@ public partial class GlacierClient : DefaultHttpClient
         headers[HeaderNames.HeaderKey17] = String.Format(StringTable.GetString999(), streamOffset, streamOffset + length - 1, rangeHasLength ? Convert.ToString(totalLength) : StringTable.Hh());
         headers[HeaderNames.HeaderKey18] = ContentTypes.eJ;
 
-        ((RequestBase)request).SetHeaders(headers);
-        ((RequestBase)request).SetBody(inputStream);
+        request.SetHeaders(headers);
+        request.SetBody(inputStream);
 
         // The response is not needed, so it is disposed at once to release the connection.
         using (IssueAwsRequest(request))
@@ -631,10 +631,10 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb3);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb3);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -660,10 +660,10 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString1003() + jobId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb2);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb2);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -682,10 +682,10 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb2);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb2);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -708,10 +708,10 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + archiveId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb2);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb2);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -746,13 +746,13 @@ public partial class GlacierClient : DefaultHttpClient
         // The declared length comes from the caller, not from data.
         headers[HeaderNames.HeaderKey13] = Convert.ToString(dataLength);
 
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb5);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb5);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
-        ((RequestBase)request).SetBody(data);
-        ((RequestBase)request).SetHeaders(headers);
-        ((RequestBase)request).SetCompressed(false);
+        request.SetCancelable(callback);
+        request.SetBody(data);
+        request.SetHeaders(headers);
+        request.SetCompressed(false);
 
         // The archive id, checksum and location are all read from the response headers.
         using (var response = IssueAwsRequest(request))
@@ -775,10 +775,10 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString1011();
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb5);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb5);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
 
         var headers = new CaseInsensitiveDictionary(false);
 
@@ -789,7 +789,7 @@ public partial class GlacierClient : DefaultHttpClient
         // The length is sent as its own header, separate from the range description.
         headers[StringTable.GetString1012()] = Convert.ToString(datalength);
 
-        ((RequestBase)request).SetHeaders(headers);
+        request.SetHeaders(headers);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -815,16 +815,16 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb5);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb5);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
 
         var headers = new CaseInsensitiveDictionary(false);
         headers[StringTable.GetString998()] = ByteFormatter.b(treeHash);
         headers[StringTable.GetString1015()] = Convert.ToString(archiveSize);
 
-        ((RequestBase)request).SetHeaders(headers);
+        request.SetHeaders(headers);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -893,10 +893,10 @@ public partial class GlacierClient : DefaultHttpClient
         var uri = StringTable.GetString991() + vaultName + StringTable.GetString992() + jobId;
 
         var request = new GlacierRequest(m_generalOptions.a()[vaultRegion]);
-        ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb1);
-        ((RequestBase)request).SetResource(uri);
+        request.SetMethod(FormatValidator.AllowedVerb1);
+        request.SetResource(uri);
         request.A(m_generalOptions.a()[vaultRegion].B());
-        ((RequestBase)request).SetCancelable(callback);
+        request.SetCancelable(callback);
 
         using (var response = IssueAwsRequest(request))
         {
@@ -994,10 +994,10 @@ public partial class GlacierClient : DefaultHttpClient
             var uri = StringTable.GetString991() + vaultName + StringTable.GetString997() + uploadId;
 
             request.Query = dict.a();
-            ((RequestBase)request).SetMethod(FormatValidator.AllowedVerb1);
-            ((RequestBase)request).SetResource(uri);
+            request.SetMethod(FormatValidator.AllowedVerb1);
+            request.SetResource(uri);
             request.A(m_generalOptions.a()[vaultRegion].B());
-            ((RequestBase)request).SetCancelable(callback);
+            request.SetCancelable(callback);
 
             using (var response = IssueAwsRequest(request))
             {
