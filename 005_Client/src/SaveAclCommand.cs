@@ -121,9 +121,9 @@ public class SaveAclCommand : CommandBase
 			{
 				CloudClientACL.Replace(Settings.Acl, (CloudClientACL)this.Tag);
 			}
-			else if (this.Tag is gp)
+			else if (this.Tag is AclEdit)
 			{
-				CloudClientACL.Replace(Settings.Acl, (gp)this.Tag);
+				CloudClientACL.Replace(Settings.Acl, (AclEdit)this.Tag);
 			}
 			// Saved for every Tag type. An unmatched type saves the ACL unchanged.
 			Settings.Acl.Save();

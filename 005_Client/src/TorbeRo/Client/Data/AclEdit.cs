@@ -7,11 +7,11 @@ namespace TorbeRo.Client.Data
     /// An edited access list to merge into an item's list (CloudClientACL.Replace): the entries by
     /// principal name; principals missing from it are removed.
     /// </summary>
-    internal class gp
+    internal class AclEdit
     {
-        private readonly Dictionary<string, gQ> entries = new Dictionary<string, gQ>();
+        private readonly Dictionary<string, AclEditEntry> entries = new Dictionary<string, AclEditEntry>();
 
-        internal Dictionary<string, gQ> a()
+        internal Dictionary<string, AclEditEntry> Entries()
         {
             return entries;
         }
@@ -19,7 +19,7 @@ namespace TorbeRo.Client.Data
         /// <summary>
         /// True when the principal of that name is to be removed: it is not in the edited list.
         /// </summary>
-        internal bool A(string name)
+        internal bool IsRemoved(string name)
         {
             return !entries.ContainsKey(name);
         }
@@ -28,12 +28,12 @@ namespace TorbeRo.Client.Data
     /// <summary>
     /// One edited entry: the principal and each right as 0 (leave as it is) or 1 (grant).
     /// </summary>
-    internal class gQ
+    internal class AclEditEntry
     {
         private readonly ACLPrincipal principal;
         private readonly int fullControl, write, read, readAcp, writeAcp;
 
-        internal gQ(ACLPrincipal principal, int fullControl, int write, int read, int readAcp, int writeAcp)
+        internal AclEditEntry(ACLPrincipal principal, int fullControl, int write, int read, int readAcp, int writeAcp)
         {
             this.principal = principal;
             this.fullControl = fullControl;
@@ -43,11 +43,11 @@ namespace TorbeRo.Client.Data
             this.writeAcp = writeAcp;
         }
 
-        internal ACLPrincipal F() { return principal; }
-        internal int a() { return fullControl; }
-        internal int B() { return write; }
-        internal int b() { return read; }
-        internal int c() { return readAcp; }
-        internal int C() { return writeAcp; }
+        internal ACLPrincipal Principal() { return principal; }
+        internal int FullControl() { return fullControl; }
+        internal int Write() { return write; }
+        internal int Read() { return read; }
+        internal int ReadAcp() { return readAcp; }
+        internal int WriteAcp() { return writeAcp; }
     }
 }

@@ -123,41 +123,41 @@ namespace TorbeRo.Client.Security
         /// Merges a remote list into oldACL: unknown principals are added, known ones have single
         /// rights overwritten, and then names reported by the proxy are removed.
         /// </summary>
-        internal static void Replace(CloudClientACL oldACL, gp aclProxy)
+        internal static void Replace(CloudClientACL oldACL, AclEdit aclProxy)
         {
-            foreach (KeyValuePair<string, gQ> item in aclProxy.a())
+            foreach (KeyValuePair<string, AclEditEntry> item in aclProxy.Entries())
             {
-                ACLPrincipal principal = item.Value.F();
+                ACLPrincipal principal = item.Value.Principal();
                 if (!oldACL.Exists(principal.Name)) //add new ace
                 {
                     // A new entry gets a right only when its value is exactly 1; any other value,
                     // including 2 or more, leaves that right false.
-                    oldACL.AddPrincipal(principal, item.Value.a() == 1, item.Value.B() == 1, item.Value.b() == 1,
-                                        item.Value.c() == 1, item.Value.C() == 1);
+                    oldACL.AddPrincipal(principal, item.Value.FullControl() == 1, item.Value.Write() == 1, item.Value.Read() == 1,
+                                        item.Value.ReadAcp() == 1, item.Value.WriteAcp() == 1);
                 }
                 else
                 {
                     // Only values of 1 or above overwrite an existing right, so 0 or a negative
                     // value keeps the local setting; 1 sets it true, and 2 also converts to true.
-                    if (1 <= item.Value.b())
+                    if (1 <= item.Value.Read())
                     {
-                        oldACL.m_internalList[principal.Name].Read = Convert.ToBoolean(item.Value.b());
+                        oldACL.m_internalList[principal.Name].Read = Convert.ToBoolean(item.Value.Read());
                     }
-                    if (1 <= item.Value.B())
+                    if (1 <= item.Value.Write())
                     {
-                        oldACL.m_internalList[principal.Name].Write = Convert.ToBoolean(item.Value.B());
+                        oldACL.m_internalList[principal.Name].Write = Convert.ToBoolean(item.Value.Write());
                     }
-                    if (1 <= item.Value.c())
+                    if (1 <= item.Value.ReadAcp())
                     {
-                        oldACL.m_internalList[principal.Name].ReadACP = Convert.ToBoolean(item.Value.c());
+                        oldACL.m_internalList[principal.Name].ReadACP = Convert.ToBoolean(item.Value.ReadAcp());
                     }
-                    if (1 <= item.Value.C())
+                    if (1 <= item.Value.WriteAcp())
                     {
-                        oldACL.m_internalList[principal.Name].WriteACP = Convert.ToBoolean(item.Value.C());
+                        oldACL.m_internalList[principal.Name].WriteACP = Convert.ToBoolean(item.Value.WriteAcp());
                     }
-                    if (1 <= item.Value.a())
+                    if (1 <= item.Value.FullControl())
                     {
-                        oldACL.m_internalList[principal.Name].FullControl = Convert.ToBoolean(item.Value.a());
+                        oldACL.m_internalList[principal.Name].FullControl = Convert.ToBoolean(item.Value.FullControl());
                     }
                 }
 
@@ -173,7 +173,7 @@ namespace TorbeRo.Client.Security
 
                 foreach (var itemToRemove in itemsToRemove)
                 {
-                    if (aclProxy.A(itemToRemove))
+                    if (aclProxy.IsRemoved(itemToRemove))
                     {
                         oldACL.RemovePrincipal(itemToRemove);
                     }
