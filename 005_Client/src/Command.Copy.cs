@@ -21,8 +21,8 @@ public class CopyCommand : CommandBase, IQueueItemSerializer {
     if (file != null) {
       IScheduleEntry entry = file as IScheduleEntry;
       if (entry != null) {
-        // A schedule entry's enabled flag sets the worker's paused state at construction.
-        Worker.SetPaused(entry.IsEnabled);
+        // A schedule entry's enabled flag sets the worker's scheduled state at construction.
+        Worker.SetScheduled(entry.IsEnabled);
       }
     }
   }
@@ -105,7 +105,7 @@ public class CopyCommand : CommandBase, IQueueItemSerializer {
     CommandCopyQueueSerializationItem item = (CommandCopyQueueSerializationItem)serializationItem;
     item.Source = Settings.CreateSaveObject();
     item.Target = Policy.CreateSaveObject();
-    item.IdleMode = Worker.Paused();
+    item.IdleMode = Worker.IsScheduled();
   }
 
   /// <summary>

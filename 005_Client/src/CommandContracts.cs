@@ -75,8 +75,8 @@ public interface IWorkItem {
 	void SetCompleted(ActionHandler handler);
 	void AddStateChangedListener(EventHandler handler);
 	void RemoveStateChangedListener(EventHandler handler);
-	bool Paused();
-	void SetPaused(bool paused);
+	bool IsScheduled();
+	void SetScheduled(bool scheduled);
 }
 
 /// <summary>

@@ -754,7 +754,7 @@ public class CommandQueueManager
     }
 
     /// <summary>
-    /// Returns true only when the item was handed to its paused worker to run idly; such items are
+    /// Returns true only when the item was handed to its scheduled worker to run idly; such items are
     /// not grouped by Enqueue.
     /// </summary>
     private bool RegisterItem(QueueItem item)
@@ -816,7 +816,7 @@ public class CommandQueueManager
                 {
                     item.Idled += new EventHandler(this.OnItemIdled);
                     item.Interrupted += new EventHandler(this.OnItemInterrupted);
-                    if (worker.Paused())
+                    if (worker.IsScheduled())
                     {
                         item.Status = QueueItemStatus.RunningIdly;
                         worker.Execute();
@@ -999,7 +999,7 @@ public class CommandQueueManager
     }
     /// <summary>
     /// With rerun set, registration is skipped because the items are already queued with handlers
-    /// attached; only paused workers are restarted.
+    /// attached; only scheduled workers are restarted.
     /// </summary>
     private void Enqueue(List<QueueItem> items, bool rerun)
     {
@@ -1022,7 +1022,7 @@ public class CommandQueueManager
                 bool wasSuspended = false;
 
                 var backup = item.Command.Worker;
-                if (backup != null && backup.Paused())
+                if (backup != null && backup.IsScheduled())
                 {
                     item.Status = QueueItemStatus.RunningIdly;
                     backup.Execute();

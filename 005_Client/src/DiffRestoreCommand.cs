@@ -96,8 +96,8 @@ public class DiffRestoreCommand : CommandBase {
             // The command runs on a timer task whose next delay comes from the pending source
             // timers.
             base.SetExecutionContext(new TimerTask(this));
-            // Paused is cleared after the task is attached.
-            this.Worker.SetPaused(false);
+            // The scheduled flag is cleared after the task is attached.
+            this.Worker.SetScheduled(false);
             ((ITimedWorkItem)this.Worker).AddTimestampListener(new System.EventHandler<CountChangedEventArgs>(this.OnIntervalRequested));
 
             this.AddCancelledHandler(new System.EventHandler(this.OnStopped));

@@ -213,9 +213,9 @@ public class QueueItem
         try
         {
             IWorkItem provider = Command.Worker;
-            // A paused worker is continued in place; otherwise the command is reset and the item
+            // A scheduled worker is continued in place; otherwise the command is reset and the item
             // queued again as Awaiting.
-            if (provider != null && provider.Paused())
+            if (provider != null && provider.IsScheduled())
             {
                 Status = QueueItemStatus.RunningIdly;
                 provider.Execute();

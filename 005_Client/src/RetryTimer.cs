@@ -33,7 +33,7 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
     /// Folder settings and files that are not schedule entries always report false, whatever the
     /// stored flag.
     /// </summary>
-    public bool Paused()
+    public bool IsScheduled()
     {
         if (Command().Settings is StorageFolder)
         {
@@ -48,12 +48,12 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
                 return false;
             }
         }
-        return paused;
+        return scheduled;
     }
 
-    public void SetPaused(bool b)
+    public void SetScheduled(bool b)
     {
-        paused = b;
+        scheduled = b;
     }
 
     /// <summary>
@@ -133,8 +133,8 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
             IScheduleEntry entry = file as IScheduleEntry;
             if (entry != null)
             {
-                // Initial paused value mirrors the schedule entry's enabled state.
-                paused = entry.IsEnabled;
+                // Initial scheduled value mirrors the schedule entry's enabled state.
+                scheduled = entry.IsEnabled;
             }
         }
     }
@@ -152,7 +152,7 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
             obj = syncRoot;
             Monitor.Enter(obj, ref flag);
             active = false;
-            SetPaused(false);
+            SetScheduled(false);
             if (timer != null)
             {
                 // Period -1 on both arguments disables the timer.
@@ -179,7 +179,7 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
     /// </summary>
     public DateTime Timestamp()
     {
-        if (Paused() && active)
+        if (IsScheduled() && active)
         {
             return timestamp;
         }
@@ -240,7 +240,7 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
             // Completed is optional here, unlike in Complete, so a missing handler does not throw
             // from the timer thread.
             active = false;
-            SetPaused(false);
+            SetScheduled(false);
             Command().SetLastError(ex);
             if (Completed() != null)
             {
@@ -306,7 +306,7 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
             // controls every later run.
             this.timer = new Timer(new TimerCallback(this.OnTimer));
             this.active = true;
-            this.SetPaused(true);
+            this.SetScheduled(true);
             this.timestamp = DateTime.UtcNow;
             this.timer.Change(0, -1);
         }
@@ -335,7 +335,7 @@ public class RetryTimer : ITimedWorkItem, IWorkItem
 
     private object syncRoot = new object();
 
-    private volatile bool paused;
+    private volatile bool scheduled;
 
     private Timer timer;
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Wraps a command with running and paused flags guarded by SyncRoot; the completion callback is
+/// Wraps a command with running and scheduled flags guarded by SyncRoot; the completion callback is
 /// required when stopping.
 /// </summary>
 public class TaskBase : IWorkItem {
@@ -7,7 +7,7 @@ public class TaskBase : IWorkItem {
     private CommandBase command;
     private bool isActive;
     private ActionHandler completed;
-    private bool isPaused;
+    private bool isScheduled;
 
     protected CommandBase GetCommand() {
         return this.command;
@@ -45,7 +45,7 @@ public class TaskBase : IWorkItem {
                 return;
             }
             SetRunning(false);
-            SetPaused(false);
+            SetScheduled(false);
             OnStopping();
             // A missing completion callback throws after the flags are already cleared, leaving
             // the task stopped.
@@ -102,9 +102,9 @@ public class TaskBase : IWorkItem {
             }
             OnStarting();
             SetRunning(true);
-            // Paused is set to true on start; TimerTask reads this flag as "scheduled" when
+            // The scheduled flag is set on start; TimerTask reads it when
             // reporting its next run time.
-            SetPaused(true);
+            SetScheduled(true);
         } finally {
             if (flag) {
                 System.Threading.Monitor.Exit(lockObj);
@@ -145,11 +145,11 @@ public class TaskBase : IWorkItem {
         } while (eventHandler != eventHandler2);
     }
 
-    public bool Paused() {
-        return this.isPaused;
+    public bool IsScheduled() {
+        return this.isScheduled;
     }
 
-    public void SetPaused(bool b) {
-        this.isPaused = b;
+    public void SetScheduled(bool b) {
+        this.isScheduled = b;
     }
 }

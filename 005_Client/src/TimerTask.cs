@@ -101,7 +101,7 @@ public class TimerTask : TaskBase, ITimedWorkItem, IWorkItem
         catch (System.Exception ex)
         {
             SetRunning(false);
-            SetPaused(false);
+            SetScheduled(false);
             this.GetCommand().SetLastError(ex);
             if (this.Completed() != null)
             {
@@ -124,7 +124,7 @@ public class TimerTask : TaskBase, ITimedWorkItem, IWorkItem
     public System.DateTime Timestamp()
     {
         // Not running or not scheduled sorts last as DateTime.MaxValue.
-        if (!this.Paused() || !this.IsActive())
+        if (!this.IsScheduled() || !this.IsActive())
         {
             return DateTime.MaxValue;
         }

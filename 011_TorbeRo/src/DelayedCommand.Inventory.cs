@@ -62,6 +62,6 @@ public partial class DelayedCommand
         item.Instance = GetVault().GetAccountSettings().GetSettings().Name;
         item.AbsolutePath = GetVault().FullPath;
         item.JobID = retriever != null && retriever.GetJob() != null ? retriever.GetJob().Location : null;
-        item.IdleMode = Worker.Paused();
+        item.IdleMode = Worker.IsScheduled();
     }
 }

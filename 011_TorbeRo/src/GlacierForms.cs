@@ -38,9 +38,9 @@ internal static class GlacierForms
     public static void A(this CountChangedEventArgs e, int? delay) { e.Count(delay); }
     public static int? A(this CountChangedEventArgs e) { return e.Count(); }
 
-    // 005's work item of a command: BU(paused) whether it runs first (idle), BR() starts it,
+    // 005's work item of a command: BU(scheduled) whether it runs first (idle), BR() starts it,
     // Bq() whether it runs, BW(handler) asks a timed one for its next delay.
-    public static void BU(this IWorkItem worker, bool paused) { worker.SetPaused(paused); }
+    public static void BU(this IWorkItem worker, bool scheduled) { worker.SetScheduled(scheduled); }
     public static void BR(this IWorkItem worker) { worker.Execute(); }
     public static bool Bq(this IWorkItem worker) { return worker.IsActive(); }
     public static void BW(this ITimedWorkItem worker, EventHandler<CountChangedEventArgs> handler) { worker.AddTimestampListener(handler); }
@@ -52,11 +52,11 @@ internal static class GlacierForms
     public static void j(this CommandQueueManager queue) { queue.Cancel(); }
 
     // 005's command: GetContext() its parameters, GetOwner() its item, GetOptions() its target
-    // folder, BU(paused) whether its work item runs first.
+    // folder, BU(scheduled) whether its work item runs first.
     public static OperationParams GetContext(this CommandBase command) { return command.Status; }
     public static CloudNode GetOwner(this CommandBase command) { return command.Settings; }
     public static StorageFolder GetOptions(this CommandBase command) { return command.Policy; }
-    public static void BU(this CommandBase command, bool paused) { command.Worker.SetPaused(paused); }
+    public static void BU(this CommandBase command, bool scheduled) { command.Worker.SetScheduled(scheduled); }
 
     // 005's operation parameters: the state they belong to (an upload's resumable state).
     public static OperationState GetTracker(this OperationParams parameters) { return parameters.GetOwner(); }

@@ -56,10 +56,10 @@ namespace TorbeRo.Client.Command.CommandQueue.SerializationItems {
     }
 
     /// <summary>
-    /// Restores the paused state saved by CopyCommand.Serialize.
+    /// Restores the scheduled state saved by CopyCommand.Serialize.
     /// </summary>
     public override void FillQueueSerializable(IQueueItemSerializer qs) {
-      ((CopyCommand)qs).Worker.SetPaused(IdleMode);
+      ((CopyCommand)qs).Worker.SetScheduled(IdleMode);
     }
   }
 }
