@@ -33,7 +33,7 @@ public interface Worker {
 }
 
 namespace TorbeRo.Client {
-	/// <summary>GE calls A() on it.</summary>
+	/// <summary>SignalingCommand calls A() on it.</summary>
 	public interface Hv {
 		void A();
 	}

@@ -1,14 +1,11 @@
 using System.Threading;
 using TorbeRo.Client.Command;
-using fZ = CommandBase;
-using gx = CloudNode;
-using HA = StorageFolder;
 namespace TorbeRo.Client {
-    public class GE: fZ {
-        public GE(gx child, HA parent) : base(child, parent) {
+    public class SignalingCommand: CommandBase {
+        public SignalingCommand(CloudNode child, StorageFolder parent) : base(child, parent) {
         }
-        public GE(object child,  System.Threading.ManualResetEvent initiatorEvent): base(child) {
-            this.A(initiatorEvent);
+        public SignalingCommand(object child,  System.Threading.ManualResetEvent initiatorEvent): base(child) {
+            this.SetInitiatorEvent(initiatorEvent);
         }
         protected override void Execute()
         {
@@ -21,24 +18,24 @@ namespace TorbeRo.Client {
             SignalInitiator();
         }
         #region Properties
-        public System.Threading.ManualResetEvent A() {
-            return this.BJJ;
+        public System.Threading.ManualResetEvent GetInitiatorEvent() {
+            return this.initiatorEvent;
         }
-        public void A(System.Threading.ManualResetEvent value) {
-            this.BJJ = value;
+        public void SetInitiatorEvent(System.Threading.ManualResetEvent value) {
+            this.initiatorEvent = value;
         }
         #endregion
         #region Methods
         #region Private Methods
         private void SignalInitiator() {
             // A null event means no thread is waiting, so nothing is signalled.
-            if ((this.A() != null)) {
-                this.A().Set();
+            if ((this.GetInitiatorEvent() != null)) {
+                this.GetInitiatorEvent().Set();
             }
         }
         #endregion
         #endregion
-        private System.Threading.ManualResetEvent BJJ;
+        private System.Threading.ManualResetEvent initiatorEvent;
 
         /// <summary>
         /// No kind is named: its version's base gave such a command the first kind, Wait.
