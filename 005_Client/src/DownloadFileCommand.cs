@@ -13,7 +13,7 @@ public class DownloadFileCommand : CommandBase
 	/// <summary>
 	/// Gets the target item.
 	/// </summary>
-	public new FileSource GetEncryptionSettings()
+	public FileSource GetSourceItem()
 	{
 		return this.targetItem;
 	}
@@ -29,7 +29,7 @@ public class DownloadFileCommand : CommandBase
 	/// <summary>
 	/// Gets the offset.
 	/// </summary>
-	public new long GetUseCompression()
+	public long GetStartOffset()
 	{
 		return this.startOffset;
 	}
@@ -45,7 +45,7 @@ public class DownloadFileCommand : CommandBase
 	/// <summary>
 	/// Gets the length.
 	/// </summary>
-	public new long IsPending()
+	public long GetLength()
 	{
 		return this.length;
 	}
@@ -142,10 +142,10 @@ public class DownloadFileCommand : CommandBase
 		{
 			// A handle is opened only when none was supplied, using the stored offset, length and
 			// progress handler.
-			transfer = ((IRangeStreamSource)source).OpenRange(this.GetUseCompression(), this.IsPending(), this.GetProgressHandler());
+			transfer = ((IRangeStreamSource)source).OpenRange(this.GetStartOffset(), this.GetLength(), this.GetProgressHandler());
 		}
 		// The download is saved into the target item with the given modified time.
-		this.GetEncryptionSettings().WriteSmartStream(transfer, transfer.Length, this.GetModifiedTime(), this);
+		this.GetSourceItem().WriteSmartStream(transfer, transfer.Length, this.GetModifiedTime(), this);
 	}
 
 	private FileSource targetItem;

@@ -17,10 +17,10 @@ internal class EncryptFileCommand : CommandBase
 	/// Gets a value indicating if encryption is with usage of chunk encryption.
 	/// </summary>
 	/// <returns></returns>
-	public new bool GetEncryptionSettings()
+	public bool HasEncryptionInfo()
 	{
 		// True when chunk encryption info has been set.
-		return (IsPending() != null);
+		return (GetEncryptionInfo() != null);
 	}
 
 	/// <summary>
@@ -47,7 +47,7 @@ internal class EncryptFileCommand : CommandBase
 	/// Gets chunk encryption info.
 	/// </summary>
 	/// <returns></returns>
-	public new ChunkEncryptionInfo IsPending()
+	public ChunkEncryptionInfo GetEncryptionInfo()
 	{
 		return encryptionInfo;
 	}
@@ -114,21 +114,21 @@ internal class EncryptFileCommand : CommandBase
 					byte[] iv = null;
 					// The key is derived only when chunk encryption info is present. The key size
 					// comes from that info.
-					if (GetEncryptionSettings())
+					if (HasEncryptionInfo())
 					{
-						algorithm = IsPending().Algo;
-						key = CryptoHelper.DeriveKey(GetPassword(), IsPending().KeySize);
-						iv = IsPending().IV;
+						algorithm = GetEncryptionInfo().Algo;
+						key = CryptoHelper.DeriveKey(GetPassword(), GetEncryptionInfo().KeySize);
+						iv = GetEncryptionInfo().IV;
 					}
 
-					if (GetEncryptionSettings() && GetUseCompression())
+					if (HasEncryptionInfo() && GetUseCompression())
 					{
 						// Decryption wraps the file and decompression wraps the decrypted stream.
 						// This is the reverse of compress-then-encrypt.
 						destStream = new ChunkCipherStream(sourceFileStream, algorithm, key, iv);
 						destStream = new GZipDecodeStream(destStream);
 					}
-					else if (GetEncryptionSettings())
+					else if (HasEncryptionInfo())
 					{
 						destStream = new ChunkCipherStream(sourceFileStream, algorithm, key, iv);
 					}

@@ -15,7 +15,7 @@ public class SaveAclCommand : CommandBase
 	/// Gets the wait event.
 	/// </summary>
 	/// <returns></returns>
-	public new ManualResetEvent GetEncryptionSettings()
+	public ManualResetEvent GetWaitEvent()
 	{
 		return waitEvent;
 	}
@@ -33,7 +33,7 @@ public class SaveAclCommand : CommandBase
 	/// Gets the completion event.
 	/// </summary>
 	/// <returns></returns>
-	public new ManualResetEvent GetUseCompression()
+	public ManualResetEvent GetCompletionEvent()
 	{
 		return completionEvent;
 	}
@@ -153,8 +153,8 @@ public class SaveAclCommand : CommandBase
 	private void WaitForSignal()
 	{
 		// A null wait event means no waiting.
-		if (GetEncryptionSettings() != null)
-			GetEncryptionSettings().WaitOne();
+		if (GetWaitEvent() != null)
+			GetWaitEvent().WaitOne();
 	}
 
 	/// <summary>
@@ -162,8 +162,8 @@ public class SaveAclCommand : CommandBase
 	/// </summary>
 	private void SignalCompletion()
 	{
-		if (GetUseCompression() != null)
-			GetUseCompression().Set();
+		if (GetCompletionEvent() != null)
+			GetCompletionEvent().Set();
 	}
 
 	private ManualResetEvent waitEvent;

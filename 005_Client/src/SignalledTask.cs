@@ -34,7 +34,7 @@ public class SignalledTask : CommandBase
         SignalCompletion();
     }
 
-    public ManualResetEvent GetEncryptionSettings()
+    public ManualResetEvent GetSignalEvent()
     {
         return SignalEvent;
     }
@@ -47,11 +47,11 @@ public class SignalledTask : CommandBase
     private void SignalCompletion()
     {
         // Without an attached event, completion is not signalled.
-        if (GetEncryptionSettings() != null)
+        if (GetSignalEvent() != null)
         {
             // A manual-reset event stays set, releasing every current and later waiter until
             // something resets it.
-            GetEncryptionSettings().Set();
+            GetSignalEvent().Set();
         }
     }
 
