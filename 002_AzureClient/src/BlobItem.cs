@@ -740,7 +740,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IUploader, IRangeStrea
         }
         base.RemoveSystemHeaders(target);
 
-        EncryptionSettings encryptionSettings = sync == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings : ((CommandBase)sync).Reset();
+        EncryptionSettings encryptionSettings = sync == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings : ((CommandBase)sync).GetEncryptionSettings();
         bool useCompression = sync == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.UseCompression : ((CommandBase)sync).GetUseCompression();
 
         bool pageBlob = false;

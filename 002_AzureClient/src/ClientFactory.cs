@@ -56,7 +56,7 @@ public class ClientFactory
             throw new Exception(Localization.ServiceNames.Br() + settings.GetType());
 
         }
-        EncryptionSettings encryptionSettings = sync == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings : ((CommandBase)sync).Reset();
+        EncryptionSettings encryptionSettings = sync == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings : ((CommandBase)sync).GetEncryptionSettings();
         // A missing encryption settings object is replaced by a default one. A null password is
         // then filled from the global decryption password, which changes the settings object
         // obtained from the options or the context.

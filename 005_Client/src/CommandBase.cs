@@ -106,7 +106,7 @@ public abstract class CommandBase : ResumableRangeTracker, ICloudObject {
   /// <summary>
   /// Falls back to the global advanced options when no per-command encryption settings were set.
   /// </summary>
-  public new EncryptionSettings Reset() {
+  public EncryptionSettings GetEncryptionSettings() {
     return encryptionSettings ??
       ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings;
   }

@@ -227,7 +227,7 @@ public class GoogleConnection : StorageConnection
 			ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.ChunkTransparency);
 
 		EncryptionSettings encryption = storageQuerySettings == null ? ClientEnvironment.Instance().GetGlobalOptions().AdvancedOptions.EncryptionSettings :
-			((CommandBase)storageQuerySettings).Reset();
+			((CommandBase)storageQuerySettings).GetEncryptionSettings();
 
 		if (encryption == null)
 		{

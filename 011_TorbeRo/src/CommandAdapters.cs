@@ -32,7 +32,6 @@ public abstract class S3CommandBase : CommandBase
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
@@ -67,7 +66,6 @@ public abstract class TransferCommandBase : CopyCommand
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
@@ -96,7 +94,6 @@ public abstract class SyncCommandBase : SyncCopyCommand
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
@@ -127,7 +124,6 @@ public abstract class AclCommandBase : UploadCommand
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
@@ -153,7 +149,6 @@ public abstract class CopyCommandBase : MoveCommand
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }
@@ -213,7 +208,6 @@ public class PermissionTask : SaveAclCommand
     protected void SetResult(object result) { SetTag2(result); }
     public HeaderSet GetHeaders() { return Headers; }
     public CopySettings GetTransferOptions() { return Status as CopySettings; }
-    public EncryptionSettings GetEncryptionSettings() { return ((CommandBase)this).Reset(); }
     /// <summary>Prepares the command before it is queued; the command itself by default.</summary>
     public virtual ICloudObject Prepare() { return this; }
     public virtual bool IsTransactional() { return false; }

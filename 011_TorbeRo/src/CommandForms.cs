@@ -37,7 +37,6 @@ internal static class CommandForms
     }
 
     // CommandBase
-    public static EncryptionSettings GetEncryptionSettings(this CommandBase command) { return command.Reset(); }
     public static UserResponseHandler GetOverwriteQuestion(this CommandBase command) { return command.GetStrategy(); }
     public static void SetTransferLink(this CommandBase command, CommandObserver observer) { command.SetObserver(observer); }
 
