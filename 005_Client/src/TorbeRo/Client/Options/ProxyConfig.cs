@@ -4,7 +4,7 @@ namespace TorbeRo.Client.Options
 {
 	/// <summary>
 	/// The proxy the clients' HTTP requests go through: none, the system's default proxy, or a given
-	/// address and port, with or without credentials. E() applies it to the requests made from then
+	/// address and port, with or without credentials. Apply() applies it to the requests made from then
 	/// on.
 	/// </summary>
 	public class ProxyConfig
@@ -19,34 +19,34 @@ namespace TorbeRo.Client.Options
 		private string password;
 
 		/// <summary>Use a proxy.</summary>
-		public void A(bool value) { useProxy = value; }
+		public void SetUseProxy(bool value) { useProxy = value; }
 
 		/// <summary>Use the system's default proxy.</summary>
-		public void a(bool value) { useDefault = value; }
+		public void SetUseDefault(bool value) { useDefault = value; }
 
-		public void A(string value) { address = value; }
+		public void SetAddress(string value) { address = value; }
 
-		public void A(int value) { port = value; }
+		public void SetPort(int value) { port = value; }
 
 		/// <summary>Use the credentials below with the proxy.</summary>
-		public void B(bool value) { useAuthentication = value; }
+		public void SetUseAuthentication(bool value) { useAuthentication = value; }
 
-		public void a(string value) { user = value; }
+		public void SetUser(string value) { user = value; }
 
-		public void b(string value) { domain = value; }
+		public void SetDomain(string value) { domain = value; }
 
-		public void B(string value) { password = value; }
+		public void SetPassword(string value) { password = value; }
 
-		public bool A() { return useProxy; }
+		public bool GetUseProxy() { return useProxy; }
 
-		public bool a() { return useDefault; }
+		public bool GetUseDefault() { return useDefault; }
 
-		public bool C() { return useAuthentication; }
+		public bool GetUseAuthentication() { return useAuthentication; }
 
 		/// <summary>
 		/// Sets the default proxy of the process's web requests from these values.
 		/// </summary>
-		public void E()
+		public void Apply()
 		{
 			IWebProxy proxy;
 			if (!useProxy)

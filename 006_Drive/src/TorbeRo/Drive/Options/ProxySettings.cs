@@ -134,25 +134,25 @@ namespace TorbeRo.Drive.Options
         }
 
         /// <summary>
-        /// Pushes these values into the shared proxy configuration, then calls E() after logging
+        /// Pushes these values into the shared proxy configuration, then calls Apply() after logging
         /// the applied state.
         /// </summary>
         public void Apply()
         {
             ProxyConfig proxy = ClientEnvironment.Instance().GetGlobalOptions().Proxy;
-            proxy.A(UseProxy);
-            proxy.a(UseDefault);
-            proxy.A(Address);
-            proxy.A(Port);
-            proxy.B(UseAuthentication);
-            proxy.a(User);
-            proxy.b(Domain);
-            proxy.B(Password);
+            proxy.SetUseProxy(UseProxy);
+            proxy.SetUseDefault(UseDefault);
+            proxy.SetAddress(Address);
+            proxy.SetPort(Port);
+            proxy.SetUseAuthentication(UseAuthentication);
+            proxy.SetUser(User);
+            proxy.SetDomain(Domain);
+            proxy.SetPassword(Password);
 
             Logger.A(string.Format("Apply proxy. Use specified proxy settings: {0}, use default proxy: {1}, use specified user credentials: {2}",
-                proxy.A(), proxy.a(), proxy.C()));
+                proxy.GetUseProxy(), proxy.GetUseDefault(), proxy.GetUseAuthentication()));
 
-            proxy.E();
+            proxy.Apply();
         }
     }
 }
