@@ -1,8 +1,8 @@
 #!/usr/bin/env python3
 """Stand-in for the Nirvanix storage service, for tries and tests on this machine only.
 
-Written from what 009_NirvanixClient sends and reads (TorbeRo.NirvanixClient.Nirvanix.jm and
-StorageClient, and the part's reply parsers). It keeps one account's folders and files in memory
+Written from what TorbeRo.NirvanixClient sends and reads (NirvanixConnection and StorageClient in
+TorbeRo.NirvanixClient.Nirvanix, and the part's reply parsers). It keeps one account's folders and files in memory
 and listens on 127.0.0.1 only. The XML element names are the ones the client's parsers read, that
 is the placeholders its string accessors give (e.g. "Resources.xnGetListingResult").
 

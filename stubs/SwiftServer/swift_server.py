@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 """Stand-in for an OpenStack Swift object store with its sign-in service, for tries and tests of
-010_OpenStackClient on this machine only (it listens on 127.0.0.1).
+TorbeRo.OpenStackClient on this machine only (it listens on 127.0.0.1).
 
 Written from what the client (CloudStorageClient, OpenStackTokenProvider, OpenStackAuthBuilder)
 sends and reads; it keeps one account's containers and objects in memory:
