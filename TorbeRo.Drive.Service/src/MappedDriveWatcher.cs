@@ -110,22 +110,22 @@ public class MappedDriveWatcher
     {
         lock (timerLock)
         {
-        if (reloadTimer == null)
-            return;
+            if (reloadTimer == null)
+                return;
 
-        if (worker.IsBusy)
-            return;
+            if (worker.IsBusy)
+                return;
 
-        if (isReloading)
-            return;
+            if (isReloading)
+                return;
 
-        isReloading = true;
-        // Clearing the reference lets the next file change create a new timer; the old timer is
-        // disposed here.
-        reloadTimer.Dispose();
-        reloadTimer = null;
+            isReloading = true;
+            // Clearing the reference lets the next file change create a new timer; the old timer is
+            // disposed here.
+            reloadTimer.Dispose();
+            reloadTimer = null;
 
-        this.worker.RunWorkerAsync();
+            this.worker.RunWorkerAsync();
         }
     }
 

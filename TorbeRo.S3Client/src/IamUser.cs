@@ -755,33 +755,33 @@ public class IamUser : IamEntity, IIamGroup
 			ListUserPoliciesResult requestResult;
 			try
 			{
-			do
-			{
-				requestResult = AwsConnection.ListUserPolicies(GetUserName(), marker, -1);
-				CheckCancel(request);
-
-				if (mUserPolicies == null)
+				do
 				{
-					mUserPolicies = new Dictionary<string, PolicyEntity>();
+					requestResult = AwsConnection.ListUserPolicies(GetUserName(), marker, -1);
+					CheckCancel(request);
+
+					if (mUserPolicies == null)
+					{
+						mUserPolicies = new Dictionary<string, PolicyEntity>();
+					}
+
+					List<PolicyEntity> list = new List<PolicyEntity>();
+
+					foreach (string nameStr in requestResult.PolicyNames)
+					{
+						PolicyEntity data = new UserPolicy(AwsConnection, nameStr, this);
+						data.Deleted += DeleteInlinePolicyEvent;
+
+						mUserPolicies.Add(nameStr, data);
+						list.Add(data);
+					}
+
+					OnInlinePolicyEvent(list, requestResult.IsTruncated);
+
+					marker = requestResult.Marker;
+
 				}
-
-				List<PolicyEntity> list = new List<PolicyEntity>();
-
-				foreach (string nameStr in requestResult.PolicyNames)
-				{
-					PolicyEntity data = new UserPolicy(AwsConnection, nameStr, this);
-					data.Deleted += DeleteInlinePolicyEvent;
-
-					mUserPolicies.Add(nameStr, data);
-					list.Add(data);
-				}
-
-				OnInlinePolicyEvent(list, requestResult.IsTruncated);
-
-				marker = requestResult.Marker;
-
-			}
-			while (requestResult.IsTruncated);
+				while (requestResult.IsTruncated);
 			}
 			catch
 			{
