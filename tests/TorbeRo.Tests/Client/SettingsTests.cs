@@ -98,6 +98,9 @@ namespace TorbeRo.Tests.Client
 
             OpenStackSettings swift = new RackSpaceSettings { UserName = "u", RegionSeparator = "::" };
             Assert.Equal("::", ((OpenStackSettings)swift.Clone()).RegionSeparator);
+
+            NirvanixSettings nirvanix = new NirvanixSettings { UserName = "u", AllowRequesterPay = true };
+            Assert.True(((NirvanixSettings)nirvanix.Clone()).AllowRequesterPay);
         }
     }
 }

@@ -215,6 +215,7 @@ namespace TorbeRo.Client.Options
             this.UseSSL = onion.UseSSL;
             this.RequestStyle = onion.RequestStyle;
             this.ServiceUrl = onion.ServiceUrl;
+            this.AllowRequesterPay = onion.AllowRequesterPay;
             // This assignment is replaced just below by a copy, so the clone never shares the
             // source's collection.
             this.SharedToMe = onion.SharedToMe;
