@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using TorbeRo.Base;
 using TorbeRo.Drive.Options;
 using TorbeRo.Drive.Remote;
 using TorbeRo.Drive.Service;
@@ -79,6 +80,23 @@ namespace TorbeRo.Tests.UI
 
             Assert.False((bool)page.IsValid);
             Assert.Equal("strProxyPortHasInvalidFormat", (string)page.ErrorMessage);
+            page.Dispose();
+        }
+
+        [Fact]
+        public void LoggingPageAsksForALogFolderUnlessLoggingIsOff()
+        {
+            dynamic page = new DiagnosticOptions();
+            page.Init();
+            Func<string, dynamic> field = name => typeof(DiagnosticOptions).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue((object)page);
+            field("txtLogFolder").Text = " ";
+            foreach (dynamic item in field("comboLogLevel").Items)
+            {
+                field("comboLogLevel").SelectedItem = item;
+                bool off = (LoggingLevel)item.Level == LoggingLevel.NoLog;
+                Assert.Equal(!off, (bool)field("txtLogFolder").Enabled);
+                Assert.Equal(off, (bool)page.IsValid);
+            }
             page.Dispose();
         }
 

@@ -89,7 +89,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             {
                 m_isValid = true;
 
-                // A disabled folder box means Info is selected, and then the folder is not
+                // A disabled folder box means NoLog is selected, and then the folder is not
                 // checked.
                 if (!txtLogFolder.Enabled) return true;
 
@@ -168,7 +168,7 @@ namespace TorbeRo.Drive.UI.Controls.Options
             var logLevel = ((LoggingLevelItem) comboLogLevel.SelectedValue).Level;
             // Must match the check in IsValid, which skips the folder whenever these controls are
             // disabled.
-            var enabled = logLevel != LoggingLevel.Info;
+            var enabled = logLevel != LoggingLevel.NoLog;
             txtLogFolder.Enabled = enabled;
             btnBrowse.Enabled = enabled;
         }
