@@ -6,11 +6,16 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using TorbeRo.Base;
+using TorbeRo.Base.Data;
+using TorbeRo.Client.IO;
+using TorbeRo.Client.Options;
+using TorbeRo.Client.Security;
 using TorbeRo.Drive.Options;
 using TorbeRo.Drive.Remote;
 using TorbeRo.Drive.Service;
 using TorbeRo.Drive.UI.Controls.Options;
 using TorbeRo.Drive.UI.Dialogs;
+using TorbeRo.Shared.Controls;
 using TorbeRo.Tests.Service;
 using Xunit;
 using CountersWindow = TorbeRo.Drive.UI.Dialogs.Counters;
@@ -98,6 +103,24 @@ namespace TorbeRo.Tests.UI
                 Assert.Equal(off, (bool)page.IsValid);
             }
             page.Dispose();
+        }
+
+        [Fact]
+        public void BrowserTreeShowsAPrivateBucketPlainAndAPublicOneOpen()
+        {
+            dynamic tree = new BrowserTree();
+            dynamic images = typeof(BrowserTree).GetMethod("GetTreeImages").Invoke(null, null);
+            Func<StorageFolder, string> icon = item => (string)images.Images.Keys[(int)typeof(BrowserTree)
+                .GetMethod("GetImageIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke((object)tree, new object[] { item })];
+            var bucket = new LocalFolder(PhysicalFileSettings.Default, Path.GetTempPath());
+            bucket.SetKind(ObjectType.Bucket);
+            Assert.Equal("bucket2.png", icon(bucket));
+
+            var acl = new FakeCloudClientACL();
+            acl.AddPrincipal(new ACLPrincipal("all", "all", true, PrincipalType.AllUsers), false, false, true, false, false);
+            typeof(CloudNode).GetField("acl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bucket, acl);
+            Assert.Equal("open_bucket.png", icon(bucket));
+            tree.Dispose();
         }
 
         [Fact]

@@ -161,9 +161,9 @@ namespace TorbeRo.Shared.Controls
                 case ObjectType.Bucket:
                     {
                         if (item.Acl == null || FakeCloudClientACL.Clone(item.Acl).IsDefault)
-                            return 6;
+                            return 3;
                         else
-                            return 7;
+                            return 6;
                     }
                 default:
                     return 0;
