@@ -70,9 +70,11 @@ public class UiText
         switch (level)
         {
             case LoggingLevel.Debug:
-                return Resources.strHighLevel;
-            case LoggingLevel.Warning:
                 return Resources.strDebugLevel;
+            case LoggingLevel.Warning:
+            case LoggingLevel.Error:
+            case LoggingLevel.Fatal:
+                return Resources.strHighLevel;
             case LoggingLevel.Info:
             case LoggingLevel.Trace:
                 return Resources.strLowLevel;

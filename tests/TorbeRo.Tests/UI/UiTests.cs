@@ -106,6 +106,16 @@ namespace TorbeRo.Tests.UI
         }
 
         [Fact]
+        public void LoggingLevelsShowTheirOwnLabels()
+        {
+            Assert.Equal("strDebugLevel", UiText.GetLoggingLevelText(LoggingLevel.Debug));
+            Assert.Equal("strLowLevel", UiText.GetLoggingLevelText(LoggingLevel.Info));
+            // The page's Fatal entry stands for Warning, Error and Fatal alike.
+            Assert.Equal("strHighLevel", UiText.GetLoggingLevelText(LoggingLevel.Warning));
+            Assert.Equal("strHighLevel", UiText.GetLoggingLevelText(LoggingLevel.Fatal));
+        }
+
+        [Fact]
         public void BrowserTreeShowsAPrivateBucketPlainAndAPublicOneOpen()
         {
             dynamic tree = new BrowserTree();
