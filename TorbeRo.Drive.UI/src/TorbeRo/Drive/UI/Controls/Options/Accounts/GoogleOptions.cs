@@ -60,7 +60,7 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
 			txtSecurityKey.Text = opts.SecretKey;
 			chkUseSSL.Checked = opts.UseSSL;
             // Any auth type other than OAuth shows as index 0. ApplySettings saves index 0 as
-            // NoAuth, so a stored Basic comes back as NoAuth.
+            // AccessAndSecretKey, so a stored ClientLogin comes back as AccessAndSecretKey.
             if (opts.AuthType == GoogleAuthType.OAuth20)
             {
                 cmbAuthType.SelectedIndex = 1;
@@ -80,7 +80,7 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
 			opts.AccessKey = txtAccessKey.Text;
 			opts.SecretKey = txtSecurityKey.Text;
 			opts.UseSSL = chkUseSSL.Checked;
-            // Index -1 (no selection) falls to the default and saves as NoAuth.
+            // Index -1 (no selection) falls to the default and saves as AccessAndSecretKey.
             switch (cmbAuthType.SelectedIndex)
             {
                 case 0:
