@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using TorbeRo.Base;
 using TorbeRo.CbfsInterface.Cbfs;
@@ -97,6 +99,68 @@ namespace TorbeRo.Tests.UI
             Find(page, "btnRemove").PerformClick();
             Assert.DoesNotContain(Accounts.Load(AppInfo.AccountsFilePath()).SettingsCollection, s => s.ID == added.ID);
             form.Dispose();
+        }
+
+        /// <summary>
+        /// Cancel on a connection check's window, then a second check: the first check's end, which
+        /// comes while the second runs, leaves the second's window as it is.
+        /// </summary>
+        [Fact]
+        public void CancelledConnectionCheckDoesNotEndTheNextOne()
+        {
+            var first = new TcpListener(IPAddress.Loopback, 0);
+            var second = new TcpListener(IPAddress.Loopback, 0);
+            first.Start();
+            second.Start();
+            var held = new List<Socket>();
+            dynamic add = new AddStorageAccount();
+            foreach (dynamic item in Find(add, "cmbCloudTypes").Items)
+            {
+                if (item.CloudType == CloudType.OpenStack) Find(add, "cmbCloudTypes").SelectedItem = item;
+            }
+            Find(add, "txtName").Text = "slow";
+            Find(add, "txtUserName").Text = "tester";
+            Find(add, "txtApiKey").Text = "testing";
+            add.Show();
+            dynamic options = Field(add, "m_accountOptionsControl");
+            dynamic firstCheck = null;
+            bool? stillRunning = null;
+            dynamic timer = Activator.CreateInstance(Forms.GetType("System.Windows.Forms.Timer"));
+            timer.Interval = 100;
+            timer.Tick += new EventHandler((sender, e) =>
+            {
+                TcpListener next = held.Count == 0 ? first : second;
+                if (held.Count < 2 && next.Pending()) held.Add(next.AcceptSocket());
+                foreach (dynamic form in OpenForms())
+                {
+                    if (!(form is ErrorForm) || !(bool)form.Visible || held.Count == 0) continue;
+                    if (firstCheck == null)
+                    {
+                        firstCheck = Field(options, "m_worker");
+                        Find(form, "btnAction").PerformClick();
+                        continue;
+                    }
+                    if (held.Count < 2) continue;
+                    held[0].Close();
+                    first.Stop();
+                    if ((bool)firstCheck.IsBusy) continue;
+                    stillRunning = (bool)Find(form, "progress").Visible;
+                    Find(form, "btnAction").PerformClick();
+                }
+            });
+            timer.Start();
+            Find(add, "txtAuthService").Text = "://127.0.0.1:" + ((IPEndPoint)first.LocalEndpoint).Port + "/auth/v1.0";
+            Find(add, "btnTest").PerformClick();
+            Find(add, "txtAuthService").Text = "://127.0.0.1:" + ((IPEndPoint)second.LocalEndpoint).Port + "/auth/v1.0";
+            Find(add, "btnTest").PerformClick();
+            timer.Dispose();
+            dynamic secondCheck = Field(options, "m_worker");
+            second.Stop();
+            held.ForEach(s => s.Close());
+            Assert.True(Pump(() => !(bool)secondCheck.IsBusy));
+            add.Dispose();
+
+            Assert.True(stillRunning);
         }
 
         [Fact]

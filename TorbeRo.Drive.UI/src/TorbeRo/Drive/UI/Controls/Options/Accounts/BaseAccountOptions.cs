@@ -124,6 +124,7 @@ namespace TorbeRo.Drive.UI.Controls.Options.Accounts
             m_worker.RunWorkerAsync(new object[] { GetSettings(), m_sync });
 
             m_progressForm.ShowDialog(this);
+            m_worker.CancelAsync();
 
             CertificateValidator.GetInstance().RemoveValidationFailedHandler(Instance_CertificateError);
         }
