@@ -71,7 +71,7 @@ public static class ImageUtils
             return;
         
         // Starts the link on a separate thread so that a slow shell launch doesn't block the
-        // caller. Failures are logged and then rethrown on that thread.
+        // caller. Failures are logged; no one on that thread could handle them.
         System.Threading.Thread th = new System.Threading.Thread(() =>
                                             {
                                                 try
@@ -81,7 +81,6 @@ public static class ImageUtils
                                                 catch (Exception e)
                                                 {
                                                     DiagnosticLog.LogError((object)string.Format(StringTable.GetText114(), website), e);
-                                                    throw;
                                                 }
                                             });
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -224,6 +225,23 @@ namespace TorbeRo.Tests.UI
                 Assert.NotNull(result.GetError());
                 Assert.False(result.IsSuccess());
             });
+        }
+
+        /// <summary>
+        /// A link that no program opens (the search path names none) is logged, and the program that
+        /// asked for it goes on: here a C# script run by Mono's csharp, in its own process.
+        /// </summary>
+        [Fact]
+        public void LinkThatNoProgramOpensLeavesTheProgramRunning()
+        {
+            var start = new ProcessStartInfo("/usr/bin/csharp", "-r:TorbeRo.Drive.UI.exe -e \"ImageUtils.OpenUrl(\\\"http://www.vendor.example/\\\"); System.Threading.Thread.Sleep(2000);\"")
+                { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
+            start.EnvironmentVariables["PATH"] = "";
+            using (Process program = Process.Start(start))
+            {
+                Assert.True(program.WaitForExit(60000));
+                Assert.Equal(0, program.ExitCode);
+            }
         }
 
         /// <summary>
