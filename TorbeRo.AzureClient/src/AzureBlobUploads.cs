@@ -202,8 +202,7 @@ internal class AzureChunkUploadCommand : ChunkUploadCommand
 
 /// <summary>
 /// What the block and page uploads share: the headers the target has gathered, and where a chunk
-/// starts and how long it is (ChunkSegment keeps the byte count in Offset and the start in Length,
-/// as ChunkUploader counts them).
+/// starts and how long it is.
 /// </summary>
 internal static class AzureUploads
 {
@@ -214,11 +213,11 @@ internal static class AzureUploads
 
     public static long SizeOf(ChunkSegment chunk)
     {
-        return chunk.Offset;
+        return chunk.Length;
     }
 
     public static long StartOf(ChunkSegment chunk)
     {
-        return chunk.Length;
+        return chunk.Offset;
     }
 }

@@ -7,7 +7,7 @@ public class ChunkInfo : ChunkSegment
 {
     private IOFile _file;
 
-    public ChunkInfo(IOFile context, uint number, long length, long tempPosition, bool isFinal) : base(number, length, tempPosition, isFinal)
+    public ChunkInfo(IOFile context, uint number, long length, long tempPosition, bool isFinal) : base(number, tempPosition, length, isFinal)
     {
         // A null context leaves the file reference unset.
         if (context != null)

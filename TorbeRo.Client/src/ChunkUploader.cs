@@ -291,7 +291,7 @@ public class ChunkUploader
                 m_tracker.AddProgressListener(OnSingleObjectProgress);
                 m_upload.UploadSingleObject(this, e.Upload, m_tracker);
                 m_tracker.RemoveProgressListener(OnSingleObjectProgress);
-                m_uploadedBytes = e.Upload.Offset;
+                m_uploadedBytes = e.Upload.Length;
                 RaiseProgress(m_uploadedBytes);
                 if (m_parallel)
                 {
@@ -391,9 +391,9 @@ public class ChunkUploader
             m_tracker.AddProgressListener(OnChunkProgress);
             m_upload.UploadChunk(this, e.Upload, m_tracker);
             m_tracker.RemoveProgressListener(OnChunkProgress);
-            // The chunk's Offset is added as its completed byte count, the same way the parallel
+            // The chunk's Length is added as its completed byte count, the same way the parallel
             // status handler does.
-            m_uploadedBytes += e.Upload.Offset;
+            m_uploadedBytes += e.Upload.Length;
             RaiseProgress(m_uploadedBytes);
             // If the tracker is still running after the chunk upload returns, the upload counts as
             // stopped, which skips finalization.
@@ -478,13 +478,13 @@ public class ChunkUploader
                 {
                     // The partial progress counted for this chunk is replaced by its full size on
                     // success, or dropped on failure. For example, 300 bytes reported and then
-                    // Success with Offset 1000 adds 700 in total.
+                    // Success with Length 1000 adds 700 in total.
                     if (m_chunkProgress.ContainsKey(index))
                     {
                         m_uploadedBytes -= m_chunkProgress[index];
                         if (e.GetStatus() == QueueItemStatus.Success)
                         {
-                            m_uploadedBytes += context.GetOwner().Offset;
+                            m_uploadedBytes += context.GetOwner().Length;
                         }
                         m_chunkProgress.Remove(index);
                     }

@@ -8,7 +8,7 @@ public class StreamChunk : ChunkSegment, IDisposable
 {
     private Stream _stream;
 
-    public StreamChunk(uint number, long length, long tempPosition, bool isFinal, Stream inputStream) : base(number, length, tempPosition, isFinal)
+    public StreamChunk(uint number, long length, long tempPosition, bool isFinal, Stream inputStream) : base(number, tempPosition, length, isFinal)
     {
         this.SetStream(inputStream);
     }

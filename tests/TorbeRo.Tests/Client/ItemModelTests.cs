@@ -97,6 +97,43 @@ namespace TorbeRo.Tests.Client
             Assert.Equal(expected, joined.ToArray());
         }
 
+        private class RecordingUpload : TorbeRo.Client.Chunks.IChunkUpload
+        {
+            public readonly System.Collections.Generic.List<long[]> Chunks = new System.Collections.Generic.List<long[]>();
+            public void Init(ChunkUploader sender) { }
+            public void UploadChunk(ChunkUploader sender, ChunkSegment chunk, CancelToken sync) { Chunks.Add(new long[] { chunk.Offset, chunk.Length }); }
+            public void FinalizeUpload(ChunkUploader sender) { }
+            public void UploadSingleObject(ChunkUploader sender, ChunkSegment chunk, CancelToken sync) { UploadChunk(sender, chunk, sync); }
+            public ChunkUploadCommand GenerateUploadChunkCommand(ChunkUploader sender, ChunkSegment chunk) { throw new NotSupportedException(); }
+            public string GetObjectName() { return "a.txt"; }
+        }
+
+        private static RecordingUpload UploadInChunks(IStreamTransfer chunks, out long uploaded)
+        {
+            RecordingUpload upload = new RecordingUpload();
+            ChunkUploader uploader = new ChunkUploader(chunks, false, false, upload);
+            long last = 0;
+            uploader.Progress += (sender, e) => last = e.GetPosition();
+            uploader.Start(10, null);
+            uploaded = last;
+            return upload;
+        }
+
+        [Fact]
+        public void ChunksOfTenBytesByFourStartAtZeroFourAndEightAndCountTenBytes()
+        {
+            long uploaded;
+            IOFile file = new LocalFolder(PhysicalFileSettings.Default, Path.GetTempPath()).GetFile("a.txt");
+            RecordingUpload split = UploadInChunks(new ChunkSplitter(file, 10, 4), out uploaded);
+            Assert.Equal(new[] { "0+4", "4+4", "8+2" }, split.Chunks.Select(c => c[0] + "+" + c[1]).ToArray());
+            Assert.Equal(10, uploaded);
+
+            RecordingUpload written = UploadInChunks(new EncryptedChunkWriter(new MemoryStream(new byte[10]), 10, 4,
+                new TorbeRo.Base.Encryption.EncryptionSettings(), false), out uploaded);
+            Assert.Equal(new[] { "0+4", "4+4", "8+2" }, written.Chunks.Select(c => c[0] + "+" + c[1]).ToArray());
+            Assert.Equal(10, uploaded);
+        }
+
         private class NonSeekable : StreamWrapper
         {
             public NonSeekable(Stream inner) : base(inner) { }
