@@ -75,11 +75,11 @@ public abstract class ChunkUploadCommand : CommandBase
     }
 
     /// <summary>
-    /// Reports the chunk's offset as its byte total.
+    /// Reports the chunk's length as its byte total.
     /// </summary>
     public override long TotalBytes()
     {
-        return Run().GetOwner().Offset;
+        return Run().GetOwner().Length;
     }
 
     public override CommandType CommandKind()

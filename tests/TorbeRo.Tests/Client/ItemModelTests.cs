@@ -132,6 +132,15 @@ namespace TorbeRo.Tests.Client
                 new TorbeRo.Base.Encryption.EncryptionSettings(), false), out uploaded);
             Assert.Equal(new[] { "0+4", "4+4", "8+2" }, written.Chunks.Select(c => c[0] + "+" + c[1]).ToArray());
             Assert.Equal(10, uploaded);
+
+            // A chunk's upload command counts the chunk's bytes, the first chunk's too.
+            LocalFolder folder = new LocalFolder(PhysicalFileSettings.Default, Path.GetTempPath());
+            Assert.Equal(4, new OneChunk(file, folder, new ChunkUploadContext(new ChunkInfo(file, 1, 4, 0, false), split, null)).TotalBytes());
+        }
+
+        private class OneChunk : ChunkUploadCommand
+        {
+            public OneChunk(CloudNode source, StorageFolder target, ChunkUploadContext context) : base(source, target, context) { }
         }
 
         private class NonSeekable : StreamWrapper
