@@ -478,15 +478,15 @@ public class ChunkUploader
                 {
                     // The partial progress counted for this chunk is replaced by its full size on
                     // success, or dropped on failure. For example, 300 bytes reported and then
-                    // Success with Length 1000 adds 700 in total.
+                    // Success with Length 1000 adds 700 in total; with none reported it adds 1000.
                     if (m_chunkProgress.ContainsKey(index))
                     {
                         m_uploadedBytes -= m_chunkProgress[index];
-                        if (e.GetStatus() == QueueItemStatus.Success)
-                        {
-                            m_uploadedBytes += context.GetOwner().Length;
-                        }
                         m_chunkProgress.Remove(index);
+                    }
+                    if (e.GetStatus() == QueueItemStatus.Success)
+                    {
+                        m_uploadedBytes += context.GetOwner().Length;
                     }
                 }
                 RaiseProgress(m_uploadedBytes);

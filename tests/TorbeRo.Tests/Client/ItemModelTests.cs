@@ -101,17 +101,21 @@ namespace TorbeRo.Tests.Client
         {
             public readonly System.Collections.Generic.List<long[]> Chunks = new System.Collections.Generic.List<long[]>();
             public void Init(ChunkUploader sender) { }
-            public void UploadChunk(ChunkUploader sender, ChunkSegment chunk, CancelToken sync) { Chunks.Add(new long[] { chunk.Offset, chunk.Length }); }
+            public void UploadChunk(ChunkUploader sender, ChunkSegment chunk, CancelToken sync) { lock (Chunks) Chunks.Add(new long[] { chunk.Offset, chunk.Length }); }
             public void FinalizeUpload(ChunkUploader sender) { }
             public void UploadSingleObject(ChunkUploader sender, ChunkSegment chunk, CancelToken sync) { UploadChunk(sender, chunk, sync); }
-            public ChunkUploadCommand GenerateUploadChunkCommand(ChunkUploader sender, ChunkSegment chunk) { throw new NotSupportedException(); }
+            public ChunkUploadCommand GenerateUploadChunkCommand(ChunkUploader sender, ChunkSegment chunk)
+            {
+                IOFile file = ((ChunkInfo)chunk).Index();
+                return new OneChunk(file, new LocalFolder(PhysicalFileSettings.Default, Path.GetTempPath()), new ChunkUploadContext(chunk, this, sender));
+            }
             public string GetObjectName() { return "a.txt"; }
         }
 
-        private static RecordingUpload UploadInChunks(IStreamTransfer chunks, out long uploaded)
+        private static RecordingUpload UploadInChunks(IStreamTransfer chunks, out long uploaded, bool parallel = false)
         {
             RecordingUpload upload = new RecordingUpload();
-            ChunkUploader uploader = new ChunkUploader(chunks, false, false, upload);
+            ChunkUploader uploader = new ChunkUploader(chunks, parallel, false, upload);
             long last = 0;
             uploader.Progress += (sender, e) => last = e.GetPosition();
             uploader.Start(10, null);
@@ -136,6 +140,12 @@ namespace TorbeRo.Tests.Client
             // A chunk's upload command counts the chunk's bytes, the first chunk's too.
             LocalFolder folder = new LocalFolder(PhysicalFileSettings.Default, Path.GetTempPath());
             Assert.Equal(4, new OneChunk(file, folder, new ChunkUploadContext(new ChunkInfo(file, 1, 4, 0, false), split, null)).TotalBytes());
+
+            // In parallel, chunks that report no progress of their own still count in full. (On a
+            // pool thread: xunit's context would wait for the job queue's workers, which never end.)
+            split = System.Threading.Tasks.Task.Run(() => UploadInChunks(new ChunkSplitter(file, 10, 4), out uploaded, true)).Result;
+            Assert.Equal(3, split.Chunks.Count);
+            Assert.Equal(10, uploaded);
         }
 
         private class OneChunk : ChunkUploadCommand
