@@ -57,10 +57,8 @@ public class CopyCommand : CommandBase
 			}
 			catch (Exception ex)
 			{
+				// A failure to measure is only logged: the copy itself has completed.
 				ClientLog.Error(Resources.strFailedToReportTransferedBytes, ex);
-				// A failure to measure is rethrown, so the command fails even though the copy
-				// itself completed.
-				throw;
 			}
 		}
 		finally
