@@ -470,11 +470,12 @@ public static class CollectionHelper
     }
 
     /// <summary>
-    /// The text of the element the reader stands on; the reader ends after it.
+    /// The text of the element the reader stands on; the reader ends on the element's end tag (on
+    /// the element itself when it is empty), so a caller's Read loop goes on with the next sibling.
     /// </summary>
     public static string GetValue(XmlReader reader)
     {
-        return reader.ReadElementContentAsString();
+        return reader.ReadString();
     }
 
     public static string ReadValue(XmlReader reader)

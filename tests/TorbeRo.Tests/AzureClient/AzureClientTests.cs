@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Xml;
 using TorbeRo.AzureClient.Security;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.Base.HttpUtil;
@@ -54,6 +56,49 @@ namespace TorbeRo.Tests.AzureClient
             Assert.Equal(AccessType.None, AccessTypeConverter.ParseAccessPermissions(null));
             Assert.ThrowsAny<Exception>(() => AccessTypeConverter.ParseAccessPermissions("wr"));
             Assert.ThrowsAny<Exception>(() => AccessTypeConverter.ParseAccessPermissions("ldw"));
+        }
+
+        [Fact]
+        public void BlobListing_WithoutWhitespace_GivesEveryEntryAndField()
+        {
+            // Servers send the listing with no whitespace between elements. The names are the
+            // placeholders the parser reads ("ServiceNames." and the accessor's name).
+            string xml = "<L>"
+                + El("BlobTerminator", El("BlobName", "a.txt") + El("BlobProperties", El("BlobPropertiesLastModified", "Mon, 01 Jan 2024 10:00:00 GMT")
+                    + El("BlobETag", "0x1") + El("BlobPropertiesContentLength", "5") + El("BlobPropertiesContentType", "text/plain"))
+                    + El("BlobMetadata", El("k1", "v1") + "<ServiceNames.k2/>" + El("k3", "v3")))
+                + El("BlobTerminator", El("BlobName", "b.txt") + El("BlobProperties", El("BlobPropertiesContentLength", "7") + El("BlobETag", "0x2")))
+                + "</L>";
+            List<BlobProperties> blobs = new List<BlobProperties>();
+            using (XmlReader reader = XmlReader.Create(new StringReader(xml)))
+            {
+                while (reader.Read())
+                {
+                    if (reader.NodeType == XmlNodeType.Element && reader.Name == "ServiceNames.BlobTerminator")
+                    {
+                        blobs.Add(BlobProperties.Parse(reader));
+                    }
+                }
+            }
+
+            Assert.Equal(2, blobs.Count);
+            Assert.Equal("a.txt", blobs[0].GetKey());
+            Assert.Equal(new DateTime(2024, 1, 1, 10, 0, 0, DateTimeKind.Utc), blobs[0].GetLastModified().ToUniversalTime());
+            Assert.Equal("0x1", blobs[0].GetETag());
+            Assert.Equal(5, blobs[0].GetSize());
+            Assert.Equal("text/plain", blobs[0].ContentType);
+            Assert.Equal("text/plain", blobs[0].BuildMetadata().GetValueOrNull("ServiceNames.BlobPropertiesContentType"));
+            Assert.Equal("v1", blobs[0].Metadata.GetValueOrNull("ServiceNames.k1"));
+            Assert.Equal("", blobs[0].Metadata.GetValueOrNull("ServiceNames.k2"));
+            Assert.Equal("v3", blobs[0].Metadata.GetValueOrNull("ServiceNames.k3"));
+            Assert.Equal("b.txt", blobs[1].GetKey());
+            Assert.Equal(7, blobs[1].GetSize());
+            Assert.Equal("0x2", blobs[1].GetETag());
+        }
+
+        private static string El(string name, string content)
+        {
+            return "<ServiceNames." + name + ">" + content + "</ServiceNames." + name + ">";
         }
 
         private static ApiResponse Reply(HttpStatusInfo status, string body)
