@@ -34,14 +34,16 @@ public static class MimeLookup
     }
 
     /// <summary>
-    /// Sets the mime type of a file extension in a snapshot of the mime type map
+    /// Sets the mime type of a file extension in the working mime type map
     /// </summary>
     /// <param name="extension">File extension</param>
     /// <param name="mimeType">Mime type</param>
     public static void RegisterExtension(string extension, string mimeType)
     {
         var baseData = new MimeTypeCache();
-        baseData.CreateSnapshot()[extension] = mimeType;
+        var mimeTypes = baseData.CreateSnapshot();
+        mimeTypes[extension] = mimeType;
+        MimeTypeCache.ReplaceEntries(mimeTypes);
     }
 
     /// <summary>
