@@ -161,9 +161,6 @@ public class BlobProperties : IBlobEntry
                 }
                 else if (r.Name == Localization.ServiceNames.BlobMetadata)
                 {
-                    // Any Metadata element marks the entry as a snapshot, even an empty one,
-                    // because the flag is set before ParseMetadata checks IsEmptyElement.
-                    temp.IsSnapshot = true;
                     temp.ParseMetadata(r);
                 }
             }

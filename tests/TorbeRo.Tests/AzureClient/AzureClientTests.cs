@@ -94,6 +94,7 @@ namespace TorbeRo.Tests.AzureClient
             Assert.Equal("b.txt", blobs[1].GetKey());
             Assert.Equal(7, blobs[1].GetSize());
             Assert.Equal("0x2", blobs[1].GetETag());
+            Assert.False(blobs[0].IsSnapshot);
         }
 
         private static string El(string name, string content)
