@@ -1019,8 +1019,8 @@ public class GoogleConnection : StorageConnection
 
 	/// <summary>
 	/// Stores the data in one of three forms: as one object, as one compressed object, or as
-	/// numbered chunks plus a map object. The chunk path calls datadelegate on every pass and again
-	/// from the progress handler, so the delegate is read many times, not once.
+	/// numbered chunks plus a map object. The chunk path calls datadelegate once and reads every
+	/// pass and the progress from that one stream.
 	/// </summary>
 	private void PutObject(string bucketName,
 						   string objectKey,
@@ -1264,6 +1264,7 @@ public class GoogleConnection : StorageConnection
 							source = preCrypt;
 						}
 
+						Stream input = datadelegate();
 						CancelSync chunkSync = new CancelSync();
 						((CancelToken)chunkSync).AddProgressListener(new EventHandler<ProgressEventArgs>((o, e) =>
 						{
@@ -1273,9 +1274,9 @@ public class GoogleConnection : StorageConnection
 								// Progress uses the source position when the source can seek.
 								// Otherwise it uses the bytes consumed so far, obL minus
 								// remaining.
-								if (datadelegate().CanSeek)
+								if (input.CanSeek)
 								{
-									position = datadelegate().Position;
+									position = input.Position;
 								}
 								else
 								{
@@ -1301,7 +1302,7 @@ public class GoogleConnection : StorageConnection
 							// lowers remaining by what was read. The pass that brings remaining to
 							// zero or below is the last one; zero-length input finishes on the
 							// first pass.
-							long bytesRead = StreamChunker.CopyBytes(datadelegate(), source, m_chunkSettings.Size, remaining, (CancelToken)chunkSync);
+							long bytesRead = StreamChunker.CopyBytes(input, source, m_chunkSettings.Size, remaining, (CancelToken)chunkSync);
 
 							remaining = remaining - bytesRead;
 
