@@ -60,9 +60,10 @@ internal class EncodingHeader
     }
 
     /// <summary>
-    /// Expects eight ';'-separated fields: version, stored length, algorithm, key size, salt, IV,
-    /// compression and original length. An empty algorithm field means no encryption, and an empty
-    /// compression field means no compression. Any other version throws NotSupportedException.
+    /// Expects eight ';'-separated fields: version, stored length, algorithm, key size, IV, salt
+    /// (the hash slot of ChunkManifest.CreateHeaderString), compression and original length. An
+    /// empty algorithm field means no encryption, and an empty compression field means no
+    /// compression. Any other version throws NotSupportedException.
     /// </summary>
     public static EncodingHeader Parse(string value)
     {
@@ -100,12 +101,12 @@ internal class EncodingHeader
 
                     byte[] salt = null;
                     // Empty salt or IV fields give null arrays rather than empty ones.
-                    if (!string.IsNullOrEmpty(parts[4]))
-                        salt = Base64Helper.FromBase64(parts[4]);
+                    if (!string.IsNullOrEmpty(parts[5]))
+                        salt = Base64Helper.FromBase64(parts[5]);
 
                     byte[] iv = null;
-                    if (!string.IsNullOrEmpty(parts[5]))
-                        iv = Base64Helper.FromBase64(parts[5]);
+                    if (!string.IsNullOrEmpty(parts[4]))
+                        iv = Base64Helper.FromBase64(parts[4]);
 
                     header.Encryption = new EncryptionParams(algorithm, keySize, salt, iv);
                 }

@@ -70,6 +70,36 @@ namespace TorbeRo.Tests.Client
         }
 
         [Fact]
+        public void EncryptedUploadReadsBackDecrypted()
+        {
+            // Written as IOFile.UploadStream writes a single object: compressed or not, then
+            // encrypted, with the IV kept only in the header that CreateHeaderString makes.
+            var settings = new TorbeRo.Base.Encryption.EncryptionSettings(true, "secret", TorbeRo.Base.Encryption.EncryptionAlgorithm.AES, 256);
+            string text = "a small file to keep secret, a small file to keep secret";
+            foreach (bool compress in new[] { false, true })
+            {
+                MemoryStream stored = new MemoryStream();
+                EncryptingStream cipher = new EncryptingStream(stored, settings.Algorithm, settings.Key);
+                ChecksumStream zip = compress ? new ChecksumStream(cipher) : null;
+                byte[] data = Encoding.UTF8.GetBytes(text);
+                (zip ?? (Stream)cipher).Write(data, 0, data.Length);
+                if (zip != null)
+                    zip.Finish();
+                cipher.FinishEncryption();
+                Assert.DoesNotContain("secret", Encoding.UTF8.GetString(stored.ToArray()));
+
+                // The header's version is a hidden string here; the writer's "1" stands for it.
+                string header = TorbeRo.Client.Chunks.ChunkManifest.CreateHeaderString(compress, settings, cipher.GetIv(), data.Length, stored.Length);
+                CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+                headers["x-manifest"] = Resources2.StringTable.GetString1() + header.Substring(1);
+                stored.Position = 0;
+                ProcessedStream decoded = new ProcessedStream(stored, headers, new Names(), TransferMode.Secondary, "secret");
+                Assert.True(decoded.IsEncrypted);
+                Assert.Equal(text, new StreamReader(decoded).ReadToEnd());
+            }
+        }
+
+        [Fact]
         public void BlockStreamReadsItsChosenBlocksInSmallPieces()
         {
             // Blocks 1 and 3 of 512-byte blocks, read in pieces of 300 bytes.
