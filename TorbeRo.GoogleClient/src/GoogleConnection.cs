@@ -1018,9 +1018,9 @@ public class GoogleConnection : StorageConnection
 	}
 
 	/// <summary>
-	/// Stores the data in one of three forms: as one object, as one compressed object, or as
-	/// numbered chunks plus a map object. The chunk path calls datadelegate once and reads every
-	/// pass and the progress from that one stream.
+	/// Stores the data in one of three forms: as one object, as one compressed and/or encrypted
+	/// object, or as numbered chunks plus a map object. The chunk path calls datadelegate once and
+	/// reads every pass and the progress from that one stream.
 	/// </summary>
 	private void PutObject(string bucketName,
 						   string objectKey,
@@ -1049,7 +1049,22 @@ public class GoogleConnection : StorageConnection
 		{
 			// This branch runs when chunking is off, or for a zero-length key ending in the
 			// suffix.
-			if (m_UsePrefix)
+			if (m_encryption.UseEncryption)
+			{
+				// As S3's single upload: compressed when asked, then encrypted into a temporary
+				// stream. One header records both and the IV, without the gzip headers, which a
+				// request may not carry beside it.
+				using (Stream temp = TempStreamFactory.Instance().CreateStream(obL + 256L))
+				using (EncryptionWriter cryptStream = new EncryptionWriter(temp, m_encryption.Algorithm, m_encryption.Key))
+				{
+					CollectionHelper.CopyStream(datadelegate(), cryptStream, (ICancelable)cancelable, m_UsePrefix);
+					cryptStream.FinishEncryption();
+					metaData = metaData ?? new HeaderMap(false);
+					metaData[GoogleConstants.MetaHeaders.MetaPrefixedNameE] = ChunkManifest.CreateHeaderString(m_UsePrefix, m_encryption, cryptStream.GetIv(), obL, temp.Length);
+					UploadSingleObject(bucketName, objectKey, metaData, () => { temp.Position = 0L; return temp; }, retrieveMetaData, temp.Length, cancelable);
+				}
+			}
+			else if (m_UsePrefix)
 			{
 				metaData = metaData ?? new HeaderMap(false);
 				metaData[HeaderNames.HeaderKey11] = StringTable.DecodedText15();
