@@ -345,6 +345,10 @@ public class ChunkedFileNode : StorageFile
 
                                 long current =
                                     StreamChunker.CopyBytes(source, currentPipe, lChunkUploadSize);
+                                // A source shorter than the stored data ends here, and the check
+                                // below refuses it.
+                                if (current == 0)
+                                    break;
 
                                 lCopiedToStream += current;
 

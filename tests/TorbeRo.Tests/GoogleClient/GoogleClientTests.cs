@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.Base.HttpUtil;
@@ -89,6 +90,48 @@ namespace TorbeRo.Tests.GoogleClient
             UploadPartDetailed part = saved.GetPart(1);
             Assert.Equal("new", part.ETag);
             Assert.False(part.PartiallyUploaded);
+        }
+
+        /// <summary>An unfinished chunk set whose map is given, read without a server.</summary>
+        private class UnfinishedChunkSet : ChunkedFileNode
+        {
+            public UnfinishedChunkSet(long storedSize)
+                : base(new GoogleSettings(), null, "b1", "big.bin", storedSize, DateTime.Now)
+            {
+                var manifest = new TorbeRo.Client.Chunks.ChunkManifest();
+                manifest.AddNode(new ChunkNode("big.bin.1", storedSize));
+                typeof(ChunkedFileNode).GetField("m_cachedManifest", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this, manifest);
+            }
+
+            public override BrokenState GetBrokenState()
+            {
+                return BrokenState.IncompleteMap;
+            }
+
+            protected override void EnsureInitialized()
+            {
+            }
+        }
+
+        [Fact]
+        public void ResumingFromASourceShorterThanTheStoredChunksIsRefused()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(path, new byte[100]);
+                var node = new UnfinishedChunkSet(5000);
+                var source = new LocalFile(PhysicalFileSettings.Default, path);
+
+                Task<Exception> resume = Task.Run(() => Record.Exception(() => node.Upload(source, null)));
+
+                Assert.True(resume.Wait(TimeSpan.FromSeconds(30)));
+                Assert.IsType<ClientLibException>(resume.Result);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
         [Fact]
