@@ -462,12 +462,12 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 		TraceLog.A(ResourceText.ResourceStrings.DJ());
 		TraceLog.A(ResourceText.ResourceStrings.Dj(), bucketName, FolderPath, j);
 
-		SetIsBusy(true);
-		this.populated = false;
 		// An existing children map is kept as it is and no listing is made.
 		if (GetChildren2() != null) {
 			return;  // it have been modified not in query
 		}
+		SetIsBusy(true);
+		this.populated = false;
 		SetChildren(new Dictionary<string, CommandSession>());
 		StorageClient jz = GetApiClient();
 		// The root node lists own buckets first and then the names shared to this account; a

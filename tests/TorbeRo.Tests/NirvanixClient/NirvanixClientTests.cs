@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using TorbeRo.Base;
 using TorbeRo.Base.Collections;
 using TorbeRo.Base.Data;
@@ -106,6 +107,20 @@ namespace TorbeRo.Tests.NirvanixClient
             file.RemoveWith(null);
             CaseInsensitiveDictionary headers;
             Assert.False(m_client.TryGetHeaders("browse", "doc.txt", out headers));
+        }
+
+        [Fact]
+        public void FolderListedAgainWhileItsChildrenAreKeptStillFindsAChild()
+        {
+            m_client.CreateBucket("again", Datacenter.US);
+            NirvanixSettings settings = new NirvanixSettings { ApplicationKey = "key", UserName = "ann", Password = "secret", UseSSL = false, ServiceUrl = m_server.Url };
+
+            StorageFolder root = new NirvanixFolderProvider(settings).GetRootFolder();
+            root.GetItems(null);
+            ((dynamic)root).LoadChildren(false);
+            Task<StorageFolder> child = Task.Run(() => root.GetChild("again", false));
+            Assert.True(child.Wait(5000));
+            Assert.Equal("again", child.Result.Name);
         }
 
         [Fact]
