@@ -124,9 +124,9 @@ internal abstract class StoreBase
         result = new ListedItem(content, name);
         lock (_threadSyncRoot)
         {
-          // This runs only when neither key existed under the first lock; if another thread
-          // created the key since then, this Authenticate call throws.
-          CacheEntry2 folder = _cacheItems.Authenticate(itemKey.Directory, itemKey.Name);
+          // The item key was missing under the first lock, but another call may have created it
+          // since then; that entry is then taken, and only a missing one is created.
+          CacheEntry2 folder = _cacheItems.Authenticate(itemKey) ?? _cacheItems.Authenticate(itemKey.Directory, itemKey.Name);
           folder.AddChild(result);
           folder.Kind = ConnectionState.Ready;
         }
