@@ -102,5 +102,17 @@ namespace TorbeRo.Tests.Client
             NirvanixSettings nirvanix = new NirvanixSettings { UserName = "u", AllowRequesterPay = true };
             Assert.True(((NirvanixSettings)nirvanix.Clone()).AllowRequesterPay);
         }
+
+        [Fact]
+        public void AListWhereEveryoneHasNoRightsAndTheOwnerAllIsDefault()
+        {
+            var acl = new TorbeRo.Client.Security.FakeCloudClientACL();
+            acl.AddPrincipal(new TorbeRo.Base.Data.ACLPrincipal("o", "owner", false, TorbeRo.Base.Data.PrincipalType.Owner), true, true, true, true, true);
+            acl.AddPrincipal(new TorbeRo.Base.Data.ACLPrincipal("e", "everyone", true, TorbeRo.Base.Data.PrincipalType.AllUsers), false, false, false, false, false);
+            Assert.True(acl.IsDefault);
+
+            acl.ACE[1].Read = true;
+            Assert.False(acl.IsDefault);
+        }
     }
 }

@@ -328,7 +328,7 @@ namespace TorbeRo.Client.Security
                     switch (ace.Principal.PrincipalType)
                     {
                         case PrincipalType.AllUsers:
-                            if (!CheckPermissions(ace, true))
+                            if (!CheckPermissions(ace, false))
                             {
                                 return false;
                             }
@@ -337,7 +337,7 @@ namespace TorbeRo.Client.Security
                         case PrincipalType.AuthenticatedUsers:
                         case PrincipalType.Owner:
                         case PrincipalType.Special:
-                            if (!CheckPermissions(ace, false))
+                            if (!CheckPermissions(ace, true))
                             {
                                 return false;
                             }
