@@ -869,7 +869,10 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
     public void PutObjectFromFile(string bucket, string key, SseCustomerKey sseKey, CaseInsensitiveDictionary headers, string path, CancelToken token)
     {
         LogFacade.InfoFormat3(StringTable.GetString764(), bucket, key, path);
-        UploadObject(bucket, key, sseKey, headers, () => FileOperations.A(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), true, new FileInfo(path).Length, token);
+        using (Stream file = FileOperations.A(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+        {
+            UploadObject(bucket, key, sseKey, headers, () => file, true, new FileInfo(path).Length, token);
+        }
         LogFacade.InfoFormat3(StringTable.GetString765(), bucket, key, path);
     }
 

@@ -393,5 +393,32 @@ namespace TorbeRo.Tests.S3Client
                 Assert.Null(PemFormat.DecodePEMKey("no key here", true));
             }
         }
+
+        // Uploads through StorageClient.
+
+        [Fact]
+        public void UploadingAFileLeavesNoHandleOpen()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(path, Bytes(100));
+                // No S3 service client can be built here (its endpoint strings are placeholders); one
+                // left unconstructed fails where the upload would send, after the upload used its
+                // stream factory. The Google client has a StorageClient of its own in the global
+                // namespace too.
+                object service = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(S3Handler));
+                Type type = typeof(S3Storage).Assembly.GetType("StorageClient");
+                object client = Activator.CreateInstance(type, service, TorbeRo.Base.HttpUtil.RequestStyle.Path, null, true);
+                Assert.Throws<System.Reflection.TargetInvocationException>(() => type.GetMethod("PutObjectFromFile").Invoke(client, new object[] { "bucket", "a.txt", null, null, path, null }));
+                using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
