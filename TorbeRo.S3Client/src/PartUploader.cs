@@ -61,8 +61,8 @@ public class PartUploader : MultipartUploadBase
                     {
                         LogFacade.InfoFormat5(StringTable.GetString200(), existingPart.PartNumber);
                     }
-                    // The factory returns the same stream every time, so a retry sends it from its
-                    // current position.
+                    // The factory returns the same stream every time; a resend rewinds it to the
+                    // part's first byte.
                     CaseInsensitiveDictionary headers = UploadClient.UploadPart(Bucket, Key, StorageLocation, UploadId, descriptor.Index, descriptor.Length, () => partStream, GetDefaultConfig(), cancellation);
                     etag = headers[HeaderNames.HeaderKey20];
                 }

@@ -1061,6 +1061,7 @@ public abstract class S3ClientBase : RequestClient
 		// The stream factory is invoked here exactly once per attempt. The recursive skew retry
 		// invokes it again, so the factory must be able to produce a fresh or rewound stream.
 		Stream dataStream = dataStreamFn.Invoke();
+		long dataStart = dataStream != null && dataStream.CanSeek ? dataStream.Position : 0L;
 
 		ClientRequest restRequest = ClientRequest.Create(method, resource, additionalHeaders, dataStream, cancellation, ClientFactory.Invoke());
 		restRequest.Tag = new RequestContext(style, BaseUri.AbsolutePath.TrimStart(new char[] { '/' }), virtualHost, bucketName, objectKey, queryString, originalMethod, credentials);
@@ -1087,7 +1088,8 @@ public abstract class S3ClientBase : RequestClient
 		ApiResponse response = Execute(restRequest, containingBucket, null);
 
 		// An expired-token error triggers exactly one refresh and resend with new credentials and
-		// context. A second expiry is returned to the caller as is.
+		// context, and the body from where it started. A second expiry is returned to the caller
+		// as is.
 		if (response != null)
 		{
 			ExpiredTokenException expired = StorageClient.TranslateTokenError(response) as ExpiredTokenException;
@@ -1097,6 +1099,10 @@ public abstract class S3ClientBase : RequestClient
 				credentials = (TemporaryCredentials)Account.GetServiceProvider().RefreshTemporaryCredentials((CancelToken)cancellation);
 				additionalHeaders[S3Constants.SignatureHeaders.SigningHeader19] = ((BaseCredentials)credentials).GetSessionToken();
 				restRequest.Tag = new RequestContext(style, BaseUri.AbsolutePath.TrimStart(new char[] { '/' }), virtualHost, bucketName, objectKey, queryString, originalMethod, credentials);
+				if (dataStream != null && dataStream.CanSeek)
+				{
+					dataStream.Position = dataStart;
+				}
 				response = Execute(restRequest, containingBucket, null);
 			}
 		}
