@@ -348,7 +348,12 @@ public partial class StorageClient : BaseStorageClient, IStorageApi
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             // The length is measured from the UTF-8 bytes, not from text.Length.
             headers[HeaderNames.HeaderKey13] = content.Length.ToString();
-            response = SendRequest(bucket, null, (client, style) => client.PutObjectWithStream(style, bucket, headers, content, token));
+            response = SendRequest(bucket, null, (client, style) =>
+            {
+                // The content is rewound on every attempt because SendRequest may repeat the lambda.
+                content.Position = 0L;
+                return client.PutObjectWithStream(style, bucket, headers, content, token);
+            });
         }
         LogFacade.InfoFormat4(StringTable.GetString735(), bucket, response.Status.StatusCode);
         // Only 204 counts as success.
