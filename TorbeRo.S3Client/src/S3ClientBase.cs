@@ -1059,7 +1059,8 @@ public abstract class S3ClientBase : RequestClient
 		}
 
 		// The stream factory is invoked here exactly once per attempt. The recursive skew retry
-		// invokes it again, so the factory must be able to produce a fresh or rewound stream.
+		// invokes it again after rewinding this stream, so the factory must produce a fresh stream
+		// or this one.
 		Stream dataStream = dataStreamFn.Invoke();
 		long dataStart = dataStream != null && dataStream.CanSeek ? dataStream.Position : 0L;
 
@@ -1125,6 +1126,10 @@ public abstract class S3ClientBase : RequestClient
 
 					retryPolicyWrapper.Reset();
 
+					if (dataStream != null && dataStream.CanSeek)
+					{
+						dataStream.Position = dataStart;
+					}
 					return ExecuteRequest(retryPolicyWrapper, style, method, bucketName, objectKey, queryString, additionalHeaders, dataStreamFn, forceSkewFix, bufferResponse, cancellation);
 				}
 			}
