@@ -1988,9 +1988,9 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
   /// </summary>
   public override void ListIncremental(CancelToken state, IListingConsumer consumer)
   {
-    // The busy flag is cleared at the start and again in the finally block, so a listing that
-    // fails never leaves the folder marked busy.
-    SetBusy(false);
+    // The busy flag is set for the listing, so Invalidate and Refresh defer their reset, and is
+    // cleared in the finally block, so a listing that fails never leaves the folder marked busy.
+    SetBusy(true);
     _isActual = true;
     // The chunk group being built and its original path live outside the page loop, so chunks of
     // one file that straddle a page boundary still end up in a single group.
