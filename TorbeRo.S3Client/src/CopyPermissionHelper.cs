@@ -42,13 +42,13 @@ internal static class CopyPermissionHelper
 			{
 				setGlobalAcl = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.CopySourceAcl();
 				setObjectAclFromGlobalAcl = ClientEnvironment.Instance().GetGlobalOptions().CopyMoveOptions.KeepDestinationAcl();
-				setInheritanceLogically = setObjectAcl != PermissionsInheritance.DoNotInherit;
+				setInheritanceLogically = setObjectAcl == PermissionsInheritance.InheritAll;
 
 			}
 
-			// Only reached in job mode: Roots inheritance is still honoured there when the
-			// destination bucket is a root.
-			if (!setInheritanceLogically && setObjectAcl == PermissionsInheritance.OnlyForCloudFront)
+			// Outside job mode, Roots inheritance applies only when the destination bucket is a
+			// root.
+			if (!calcForJob && setObjectAcl == PermissionsInheritance.OnlyForCloudFront)
 			{
 				var bucket = ((IStorageItem)source.GetDestination()).GetPermission() as BucketItem;
 				setInheritanceLogically = bucket != null && bucket.IsRoot();
