@@ -116,6 +116,22 @@ internal class BucketListResultImpl : InternalListBucketResult
     }
 
     /// <summary>
+    /// The Marker element only echoes the request's marker, so a truncated listing continues from
+    /// its last key, or failing that its last common prefix, as the base parser does when the
+    /// service omits NextMarker.
+    /// </summary>
+    private static string NextMarker(string marker, bool isTruncated, List<ObjectEntry> contents, List<string> commonPrefixes)
+    {
+        if (!isTruncated)
+            return marker;
+        if (contents.Count > 0)
+            return contents[contents.Count - 1].GetKey();
+        if (commonPrefixes.Count > 0)
+            return commonPrefixes[commonPrefixes.Count - 1];
+        return marker;
+    }
+
+    /// <summary>
     /// Walks the reader up to the closing bucket listing element and builds the result from what it
     /// found.
     /// </summary>
@@ -159,7 +175,7 @@ internal class BucketListResultImpl : InternalListBucketResult
             if (reader.NodeType == XmlNodeType.EndElement && reader.Name == StringTable.ListBucketResultTag())
                 return new BucketListResultImpl(name,
                         prefix,
-                        marker,
+                        NextMarker(marker, isTruncated, contents, fullCommonPrefixes),
                         maxKeys,
                         isTruncated,
                         delimiter,
@@ -168,7 +184,7 @@ internal class BucketListResultImpl : InternalListBucketResult
         }
         return new BucketListResultImpl(name,
                         prefix,
-                        marker,
+                        NextMarker(marker, isTruncated, contents, fullCommonPrefixes),
                         maxKeys,
                         isTruncated,
                         delimiter,

@@ -420,5 +420,32 @@ namespace TorbeRo.Tests.S3Client
                 File.Delete(path);
             }
         }
+
+        // Listing pages.
+
+        private static string BaseTag(string name)
+        {
+            Type messages = typeof(ObjectEntry).Assembly.GetType("Strings.Messages");
+            return (string)messages.GetMethod(name).Invoke(null, null);
+        }
+
+        [Fact]
+        public void TruncatedListingPageContinuesFromItsLastKey()
+        {
+            // Element names are the same hidden-string accessors the parsers match.
+            string entry = "<" + App.Strings.StringTable.ContentsTag() + "><" + BaseTag("TagContents") + "><" + BaseTag("TagKey") + ">{0}</" +
+                BaseTag("TagKey") + "></" + BaseTag("TagContents") + "></" + App.Strings.StringTable.ContentsTag() + ">";
+            string page = "<" + App.Strings.StringTable.ListBucketResultTag() + "><" + App.Strings.StringTable.MarkerTag() + ">a</" +
+                App.Strings.StringTable.MarkerTag() + "><" + App.Strings.StringTable.IsTruncatedTag() + ">true</" + App.Strings.StringTable.IsTruncatedTag() + ">" +
+                string.Format(entry, "b") + string.Format(entry, "c") + "</" + App.Strings.StringTable.ListBucketResultTag() + ">";
+            using (System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(new StringReader(page)))
+            {
+                InternalListBucketResult result = new BucketListResultParser().Parse(reader);
+                Assert.True(result.IsTruncated);
+                Assert.Equal(2, result.Objects.Count);
+                // The page was asked for after "a"; asking after "a" again would return it forever.
+                Assert.Equal("c", result.Marker);
+            }
+        }
     }
 }
