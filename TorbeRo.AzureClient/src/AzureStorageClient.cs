@@ -880,9 +880,10 @@ public class AzureStorageClient : RestClientBase
                 headers[StorageConstants.ResponseHeaderNames.LeaseStatusHeader] = headers[HeaderNames.HeaderKey15];
         }
 
-        // The body factory is invoked once per attempt, so a retry asks the caller for the stream
-        // again rather than reusing a read-through one.
+        // The body factory is invoked once per attempt. A factory may hand back the same stream,
+        // so a seekable body is rewound to where this attempt started before a retry.
         Stream content = body();
+        long start = content != null && content.CanSeek ? content.Position : 0;
 
         // A second transport is taken from the factory for the request itself; the one passed in
         // is used only for retry decisions.
@@ -908,6 +909,8 @@ public class AzureStorageClient : RestClientBase
                     // each attempt backs off by the transport's schedule.
                     System.Threading.Thread.Sleep((int)transport.Delay.TotalMilliseconds);
                     transport.Reset();
+                    if (content != null && content.CanSeek)
+                        content.Position = start;
 
                     //retry request 
                     return SendRequest(transport, requestStyle, method, shareName, blobName, queryString, headers, body, secureSend, secureReceive, progressBar);

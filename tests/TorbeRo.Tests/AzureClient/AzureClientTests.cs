@@ -1,20 +1,27 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Xml;
+using TorbeRo.AzureClient.Azure;
 using TorbeRo.AzureClient.Security;
+using TorbeRo.Base;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.Base.HttpUtil;
+using TorbeRo.Client.Options;
+using TorbeRo.Client.SG;
 using Xunit;
 
 namespace TorbeRo.Tests.AzureClient
 {
     /// <summary>
     /// The Azure client's own rules: container names checked before any request, replies mapped to
-    /// exceptions, permission letters in their order. The service calls themselves cannot reach a
-    /// server here: the protocol's strings (scheme, query fields, header names) are hidden-string
-    /// placeholders.
+    /// exceptions, permission letters in their order. The protocol's strings (scheme, query fields,
+    /// header names) are hidden-string placeholders, so service calls reach only FakeService, which
+    /// carries the placeholder scheme over HTTP.
     /// </summary>
     public class AzureClientTests
     {
@@ -95,6 +102,94 @@ namespace TorbeRo.Tests.AzureClient
             Assert.Equal(7, blobs[1].GetSize());
             Assert.Equal("0x2", blobs[1].GetETag());
             Assert.False(blobs[0].IsSnapshot);
+        }
+
+        [Fact]
+        public void BlockList_ResentAfterServerError_SendsTheWholeListAgain()
+        {
+            using (FakeService service = new FakeService(500, 201))
+            {
+                List<AzureBlock> blocks = new List<AzureBlock> { new AzureBlock(new byte[] { 1, 2, 3 }, 3) };
+
+                ApiResponse reply = service.Client().PutBlockList(RequestStyle.Path, "photos", "a.txt", blocks, null, null, false);
+
+                Assert.Equal(HttpStatusInfo.Created, reply.Status);
+                Assert.Equal(2, service.Bodies.Count);
+                Assert.NotEmpty(service.Bodies[0]);
+                Assert.Equal(service.Bodies[0], service.Bodies[1]);
+            }
+        }
+
+        /// <summary>
+        /// A service on a free port of 127.0.0.1 that answers its requests with the given statuses in
+        /// turn (the last one for every later request) and keeps each request's headers and body.
+        /// The client's address starts with the hidden scheme texts (their placeholders), so that
+        /// prefix is sent over HTTP to this service; the client's version is a real date while it
+        /// runs, since the version placeholder is no date to compare.
+        /// </summary>
+        private sealed class FakeService : IDisposable, IWebRequestCreate
+        {
+            private readonly HttpListener m_listener = new HttpListener();
+            private readonly int[] m_statuses;
+            private readonly string m_apiVersion = AzureStorageClient.ApiVersion;
+            public readonly List<WebHeaderCollection> Headers = new List<WebHeaderCollection>();
+            public readonly List<byte[]> Bodies = new List<byte[]>();
+            public readonly string Host;
+            public string Reply = string.Empty;
+
+            public FakeService(params int[] statuses)
+            {
+                m_statuses = statuses;
+                TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                Host = "127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+                free.Stop();
+                m_listener.Prefixes.Add("http://" + Host + "/");
+                m_listener.Start();
+                WebRequest.RegisterPrefix("servicenames.dcservicenames.dd" + Host, this);
+                AzureStorageClient.ApiVersion = StorageConstants.Version20090919;
+                new Thread(Serve) { IsBackground = true }.Start();
+            }
+
+            public AzureStorageClient Client()
+            {
+                return new AzureStorageClient("devstoreaccount1", Convert.ToBase64String(new byte[64]), Host, true, false, delegate { return new ExponentialBackoff(1, 0); });
+            }
+
+            public WebRequest Create(Uri uri)
+            {
+                return WebRequest.Create("http://" + Host + "/" + uri.AbsoluteUri.Substring(("servicenames.dcservicenames.dd" + Host).Length));
+            }
+
+            private void Serve()
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = m_listener.GetContext();
+                        MemoryStream body = new MemoryStream();
+                        context.Request.InputStream.CopyTo(body);
+                        Headers.Add(new WebHeaderCollection { context.Request.Headers });
+                        Bodies.Add(body.ToArray());
+                        context.Response.StatusCode = m_statuses[Math.Min(Bodies.Count, m_statuses.Length) - 1];
+                        context.Response.ContentType = "text/xml; charset=utf-8";
+                        byte[] reply = Encoding.UTF8.GetBytes(Reply);
+                        context.Response.OutputStream.Write(reply, 0, reply.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                    // The listener was closed.
+                }
+            }
+
+            public void Dispose()
+            {
+                AzureStorageClient.ApiVersion = m_apiVersion;
+                m_listener.Close();
+            }
         }
 
         private static string El(string name, string content)
