@@ -1201,14 +1201,14 @@ public class AzureStorageClient : RestClientBase
             catch (SoapException ex)
             {
                 SecurityGatewayException gatewayException = new SecurityGatewayException(ex);
-                // Only gateway error 2001 is logged and rethrown; any other SOAP fault is dropped,
-                // leaving hmac null and sending the request with an empty signature.
+                // Gateway error 2001 is also logged; every SOAP fault is raised, so no request is
+                // sent unsigned.
                 if (gatewayException.A() == 2001)
                 {
                     // The password is written as a fixed mask so it never reaches the log.
                     Logger.b(Localization.ServiceNames.Eo(), GatewayUserName, "***");
-                    throw gatewayException;
                 }
+                throw gatewayException;
             }
             catch (SecurityGateway403Exception)
             {

@@ -120,6 +120,21 @@ namespace TorbeRo.Tests.AzureClient
             }
         }
 
+        [Fact]
+        public void SigningThroughTheGateway_FailsOnAnyGatewayFault()
+        {
+            using (FakeService service = new FakeService(500))
+            {
+                service.Reply = "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><soap:Fault><faultcode>soap:Server</faultcode>"
+                    + "<faultstring>fault</faultstring><detail><Error><Id>2002</Id><Message>account locked</Message></Error></detail></soap:Fault></soap:Body></soap:Envelope>";
+                AzureStorageClient rest = new AzureStorageClient("user", "password", "account", "http://" + service.Host + "/sg", service.Host, false, delegate { return new ExponentialBackoff(0, 0); });
+
+                Exception error = Assert.Throws<SecurityGatewayException>(() => rest.GetList(RequestStyle.Path, "photos", "a.txt"));
+                Assert.Equal("account locked", error.Message);
+                Assert.Equal(1, service.Bodies.Count);
+            }
+        }
+
         /// <summary>
         /// A service on a free port of 127.0.0.1 that answers its requests with the given statuses in
         /// turn (the last one for every later request) and keeps each request's headers and body.
