@@ -7,6 +7,7 @@ using TorbeRo.AzureClient.Azure.Exceptions;
 using TorbeRo.AzureClient.Properties;
 using TorbeRo.AzureClient.Security;
 using TorbeRo.Base.Encryption;
+using TorbeRo.Base.Exceptions;
 using TorbeRo.Base.HttpUtil;
 using TorbeRo.Client.Chunks;
 using TorbeRo.Client.Command;
@@ -161,8 +162,9 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IUploader, IRangeStrea
                 {
                     HeaderCollection headers = null;
                     bool exists = false;
-                    // Any exception during the lookup is recorded as "does not exist" with empty
-                    // headers. That result stays cached until Flush runs.
+                    // A blob not found is recorded as "does not exist" with empty headers. That
+                    // result stays cached until Flush runs; any other failure is raised and not
+                    // cached.
                     try
                     {
                         this.Load();
@@ -171,7 +173,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IUploader, IRangeStrea
 
                         exists = azure.GetMetaData(this.mContainer, this.mAbsolutePath, out headers);
                     }
-                    catch (Exception)
+                    catch (Status404Exception)
                     {
 
                     }

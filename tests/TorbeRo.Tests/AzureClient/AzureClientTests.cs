@@ -121,6 +121,20 @@ namespace TorbeRo.Tests.AzureClient
         }
 
         [Fact]
+        public void BlobExistence_IsFalseOnlyForNotFound_AndAFailedLookupIsNotKept()
+        {
+            using (FakeService service = new FakeService(404, 403, 200))
+            {
+                AzureSettings account = new AzureSettings { Account = "devstoreaccount1", SharedKey = Convert.ToBase64String(new byte[64]), ServicePoint = service.Host, IsDevStoreAccount = true, UseSSL = false, RequestStyle = RequestStyle.Path };
+
+                Assert.False(new BlobItem(account, null, "photos", "gone.txt", 0, DateTime.MinValue, null).IsDirectory);
+                BlobItem blob = new BlobItem(account, null, "photos", "a.txt", 0, DateTime.MinValue, null);
+                Assert.Throws<Status403Exception>(() => blob.IsDirectory);
+                Assert.True(blob.IsDirectory);
+            }
+        }
+
+        [Fact]
         public void SigningThroughTheGateway_FailsOnAnyGatewayFault()
         {
             using (FakeService service = new FakeService(500))
