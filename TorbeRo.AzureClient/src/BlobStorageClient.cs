@@ -664,11 +664,16 @@ public class BlobStorageClient : IBlobStorage {
   }
   /// <summary>
   /// The caller's headers are copied into a new collection before the copy, so the original is
-  /// never changed. Null headers give null metadata.
+  /// never changed. A lease id goes with the copy in the lease id header. Null headers and no lease
+  /// id give null metadata.
   /// </summary>
   public void CopyBlob(String container, String blobKey, string sourceName, String leaseId, HeaderCollection ho, CancellationToken token) {
     HeaderCollection metaData = null;
 
+    if (leaseId != null) {
+      metaData = new HeaderCollection( false );
+      metaData[StorageConstants.Headers.ContainerLeaseId] = leaseId;
+    }
     if (ho != null) {
       if (metaData == null)
         metaData = new HeaderCollection( false );

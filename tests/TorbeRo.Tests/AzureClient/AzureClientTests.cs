@@ -121,6 +121,20 @@ namespace TorbeRo.Tests.AzureClient
         }
 
         [Fact]
+        public void CopyBlob_ToALeasedBlob_SendsTheLeaseId()
+        {
+            using (FakeService service = new FakeService(202))
+            {
+                // The length is given, since the default length is a placeholder and no number.
+                CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
+                headers[HeaderNames.HeaderKey13] = "0";
+                new BlobStorageClient(service.Client(), RequestStyle.Path, false, false).CopyBlob("source", "photos", "a.txt", "lease-1", headers, null);
+
+                Assert.Equal("lease-1", service.Headers[0][StorageConstants.Headers.ContainerLeaseId]);
+            }
+        }
+
+        [Fact]
         public void BlobExistence_IsFalseOnlyForNotFound_AndAFailedLookupIsNotKept()
         {
             using (FakeService service = new FakeService(404, 403, 200))
