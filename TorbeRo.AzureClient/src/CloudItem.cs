@@ -1126,7 +1126,7 @@ public class CloudItem : IOTargetObject, IItemSource, IWebItem
         }
         if (chilpIt)
         {
-            ProxyHelper proxy = new ProxyHelper((WebProxy)WebRequest.DefaultWebProxy);
+            ProxyHelper proxy = new ProxyHelper(WebRequest.DefaultWebProxy as WebProxy);
             string url = GetUrl(urlType, cname, expireDate);
             url = proxy.GetShortUrl(url, ProxyHelper.ShortenUrlSite.ChilpIt);
             if (UrlType.Security == urlType && url.StartsWith(ServiceNames.HttpScheme()))
