@@ -548,7 +548,7 @@ public class BlobItem : IFileInfo, IItemSource, IWebItem, IUploader, IRangeStrea
         else if (chilpIt)
         {
             ProxyHelper proxy = new ProxyHelper(
-                (System.Net.WebProxy)System.Net.WebRequest.DefaultWebProxy);
+                System.Net.WebRequest.DefaultWebProxy as System.Net.WebProxy);
 
             string res = this.GetUrl(urlType, cname, expireDate);
             res = proxy.GetShortUrl(res, ProxyHelper.ShortenUrlSite.ChilpIt);
