@@ -318,24 +318,24 @@ internal abstract class StoreBase
           return true;
         }
       }
-
-      bool found = false;
-      IItemChangeNotifier request = GetAccessor().LocateItem(path);
-      EventHandler<ExistsCompletedArgs> handler = null;
-      handler = (sender, args) => found = args.Enabled();
-      request.AddRefreshed(handler);
-
-      // The remote check runs while the lock is still held, so all cache access waits up to five
-      // hours for it.
-      int timeout = 18000000;
-      if (RequestScheduler.GetInstance().Execute((IDriveItem)request, timeout, context))
-      {
-        request.RemoveRefreshed(handler);
-        return found;
-      }
-
-      throw ErrorFactory.RequestFailed();
     }
+
+    bool found = false;
+    IItemChangeNotifier request = GetAccessor().LocateItem(path);
+    EventHandler<ExistsCompletedArgs> handler = null;
+    handler = (sender, args) => found = args.Enabled();
+    request.AddRefreshed(handler);
+
+    // The remote check runs outside the lock, as in ResolveItem, so other cache access does not
+    // wait for it.
+    int timeout = 18000000;
+    if (RequestScheduler.GetInstance().Execute((IDriveItem)request, timeout, context))
+    {
+      request.RemoveRefreshed(handler);
+      return found;
+    }
+
+    throw ErrorFactory.RequestFailed();
   }
 
   /// <summary>
