@@ -243,6 +243,9 @@ internal abstract class StoreBase
         if (entry != null)
         {
           entry.RemoveChild(name);
+          // The item-key entry that ResolveItem made may hold the item too; it is dropped, as a
+          // move between folders drops the source item key.
+          _cacheItems.Revoke(itemKey);
         }
         else
         {
