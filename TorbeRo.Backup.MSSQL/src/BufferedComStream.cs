@@ -422,13 +422,15 @@ public class BufferedComStream : Stream
     protected override void Dispose(bool disposing)
     {
         // The device is released only once, and only on the Dispose(true) path. The finalizer path
-        // leaves it alone.
+        // leaves it alone. A buffer still held is first completed to the device as aborted.
         if (disposing && !_disposed)
         {
             lock (_thisLock)
             {
                 if (_device != null)
                 {
+                    _completed = true;
+                    ReleaseBuffer();
                     // A stand-in that is no COM object holds no COM reference to release.
                     if (Marshal.IsComObject(_device))
                         Marshal.ReleaseComObject(_device);
@@ -460,8 +462,8 @@ public class BufferedComStream : Stream
             if (_errorInfo != null)
             {
                 int completionCode = 0;
-                // After RequestFlush, every buffer released from then on is completed with a
-                // non-zero code instead of 0.
+                // After RequestFlush, and on Dispose, every buffer released from then on is
+                // completed with a non-zero code instead of 0.
                 if (_completed)
                 {
                     completionCode = 995;

@@ -108,6 +108,21 @@ namespace TorbeRo.Tests.MSSQL
         }
 
         [Fact]
+        public async Task DisposeCompletesTheBufferInHandAsAborted()
+        {
+            byte[] data;
+            var instance = SalesServer(out data);
+            using (var set = new SqlDmoWrapper())
+            {
+                var server = StartBackup(instance, set, "CBB_dispose_0");
+                using (var stream = BufferedComStream.Open(set, "CBB_dispose_0"))
+                    stream.Read(new byte[1000], 0, 1000);
+                var failure = await Assert.ThrowsAsync<IOException>(() => server);
+                Assert.Contains("code 995", failure.Message);
+            }
+        }
+
+        [Fact]
         public void OnlyDeviceFailuresAreWrapped()
         {
             var timeout = ErrorCodeException.Wrap(new COMException("timeout", unchecked((int)0x80770006)));
