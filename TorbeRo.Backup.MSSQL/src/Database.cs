@@ -365,10 +365,10 @@ public class Database : MarshalByRefObject
                     {
                         command.Connection.InfoMessage += infoMessageDelegate;
                     }
-                    // With this set, SqlClient raises errors of severity 16 or lower as
-                    // InfoMessage events instead of throwing, so they reach the collector and then
-                    // ThrowIfFailed.
-                    command.Connection.FireInfoMessageEventOnUserErrors = true;
+                    // Set only when the handlers are attached: SqlClient then raises errors of
+                    // severity 16 or lower as InfoMessage events instead of throwing, so they reach
+                    // the collector and then ThrowIfFailed. Otherwise they throw from the command.
+                    command.Connection.FireInfoMessageEventOnUserErrors = handlers.listener != null;
                     Connection().ExecuteNonQuery(command, progress);
 
                     // Returns early without checking the collected errors and without the
