@@ -58,8 +58,8 @@ public class Database : MarshalByRefObject
     }
 
     /// <summary>
-    /// Built from a name only, so the id stays -1. LoadStatistics looks the database up by
-    /// DatabaseId, not by name.
+    /// Built from a name only, so the id starts at -1 until LoadStatistics looks it up by name and
+    /// then looks the database up by that DatabaseId.
     /// </summary>
     public Database(SqlServerConnection connection, string databaseName)
 	{
@@ -213,6 +213,15 @@ public class Database : MarshalByRefObject
 			using (var conn = Connection().OpenConnection())
 			using (SqlCommand cmd = Connection().CreateCommand(Messages.GetText36(), conn))
 			{
+				// A database built from its name only gets its id from the server first.
+				if (DatabaseId() == -1)
+				{
+					using (SqlCommand idCmd = Connection().CreateCommand("SELECT CAST(DB_ID(@name) AS smallint)", conn))
+					{
+						idCmd.Parameters.Add(new SqlParameter("@name", Name()));
+						SetDatabaseId((short) idCmd.ExecuteScalar());
+					}
+				}
 				cmd.Parameters.Add(new SqlParameter(Messages.GetText37(), (object)DatabaseId()));
 				using (SqlDataReader reader = Connection().ExecuteReader(cmd, null))
 				{
