@@ -97,6 +97,7 @@ public class StorageClient : RequestClient
 	public StorageClient(string productToken, Uri serviceUrl) : base(serviceUrl)
 	{
 		this.m_ProductId = productToken;
+		this._SettingsFn = GetDefaultClockFactory;
 	}
 
 	public StorageClient(string productToken, string accessKeyID, string secretAccessKey, TorbeRo.GoogleClient.Data.AuthType authType, string serviceUrl) : this(productToken, accessKeyID, secretAccessKey, authType, serviceUrl, DefaultUseHttps)

@@ -74,6 +74,14 @@ namespace TorbeRo.Tests.GoogleClient
         }
 
         [Fact]
+        public void ARequestFromAClientBuiltWithATokenAndUrlGetsRequestSettings()
+        {
+            // The placeholder scheme stops the request at its address, past the request settings.
+            Exception e = Record.Exception(() => NewConnection().GetServerTime());
+            Assert.IsNotType<NullReferenceException>(e);
+        }
+
+        [Fact]
         public void SavedManifestHoldsTheLatestDetailsOfAPartAddedAgain()
         {
             var manifest = new ChunkManifestNative();
