@@ -114,5 +114,14 @@ namespace TorbeRo.Tests.Client
             acl.ACE[1].Read = true;
             Assert.False(acl.IsDefault);
         }
+
+        [Fact]
+        public void RemovingAnEntryThroughTheListTakesItOutOfTheInMemoryList()
+        {
+            var acl = new TorbeRo.Client.Security.FakeCloudClientACL();
+            var ace = acl.AddPrincipal(new TorbeRo.Base.Data.ACLPrincipal("o", "owner", false), true, true, true, true, true);
+            Assert.True(acl.Remove(ace));
+            Assert.Equal(0, acl.Count);
+        }
     }
 }

@@ -88,7 +88,7 @@ namespace TorbeRo.Client.Security
             get { return true; }
         }
 
-        public bool Remove(CloudClientACE item)
+        public virtual bool Remove(CloudClientACE item)
         {
             return m_internalList.Remove(item.Principal.Name);
         }
@@ -279,6 +279,14 @@ namespace TorbeRo.Client.Security
             }
 
             return false;
+        }
+
+        public override bool Remove(CloudClientACE item)
+        {
+            if (!Exists(item.Principal.Name))
+                return false;
+            RemovePrincipal(item.Principal.Name);
+            return true;
         }
 
         /// <summary>
