@@ -123,5 +123,14 @@ namespace TorbeRo.Tests.Client
             Assert.True(acl.Remove(ace));
             Assert.Equal(0, acl.Count);
         }
+
+        [Fact]
+        public void AListBuiltFromTheInMemoryListHoldsItsEntries()
+        {
+            var acl = new TorbeRo.Client.Security.FakeCloudClientACL();
+            var ace = acl.AddPrincipal(new TorbeRo.Base.Data.ACLPrincipal("o", "owner", false), true, true, true, true, true);
+            Assert.True(acl.Contains(ace));
+            Assert.Same(ace, new System.Collections.Generic.List<TorbeRo.Client.Security.CloudClientACE>(acl)[0]);
+        }
     }
 }

@@ -66,12 +66,12 @@ namespace TorbeRo.Client.Security
             set { throw new NotImplementedException(); }
         }
 
-        public bool Contains(CloudClientACE item)
+        public virtual bool Contains(CloudClientACE item)
         {
             return m_internalList.ContainsKey(item.Principal.Name);
         }
 
-        public void CopyTo(CloudClientACE[] array, int arrayIndex)
+        public virtual void CopyTo(CloudClientACE[] array, int arrayIndex)
         {
             m_internalList.Values.CopyTo(array, arrayIndex);
         }
@@ -184,7 +184,7 @@ namespace TorbeRo.Client.Security
 
     /// <summary>
     /// A list kept wholly in memory in the ACE property; Save does nothing, and the Exists, Count,
-    /// indexer and Remove overrides go by ACE rather than the base dictionary.
+    /// indexer, Contains, CopyTo and Remove overrides go by ACE rather than the base dictionary.
     /// </summary>
     [Obfuscation]
     [Serializable]
@@ -279,6 +279,16 @@ namespace TorbeRo.Client.Security
             }
 
             return false;
+        }
+
+        public override bool Contains(CloudClientACE item)
+        {
+            return Exists(item.Principal.Name);
+        }
+
+        public override void CopyTo(CloudClientACE[] array, int arrayIndex)
+        {
+            ACE.CopyTo(array, arrayIndex);
         }
 
         public override bool Remove(CloudClientACE item)
