@@ -294,11 +294,12 @@ internal class FtpFileClient : HttpClientBase
         }
         catch
         {
-            // On success the response is not closed here, and it is not returned to the caller.
             lightResponse.ContentStream.Close();
             throw;
         }
 
+        // On success the response is closed here too, as it is not returned to the caller.
+        lightResponse.Dispose();
         return result;
     }
 
