@@ -963,7 +963,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
         break;
     }
     client.CreateBucketInRegion(name, datacenter);
-    CloudFolder folder = new CloudFolder(GetSession(), BucketName, null);
+    CloudFolder folder = new CloudFolder(GetSession(), name, null);
     return folder;
   }
 
