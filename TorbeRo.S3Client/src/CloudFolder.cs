@@ -889,7 +889,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
       return;
     }
     StorageClient client = GetS3Client();
-    client.PutObjectFromBytes(BucketName, StringTable.GetString4(), null, new CaseInsensitiveDictionary(false), new byte[0], (CancelToken)token);
+    client.PutObjectFromBytes(BucketName, Prefix.TrimEnd(new char[] { '/' }) + StringTable.GetString4(), null, new CaseInsensitiveDictionary(false), new byte[0], (CancelToken)token);
   }
 
   public override IParentItem CreateDirectory(string name, CancelToken token)
