@@ -717,7 +717,7 @@ public class CloudFrontClient : RequestClient
             CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
             headers.Add(HeaderNames.HeaderKey13, Convert.ToString(inputStream.Length));
             headers.Add(HeaderNames.HeaderKey18, ContentTypes.ApplicationXml);
-            headers.Add(HeaderNames.HeaderKey25, identity.Config.S3CanonicalUserId);
+            headers.Add(HeaderNames.HeaderKey25, identity.Config.ETag);
             result = this.NewRequest(FormatValidator.AllowedVerb3, string.Format(StringTable.GetString288(), identity.Id), headers, inputStream, null, null, true, StringTable.GetString269());
         }
         return result;

@@ -447,5 +447,37 @@ namespace TorbeRo.Tests.S3Client
                 Assert.Equal("c", result.Marker);
             }
         }
+
+        // CloudFront requests.
+
+        /// <summary>A CloudFront client that keeps each request's If-Match and sends nothing.</summary>
+        private sealed class RecordingCloudFrontClient : CloudFrontClient
+        {
+            public readonly List<string> IfMatch = new List<string>();
+
+            public RecordingCloudFrontClient()
+                : base(null, "key", "secret", new Uri("http://127.0.0.1/"))
+            {
+            }
+
+            public override void ConfigureRequest(System.Net.HttpWebRequest webRequest, ClientRequest request)
+            {
+                IfMatch.Add(webRequest.Headers[HeaderNames.HeaderKey25]);
+                throw new OperationCanceledException();
+            }
+        }
+
+        [Fact]
+        public void OriginAccessIdentityChangesMatchOnItsETag()
+        {
+            OriginAccessIdentity2 record = new OriginAccessIdentity2();
+            record.SetId("E1");
+            record.SetS3CanonicalUserId("canonical-user");
+            OriginAccessIdentity identity = record.CreateIdentity();
+            identity.Config.SetETag("etag-1");
+            RecordingCloudFrontClient client = new RecordingCloudFrontClient();
+            Assert.Throws<OperationCanceledException>(() => client.UpdateOriginAccessIdentity(identity));
+            Assert.Equal(new[] { "etag-1" }, client.IfMatch.ToArray());
+        }
     }
 }
