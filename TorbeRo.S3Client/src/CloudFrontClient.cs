@@ -735,9 +735,8 @@ public class CloudFrontClient : RequestClient
         identity.Config.SetExpectedETag(response.Headers[HeaderNames.HeaderKey20]);
 
         CaseInsensitiveDictionary headers = new CaseInsensitiveDictionary(false);
-        // The If-Match value is taken from S3CanonicalUserId, not from the ETag that was just
-        // stored.
-        headers.Add(HeaderNames.HeaderKey25, identity.Config.S3CanonicalUserId);
+        // The If-Match value is the ETag that was just stored.
+        headers.Add(HeaderNames.HeaderKey25, identity.Config.ETag);
         return this.NewRequest(FormatValidator.AllowedVerb2, string.Format(StringTable.GetString287(), identity.Id), headers, null, null, null, true, StringTable.GetString269());
     }
 
