@@ -925,18 +925,18 @@ public abstract class S3ClientBase : RequestClient
 	public void ReadObjectAsync(string bucketName, string objectName, SseCustomerKey encryptionKey, Action<ApiResponse> originalCallback, CancelToken cancellation)
 	{
 		TimeSpan timeSpan = TimeSpan.FromMinutes(30);
-		// This replaces ServiceURI on the client itself, so every later request from this instance
-		// uses the bucket-specific host. The signed URL is valid for 30 minutes from local time.
-		BaseUri = new Uri(String.Format(Messages.StringTable.GetString64(), bucketName, Messages.StringTable.GetString0()));
+		// Only this request goes to the bucket-specific host; ServiceURI of the client stays as it
+		// is. The signed URL is valid for 30 minutes from local time.
+		Uri bucketUri = new Uri(String.Format(Messages.StringTable.GetString64(), bucketName, Messages.StringTable.GetString0()));
 		string url = BuildPresignedUrl(RequestStyle.VHost, FormatValidator.AllowedVerb1, bucketName, objectName, DateTime.Now.Add(timeSpan),
 									 null);
 
-		// Only the part after the new ServiceURI is passed on, because the request is resolved
+		// Only the part after the bucket URI is passed on, because the request is resolved
 		// relative to that URI.
 		string path =
-			url.Substring(BaseUri.ToString().Length);
+			url.Substring(bucketUri.ToString().Length);
 
-		Execute((ClientRequest)GetRequest.Create(path, cancellation), originalCallback);
+		Execute((ClientRequest)GetRequest.Create(path, cancellation), bucketUri, originalCallback);
 	}
 
 	private ApiResponse ExecuteRequest(RequestStyle style, string method, string bucketName, string objectKey,
