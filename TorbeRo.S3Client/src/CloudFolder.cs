@@ -1665,7 +1665,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     }
     if (shortUrl)
     {
-      UrlShortener shortener = new UrlShortener((WebProxy)WebRequest.DefaultWebProxy);
+      UrlShortener shortener = new UrlShortener(WebRequest.DefaultWebProxy as WebProxy);
       string url = S3ClientFactory.GetPresignedUrl(GetSession(), BucketName, Prefix, domain, type, expires, policy, null);
       url = shortener.GetShortUrl(url, UrlShortener.ShortenUrlSite.TinyURL);
       // A TinyUrl result starting with the plain http scheme is turned into https by inserting

@@ -1130,7 +1130,7 @@ public class S3FileItem : ArchiveObject, IStorageItem, IWebItem, IFileItem, File
 		}
 		if (tcp)
 		{
-			ProxyUrlResolver resolver = new ProxyUrlResolver((WebProxy)WebRequest.DefaultWebProxy);
+			ProxyUrlResolver resolver = new ProxyUrlResolver(WebRequest.DefaultWebProxy as WebProxy);
 			string text = S3ClientFactory.GetPresignedUrl(GetStorage(), bucketName, objectKey, httpMethod, urlType, expiresDateTime, ps, null);
 			text = resolver.GetShortUrl(text, ProxyUrlResolver.ShortenUrlSite.ChilpIt);
 			if (UrlType.Security == urlType && text.StartsWith(StringTable.GetString37()))
