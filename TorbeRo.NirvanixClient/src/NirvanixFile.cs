@@ -249,7 +249,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
                 CommandBase command = (CommandBase)callback;
                 // If the target already exists the user is asked once, and No or Cancel stops
                 // the copy with a null result.
-                if (command.GetStrategy() != null && target.IsDirectory)
+                if (command != null && command.GetStrategy() != null && target.IsDirectory)
                 {
                     if (!callback.Run())
                     {
@@ -263,7 +263,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
                 }
 
                 CaseInsensitiveDictionary destHeaders = null;
-                if (command.Headers != null)
+                if (command != null && command.Headers != null)
                 {
                     destHeaders = new CaseInsensitiveDictionary(false);
                     CopyHeaders(destHeaders, command.Headers);

@@ -110,6 +110,20 @@ namespace TorbeRo.Tests.NirvanixClient
         }
 
         [Fact]
+        public void FileCopiedWithoutACommandIsCopiedOnTheServer()
+        {
+            m_client.CreateBucket("copy-from", Datacenter.US);
+            m_client.CreateBucket("copy-to", Datacenter.US);
+            Upload("copy-from", "doc.txt", "copied", null);
+            NirvanixSettings settings = new NirvanixSettings { ApplicationKey = "key", UserName = "ann", Password = "secret", UseSSL = false, ServiceUrl = m_server.Url };
+
+            StorageFolder root = new NirvanixFolderProvider(settings).GetRootFolder();
+            IOFile file = (IOFile)Assert.Single(root.GetChild("copy-from", false).GetItems(null));
+            Assert.NotNull(file.Open(root.GetChild("copy-to", false)));
+            Assert.Single(m_client.ListObjects("copy-to", string.Empty, null, null));
+        }
+
+        [Fact]
         public void FolderListedAgainWhileItsChildrenAreKeptStillFindsAChild()
         {
             m_client.CreateBucket("again", Datacenter.US);
