@@ -1020,7 +1020,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			}
 
 			if (r) {
-				ShortUrlHelper sh = new ShortUrlHelper((WebProxy)WebRequest.DefaultWebProxy);
+				ShortUrlHelper sh = new ShortUrlHelper(WebRequest.DefaultWebProxy as WebProxy);
 				string url = GetUrl(j, o, p);
 				url = sh.GetShortUrl(url, ShortUrlHelper.ShortenUrlSite.TinyURL);
 				// For download links the returned short link gets extra text inserted after its

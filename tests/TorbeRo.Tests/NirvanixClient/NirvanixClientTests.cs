@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using TorbeRo.Base;
@@ -10,6 +12,7 @@ using TorbeRo.Base.Collections;
 using TorbeRo.Base.Data;
 using TorbeRo.Base.Exceptions;
 using TorbeRo.Base.HttpUtil;
+using TorbeRo.Client.IO;
 using TorbeRo.Client.Options;
 using TorbeRo.NirvanixClient.Nirvanix;
 using NirvanixStorageClient = TorbeRo.NirvanixClient.Nirvanix.StorageClient;
@@ -121,6 +124,49 @@ namespace TorbeRo.Tests.NirvanixClient
             IOFile file = (IOFile)Assert.Single(root.GetChild("copy-from", false).GetItems(null));
             Assert.NotNull(file.Open(root.GetChild("copy-to", false)));
             Assert.Single(m_client.ListObjects("copy-to", string.Empty, null, null));
+        }
+
+        // A default proxy of its own type, as some runtimes give; local requests go direct.
+        private sealed class WrappedProxy : IWebProxy
+        {
+            public Uri Address;
+            public ICredentials Credentials { get; set; }
+            public Uri GetProxy(Uri destination) { return Address; }
+            public bool IsBypassed(Uri host) { return host.IsLoopback; }
+        }
+
+        [Fact]
+        public void FolderShortLinkIsMadeThroughADefaultProxyOfAnyType()
+        {
+            m_client.CreateBucket("short", Datacenter.US);
+            Upload("short", "doc", "linked", null);
+            TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            Task.Run(() =>
+            {
+                using (TcpClient client = proxy.AcceptTcpClient())
+                using (StreamReader reader = new StreamReader(client.GetStream()))
+                {
+                    while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                    byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Length: 24\r\n\r\nhttp://tinyurl.com/short");
+                    client.GetStream().Write(reply, 0, reply.Length);
+                }
+            });
+            NirvanixSettings settings = new NirvanixSettings { ApplicationKey = "key", UserName = "ann", Password = "secret", UseSSL = false, ServiceUrl = m_server.Url };
+            // The stub gives download tokens for files only, so the folder is taken at a file's path.
+            dynamic folder = new NirvanixFolderProvider(settings).GetRootFolder().GetChild("short", false).GetChild("doc", false);
+
+            IWebProxy saved = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WrappedProxy { Address = new Uri("http://" + proxy.LocalEndpoint) };
+            try
+            {
+                Assert.Equal("http://tinyurl.com/short", (string)folder.GetUrl(UrlType.Normal, null, null, false, true));
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = saved;
+                proxy.Stop();
+            }
         }
 
         [Fact]
