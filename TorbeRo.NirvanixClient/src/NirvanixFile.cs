@@ -373,7 +373,7 @@ public sealed class NirvanixFile : ItemReference, IWebFolder, IWebItem
 
         if (isGenerateShortUrl)
         {
-            ShortUrlHelper shortUrlHelper = new TorbeRo.ShortUrl.Api.ShortUrlHelper((WebProxy)WebRequest.DefaultWebProxy);
+            ShortUrlHelper shortUrlHelper = new TorbeRo.ShortUrl.Api.ShortUrlHelper(WebRequest.DefaultWebProxy as WebProxy);
             // The full link is built first, then shortened with the public shortening service.
             string fullPath = GetUrl(urlType, bucketBaseUrl, expiresTime);
             fullPath = shortUrlHelper.GetShortUrl(fullPath, ShortUrlHelper.ShortenUrlSite.ThreeWordz);
