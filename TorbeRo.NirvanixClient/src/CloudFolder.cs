@@ -640,7 +640,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 			this.CreateBucket(this.FolderPath, j, o);
 		}
 		else {
-			this.GetApiClient().PutObject(bucketName, ResourceText.ResourceStrings.A(), new CaseInsensitiveDictionary(false), null, new byte[0], o);
+			this.GetApiClient().PutObject(bucketName, FolderPath.TrimEnd('/') + ResourceText.ResourceStrings.A(), new CaseInsensitiveDictionary(false), null, new byte[0], o);
 		}
 	}
 
@@ -661,8 +661,8 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 	private CommandRequest CreateBucket(string j, BucketLocation o, ProgressSink p) {
 		StorageClient q = this.GetApiClient();
 		string r = j.Trim('/');
-		// Only EU and US create a bucket; any other location creates nothing, yet a new root-level
-		// node is still returned.
+		// Only EU and US create a bucket; any other location creates nothing, yet a node for the
+		// bucket is still returned.
 		switch (o) {
 			case TorbeRo.Client.IO.BucketLocation.EU:
 				q.CreateBucket(r, Datacenter.EU);
@@ -671,7 +671,7 @@ public class CloudFolder : CommandRequest, IWebFolder, IWebItem {
 				q.CreateBucket(r, Datacenter.US);
 				break;
 		}
-		return new CloudFolder(Settings, bucketName, null);
+		return new CloudFolder(Settings, r, null);
 	}
 
 	public override void SetAutoRefresh(bool j) {

@@ -95,6 +95,16 @@ namespace TorbeRo.Tests.NirvanixClient
         }
 
         [Fact]
+        public void BucketMadeFromTheAccountRootIsReturnedAsThatBucket()
+        {
+            NirvanixSettings settings = new NirvanixSettings { ApplicationKey = "key", UserName = "ann", Password = "secret", UseSSL = false, ServiceUrl = m_server.Url };
+
+            StorageFolder made = new NirvanixFolderProvider(settings).GetRootFolder().CreateFolder("made");
+            Assert.Contains("made", m_client.ListBuckets().Buckets.Select(b => b.GetBucketName()));
+            Assert.Equal("made", made.Name);
+        }
+
+        [Fact]
         public void AccountBrowsedThroughItsProviderListsReadsAndDeletesFiles()
         {
             m_client.CreateBucket("browse", Datacenter.US);
