@@ -420,7 +420,10 @@ public class Database : MarshalByRefObject
                         handlers.collector.ThrowIfFailed();
                         frames.logProgress.ResetValue();
 
-                        handlers.listener.A(new ProgressEventArgs(handlers.collector.Progress().ComputeRoundedTotal, 100L));
+                        if (handlers.listener != null)
+                        {
+                            handlers.listener.A(new ProgressEventArgs(handlers.collector.Progress().ComputeRoundedTotal, 100L));
+                        }
                     }
                 }
             }
