@@ -998,10 +998,14 @@ public class GoogleConnection : StorageConnection
 		Logger.InfoFormat(StringTable.DecodedText193(), bucketName, objectKey, filePath);
 
 		// FileShare.ReadWrite lets other processes keep the file open for writing. The length is
-		// taken once, before the upload starts.
-		PutObject(bucketName, objectKey, metaData,
-				  () => TempFileHelper.A(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite),
-				  true, new NativeFile(filePath).G(), cancelable);
+		// taken once, before the upload starts. The file is opened once, every read of the upload
+		// goes through that stream, and it is closed when the upload ends.
+		using (Stream fileStream = TempFileHelper.A(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+		{
+			PutObject(bucketName, objectKey, metaData,
+					  () => fileStream,
+					  true, new NativeFile(filePath).G(), cancelable);
+		}
 
 		Logger.InfoFormat(StringTable.DecodedText194(), bucketName, objectKey, filePath);
 	}

@@ -82,6 +82,25 @@ namespace TorbeRo.Tests.GoogleClient
         }
 
         [Fact]
+        public void AFileUploadLeavesNoHandleOnTheFileOpen()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(path, new byte[100]);
+                // The placeholder scheme fails the request after the file has been opened for it.
+                Record.Exception(() => NewConnection().UploadFile("b1", "a.bin", null, path, null));
+
+                // A handle still open on the file refuses this one its sharing.
+                new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void SavedManifestHoldsTheLatestDetailsOfAPartAddedAgain()
         {
             var manifest = new ChunkManifestNative();
