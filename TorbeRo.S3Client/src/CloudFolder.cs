@@ -476,8 +476,8 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
     CloudNode[] items = new CloudNode[Entries.Count];
     Entries.Values.CopyTo(items, 0);
     // If a refresh was requested during the listing, the merged page is not published. Entries is
-    // dropped so the next access lists again from scratch, and true is returned so paging carries
-    // on.
+    // dropped so the next access lists again from scratch, and true is returned, which ends the
+    // paging.
     if (!NeedsRefresh)
     {
       ItemsChangedArgs args = new ItemsChangedArgs(items, isComplete, false);
@@ -2109,7 +2109,7 @@ public partial class CloudFolder : IParentItem, IStorageItem, IWebItem, IMetadat
           LogFacade.Error2(message, ex);
           throw;
         }
-        consumer.OnItemsReceived(new ItemsChangedArgs(items.ToArray(), false, items.Count, pageSize, false));
+        consumer.OnItemsReceived(new ItemsChangedArgs(items.ToArray(), !result.IsTruncated, items.Count, pageSize, false));
       } while (result.IsTruncated);
     }
     finally
